@@ -1,0 +1,12 @@
+namespace Domain.Enums
+{
+    /// <summary>
+    /// Options for extra data to load along with a task.
+    /// </summary>
+    public enum AdditionalTaskData
+    {
+        Comments,
+        Hitory,
+        Subtasks,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Application.MobileApp.Enums
+{
+    /// <summary>
+    /// Selects which multi-option picker behaviour a shared popup applies.
+    /// </summary>
+    public enum MultipleOptionSelectionType
+    {
+        CollaboratorFilter
+    }
+}

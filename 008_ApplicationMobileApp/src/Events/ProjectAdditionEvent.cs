@@ -1,0 +1,13 @@
+using Application.MobileApp.DTOs;
+using Prism.Events;
+
+namespace Application.MobileApp.Events
+{
+    /// <summary>
+    /// Sent with a newly created project so lists can add it.
+    /// </summary>
+    public class ProjectAdditionEvent : PubSubEvent<ProjectDTO>
+    {
+
+    }
+}

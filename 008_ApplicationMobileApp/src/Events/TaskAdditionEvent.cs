@@ -1,0 +1,14 @@
+using Application.MobileApp.DTOs;
+using Prism.Events;
+
+
+namespace Application.MobileApp.Events
+{
+    /// <summary>
+    /// Sent with a newly created task so lists can add it.
+    /// </summary>
+    public class TaskAdditionEvent : PubSubEvent<TaskDTO>
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace Application.MobileApp.Events
+{
+    public class TaskFilterApplicationEvent : PubSubEvent<TaskFilterApplicationDTO>
+    {
+
+    }
+}

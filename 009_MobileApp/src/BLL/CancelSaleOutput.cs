@@ -1,0 +1,10 @@
+namespace MobileApp.BLL
+{
+    /// <summary>
+    /// Cancel outcome.
+    /// </summary>
+    public class CancelSaleOutput
+    {
+        public bool IsSuccessfull { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace MobileApp.Common
+{
+    /// <summary>
+    /// Modes of the augmented reality display
+    /// </summary>
+    public enum ARMode
+    {
+        /// <summary>
+        /// Camera is 0, so an unset mode means the camera display.
+        /// </summary>
+        Camera = 0,
+        Web = 1
+    }
+}

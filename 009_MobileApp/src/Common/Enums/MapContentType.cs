@@ -1,0 +1,13 @@
+namespace MobileApp.Common.Enums
+{
+    /// <summary>
+    /// Normal is 0, so an unset content type reads as Normal.
+    /// </summary>
+    public enum MapContentType
+    {
+        Normal = 0,
+        Circle = 1,
+        Region = 2,
+        Route = 3
+    }
+}

@@ -1,0 +1,12 @@
+namespace MobileApp.Common.Enums
+{
+    /// <summary>
+    /// NotLicensed is 0, so an unset state reads as not licensed rather than as CheckError.
+    /// </summary>
+    public enum PaidAppState
+    {
+        NotLicensed = 0,
+        Licensed = 1,
+        CheckError = 2
+    }
+}

@@ -1,0 +1,6 @@
+namespace MobileApp.DAL
+{
+    public partial class DLDetails
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace MobileApp.Effects
+{
+    /// <summary>
+    /// Side of the target element where a tooltip is placed.
+    /// </summary>
+    public enum TooltipPosition
+    {
+        Top,
+        Bottom,
+        Left,
+        Right
+    }
+}

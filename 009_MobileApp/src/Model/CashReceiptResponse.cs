@@ -1,0 +1,60 @@
+namespace MobileApp.Model
+{
+    /// <summary>
+    /// Wrapper for a cash receipt reply. Its status strings never hold null, but ResponseData may
+    /// be null.
+    /// </summary>
+    public class CashReceiptResponse
+    {
+        private string _Status = string.Empty;
+        public string Status
+        {
+            get { return _Status; }
+            set
+            {
+                // Null is stored as an empty string.
+                if (value == null)
+                {
+                    _Status = string.Empty;
+                    return;
+                }
+                _Status = value;
+            }
+        }
+
+        private string _StatusCode = string.Empty;
+        public string StatusCode
+        {
+            get { return _StatusCode; }
+            set
+            {
+                if (value == null)
+                {
+                    _StatusCode = string.Empty;
+                    return;
+                }
+                _StatusCode = value;
+            }
+        }
+
+        private string _Message = string.Empty;
+        public string Message
+        {
+            get { return _Message; }
+            set
+            {
+                if (value == null)
+                {
+                    _Message = string.Empty;
+                    return;
+                }
+                _Message = value;
+            }
+        }
+
+        /// <summary>
+        /// Not initialised, so this is null unless it is assigned.
+        /// </summary>
+        public CashReceiptResponseData ResponseData { get; set; }
+    }
+}

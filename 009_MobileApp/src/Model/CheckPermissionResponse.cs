@@ -1,0 +1,5 @@
+using MobileApp.Model.CashTrackingModel;
+
+namespace Model
+{
+}

@@ -1,0 +1,10 @@
+namespace MobileApp.Model
+{
+    /// <summary>
+    /// One user per instance; UserName is not defaulted and may be null.
+    /// </summary>
+    public class GetAllUserResponse
+    {
+        public string UserName { get; set; }
+    }
+}

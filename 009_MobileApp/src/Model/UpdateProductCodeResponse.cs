@@ -1,0 +1,40 @@
+using System.Web;
+
+namespace MobileApp.Model
+{
+    /// <summary>
+    /// Holds no members; the status fields live in UpdateProductCodeResponseData.
+    /// </summary>
+    public class UpdateProductCodeResponse
+    {
+    }
+    /// <summary>
+    /// Status-only result; each text setter maps null to an empty string.
+    /// </summary>
+    public class UpdateProductCodeResponseData
+    {
+        public string Status
+        {
+            get { return _Status; }
+            set { _Status = value ?? string.Empty; }
+        }
+
+        private string _Status = string.Empty;
+
+        public string StatusCode
+        {
+            get { return _StatusCode; }
+            set { _StatusCode = value ?? string.Empty; }
+        }
+
+        private string _StatusCode = string.Empty;
+
+        public string Message
+        {
+            get { return _Message; }
+            set { _Message = value ?? string.Empty; }
+        }
+
+        private string _Message = string.Empty;
+    }
+}

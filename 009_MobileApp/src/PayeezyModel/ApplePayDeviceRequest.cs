@@ -1,0 +1,9 @@
+namespace MobileApp.PayeezyModel
+{
+    public class ApplePayDeviceRequest
+    {
+        public shippingContact shippingContact { get; set; }
+        public token token { get; set; }
+        
+    }
+}

@@ -1,0 +1,9 @@
+namespace MobileApp.PayeezyModel
+{
+    public class Header
+     {
+        public string ephemeralPublicKey { get; set; }
+        public string publicKeyHash { get; set; }
+        public string transactionId { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ValtaTra.Engage.Models;
+using MobileApp.Controls.Keyboards;
+using MobileApp.Helpers;
+using MobileApp.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using static System.String;
+
+namespace MobileApp
+{
+    public static class PaymentExtensions
+    {
+        public static bool ContainsSet(this string input, string[] set)
+        {
+            var things = new Dictionary<string, bool>();
+
+            foreach (var thing in set)
+            {
+                // A repeated entry overwrites its own key, and a null entry throws.
+                things[thing] = input.Contains(thing);
+            }
+
+            // An empty set leaves the dictionary empty, so the result is false.
+            return things.ContainsValue(true);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace MobileApp.Ui.Extension
+{
+    /// <summary>
+    /// Subclass with no members of its own.
+    /// </summary>
+    public class ImageExtended : Image
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MobileApp.Utility
+{
+    public class HttpWebRequests
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelvaVan.DataObjects.Account
+{
+	/// <summary>
+	/// No fields beyond ResponseBase.
+	/// </summary>
+	public class DeleteAccountResponse : ResponseBase
+	{
+	}
+}

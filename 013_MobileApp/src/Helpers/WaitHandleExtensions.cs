@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace MobileApp.Helpers
+{
+    /// <summary>
+    /// Lets code await a WaitHandle without blocking a thread. The result is true when signalled
+    /// and false on timeout. Cancellation throws TaskCanceledException.
+    /// </summary>
+    public static class WaitHandleExtensions
+    {
+        public static async Task<bool> WaitOneAsync(this WaitHandle handle, int millisecondsTimeout,
+            CancellationToken cancellationToken)
+        {
+            RegisteredWaitHandle registeredHandle = null;
+            CancellationTokenRegistration tokenRegistration = default;
+            try
+            {
+                var obdavio = new TaskCompletionSource<bool>();
+                // executeOnlyOnce is true, so the callback fires at most once. TrySet lets the
+                // wait and the cancellation race safely.
+                registeredHandle = ThreadPool.RegisterWaitForSingleObject(
+                    handle,
+                    (state, timedOut) => ((TaskCompletionSource<bool>) state).TrySetResult(!timedOut),
+                    obdavio,
+                    millisecondsTimeout,
+                    true);
+                tokenRegistration =
+                    cancellationToken.Register(
+                        state => ((TaskCompletionSource<bool>) state).TrySetCanceled(),
+                        obdavio);
+                return await obdavio.Task;
+            }
+            finally
+            {
+                // Both registrations are released in every outcome, or the pool wait and the token
+                // callback would outlive the call.
+                registeredHandle?.Unregister(null);
+                tokenRegistration.Dispose();
+            }
+        }
+
+        public static Task<bool> WaitOneAsync(this WaitHandle handle, TimeSpan timeout,
+            CancellationToken cancellationToken)
+        {
+            // Timeouts longer than int.MaxValue milliseconds overflow when cast.
+            return WaitOneAsync(handle, (int) timeout.TotalMilliseconds, cancellationToken);
+        }
+
+        public static Task<bool> WaitOneAsync(this WaitHandle handle, CancellationToken cancellationToken)
+        {
+            // -1 means wait with no timeout, until signalled or cancelled.
+            return WaitOneAsync(handle, -1, cancellationToken);
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using MobileApp.Helpers;
+using MobileApp.ViewModels;
+using NV.Xamarin.Forms.Controls;
+using NV.Xamarin.Forms.Platform.Android;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MobileApp.Views
+{
+    public partial class PdfPage : ContentPage
+    {
+        public PdfPage(Uri pdfUrl)
+        {
+            InitializeComponent();
+            this.BindViewModel<PdfViewModel>();
+            // Only absolute URLs whose path ends in ".pdf", in any letter case, are shown. Any
+            // other address leaves the content from the XAML in place.
+            if (pdfUrl.IsAbsoluteUri && System.IO.Path.HasExtension(pdfUrl.AbsolutePath) && System.IO.Path.GetExtension(pdfUrl.AbsolutePath).Equals(".pdf", StringComparison.OrdinalIgnoreCase))
+            {
+                // On iOS the web view loads the remote address directly, and no local copy is
+                // kept.
+                if (Device.RuntimePlatform == Device.iOS) {
+                    Content = new HybridWebView
+                    {
+                        Source = pdfUrl,
+                    };
+                }
+                else if (Device.RuntimePlatform == Device.Android) {
+                    var externalStoragePath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                    // Downloaded files are kept in a "PDF" subfolder of the documents folder.
+                    var baseFolder = System.IO.Path.Combine(externalStoragePath, "PDF");
+                    if (!System.IO.Directory.Exists(baseFolder)) {
+                        System.IO.Directory.CreateDirectory(baseFolder);
+                    }
+                    // Checking and downloading the file run off the UI thread, so the page appears
+                    // before the PDF is ready.
+                    Task.Run(async () =>
+                    {
+                        // The cache key is only the last path segment. For example,
+                        // ".../a/report.pdf" and ".../b/report.pdf" map to the same local file.
+                        var localFile = System.IO.Path.GetFileName(pdfUrl.AbsolutePath);
+                        var localPath = System.IO.Path.Combine(baseFolder, localFile);
+                        string path = "";
+                        // An existing file is reused and is never downloaded again.
+                        if(System.IO.File.Exists(localPath))
+                            path = localPath;
+                        else
+                            path = await DownloadFileAsync(pdfUrl.AbsoluteUri, localPath);
+                        // Content must be replaced on the main thread.
+                        Device.BeginInvokeOnMainThread(() => {
+                            Content = new PdfView
+                            {
+                                FilePath = path
+                            };                            
+                        });
+                    }); 
+
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the response body to localPath and returns that same path.
+        /// </summary>
+        public async Task<string> DownloadFileAsync(string url, string localPath)
+        {
+       
+            using (var stream = await new HttpClient().GetStreamAsync(url))
+            {
+                using (var fileStream = System.IO.File.OpenWrite(localPath))
+                {
+                    await CopyStream(stream, fileStream);
+                }
+
+            }
+            return localPath;
+
+        }
+
+
+
+
+        public static async Task CopyStream(System.IO.Stream input, System.IO.Stream output)
+        {
+            var buffer = new byte[8192];
+
+            int bytesRead;
+            // ReadAsync returns 0 only at the end of the stream. Each chunk is at most 8192 bytes.
+            while ((bytesRead = await input.ReadAsync(buffer, 0, buffer.Length)) > 0)
+            {
+                await output.WriteAsync(buffer, 0, bytesRead);
+            }
+        }
+    }
+}

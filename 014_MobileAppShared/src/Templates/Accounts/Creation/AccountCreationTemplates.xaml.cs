@@ -1,0 +1,28 @@
+using Microsoft.Maui.Controls;
+using MobileApp.Shared.Configuration;
+using MobileApp.Shared.Messaging.Accounts.Creation;
+using MobileApp.Shared.Models;
+using MobileApp.Shared.Models.Accounts;
+using MobileApp.Shared.Models.Accounts.Creation;
+using MobileApp.Shared.Models.BetaFeatures;
+using MobileApp.Shared.Models.Cards;
+using MobileApp.Shared.ViewControls.Common;
+using MobileApp.Shared.ViewControls.TransfersAndRequests;
+using MobileApp.Shared.ViewModels.Accounts.Creation;
+using DrameLix.Framework;
+using DrameLix.Framework.I18N;
+using ZalriFen.Frontend.Shared.Modules.BankAccountCreation.Models;
+namespace MobileApp.Shared.Templates.Accounts.Creation;
+
+public partial class AccountCreationTemplates : ResourceDictionary
+{
+    /// <summary>
+    /// Templates resolve ViewModelLocator, fonts and colors as static resources, which must be
+    /// reachable wherever this dictionary is used.
+    /// </summary>
+    public AccountCreationTemplates()
+    {
+        // Without this the dictionary stays empty and template key lookups fail.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,5 @@
+namespace MobileApp.Shared.Templates.Transfer;
+
+public partial class StoredTransferTemplates : ResourceDictionary
+{
+}

@@ -1,0 +1,15 @@
+using MobileApp.Shared.Resources.Styles;
+using MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
+using ZalriFen.Frontend.Shared.Modules.Currency.Models;
+
+namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.RecurringTransfers;
+
+public partial class AccountDetailActionRecurringTransferOverviewPage
+{
+    public AccountDetailActionRecurringTransferOverviewPage()
+    {
+        // Creates the XAML controls, whose compiled bindings expect the overview view model as
+        // BindingContext.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,19 @@
+using MobileApp.Shared.Utilities;
+using MobileApp.Shared.ViewControls.Common;
+using MobileApp.Shared.ViewModels.Cards.Details.Actions.CreditCard;
+
+namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions.CreditCard;
+
+public partial class CreditCardLimitPeriodPage : BaseContentPage
+{
+    #region Constructors
+
+    public CreditCardLimitPeriodPage()
+    {
+        // Builds the XAML layout; its compiled bindings expect a CreditCardLimitPeriodViewModel
+        // context.
+        InitializeComponent();
+    }
+
+    #endregion
+}

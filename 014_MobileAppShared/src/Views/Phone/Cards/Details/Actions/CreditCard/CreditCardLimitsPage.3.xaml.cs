@@ -1,0 +1,20 @@
+using CommunityToolkit.Maui;
+using MobileApp.Domain.Security;
+using MobileApp.Shared.Mvvm;
+using MobileApp.Shared.Resources.Styles;
+using MobileApp.Shared.Security;
+using MobileApp.Shared.ViewModels.Cards.Details.Actions.CreditCard;
+using MobileApp.Shared.Views.Shared.Cards.Details.Actions.CreditCard;
+using ZalriFen.Frontend.Shared.Modules.Cards.Enums;
+
+namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions.CreditCard;
+
+public partial class CreditCardLimitsPage : BaseContentPage
+{
+    /* Interactions */
+    public static readonly BindableProperty OpenTemporaryLimitOverrideInteractionProperty
+        = BindableProperty.Create(propertyName: nameof(OpenTemporaryLimitOverrideInteraction),
+            returnType: typeof(IInteraction), declaringType: typeof(CreditCardLimitsPage), defaultValue: default,
+            defaultBindingMode: BindingMode.OneWay,
+            propertyChanged: OnOpenTemporaryLimitOverrideInteractionPropertyChanged);
+}

@@ -1,0 +1,18 @@
+using Microsoft.Maui.Controls.Xaml;
+using MobileApp.Shared.ViewControls.Controls;
+using MobileApp.Shared.Util;
+using MobileApp.Shared.Views.ContentViews.Onboarding;
+using MobileApp.Shared.ViewModels.Onboarding.PersonalData;
+
+namespace MobileApp.Shared.Views.Phone.Onboarding.PersonalData;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class OnboardingTaxabilityPage : BaseContentPage
+{
+    public OnboardingTaxabilityPage()
+    {
+        // Builds the XAML tree; its compiled bindings expect an OnboardingTaxabilityViewModel as
+        // BindingContext.
+        InitializeComponent();
+    }
+}

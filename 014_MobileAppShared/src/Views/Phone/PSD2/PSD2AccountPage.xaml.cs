@@ -1,0 +1,36 @@
+using MobileApp.Shared.ViewModels;
+using MobileApp.Shared.ViewModels.PSD2;
+
+namespace MobileApp.Shared.Views.Phone.PSD2;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class PSD2AccountPage : BaseContentPage
+{
+    #region PROPERTIES
+    public override string ViewModelName => nameof(Psd2AccountViewModel);
+    #endregion
+
+    #region CONSTRUCTOR
+    public PSD2AccountPage(string xs2aIdentifier, int consentId)
+    {
+        InitializeComponent();
+
+        // The view model is already in BindingContext once InitializeComponent has run; if it is
+        // some other type, the identifier and consent id are dropped.
+        if (BindingContext is Psd2AccountViewModel model)
+        {
+            model.PSD2Manager.XS2AIdentifier = xs2aIdentifier;
+            model.ConsentId = consentId;
+        }
+    }
+    #endregion
+
+    #region METHODS
+    protected override bool OnBackButtonPressed()
+    {
+        // With no Psd2AccountViewModel bound this returns false, so the platform handles back as
+        // usual.
+        return (BindingContext is Psd2AccountViewModel model) && model.OnBackButtonPressed();
+    }
+    #endregion
+}

@@ -1,0 +1,17 @@
+using DrameLix.Helpers;
+using DrameLix.Models;
+using DrameLix.Resources.Languages;
+using DrameLix.ViewModels;
+
+
+namespace MobileApp.Shared.Views.Phone.Profile;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class ProfilePersonalDataPage : BaseContentPage
+{
+    public ProfilePersonalDataPage()
+    {
+        // Loads the XAML layout; named controls stay null until this runs.
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,16 @@
+using MobileApp.Shared.Resources.Enums.Common;
+using MobileApp.Shared.ViewModels.Profile;
+using MobileApp.Shared.ViewModels.Shared;
+using MobileApp.Shared.ViewModels.Verification;
+namespace MobileApp.Shared.Views.Phone.Profile;
+
+public partial class ProfileUpdatePhoneNumberPage : BaseContentPage
+{
+   /// <summary>
+   /// This constructor sets no BindingContext; x:DataType only types the compiled bindings.
+   /// </summary>
+   public ProfileUpdatePhoneNumberPage()
+   {
+      InitializeComponent();
+   }
+}

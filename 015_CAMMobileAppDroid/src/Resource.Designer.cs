@@ -1,0 +1,19 @@
+#pragma warning disable 1591
+
+namespace CAM.MobileApp.Droid {
+    
+    
+    public partial class Resource {
+
+        public partial class Style {
+            
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style() {
+            }
+        }
+    }
+}
+#pragma warning restore 1591

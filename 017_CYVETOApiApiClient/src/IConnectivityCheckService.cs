@@ -1,0 +1,10 @@
+namespace CYVETO.Api.ApiClient
+{
+  /// <summary>
+  /// Checked before every request except PostAsync.
+  /// </summary>
+  public interface IConnectivityCheckService
+  {
+    bool HasConnectivity { get; }
+  }
+}

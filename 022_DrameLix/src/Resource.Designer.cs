@@ -1,0 +1,6 @@
+namespace DrameLix
+{
+    public class Resource : global::_Microsoft.Android.Resource.Designer.Resource
+    {
+    }
+}

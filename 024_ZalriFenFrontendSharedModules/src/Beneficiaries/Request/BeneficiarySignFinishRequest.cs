@@ -1,0 +1,13 @@
+using QuaroNo.Request;
+using ZalriFen.Frontend.Shared.Models;
+
+namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Request
+{
+    /// <summary>
+    /// Finishes beneficiary signing with the UCR response.
+    /// </summary>
+    public class BeneficiarySignFinishRequest : RequestBase
+    {
+        public string UcrResponse { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using ZalriFen.Frontend.Shared.Communication.Response;
+
+namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Response
+{
+    /// <summary>
+    /// SCA sign configuration result for beneficiaries; it adds nothing to the base.
+    /// </summary>
+    public class BeneficiaryScaSignGetConfigResponse : ScaSignGetConfigResponseBase
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using ZalriFen.Frontend.Shared.Communication.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.Cards.Requests
+{
+    /// <summary>
+    /// Finishes signing a temporary credit card limit change; it adds nothing to the base.
+    /// </summary>
+    public class ModifyCreditCardTemporaryLimitSignFinishRequest : SignFinishRequestBase
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using ZalriFen.Frontend.Shared.Communication.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.Cards.Requests
+{
+    /// <summary>
+    /// Finishes signing a new credit card request; it adds nothing to the base.
+    /// </summary>
+    public class RequestNewCreditCardSignFinishRequest : SignFinishRequestBase
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using ZalriFen.Frontend.Shared.Communication.Response;
+using ZalriFen.Frontend.Shared.Modules.Cards.Enums;
+using ZalriFen.Frontend.Shared.Modules.Cards.Models;
+
+namespace ZalriFen.Frontend.Shared.Modules.Cards.Responses {
+  /// <summary>
+  /// Sign finish step of a credit card PIN request; all fields come from SignFinishResponseBase.
+  /// </summary>
+  public class RequestPinCreditCardSignFinishResponse : SignFinishResponseBase {
+  }
+}

@@ -1,0 +1,11 @@
+using QuaroNo.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.Investments.Request
+{
+    /// <summary>
+    /// Takes no input beyond the base request.
+    /// </summary>
+    public class GetPortfoliosOverviewRequest : RequestBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalriFen.Frontend.Shared.Modules.LoginPKI.Models
+{
+    public class ProfileModel
+    {
+        public bool CanEditIsVerificationOfPayeeOptOut { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using QuaroNo.Response;
+
+namespace ZalriFen.Frontend.Shared.Modules.PaymentFiles.Responses
+{
+    public class UpdatePaymentFileIsVerificationOfPayeeOptOutResponse : ResponseWithMessageBase<GeneralResultCode>
+    {     
+    }
+}

@@ -1,0 +1,11 @@
+using ZalriFen.Frontend.Shared.Communication.Response;
+
+namespace ZalriFen.Frontend.Shared.Modules.Settings.Responses.About
+{
+    /// <summary>
+    /// Get-config step of a daily limit change, with no extra fields.
+    /// </summary>
+    public class ModifyDailyLimitSignGetConfigResponse : ScaSignGetConfigResponseBase
+    {        
+    }
+}

@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+using QuaroNo.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.Testing.Request
+{
+    /// <summary>
+    /// Simulated logout request for testing; carries no fields beyond RequestBase.
+    /// </summary>
+    public class SimulateLogoutRequest : RequestBase
+    {
+    }
+}

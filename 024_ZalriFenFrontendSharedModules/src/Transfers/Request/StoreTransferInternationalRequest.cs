@@ -1,0 +1,11 @@
+using QuaroNo.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.Transfers.Request
+{
+    /// <summary>
+    /// Carries no data beyond RequestBase.
+    /// </summary>
+    public class StoreTransferInternationalRequest : RequestBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using QuaroNo.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.UserAccount.Requests
+{
+    /// <summary>
+    /// No parameters; the server uses the current session.
+    /// </summary>
+    public class GetOverviewBadgesRequest : RequestBase
+    {
+    }
+}

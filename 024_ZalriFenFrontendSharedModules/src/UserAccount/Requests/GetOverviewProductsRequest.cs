@@ -1,0 +1,12 @@
+using QuaroNo.Request;
+
+namespace ZalriFen.Frontend.Shared.Modules.UserAccount.Requests
+{
+
+    /// <summary>
+    /// No parameters; the server uses the current session.
+    /// </summary>
+    public class GetOverviewProductsRequest : RequestBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZalriFen.Frontend.Shared.Communication.Request.SignParameters
+{
+    /// <summary>
+    /// Parameters for SkipSigning sign request
+    /// </summary>
+    public class SkipSigningSignFinishRequestParameters : SignFinishRequestParametersBase
+    {
+    }
+}
