@@ -25,4 +25,13 @@ namespace ValtaTra.Engage.Models
         }
 
     }
+
+    /// <summary>
+    /// One account contact as the account page lists it: name and contact type.
+    /// </summary>
+    public class Contact
+    {
+        public string Name { get; set; }
+        public string ContactType { get; set; }
+    }
 }

@@ -21,4 +21,11 @@ namespace ValtaTra.Engage.Models
         }
 
     }
+
+    /// <summary>
+    /// One registered mobile device.
+    /// </summary>
+    public class MobileDevice
+    {
+    }
 }

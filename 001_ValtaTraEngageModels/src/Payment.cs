@@ -133,4 +133,18 @@ namespace ValtaTra.Engage.Models
     {
         public long InvoiceId { get; set; }
     }
+
+    /// <summary>
+    /// The payment provider's reply.
+    /// </summary>
+    public class ProviderResponse
+    {
+    }
+
+    /// <summary>
+    /// One recurring payment of a direct debit.
+    /// </summary>
+    public class RecurringPaymentsDetails
+    {
+    }
 }

@@ -21,4 +21,11 @@ namespace ValtaTra.Engage.Models
         }
 
     }
+
+    /// <summary>
+    /// One meter read.
+    /// </summary>
+    public class Read
+    {
+    }
 }

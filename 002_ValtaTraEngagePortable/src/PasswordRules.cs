@@ -14,6 +14,11 @@ namespace ValtaTra.Engage.Portable
         Numeric = 4,
         UpperCase = 8,
         LowerCase = 16,
-        SpecialChar = 32
+        SpecialChar = 32,
+        CONFIRMPASSWORD_FAIL = 64,
+        NONMATCH = 128,
+        NOTBLANK = 256,
+        SAMEAS_OLD = 512,
+        UNKNOWN = 1024
     }
 }

@@ -1,7 +1,7 @@
 namespace MobileApp.Contracts.Enums
 {
     /// <summary>
-    /// Numeric values run from NotRequired at zero to Complete at four; a default instance reads as
+    /// Numeric values run from NotRequired at zero to PendingReview at five; a default instance reads as
     /// NotRequired.
     /// </summary>
     public enum ReportStatus
@@ -10,6 +10,8 @@ namespace MobileApp.Contracts.Enums
         Unstarted = 1,
         Started = 2,
         Overdue = 3,
-        Complete = 4
+        Complete = 4,
+        PendingReview = 5,
+        Completed = Complete
     }
 }
