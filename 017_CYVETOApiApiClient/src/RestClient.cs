@@ -188,12 +188,12 @@ namespace CYVETO.Api.ApiClient
 
       var uri = ConstructUri(endpoint);
 
-      // override the timeout if provided (will be reset when this call completes)
+      // override the timeout if provided: HttpClient refuses a new Timeout once it has sent a
+      // request, so the override cancels this call only (it cannot exceed the client's timeout).
+      var overrideTimeout = new System.Threading.CancellationTokenSource();
       if (overrideTimeoutSeconds != null && overrideTimeoutSeconds>0)
       {
-        // The override stays in place until TimeoutSecs is next read; the Debug line below reads
-        // client.Timeout directly, so the override is still in effect when logged.
-        TimeoutSecs = TimeSpan.FromSeconds((double)overrideTimeoutSeconds);
+        overrideTimeout.CancelAfter(TimeSpan.FromSeconds((double)overrideTimeoutSeconds));
       }
 
       Logger?.Debug($"Get request to Uri: {uri.AbsoluteUri} timeout: {client.Timeout.TotalSeconds}s");
@@ -205,7 +205,7 @@ namespace CYVETO.Api.ApiClient
             {
                 // Blocks the calling thread until the response arrives, even though the method is
                 // async.
-                var responseMsg = client.GetAsync(uri).GetAwaiter().GetResult();
+                var responseMsg = client.GetAsync(uri, overrideTimeout.Token).GetAwaiter().GetResult();
 
                 Helpers.ResponseHelper.EnsureResponseIsSuccess(responseMsg);
 

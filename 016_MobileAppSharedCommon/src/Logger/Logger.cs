@@ -58,10 +58,6 @@ namespace MobileApp.Shared.Common.Logger
             Analytics.TrackEvent("Warning: "+msg);
         }
 
-        /// <summary>
-        /// Implements the interface's Warn; the single-argument Warn is reachable only through the
-        /// concrete type.
-        /// </summary>
         public void Warn(string msg, string context)
         {
             Analytics.TrackEvent("Warning: " + msg, new Dictionary<string, string>
