@@ -1,5 +1,4 @@
 using QuaroNo.Request;
-using ZalriFen.Frontend.Shared.Models;
 
 namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Request
 {

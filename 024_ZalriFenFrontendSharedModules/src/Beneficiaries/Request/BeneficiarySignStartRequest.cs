@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using QuaroNo.Request;
-using ZalriFen.Frontend.Shared.Models;
 
 namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Request
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using QuaroNo.Request;
-using ZalriFen.Frontend.Shared.Models;
 using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
 
 namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Request

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using QuaroNo.Request;
-using ZalriFen.Frontend.Shared.Models;
 using ZalriFen.Frontend.Shared.Modules.Cards.Enums;
 
 namespace ZalriFen.Frontend.Shared.Modules.Cards.Requests

@@ -1,5 +1,4 @@
 using QuaroNo.Request;
-using ZalriFen.Frontend.Shared.Models;
 using ZalriFen.Frontend.Shared.Modules.Authentication.Enums;
 
 namespace ZalriFen.Frontend.Shared.Modules.Cards.Requests

@@ -2,7 +2,6 @@ using ZalriFen.Frontend.Shared.Modules.Authentication.Enums;
 using ZalriFen.Frontend.Shared.Modules.Authentication.Models;
 using ZalriFen.Frontend.Shared.Modules.Registration.Models;
 using QuaroNo.Response;
-using QuaroNo.Response.Dto;
 
 namespace ZalriFen.Frontend.Shared.Modules.Registration.Responses
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using QuaroNo.Enums;
 using QuaroNo.Mobile;
 using QuaroNo.Mobile.Update;
 using QuaroNo.Response;

@@ -1,0 +1,19 @@
+// Stands in for the missing QuaroNo core library: the serializer contract that QuaroNo.Serialization.Json implements.
+using System;
+using System.IO;
+
+namespace QuaroNo.Serialization
+{
+    public interface ISerializationProvider
+    {
+        string ContentType { get; }
+
+        T Deserialize<T>(Stream inputStream);
+
+        object Deserialize(Stream inputStream, Type targetType);
+
+        void Serialize<T>(Stream destinationStream, T input);
+
+        string GetLoggableString(byte[] contentBytes, int limitSize);
+    }
+}
