@@ -17,17 +17,17 @@ namespace Infrastructure.Platform.Repositories
         /// <summary>
         /// Sends no body, so the user is taken from the token.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetPersonalNotificationHistoriesAsync(string token) =>
+        public async Task<(APIResponseCodeType, object)> GetPersonalNotificationHistoriesAsync(string token) =>
             await this.PostAsync(NotificationHistoryEndpoints.GetPersonalNotificationHistoriesAsync, null, token).ConfigureAwait(false);
 
 
         /// <summary>
         /// The count comes back in the data part of the result, in the form the API returns.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetPendingPersonalNotificationCountAsync(string token) =>
+        public async Task<(APIResponseCodeType, object)> GetPendingPersonalNotificationCountAsync(string token) =>
             await this.PostAsync(NotificationHistoryEndpoints.GetPendingPersonalNotificationCountAsync, null, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateStatusAsync(UpdateNotificationHistoryRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdateStatusAsync(UpdateNotificationHistoryRequest request, string token) =>
             await this.PostAsync(NotificationHistoryEndpoints.UpdateStatusAsync, request, token).ConfigureAwait(false);
     }
 }

@@ -17,10 +17,10 @@ namespace Infrastructure.Platform.Repositories
         /// <summary>
         /// Removes the installation named in the request, and only that one.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> DeleteNotificationInstallationByIdAsync(DeleteNotificationInstallationByIdRequest request, string token)
+        public async Task<(APIResponseCodeType, object)> DeleteNotificationInstallationByIdAsync(DeleteNotificationInstallationByIdRequest request, string token)
             => await this.PostAsync(NotificationEndpoints.DeleteNotificationInstallationById, request, token).ConfigureAwait(false);
         
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateNotificationInstallationAsync(UpdateNotificationInstallationRequest request, string token)
+        public async Task<(APIResponseCodeType, object)> UpdateNotificationInstallationAsync(UpdateNotificationInstallationRequest request, string token)
             => await this.PostAsync(NotificationEndpoints.UpdateNotificationInstallation, request, token).ConfigureAwait(false);
     }
 }

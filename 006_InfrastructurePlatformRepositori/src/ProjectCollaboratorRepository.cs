@@ -17,17 +17,17 @@ namespace Infrastructure.Platform.Repositories
         /// <summary>
         /// Accept and reject share one request type and differ only in the endpoint they post to.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> AcceptProjectInvitationByIdAsync(AcceptOrRejectProjectInvitationByIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> AcceptProjectInvitationByIdAsync(AcceptOrRejectProjectInvitationByIdRequest request, string token) =>
           await this.PostAsync(ProjectCollaboratorEndpoints.AcceptProjectInvitationById, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> RejectProjectInvitationByIdAsync(AcceptOrRejectProjectInvitationByIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> RejectProjectInvitationByIdAsync(AcceptOrRejectProjectInvitationByIdRequest request, string token) =>
            await this.PostAsync(ProjectCollaboratorEndpoints.RejectProjectInvitationById, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Sends the collaborator set for the project named in the request; the server decides how
         /// existing members are affected.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateProjectCollaboratorsByProjectIdAsync(UpdateProjectCollaboratorsByProjectIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdateProjectCollaboratorsByProjectIdAsync(UpdateProjectCollaboratorsByProjectIdRequest request, string token) =>
            await this.PostAsync(ProjectCollaboratorEndpoints.UpdateProjectCollaboratorsByProjectId, request, token).ConfigureAwait(false);        
     }
 }

@@ -14,20 +14,20 @@ namespace Infrastructure.Platform.Repositories
     {
         public RecurrenceToTaskRepository(HttpClient httpClient) : base(httpClient) { }
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> CreateAsync(CreateRecurrenceToTaskRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> CreateAsync(CreateRecurrenceToTaskRequest request, string token) =>
             await this.PostAsync(RecurrenceToTaskEndpoints.Create, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Deletes only the recurrence; the tasks it generated are removed through the task
         /// repository by recurrence id.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> DeleteByIdAsync(DeleteRecurrenceToTaskByIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> DeleteByIdAsync(DeleteRecurrenceToTaskByIdRequest request, string token) =>
             await this.PostAsync(RecurrenceToTaskEndpoints.DeleteById, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetRecurrenceToTaskByIdAsync(GetRecurrenceToTaskByIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetRecurrenceToTaskByIdAsync(GetRecurrenceToTaskByIdRequest request, string token) =>
             await this.PostAsync(RecurrenceToTaskEndpoints.GetById, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateAsync(UpdateRecurrenceToTaskRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdateAsync(UpdateRecurrenceToTaskRequest request, string token) =>
             await this.PostAsync(RecurrenceToTaskEndpoints.Update, request, token).ConfigureAwait(false);
     }
 }

@@ -36,7 +36,7 @@ namespace Infrastructure.Platform.Repositories
         #region Public Methods
 
         /// <summary>
-        /// Result mapping: a failed transport gives ServerError, HTTP 404 gives NotFound, and
+        /// Result mapping: a failed transport gives InternalError, HTTP 404 gives NotFound, and
         /// anything else takes its code and data from the wrapper in the body.
         /// </summary>
         public async Task<(APIResponseCodeType ResponseCode, object Data)> PostAsync(string requestUri, object content, string token)
@@ -44,7 +44,7 @@ namespace Infrastructure.Platform.Repositories
             var responseMessage = await BasePostAsync(requestUri, content, token).ConfigureAwait(false);
             if (responseMessage == null)
             {
-                return (APIResponseCodeType.ServerError, null);
+                return (APIResponseCodeType.InternalError, null);
             }
             // The 404 check comes before deserialization because a missing endpoint returns no API
             // wrapper to read.
@@ -74,7 +74,7 @@ namespace Infrastructure.Platform.Repositories
             {
                 var stringContent = CommonHelpers.GenerateHttpContent(content);
                 // Every failure to send, including timeouts and cancellations, becomes null, which
-                // the caller reports as ServerError.
+                // the caller reports as InternalError.
                 return await HttpClient.PostAsync(requestUri, stringContent).ConfigureAwait(false);
             }
             catch

@@ -14,16 +14,16 @@ namespace Infrastructure.Platform.Repositories
     {
         public TaskCommentRepository(HttpClient httpClient) : base(httpClient) { }
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> CreateAsync(CreateTaskCommentRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> CreateAsync(CreateTaskCommentRequest request, string token) =>
             await this.PostAsync(TaskCommentEndpoints.Create, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> DeleteByIdAsync(DeleteTaskCommentByIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> DeleteByIdAsync(DeleteTaskCommentByIdRequest request, string token) =>
              await this.PostAsync(TaskCommentEndpoints.DeleteById, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Returns the comments of the task named in the request.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetByTaskIdAsync(GetTaskCommentsByTaskIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetByTaskIdAsync(GetTaskCommentsByTaskIdRequest request, string token) =>
            await this.PostAsync(TaskCommentEndpoints.GetByTaskId, request, token).ConfigureAwait(false);
     }
 }

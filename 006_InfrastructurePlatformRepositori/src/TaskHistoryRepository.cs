@@ -17,7 +17,7 @@ namespace Infrastructure.Platform.Repositories
         /// <summary>
         /// Histories are fetched per task; the request carries the task id.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetByTaskIdAsync(GetTaskHistoriesByTaskIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetByTaskIdAsync(GetTaskHistoriesByTaskIdRequest request, string token) =>
             await this.PostAsync(TaskHistoryEndpoints.GetByTaskId, request, token).ConfigureAwait(false);
     }
 }

@@ -14,61 +14,61 @@ namespace Infrastructure.Platform.Repositories
     {
         public TaskRepository(HttpClient httpClient) : base(httpClient) { }
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> CreateAsync(CreateTaskRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> CreateAsync(CreateTaskRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.Create, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> DeleteByIdAsync(DeleteTaskByIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> DeleteByIdAsync(DeleteTaskByIdRequest request, string token) =>
           await this.PostAsync(TaskEndpoints.DeleteById, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Deletes all tasks tied to a recurrence id, which removing the recurrence itself does not
         /// do.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> DeleteByRecurrenceIdAsync(DeleteTasksByRecurrenceToTaskIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> DeleteByRecurrenceIdAsync(DeleteTasksByRecurrenceToTaskIdRequest request, string token) =>
          await this.PostAsync(TaskEndpoints.DeleteByRecurrenceToTaskId, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Sends no body, so the tasks returned depend only on the token.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetAllPersonalTasksAsync(string token) =>
+        public async Task<(APIResponseCodeType, object)> GetAllPersonalTasksAsync(string token) =>
            await this.PostAsync(TaskEndpoints.GetAllPersonalTasks, null, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetAssignedTaksByStatusAsync(GetAssignedTasksByStatusRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetAssignedTaksByStatusAsync(GetAssignedTasksByStatusRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.GetAssignedTaksByStatus, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetPersonalTasksByProjectIdAndStatusAsync(GetPersonalTasksByProjectIdAndStatusRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetPersonalTasksByProjectIdAndStatusAsync(GetPersonalTasksByProjectIdAndStatusRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.GetPersonalTasksByProjectIdAndStatus, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetReceivedTaksByStatusAsync(GetReceivedTasksByStatusRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetReceivedTaksByStatusAsync(GetReceivedTasksByStatusRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.GetReceivedTaksByStatus, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetTasksByProjectIdAsync(GetTasksByProjectIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetTasksByProjectIdAsync(GetTasksByProjectIdRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.GetTasksByProjectId, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GetTasksByRecurrenceToTaskIdAsync(GetTasksByRecurrenceToTaskIdRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> GetTasksByRecurrenceToTaskIdAsync(GetTasksByRecurrenceToTaskIdRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.GetTasksByRecurrenceToTaskId, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Update and UpdateAllRecurrenceTasks take the same request; only the endpoint decides
         /// whether sibling recurrence tasks change too.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateAsync(UpdateTaskRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdateAsync(UpdateTaskRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.Update, request, token).ConfigureAwait(false);
 
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateAllRecurrenceTasksAsync(UpdateTaskRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdateAllRecurrenceTasksAsync(UpdateTaskRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.UpdateAllRecurrenceTasks, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Sends a separate request type that covers only the principal properties of the
         /// recurrence tasks.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdatePrincipalPropertiesOfRecurrenceTasksAsync(UpdatePrincipalPropertiesOfRecurrenceTasksRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdatePrincipalPropertiesOfRecurrenceTasksAsync(UpdatePrincipalPropertiesOfRecurrenceTasksRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.UpdatePrincipalPropertiesOfRecurrenceTasks, request, token).ConfigureAwait(false);
 
         /// <summary>
         /// Finish date goes through its own endpoint instead of the full update.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> UpdateFinishDateAsync(UpdateFinishDateInTaskRequest request, string token) =>
+        public async Task<(APIResponseCodeType, object)> UpdateFinishDateAsync(UpdateFinishDateInTaskRequest request, string token) =>
             await this.PostAsync(TaskEndpoints.UpdateFinishDate, request, token).ConfigureAwait(false);
     }
 }

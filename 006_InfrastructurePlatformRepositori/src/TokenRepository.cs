@@ -18,7 +18,7 @@ namespace Infrastructure.Platform.Repositories
         /// The token is null because the user is not yet signed in, so any header left by an
         /// earlier call on this client is still sent.
         /// </summary>
-        public async Task<(APIResponseCodeType ResponseCode, object Data)> GenerateTokenAsync(GenerateTokenRequest request) =>
+        public async Task<(APIResponseCodeType, object)> GenerateTokenAsync(GenerateTokenRequest request) =>
           await this.PostAsync(TokenEndpoints.GenerateToken, request, null).ConfigureAwait(false);
     }
 }

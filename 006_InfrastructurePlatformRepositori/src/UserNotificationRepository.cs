@@ -19,31 +19,31 @@ namespace Infrastructure.Platform.Repositories
         {
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> CreateUserNotificationAsync(CreateUserNotificationRequest request, string token)
+        public async Task<(APIResponseCodeType, object)> CreateUserNotificationAsync(CreateUserNotificationRequest request, string token)
         {
             return await PostAsync(UserNotificationEndpoints.CreateUserNotifications, request, token).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> DeleteUserNotificationAsync(DeleteUserNotificationByIdRequest request, string token)
+        public async Task<(APIResponseCodeType, object)> DeleteUserNotificationAsync(DeleteUserNotificationByIdRequest request, string token)
         {
             // Deletion goes through a POST to its own endpoint, not an HTTP DELETE.
             return await PostAsync(UserNotificationEndpoints.DeleteUserNotifications, request, token).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> GetUserNotificationAsync(string token)
+        public async Task<(APIResponseCodeType, object)> GetUserNotificationAsync(string token)
         {
             // Passes a null body; this call relies on the token alone to pick the user.
             return await PostAsync(UserNotificationEndpoints.GetUserNotifications, null, token).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> GetUserNotificationConfigurationsAsync(string key)
+        public async Task<(APIResponseCodeType, object)> GetUserNotificationConfigurationsAsync(string key)
         {
             // Sends the key as the request body and no token, so this call goes out
             // unauthenticated.
             return await PostAsync(UserNotificationEndpoints.GetNotificationConfigurations, key, null).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> UpdateDailyRemindersOfUserNotificationAsync(UpdateDailyRemindersOfUserNotificationRequest request, string token)
+        public async Task<(APIResponseCodeType, object)> UpdateDailyRemindersOfUserNotificationAsync(UpdateDailyRemindersOfUserNotificationRequest request, string token)
         {
             return await PostAsync(UserNotificationEndpoints.UpdateDailyRemindersOfUserNotification, request, token).ConfigureAwait(false);
         }

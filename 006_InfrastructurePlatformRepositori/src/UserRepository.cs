@@ -19,42 +19,42 @@ namespace Infrastructure.Platform.Repositories
         {
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> DeleteUserAsync(string token)
+        public async Task<(APIResponseCodeType, object)> DeleteUserAsync(string token)
         {
             // The token alone names the account to delete; no request body is sent.
             return await PostAsync(UserEndpoints.DeleteUser, null, token).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> GetUsersBySearchParameterAsync(GetUsersBySearchParameterRequest request, string token)
+        public async Task<(APIResponseCodeType, object)> GetUsersBySearchParameterAsync(GetUsersBySearchParameterRequest request, string token)
         {
             return await PostAsync(UserEndpoints.GetUsersBySearchParameter, request, token).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> SendRestoreUserPasswordAsync(SendRestoreUserPasswordRequest request)
+        public async Task<(APIResponseCodeType, object)> SendRestoreUserPasswordAsync(SendRestoreUserPasswordRequest request)
         {
             // No token, because the user asking for a reset is not signed in.
             return await PostAsync(UserEndpoints.SendRestoreUserPassword, request, null).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> SendVerifyUserEmailAsync(string token)
+        public async Task<(APIResponseCodeType, object)> SendVerifyUserEmailAsync(string token)
         {
             // Null body: the server finds the email address from the token.
             return await PostAsync(UserEndpoints.SendVerifyUserEmail, null, token).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> SignInUserWithPasswordAsync(SignInUserWithPasswordRequest request)
+        public async Task<(APIResponseCodeType, object)> SignInUserWithPasswordAsync(SignInUserWithPasswordRequest request)
         {
             // Sent without a token; the response is what supplies one for later calls.
             return await PostAsync(UserEndpoints.SignInUserWithPassword, request, null).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> SignUpUserAsync(SignUpUserRequest request)
+        public async Task<(APIResponseCodeType, object)> SignUpUserAsync(SignUpUserRequest request)
         {
             // Also sent without a token, as the account does not yet exist.
             return await PostAsync(UserEndpoints.SignUpUser, request, null).ConfigureAwait(false);
         }
 
-        public async Task<(APIResponseCodeType responseCode, object response)> UpdateUserStatusAsync(string token)
+        public async Task<(APIResponseCodeType, object)> UpdateUserStatusAsync(string token)
         {
             return await PostAsync(UserEndpoints.UpdateUserStatus, null, token).ConfigureAwait(false);
         }

@@ -6,7 +6,7 @@ namespace Application.Shared.Helpers
     public static class TaskHelpers
     {
         /// <summary>
-        /// Daily, Weekdays, Weekly and Monthly are matched explicitly; every other value falls
+        /// Daily, WorkDays, Weekly and Monthly are matched explicitly; every other value falls
         /// through to the yearly step.
         /// </summary>
         public static DateTime GetNextDate(DateTime date, TaskRecurrence taskRecurrence)
@@ -15,7 +15,7 @@ namespace Application.Shared.Helpers
             {
                 return date.AddDays(1);
             }
-            else if (taskRecurrence.Equals(TaskRecurrence.Weekdays))
+            else if (taskRecurrence.Equals(TaskRecurrence.WorkDays))
             {
                 // Friday jumps to Monday; a Saturday start gives Sunday, since only Friday is
                 // special-cased.

@@ -10,6 +10,7 @@ namespace Domain.Enums
         Yellow,
         Green,
         Blue,
-        Gray
+        Gray,
+        Finish
     }
 }

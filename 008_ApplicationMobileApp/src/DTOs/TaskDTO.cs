@@ -466,7 +466,7 @@ namespace Application.MobileApp.DTOs
                 new Recurrence
                 {
                     Id = "{cee63583-86dd-4996-92b1-d2e13f79252a}",
-                    Name = TaskRecurrence.Once.GetDescription()
+                    Name = TaskRecurrence.Nothing.GetDescription()
                 },
 
                 //Daily
@@ -494,7 +494,7 @@ namespace Application.MobileApp.DTOs
                 new Recurrence
                 {
                     Id = "{03d921d0-dd2b-4f83-839b-af1125865c6f}",
-                    Name = TaskRecurrence.Yearly.GetDescription()
+                    Name = TaskRecurrence.Annually.GetDescription()
                 }
             };
 

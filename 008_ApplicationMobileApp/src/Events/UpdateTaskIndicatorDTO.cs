@@ -1,4 +1,3 @@
-using Domain.Bases;
 using Domain.Entities;
 using Domain.Enums;
 
