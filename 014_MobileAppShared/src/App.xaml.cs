@@ -9,6 +9,8 @@ using MobileApp.Shared.Common.Logger;
 using MobileApp.Shared.Controllers;
 using MobileApp.Shared.Helpers;
 using MobileApp.Shared.Models;
+using MobileApp.Shared.PlatformSpecific;
+using MobileApp.Shared.PlatformSpecific.Interfaces;
 using MobileApp.Shared.Services;
 using CYVETO.Api.ApiClient;
 using Xamarin.Essentials;
@@ -28,7 +30,7 @@ namespace MobileApp.Shared
             RegisterServices();
         }
 
-        public Assembly ExecutingAssembly { get; set; }
+        public Assembly ExecutingAssembly { get; set; } = typeof(App).Assembly;
 
         /// <summary>
         /// Register dependent services
@@ -38,6 +40,8 @@ namespace MobileApp.Shared
             DependencyService.Register<ConnectivityCheckService>();
             DependencyService.Register<ServiceOutageService>();
             DependencyService.Register<ApiClient>();
+            DependencyService.Register<ILogger, Common.Logger.Logger>();
+            DependencyService.Register<IFileDownloader, FileDownloader>();
         }
 
         protected override async void OnStart()

@@ -108,7 +108,7 @@ namespace MobileApp.Shared
         }
 
         public static Colours Colours => CompanySpecific.Colours;
-        public static Common Common => CommonConfig.Common;
+        public static Models.Common Common => CommonConfig.Common;
         public static Api Api => CommonConfig.Api;
 
         private static Config CompanySpecific
@@ -199,6 +199,8 @@ namespace MobileApp.Shared
                     {
                         _common = ser.Deserialize(stream) as Config;
                     }
+                    // A host can point the app at another API server.
+                    _common.Api.UriBase = Environment.GetEnvironmentVariable("CYVETO_API_URI_BASE") ?? _common.Api.UriBase;
 
                     // add all of the app's named colours first so they can be overridden if necessary
                     foreach (var prop in typeof(NamedColours).GetProperties())

@@ -13,7 +13,8 @@ namespace CYVETO.Api.PublicInterface.Models.Enums
     }
 
     /// <summary>
-    /// How often a payment plan collects. Query strings carry it by name.
+    /// How often a payment plan collects. Query strings carry it by name. OnDemand is paying in
+    /// full when billed.
     /// </summary>
     public enum Frequency
     {
@@ -25,7 +26,8 @@ namespace CYVETO.Api.PublicInterface.Models.Enums
         Quarterly,
         HalfYearly,
         Annually,
-        Instalments
+        Instalments,
+        OnDemand
     }
 
     public enum PlanType
@@ -34,12 +36,15 @@ namespace CYVETO.Api.PublicInterface.Models.Enums
         Planned
     }
 
+    /// <summary>
+    /// A Direct Debit is paid from a bank account: DirectDebit is another name for BankAccount.
+    /// </summary>
     public enum AvailablePlanPaymentType
     {
         BankAccount,
         Card,
         Cheque,
-        DirectDebit
+        DirectDebit = BankAccount
     }
 
     /// <summary>

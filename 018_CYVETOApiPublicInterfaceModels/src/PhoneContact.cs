@@ -16,6 +16,8 @@ namespace CYVETO.Api.PublicInterface.Models
         [RegularExpression("Home|Mobile", ErrorMessage = "The PhoneType must be Home or Mobile.")]
         public string Type { get; set; }
 
+        public PhoneContact Clone() => (PhoneContact)MemberwiseClone();
+
         public string NumberWithAreaCode()
         {
             var codeWithNumber = new[] { Code, Number };

@@ -212,7 +212,7 @@ namespace MobileApp.Shared.CustomControls
 
             // The view is disabled before the action runs, so a second tap during the action is
             // not handled the same way.
-            this.DisableViewElement();
+            ViewHelper.DisableViewElement(this);
             // Check if command has been intialised
             if (Command != null)
             {

@@ -1,5 +1,4 @@
 using MobileApp.Shared.Helpers;
-using MobileApp.Shared.PlatformSpecific;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

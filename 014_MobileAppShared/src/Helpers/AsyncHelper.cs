@@ -49,7 +49,7 @@ namespace MobileApp.Shared.Helpers
         /// Only logs a warning and never throws, so execution carries on regardless.
         /// Thread.IsBackground is the test used for "off the UI thread".
         /// </summary>
-        public static void AssertIsOnBackgroundThread(string process)
+        public static void AssertIsOnBackgroundThread(string process = null)
         {
             if (!Thread.CurrentThread.IsBackground)
             {

@@ -58,7 +58,7 @@ namespace MobileApp.Shared.ViewModels
             }
             catch (Exception ex)
             {
-                Helpers.Logger.Warn(ex.Message, "Error in FetchIncidentData");
+                Logger?.Warn(ex.Message, "Error in FetchIncidentData");
                 AsyncHelper.RunAtUI(() => { sender.HideProgressIndicator(); });
             }
         }

@@ -5,7 +5,6 @@ using MobileApp.Shared.Constants;
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Helpers;
 using MobileApp.Shared.Models;
-using MobileApp.Shared.PlatformSpecific;
 using MobileApp.Shared.Views;
 
 using CYVETO.Api.PublicInterface.Models;

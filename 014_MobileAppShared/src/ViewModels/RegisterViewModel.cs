@@ -1,8 +1,6 @@
 using System;
 using System.Net.Http;
-using Acr.UserDialogs;
 using MobileApp.Shared.Controllers;
-using MobileApp.Shared.Damienbod;
 using MobileApp.Shared.Helpers;
 using MobileApp.Shared.Models;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using MobileApp.Shared.Common.Helpers;
 using MobileApp.Shared.Controllers;
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Helpers;
-using MobileApp.Shared.Interfaces;
 using MobileApp.Shared.Models;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.Views;
@@ -223,10 +222,9 @@ namespace MobileApp.Shared.ViewModels
                 if (plans.IsCompleted)
                 {
                     var allPlans = plans.GetAwaiter().GetResult();
-                    // Only Direct Debit plans matching the schedule's measured or unmeasured type
-                    // are offered.
+                    // Only Direct Debit plans are offered; the plans were already asked for the
+                    // schedule's measured or unmeasured type.
                     AvailablePlans = allPlans.Where(x =>
-                        x.Type == (details.ActiveSchedule.IsMeasured ? AvailablePlanType.Measured : AvailablePlanType.Unmeasured) &&
                         x.Payment == AvailablePlanPaymentType.DirectDebit).ToList();
                 }
 

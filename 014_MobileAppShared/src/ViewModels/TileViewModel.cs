@@ -1,4 +1,3 @@
-using MobileApp.Shared.Common.Interface;
 using MobileApp.Shared.Controllers;
 using MobileApp.Shared.CustomControls;
 using MobileApp.Shared.Extensions;

@@ -79,6 +79,17 @@ namespace MobileApp.Shared.Views
             AuthenticationController.Validate(true);
         }
 
+        protected void TryAgain_OnClicked(object sender, EventArgs args)
+        {
+            // Back to the welcome state, then the same checks and fetch as when the page appeared.
+            tryAgain.IsVisible = false;
+            loginAgain.IsVisible = false;
+            ErrorDetail.IsVisible = false;
+            Message.Text = "Welcome back...";
+            activityInd.IsRunning = true;
+            OnAppearing();
+        }
+
         private void DetailsFetched(CustomerDetails details)
         {
             //first try and see if user has had a previous schedule selection

@@ -28,7 +28,7 @@ namespace MobileApp.Shared.Views
             SendEnquiry.Command = new Command(EnquiryNav);
             CallUs.Command = new Command(CallUsNav);
 
-            viewModel.SetupChatData();
+            viewModel.SetupChatData(null);
 
         }
 
@@ -46,7 +46,7 @@ namespace MobileApp.Shared.Views
                 // Null endpoint skips the rewrite and falls back to the fixed chat URL below.
                 if(ContactUsViewModel.ChatEndpoint != null && ContactUsViewModel.ChatEndpoint.Contains("chat-gateway.example"))
                 {
-                    ContactUsViewModel.ChatEndpoint = ContactUsViewModel.ChatEndpoint.Replace("chat-gateway.example", "172.25.81.61");
+                    ContactUsViewModel.ChatEndpoint = ContactUsViewModel.ChatEndpoint.Replace("chat-gateway.example", Environment.GetEnvironmentVariable("CYVETO_CHAT_GATEWAY_HOST") ?? "172.25.81.61");
                 }
                 Xamarin.Essentials.Browser.OpenAsync(ContactUsViewModel.ChatEndpoint ?? "https://chat.utility.example/system/templates/chat/web/chat.html?entryPointId=1001", Xamarin.Essentials.BrowserLaunchMode.SystemPreferred);
             }

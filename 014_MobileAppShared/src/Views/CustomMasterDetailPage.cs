@@ -1,4 +1,3 @@
-using MobileApp.Shared.PlatformSpecific;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

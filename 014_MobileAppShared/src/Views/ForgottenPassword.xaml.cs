@@ -50,7 +50,7 @@ namespace MobileApp.Shared.Views
                 }
                 catch (NoConnectivityException)
                 {
-                    DisplayNoConnectivity();
+                    this.DisplayNoConnectivity();
                     sendLink.IsEnabled = false;
                 }
                 catch (Exception e)
@@ -69,7 +69,7 @@ namespace MobileApp.Shared.Views
         {
             if (!CommonHelper.HasConnectivity)
             {
-                DisplayNoConnectivity();
+                this.DisplayNoConnectivity();
                 return;
             }
 

@@ -7,7 +7,6 @@ using MobileApp.Shared.Common.Helpers;
 using MobileApp.Shared.Constants;
 using MobileApp.Shared.Controllers;
 using MobileApp.Shared.Models;
-using MobileApp.Shared.Views.Meters;
 
 using CYVETO.Api.PublicInterface.Models;
 

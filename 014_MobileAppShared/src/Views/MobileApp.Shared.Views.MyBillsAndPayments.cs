@@ -7,8 +7,6 @@ namespace MobileApp.Shared.Views {
     using MobileApp.Shared.Controllers;
     using MobileApp.Shared.CustomControls;
     using MobileApp.Shared.Models;
-    using MobileApp.Shared.Popups;
-    using MobileApp.Shared.Resources;
     using MobileApp.Shared.ValueConverters;
     using MobileApp.Shared.ViewModels;
     using static MobileApp.Shared.Controllers.UserController;
@@ -19,7 +17,6 @@ namespace MobileApp.Shared.Views {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using MobileApp.Shared.Common;
-    using Rg.Plugins.Popup.Services;
     using Xamarin.Forms.Internals;
     
     

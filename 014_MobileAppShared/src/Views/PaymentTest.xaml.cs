@@ -8,7 +8,7 @@ namespace MobileApp.Shared.Views
         public PaymentTest()
         {
             InitializeComponent();
-            webview.Source = "http://203.0.113.10";
+            webview.Source = System.Environment.GetEnvironmentVariable("CYVETO_PAYMENT_TEST_URI") ?? "http://203.0.113.10";
             webview.Navigating += Webview_Navigating;
             webview.Navigated += Webview_Navigated;
         }
