@@ -4,9 +4,7 @@ using QuaroNo.Request;
 using QuaroNo.Serialization;
 using DrameLix.Session;
 using NorroTor;
-using NorroTor.Encoding;
 using NorroTor.Extensions;
-using NorroTor.Extensions.Types;
 
 namespace DrameLix.Communication;
 

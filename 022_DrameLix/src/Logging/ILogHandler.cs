@@ -4,6 +4,7 @@ public enum LogType
 {
     Debug,
     Info,
+    Information = Info,
     System,
     Navigation,
     Session,

@@ -1,4 +1,6 @@
 using QuaroNo.Mobile.Update;
+using DeviceInfo = QuaroNo.Mobile.Update.DeviceInfo;
+using AppInfo = QuaroNo.Mobile.Update.AppInfo;
 
 namespace DrameLix.Update;
 

@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.Core;
-
 namespace DrameLix.UserActivity;
 
 public abstract class AUserActivityChecker: IUserActivityChecker

@@ -5,7 +5,6 @@ using DrameLix.File;
 using DrameLix.Update;
 using DrameLix;
 using DrameLix.InstallationFile;
-using NorroTor.Encoding;
 using NorroTor.Extensions;
 using System.Xml;
 using System.Text.RegularExpressions;

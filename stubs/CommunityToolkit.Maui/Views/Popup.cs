@@ -1,0 +1,89 @@
+// Stands in for the CommunityToolkit.Maui package: Popup, a view shown above the current page that hands a result back when closed.
+using System;
+using System.Threading.Tasks;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
+
+namespace CommunityToolkit.Maui.Views
+{
+    /// <summary>
+    /// Its content is a plain view; shown through ShowPopupAsync it sits on a modal page until
+    /// Close removes it.
+    /// </summary>
+    public class Popup : ContentView
+    {
+        public static readonly BindableProperty ColorProperty =
+            BindableProperty.Create(nameof(Color), typeof(Color), typeof(Popup), Colors.White);
+
+        public static readonly BindableProperty SizeProperty =
+            BindableProperty.Create(nameof(Size), typeof(Size), typeof(Popup), default(Size));
+
+        private TaskCompletionSource<object> _result = new TaskCompletionSource<object>();
+
+        /// <summary>
+        /// Colour of the area behind the content.
+        /// </summary>
+        public Color Color
+        {
+            get => (Color)GetValue(ColorProperty);
+            set => SetValue(ColorProperty, value);
+        }
+
+        public Size Size
+        {
+            get => (Size)GetValue(SizeProperty);
+            set => SetValue(SizeProperty, value);
+        }
+
+        /// <summary>
+        /// Raised once the popup is closed, with the result given to Close.
+        /// </summary>
+        public event EventHandler<PopupClosedEventArgs> Closed;
+
+        internal Task<object> Result => _result.Task;
+
+        internal void Reset()
+        {
+            _result = new TaskCompletionSource<object>();
+        }
+
+        /// <summary>
+        /// Closes the popup; whoever awaits ShowPopupAsync gets the result (null when none is given).
+        /// </summary>
+        public void Close(object result = null)
+        {
+            if (_result.TrySetResult(result))
+            {
+                Closed?.Invoke(this, new PopupClosedEventArgs(result));
+            }
+        }
+    }
+
+    public class PopupClosedEventArgs : EventArgs
+    {
+        public object Result { get; }
+
+        public PopupClosedEventArgs(object result)
+        {
+            Result = result;
+        }
+    }
+
+    public static class PopupExtensions
+    {
+        /// <summary>
+        /// Shows the popup on a modal page above the given page and waits until it is closed.
+        /// </summary>
+        public static async Task<object> ShowPopupAsync(this Page page, Popup popup)
+        {
+            popup.Reset();
+            var host = new ContentPage { Content = popup, BackgroundColor = popup.Color };
+            await page.Navigation.PushModalAsync(host, false);
+
+            var result = await popup.Result;
+            host.Content = null;
+            await page.Navigation.PopModalAsync(false);
+            return result;
+        }
+    }
+}

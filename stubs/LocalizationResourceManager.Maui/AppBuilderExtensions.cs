@@ -1,0 +1,17 @@
+// Stands in for the LocalizationResourceManager.Maui package: the builder call that sets the manager up and registers it.
+using System;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Hosting;
+
+namespace LocalizationResourceManager.Maui
+{
+    public static class AppBuilderExtensions
+    {
+        public static MauiAppBuilder UseLocalizationResourceManager(this MauiAppBuilder builder, Action<ILocalizationSettings> settings)
+        {
+            settings?.Invoke(LocalizationResourceManager.Current);
+            builder.Services.AddSingleton<ILocalizationResourceManager>(LocalizationResourceManager.Current);
+            return builder;
+        }
+    }
+}
