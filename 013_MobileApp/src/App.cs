@@ -7,7 +7,7 @@ using Microsoft.AppCenter.Crashes;
 using MobileApp.Contracts.Models;
 using MobileApp.Contracts.Services;
 using MobileApp.Helpers;
-using MobileApp.Helpers.AppMessages;
+using static MobileApp.Helpers.AppMessages;
 using MobileApp.ViewModels.Base;
 using MobileApp.Views;
 using Xamarin.Forms;

@@ -4,6 +4,7 @@ using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 using MobileApp.Contracts.Repositories;
 using MobileApp.Contracts.Services;
+using MobileApp.Helpers;
 using MobileApp.ViewModels;
 using MobileApp.Repositories;
 using MobileApp.Services;
@@ -20,7 +21,7 @@ namespace MobileApp
             if(!SimpleIoc.Default.IsRegistered<IAuthenticationRepository>()){
                 // Points the common service locator at the same container, so both lookups resolve
                 // the same instances.
-                ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+                ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator());
                 SimpleIoc.Default.Register<LoginViewModel>();
                 // Each view model must be added here as well as registered, or sign-out in
                 // App.GoToLogin will not reset its data.

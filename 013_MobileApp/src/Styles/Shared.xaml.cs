@@ -35,7 +35,7 @@ namespace MobileApp.Styles
             get => App.DeviceFontScale * 20;
         }
 
-        public static double FontSizeTiny
+        public double FontSizeTiny
         {
             get => App.DeviceFontScale * 15;
         }
@@ -45,5 +45,8 @@ namespace MobileApp.Styles
         {
             InitializeComponent();
         }
+
+        // Loads Styles/Shared.xaml when a XAML loader can supply it (see InitializeComponent).
+        private void __InitComponentRuntime() => this.LoadFromXaml(typeof(Shared));
     }
 }

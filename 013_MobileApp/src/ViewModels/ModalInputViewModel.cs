@@ -17,13 +17,13 @@ namespace MobileApp.ViewModels
     public class ModalInputViewModel : AppViewModelBase
     {
         public NestedAnswersWrapperModel AnswersModel { get; set; }
-        public ModalInputViewModel(ReportQuestionViewModel question, NestedAnswersWrapperModel answers, bool canDelete)
+        public ModalInputViewModel(ReportQuestionViewModel question, NestedAnswersWrapperModel answers, bool isEditMode)
         {
             ParentQuestion = question;
             AnswersModel = answers;
-            // Edit mode needs both existing answers and canDelete. It changes the button text to
+            // Edit mode needs both existing answers and isEditMode. It changes the button text to
             // "Update".
-            EditMode = (answers?.Answers?.Any() == true) && canDelete;
+            EditMode = (answers?.Answers?.Any() == true) && isEditMode;
             var questions = new List<ReportQuestionViewModel>();
             var conditionalVisibilityQuestions = new List<(IReportQuestionPartModel model, ReportQuestionViewModel vm)>();
             var allQuestions = new List<(IReportQuestionPartModel model, ReportQuestionViewModel vm)>();

@@ -19,7 +19,7 @@ namespace MobileApp.ViewModels
                 var relativeLink = Uri;
                 if (relativeLink.StartsWith('/'))
                     relativeLink = relativeLink.Remove(0, 1);
-                return new Uri("https://reporting.example/" + relativeLink).ToString();
+                return new Uri((Environment.GetEnvironmentVariable("MATCHREPORT_REPORTING_BASE_URL") ?? "https://reporting.example/") + relativeLink).ToString();
             }
             return Uri;
         }
@@ -27,7 +27,8 @@ namespace MobileApp.ViewModels
         private bool IsAbsoluteUrl(string url)
         {
             Uri result;
-            return System.Uri.TryCreate(url, UriKind.Absolute, out result);
+            // On Unix a path such as "/a/b" also parses as an absolute (file) URI; it is a link on the site.
+            return System.Uri.TryCreate(url, UriKind.Absolute, out result) && !result.IsFile;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using MobileApp.Helpers;
 using MobileApp.Models;
-using MobileApp.Resources;
 using MobileApp.ViewModels;
 using MobileApp.ViewModels.ReportQuestions;
 using MobileApp.Views.ContentViews;
@@ -56,8 +55,8 @@ namespace MobileApp.Views
 
             var appeared = false;
             // Runs on every appearance, not only the first: the short delay lets layout settle
-            // before all cells are re-measured. The appeared flag is set but nothing here reads it
-            // afterwards.
+            // before all cells are re-measured. The report itself loads on the first appearance
+            // only, so returning from a picker or web page keeps the answers being edited.
             _appearingEventHandler = async (sender, args) =>
             {
                 //Sorry, see issue https://github.com/xamarin/Xamarin.Forms/issues/12202
@@ -68,6 +67,7 @@ namespace MobileApp.Views
                     return;
                 }
                 appeared = true;
+                await vm.LoadDataAsync();
             };
             Appearing += _appearingEventHandler;
         }

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MobileApp.Helpers;
 using MobileApp.ViewModels;
 using NV.Xamarin.Forms.Controls;
-using NV.Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -2,7 +2,6 @@ using System.Net.Http;
 using MobileApp.Helpers;
 using MobileApp.ViewModels;
 using NV.Xamarin.Forms.Controls;
-using NV.Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

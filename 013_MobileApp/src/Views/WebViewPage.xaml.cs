@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MobileApp.ViewModels;
 using MobileApp.Helpers;
-using MobileApp.Resources;
 using MobileApp.Services;
 using MobileApp.Views.ContentViews;
 using NV.Xamarin.Forms.Controls;

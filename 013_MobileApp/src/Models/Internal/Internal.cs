@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MobileApp.Models.ReportStructure;
 using MobileApp.Contracts.Models;
 using MobileApp.Contracts.Enums;
-using Android.Content.Res;
 using MobileApp.Models.Deserialization;
 using Newtonsoft.Json;
 using MobileApp.Contracts.Models.ReportStructure;

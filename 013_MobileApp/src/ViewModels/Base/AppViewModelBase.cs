@@ -8,7 +8,7 @@ namespace MobileApp.ViewModels.Base
 {
     /// <summary>
     /// Shared base: a busy flag, alert and loading dialogs, and navigation commands. Subclasses
-    /// must implement LoadDataAsync.
+    /// that load data override LoadDataAsync; the others load nothing.
     /// </summary>
     public abstract class AppViewModelBase : ViewModelBase
     {
@@ -18,7 +18,7 @@ namespace MobileApp.ViewModels.Base
 
         #endregion
 
-        public abstract Task LoadDataAsync();
+        public virtual Task LoadDataAsync() => Task.CompletedTask;
 
         public bool IsBusy
         {

@@ -33,6 +33,11 @@ namespace MobileApp.ViewModels.ReportQuestions
 
         public IReportAnswerModel Answer { get; set; }
 
+        /// <summary>
+        /// The selected option id; SetSelectedOption raises its change.
+        /// </summary>
+        public int OptionId => Answer.OptionId;
+
         public string TextAnswer
         {
             get => Answer.Comments;

@@ -62,7 +62,7 @@ namespace MobileApp.ViewModels.ReportQuestions
         /// <summary>
         /// Initializes a new instance of the <see cref="ReportQuestionViewModel" /> class.
         /// </summary>
-        public ReportQuestionViewModel(IReportQuestionModel question, IReportAnswerViewModel answer, IReportStructureModel structureModel, IPitchRatingLoader pitchRatingLoader)
+        public ReportQuestionViewModel(IReportQuestionModel question, IReportAnswerViewModel answer, IReportStructureModel structureModel, IPitchRatingLoader pitchRatingLoader = null)
         {
             _question = question;
             _answer = answer;

@@ -1,0 +1,4 @@
+namespace MobileApp.Views.ContentViews
+{
+    public delegate void TextInputSizeChangedEventHandler(object sender);
+}

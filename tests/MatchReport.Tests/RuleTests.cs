@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using MobileApp.Contracts.Enums;
+using MobileApp.Contracts.Models;
+using MobileApp.Contracts.Models.ReportStructure;
+using MobileApp.Contracts.Services;
+using MobileApp.Helpers;
+using MobileApp.Models.Internal;
+using MobileApp.Models.ReportStructure;
+using MobileApp.ViewModels;
+using MobileApp.ViewModels.ReportQuestions;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace MatchReport.Tests
+{
+    /// <summary>
+    /// The rules the report jobs rest on: visibility conditions, validation before saving, the
+    /// pitch-rating calculation, which questions render and save how, and the way back to login.
+    /// </summary>
+    public class RuleTests
+    {
+        public RuleTests() => TestDevice.Start();
+
+        static ElementOptionModel Option(int id, string label, int value = 0) => new ElementOptionModel { OptionId = id, Label = label, Value = value };
+
+        static ReportQuestionViewModel Question(int id, ReportQuestionType type, IReportAnswerModel answer, List<IElementOptionModel> options = null) =>
+            new ReportQuestionViewModel(new ReportQuestionModel { QuestionId = id, MobileQuestionType = type, Options = options ?? new List<IElementOptionModel>(), Answer = answer },
+                new ReportAnswerViewModel(answer), null);
+
+        // "Minute" is asked only when "Injury?" is answered Yes, and is then required.
+        [Theory]
+        [InlineData(0, false)]
+        [InlineData(1, true)]
+        [InlineData(2, false)]
+        public void DependentQuestionShowsAndIsRequiredOnlyForItsOption(int chosen, bool visible)
+        {
+            var parent = new ReportQuestionModel
+            {
+                NestedQuestions = new List<IReportQuestionPartModel>
+                {
+                    new ReportQuestionPartModel { Question = "Injury?", LinkingQuestionId = "injury", MobileQuestionType = ReportQuestionType.MultiChoice, Options = new List<IElementOptionModel> { Option(1, "Yes"), Option(2, "No") } },
+                    new ReportQuestionPartModel { Question = "Minute", MobileQuestionType = ReportQuestionType.Number, IsRequired = true, VisibilityCondition = new VisibilityConditionModel { QuestionId = "INJURY", OptionId = 1 } }
+                }
+            };
+            var modal = new ModalInputViewModel(new ReportQuestionViewModel(parent, new ReportAnswerViewModel(new ReportAnswerModel()), null), null, isEditMode: false);
+            var (injury, minute) = (modal.Questions[0], modal.Questions[1]);
+            if (chosen > 0)
+                injury.Answer.SetSelectedOption(injury.Question.Options.Single(o => o.OptionId == chosen));
+
+            Assert.Equal(visible, minute.IsQuestionVisible);
+            Assert.Equal(!visible, modal.ValidateAnswers(out _));
+            Assert.Equal(visible, minute.HighlightInputRequired);
+            minute.Answer.TextAnswer = "34";
+            Assert.Equal(visible ? "34" : "", modal.GetAnswers()[1].AnswerText);
+        }
+
+        // Question 313 (time lost) follows question 113: shown while an entry of 113 says "Other",
+        // and its text is cleared once hidden.
+        [Fact]
+        public void TimeLostQuestionFollowsOtherInQuestion113()
+        {
+            var q113 = Question(113, ReportQuestionType.ModalInputList, new ReportAnswerModel());
+            q113.NestedAnswers = new List<NestedAnswersWrapperModel> { new NestedAnswersWrapperModel { Answers = new List<IReportAnswerPartModel> { new ReportAnswerPartModel { AnswerText = "other" } } } };
+            var q313 = Question(313, ReportQuestionType.Text, new ReportAnswerModel { Comments = "5 minutes" });
+            q313.VisibilityControlViewModel = q113;
+
+            Assert.True(q313.IsQuestionVisible);
+            q113.NestedAnswers[0].Answers[0].AnswerText = "Rain";
+            Assert.False(q313.IsQuestionVisible);
+            Assert.Equal(string.Empty, q313.AnswerText);
+        }
+
+        // Each grouped occurrence of a contributor is one day; an unanswered day is sent blank and a
+        // contributor asked once is left out. The rating the API works out becomes the answer.
+        [Fact]
+        public async Task PitchRatingIsCalculatedFromTheGroupedDays()
+        {
+            TestDevice.Api.Reply("POST /api/v3/pitchrating/calculate", new { OptionId = 9 });
+            var days = new List<IElementOptionModel> { Option(1, "Good", 3), Option(2, "Poor", 1) };
+            var matchVM = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = Guid.NewGuid() };
+            var rating = new ReportQuestionViewModel(new ReportQuestionModel
+            {
+                QuestionId = 30, IsPitchRatingQuestion = true, PitchRatingCalculationQuestionsIds = new List<int> { 20, 21 },
+                Options = new List<IElementOptionModel> { Option(8, "Unfit"), Option(9, "Fit") }
+            }, new ReportAnswerViewModel(new ReportAnswerModel()), null, matchVM);
+            var questions = new List<IReportViewModel>
+            {
+                Question(20, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 1 }, days),
+                Question(20, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 2 }, days),
+                Question(20, ReportQuestionType.MultiChoice, new ReportAnswerModel(), days),
+                Question(21, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 1 }, days),
+                rating
+            };
+            questions.OfType<ReportQuestionViewModel>().Take(3).ToList().ForEach(q => q.IsGrouped = true);
+            matchVM.Questions = questions;
+
+            rating.LoadPitchRatingCommand.Execute(null);
+            for (var i = 0; i < 200 && rating.Answer.Answer.OptionId == 0; i++)
+                await Task.Delay(10);
+
+            Assert.Equal(9, rating.Answer.Answer.OptionId);
+            Assert.False(rating.ShowPitchRatingLoadError);
+            var matrix = Assert.Single(JObject.Parse(TestDevice.Api.Requests.Single().Body)["PitchRatingMatrix"]);
+            Assert.Equal(20, (int)matrix["QuestionId"]);
+            Assert.Equal("1:3 2:1 0:", string.Join(" ", matrix["DayRatings"].Select(d => $"{d["OptionId"]}:{d["Value"]}")));
+        }
+
+        // How each question type renders in the report and when its answer counts as given (only
+        // answered questions are saved).
+        [Theory]
+        [InlineData(ReportQuestionType.Text, "Dry", 0, "text", true)]
+        [InlineData(ReportQuestionType.Number, "12", 0, "number", true)]
+        [InlineData(ReportQuestionType.NumberComplex, "1.5", 0, "number", true)]
+        [InlineData(ReportQuestionType.MultiChoice, null, 2, "radio", true)]
+        [InlineData(ReportQuestionType.MultiChoice, null, 0, "radio", false)]
+        [InlineData(ReportQuestionType.ModalInputList, null, 0, "modal", true)]
+        [InlineData(ReportQuestionType.Unknown, "x", 0, "unknown", false)]
+        public void QuestionTypesRenderAndSave(ReportQuestionType type, string text, int option, string template, bool answered)
+        {
+            var vm = Question(1, type, new ReportAnswerModel { Comments = text, OptionId = option }, new List<IElementOptionModel> { Option(1, "Yes"), Option(2, "No") });
+            vm.Question.NestedAnswers = new List<List<IReportAnswerPartModel>>();
+            if (type == ReportQuestionType.ModalInputList)
+                vm.NestedAnswers.Add(new NestedAnswersWrapperModel { Answers = new List<IReportAnswerPartModel>() });
+            var templates = new[] { "text", "number", "radio", "modal", "unknown" }.ToDictionary(n => n, n => new DataTemplate(typeof(Label)));
+            var selector = new ReportListingDataTemplateSelector
+            {
+                TextInputTemplate = templates["text"], NumberInputTemplate = templates["number"], MultichoiceRadioTemplate = templates["radio"],
+                ModalListInputTemplate = templates["modal"], UnknownTypeTemplate = templates["unknown"]
+            };
+
+            Assert.Same(templates[template], selector.SelectTemplate(vm, null));
+            Assert.Equal(answered, vm.HasAnswer());
+        }
+
+        // A refused token sends the user back to login, except where the caller suppresses it
+        // (the landing page opened right after login).
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public async Task UnauthorizedReplySendsUserToLogin(bool suppress, bool sent)
+        {
+            TestDevice.Api.Reply("GET /api/v3/matches/overdue", "{}", 401);
+            var received = false;
+            var recipient = new object();
+            AppMessages.UserUnauthorizedMessage.Register(recipient, m => received = true);
+
+            await Assert.ThrowsAsync<UnauthorizedException>(() => SimpleIoc.Default.GetInstance<IMatchReportsService>().GetReportOverdueMatches(suppress));
+            AppMessages.UserUnauthorizedMessage.Unregister(recipient);
+
+            Assert.Equal(sent, received);
+        }
+    }
+}
