@@ -38,7 +38,7 @@ namespace MobileApp
 		/// Opens the natively camera interface to take a new picture with an overlay picture.
 		/// </summary>
 		/// <param name="overlayPicture">The overlay picture.</param>
-		void TakePicture(string overlayPicture);
+		void TakePicture(string overlayPicture = null);
 
 		/// <summary>
 		/// Selects the picture (from gallery)

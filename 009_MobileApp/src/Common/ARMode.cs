@@ -9,6 +9,11 @@ namespace MobileApp.Common
         /// Camera is 0, so an unset mode means the camera display.
         /// </summary>
         Camera = 0,
-        Web = 1
+        Web = 1,
+
+        /// <summary>
+        /// The live camera display (same as Camera)
+        /// </summary>
+        LIVE = Camera
     }
 }

@@ -59,8 +59,8 @@ namespace MobileApp.Common
                     builtPageElements.Add(new DataContentPageElement()
                     {
                         LinkedPageId = favoriteElement.Element.Id,
-                        Type = (int)Common.Enums.DataContentPageElementType.Page,
-                        Subtype = (int)Common.Enums.DataContentPageSubtype.Default,
+                        Type = (int)Common.Enums.ElementType.InternalLink,
+                        Subtype = (int)Common.Enums.ElementSubType.None,
                         Title = string.IsNullOrEmpty(favoriteElement.Element.Title) ? favoriteElement.Element.DisplayText : favoriteElement.Element.Title,
                         Subtitle = string.IsNullOrEmpty(favorite.Subtitle) ? favoriteElement.Element.Subtitle : favorite.Subtitle,
                         OptionalInfo = favoriteElement.Element.OptionalInfo,
@@ -115,7 +115,7 @@ namespace MobileApp.Common
         /// Only the first exact match is removed; nothing happens if none matches, but the list is
         /// still saved.
         /// </summary>
-        public static void RemoveFromFavorites(int idToRemove, string sort, string subTitle)
+        public static void RemoveFromFavorites(int idToRemove, string sort = "", string subTitle = "")
         {
             InitFavoriteIdList();
             FavoriteEntry favorite = favoritesIdList.Where(x => x.ElementId == idToRemove && x.Sort == sort && x.Subtitle == subTitle).FirstOrDefault();

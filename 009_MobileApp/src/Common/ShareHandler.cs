@@ -1,6 +1,5 @@
 using MobileApp.Common.ApiContainer;
 using MobileApp.Logic;
-using MobileApp.Logic.Analytics;
 using MobileApp.Logic.Platform.Hook;
 using Xamarin.Forms;
 

@@ -1,10 +1,3 @@
-using Xamarin.Forms;
-using MobileApp.Logic;
-using MobileApp.Logic.Platform.Hook;
-using MobileApp.Services;
-using Newtonsoft.Json;
-using MobileApp.Logic.Localization;
-using MobileApp.Logic.Localization.Mapping;
 
 namespace MobileApp.DataObjects
 {

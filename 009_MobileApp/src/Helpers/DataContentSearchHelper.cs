@@ -108,7 +108,7 @@ namespace MobileApp.Helpers
                         //reset depth for new page search 
                         depth = 0;
                         //if for a slider, look only on the news pages
-                        if (page.Type == (int)PageType.Slider)
+                        if (page.Type == (int)PageType.News)
                         {
                             // Slider pages are searched only through their News items, with no
                             // parent page, so a match found there reports a parent with both
@@ -596,8 +596,8 @@ namespace MobileApp.Helpers
                             {
                                 Id = childElement.Id,
                                 LinkedPageId = childElement.LinkedPageId,
-                                Type = (int)ElementType.AR_PoiContent,
-                                Subtype = (int)ElementCommonType.Common,
+                                Type = (int)ElementType.MapMarker,
+                                Subtype = (int)ElementSubType.None,
                                 Title = childElement.Title,
                                 Subtitle = childElement.Subtitle,
                                 Latitude = childElement.Latitude,
@@ -609,7 +609,7 @@ namespace MobileApp.Helpers
                             });
                         }
                     }
-                    else if (childElement.Type == (int)ElementType.AR_PoiContent && childElement.LinkedPageId != 0)
+                    else if (childElement.Type == (int)ElementType.InternalLink && childElement.LinkedPageId != 0)
                     {
                         // An AR POI without coordinates is followed through its linked id into the
                         // global current content. This lookup replaces the shared search results,

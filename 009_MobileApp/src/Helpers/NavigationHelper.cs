@@ -6,7 +6,6 @@ using Xamarin.Forms;
 
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
-using MobileApp.Common.Helpers;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
@@ -58,7 +57,7 @@ namespace MobileApp.Helpers
         /// against news items and then against element ids in the tree.
         /// </summary>
         public static async Task FindAndPushMatchingPage(int linkedPageId
-            , PageAnimationType pageAnimation
+            , PageAnimationType pageAnimation = PageAnimationType.Default
             , bool? checkMenuTopEntry = null)
         {
             await FindAndPushMatchingPage(new TrackedPage { LinkedPageId = linkedPageId, PageAnimation = pageAnimation }

@@ -16,6 +16,7 @@ using System.Text;
 using System.Web;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using MobileApp.Logic.Containers;
 
 namespace MobileApp.Helpers
 {
@@ -320,7 +321,7 @@ namespace MobileApp.Helpers
             {
                 Id = elementId,
                 Title = UiHelper.FormatBarTitle(title, null),
-                Type = (int)ElementType.Web,
+                Type = (int)ElementType.Url,
                 Subtype = (int)ElementSubType.None,
                 Url = url
             };

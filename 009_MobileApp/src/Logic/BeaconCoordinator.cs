@@ -351,7 +351,7 @@ namespace MobileApp.Logic
         {
             if (e != null)
             {
-                BeaconContent b = e.Region;
+                BeaconRegionContent b = e.Region;
             }
         }
 

@@ -93,7 +93,7 @@ namespace MobileApp.Logic
 
                 // Fallback host used when no page is tagged for the game or that page has no "ip."
                 // tag.
-                string ip = "192.168.1.1";
+                string ip = Environment.GetEnvironmentVariable("TELMERIX_GAME_HOST") ?? "192.168.1.1";
                 // Only filtered pages are searched; pages whose tag list is null are skipped.
                 var found = LogicState.CurrentDataContent.FilteredPages.Where(p => p.Element.Tags != null && p.Element.Tags.Any(t => t == "privolio.game")).FirstOrDefault();
                 if (found != null)
@@ -114,17 +114,37 @@ namespace MobileApp.Logic
         /// <summary>
         /// Api for ObvaDex or customApi, if specified
         /// </summary>
-        internal static string ObvaDexSpecificUri(Language language) => $"{(!string.IsNullOrEmpty(LogicState.CurrentDataContent?.CustomApiLink) ? LogicState.CurrentDataContent.CustomApiLink : "https://www.obvadex.pro")}/{ApiLanguage(language)}/api/v1/{{0}}";
+        internal static string ObvaDexSpecificUri(Language language) => $"{(!string.IsNullOrEmpty(LogicState.CurrentDataContent?.CustomApiLink) ? LogicState.CurrentDataContent.CustomApiLink : Environment.GetEnvironmentVariable("OBVADEX_API_ROOT") ?? "https://www.obvadex.pro")}/{ApiLanguage(language)}/api/v1/{{0}}";
 
         /// <summary>
         /// Base Uri for rest api call v1
         /// </summary>
-        public static string BaseUri(Language language) => $"https://telmerix.telrevio.ch/api/v1/{ApiLanguage(language)}/{{0}}";
+        public static string BaseUri(Language language) => $"{ApiRoot}/api/v1/{ApiLanguage(language)}/{{0}}";
 
         /// <summary>
         /// Base Uri for rest api call v2
         /// </summary>
-        public static string BaseUriV2(Language language) => $"https://telmerix.telrevio.ch/api/v2/{ApiLanguage(language)}/{{0}}";
+        public static string BaseUriV2(Language language) => $"{ApiRoot}/api/v2/{ApiLanguage(language)}/{{0}}";
+
+        /// <summary>
+        /// Root of the content server: the TELMERIX_API_ROOT setting, else the production host
+        /// </summary>
+        public static string ApiRoot => Environment.GetEnvironmentVariable("TELMERIX_API_ROOT") ?? "https://telmerix.telrevio.ch";
+
+        /// <summary>
+        /// Root of the raw media files (svg, sounds): the TELMERIX_MEDIA_ROOT setting, else the media host
+        /// </summary>
+        public static string ApiRootForMedia => Environment.GetEnvironmentVariable("TELMERIX_MEDIA_ROOT") ?? "https://media.example";
+
+        /// <summary>
+        /// Application id sent to the server (the demo application's in demo mode)
+        /// </summary>
+        public static int MobileApplicationId => Specific.Common.SpecificCommonConstants.CurrentApplicationId;
+
+        /// <summary>
+        /// Version of the application's content format sent to the server
+        /// </summary>
+        public static int VersionDecimal => Specific.Common.SpecificCommonConstants.ApplicationVersion;
 
         /// <summary>
         /// Returns null when no custom link is set, so callers must check before formatting.

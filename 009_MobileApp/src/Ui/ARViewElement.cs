@@ -11,8 +11,6 @@ using MobileApp.Ui.Platform;
 using MobileApp.Common.Enums;
 using MobileApp.Resources;
 using MobileApp.Ui.Converters;
-using MobileApp.Logic.Persistence.Repositories;
-using MobileApp.Common.Interface;
 using MobileApp.Specific.Ui;
 
 namespace MobileApp.Ui

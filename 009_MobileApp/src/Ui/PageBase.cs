@@ -52,7 +52,7 @@ namespace MobileApp.Ui
             }
         }
 
-        public View PreparePanel(View contentLayoutBase, bool loadingVisible)
+        public View PreparePanel(View contentLayoutBase, bool loadingVisible = false)
         {
             if (contentLayoutBase == null)
             {

@@ -1,8 +1,6 @@
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.Interface;
 using MobileApp.Logic.Platform.Hook;
 using MobileApp.Resources;
-using MobileApp.Specific.Ui.Text;
 using MobileApp.Ui.Converters;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Platform;

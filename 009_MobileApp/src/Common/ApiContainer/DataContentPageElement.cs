@@ -5,7 +5,6 @@ using MobileApp.Logic.Platform.Hook;
 using MobileApp.Logic.Service;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Platform;
-using MobileApp.Ui.Theme;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -95,7 +95,7 @@ namespace MobileApp.Common.ApiContainer
         /// with a FormatException all give black. Other exceptions, such as a missing component,
         /// are not caught.
         /// </summary>
-        public static Color ConvertFromHex(string text)
+        public static Color ConvertFromHex(this string text)
         {
             try
             {

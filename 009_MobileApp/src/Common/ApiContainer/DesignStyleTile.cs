@@ -1,5 +1,4 @@
 using WelvaVan.DataObjects.Enums;
-using MobileApp.Common.Resources;
 using MobileApp.DataObjects.Enums;
 using Newtonsoft.Json;
 using Xamarin.Forms;

@@ -38,6 +38,11 @@ namespace MobileApp.Common.Enums
         /// <summary>
         /// Cause from case xamarin who need it on android - depend of Xamarin.Essentials.Permissions
         /// </summary>
-        EnabledForeground = 6
+        EnabledForeground = 6,
+
+        /// <summary>
+        /// Same as Undefined
+        /// </summary>
+        Unknown = Undefined
     }
 }

@@ -9,6 +9,10 @@ namespace MobileApp.Common.Enums
         /// None is 0, and the real languages start at 1.
         /// </summary>
         None = 0,
+        /// <summary>
+        /// Not chosen yet (same as None)
+        /// </summary>
+        Unknown = None,
         French = 1,
         German = 2,
         Italian = 3,

@@ -9,8 +9,8 @@ namespace MobileApp.Logic.Service
     public enum CallKind
     {
         /// <summary>
-        /// Every kind has an explicit number from 0 to 38 with no gaps. Add a new kind at the end
-        /// as 39, because renumbering an existing value changes which waiting handler applies to
+        /// Every kind has an explicit number from 0 to 40 with no gaps. Add a new kind at the end
+        /// as 41, because renumbering an existing value changes which waiting handler applies to
         /// it.
         /// </summary>
         DataVersion = 0,
@@ -51,6 +51,14 @@ namespace MobileApp.Logic.Service
         ObvaDexCopyDay = 35,
         ObvaDexTimeClockParameters = 36,
         ObvaDexTimeClockServerTime = 37,
-        ObvaDexIsDateToday = 38
+        ObvaDexIsDateToday = 38,
+        /// <summary>
+        /// No call: a result that belongs to no call
+        /// </summary>
+        None = 39,
+        /// <summary>
+        /// PrinoVex: identity card scan (Specific/Ui/PrinoVex/ScanId.cs)
+        /// </summary>
+        PrinoVexScanId = 40
     }
 }

@@ -54,6 +54,14 @@ namespace MobileApp.Logic.Service
         /// </summary>
         public int CallTimeout { get; set; } = -1;
 
+        /// <summary>
+        /// A call without parameters posted to the server (GetApp, GetDemoApp)
+        /// </summary>
+        public CallerWaiting(CallKind callKind, Language language)
+            : this(callKind, language, false)
+        {
+        }
+
         public CallerWaiting(
             CallKind callKind, 
             Language language, 

@@ -10,8 +10,6 @@ using MobileApp.Specific.Common;
 using WelvaVan.DataObjects;
 using Newtonsoft.Json;
 using MobileApp.DataObjects.App;
-using WelvaVan.DataObjects.Common;
-using WelvaVan.DataObjects.Helper;
 using WelvaVan.DataObjects.Business;
 
 namespace MobileApp.Logic.Service

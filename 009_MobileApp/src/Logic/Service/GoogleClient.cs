@@ -35,8 +35,8 @@ namespace MobileApp.Logic.Service
                 var content = new FormUrlEncodedContent(new KeyValuePair<string, string>[]
                 {
                     new KeyValuePair<string, string>("code", code),
-                    new KeyValuePair<string, string>("client_id", MobileApp.GoogleConstants.ClientId),
-                    new KeyValuePair<string, string>("client_secret", MobileApp.GoogleConstants.ClientSecret),
+                    new KeyValuePair<string, string>("client_id", MobileApp.Specific.Common.SpecificCommonConstants.GoogleSignInClientId),
+                    new KeyValuePair<string, string>("client_secret", MobileApp.Specific.Common.SpecificCommonConstants.GoogleSignInClientSecret),
                     new KeyValuePair<string, string>("redirect_uri", "https://blank.org"),
                     new KeyValuePair<string, string>("grant_type", "authorization_code")
                 });

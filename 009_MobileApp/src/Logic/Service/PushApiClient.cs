@@ -59,7 +59,7 @@ namespace MobileApp.Logic.Service
                 await Task.Delay(100);
             }
 
-            iTheatreApplicationId = MigrateApplicationId(LogicState.CurrentDataContent.ITheatreApplicationId);
+            iTheatreApplicationId = MigrateApplicationId(LogicState.CurrentDataContent.MilaTixApplicationId);
             var lang = new Languages();
             language = lang.AllLanguages.ContainsKey(Settings.CurrentLanguage) ? Settings.CurrentLanguage.GetApiParameter() : Common.Enums.Language.French.GetApiParameter();
 

@@ -1,13 +1,11 @@
 using System.Resources;
 using System.Text;
 
-using MobileApp.Common.Service;
 using Xamarin.Forms;
 
 using MobileApp.Specific.Resources;
 using MobileApp.Ui.Container;
 using MobileApp.Logic;
-using MobileApp.Common.Helpers;
 using MobileApp.Helpers;
 
 namespace MobileApp.Specific.Resources

@@ -331,7 +331,7 @@ namespace MobileApp.Specific.Ui
                 if (decision == GlobalResources.PictureClear)
                 {
                     // deletes the file and update image view
-                    PictureResult(null, new MediaPickerEventArgs(null));
+                    PictureResult(null, new MediaPickerEventArgs((byte[])null));
                 }
                 else
                 {

@@ -60,7 +60,7 @@ namespace MobileApp.Specific.Ui
 			currentDesignStylePage = LogicState.CurrentDataContent.DesignStyleSafe().PageDefault;
 
 			// Pagebase
-			pageBase = new PageBase(this, isTemporary: true, designStylePage: currentDesignStylePage);
+			pageBase = new PageBase(this, true, currentDesignStylePage);
 
 			// Account apps show what is loaded, and all others ask for credentials. Only the login
 			// branch creates userNameEntry and userPasswordEntry.

@@ -596,7 +596,7 @@ namespace MobileApp.Specific.Ui
             _birdImageSilent.IsVisible = false;
             // Without an audio child nothing is downloaded, _soundDownloaded stays false, and the
             // play button never appears.
-            _audioElement = expoPage.Childs.Where(c => c.Type == (int) ContentType.Audio).FirstOrDefault();
+            _audioElement = expoPage.Childs.Where(c => c.Type == (int) ElementType.Audio).FirstOrDefault();
             if (_audioElement != null)
             {
                 var mediaDownloader = new MediaDownloader(null);

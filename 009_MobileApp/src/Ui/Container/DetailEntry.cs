@@ -17,7 +17,7 @@ namespace MobileApp.Ui.Container
 
         public int Position { get; set; }
 
-        public DetailEntry(DetailEntryKind kind, int position)
+        public DetailEntry(DetailEntryKind kind, int position = -1)
         {
             Kind = kind;
             Position = position;

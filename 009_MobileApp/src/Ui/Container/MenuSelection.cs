@@ -6,8 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Runtime.CompilerServices;
-using XamSvg;
-using XamSvg.Shared;
 using Xamarin.Forms;
 using MobileApp;
 using MobileApp.Common;
@@ -233,7 +231,7 @@ namespace MobileApp.Ui.Container
                             (contentPage.PageType.Value == PageType.Normal || contentPage.PageType.Value == PageType.News || contentPage.PageType.Value == PageType.Favorites ||
                              contentPage.PageType.Value == PageType.CreateNotification || contentPage.PageType.Value == PageType.NotificationCategories))
                         {
-                            if (LogicState.CurrentDataContent.NavigationType == ApplicationNavigationType.Carousel &&
+                            if (LogicState.CurrentDataContent.NavigationType == CommonConst.NavigationTypeLeftMenu &&
                                 contentPage.Element != null && 
                                 contentPage.Element.ElementType.HasValue && contentPage.Element.ElementType.Value == ElementType.Carousel)
                             {
@@ -709,7 +707,7 @@ namespace MobileApp.Ui.Container
                                                                    DataContentPageElement customParentElement = new DataContentPageElement()
                                                                    {
                                                                        Type = (int)ElementType.Container,
-                                                                       Subtype = (int)ElementSubType.Normal,
+                                                                       Subtype = (int)ElementSubType.None,
                                                                        Childs = listRefElements.ToArray(),
                                                                        StreetViewReference = dataContentPageElement.StreetViewReference,
                                                                        AugmentedRealityMaxDisplayedElements = dataContentPageElement.AugmentedRealityMaxDisplayedElements,

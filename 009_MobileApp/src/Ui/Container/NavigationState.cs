@@ -1,6 +1,4 @@
 using MobileApp.Logic;
-using MobileApp.Logic.ContentManager;
-using MobileApp.Ui.Listener;
 using MobileApp.Ui.Navigation;
 using MobileApp.Ui.Pages;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using System;
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.Languages;
 using MobileApp.Helpers;
 using MobileApp.Logic;
 using MobileApp.Ui.DefaultView;

@@ -449,7 +449,7 @@ namespace MobileApp.Ui.Controls
                 };
                 // The switch column is Auto-width, so a hidden switch collapses it and the label
                 // takes the full row.
-                swi.SetBinding(IsVisibleProperty, nameof(PickerItem.UseSwitch));
+                swi.SetBinding(VisualElement.IsVisibleProperty, nameof(PickerItem.UseSwitch));
                 // Two-way binding lets toggling the switch write IsSelected straight to the item
                 // with no handler. It also makes the clear, select-all and SelectItems changes
                 // show in the switches.
@@ -472,7 +472,7 @@ namespace MobileApp.Ui.Controls
                 label.SetBinding(Label.TextProperty, nameof(PickerItem.ItemText));
                 label.SetBinding(Label.FontSizeProperty, nameof(PickerItem.TextSize));
                 label.SetBinding(Label.TextColorProperty, nameof(PickerItem.TextColor));
-                label.SetBinding(BackgroundColorProperty, nameof(PickerItem.TextBackgroundColor));
+                label.SetBinding(VisualElement.BackgroundColorProperty, nameof(PickerItem.TextBackgroundColor));
                 label.SetBinding(Label.FontAttributesProperty, nameof(PickerItem.TextFontAttributes));
                 label.SetBinding(Label.HorizontalTextAlignmentProperty, nameof(PickerItem.TextHorizontalTextAlignment));
                 grdInner.Children.Add(label, 1, 0);

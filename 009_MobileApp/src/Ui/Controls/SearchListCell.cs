@@ -1,5 +1,4 @@
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.DataContainer;
 using MobileApp.Resources;
 using MobileApp.Specific.Ui;
 using MobileApp.Ui.Container;

@@ -1,4 +1,3 @@
-using MobileApp.Common.Languages;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -2,8 +2,6 @@ using MobileApp.Common.ApiContainer;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
 using Xamarin.Forms;
-using XamSvg;
-using XamSvg.Shared.Config;
 
 
 namespace MobileApp.Ui.DefaultView

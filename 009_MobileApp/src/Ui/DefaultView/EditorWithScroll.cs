@@ -20,7 +20,7 @@ namespace MobileApp.Ui.DefaultView
                 {
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     AutoSize = EditorAutoSizeOption.TextChanges,
-                    Placeholder = GlobalResources.EditorTextPlaceHolder
+                    Placeholder = GlobalResources.Form_MessagePlaceholder
                 };
                 // On Android the editor grows with each text change, so this fixed-height scroll
                 // view keeps the box at heightRequest and scrolls the overflow instead of pushing
@@ -36,7 +36,7 @@ namespace MobileApp.Ui.DefaultView
                 Editor = new Editor
                 {
                     HeightRequest = heightRequest,
-                    Placeholder = GlobalResources.EditorTextPlaceHolder
+                    Placeholder = GlobalResources.Form_MessagePlaceholder
                 };
                 Content = Editor;
             }

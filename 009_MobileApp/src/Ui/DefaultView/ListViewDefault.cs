@@ -27,5 +27,13 @@ namespace MobileApp.Ui.DefaultView
                 Footer = string.Empty;
             }
         }
+
+        /// <summary>
+        /// Measures the list again (after its items changed size).
+        /// </summary>
+        public void ForceLayout()
+        {
+            InvalidateMeasure();
+        }
     }
 }

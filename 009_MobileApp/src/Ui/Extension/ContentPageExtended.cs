@@ -1,3 +1,4 @@
+using System;
 using FFImageLoading.Forms;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
@@ -189,6 +190,29 @@ namespace MobileApp.Ui.Extension
         protected virtual void AppearedHook()
         {
             OnAppearing();
+        }
+
+        /// <summary>
+        /// When on, a back press asks CustomBackButtonAction, and the page is popped only when it
+        /// returns true (ported from the MAUI generation's ContentPageExtended).
+        /// </summary>
+        public bool EnableBackButtonOverride { get; set; }
+
+        public Func<bool> CustomBackButtonAction { get; set; }
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (EnableBackButtonOverride && CustomBackButtonAction != null)
+            {
+                if (CustomBackButtonAction())
+                {
+                    Navigation.PopAsync();
+                }
+
+                return true;
+            }
+
+            return base.OnBackButtonPressed();
         }
 
         public virtual bool BackButtonPressed(bool defaultResult)

@@ -78,7 +78,7 @@ namespace MobileApp.Ui.Helper
         public EventHandler OnFileDownloaded;
         public EventHandler OnFileError;
 
-        public MediaDownloader(PageBase pageBase)
+        public MediaDownloader(PageBase pageBase = null)
         {
             this.pageBase = pageBase;
         }

@@ -9,7 +9,7 @@ namespace MobileApp.Ui.Helper
     public static class PictureHelper
     {
         public static SKPaint SKPaintDefault =>
-            new SKPaint { FilterQuality = SKFilterQuality.High, IsDither = true, IsAntialias = true };
+            new SKPaint { IsDither = true, IsAntialias = true };
 
         /// <summary>
         /// Scales the image down to fit within maxWidth x maxHeight, never up, keeping the aspect

@@ -832,7 +832,7 @@ namespace MobileApp.Ui.Helper
 
         #region Element font
 
-        internal static void ApplyFontFamily(Label label, string fontFile = null)
+        internal static void ApplyFontFamily(this Label label, string fontFile = null)
         {
             // Demo applications keep the platform default font.
             if (LogicHelper.IsDemoApplication)
@@ -846,7 +846,7 @@ namespace MobileApp.Ui.Helper
                 label.FontFamily = DeviceOnPlatform(element.Item2, element.Item1 + "#" + element.Item2, null);
         }
 
-        internal static void ApplyFontFamily(Button button, string fontFile = null)
+        internal static void ApplyFontFamily(this Button button, string fontFile = null)
         {
             // A throwaway label reuses the label logic, so all control types resolve the font the
             // same way.
@@ -855,28 +855,28 @@ namespace MobileApp.Ui.Helper
             button.FontFamily = labelForFont.FontFamily;
         }
 
-        internal static void ApplyFontFamily(Entry entry, string fontFile = null)
+        internal static void ApplyFontFamily(this Entry entry, string fontFile = null)
         {
             var labelForFont = new Label();
             ApplyFontFamily(labelForFont, fontFile);
             entry.FontFamily = labelForFont.FontFamily;
         }
 
-        internal static void ApplyFontFamily(Editor editor, string fontFile = null)
+        internal static void ApplyFontFamily(this Editor editor, string fontFile = null)
         {
             var labelForFont = new Label();
             ApplyFontFamily(labelForFont, fontFile);
             editor.FontFamily = labelForFont.FontFamily;
         }
 
-        internal static void ApplyFontFamily(Picker picker, string fontFile = null)
+        internal static void ApplyFontFamily(this Picker picker, string fontFile = null)
         {
             var labelForFont = new Label();
             ApplyFontFamily(labelForFont, fontFile);
             picker.FontFamily = labelForFont.FontFamily;
         }
 
-        internal static void ApplyFontFamily(ToggleButton toggleButton, string fontFile = null)
+        internal static void ApplyFontFamily(this ToggleButton toggleButton, string fontFile = null)
         {
             var labelForFont = new Label();
             ApplyFontFamily(labelForFont, fontFile);
@@ -892,7 +892,7 @@ namespace MobileApp.Ui.Helper
         /// <summary>
         /// Android gets the android value, and every other platform gets the iOS value.
         /// </summary>
-        internal static T DeviceOnPlatform<T>(T iOS, T android, T winPhone)
+        internal static T DeviceOnPlatform<T>(T iOS, T android = default, T winPhone = default)
         {
             switch (Device.RuntimePlatform)
             {
@@ -909,7 +909,7 @@ namespace MobileApp.Ui.Helper
 
         #region Rotation
 
-        internal static byte[] RotatePicture(byte[] content, int rotation, int quality)
+        internal static byte[] RotatePicture(byte[] content, int rotation, int quality = 100)
         {
             return DependencyService.Get<IImageHook>()
                 .Rotate(content, rotation, ImageFormat.Jpeg, quality);
@@ -917,7 +917,7 @@ namespace MobileApp.Ui.Helper
 
         #endregion
 
-        internal static string FormatBarTitle(string title, DesignStylePage designStyle)
+        internal static string FormatBarTitle(this string title, DesignStylePage designStyle = null)
         {
             if (string.IsNullOrEmpty(title))
                 return title;

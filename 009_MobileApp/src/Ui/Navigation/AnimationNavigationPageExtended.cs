@@ -37,7 +37,7 @@ namespace MobileApp.Ui.Navigation
 
                     // In menu navigation the visible content lives inside the carousel of a
                     // MainDetailCommon, so a plain cast on CurrentPage would miss it.
-                    if (MobileApp.Logic.LogicState.CurrentDataContent.NavigationType == (int)Common.Enums.PageType.Menu)
+                    if (MobileApp.Logic.LogicState.CurrentDataContent.NavigationType == Common.CommonConst.NavigationTypeLeftMenu)
                     {
                         if (NavigationState.NavigationPage.CurrentPage is MainDetailCommon)
                         {
@@ -50,7 +50,7 @@ namespace MobileApp.Ui.Navigation
                                     // In this branch the same page can be notified again below, so
                                     // PageActivatedAfterChildPop must tolerate being called twice.
                                     contentPageExtended.PageActivatedAfterChildPop();
-                                    if (contentPageExtended.PageElement != null && contentPageExtended.PageElement.Subtype == (int)Common.Enums.PageSubtype.MenuFavorite)
+                                    if (contentPageExtended.PageElement != null && contentPageExtended.PageElement.Subtype == (int)Common.Enums.ElementSubType.Favorite)
                                     {
                                         // Favorites have no refresh system, re-creating.
                                         this.RefreshFavoritePage(contentPageExtended);
@@ -86,7 +86,7 @@ namespace MobileApp.Ui.Navigation
                         // The result of the MainDetailCommon cast is not null-checked, so a detail
                         // page of another type throws here.
                         var md = (((MenuMainDetail)NavigationState.NavigationPage.CurrentPage).CurrentPage as MainDetailCommon).CarouselPage as ContentPageExtended;
-                        if (md != null && md.PageElement != null && md.PageElement.Subtype == (int)Common.Enums.PageSubtype.MenuFavorite)
+                        if (md != null && md.PageElement != null && md.PageElement.Subtype == (int)Common.Enums.ElementSubType.Favorite)
                         {
                             // Favorites have no refresh system, re-creating.
                             this.RefreshFavoritePage(md);
@@ -102,8 +102,8 @@ namespace MobileApp.Ui.Navigation
             // made on the popped page show up.
             var pages = new DataContentPageElement
             {
-                Type = (int)Common.Enums.ElementType.WebElement,
-                Subtype = (int)Common.Enums.PageSubtype.MenuFavorite,
+                Type = (int)Common.Enums.ElementType.List,
+                Subtype = (int)Common.Enums.ElementSubType.Favorite,
                 Childs = Common.FavoritesHandler.BuildPageElementFavoriteArray(),
             };
 

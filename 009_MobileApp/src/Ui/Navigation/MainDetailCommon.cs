@@ -2,15 +2,6 @@ using Xamarin.Essentials;
 using MobileApp.Logic;
 using MobileApp.Logic.Service;
 using MobileApp.Ui.DefaultView;
-using MobileApp.Logic.RestObjects;
-using MobileApp.Ui.Pages.Common;
-using MobileApp.Ui.Pages.Restaurant;
-using MobileApp.Ui.Pages.Reservation;
-using MobileApp.Ui.Pages.Phonebook;
-using MobileApp.Ui.Pages.Room;
-using MobileApp.Ui.Pages.Device;
-using MobileApp.Ui.Pages.CallHost;
-using MobileApp.Ui.Pages.Information;
 using MobileApp.Ui.Container;
 using Xamarin.Forms;
 using MobileApp.Common.ApiContainer;
@@ -19,7 +10,6 @@ using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.ViewElement;
 using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
 
 namespace MobileApp.Ui.Navigation
 {

@@ -817,7 +817,7 @@ namespace MobileApp.Ui.Navigation
                     {
                         // favoriteListPageContent may be null when no Favorites page exists. It
                         // and its element are then passed as null.
-                        var favoritesPage = PageManager.CreatePageElement(favoriteListPageContent, PageType.Favorites, favoriteListPageContent?.Element, userActionOnSpecificElement: false);
+                        var favoritesPage = PageManager.CreatePageElement(favoriteListPageContent, PageType.Favorites, favoriteListPageContent?.Element, null, true, false);
                         NavigationState.NavigationPage.Navigation.PushAsync(favoritesPage);
                     };
                     favoriteIconView.GestureRecognizers.Add(tapGestureRecognizer);
@@ -1097,7 +1097,7 @@ namespace MobileApp.Ui.Navigation
                 // on the icon select the tile as well.
                 if (icon is SvgImage)
                 {
-                    (icon as SvgImage).ClickedCommand = new Command(delegate { TapGestureRecognizer_Tapped(this, new IntegerEventArgs(index)); });
+                    (icon as SvgImage).ClickedCommand = new Command(() => { TapGestureRecognizer_Tapped(this, new IntegerEventArgs(index)); });
                 }
             }
 

@@ -3,15 +3,12 @@ using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using MobileApp.Common;
-using MobileApp.Common.ContractDto;
-using MobileApp.Common.Dto;
 using MobileApp.Common.Enums;
 using MobileApp.Logic;
 using MobileApp.Logic.Service;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
-using MobileApp.Ui.Service;
 
 namespace MobileApp.Ui.Navigation
 {
@@ -37,7 +34,7 @@ namespace MobileApp.Ui.Navigation
                 NavigationState.MenuSelection.CurrentMenuEntrySelected = NavigationState.MenuSelection.MenuItems.First();
             }
 
-            Color backgroundColor = ApiContainer.DesignStyleHelper.ConvertFromHex(LogicState.CurrentDataContent.DesignStyleSafe().MenuCommon.BackgroundColor);
+            Color backgroundColor = Common.ApiContainer.DesignStyleHelper.ConvertFromHex(LogicState.CurrentDataContent.DesignStyleSafe().MenuCommon.BackgroundColor);
 
             Title = "ObvaDex";
 

@@ -3,15 +3,12 @@ using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using MobileApp.Common;
-using MobileApp.Common.ContractDto;
-using MobileApp.Common.Dto;
 using MobileApp.Common.Enums;
 using MobileApp.Logic;
 using MobileApp.Logic.Service;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
-using MobileApp.Ui.Service;
 
 namespace MobileApp.Ui.Navigation
 {
@@ -30,7 +27,7 @@ namespace MobileApp.Ui.Navigation
 
         public NavigationTab() : base(LogicState.CurrentDataContent.DesignStyleSafe().PageDefault)
         {
-            BackgroundColor = ApiContainer.DesignStyleHelper.ConvertFromHex(LogicState.CurrentDataContent.DesignStyleSafe().PageDefault.Background.BackgroundColor);
+            BackgroundColor = Common.ApiContainer.DesignStyleHelper.ConvertFromHex(LogicState.CurrentDataContent.DesignStyleSafe().PageDefault.Background.BackgroundColor);
             UiHelper.RefreshNavigationAndStatusBar(null);
             pageBase = new PageBase(this, true, LogicState.CurrentDataContent.DesignStyleSafe().PageDefault);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using FFImageLoading.Forms;
-using FFImageLoading.Work;
 using MobileApp.Common;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;

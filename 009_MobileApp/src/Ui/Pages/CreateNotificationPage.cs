@@ -11,6 +11,7 @@ using MobileApp.Ui.Helper;
 using MobileApp.Ui.Platform;
 using Plugin.Connectivity;
 using Syncfusion.SfPicker.XForms;
+using CreateNotificationRequest = MobileApp.Common.ApiContainer.CreateNotificationRequest;
 using Syncfusion.XForms.Buttons;
 using System;
 using System.Collections.Generic;
@@ -19,7 +20,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using XamSvg;
 using NavigationState = MobileApp.Ui.Container.NavigationState;
 using Settings = MobileApp.Helpers.Settings;
 

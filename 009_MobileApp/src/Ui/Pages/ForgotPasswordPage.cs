@@ -70,7 +70,7 @@ namespace MobileApp.Ui.Pages
 
 			// The layout is built before the background is set, and both depend on the element
 			// checked above.
-			this.Content = pageBase.PreparePanel(this.BuildLayout(), applyContentSizeByPading: false);
+			this.Content = pageBase.PreparePanel(this.BuildLayout(), false);
 
 			this.BackgroundColor = DesignStyleHelper.ConvertFromHex(this.element.DesignStylePageSafe().Background.BackgroundColor);
 		}

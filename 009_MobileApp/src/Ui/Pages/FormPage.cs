@@ -462,7 +462,7 @@ namespace MobileApp.Ui.Pages
             };
             _formUserLastname.Entry.BackgroundColor = Color.White;
             _formUserLastname.Entry.Placeholder = MobileApp.Resources.GlobalResources.Form_LastnamePlaceholder;
-            _formUserLastname.Entry.ReturnKeyType = UiHelper.DeviceOnPlatform(iOS: ReturnKeyType.Next, Android: ReturnKeyType.Done, WinPhone: ReturnKeyType.Done);
+            _formUserLastname.Entry.ReturnKeyType = UiHelper.DeviceOnPlatform(iOS: ReturnKeyType.Next, android: ReturnKeyType.Done, winPhone: ReturnKeyType.Done);
 
             _formUserFirstname = new EntryViewDefault(style)
             {
@@ -470,7 +470,7 @@ namespace MobileApp.Ui.Pages
             };
             _formUserFirstname.Entry.BackgroundColor = Color.White;
             _formUserFirstname.Entry.Placeholder = MobileApp.Resources.GlobalResources.Form_FirstnamePlaceholder;
-            _formUserFirstname.Entry.ReturnKeyType = UiHelper.DeviceOnPlatform(iOS: ReturnKeyType.Next, Android: ReturnKeyType.Done, WinPhone: ReturnKeyType.Done);
+            _formUserFirstname.Entry.ReturnKeyType = UiHelper.DeviceOnPlatform(iOS: ReturnKeyType.Next, android: ReturnKeyType.Done, winPhone: ReturnKeyType.Done);
 
             _formUserPhone = new EntryViewDefault(style)
             {
@@ -479,7 +479,7 @@ namespace MobileApp.Ui.Pages
             _formUserPhone.Entry.BackgroundColor = Color.White;
             _formUserPhone.Entry.Placeholder = MobileApp.Resources.GlobalResources.Form_PhonePlaceholder;
             _formUserPhone.Entry.Keyboard = Keyboard.Default;
-            _formUserPhone.Entry.ReturnKeyType = UiHelper.DeviceOnPlatform(iOS: ReturnKeyType.Next, Android: ReturnKeyType.Done, WinPhone: ReturnKeyType.Done);
+            _formUserPhone.Entry.ReturnKeyType = UiHelper.DeviceOnPlatform(iOS: ReturnKeyType.Next, android: ReturnKeyType.Done, winPhone: ReturnKeyType.Done);
             
             _formUserEmail = new EntryViewDefault(style)
             {

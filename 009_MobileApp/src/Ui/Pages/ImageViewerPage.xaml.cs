@@ -5,7 +5,6 @@ using MobileApp.Logic;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Ui.Extension;
 using MobileApp.Logic.Service;
-using MobileApp.Specific.Helpers;
 using MobileApp.Helpers;
 using MobileApp.Ui.Helper;
 using System;

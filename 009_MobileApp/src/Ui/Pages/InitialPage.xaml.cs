@@ -390,7 +390,7 @@ namespace MobileApp.Ui.Pages
                         }
                     }
 
-                    if (element.Type == (int)ElementType.Loop || element.Type == (int)ElementType.Table)
+                    if (element.Type == (int)ElementType.List || element.Type == (int)ElementType.Grid)
                     {
                         FindEvents(element.Childs);
                     }

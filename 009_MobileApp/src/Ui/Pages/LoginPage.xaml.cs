@@ -9,7 +9,6 @@ using MobileApp.Ui.DefaultView;
 using Xamarin.Forms;
 using MobileApp.Ui.ViewElement;
 using MobileApp.Helpers;
-using MobileApp.Common.Interface;
 #endregion
 
 namespace MobileApp.Ui.Pages

@@ -16,10 +16,7 @@ using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Platform;
 using MobileApp.Ui.Controls;
 using MobileApp.Logic.Platform.Hook;
-using MobileApp.Common.Extension;
-using MobileApp.Ui.Container.AddonItems;
 using MobileApp.Resources;
-using MobileApp.Logic.StructWrapper;
 using MobileApp.Specific.Ui;
 using MobileApp.Helpers;
 

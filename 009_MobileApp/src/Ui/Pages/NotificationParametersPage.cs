@@ -158,7 +158,7 @@
 					using (var pushApiClient = new PushApiClient())
 					{
 						await pushApiClient.Initialize();
-						var registerResponse = await pushApiClient.Register(notificationCategories: notificationPreferences, notificationEmails: emailPreferences, notificationSms: smsPreferences);
+						var registerResponse = await pushApiClient.Register(options: notificationPreferences, optionsEmail: emailPreferences, optionsSms: smsPreferences);
 						// Any error from registration stops the save. The first error message is
 						// shown, or a network error when there is no response.
 						if (registerResponse == null || registerResponse.Errors.Count > 0)
@@ -692,7 +692,7 @@
 					HorizontalOptions = LayoutOptions.CenterAndExpand,
 					VerticalOptions = LayoutOptions.Center,
 					BackgroundColor = DesignStyleHelper.ConvertFromHex(this.currentDesignStylePage.List.ItemBackgroundColorReal),
-					Label = { TextColor = DesignStyleHelper.ConvertFromHex(this.currentDesignStylePage.List.ItemTitleTextColor), FontSize = DesignStyleHelper.TextSizePlatform("Default"), Text = GlobalResources.NotificationParameters_TestSectionTitle }
+					Label = { TextColor = DesignStyleHelper.ConvertFromHex(this.currentDesignStylePage.List.ItemTitleTextColor), FontSize = DesignStyleHelper.TextSizePlatform("Default", typeof(Label)), Text = GlobalResources.NotificationParameters_TestSectionTitle }
 				};
 				testLayout.Children.Add(titleLabel);
 

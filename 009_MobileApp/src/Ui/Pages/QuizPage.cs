@@ -17,13 +17,10 @@ using MobileApp.Ui.Platform;
 using MobileApp.Ui.ViewElement;
 using Plugin.Vibrate;
 using Xamarin.Forms;
-using static MobileApp.Ui.Helper.UiConstants;
+using static MobileApp.Ui.UiConstants;
 using Syncfusion.SfPicker.XForms;
-using DialogService = MobileApp.Logic.DialogService;
-using TaskExtension = MobileApp.Common.Task.TaskExtension;
-using UiConstants = MobileApp.Ui.Helper.UiConstants;
+using UiConstants = MobileApp.Ui.UiConstants;
 using MobileApp.Specific.Ui;
-using MobileApp.Specific.Ui.Layout;
 using StackLayoutDefault = MobileApp.Ui.DefaultView.StackLayoutDefault;
 
 namespace MobileApp.Ui.Pages

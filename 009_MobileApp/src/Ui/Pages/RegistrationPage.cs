@@ -1,6 +1,7 @@
 using WelvaVan.DataObjects;
 using WelvaVan.DataObjects.Account;
 using WelvaVan.DataObjects.Enums;
+using WelvaVan.DataObjects.Mail;
 using MobileApp.Common;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
@@ -90,7 +91,7 @@ namespace MobileApp.Ui.Pages
 
 		private ButtonViewDefault deleteAccount;
 
-		public RegistrationPage(DataContentPageElement element, PageAnimationType pageAnimation, bool noReloadOfContent, IDictionary<string, object> additionalParameters)
+		public RegistrationPage(DataContentPageElement element, PageAnimationType pageAnimation, bool noReloadOfContent, IDictionary<string, object> additionalParameters = null)
 			: base(pageAnimation, element.DesignStylePageSafe())
 		{
 			this.noReloadOfContent = noReloadOfContent;
@@ -100,10 +101,10 @@ namespace MobileApp.Ui.Pages
 			isNewUser = true;
 			this.element = element ?? throw new ArgumentNullException("element");
 			currentDesignStyle = element.DesignStylePageSafe();
-			pageBase = new PageBase(this, hasCardOverlay: true, currentDesignStyle);
+			pageBase = new PageBase(this, true, currentDesignStyle);
 			sexSelector = new SexSelector();
 			base.Title = UiHelper.FormatBarTitle(GlobalResources.Login_Register, currentDesignStyle);
-			base.Content = pageBase.PreparePanel(BuildLayout(), hasRefreshControl: false);
+			base.Content = pageBase.PreparePanel(BuildLayout(), false);
 			base.BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.Background.BackgroundColor);
 			Device.BeginInvokeOnMainThread(async delegate
 			{
@@ -178,10 +179,10 @@ namespace MobileApp.Ui.Pages
 			{
 				currentDesignStyle = LogicState.CurrentDataContent.DesignStyleSafe().PageDefault;
 			}
-			pageBase = new PageBase(this, hasCardOverlay: true, currentDesignStyle);
+			pageBase = new PageBase(this, true, currentDesignStyle);
 			sexSelector = new SexSelector();
 			base.Title = UiHelper.FormatBarTitle(GlobalResources.Account, currentDesignStyle);
-			base.Content = pageBase.PreparePanel(BuildLayout(), hasRefreshControl: true);
+			base.Content = pageBase.PreparePanel(BuildLayout(), true);
 			base.BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.Background.BackgroundColor);
 			pageBase.OnAppearing();
 			Device.BeginInvokeOnMainThread(async delegate
@@ -384,7 +385,7 @@ namespace MobileApp.Ui.Pages
 				};
 				// Assigns the button's current background color back to itself.
 				buttonViewDefault.Button.BackgroundColor = buttonViewDefault.Button.BackgroundColor;
-				buttonViewDefault.Button.Command = new Command(delegate
+				buttonViewDefault.Button.Command = new Command(() =>
 				{
 					LogoutButtonClicked(this, null);
 				});
@@ -591,7 +592,7 @@ namespace MobileApp.Ui.Pages
 					Text = (isNewUser ? GlobalResources.Create : GlobalResources.Save)
 				}
 			};
-			buttonViewDefault2.Button.Command = new Command(delegate
+			buttonViewDefault2.Button.Command = new Command(() =>
 			{
 				RegisterButtonClicked(this, null);
 			});

@@ -1,6 +1,5 @@
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
-using MobileApp.Logic.Language;
 using MobileApp.Specific.Ui;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.DefaultView;
@@ -61,7 +60,7 @@ namespace MobileApp.Ui.Pages
 
             UiHelper.RefreshNavigationAndStatusBar(contentPageElement);
 
-            _pageBase = new PageBase(this, scrollable: true, designStylePage: contentPageElement.DesignStylePageSafe());
+            _pageBase = new PageBase(this, true, contentPageElement.DesignStylePageSafe());
 
             this.Title = UiHelper.FormatBarTitle(this._contentPageElement.Title, designStylePage);
             this.Content = _pageBase.PreparePanel(BuildLayout(), false);
@@ -288,7 +287,7 @@ namespace MobileApp.Ui.Pages
                 }
                 else
                 {
-                    page = PageManager.CreatePageElement(null, PageType.Normal, element, null, addBottomNavigation: true, isRoot: false, pageAnimation: PageAnimationType.SlideFromRight);
+                    page = PageManager.CreatePageElement(null, PageType.Normal, element, null, true, false, PageAnimationType.SlideFromRight);
                 }
 
                 // Nothing is pushed when no page could be created for the element type.

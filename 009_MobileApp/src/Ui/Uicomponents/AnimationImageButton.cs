@@ -19,7 +19,6 @@ using Image = Xamarin.Forms.Image;
 using ImageSource = Xamarin.Forms.ImageSource;
 using Label = Xamarin.Forms.Label;
 using LayoutOptions = Xamarin.Forms.LayoutOptions;
-using ProportionalGuideline = MobileApp.Common.ApiContainer.ProportionalGuideline;
 using RowDefinition = Xamarin.Forms.RowDefinition;
 using RowDefinitionCollection = Xamarin.Forms.RowDefinitionCollection;
 using TextAlignment = Xamarin.Forms.TextAlignment;
@@ -47,7 +46,7 @@ namespace MobileApp.Ui.Uicomponents
         /// imageSource must not be null. Its ".svg" ending chooses SVG or bitmap. Bitmap sources
         /// containing "http" load from the web, and other sources load from platform resources.
         /// </summary>
-        public AnimationImageButton(string text, Xamarin.Forms.Color textColor, double imageSize, string imageSource, string borderImageSource, string selectedImageSource = null)
+        public AnimationImageButton(string text, Xamarin.Forms.Color textColor, double imageSize, string imageSource, string borderImageSource = null, string selectedImageSource = null)
         {
             // Row 0 is fixed at imageSize. The auto-sized label row is removed when there is no
             // text.

@@ -1,5 +1,4 @@
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.Interface;
 using MobileApp.Logic.Platform.Hook;
 using MobileApp.Logic.Service;
 using MobileApp.Resources;
@@ -7,6 +6,7 @@ using MobileApp.Ui.Controls;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
+using MobileApp.Ui.Platform;
 using MobileApp.Ui.Converters;
 using System;
 using System.IO;

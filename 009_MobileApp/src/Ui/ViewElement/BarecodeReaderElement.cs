@@ -172,11 +172,11 @@ namespace MobileApp.Ui.ViewElement
                                     content.Page.Element.UrlFormatted = string.Format(CultureInfo.InvariantCulture, content.Page.Element.Url, WebUtility.UrlEncode(result.Text), WebUtility.UrlEncode(referer));
                                 }
 
-                                await NavigationHelper.FindAndPushMatchingPage(linkedPageId, PageAnimationType.Default, hideMenuBar: true);
+                                await NavigationHelper.FindAndPushMatchingPage(linkedPageId, PageAnimationType.Default);
                             }
                             else if (content.Page != null)
                             {
-                                await NavigationHelper.PrepareAndPushPage(content.Page, hideMenuBar: true);
+                                await NavigationHelper.PrepareAndPushPage(content.Page, null, null);
                             }
                         }
                     }

@@ -79,7 +79,7 @@ namespace MobileApp.Ui.ViewElement
         private DataContentPageElement element;
         private IPageHook pageHook = null;
 
-        public CarouselContent(DataContentPageElement contentElement, bool isModal, PageAnimationType pageAnimationToUse)
+        public CarouselContent(DataContentPageElement contentElement, bool isModal, PageAnimationType pageAnimationToUse = PageAnimationType.Default)
         {
             pageHook = DependencyService.Get<IPageHook>();
             // Checked after the page hook lookup but before contentElement is used.
@@ -97,11 +97,11 @@ namespace MobileApp.Ui.ViewElement
             carouselState.PropertyChanged += CarouselStatePropertyChanged;
             BindingContext = carouselState;
 
-            SetBinding(ItemsSourceProperty, "Items");
+            this.SetBinding(ItemsSourceProperty, "Items");
             // Two-way, so the carousel's selection flows back into carouselState and raises
             // BarTitle.
             SetBinding(SelectedItemProperty, new Binding("SelectedItem", BindingMode.TwoWay));
-            SetBinding(TitleProperty, "BarTitle");
+            this.SetBinding(TitleProperty, "BarTitle");
             ItemTemplate = new DataTemplate(() => { return new CarouselDetailCommon(); });
             PageChanged += OnCurrentPageChanged;
         }

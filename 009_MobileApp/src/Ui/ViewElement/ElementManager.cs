@@ -40,7 +40,7 @@ namespace MobileApp.Ui.ViewElement
                 return new WebElement(parent, elementType.Value, element, page);
 
             if (elementType == ElementType.Url)
-                return await WebElement.BuildJSWebElement(parent, element);
+                return await WebElement.BuildJSWebElement(parent, element, null);
 
             if (elementType == ElementType.WebElementIntern)
                 return await WebElement.BuildJSWebElement(parent, element, checkRequest, true);
@@ -96,7 +96,7 @@ namespace MobileApp.Ui.ViewElement
 
             // Login is built only when a custom API link is configured.
             if (!string.IsNullOrEmpty(LogicState.CurrentDataContent.CustomApiLink) && elementType == ElementType.Login)
-                return new LoginElement(parent, element);
+                return new LoginElement(parent, element, false);
             return new EmptyElement();
         }
     }

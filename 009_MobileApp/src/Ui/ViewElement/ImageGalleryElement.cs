@@ -18,7 +18,7 @@ namespace MobileApp.Ui.ViewElement
     {
         private IViewElementParent parent;
 
-        public ImageGalleryElement(IViewElementParent parent, DataContentPageElement element)
+        public ImageGalleryElement(IViewElementParent parent, DataContentPageElement element) : base(element.DesignStylePageSafe())
         {
             this.parent = parent;
 
@@ -27,7 +27,7 @@ namespace MobileApp.Ui.ViewElement
                 .Select(item => new ImageContainer { FileLink = ExternalApi.PictureAbsolutePathCropWidthHeight(item.Image, -1, (int)HeightRequest, -1), FileName = item.Image, Element = item.SingleImageViewerEnabled? item : null })
                 .ToList();
 
-            OnItemTouched += (sender, args) =>
+            ImageTouch += (sender, args) =>
             {
                 // args.Position is used as an index into element.Childs, so it must match the
                 // order of the children.

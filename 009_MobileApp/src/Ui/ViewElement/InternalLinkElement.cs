@@ -56,8 +56,8 @@ namespace MobileApp.Ui.ViewElement
                 }
                 else
                 {             
-                    await NavigationState.NavigationPage.DisplayAlert(Resources.GlobalResources.GeneralInformation, Resources.GlobalResources.RegistrationNeeded, Resources.GlobalResources.Ok);
-                    var page = new LoginPage(PageAnimationType.Default, disableCancel: false);
+                    await NavigationState.NavigationPage.DisplayAlert(MobileApp.Resources.GlobalResources.GeneralInformation, MobileApp.Resources.GlobalResources.RegistrationNeeded, MobileApp.Resources.GlobalResources.Ok);
+                    var page = new LoginPage(PageAnimationType.Default, noReloadOfContent: false);
                     await NavigationState.NavigationPage.Navigation.PushAsync(page);
                 }
             }

@@ -76,7 +76,7 @@ namespace MobileApp.Ui.ViewElement
                 }
                 catch (Exception)
                 {
-                    NavigationState.NavigationPage.DisplayAlert(Resources.GlobalResources.GeneralError, Resources.GlobalResources.InvalidUrlLink, Resources.GlobalResources.Ok);
+                    NavigationState.NavigationPage.DisplayAlert(MobileApp.Resources.GlobalResources.GeneralError, MobileApp.Resources.GlobalResources.InvalidUrlLink, MobileApp.Resources.GlobalResources.Ok);
                 }
             }
         }

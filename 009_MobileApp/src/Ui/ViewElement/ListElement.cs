@@ -170,7 +170,7 @@ namespace MobileApp.Ui.ViewElement
                     ItemTemplate = new DataTemplate(typeof(ListCellWideThumbnail));
                 else
                 {
-                    if (currentElementInstance != null && currentElementInstance.Subtype == (int)DataContentPageSubtypeEnum.Favorite)
+                    if (currentElementInstance != null && currentElementInstance.Subtype == (int)ElementSubType.Favorite)
                     {
                         ItemTemplate = new DataTemplate(typeof(ListCellFavorite));
 
@@ -222,7 +222,7 @@ namespace MobileApp.Ui.ViewElement
             // are not empty. The text differs between Android and iOS, and other platforms get no
             // hint.
             if (currentElementInstance != null &&
-                currentElementInstance.Subtype == (int)DataContentPageSubtypeEnum.Favorite && childs.Count() > 0)
+                currentElementInstance.Subtype == (int)ElementSubType.Favorite && childs.Count() > 0)
             {
                 var notification = DependencyService.Get<INotificationHook>();
                 if (Device.RuntimePlatform == Device.Android)

@@ -392,7 +392,7 @@ namespace MobileApp.Ui.ViewElement
             var hasOverlayPoints = ContentType == MapContentType.Route || ContentType == MapContentType.Region;
             foreach (var item in childs ?? Enumerable.Empty<DataContentPageElement>())
             {
-                if (item.Type == (int) PageElementType.Link && item.LinkedPageId != 0) // Add data content of linked page id or module
+                if (item.Type == (int) ElementType.InternalLink && item.LinkedPageId != 0) // Add data content of linked page id or module
                 {
                     var linkPage =
                         DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent,

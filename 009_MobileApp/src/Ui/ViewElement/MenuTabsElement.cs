@@ -54,7 +54,7 @@ namespace MobileApp.Ui.ViewElement
         ////
         private string callWarningOrErrorDisplayed;
 
-        public MenuTabsElement(DataContentPageElement contentElement, PageAnimationType pageAnimation)
+        public MenuTabsElement(DataContentPageElement contentElement, PageAnimationType pageAnimation = PageAnimationType.Default)
             : base(pageAnimation, contentElement, contentElement.DesignStylePageSafe())
         {
             // On this special page the constructor stops here, so no tabs are built and every
@@ -730,7 +730,7 @@ namespace MobileApp.Ui.ViewElement
             var linkedElement = currentTabElement;
             // A page-type tab that points to another page builds its view from that page's
             // element, or from the page's own element when no element was found.
-            if (linkedElement.Type == (int)TypeElementType.Page && linkedElement.LinkedPageId != 0)
+            if (linkedElement.Type == (int)ElementType.InternalLink && linkedElement.LinkedPageId != 0)
             {
                 var linkedPageOrElement = Helpers.DataContentSearchHelper.GetDataContentPageElementFromId(Logic.LogicState.CurrentDataContent, linkedElement.LinkedPageId);
                 if (linkedPageOrElement != null && linkedPageOrElement.PageOrElementFound)
@@ -745,7 +745,7 @@ namespace MobileApp.Ui.ViewElement
 
             // The view may be null. In that case a tap pushes a new page instead of switching
             // content.
-            var contentView = await ElementManager.CreateViewElement(this, linkedElement.ElementType, linkedElement.ElementSubType, linkedElement);
+            var contentView = await ElementManager.CreateViewElement(this, linkedElement.ElementType, linkedElement.ElementSubType, linkedElement, null);
 
             ////
             this.contentViews.Add(tabGrid, contentView);

@@ -4,7 +4,6 @@ using System.Linq;
 using MobileApp.Common;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
-using MobileApp.Common.Serialization;
 using MobileApp.Helpers;
 using MobileApp.Logic;
 using MobileApp.Resources;
@@ -24,7 +23,7 @@ namespace MobileApp.Ui.ViewElement
 			return CreatePageElement(contentPage, pageType, element, news, isModal, forcePage, PageAnimationType.Default);
 		}
 
-		public static Page CreatePageElement(DataContentPage contentPage, PageType pageType, DataContentPageElement element, DataContentPageElement[] news, bool isModal, bool forcePage, PageAnimationType pageAnimation)
+		public static Page CreatePageElement(DataContentPage contentPage, PageType pageType, DataContentPageElement element, DataContentPageElement[] news = null, bool isModal = false, bool forcePage = false, PageAnimationType pageAnimation = PageAnimationType.Default)
 		{
 			string title = null;
 			Page page = null;

@@ -8,7 +8,6 @@ using MobileApp.Ui.Container;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
-using MobileApp.Ui.HtmlWeb;
 using MobileApp.Ui.Navigation;
 using Xamarin.Forms;
 

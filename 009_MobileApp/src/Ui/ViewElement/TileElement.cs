@@ -470,7 +470,7 @@ namespace MobileApp.Ui.ViewElement
             // SVG images handle their own taps, so they get the same action as a command.
             // Otherwise a tap on the icon would not open anything.
             if (image is SvgImage)
-                ((image as SvgImage).ClickedCommand = new Command(() => TapGestureRecognizer_Tapped(this, new Common.Helper.IntegerEventArgs(index))));
+                (image as SvgImage).ClickedCommand = new Command(() => TapGestureRecognizer_Tapped(this, new Common.Helper.IntegerEventArgs(index)));
 
             itemContainer.ItemContainer = itemContainer;
             itemContainer.Label = label;

@@ -12,6 +12,7 @@ namespace MobileApp.Ui.ViewElement
     using MobileApp.Common.Enums;
     using MobileApp.Helpers;
     using MobileApp.Logic;
+    using MobileApp.Logic.Containers;
     using MobileApp.Logic.Platform.Hook;
     using MobileApp.Logic.Service;
     using MobileApp.Resources;

@@ -1,8 +1,6 @@
 namespace MobileApp.Logic.Platform.Hook
 {
     using System;
-    using MobileApp.Logic.Components.Hook;
-    using MobileApp.Logic.Platform.Hook.Base;
 
     /// <summary>
     /// Interface for local and push notification. This classes will be implemented for each device type.

@@ -1,14 +1,13 @@
 using MobileApp.Common.ApiContainer;
 using MobileApp.Helpers;
 using MobileApp.Logic.Platform.Hook;
-using Plugin.Permissions.Abstractions;
+using Xamarin.Essentials;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
 namespace MobileApp.Specific.Logic.MitaLix
 {
-    public delegate void OnDetectedPOIDelegate(object sender, DetectedPOIArgs e);
 
     public class MitaLixManager
     {
@@ -47,9 +46,9 @@ namespace MobileApp.Specific.Logic.MitaLix
         /// </summary>
         public async void CheckPermissionsAndStartUserLocation()
         {
-            List<Permission> permissionList = new List<Permission>
+            List<Permissions.BasePlatformPermission> permissionList = new List<Permissions.BasePlatformPermission>
             {
-               Permission.LocationWhenInUse
+               new Permissions.LocationWhenInUse()
             };
 
             if (await TelmerixHelper.CheckPermissions(permissionList))

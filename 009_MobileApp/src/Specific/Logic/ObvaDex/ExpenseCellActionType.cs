@@ -10,5 +10,6 @@ Commentary,
 Entry,
 Switch,
 UploadDone,
+Refresh,
 }
 }

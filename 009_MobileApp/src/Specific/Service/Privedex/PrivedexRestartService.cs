@@ -1,13 +1,7 @@
 using Xamarin.Forms;
 using Plugin.Settings.Abstractions;
 
-using MobileApp.Common.Repositories;
-using MobileApp.Common.Service;
-using MobileApp.Common.Helpers;
-using MobileApp.Common.Resources;
 using MobileApp.Common.ApiContainer;
-using MobileApp.Logic.Privedex;
-using MobileApp.Common.WebEntities;
 
 using Newtonsoft.Json;
 using System.Net.Mail;

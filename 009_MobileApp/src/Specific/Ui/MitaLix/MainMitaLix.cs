@@ -4,11 +4,10 @@ using MobileApp.Common.Enums;
 using MobileApp.Logic;
 using MobileApp.Ui;
 using MobileApp.Ui.Extension;
+using MobileApp.Ui.Uicomponents;
 using MobileApp.Ui.Helper;
 using Plugin.Settings;
 using Xamarin.Forms;
-using MobileApp.Logic.Api;
-using MobileApp.Logic.Device;
 using MobileApp.Helpers;
 using MobileApp.Logic.Platform.Hook;
 

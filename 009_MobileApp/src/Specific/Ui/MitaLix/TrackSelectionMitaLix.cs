@@ -6,10 +6,12 @@ using MobileApp.Helpers;
 using MobileApp.Logic;
 using MobileApp.Logic.Platform.Hook;
 using MobileApp.Specific.Logic.MitaLix;
+using DetectedPOIArgs = MobileApp.Specific.Logic.MitaLix.DetectedPOIArgs;
 using MobileApp.Specific.Resources;
 using MobileApp.Ui;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
+using MobileApp.Ui.Uicomponents;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Navigation;
 using MobileApp.Ui.ViewElement;
@@ -489,7 +491,7 @@ namespace MobileApp.Specific.Ui.MitaLix
 
         private async Task OpenPage(DataContentPageElement dataContentPageElement)
         {
-            Page page = PageManager.CreatePageElement(null, Common.Enums.PageType.Normal, dataContentPageElement, null, true, false, PageAnimationType.Fade);
+            Page page = PageManager.CreatePageElement(null, MobileApp.Common.Enums.PageType.Normal, dataContentPageElement, null, true, false, PageAnimationType.Fade);
             if (page != null)
             {
                 page.Title = UiHelper.FormatBarTitle(dataContentPageElement.Title, dataContentPageElement.DesignStylePageSafe());
@@ -508,7 +510,7 @@ namespace MobileApp.Specific.Ui.MitaLix
                 int nearestPoiIndex = mitaLixManager.DetectNearestChildElement(selectedSubTrackDataContentPageElement);
                 DataContentPageElement dataContentPageElement = selectedSubTrackDataContentPageElement.Childs[nearestPoiIndex];
 
-                Page page = PageManager.CreatePageElement(null, Common.Enums.PageType.Normal, dataContentPageElement, null, true, false, PageAnimationType.Fade);
+                Page page = PageManager.CreatePageElement(null, MobileApp.Common.Enums.PageType.Normal, dataContentPageElement, null, true, false, PageAnimationType.Fade);
                 if (page != null)
                 {
                     page.Title = UiHelper.FormatBarTitle(dataContentPageElement.Title, dataContentPageElement.DesignStylePageSafe());

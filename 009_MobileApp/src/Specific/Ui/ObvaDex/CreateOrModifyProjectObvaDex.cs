@@ -242,7 +242,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     if (formViews.ContainsKey(formElementContainer.FieldName))
                     {
                         View view = formViews[formElementContainer.FieldName];
-                        if (formElementContainer.FormFieldType == FormFieldType.InputString)
+                        if (formElementContainer.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.TextField)
                         {
                             request.FormEditor.FormElements.Add(
                                 new FormElementContainer()
@@ -251,7 +251,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     CurrentValue = (view as EntryViewDefault).Entry.Text
                                 });
                         }
-                        else if (formElementContainer.FormFieldType == FormFieldType.InputString1024)
+                        else if (formElementContainer.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.TextAreaField)
                         {
                             request.FormEditor.FormElements.Add(
                                 new FormElementContainer()
@@ -260,7 +260,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     CurrentValue = (view as EditorViewDefault).Editor.Text
                                 });
                         }
-                        else if (formElementContainer.FormFieldType == FormFieldType.InputNumber)
+                        else if (formElementContainer.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.DoubleField)
                         {
                             request.FormEditor.FormElements.Add(
                                 new FormElementContainer()
@@ -269,7 +269,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     CurrentValue = (view as NumericEntryViewDefault).NumericEntry.Text
                                 });
                         }
-                        else if (formElementContainer.FormFieldType == FormFieldType.YesOrNo)
+                        else if (formElementContainer.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.BooleanField)
                         {
                             request.FormEditor.FormElements.Add(
                                 new FormElementContainer()
@@ -278,7 +278,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     CurrentValue = (view as CheckBox).IsChecked.ToString(CultureInfo.InvariantCulture)
                                 });
                         }
-                        else if (formElementContainer.FormFieldType == FormFieldType.Date)
+                        else if (formElementContainer.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.DateField)
                         {
                             // Dates go back to the server as "yyyyMMdd", the same format
                             // PrepareForm parses, so an unchanged date is sent back exactly as it
@@ -308,7 +308,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     CurrentValue = fieldValue
                                 });
                         }
-                        else if (formElementContainer.FormFieldType == FormFieldType.Combo)
+                        else if (formElementContainer.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.ComboField)
                         {
                             Picker pickerInput = view as Picker;
                             string comboValue = null;
@@ -469,7 +469,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
             foreach (FormElementContainer formElement in formEditorContainer.FormElements)
             {
                 StackLayoutDefault stackLayout = new StackLayoutDefault() { Orientation = StackOrientation.Horizontal };
-                if (formElement.FormFieldType == FormFieldType.InputString)
+                if (formElement.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.TextField)
                 {
                     EntryViewDefault input = new EntryViewDefault(currentDesignStyleElement)
                     {
@@ -500,7 +500,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     entries.Add(input.Entry);
                     formViews.Add(formElement.FieldName, input);
                 }
-                else if (formElement.FormFieldType == FormFieldType.InputString1024)
+                else if (formElement.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.TextAreaField)
                 {
                     EditorViewDefault input = new EditorViewDefault(currentDesignStyleElement)
                     {
@@ -528,7 +528,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     stackLayout.Children.Add(input);
                     formViews.Add(formElement.FieldName, input);
                 }
-                else if (formElement.FormFieldType == FormFieldType.InputNumber)
+                else if (formElement.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.DoubleField)
                 {
                     NumericEntryViewDefault input = new NumericEntryViewDefault(currentDesignStyleElement)
                     {
@@ -555,7 +555,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     stackLayout.Children.Add(input);
                     formViews.Add(formElement.FieldName, input);
                 }
-                else if (formElement.FormFieldType == FormFieldType.YesOrNo)
+                else if (formElement.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.BooleanField)
                 {
                     StackLayoutDefault yesOrNoLayout = new StackLayoutDefault()
                     {
@@ -583,7 +583,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     stackLayout.Children.Add(yesOrNoLayout);
                     formViews.Add(formElement.FieldName, input);
                 }
-                else if (formElement.FormFieldType == FormFieldType.Date)
+                else if (formElement.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.DateField)
                 {
                     // CurrentValue is read as a fixed "yyyyMMdd" string: "20240315" gives 15 March
                     // 2024. Null or empty leaves the field without a date. Any other length or
@@ -639,7 +639,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                         formViewDates.Add(formElement.FieldName, currentDate);
                     }
                 }
-                else if (formElement.FormFieldType == FormFieldType.Combo)
+                else if (formElement.FormFieldType == (int)WelvaVan.DataObjects.Enums.FormFieldTypeEnum.ComboField)
                 {
                     Picker input = new Picker()
                     {

@@ -14,15 +14,12 @@ using MobileApp.Specific.Ui.ObvaDex;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Helpers;
 using MobileApp.Ui.Helper;
-using JALRITEC.DataObjects;
 using Xamarin.Essentials;
 using MobileApp.Logic;
-using WelvaVan.DataObjects.Business.Enums;
 using WelvaVan.DataObjects.Business.Containers;
 using MobileApp.Common.Enums;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using MobileApp.Logic.Helpers;
 using MobileApp.Specific.Logic.ObvaDex;
 
 namespace MobileApp.Specific.Ui.ObvaDex
@@ -158,10 +155,10 @@ namespace MobileApp.Specific.Ui.ObvaDex
 				}
 			};
 
-			middleDayAndAbsenceButtonsGrid.Children.Add(workTimeButton, column: 0, row: 0);
-			middleDayAndAbsenceButtonsGrid.Children.Add(absenceButton, column: 1, row: 0);
+			middleDayAndAbsenceButtonsGrid.Children.Add(workTimeButton, 0, 0);
+			middleDayAndAbsenceButtonsGrid.Children.Add(absenceButton, 1, 0);
 
-			generalGrid.Children.Add(middleDayAndAbsenceButtonsGrid, column: 0, row: 0);
+			generalGrid.Children.Add(middleDayAndAbsenceButtonsGrid, 0, 0);
 
 			var eventDetailGrid = new Grid
 			{
@@ -385,7 +382,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 				timePickerGrid.Children.Add(durationTimePicker, 2, 3, 1, 2);
 			}
 
-			eventDetailGrid.Children.Add(timePickerGrid, column: 0, row: 2);
+			eventDetailGrid.Children.Add(timePickerGrid, 0, 2);
 
 			#endregion
 
@@ -548,7 +545,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 				Padding = margin
 			};
 
-			projectsPickerList = new PickerList(currentDesignStyleApp, enableSearch:true, enableFastSearch:true, enableNoSelection: true);
+			projectsPickerList = new PickerList(currentDesignStyleApp, true, true, true, 70);
 
 			projectPickerEditor = new LabelExtendedViewDefault(3, currentDesignStyleApp)
 			{
@@ -630,7 +627,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 			{
 				// A new entry takes its project from the last working-time event in allEvents, if
 				// that project is still in the list.
-				var selectedEventPriorToOpenedOne = allEvents.Where(e => e.WorkTimeKind == (int)WelvaVan.DataObjects.Business.Enums.WorkTimeKindEnum.WorkTime).LastOrDefault();
+				var selectedEventPriorToOpenedOne = allEvents.Where(e => e.WorkTimeKind == (int)WelvaVan.DataObjects.Enums.WorkTimeKindEnum.Normal).LastOrDefault();
 				if (selectedEventPriorToOpenedOne != null && selectedEventPriorToOpenedOne.SelectedProject != null)
 				{
 					int projectId = selectedEventPriorToOpenedOne.SelectedProject.Id;

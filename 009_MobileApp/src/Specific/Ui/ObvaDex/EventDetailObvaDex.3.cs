@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using WelvaVan.DataObjects.Base;
 using WelvaVan.DataObjects.Business;
 using WelvaVan.DataObjects.Business.Containers;
 using Diacritics.Extensions;

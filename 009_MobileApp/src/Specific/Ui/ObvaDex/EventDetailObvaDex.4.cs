@@ -6,17 +6,13 @@ using System.ComponentModel;
 using System.Linq;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Helper;
-using MobileApp.Common.Logic;
-using MobileApp.Common.Logic.Connection;
 using WelvaVan.DataObjects.Business;
 using WelvaVan.DataObjects.Business.Containers;
 using MobileApp.Logic.Service;
 using MobileApp.Specific.Logic.ObvaDex;
 using MobileApp.Specific.Resources;
-using MobileApp.Specific.Ui.DefaultView;
 using MobileApp.Specific.Ui.ObvaDex.Cell;
 using MobileApp.Ui.DefaultView;
-using MobileApp.Ui.Dialog;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
 using Rg.Plugins.Popup.Services;
@@ -55,7 +51,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     }
                 }
 
-                if (commentInfo != null && e.Type == CommentInfoCellEventType.Picture)
+                if (commentInfo != null && e.Type == ExpenseCellActionType.Photo)
                 {
                     if (e.Content != "REMOVE")
                     {

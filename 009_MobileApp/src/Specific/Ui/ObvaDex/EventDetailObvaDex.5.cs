@@ -2,19 +2,11 @@ using WelvaVan.DataObjects;
 using WelvaVan.DataObjects.Business;
 using WelvaVan.DataObjects.Business.Containers;
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.Constant;
-using MobileApp.Logic.ApiController;
-using MobileApp.Logic.Container;
-using MobileApp.Logic.Enum;
-using MobileApp.Logic.Helper;
 using MobileApp.Logic.Service;
 using MobileApp.Specific.Resources;
 using MobileApp.Specific.Ui.ObvaDex.Cell;
-using MobileApp.Specific.Ui.ObvaDex.View;
-using MobileApp.Styles;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.DefaultView;
-using MobileApp.Ui.DefaultView.MultiPropUi;
 using MobileApp.Ui.Extension;
 using System;
 using System.Collections.Generic;
@@ -23,7 +15,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Maps;
-using DeviceInfo = MobileApp.Logic.Helper.DeviceInfo;
 using GlobalResources = MobileApp.Resources.GlobalResources;
 
 
@@ -32,7 +23,6 @@ namespace MobileApp.Specific.Ui.ObvaDex
     public partial class EventDetailObvaDex : ContentPageExtended, IApiCallerDone
     {
 
-        enum EventKind { WorkTime, Absence };
 
         private void RefreshInfoCommentForTasks()
         {

@@ -3,15 +3,12 @@ namespace MobileApp.Specific.Ui.ObvaDex
     using WelvaVan.DataObjects;
     using WelvaVan.DataObjects.Business;
     using WelvaVan.DataObjects.Business.Containers;
-    using WelvaVan.DataObjects.Catalog.Containers;
     using Diacritics.Extensions;
     using MobileApp.Helpers;
     using MobileApp.Logic.Service;
-    using MobileApp.Logic.Service.Communication;
     using MobileApp.Resources;
     using MobileApp.Specific.Logic.ObvaDex;
     using MobileApp.Specific.Ui.ObvaDex.Cell;
-    using MobileApp.Specific.Ui.ObvaDex.DefaultView;
     using MobileApp.Ui;
     using MobileApp.Ui.Container;
     using MobileApp.Ui.DefaultView;
@@ -126,7 +123,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
             // The bonus is cleared first so that a hidden picker or an out-of-range index sends no
             // bonus rather than a stale one.
             this.modifiedEvent.BonusDefinition = null;
-            if (this.currentEventKind == EventKind.WorkTime && this.modifiedEvent.WorkTimeKind != (int)WorkTimeKindType.Pause && this.selectedProject != null)
+            if (this.currentEventKind == EventKind.WorkTime && this.modifiedEvent.WorkTimeKind != (int)WelvaVan.DataObjects.Enums.WorkTimeKindEnum.Break && this.selectedProject != null)
             {
                 this.modifiedEvent.SelectedProjectId = this.selectedProject.ItemId;
             }
@@ -161,7 +158,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
             // Tasks are sent only for work time that is not a pause and only when project tasks
             // are enabled; in every other case the else branch asks for deletion of all stored
             // tasks.
-            if (this.eventsByDay.ProjectTasksActive && this.currentEventKind == EventKind.WorkTime && this.modifiedEvent.WorkTimeKind != (int)WorkTimeKindType.Pause)
+            if (this.eventsByDay.ProjectTasksActive && this.currentEventKind == EventKind.WorkTime && this.modifiedEvent.WorkTimeKind != (int)WelvaVan.DataObjects.Enums.WorkTimeKindEnum.Break)
             {
                 this.modifiedEvent.ProjectTasks = new List<ProjectTaskModifyContainer>();
 
@@ -177,7 +174,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                             {
                                 ProjectTaskId = currentTask.ProjectTaskId,
                                 ProjectTaskCatalogId = currentTask.ProjectTaskCatalogId,
-                                Action = (int)ItemActionType.Delete,
+                                Action = (int)WelvaVan.DataObjects.Enums.ActionType.Delete,
                             };
 
                             // A task with no catalog id, or one below zero, is a free-text task,
@@ -212,11 +209,11 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     // Multiple cases:
                                     // 1. Event is stored and modified: we need to delete the tasks
                                     // 2. Event is newly created: no task needed, and will not be passed to the API caller.
-                                    modifiedTask = new ProjectTaskModifyContainer { ProjectTaskId = dbTask.ProjectTaskId, DurationInMinutes = (int)Math.Round(newTask.Time.TotalMinutes), Action = (int)ItemActionType.Delete };
+                                    modifiedTask = new ProjectTaskModifyContainer { ProjectTaskId = dbTask.ProjectTaskId, DurationInMinutes = (int)Math.Round(newTask.Time.TotalMinutes), Action = (int)WelvaVan.DataObjects.Enums.ActionType.Delete };
                                 }
                                 else
                                 {
-                                    modifiedTask = new ProjectTaskModifyContainer { ProjectTaskId = dbTask.ProjectTaskId, DurationInMinutes = (int)Math.Round(newTask.Time.TotalMinutes), Action = (int)ItemActionType.Modify };
+                                    modifiedTask = new ProjectTaskModifyContainer { ProjectTaskId = dbTask.ProjectTaskId, DurationInMinutes = (int)Math.Round(newTask.Time.TotalMinutes), Action = (int)WelvaVan.DataObjects.Enums.ActionType.Edit };
                                 }
                             }
                         }
@@ -232,7 +229,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
                             // Minutes are rounded to whole values; e.g. 1 h 29.6 min is sent as
                             // 90.
-                            modifiedTask = new ProjectTaskModifyContainer { DurationInMinutes = (int)Math.Round(newTask.Time.TotalMinutes), Action = (int)ItemActionType.Add };
+                            modifiedTask = new ProjectTaskModifyContainer { DurationInMinutes = (int)Math.Round(newTask.Time.TotalMinutes), Action = (int)WelvaVan.DataObjects.Enums.ActionType.Add };
                         }
 
                         if (newTask.SelectedTask >= 0)
@@ -296,7 +293,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     }
                 }
             }
-            else if (!this.eventsByDay.ProjectTasksActive || currentEventKind == EventKind.Absence || this.modifiedEvent.WorkTimeKind == (int)WorkTimeKindType.Pause)
+            else if (!this.eventsByDay.ProjectTasksActive || currentEventKind == EventKind.Absence || this.modifiedEvent.WorkTimeKind == (int)WelvaVan.DataObjects.Enums.WorkTimeKindEnum.Break)
             {
                 if (this.selectedEvent != null && this.selectedEvent.ProjectTasks != null)
                 {
@@ -307,7 +304,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                             {
                                 ProjectTaskId = currentTask.ProjectTaskId,
                                 ProjectTaskCatalogId = currentTask.ProjectTaskCatalogId,
-                                Action = (int)ItemActionType.Delete,
+                                Action = (int)WelvaVan.DataObjects.Enums.ActionType.Delete,
                             };
 
                             if (!currentTask.ProjectTaskCatalogId.HasValue || currentTask.ProjectTaskCatalogId < 0)

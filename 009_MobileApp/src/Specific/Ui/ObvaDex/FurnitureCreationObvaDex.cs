@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using WelvaVan.DataObjects;
 using WelvaVan.DataObjects.Business;
 using WelvaVan.DataObjects.Business.Containers;
-using WelvaVan.DataObjects.Data;
 using MobileApp.Ui;
 using MobileApp.Ui.Controls;
 using MobileApp.Ui.DefaultView;
@@ -30,7 +29,6 @@ using Xamarin.Essentials;
 using MobileApp.Specific.Logic.ObvaDex;
 using MobileApp.Specific.Resources;
 using System.Globalization;
-using Margin = MobileApp.Common.ApiContainer.Margin;
 using MobileApp.Specific.Ui.ObvaDex.Cell;
 
 namespace MobileApp.Specific.Ui.ObvaDex

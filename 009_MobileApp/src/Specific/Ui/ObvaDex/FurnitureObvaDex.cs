@@ -24,6 +24,8 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using static MobileApp.Specific.Logic.ObvaDex.ObvaDexManager;
+using MobileApp.Common.Enums;
+using WelvaVan.DataObjects;
 
 namespace MobileApp.Specific.Ui.ObvaDex
 {
@@ -418,7 +420,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 			}
 		}
 
-		public FurnitureObvaDex(DataContentPageElement contentElement, bool isModal, PageAnimationType pageAnimation)
+		public FurnitureObvaDex(DataContentPageElement contentElement, bool isModal, PageAnimationType pageAnimation = PageAnimationType.Default)
 					: base(pageAnimation,
 						   contentElement,
 						   contentElement.DesignStylePageSafe())

@@ -425,7 +425,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
             if (e.ShowPicture)
             {
-                var imageElement = new DataContentPageElement() { Type = DataContenPageElementType.Image };
+                var imageElement = new DataContentPageElement() { Type = (int)MobileApp.Common.Enums.ElementType.Image };
 
                 Page page;
 

@@ -14,6 +14,7 @@ using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.ViewElement;
 using Xamarin.Forms;
+using WelvaVan.DataObjects;
 
 namespace MobileApp.Specific.Ui.ObvaDex
 {
@@ -199,7 +200,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
                 DataContentPageElement contentElement = new DataContentPageElement
                 {
-                    Type = ContentPage.PageMap,
+                    Type = (int)MobileApp.Common.Enums.ElementType.Map,
                     MapZoomLevel = mapContentElement.MapZoomLevel,
                     MapShowUserLocation = mapContentElement.MapShowUserLocation,
                     MapType = mapContentElement.MapType,
@@ -212,7 +213,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                             // The child element holds the single marker. Its title comes from the
                             // project label, and its coordinates are narrowed from the response
                             // values to float.
-                            Type = ContentPage.Map,
+                            Type = (int)MobileApp.Common.Enums.ElementType.MapMarker,
                             Subtype = 2,
                             Title = projectResponse.Label,
                             Subtitle = string.Empty,
@@ -393,7 +394,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                             // New web-link buttons are created on every reply. They take their
                             // colours from mapButton, which was styled from the page design in
                             // BuildLayout, so it works here even when the map button is hidden.
-                            foreach (WebLinkContainer webLink in resultValue.WebLinks)
+                            foreach (WelvaVan.DataObjects.Business.Containers.WebLinkContainer webLink in resultValue.WebLinks)
                             {
                                 ButtonViewDefault button = new ButtonViewDefault(currentDesignStyleApp)
                                 {
@@ -418,7 +419,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                     {
                                         Id = -1,
                                         Title = UiHelper.FormatBarTitle(webLink.Label, null),
-                                        Type = ContentPage.Web,
+                                        Type = (int)MobileApp.Common.Enums.ElementType.Url,
                                         Subtype = 0,
                                         Url = webLink.WebLink,
                                         HideExternalBrowserToolBar = true,

@@ -227,7 +227,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     {
                         TextColor = globalSecondaryColor,
                         BackgroundColor = globalAccentColor,
-                        FontSize = DesignStyleHelper.TextSizePlatform(UiConstants.OptionSize.Medium.ToString(), typeof(Label)),
+                        FontSize = DesignStyleHelper.TextSizePlatform("Medium", typeof(Label)),
                         VerticalOptions = LayoutOptions.Start
                     },
                     VerticalOptions = LayoutOptions.Start,
@@ -324,7 +324,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     FilterOnPlanification = false
                 };
 
-                var callerWaiting = new CallerWaiting(CallKind.ObvaDexPlanificationProjectList, UiHelper.LanguageForApiCall, objectList: new object[] { projectListRequest });
+                var callerWaiting = new CallerWaiting(CallKind.ObvaDexPlanificationProjectList, UiHelper.LanguageForApiCall, false, projectListRequest);
 
                 pageBase.ShowWaiting();
                 await pageBase.EnqueueCaller(callerWaiting);
@@ -579,8 +579,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
                                 mapPins[i] = new DataContentPageElement
                                 {
-                                    Type = (int)MobileApp.Common.Enums.PageElementType.MapPoint,
-                                    Subtype = (int)MobileApp.Common.Enums.MapPointType.Marker,
+                                    Type = (int)MobileApp.Common.Enums.ElementType.MapMarker,
+                                    Subtype = (int)MobileApp.Common.Enums.ElementSubType.MapMarker,
                                     Title = project.Label,
                                     Subtitle = string.Empty,
                                     Latitude = (float)project.Latitude.Value,

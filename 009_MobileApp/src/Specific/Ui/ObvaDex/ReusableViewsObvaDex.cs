@@ -1,9 +1,6 @@
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.Constants;
 using MobileApp.Logic;
-using MobileApp.Logic.Permission;
 using MobileApp.Specific.Logic.ObvaDex;
-using MobileApp.Ui.ContentPage;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
@@ -662,7 +659,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
         /// Expects a grid from CreateSummaryExpenseGrid. The amount label is child 2 and the title
         /// is child 1.
         /// </summary>
-        public static void UpdateSummaryExpenseGrid(Grid summaryExpenseGrid, bool isLocked, string text, string amount, int summaryExpenseStatusType)
+        public static void UpdateSummaryExpenseGrid(Grid summaryExpenseGrid, bool isLocked, string text, string amount, int summaryExpenseStatusType = (int)SummaryExpenseStatusType.Done)
         {
             // lock image
             if (!isLocked)

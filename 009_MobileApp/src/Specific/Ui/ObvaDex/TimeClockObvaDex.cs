@@ -21,7 +21,6 @@ using MobileApp.Ui.Controls;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Helper;
-using MobileApp.Ui.HomeView;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using QRCoder;

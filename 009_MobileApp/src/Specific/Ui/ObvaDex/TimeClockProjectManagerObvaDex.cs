@@ -9,13 +9,11 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
 
 using WelvaVan.DataObjects;
 using WelvaVan.DataObjects.Business;
 
 using MobileApp.Logic.Service;
-using MobileApp.Logic.Database;
 using MobileApp.Helpers;
 using MobileApp.Resources;
 
@@ -23,20 +21,11 @@ using MobileApp.Common.Enums;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Ui;
 using MobileApp.Ui.Extension;
-using MobileApp.Ui.Map;
 using MobileApp.Ui.DefaultView;
-using MobileApp.Ui.Custom;
-using MobileApp.Ui.Custom.PickerView;
-using MobileApp.Ui.Custom.CalendarView;
-using MobileApp.Ui.Custom.CameraView;
-using MobileApp.Ui.Custom.AudioRecorder;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Container;
 
-using MobileApp.Logic.LogicServices.Implementation;
 using MobileApp.Logic;
-using MobileApp.Logic.Billing;
-using MobileApp.Logic.Implementation.Neverdie;
 using MobileApp.Specific.Logic.ObvaDex;
 
 namespace MobileApp.Specific.Ui.ObvaDex

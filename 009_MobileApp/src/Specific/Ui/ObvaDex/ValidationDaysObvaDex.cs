@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using XamSvg;
 
 namespace MobileApp.Specific.Ui.ObvaDex
 {

@@ -482,7 +482,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     ProjectId = (viewSubKind == ViewSubKind.ProjectManagerValidation) ? selectedProject : new int?()
                 };
 
-                var callerWaiting = new CallerWaiting(CallKind.ObvaDexValidationEmployees, UiHelper.LanguageForApiCall, parameters: new object[] { responseContent });
+                var callerWaiting = new CallerWaiting(CallKind.ObvaDexValidationEmployees, UiHelper.LanguageForApiCall, false, responseContent);
 
                 pageBase.ShowWaiting();
                 await pageBase.EnqueueCaller(callerWaiting);

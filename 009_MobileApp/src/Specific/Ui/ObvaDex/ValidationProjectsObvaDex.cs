@@ -15,7 +15,6 @@ using MobileApp.Ui.ViewElement;
 using MobileApp.Specific.Logic.ObvaDex;
 
 using WelvaVan.DataObjects.Business;
-using WelvaVan.Extension;
 using WelvaVan.DataObjects;
 using WelvaVan.DataObjects.Business.Containers;
 using MobileApp.Ui.Helper;

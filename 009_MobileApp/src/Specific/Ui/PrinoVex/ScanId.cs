@@ -6,12 +6,8 @@ using WelvaVan.DataObjects;
 using WelvaVan.DataObjects.Business;
 using FFImageLoading.Forms;
 using MobileApp.Common.ApiContainer;
-using MobileApp.Common.ApiRequest;
 using MobileApp.Common.Enums;
-using MobileApp.Common.Interface;
-using MobileApp.Common.Interface.Device;
 using MobileApp.Helpers;
-using MobileApp.Logic.LocalNotifications;
 using MobileApp.Logic.Platform.Hook;
 using MobileApp.Logic.Service;
 using MobileApp.Resources;
@@ -68,7 +64,7 @@ namespace MobileApp.Specific.Ui.PrinoVex
 
             pageBase = new PageBase(this, true, contentElement.DesignStylePageSafe());
             // Static field, so every instance of this page shares and overwrites the same style.
-            currentDesignStyle = Logic.LogicState.CurrentDataContent.DesignStyleSafe().PageDefault;
+            currentDesignStyle = MobileApp.Logic.LogicState.CurrentDataContent.DesignStyleSafe().PageDefault;
             BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.Background.BackgroundColor);
             Content = pageBase.PreparePanel(BuildLayout(), false);
             pageBase.OnAppearing();
@@ -509,7 +505,7 @@ namespace MobileApp.Specific.Ui.PrinoVex
                         {
                             // The booking page is the content element tagged "prinovex.newbooking";
                             // its Url is replaced by the one the server returned.
-                            var dataPageElementToAddId = DataContentSearchHelper.GetDataContentPageElementFromTagName(Logic.LogicState.CurrentDataContent, 
+                            var dataPageElementToAddId = DataContentSearchHelper.GetDataContentPageElementFromTagName(MobileApp.Logic.LogicState.CurrentDataContent, 
                                 "prinovex.newbooking", false);
                             var element = dataPageElementToAddId.Element;
                             element.Url = scanIdRequestActionResult.Url;

@@ -35,5 +35,41 @@ namespace WelvaVan.DataObjects.Mail
         /// </summary>
         [DataMember(Name = "attachments")]
         public List<string> Attachments { get; set; }
+
+        // The account registration (account/register) and profile update sent by the registration page.
+        [DataMember(Name = "token")]
+        public string Token { get; set; }
+        [DataMember(Name = "isnewuser")]
+        public bool IsNewUser { get; set; }
+        [DataMember(Name = "email")]
+        public string Email { get; set; }
+        [DataMember(Name = "password")]
+        public string Password { get; set; }
+        [DataMember(Name = "newpassword")]
+        public string NewPassword { get; set; }
+        [DataMember(Name = "gender")]
+        public Gender Gender { get; set; }
+        [DataMember(Name = "firstname")]
+        public string FirstName { get; set; }
+        [DataMember(Name = "lastname")]
+        public string LastName { get; set; }
+        [DataMember(Name = "birthdate")]
+        public string Birthdate { get; set; }
+        [DataMember(Name = "phone")]
+        public string Phone { get; set; }
+        [DataMember(Name = "address")]
+        public string Address { get; set; }
+        [DataMember(Name = "streetnumber")]
+        public string StreetNumber { get; set; }
+        [DataMember(Name = "addressinformation")]
+        public string AddressInformation { get; set; }
+        [DataMember(Name = "postalcode")]
+        public string PostalCode { get; set; }
+        [DataMember(Name = "city")]
+        public string City { get; set; }
+        [DataMember(Name = "privilegetoken")]
+        public string PrivilegeToken { get; set; }
+        [DataMember(Name = "preferences")]
+        public string Preferences { get; set; }
     }
 }

@@ -8,5 +8,12 @@ namespace WelvaVan.DataObjects.Mail
         public RegisterResponse()
         {
         }
+
+        // The session of the account registered or updated.
+        [System.Runtime.Serialization.DataMember(Name = "token")]
+        public string Token { get; set; }
+
+        [System.Runtime.Serialization.DataMember(Name = "roles")]
+        public string[] Roles { get; set; }
     }
 }

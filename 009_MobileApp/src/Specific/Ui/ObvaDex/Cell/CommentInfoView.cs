@@ -248,7 +248,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
             };
             leftContainer.Children.Add(this.statePictogram);
 
-            this.title = new LabelExtendedViewDefault(MobileApp.Ui.Enums.LabelView.Title, itemStyle)
+            this.title = new LabelExtendedViewDefault(itemStyle.List.ItemTitleLineCount, itemStyle)
             {
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -450,7 +450,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
 
                 // The photo grid page is looked up in the current data content by its tag name.
                 var element = MobileApp.Helpers.DataContentSearchHelper.GetDataContentPageElementFromTagName(MobileApp.Logic.LogicState.CurrentDataContent, "obvadex.photo_grid", false).Element;
-                var detailPage = MobileApp.Ui.ViewElement.PageManager.CreatePageElement(null, MobileApp.Common.Enums.PageType.Normal, element, null, true);
+                var detailPage = MobileApp.Ui.ViewElement.PageManager.CreatePageElement(null, MobileApp.Common.Enums.PageType.Normal, element, null, true, false);
                 detailPage.Title = element.Title;
 
                 await NavigationState.NavigationPage.Navigation.PushAsync(detailPage);
@@ -493,7 +493,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
             {
                 var element = new MobileApp.Common.ApiContainer.DataContentPageElement()
                 {
-                    Type = MobileApp.Common.Enums.DataContentPageElementType.PictureViewer
+                    Type = (int)MobileApp.Common.Enums.ElementType.Image
                 };
 
                 Page imageViewer;

@@ -3,7 +3,6 @@ using MobileApp.Common.Enums;
 using MobileApp.Helpers;
 using MobileApp.Logic;
 using MobileApp.Logic.Platform.Hook;
-using MobileApp.Logic.WebService;
 using MobileApp.Resources;
 using MobileApp.Specific.Logic.ObvaDex;
 using MobileApp.Specific.Ui.ObvaDex;
@@ -773,7 +772,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
             if (e.ShowPicture)
             {
                 DataContentPageElement element = new DataContentPageElement();
-                element.Type = ElementContainerType.Image;
+                element.Type = (int)MobileApp.Common.Enums.ElementType.Image;
                 if (photoImageUrlSource != null && photoImageUrlSource.StartsWith("http", StringComparison.InvariantCulture))
                 {
                     element.Image = photoImageUrlSource;

@@ -2,19 +2,11 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using MobileApp.Common;
-using MobileApp.Common.Api;
-using MobileApp.Common.Container;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Ui.DefaultView;
-using MobileApp.Ui.DragListView.BaseClasses;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Platform;
-using MobileApp.Ui.TableView;
-using MobileApp.Ui.TableView.ListItems;
-using MobileApp.Common.Container.OfflineData;
-using MobileApp.Ui.Dialogs;
 using MobileApp.Specific.Logic.ObvaDex;
-using MobileApp.Ui.ContentView;
 
 namespace MobileApp.Specific.Ui.ObvaDex.Cell
 {

@@ -9,16 +9,12 @@ using Rg.Plugins.Popup.Extensions;
 
 using MobileApp.Specific.Resources;
 using MobileApp.Specific.Logic.ObvaDex;
-using MobileApp.Specific.Logic.Setting;
-using MobileApp.Specific.Ui.ObvaDex.Page;
 using MobileApp.Common.Enums;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
-using MobileApp.Ui.Page;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Controls;
-using MobileApp.Specific.Ui.ObvaDex.Control;
 using MobileApp.Ui.DefaultView;
 
 using WelvaVan.DataObjects.Business.Containers;

@@ -4,7 +4,6 @@ using MobileApp.Ui.DefaultView;
 using Xamarin.Forms;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Container;
-using MobileApp.Specific.Ui.ObvaDex.Content;
 using MobileApp.Specific.Logic.ObvaDex;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Ui.Platform;

@@ -1,0 +1,42 @@
+using System;
+using MobileApp.Logic.Platform.Hook;
+
+namespace MobileApp.Logic.Platform.Portable
+{
+    /// <summary>
+    /// INotificationHook on a machine: there is no push service; local notifications and toasts are
+    /// written to the console, and the permission is granted.
+    /// </summary>
+    public class NotificationHook : INotificationHook
+    {
+        public event EventHandler<RegisterEventArgs> Registered;
+
+        public event EventHandler<MessageEventArgs> MessageReceived;
+
+        public bool AreEventsSet { get; set; }
+
+        public void InitializeNotifications(string code)
+        {
+        }
+
+        public void SendLocalNotification(string notificationTitle, string notificationMessage, string alertDialogMessage, int? linkedPageId)
+        {
+            Console.WriteLine($"[notification] {notificationTitle}: {notificationMessage}");
+        }
+
+        public void SendToast(string message)
+        {
+            Console.WriteLine($"[toast] {message}");
+        }
+
+        public void RemovePendingNotifications()
+        {
+        }
+
+        public bool IsPermissionGranted() => true;
+
+        public void AskPermission()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the Xamarin.FFImageLoading package: the cache kinds an image load may use.
+namespace FFImageLoading.Cache
+{
+    public enum CacheType
+    {
+        Memory,
+        Disk,
+        All,
+        None
+    }
+}
