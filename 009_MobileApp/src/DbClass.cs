@@ -1,4 +1,4 @@
-using MobileApp.Entity;
+using static MobileApp.Entity;
 using Plugin.Connectivity;
 using SQLite;
 using System;

@@ -68,6 +68,7 @@ namespace MobileApp
             }
         }
 
+#if false // repeats MarksComparer/NewsComparer of Entity.cs, which the build keeps
         /// <summary>
         /// Equal when NewsId and UserId both match; the hash uses the same two fields, so it stays
         /// consistent with Equals.
@@ -130,5 +131,6 @@ namespace MobileApp
                 return hashMarkId ^ hashMarkTypeId;
             }
         }
+#endif
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Infoobmen;
 
 namespace MobileApp

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using MobileApp.Ui.Extension;
 
 namespace MobileApp.Controls
 {

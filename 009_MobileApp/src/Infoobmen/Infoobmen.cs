@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Infoobmen;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -84,7 +84,7 @@ namespace MobileApp.Infoobmen
             {
                 try
                 {
-                    if (await CrossConnectivity.Current.IsRemoteReachable("https://api.school-diary.example", 80, 6000))
+                    if (await CrossConnectivity.Current.IsRemoteReachable(Environment.GetEnvironmentVariable("SCHOOL_API_URL") ?? "https://api.school-diary.example", 80, 6000))
                     { AppSetting.activeNetwork = true; return true; }
                     else { AppSetting.activeNetwork = false; return false; }
                 }

@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Infoobmen;
 using System;
 using System.Collections.Generic;

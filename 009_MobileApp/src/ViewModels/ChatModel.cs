@@ -1,4 +1,4 @@
-using MobileApp.Entity;
+using static MobileApp.Entity;
 using System;
 using System.Threading.Tasks;
 using MobileApp.Infoobmen;

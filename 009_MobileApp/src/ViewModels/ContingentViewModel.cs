@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using MobileApp.Infoobmen;
 using System.Threading.Tasks;
-using MobileApp.Entity;
+using static MobileApp.Entity;
 using System.Linq;
 
 namespace MobileApp.ViewModels
@@ -14,7 +14,7 @@ namespace MobileApp.ViewModels
     /// </summary>
     class ContingentViewModel : BaseViewModel
     {
-        private const string url = "https://api.school-diary.example/api/";
+        private static string url => Environment.GetEnvironmentVariable("SCHOOL_API_URL") ?? "https://api.school-diary.example/api/";
         private bool contingentLoad;
         public bool ContLoad
         {

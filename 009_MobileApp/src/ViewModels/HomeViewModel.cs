@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Infoobmen;
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,10 @@ namespace MobileApp.ViewModels
         /// Коллекция пользователей
         /// </summary>
         public ObservableCollection<User> Users;
+        /// <summary>
+        /// Карточки пользователей для карусели
+        /// </summary>
+        public ObservableCollection<UserProfile> Profiles;
         /// <summary>
         /// список всех доступных новостей для пользователя
         /// </summary>

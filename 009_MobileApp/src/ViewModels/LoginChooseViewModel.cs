@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Models;
 using MobileApp.Views;
 using Plugin.LocalNotifications;

@@ -5,8 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using MobileApp;
-using MobileApp.Entity;
-using MobileApp.Service;
+using static MobileApp.Entity;
 using Rg.Plugins.Popup.Services;
 
 namespace MobileApp.ViewModels

@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Infoobmen;
 using Newtonsoft.Json;
 using System;
@@ -18,7 +18,7 @@ namespace MobileApp.ViewModels
     {
         private bool schoolLoad;
 
-        private const string url = "https://api.school-portal.example/api/";
+        private static string url => Environment.GetEnvironmentVariable("SCHOOL_PORTAL_API_URL") ?? "https://api.school-portal.example/api/";
 
         public bool SchoolLoad
         {

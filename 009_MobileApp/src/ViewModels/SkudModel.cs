@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Views;
 using System;
 using System.Collections.Generic;

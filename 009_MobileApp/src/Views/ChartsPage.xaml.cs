@@ -1,6 +1,4 @@
-using Entity;
-using MobileApp.EventArguments;
-using MobileApp.Extra;
+using static MobileApp.Entity;
 using MobileApp.ViewModels;
 using Plugin.Connectivity;
 using SkiaSharp;
@@ -374,7 +372,7 @@ namespace MobileApp.Views
         /// </summary>
         private void FillProfile()
         {
-            var user = Entity.AppSetting.Get.currentUser;
+            var user = AppSetting.Get.currentUser;
             User_ShortName.Text = user.FIOShort;
             // The picture is always the bundled default image, not a per-user one.
             User_PictureUrl.Source = "defaultuser";

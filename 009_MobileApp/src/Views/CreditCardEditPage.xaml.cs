@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Extentions;
 using MobileApp.Helpers;
 using MobileApp.Models;
@@ -56,7 +56,7 @@ namespace MobileApp.Views
                         Task.Run(() =>
                         {
                             var cardType = CreditCardHelp.GetCardType(e.NewTextValue);
-                            if (cardType != CardType.NONE)
+                            if (cardType != CardType.Undefined)
                             {
                                 Vm.LogoCreditCard.Source = new FontImageSource()
                                 {
@@ -203,7 +203,7 @@ namespace MobileApp.Views
             // This is awaited before Source is set because Browser_Navigated reads AlgaCardNum
             // once the page has loaded.
             AlgaCardNum = await getAlgaCardNum(userId);
-            Browser.Source = new Uri("https://oplata.uralsib.ru/?d=algar");
+            Browser.Source = new Uri(Environment.GetEnvironmentVariable("SCHOOL_ALGA_PAY_URL") ?? "https://oplata.uralsib.ru/?d=algar");
         }
 
         private async Task<ulong> getAlgaCardNum(int cUserId)

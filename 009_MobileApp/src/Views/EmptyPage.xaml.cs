@@ -59,6 +59,7 @@ namespace MobileApp.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            LoadAppIndicator();
         }
     }
 }

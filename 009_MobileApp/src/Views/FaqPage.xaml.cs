@@ -1,5 +1,4 @@
 using System;
-using MobileApp.Tools;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,7 +14,7 @@ namespace MobileApp.Views
 
             // Setting Source starts the first navigation, which raises Browser_Navigating and
             // shows the loader.
-            Browser.Source = new Uri("https://help-portal.example/customers/education/mobile-version/faq/");
+            Browser.Source = new Uri(Environment.GetEnvironmentVariable("SCHOOL_FAQ_URL") ?? "https://help-portal.example/customers/education/mobile-version/faq/");
         }
 
         private async void Browser_Navigated(object sender, WebNavigatedEventArgs e)

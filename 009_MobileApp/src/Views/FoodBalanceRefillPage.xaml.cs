@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.ViewModels;
 using System;
 using System.Linq;
@@ -32,11 +32,11 @@ namespace MobileApp.Views
             // Uses the user's first bill of the requested type; the URL below reads bill.Num, so
             // such a bill must exist.
             Bill bill = user.Bills.FirstOrDefault(x => x.Type() == billType);
-            // Restaurant bills use the buffet key; every other type uses the dining-room key.
-            string KeyFull = billType == BillType.Restaurant ? hash.Buffet : hash.Diningroom;
+            // Buffet bills use the buffet key; every other type uses the dining-room key.
+            string KeyFull = billType == BillType.Buffet ? hash.Buffet : hash.Diningroom;
             // Query values are joined without encoding, and a user with no login yields empty
             // email and name.
-            url = new Uri("https://pay.example/customers/pay-services/show/" + KeyFull + "?account=" + bill.Num + "&email=" + user?.Login?.Email + "&PayerName=" + user?.Login?.FIO + "&PayerAddress=ул.");
+            url = new Uri((Environment.GetEnvironmentVariable("SCHOOL_PAY_URL") ?? "https://pay.example/customers/pay-services/show/") + KeyFull + "?account=" + bill.Num + "&email=" + user?.Login?.Email + "&PayerName=" + user?.Login?.FIO + "&PayerAddress=ул.");
             Browser.Source = url;
         }
 

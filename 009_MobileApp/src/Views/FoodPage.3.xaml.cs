@@ -11,13 +11,18 @@ using System.Runtime.CompilerServices;
 
 namespace MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FoodPage : ContentPage
     {
+        Label month_label, payLabel;
+        Frame allPage, diningroomPage, buffetPage, billReplenishmentPage, payButton;
+        ScrollView scrollView;
+
+#if false // repeats the FoodPage() of FoodPage.xaml.cs, which the build keeps
         public FoodPage()
         {
             InitializeComponent();
         }
+#endif
 
         private static Color ResourceColor(string key)
         {

@@ -1,6 +1,4 @@
-using MobileApp.Converer;
 using MobileApp.Models;
-using MobileApp.Settings;
 using MobileApp.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -8,18 +6,17 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using Entity;
-using LoginType = Entity.LoginType;
+using static MobileApp.Entity;
+using LoginType = MobileApp.Entity.LoginType;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LoginSave = MobileApp.Models.LoginSave;
 
 namespace MobileApp.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FoodPage : ContentPage
     {
-        readonly FoodModel viewModel;
+        FoodModel viewModel;
         Dictionary<string, int> DateTimeDictonary;
         private int sellMonth;
         private bool ePayButton;
@@ -62,7 +59,7 @@ namespace MobileApp.Views
             var login = await AppSetting.Get.dbClassAsync.Table<Logins>().FirstOrDefaultAsync(l => l.Id == loginId);
             // Only the Student and Parent types set ePayButton. Any other type keeps the previous
             // value, which starts as false.
-            if (login.Type == LoginType.Student)
+            if (login.Type == LoginType.Child)
             {
                 ePayButton = false;
             }
@@ -227,18 +224,18 @@ namespace MobileApp.Views
         {
             switch (AppSetting.Get.LoginStudent.Type)
             {
-                case LoginType.Student:
-                    var students = new List<Entity.Students>();
+                case LoginType.Child:
+                    var students = new List<int>();
 
-                    var logToSt = await AppSetting.Get.dbClassAsync.Table<Entity.LoginToStudent>().Where(l => l.LoginId == AppSetting.Get.LoginStudent.Id).ToListAsync();
+                    var logToSt = await AppSetting.Get.dbClassAsync.Table<Entity.LoginToUser>().Where(l => l.LoginId == AppSetting.Get.LoginStudent.Id).ToListAsync();
                     foreach (var item in logToSt)
                     {
-                        students.Add(await AppSetting.Get.dbClassAsync.Table<Entity.Students>().FirstOrDefaultAsync(s => s.Id == item.StudentId));
+                        students.Add(item.UserId);
                     }
 
-                    // The student list is collected first because the Balances query filters
+                    // The student list is collected first because the Bill query filters
                     // against that in-memory list.
-                    var balances = await AppSetting.Get.dbClassAsync.Table<Entity.Balances>().Where(x => students.Contains(x.Student) && x.BillType == billtype).ToListAsync();
+                    var balances = await AppSetting.Get.dbClassAsync.Table<Entity.Bill>().Where(x => students.Contains(x.UserId) && x.BillType == billtype).ToListAsync();
                     var sum = balances.Sum(x => x.Balance);
                     if (sum >= 0)
                         return (sum, Color.Green);
@@ -247,12 +244,10 @@ namespace MobileApp.Views
                     else
                         return (sum, Color.Red);
                 case LoginType.Parent:
-                    // A parent is looked up by the stored user id. If no parent row exists, parent
-                    // is null and reading parent.Id throws.
-                    var parent = await AppSetting.Get.dbClassAsync.Table<Entity.Parents>().FirstOrDefaultAsync(p => p.UserId == LoginSave.GetId());
-                    var students2 = await AppSetting.Get.dbClassAsync.Table<Entity.Students>().Where(x => x.ParentId == parent.Id).ToListAsync();
+                    // A parent's children are the users linked to the parent's login.
+                    var students2 = (await AppSetting.Get.dbClassAsync.Table<Entity.LoginToUser>().Where(x => x.LoginId == AppSetting.Get.LoginStudent.Id).ToListAsync()).Select(x => x.UserId).ToList();
 
-                    var balance = await AppSetting.Get.dbClassAsync.Table<Entity.Balances>().Where(x => students2.Contains(x.Student) && x.BillType == billtype).ToListAsync();
+                    var balance = await AppSetting.Get.dbClassAsync.Table<Entity.Bill>().Where(x => students2.Contains(x.UserId) && x.BillType == billtype).ToListAsync();
                     var all = balance.Sum(x => x.Balance);
                     if (all >= 0)
                         return (all, Color.Green);

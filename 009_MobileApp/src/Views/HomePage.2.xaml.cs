@@ -10,9 +10,9 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
+#if false // fields of the journal variant
         private readonly HomeViewModel _viewModel;
         /// <summary>
         /// Set from the constructor and forced true once a journal entry is opened; while false,
@@ -21,6 +21,7 @@ namespace MobileApp.Views
         bool isNavigated;
         bool isLoadedFilter;
         bool isCarouselNavigated;
+#endif
 
         private CarouselView Carousel;
         private Label PupilFIO;
@@ -31,6 +32,7 @@ namespace MobileApp.Views
         private Label AlgaMoney;
         private CollectionView collectionView;
 
+#if false // the journal variant of this page (App.DateBase, Journal, RecordsPage, HomeViewModel(INavigation)) and repeats of the HomePage.xaml.cs handlers, which the build keeps
         public HomePage(bool IsNavigated, bool _isLoadedFilter = false)
         {
             isNavigated = IsNavigated;
@@ -140,6 +142,7 @@ namespace MobileApp.Views
                 return;
             await _viewModel.LoadItems(true);
         }
+#endif
 
         /// <summary>
         /// Throws when the key is missing from application resources or has a different type.

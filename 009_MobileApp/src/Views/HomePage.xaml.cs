@@ -1,4 +1,4 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -124,7 +124,7 @@ namespace MobileApp.Views
                     {
                         // The balance comes from the redirect Location header, not the response
                         // body. For example, a header ending in "sum=12.5" gives "12.50 ₽".
-                        string accessurl = (await client.PostAsync("https://pay.cardservice.example/Alga.pay/GoldenCrownSite.php", new FormUrlEncodedContent(Data))).Headers.Location.ToString();
+                        string accessurl = (await client.PostAsync(Environment.GetEnvironmentVariable("SCHOOL_ALGA_URL") ?? "https://pay.cardservice.example/Alga.pay/GoldenCrownSite.php", new FormUrlEncodedContent(Data))).Headers.Location.ToString();
                         var pattern = "sum=";
                         var startIndex = accessurl.IndexOf(pattern) + 4;
                         // double.Parse uses the device culture to read the number.

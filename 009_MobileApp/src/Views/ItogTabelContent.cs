@@ -1,17 +1,3 @@
-using MobileApp.ViewModels.AddViewModels;
-using MobileApp.ViewModels.AppViewModels;
-using MobileApp.ViewModels.DevelopmentModels;
-using MobileApp.ViewModels.ListViewModels;
-using MobileApp.ViewModels.MandatoryViewModels;
-using MobileApp.ViewModels.ParentsTeacherViewModels;
-using MobileApp.Views.AddPages;
-using MobileApp.Views.AppViews;
-using MobileApp.Views.Development.AddPages;
-using MobileApp.Views.Development.ListPages;
-using MobileApp.Views.Mandatory.AddPages;
-using MobileApp.Views.Mandatory.EditPages;
-using MobileApp.Views.Mandatory.ListPages;
-using MobileApp.Views.ParentsTeacher.EditPages;
 using Plugin.Connectivity;
 using Plugin.Media;
 using Rg.Plugins.Popup.Extensions;

@@ -73,7 +73,7 @@ namespace MobileApp.Views
 
             // Any type other than User or Parent gets no suffix.
             string type = "";
-            if (login.Type == Entity.LoginType.User)
+            if (login.Type == Entity.LoginType.Child)
             {
                 type = " [Учащийся]";
             }

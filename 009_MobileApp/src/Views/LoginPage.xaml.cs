@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 using MobileApp.Infoobmen;
 using System.Linq;
 using System.Collections.Generic;
-using Entity;
+using static MobileApp.Entity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Threading.Tasks;
@@ -57,6 +57,7 @@ namespace MobileApp.Views
                 titleViewLabel.Margin = new Thickness(0, 0, 0, 0);                
             }
             FormLock(false);
+            await LoadData();
         }
 
         async Task<APIStatus> CheckVersion()

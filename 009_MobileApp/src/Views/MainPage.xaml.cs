@@ -1,4 +1,4 @@
-using MobileApp.Entity;
+using static MobileApp.Entity;
 using Rg.Plugins.Popup.Services;
 using SQLite;
 using System;
@@ -9,7 +9,6 @@ using Plugin.LocalNotifications;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MobileApp.Services;
 using MobileApp.Infoobmen;
 
 namespace MobileApp.Views

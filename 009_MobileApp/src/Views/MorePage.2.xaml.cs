@@ -1,7 +1,4 @@
-using MobileApp.Interfaces;
 using MobileApp.ViewModels;
-using MobileApp.Views.Account;
-using MobileApp.Views.Setting;
 using Plugin.LocalNotifications;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
@@ -12,13 +9,17 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MorePage : ContentPage
 	{
+		Grid grid_school, grid_myclass, grid_skud, grid_add_edu, grid_settings, grid_accounts, grid_faq, grid_feedback, grid_about, grid_exit;
+		Label school, myclass, skud, add_edu, settings, accounts, faq, feedback, about, exit;
+
+#if false // repeats the MorePage() of MorePage.xaml.cs, which the build keeps
 		public MorePage ()
 		{
 			InitializeComponent ();
 		}
+#endif
 
 		private void InitializeComponent ()
 		{

@@ -1,7 +1,6 @@
-using Entity;
-using MobileApp.Entity;
+using static MobileApp.Entity;
+using static MobileApp.Entity;
 using MobileApp.Infoobmen;
-using MobileApp.Views.AccountsPages;
 using Newtonsoft.Json;
 using System;
 using System.Linq;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Entity;
+using static MobileApp.Entity;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,4 @@
-using MobileApp.Entity;
+using static MobileApp.Entity;
 using MobileApp.Helpers;
 using System;
 using System.Linq;

@@ -10,7 +10,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using MobileApp.Infoobmen;
-using Entity;
+using static MobileApp.Entity;
 using Rg.Plugins.Popup.Services;
 using MobileApp.Views;
 using Xamarin.Forms.PlatformConfiguration;
@@ -98,7 +98,7 @@ namespace MobileApp.Views
 						}
 						else
 						{
-							string url = "https://files.diary-service.example/api/m/homework";
+							string url = (Environment.GetEnvironmentVariable("SCHOOL_FILES_URL") ?? "https://files.diary-service.example/api/m/") + "homework";
 							FormUpload.FileParameter file = new FormUpload.FileParameter(File.ReadAllBytes(fileTranfer.filePath), fileTranfer.fileName, "multipart/form-data");
 							var dict = new Dictionary<string, object>
 							{
@@ -202,7 +202,7 @@ namespace MobileApp.Views
 				var tapGesture = new TapGestureRecognizer();
 				tapGesture.Tapped += async (s, e) => {
 					string prevLessonId = (stackMyFiles.Children[1] as Label).Text;
-					string urlOpenFile = "https://files.diary-service.example/api/m/homework?LessonId=" + prevLessonId
+					string urlOpenFile = (Environment.GetEnvironmentVariable("SCHOOL_FILES_URL") ?? "https://files.diary-service.example/api/m/") + "homework?LessonId=" + prevLessonId
 						+ "&Id=" + $"{file.Id}"
 						+ "&UserId=" + AppSetting.Get.currentUser.Id 
 						+ "&InstituteId=" + AppSetting.Get.currentUser.Department.InstituteId 
@@ -232,7 +232,7 @@ namespace MobileApp.Views
 						string token = AppSetting.Get.currentUser.Login.Token;
 						string userId = AppSetting.Get.currentUser.Id.ToString();
 						int fileId = file.Id;
-						var response = await DataSender.GetApiData("https://api.diary-service.example/api/user.files.delete/?token=" + token + "&fileId=" + fileId);
+						var response = await DataSender.GetApiData((Environment.GetEnvironmentVariable("SCHOOL_DIARY_SERVICE_URL") ?? "https://api.diary-service.example/api/") + "user.files.delete/?token=" + token + "&fileId=" + fileId);
 						// Only a Status of exactly "success" counts; any other value keeps the
 						// local row and shows an error.
 						if (JsonConvert.DeserializeObject<DelResponse>(response.Action.Response).Status == "success")
@@ -307,7 +307,7 @@ namespace MobileApp.Views
 					string title = file.Title;
 					string token = AppSetting.Get.currentUser.Login.Token;
 					int departmentId = AppSetting.Get.currentUser.Department.Id;
-					string urlOpenFile = "https://files.diary-service.example/api/m/lessonhomework/"
+					string urlOpenFile = (Environment.GetEnvironmentVariable("SCHOOL_FILES_URL") ?? "https://files.diary-service.example/api/m/") + "lessonhomework/"
 						+ "?LessonId=" + $"{lessonIdb}"
 						+ "&Id=" + $"{fileId}"
 						+ "&InstituteId=" + $"{instituteId}"

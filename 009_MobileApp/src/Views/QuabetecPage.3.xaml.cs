@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.ViewModels;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
@@ -103,7 +103,7 @@ namespace MobileApp.Views
 
             // This reads the weekday of the picked date before that date is changed below, so the
             // offset is measured from the old day.
-            var selectedDate = PopUpDatePicker.Get.GetStartEndWeekIndx(AppSetting.selDatePicker.Date).thisday;
+            var selectedDate = PopUpDatePicker.Get.GetStartEndWeekIndx(AppSetting.selDatePicker.Date).day;
 
             // Moves the picked date by the gap between the tapped tab and the weekday it currently
             // falls on. If the date is a Wednesday (3) and tab 5 is tapped, it moves 2 days

@@ -1,6 +1,5 @@
-using Entity;
+using static MobileApp.Entity;
 using MobileApp.Models;
-using MobileApp.Services;
 using MobileApp.ViewModels;
 using Newtonsoft.Json;
 using System;

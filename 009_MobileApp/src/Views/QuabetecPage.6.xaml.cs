@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Entity;
+using static MobileApp.Entity;
 using ImTools;
 using MobileApp.Effects;
 using MobileApp.Models;
-using MobileApp.Services;
 using MobileApp.ViewModels;
 using Rg.Plugins.Popup.Extensions;
 using SQLite;
@@ -18,7 +17,6 @@ using MobileApp.Controls;
 
 namespace MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuabetecPage : ContentPage
     {
         /// <summary>
@@ -26,7 +24,7 @@ namespace MobileApp.Views
         /// exception returns an empty Grid, so a failing lesson shows as a blank row and does not
         /// stop the rest of the week.
         /// </summary>
-        async Task<Grid> SchAsync(Entity.GetScheduleToWeek scheduleToWeek)
+        async Task<Grid> SchAsync(Entity.ScheduleToWeek scheduleToWeek)
         {
             try
             {
@@ -57,7 +55,7 @@ namespace MobileApp.Views
                     {
                         // All marks are joined with "/" in list order, e.g. marks 5 and 4 give
                         // "5/4".
-                        markToLabel = String.Join("/", scheduleToWeek.Lesson.Mark.Select(x => x.Value));
+                        markToLabel = String.Join("/", scheduleToWeek.Lesson.Mark.Select(x => x.MarkTypeValueId));
                     }
                     else
                     {
@@ -121,11 +119,9 @@ namespace MobileApp.Views
                 // locals. Each call resets them before use, so one card's values do not leak into
                 // the next.
                 homework = "";
-                // Matches on day, bell, lesson and discipline. LastOrDefault takes the newest
+                // Matches on lesson (its day and bell) and discipline. LastOrDefault takes the newest
                 // entry when the list holds several for the same slot.
-                var myHw = viewModel.MyHomeWork.LastOrDefault(x => x.LessonObj.Day == day_date && 
-                                                                   x.LessonObj.Bell.Id == scheduleToWeek.Schedule.Bell.Id && 
-                                                                   x.LessonObj.Lesson.Id == lessonId && x.LessonObj.Discipline.Id == disciplineId);
+                var myHw = viewModel.MyHomeWork.LastOrDefault(x => x.LessonId == lessonId && x.DisciplineId == disciplineId);
                 if (myHw != null)
                 {
                     homework = myHw.HomeWork;
@@ -148,7 +144,7 @@ namespace MobileApp.Views
                     // The date is taken from the mark whose value text equals the whole badge
                     // text. With several marks, e.g. "5/4", no single mark matches and the date
                     // stays empty. The same happens for a presence value.
-                    markedDate = scheduleToWeek.Lesson?.Mark.FirstOrDefault(x => x.Value.ToString() == markToLabel)?.CreatedDate.Date.ToString("dd.MM.yyyy") ?? "";
+                    markedDate = scheduleToWeek.Lesson?.Mark.FirstOrDefault(x => x.MarkTypeValueId.ToString() == markToLabel)?.CreatedDate.Date.ToString("dd.MM.yyyy") ?? "";
                 }
 
                 // An exception here leaves IsLoadHomework at whatever value it held before. The
@@ -156,10 +152,8 @@ namespace MobileApp.Views
                 try
                 {
                     // Unlike the homework lookup above, this one ignores discipline. Any entry for
-                    // the same day, bell and lesson decides whether the pupil may upload files.
-                    var nmhw = viewModel.MyHomeWork.LastOrDefault(x => x.LessonObj.Day == day_date && 
-                                                                       x.LessonObj.Bell.Id == scheduleToWeek.Schedule.Bell.Id &&
-                                                                       x.LessonObj.Lesson.Id == lessonId);
+                    // the same lesson decides whether the pupil may upload files.
+                    var nmhw = viewModel.MyHomeWork.LastOrDefault(x => x.LessonId == lessonId);
                     if (nmhw != null)
                     {
                         // IsLoadHomeWork is nullable. Null is treated as "uploads not allowed".
@@ -596,10 +590,10 @@ namespace MobileApp.Views
                     var tapGesture = new TapGestureRecognizer();
                     tapGesture.Tapped += (s, e) =>
                     {
-                        // Needs an AppConfig row with key "DeltaTimeToLesson". First() throws
+                        // Needs an AppSettings row titled "DeltaTimeToLesson". First() throws
                         // inside the tap handler if the row is missing. An unparsable value gives
                         // delta 0.
-                        Double.TryParse(AppSetting.Get.dbClass.Get<AppConfig>(m => m.Key == "DeltaTimeToLesson").First().Value, out double delta);
+                        Double.TryParse(AppSetting.Get.dbClass.Table<AppSettings>().First(m => m.Title == "DeltaTimeToLesson").Value, out double delta);
                         DateTime now = DateTime.Now;
                         // day_date is the lesson day, and delta is added in hours. E.g. delta 9
                         // gives 09:00, so the link opens between 07:00 and 11:00 that day. Outside
@@ -613,7 +607,7 @@ namespace MobileApp.Views
                         }
                         else
                         {
-                            DependencyService.Get<IMessage>().ShowToast("Попробуйте перейти по ссылке позже");
+                            DependencyService.Get<IToastMessage>().ShortAlert("Попробуйте перейти по ссылке позже");
                         }
                     };
                     onlLesFrame.GestureRecognizers.Add(tapGesture);
@@ -727,6 +721,7 @@ namespace MobileApp.Views
             }
         }
 
+#if false // the week list of another layout (ScheduleWeek, the week carousel, MyLessons*/FormLesson_* page resources: declared nowhere); nothing calls it
         /// <summary>
         /// Rebuilds the whole week. For each day it adds two children to week, a header and then
         /// its content. The tap handler relies on this pairing.
@@ -1367,5 +1362,6 @@ namespace MobileApp.Views
                 }
             }
         }
+#endif
     }
 }

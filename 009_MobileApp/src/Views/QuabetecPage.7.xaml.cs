@@ -5,7 +5,6 @@ using MobileApp.Models;
 
 namespace MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuabetecPage : ContentPage
     {
     }

@@ -11,7 +11,8 @@ using System.Globalization;
 using MobileApp.Effects;
 using MobileApp.Controls;
 using CustomFrame = MobileApp.Controls.CustomFrame;
-using Entity;
+using CornerRadius = MobileApp.Controls.CornerRadius;
+using static MobileApp.Entity;
 using Microcharts.Forms;
 using Microcharts;
 using SkiaSharp;
@@ -22,7 +23,6 @@ using CardView = MobileApp.Controls.CustomFrame;
 using MobileApp.Helpers;
 using static Xamarin.Forms.Internals.GIFBitmap;
 using Rg.Plugins.Popup.Extensions;
-using MobileApp.ApiControl;
 
 #nullable enable
 
@@ -225,7 +225,7 @@ namespace MobileApp.Views
                             // The earliest lesson of the day is found by date, then by bell start
                             // time, and is the same for every lesson in the group.
                             firstTimeLesson = group.MyItem.OrderBy(u => u.DateTime).ThenBy(u => u?.Schedule?.Bell?.StartTime).FirstOrDefault()?.Lesson;
-                            var lessonFrame = await Create_Lesson(scheduleToWeek);
+                            var lessonFrame = await SchAsync(scheduleToWeek);
                             stackLayout.Children.Add(lessonFrame);
                         }
                         

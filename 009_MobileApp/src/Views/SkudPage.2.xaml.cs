@@ -1,5 +1,4 @@
 using MobileApp.Models;
-using MobileApp.Resources;
 using Newtonsoft.Json;
 using System;
 using System.Net;
@@ -10,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkudPage : ContentPage
     {
         private Label month_label;
@@ -40,10 +38,12 @@ namespace MobileApp.Views
         private Label weekForth_label;
         private ScrollView scrollView;
 
+#if false // repeats the SkudPage() of SkudPage.xaml.cs, which the build keeps
         public SkudPage()
         {
             InitializeComponent();
         }
+#endif
 
         private void InitializeComponent()
         {
@@ -354,6 +354,7 @@ namespace MobileApp.Views
             return frame;
         }
 
+#if false // the week loader of another variant (GlobalSettings, TimeLineService, PushService, SkudSideData: declared nowhere) and repeats of the SkudPage.xaml.cs week handlers, which the build keeps
         /// <summary>
         /// Resets every weekday to "-" and then fills in counts from skudSides. A null list, or a
         /// day with no entry, stays "-".
@@ -518,6 +519,7 @@ namespace MobileApp.Views
             }
             isBusy = false;
         }
+#endif
 
         public DateTime DateOfWeek(DateTime today, DayOfWeek weekDay)
         {

@@ -1,8 +1,6 @@
 using Microcharts;
 using Microcharts.Forms;
-using MobileApp.Abstract;
 using MobileApp.ViewModels;
-using MobileApp.ViewModels.Pupil;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using SkiaSharp;
@@ -13,12 +11,10 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FontAwesome;
 using XamEffects;
-using MobileApp.Entity;
+using static MobileApp.Entity;
 using Plugin.LocalNotifications;
 using System.Globalization;
-using MobileApp.Extensions;
 
 namespace MobileApp.Views
 {

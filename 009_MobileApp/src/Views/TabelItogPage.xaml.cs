@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 using MobileApp.ViewModels;
 using System.Linq;
 using System.Collections.ObjectModel;
-using Entity;
+using static MobileApp.Entity;
 namespace MobileApp.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

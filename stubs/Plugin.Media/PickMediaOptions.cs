@@ -1,0 +1,8 @@
+// Stand-in for the Xam.Plugin.Media package: the options of picking a photo from the gallery.
+namespace Plugin.Media.Abstractions
+{
+    public class PickMediaOptions
+    {
+        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
+    }
+}
