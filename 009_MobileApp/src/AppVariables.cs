@@ -53,7 +53,7 @@ public class CHARTCOLOR
 public class APPPROPERTIES
 {
     public const string apiAuthCode = "YOUR_API_AUTH_CODE";
-    public static string apiUrl = "https://api.campaign.example";
+    public static string apiUrl = System.Environment.GetEnvironmentVariable("CANVASS_API_URL") ?? "https://api.campaign.example";
     public static string userName;
     public static string userID;
     public static bool isForceUpdate = false;

@@ -23,7 +23,7 @@ namespace MobileApp.BLL
         }
 
         public GarmentApi()
-            : base("https://www.marketplace.example/api/garment")
+            : base(Environment.GetEnvironmentVariable("GARMENT_API_URL") ?? "https://www.marketplace.example/api/garment")
         {
         }
 
@@ -131,7 +131,7 @@ namespace MobileApp.BLL
         public async Task<List<Country>> GetCountries()
         {
             HttpResponseMessage response;
-            var http = await GetAsync("https://www.marketplace.example/uploads/countries.json");
+            var http = await GetAsync(Environment.GetEnvironmentVariable("GARMENT_COUNTRIES_URL") ?? "https://www.marketplace.example/uploads/countries.json");
             response = http;
 
             // The body is read before the status check so a BadRequest body can be parsed into its

@@ -183,6 +183,11 @@ namespace MobileApp.BLL
                 }
                 throw new ConnectionException(ex);
             }
+            catch (HttpRequestException ex)
+            {
+                // .NET reports a refused or failed connection this way rather than as a WebException.
+                throw new ConnectionException(ex, "Failed to make a connection to the server");
+            }
         }
 
         private async Task<HttpResponseMessage> PostAsync(string url, HttpContent content)
@@ -207,6 +212,11 @@ namespace MobileApp.BLL
                     throw new ConnectionException(ex, "Failed to make a connection to the server");
                 }
                 throw new ConnectionException(ex);
+            }
+            catch (HttpRequestException ex)
+            {
+                // .NET reports a refused or failed connection this way rather than as a WebException.
+                throw new ConnectionException(ex, "Failed to make a connection to the server");
             }
         }
 

@@ -8,6 +8,7 @@ namespace MobileApp.Forms.Items
     using System.Threading.Tasks;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
+    using Condition = MobileApp.BLL.Condition;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ViewMyItemDetails

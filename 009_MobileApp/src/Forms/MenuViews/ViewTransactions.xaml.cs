@@ -80,7 +80,7 @@ namespace MobileApp.Forms.MenuViews
                 { await Navigation.PushAsync(new HandleRecieveCollection(this, listItem, false)); }
 
                 if(listItem.StateID == 5)
-                { await Navigation.PushAsync(new ReturnToSender(listItem)); }
+                { await Navigation.PushAsync(new SaleViews.ReturnToSender(listItem)); }
 
                 // State 7 opens the receive screen only for the item's owner, with the final flag
                 // set to true.
