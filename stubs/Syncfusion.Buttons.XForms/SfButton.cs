@@ -76,6 +76,7 @@ namespace Syncfusion.XForms.Buttons
             set { SetValue(TextColorProperty, value); }
         }
 
+        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize
         {
             get { return (double)GetValue(FontSizeProperty); }

@@ -122,6 +122,7 @@ namespace Syncfusion.XForms.AvatarView
             set { SetValue(InitialsColorProperty, value); }
         }
 
+        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize
         {
             get { return (double)GetValue(FontSizeProperty); }

@@ -26,6 +26,20 @@ namespace Application.Platform.Enums
         /// Personalized means the user chooses the date range.
         /// </summary>
         [Description("Personalizado")]
-        Personalized = 5
+        Personalized = 5,
+
+        // Names the UI uses for the same filters.
+        [Description("Todas")]
+        None = All,
+        [Description("Todas")]
+        Past = All,
+        [Description("Última semana")]
+        ThisWeek = LastWeek,
+        [Description("Último mes")]
+        ThisMonth = LastMonth,
+        [Description("Personalizado")]
+        Other = Personalized,
+        [Description("Personalizado")]
+        Custom = Personalized
     }
 }

@@ -9,7 +9,7 @@ namespace Application.Shared.Helpers
         /// Daily, WorkDays, Weekly and Monthly are matched explicitly; every other value falls
         /// through to the yearly step.
         /// </summary>
-        public static DateTime GetNextDate(DateTime date, TaskRecurrence taskRecurrence)
+        public static DateTime GetNextDate(this DateTime date, TaskRecurrence taskRecurrence)
         {
             if (taskRecurrence.Equals(TaskRecurrence.Daily))
             {

@@ -24,6 +24,19 @@ namespace Domain.Enums
         [Description("Request successful.")]
         Success = 5,
         [Description("Request not authorized.")]
-        Unauthorized = 6
+        Unauthorized = 6,
+        // Names the UI uses for the same codes.
+        [Description("Request successful.")]
+        OK = Success,
+        [Description("Request successful.")]
+        Ok = Success,
+        [Description("Request successful.")]
+        Successful = Success,
+        [Description("Request successful.")]
+        CorrectResponse = Success,
+        [Description("Request successful.")]
+        IsSuccessStatusCode = Success,
+        [Description("Unable to send request to the server.")]
+        NotAvailable = InternalError
     }
 }

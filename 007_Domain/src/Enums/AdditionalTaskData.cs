@@ -8,5 +8,9 @@ namespace Domain.Enums
         Comments,
         Hitory,
         Subtasks,
+        // No extra data.
+        None,
+        // The UI's name for Comments.
+        Comment = Comments
     }
 }

@@ -19,6 +19,26 @@ namespace Domain.Enums
         [Description("Anualmente")]
         Annually,
         [Description("Ninguna")]
-        Nothing
+        Nothing,
+        // Names the UI uses for the same recurrences (the form pieces label the five recurrence ids
+        // as in TaskDTO's table).
+        [Description("Diariamente")]
+        Day = Daily,
+        [Description("Días laborables")]
+        WorkDay = WorkDays,
+        [Description("Semanalmente")]
+        Week = Weekly,
+        [Description("Mensualmente")]
+        Month = Monthly,
+        [Description("Anualmente")]
+        Year = Annually,
+        [Description("Ninguna")]
+        None = Nothing,
+        [Description("Ninguna")]
+        DaysToRepeat = Nothing,
+        [Description("Diariamente")]
+        SpecificTime = Daily,
+        [Description("Semanalmente")]
+        TimeSpecificAndJusUntil = Weekly
     }
 }

@@ -6,6 +6,10 @@ namespace Domain.Enums
     public enum TaskStatus
     {
         Finished,
-        Pending
+        Pending,
+        // Names the UI uses for the same states.
+        Completed = Finished,
+        Scheduled = Finished,
+        NotFinished = Pending
     }
 }

@@ -9,6 +9,16 @@ namespace Domain.Enums
         AddElement,
         RemoveElement,
         UpdateAllRecurenceTask,
-        UpdateSingleTask
+        UpdateSingleTask,
+        // Names the UI uses for the same kinds.
+        Add = AddElement,
+        Create = AddElement,
+        Creation = AddElement,
+        Subtract = RemoveElement,
+        Delete = RemoveElement,
+        All = UpdateAllRecurenceTask,
+        AllRecurence = UpdateAllRecurenceTask,
+        Single = UpdateSingleTask,
+        JustThis = UpdateSingleTask
     }
 }

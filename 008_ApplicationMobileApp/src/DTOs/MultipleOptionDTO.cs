@@ -14,7 +14,7 @@ namespace Application.MobileApp.DTOs
         /// Arguments are id, isSelected, value and then email, which is not the order of the
         /// properties.
         /// </summary>
-        public MultipleOptionDTO(string id, bool isSelected, string value,string email)
+        public MultipleOptionDTO(string id, bool isSelected, string value,string email = null)
         {
             Id = id;
             IsSelected = isSelected;

@@ -5,6 +5,9 @@ namespace Application.MobileApp.Enums
     /// </summary>
     public enum MultipleOptionSelectionType
     {
-        CollaboratorFilter
+        CollaboratorFilter,
+        // Names the UI uses for the same choice.
+        MultipleSelection = CollaboratorFilter,
+        Collaborator = CollaboratorFilter
     }
 }

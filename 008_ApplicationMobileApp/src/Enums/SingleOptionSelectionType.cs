@@ -12,6 +12,22 @@ namespace Application.MobileApp.Enums
         Role,
         TaskTimeFilter,
         FirstHourPicker,
-        SecondHourPicker
+        SecondHourPicker,
+        // Names the UI uses for the same choices.
+        FolderListSelected = FolderForProject,
+        Folder = FolderForProject,
+        ProjectsFolders = FolderForProject,
+        FolderOnSelectedProjectSelected = FolderForTask,
+        Subfolder = FolderForTask,
+        RepetitionSelected = RepetitionType,
+        Repetition = RepetitionType,
+        ResponsableSelected = Responsable,
+        RoleSelected = Role,
+        TimeFilterSelected = TaskTimeFilter,
+        TimeFilter = TaskTimeFilter,
+        FirstHourSelected = FirstHourPicker,
+        SelectingFirstHour = FirstHourPicker,
+        SecondHourSelected = SecondHourPicker,
+        SelectingSecondHour = SecondHourPicker
     }
 }

@@ -8,6 +8,13 @@ namespace Application.MobileApp.Events
         FolderDetails,
         FolderForm,
         ProjectForm,
-        ProjectDetails
+        ProjectDetails,
+        // Names the UI uses for the same popups.
+        Edition = FolderForm,
+        PortfolioForm = FolderForm,
+        Details = FolderDetails,
+        PortfolioDetails = FolderDetails,
+        SubfolderForm = ProjectForm,
+        SubfolderDetails = ProjectDetails
     }
 }

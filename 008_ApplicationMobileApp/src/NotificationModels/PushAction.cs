@@ -7,5 +7,10 @@ namespace Application.MobileApp.NotificationModels
     {
         Basic,
         FriendRequest,
+        // A push action the app does not know.
+        UnknownAction,
+        // Names the UI uses for the same actions.
+        BasicAction = Basic,
+        NewContact = FriendRequest
     }
 }

@@ -1,6 +1,4 @@
 using Domain.Enums;
-using MobileApp.Components.Cells;
-using MobileApp.Components.Configurations.Cell;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -528,14 +528,14 @@ namespace MobileApp.ConfigurationsViewsViewModel
             // The checkbox stays disabled for the whole round trip, so the user cannot queue a
             // second create or delete for another notification before this one finishes.
             var token = await GetToken();
-            var createUserNotificationRequest = new CreateUserNotificationRequest(firstHour: firstHour, secondHour: secondHour, notificationId: id);
-            var task = await UnitOfWork.UserNotificationRepository.CreateUserNotificationAsync(createUserNotificationRequest: createUserNotificationRequest, bearerTokekn: token);
+            var createUserNotificationRequest = new CreateUserNotificationRequest(firstDailyReminder: firstHour, secondDailyReminder: secondHour, id: id);
+            var task = await UnitOfWork.UserNotificationRepository.CreateUserNotificationAsync(request: createUserNotificationRequest, token: token);
             // The new server-side record id is stored next to the notification id because later
             // delete and update calls look the record up by notification id and send the record
             // id.
-            if (task.PseudomessageType.Equals(APIResponseCodeType.IsSuccessStatusCode))
+            if (task.Item1.Equals(APIResponseCodeType.IsSuccessStatusCode))
             {
-                var createUserNotificationResponse = DeserializationHelpers.DeserializeData<CreateUserNotificationResponse>(task.Data);
+                var createUserNotificationResponse = DeserializationHelpers.DeserializeData<CreateUserNotificationResponse>(task.Item2);
                 var userNotification = new GetUserNotificationResponse()
                 {
                     Id = createUserNotificationResponse.Id,
@@ -566,8 +566,8 @@ namespace MobileApp.ConfigurationsViewsViewModel
             var userNotification = _getUserNotificationResponses.First(e => e.NotificationId.Equals(id));
             var token = await GetToken();
             var deleteTaskByIdRequest = new DeleteUserNotificationByIdRequest(userNotification.Id);
-            var task = await UnitOfWork.UserNotificationRepository.DeleteUserNotificationAsync(deleteTaskByIdRequest: deleteTaskByIdRequest, bearerTokekn: token);
-            if (task.PseudomessageType.Equals(APIResponseCodeType.IsSuccessStatusCode))
+            var task = await UnitOfWork.UserNotificationRepository.DeleteUserNotificationAsync(request: deleteTaskByIdRequest, token: token);
+            if (task.Item1.Equals(APIResponseCodeType.IsSuccessStatusCode))
             {
                 // Removing the cached record keeps at most one entry per notification id in normal
                 // flow, so a later First call finds the current record.
@@ -612,11 +612,11 @@ namespace MobileApp.ConfigurationsViewsViewModel
             IsFinishLoading = !_isLoading;
             var token = await GetToken();
             var task =  await UnitOfWork.UserNotificationRepository.GetUserNotificationAsync(token);
-            if (task.PseudomessageType.Equals(APIResponseCodeType.IsSuccessStatusCode))
+            if (task.Item1.Equals(APIResponseCodeType.IsSuccessStatusCode))
             {
                 // The server list replaces the placeholder list created in the constructor,
                 // becoming the source of record ids for later deletes and updates.
-                _getUserNotificationResponses = DeserializationHelpers.DeserializeData<List<GetUserNotificationResponse>>(task.Data);
+                _getUserNotificationResponses = DeserializationHelpers.DeserializeData<List<GetUserNotificationResponse>>(task.Item2);
                 foreach (var item in _getUserNotificationResponses)
                 {
                     // Each known notification id turns on its checkbox; unknown ids are ignored
@@ -808,9 +808,9 @@ namespace MobileApp.ConfigurationsViewsViewModel
             IsEnableCheckbox = !_isLoading;
             var userNotification = _getUserNotificationResponses.First(e => e.NotificationId.Equals(id));
             var token = await GetToken();
-            var updateDailyRemindersOfUserNotificationRequest = new UpdateDailyRemindersOfUserNotificationRequest(firstDailyReminder: firstHour, secondDailyReminder: secondHour, notificationId: userNotification.Id);
-            var task = await UnitOfWork.UserNotificationRepository.UpdateDailyRemindersOfUserNotificationAsync(updateDailyRemindersOfUserNotificationRequest: updateDailyRemindersOfUserNotificationRequest, bearerTokekn: token);
-            if (!task.PseudomessageType.Equals(APIResponseCodeType.IsSuccessStatusCode))
+            var updateDailyRemindersOfUserNotificationRequest = new UpdateDailyRemindersOfUserNotificationRequest(firstDailyReminder: firstHour, secondDailyReminder: secondHour, id: userNotification.Id);
+            var task = await UnitOfWork.UserNotificationRepository.UpdateDailyRemindersOfUserNotificationAsync(request: updateDailyRemindersOfUserNotificationRequest, token: token);
+            if (!task.Item1.Equals(APIResponseCodeType.IsSuccessStatusCode))
             {
                 ToastMessage = "Por el momento no es posible actulizar en la hora de notificaciones";
                 ShowDangerToast();

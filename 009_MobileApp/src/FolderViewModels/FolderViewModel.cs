@@ -1,11 +1,11 @@
 using Prism.Commands;
-using MobileApp.Services.Infrastructure;
 using Prism.Events;
 using Prism.Navigation;
 using MobileApp.ViewModels;
 using Syncfusion.XForms.Buttons;
 using System.Collections.ObjectModel;
 using MvvmHelpers;
+using BaseViewModel = MobileApp.ViewModels.BaseViewModel;
 using Xamarin.Forms;
 using Domain.Enums;
 using Xamarin.Essentials;
@@ -18,13 +18,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.Threading.Tasks;
-using Application.MobileApp.Services;
-using Application.MobileApp.Services.Endpoints;
 
 namespace MobileApp.FolderViewModels
 {
     internal partial class FolderViewModel : BaseViewModel, INavigatedAware
     {
+        private static Color PersonalColorAccent;
+        private static Color TeamColorAccent;
+        private Color _personalAccentColor;
+        private Color _sortIconColor;
+
         /// <summary>
         /// Fixed accent colours for the two views; ChangePersonalView swaps PersonalAccentColor
         /// between them.

@@ -1,10 +1,8 @@
 using Application.MobileApp.Configurations;
-using Application.MobileApp.Dtos.Responses;
 using Application.MobileApp.Interfaces.Services;
 using Application.Platform.Helpers;
 using Application.Platform.Interfaces.Repositories;
 using Application.Shared.NotificationRequests;
-using Application.Shared.TepRequests;
 using Application.Shared.TokenRequests;
 using Domain.Enums;
 using Microsoft.Extensions.DependencyInjection;

@@ -19,6 +19,10 @@ namespace MobileApp.NotificationsViewModels
 {
     internal partial class NotificationsListViewModel : BaseViewModel, INavigatedAware
     {
+        private ObservableCollection<NotificationDTO> _notifications;
+
+        public DelegateCommand<NotificationDTO> UpdateReviewedNotificationAsyncCommand { get; private set; }
+
 
         private bool _isEmptyLoottieVisible;
         private bool _isNotificationsVisible;

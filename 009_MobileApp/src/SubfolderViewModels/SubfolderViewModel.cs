@@ -23,6 +23,11 @@ namespace MobileApp.SubfolderViewModels
 {
     internal partial class SubfolderViewModel : BaseViewModel, INavigatedAware
     {
+        private static Color PersonalColorAccent;
+        private static Color TeamColorAccent;
+        private Color _personalAccentColor;
+        private Color _sortIconColor;
+
         #region -- Private fields --
         private int batchSize;
 

@@ -9,35 +9,8 @@ using Syncfusion.XForms.Buttons;
 
 namespace MobileApp.SubfolderViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SubfolderPage : ContentPage
     {
-        public SubfolderPage()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Page resources are searched before application resources, so a key defined on the page
-        /// overrides the app-wide one. A key found in neither returns null, and the casts below
-        /// then leave that Style unset.
-        /// </summary>
-        private object FindStaticResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-
-            if (Xamarin.Forms.Application.Current?.Resources != null
-                && Xamarin.Forms.Application.Current.Resources.TryGetValue(key, out value))
-            {
-                return value;
-            }
-
-            return null;
-        }
-
         /// <summary>
         /// Builds one subfolder card in code. Its own BindingContext is the subfolder item, so
         /// every plain binding below resolves against that item.

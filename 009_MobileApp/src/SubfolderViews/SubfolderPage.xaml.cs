@@ -143,8 +143,8 @@ namespace MobileApp.SubfolderViews
             {
                 BackgroundColor = Color.Transparent,
                 Placeholder = "Buscar subcarpeta",
-                PlaceholderColor = (Color)FindStaticResource("SecondaryTextColor"),
-                TextColor = (Color)FindStaticResource("PrimaryTextColor"),
+                PlaceholderColor = (Color)(System.Drawing.Color)FindStaticResource("SecondaryTextColor"),
+                TextColor = (Color)(System.Drawing.Color)FindStaticResource("PrimaryTextColor"),
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
             searchBar.SetBinding(SearchBar.TextProperty, nameof(SubfolderViewModel.SearchText));
@@ -299,7 +299,7 @@ namespace MobileApp.SubfolderViews
                 {
                     ItemSpacing = 10
                 },
-                ItemTemplate = new DataTemplate(CreateSubfolderItemView),
+                ItemTemplate = new DataTemplate(LoadSubfolderItemTemplate),
                 Footer = new BoxView
                 {
                     HeightRequest = 75,

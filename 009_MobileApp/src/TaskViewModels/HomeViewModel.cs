@@ -16,6 +16,7 @@ using Microsoft.AppCenter.Analytics;
 using MobileApp.NotificationServices;
 using MobileApp.ViewModels;
 using MvvmHelpers;
+using BaseViewModel = MobileApp.ViewModels.BaseViewModel;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
@@ -34,6 +35,15 @@ namespace MobileApp.TaskViewModels
 
     internal partial class HomeViewModel : BaseViewModel, INavigatedAware
     {
+        private ObservableRangeCollection<TaskDTO> _finishedTasksToDisplay;
+        private ObservableRangeCollection<TaskDTO> _selectedTasksToDisplay;
+        private ObservableRangeCollection<TaskDTO> _startedTasksToDisplay;
+        private ObservableCollection<TaskColorFilterDTO> _taskColorFilters;
+        private ObservableRangeCollection<TaskDTO> _tasksToDisplay;
+
+        public DelegateCommand<TaskColorFilterDTO> ApplyTaskColorFilterCommand { get; private set; }
+        public DelegateCommand<TaskDTO> FinishTaskAsyncCommand { get; private set; }
+
         public static Color CardTeamBackgroundColor = Color.FromArgb(39, 45, 48);
         public static Color PersonalColorAccent = Color.FromArgb(21, 162, 193);
         public static Color TeamColorAccent = Color.FromArgb(2, 150, 102);

@@ -2,7 +2,6 @@ using Acr.UserDialogs;
 using Application.MobileApp.Configurations;
 using Application.MobileApp.DTOs;
 using Application.MobileApp.Events;
-using Application.MobileApp.Extensions;
 using Application.Platform.Colors;
 using Application.Platform.Extensions;
 using Application.Shared.Helpers;
@@ -104,7 +103,7 @@ namespace MobileApp.TaskViewModels
                 return;
             }
 
-            var createTaskCommentResponse = DeserializeData<CreateTaskCommentResponse>(data);
+            var createTaskCommentResponse = DeserializationHelpers.DeserializeData<CreateTaskCommentResponse>(data);
 
             // The text comes from the local input, while the id and creation time come from the
             // server response. The time is converted to local time for display. Delete is shown

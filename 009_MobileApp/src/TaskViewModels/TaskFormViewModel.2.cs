@@ -27,7 +27,7 @@ namespace MobileApp.TaskViewModels {
             // them is not caught here.
             AddSubtaskAsyncCommand = new DelegateCommand(async () => await AddSubtaskAsync().ConfigureAwait(true));
 
-            AddTaskCommentAsyncCommand = new DelegateCommand(async () => await AddTaskCommentAsync().ConfigureAwait(true));
+            AddTaskCommentAsyncCommand = new DelegateCommand(async () => await CreateTaskCommentAsync().ConfigureAwait(true));
 
             CleanDeadlineCommand = new DelegateCommand(CleanDeadline);
 
@@ -44,12 +44,12 @@ namespace MobileApp.TaskViewModels {
             DeleteSubtaskAsyncCommand = new DelegateCommand<SubtaskDTO>(
                 async (SubtaskDTO subtask) => await DeleteSubtaskAsync(subtask).ConfigureAwait(true));
 
-            DeleteTaskAsyncCommand = new DelegateCommand(async () => await DeleteOptionsAsync().ConfigureAwait(true));
+            DeleteTaskAsyncCommand = new DelegateCommand(async () => await DeleteTaskCommandAsync().ConfigureAwait(true));
 
             DeleteTaskCommentAsyncCommand = new DelegateCommand<TaskCommentDTO>(
-                async (TaskCommentDTO taskComment) => await DeleteTaskCommentAsync(taskComment).ConfigureAwait(true));
+                async (TaskCommentDTO taskComment) => await DeleteTaskCommentCommandAsync(taskComment).ConfigureAwait(true));
 
-            FinishTaskAsyncCommand = new DelegateCommand(async () => await UpdateTaskFinishDateAsync().ConfigureAwait(true));
+            FinishTaskAsyncCommand = new DelegateCommand(async () => await UpdateIsFinishedStateAsync().ConfigureAwait(true));
 
             OpenDeadlineOptionPickerAsyncCommand = new DelegateCommand(async () => await OpenDeadlineOptionPickerAsync().ConfigureAwait(true));
 
@@ -82,10 +82,10 @@ namespace MobileApp.TaskViewModels {
             SetColorUnfocusedOnAddTaskCommentButtonCommand = new DelegateCommand(SetColorUnfocusedOnAddTaskCommentButton);
 
             UpdateSubtaskAsyncCommand = new DelegateCommand<SubtaskDTO>(
-                async (SubtaskDTO subtask) => await UpdateSubtaskAsync(subtask).ConfigureAwait(true));
+                async (SubtaskDTO subtask) => await UpdateTheSubtaskAsync(subtask).ConfigureAwait(true));
 
             UpdateSubtaskFinishDateAsyncCommand = new DelegateCommand<SubtaskDTO>(
-                async (SubtaskDTO subtask) => await UpdateSubtaskFinishDateAsync(subtask).ConfigureAwait(true));
+                async (SubtaskDTO subtask) => await UpdateSubtaskIsFinishedStateAsync(subtask).ConfigureAwait(true));
         }
 
         #endregion Commands
@@ -503,11 +503,11 @@ namespace MobileApp.TaskViewModels {
             // run only after validation passes.
             if (_isEditView)
             {
-                await UpdateOptionsAsync().ConfigureAwait(true);
+                await UpdateAsync().ConfigureAwait(true);
             }
             else
             {
-                await AddTaskAsync().ConfigureAwait(true);
+                await CreateTaskAsync().ConfigureAwait(true);
             }
 
             // IsBusy is cleared only after the add or update call has completed.

@@ -2,16 +2,11 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Prism.Commands;
-using MobileApp.Enums;
 using System.Collections.Generic;
 using Prism.Navigation;
-using Domain.Interfaces;
 using Domain.Entities;
-using MobileApp.Services.Repository;
 using System.Linq;
 using Xamarin.Essentials;
-using Domain.Extra.Enums;
-using MobileApp.DTOs;
 using MobileApp.ViewModels;
 using Application.Shared.Helpers;
 using Domain.Enums;
@@ -20,7 +15,6 @@ using Application.Shared.Extensions;
 using Application.MobileApp.Events;
 using Application.MobileApp.DTOs;
 using Application.MobileApp.Configurations;
-using Application.MobileApp.Validations;
 using Application.Shared.TaskRequests;
 using Application.Shared.TaskResponses;
 using Application.Shared.TaskCommentRequests;
@@ -327,59 +321,6 @@ namespace MobileApp.TaskViewModels
             ShowSuccessToast();
 
             SetSecondaryActivityIndicatorVisibility(false);
-        }
-
-        private async Task DeleteTaskCommentAsync()
-        {
-            const string Message = "Estas seguro de querer eliminar este comentario";
-
-            // Returns without touching IsBusy when the user declines.
-            if (!await Acr.UserDialogs.UserDialogs
-                .Instance
-                .ConfirmAsync(Message, okText: "Sí", cancelText: "No").ConfigureAwait(true))
-            {
-                return;
-            }
-
-            IsBusy = true;
-
-            var token = await GetToken();
-            var (apiResponseCodeType, data) = await UnitOfWork.TaskCommentRepository.DeleteAsync(SelectedTaskComment.Id, token).ConfigureAwait(true);
-
-            if (!apiResponseCodeType.Equals(APIResponseCodeType.OK))
-            {
-                ToastMessage = "Por el momento no es posible eliminar el comentario";
-                ShowDangerToast();
-
-                IsBusy = false;
-                return;
-            }
-
-            // The comment is removed locally only after the server confirms the delete.
-            TaskComments.Remove(SelectedTaskComment);
-            IsVisibleComments = TaskComments.Any();
-            IsVisibleCommentsNotFound = !IsVisibleComments;
-
-            IsBusy = false;
-
-            ToastMessage = "Comentario eliminado correctamente";
-            ShowSuccessToast();
-
-            // CommentsCount is stored as a string and must hold an integer for this parse. It is
-            // decremented once per deleted comment.
-            var commentsCount = int.Parse(SelectedTask.CommentsCount);
-            commentsCount--;
-
-            // The comment indicator is cleared only when no comments remain in the loaded list.
-            if (TaskComments.Count.Equals(NumberConstants.ZERO))
-            {
-                var updateTaskIndicatorEvent = new UpdateTaskIndicatorDTO(AdditionalTaskData.Comment,
-                    false, SelectedTask.ProjectId, SelectedTask.PortfolioId, SelectedTask.Id);
-
-                EventAggregator.GetEvent<UpdateTaskIndicatorEvent>().Publish(updateTaskIndicatorEvent);
-            }
-
-            SelectedTask.CommentsCount = commentsCount.ToString();
         }
     }
 }

@@ -29,7 +29,7 @@ namespace MobileApp.TaskViewModels
                 var request = new GetTasksByRecurrenceToTaskIdRequest(SelectedTask.RecurrenceToTaskId);
                 var response = await UnitOfWork.TaskRepository.GetTasksByRecurrenceToTaskIdAsync(request, token).ConfigureAwait(true);
 
-                var tasks = DeserializationHelpers.DeserializeData<List<DeleteTasksByRecurrenceToTaskIdResponse>>(response.data);
+                var tasks = DeserializationHelpers.DeserializeData<List<DeleteTasksByRecurrenceToTaskIdResponse>>(response.Item2);
 
                 // The recurrence is deleted only when the lookup returns an empty list; any
                 // remaining task keeps it alive.
@@ -48,7 +48,7 @@ namespace MobileApp.TaskViewModels
 
             // On success this method leaves IsBusy and the secondary indicator unchanged; only the
             // failure path resets them.
-            if (!response.code.Equals(APIResponseCodeType.Ok))
+            if (!response.Item1.Equals(APIResponseCodeType.Ok))
             {
                 IsBusy = false;
                 SetSecondaryActivityIndicatorVisibility(false);
@@ -65,7 +65,7 @@ namespace MobileApp.TaskViewModels
             var request = new DeleteTasksByRecurrenceToTaskIdRequest(SelectedTask.RecurrenceToTaskId);
             var response = await UnitOfWork.TaskRepository.DeleteByRecurrenceIdAsync(request, token).ConfigureAwait(true);
 
-            if (!response.code.Equals(APIResponseCodeType.Ok))
+            if (!response.Item1.Equals(APIResponseCodeType.Ok))
             {
                 IsBusy = false;
                 SetSecondaryActivityIndicatorVisibility(false);
@@ -74,7 +74,7 @@ namespace MobileApp.TaskViewModels
             }
             else
             {
-                var tasks = DeserializationHelpers.DeserializeData<List<DeleteTasksByRecurrenceToTaskIdResponse>>(response.data);
+                var tasks = DeserializationHelpers.DeserializeData<List<DeleteTasksByRecurrenceToTaskIdResponse>>(response.Item2);
 
                 foreach (var task in tasks)
                 {
@@ -147,7 +147,7 @@ namespace MobileApp.TaskViewModels
             var request = new DeleteSubtaskByIdRequest(subtask.Id);
             var response = await UnitOfWork.SubtaskRepository.DeleteByIdAsync(request, token).ConfigureAwait(true);
 
-            if (!response.code.Equals(APIResponseCodeType.Ok))
+            if (!response.Item1.Equals(APIResponseCodeType.Ok))
             {
                 IsBusy = false;
                 subtask.SetSecondaryActivityIndicatorVisibility(false);

@@ -1,13 +1,6 @@
 using Application.MobileApp.DTOs;
 using Application.MobileApp.Enums;
 using Application.MobileApp.Events;
-using Application.MobileApp.LocalDB.Enums;
-using Application.MobileApp.MessagingService.DTOs;
-using Application.MobileApp.MessagingService.Enums;
-using Application.MobileApp.MessagingService.Messages;
-using Application.MobileApp.MessagingService.Service;
-using Application.Shared.StateTaskRequests;
-using Application.Shared.StateTaskResponses;
 using Application.Shared.TaskRequests;
 using Application.Shared.TaskResponses;
 using System;
@@ -17,6 +10,7 @@ using Domain.Entities;
 using Domain.Enums;
 using System.Linq;
 using Application.MobileApp.Interfaces;
+using MobileApp.SharedPopupsViewModels;
 using MobileApp.ViewModels;
 using Prism.Navigation;
 using Application.MobileApp.Configurations;
@@ -73,8 +67,8 @@ namespace MobileApp.TaskViewModels
 
             var navParams = new NavigationParameters
             {
-                { nameof(IsThisSingleOptionVisible), isThisSingleOptionVisible },
-                { nameof(IsThisSerieOptionVisible), isThisSerieOptionVisible },
+                { nameof(TaskUpdateOptionsViewModel.IsThisSingleOptionVisible), isThisSingleOptionVisible },
+                { nameof(TaskUpdateOptionsViewModel.IsThisSerieOptionVisible), isThisSerieOptionVisible },
             };
 
             await NavigationService.NavigateAsync("TaskUpdateOptionsPopup", navParams).ConfigureAwait(true);
@@ -127,14 +121,14 @@ namespace MobileApp.TaskViewModels
                                 deadline: _selectedDeadline,
                                 description: Description,
                                 id: SelectedTask.Id,
-                                isTheLast: isSelectedResponsableEqualToUserInHis,
-                                isTaskSerieUpdateChoice: IsTheLast,
+                                isAssignedTask: isSelectedResponsableEqualToUserInHis,
+                                isTheLast: IsTheLast,
                                 projectId: selectedSubFolderId,
                                 recurrenceId: SelectedRecurrence.Id,
                                 recurrenceToTaskId: SelectedTask.RecurrenceToTaskId,
                                 reminder: null,
-                                recurrenceChildDuration: _selectedRecurrenceTime,
-                                selectedResponsableId: _selectedResponsable.Id,
+                                repeatUntil: _selectedRecurrenceTime,
+                                responsableId: _selectedResponsable.Id,
                                 startDate: _selectedStartDate,
                                 title: Title
                 );
@@ -143,7 +137,7 @@ namespace MobileApp.TaskViewModels
 
             // On failure the old tasks stay on screen, since removal only happens after a
             // successful update.
-            if (!result.code.Equals(APIResponseCodeType.Success))
+            if (!result.Item1.Equals(APIResponseCodeType.Success))
             {
                 ToastMessage = "Por el momento no es posible actualizar la tarea";
                 ShowDangerToast();
@@ -180,7 +174,7 @@ namespace MobileApp.TaskViewModels
             }
 
             // Sumergir en la colección observable las nuevas tareas
-            var datesResponse = DeserializationHelpers.DeserializeData<List<UpdateDatesOfRecurrenceTasksResponse>>(result.response);
+            var datesResponse = DeserializationHelpers.DeserializeData<List<UpdateDatesOfRecurrenceTasksResponse>>(result.Item2);
             // Each task returned by the server is built from the form values plus the dates,
             // counts and ids that come per task from the response.
             foreach (var task in datesResponse)
@@ -248,7 +242,7 @@ namespace MobileApp.TaskViewModels
             {
                 // A recurrence is added to a non recurrent task, so the whole series is created
                 // without asking.
-                await UpdateAllRecurrenceTasksAsync().ConfigureAwait(true);
+                await UpdateRecurrencyTasksInBatchAsync().ConfigureAwait(true);
 
                 await NavigationService.GoBackAsync().ConfigureAwait(false);
             }
@@ -256,7 +250,7 @@ namespace MobileApp.TaskViewModels
             {
                 // The task already recurs, so the user must choose between this task and the whole
                 // series; no navigation back happens here.
-                await OpenUpdateOptionsPopupAsync().ConfigureAwait(true);
+                await NavigateToTaskUpdateOptionsPopup().ConfigureAwait(true);
             }
         }
     }

@@ -3,10 +3,8 @@ using Application.MobileApp.Configurations;
 using Application.MobileApp.DTOs;
 using Application.MobileApp.Enums;
 using Application.MobileApp.Events;
-using Application.MobileApp.Extensions;
 using Application.MobileApp.Interfaces.Repositories;
 using Application.MobileApp.Interfaces.Services;
-using Application.MobileApp.ViewModels;
 using Application.Shared;
 using Application.Shared.Extensions;
 using Application.Shared.SubtaskRequests;
@@ -22,7 +20,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.CommunityToolkit.Extensions;
 using UpdateTaskRequest = Application.Shared.TaskRequests.UpdateTaskRequest;
 
 namespace MobileApp.TaskViewModels
@@ -151,7 +148,7 @@ namespace MobileApp.TaskViewModels
             {
                 case UpdateType.All:
                     // Navigation back happens even if the update failed, after its toast is shown.
-                    await UpdateAllRecurrenceTasksAsync().ConfigureAwait(true);
+                    await UpdateRecurrencyTasksInBatchAsync().ConfigureAwait(true);
                     await NavigationService.GoBackAsync().ConfigureAwait(false);
                     break;
 

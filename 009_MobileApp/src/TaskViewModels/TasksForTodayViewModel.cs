@@ -6,6 +6,7 @@ using Domain.Enums;
 using Microsoft.AppCenter.Analytics;
 using MobileApp.ViewModels;
 using MvvmHelpers;
+using BaseViewModel = MobileApp.ViewModels.BaseViewModel;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
@@ -23,6 +24,20 @@ namespace MobileApp.TaskViewModels
 {
     internal partial class TasksForTodayViewModel : BaseViewModel, INavigatedAware
     {
+        private static Color PersonalColorAccent;
+        private static Color TeamColorAccent;
+        private ObservableCollection<TaskDTO> _finishedTasksToDisplay;
+        private List<TaskDTO> _originalTasks;
+        private Color _personalAccentColor;
+        private Color _sortIconColor;
+        private ObservableCollection<TaskDTO> _startedTasksToDisplay;
+        private ObservableRangeCollection<TaskDTO> _startedTasksToDisplay1;
+        private ObservableRangeCollection<TaskDTO> _tasksToDisplay;
+
+        public TaskDTO SelectedTask { get; set; }
+        public DelegateCommand<TaskDTO> FinishTaskAsyncCommand { get; private set; }
+        public DelegateCommand<TaskDTO> SelectedTaskAsyncCommand { get; private set; }
+
         #region --Declarations--
 
         private int _finishedTasksCount;

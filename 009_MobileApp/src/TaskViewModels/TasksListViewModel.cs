@@ -11,6 +11,7 @@ namespace MobileApp.TaskViewModels
     using Microsoft.AppCenter.Analytics;
     using MobileApp.ViewModels;
     using MvvmHelpers;
+    using BaseViewModel = MobileApp.ViewModels.BaseViewModel;
     using Prism.Commands;
     using Prism.Events;
     using Prism.Navigation;
@@ -25,6 +26,21 @@ namespace MobileApp.TaskViewModels
 
     internal partial class TasksListViewModel : BaseViewModel, INavigatedAware
     {
+        private static Color PersonalColorAccent;
+        private static Color TeamColorAccent;
+        private List<TaskDTO> _filteredTasksList;
+        private Color _personalAccentColor;
+        private ObservableCollection<TaskColorFilterDTO> _taskColorFilters;
+        private Color _taskFilterIconColor;
+        private List<TaskDTO> _tasksList;
+        private ObservableRangeCollection<TaskDTO> _tasksToDisplay;
+
+        public TaskColorFilterDTO SelectedColorFilter { get; set; }
+        public TaskDTO SelectedTask { get; set; }
+        public DelegateCommand<TaskColorFilterDTO> ApplyTaskColorFilterCommand { get; private set; }
+        public DelegateCommand<TaskDTO> FinishTaskAsyncCommand { get; private set; }
+        public DelegateCommand<TaskDTO> SelectedTaskAsyncCommand { get; private set; }
+
         #region Fields
 
         private int batchSize;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.TaskViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         /// <summary>

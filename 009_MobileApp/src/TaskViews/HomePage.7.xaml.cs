@@ -1,21 +1,14 @@
 using MobileApp.TaskViewModels;
-using MobileApp.ViewModels.Pages;
-using MobileApp.ViewModels.PopUp;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Application.MobileApp.Interfaces;
 using Application.MobileApp.DTOs;
 using Application.MobileApp.Events;
-using ISettings = Application.MobileApp.Interfaces.ISettings;
-using Syncfusion.XForms.BadgeView;
 using Syncfusion.XForms.Border;
-using Domain.CommandEntities.RequestModel;
 
 namespace MobileApp.TaskViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private DataTemplate CreateSubFolderTemplate()

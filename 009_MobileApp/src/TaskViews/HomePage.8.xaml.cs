@@ -5,8 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.TaskViews
 {
-    [XamlFilePath("Home\\HomePage.xaml")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private DataTemplate CreateFolderItemTemplate()

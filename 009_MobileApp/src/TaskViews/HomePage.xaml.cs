@@ -15,6 +15,24 @@ namespace MobileApp.TaskViews
             // InitializeComponent builds the XAML-defined layout; named elements are null until it
             // runs.
             this.InitializeComponent();
+            // The rows of the lists are built in code (HomePage.4, .6, .7, .8).
+            BindableLayout.SetItemTemplate(this.TodayTasksLayout, new DataTemplate(() => new kh(this).LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(this.TaskColorFiltersLayout, this.CreateTaskColorFilterTemplate());
+            BindableLayout.SetItemTemplate(this.FoldersLayout, this.CreateFolderItemTemplate());
+            BindableLayout.SetItemTemplate(this.SubfoldersLayout, this.CreateSubFolderTemplate());
+        }
+
+        /// <summary>
+        /// Builds a task row; names and resources are looked up on the given parents, nearest first.
+        /// </summary>
+        private sealed partial class kh
+        {
+            private readonly object[] parentValues;
+
+            public kh(params object[] parentValues)
+            {
+                this.parentValues = parentValues;
+            }
         }
     }
 }

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.TaskViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TaskDetailPage : ContentPage
     {
-        public TaskDetailPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one comment card per item; the closure runs once per card, so every card gets its
         /// own controls and its binding context is the comment item.

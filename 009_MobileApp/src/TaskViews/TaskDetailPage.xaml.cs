@@ -15,6 +15,33 @@ namespace MobileApp.TaskViews
         {
             // Loads the compiled XAML layout; named elements are null before this call.
             InitializeComponent ();
+            // The XAML holds the subtask list; the task, its comments (TaskDetailPage.4) and its history
+            // (TaskDetailPage.5) are laid out around it.
+            var layout = new StackLayout { Padding = new Thickness(10) };
+            foreach (var path in new[] { "Title", "ProjectName", "Description", "StartDateText", "DeadlineText", "FinishDateText" })
+            {
+                var label = new Label();
+                label.SetBinding(Label.TextProperty, path);
+                layout.Children.Add(label);
+            }
+            var subtasks = (View)Content;
+            Content = null;
+            layout.Children.Add(subtasks);
+            var comments = new StackLayout();
+            comments.SetBinding(BindableLayout.ItemsSourceProperty, "TaskComments");
+            BindableLayout.SetItemTemplate(comments, CreateTaskCommentTemplate());
+            layout.Children.Add(comments);
+            var commentEntry = new Entry { Placeholder = "Escribe un comentario" };
+            commentEntry.SetBinding(Entry.TextProperty, "TaskComment");
+            layout.Children.Add(commentEntry);
+            var addCommentButton = new Button { Text = "Comentar" };
+            addCommentButton.SetBinding(Button.CommandProperty, "AddTaskCommentAsyncCommand");
+            layout.Children.Add(addCommentButton);
+            var histories = new StackLayout();
+            histories.SetBinding(BindableLayout.ItemsSourceProperty, "TaskHistories");
+            BindableLayout.SetItemTemplate(histories, CreateHistoryItemTemplate());
+            layout.Children.Add(histories);
+            Content = new ScrollView { Content = layout };
         }
     }
 }

@@ -1,7 +1,4 @@
 using MobileApp.TaskViewModels;
-using Prism.Navigation.Xaml;
-using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using Prism.Commands;
@@ -10,11 +7,6 @@ namespace MobileApp.TaskViews
 {
     public partial class TaskFormPage : ContentPage
     {
-        public TaskFormPage()
-        {
-            BuildForm();
-        }
-
         private void BuildForm()
         {
             var form = new StackLayout { Padding = new Thickness(16), Spacing = 12 };
@@ -75,9 +67,35 @@ namespace MobileApp.TaskViews
                 borderColorPath: nameof(TaskFormViewModel.RepeatUntilColor),
                 isVisiblePath: nameof(TaskFormViewModel.IsRecurrenceTimeVisible)));
 
+            // The actions of the form, then the subtask list of the XAML (edit view only).
+            form.Children.Add(CreateActionButton("Guardar", nameof(TaskFormViewModel.SaveTaskAsyncCommand)));
+            var finishButton = CreateActionButton(null, nameof(TaskFormViewModel.FinishTaskAsyncCommand), nameof(TaskFormViewModel.IsEditView));
+            finishButton.SetBinding(Button.TextProperty, nameof(TaskFormViewModel.FinishTextAction));
+            form.Children.Add(finishButton);
+            form.Children.Add(CreateActionButton("Eliminar", nameof(TaskFormViewModel.DeleteTaskAsyncCommand), nameof(TaskFormViewModel.IsEditView)));
+            var subtaskTitleEntry = new Entry { Placeholder = "Nueva subtarea" };
+            subtaskTitleEntry.SetBinding(Entry.TextProperty, nameof(TaskFormViewModel.SubtaskTitle));
+            subtaskTitleEntry.SetBinding(VisualElement.IsVisibleProperty, nameof(TaskFormViewModel.IsEditView));
+            form.Children.Add(subtaskTitleEntry);
+            form.Children.Add(CreateActionButton("Agregar subtarea", nameof(TaskFormViewModel.AddSubtaskAsyncCommand), nameof(TaskFormViewModel.IsEditView)));
+            if (Content is View subtasks)
+            {
+                Content = null;
+                form.Children.Add(subtasks);
+            }
+
             // The ScrollView keeps every row reachable as the description editor grows with its
             // text.
             Content = new ScrollView { Content = form };
+        }
+
+        private static Button CreateActionButton(string text, string commandPath, string isVisiblePath = null)
+        {
+            var button = new Button { Text = text };
+            button.SetBinding(Button.CommandProperty, commandPath);
+            if (isVisiblePath != null)
+                button.SetBinding(VisualElement.IsVisibleProperty, isVisiblePath);
+            return button;
         }
 
         /// <summary>

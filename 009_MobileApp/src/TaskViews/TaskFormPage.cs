@@ -1,26 +1,16 @@
 using Application.MobileApp.DTOs;
 using FFImageLoading.Svg.Forms;
-using MobileApp.Controls;
-using MobileApp.Converters;
-using MobileApp.Extensions;
-using MobileApp.Interfaces;
-using MobileApp.Interfaces.Services;
-using MobileApp.Translations;
 using Prism.Navigation;
 using Prism.Unity;
 using Syncfusion.SfCalendar.XForms;
 using Syncfusion.SfPicker.XForms;
 using Xamarin.CommunityToolkit.Converters;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Domain.Helper.Constant;
 
 namespace MobileApp.TaskViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TaskFormPage : ContentPage
     {
         /// <summary>

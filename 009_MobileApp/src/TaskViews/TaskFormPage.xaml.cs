@@ -8,6 +8,8 @@ namespace MobileApp.TaskViews
         {
             // Builds the controls declared in the XAML; named elements are unset before this call.
             InitializeComponent();
+            // The form itself is built in code (TaskFormPage.2); the XAML holds the subtask list.
+            BuildForm();
         }
     }
 }

@@ -24,7 +24,7 @@ namespace MobileApp.TaskViews
         {
             var nameScope = new NameScope();
             NameScope.SetNameScope(this, nameScope);
-            nameScope.RegisterName("TasksForToday", this);
+            ((INameScope)nameScope).RegisterName("TasksForToday", this);
             StyleId = "TasksForToday";
 
             var appStyles = new ResourceDictionary();
@@ -117,7 +117,7 @@ namespace MobileApp.TaskViews
             };
             Grid.SetColumn(searchBar, 0);
             Grid.SetColumnSpan(searchBar, 3);
-            searchBar.PlaceholderColor = (Color)FindStaticResource("SecondaryTextColor");
+            searchBar.PlaceholderColor = (Color)(System.Drawing.Color)FindStaticResource("SecondaryTextColor");
             searchBar.SetBinding(SearchBar.TextProperty, "SearchText");
             searchBar.SetDynamicResource(SearchBar.TextColorProperty, "PrimaryTextColor");
             filtersGrid.Children.Add(searchBar);
@@ -272,7 +272,7 @@ namespace MobileApp.TaskViews
             var finishedTasksList = new StackLayout();
             finishedTasksList.SetBinding(BindableLayout.ItemsSourceProperty, "FinishedTasksToDisplay");
             finishedTasksList.SetBinding(IsVisibleProperty, "IsFinishedTasksVisible");
-            BindableLayout.SetItemTemplate(finishedTasksList, new DataTemplate(LoadFinishedTaskItem));
+            BindableLayout.SetItemTemplate(finishedTasksList, new DataTemplate(LoadTaskItemTemplate));
 
             var finishedSection = new StackLayout();
             finishedSection.Children.Add(finishedHeader);
@@ -337,7 +337,7 @@ namespace MobileApp.TaskViews
             var startedTasksList = new StackLayout();
             startedTasksList.SetBinding(BindableLayout.ItemsSourceProperty, "StartedTasksToDisplay");
             startedTasksList.SetBinding(IsVisibleProperty, "IsStartedTasksVisible");
-            BindableLayout.SetItemTemplate(startedTasksList, new DataTemplate(LoadStartedTaskItem));
+            BindableLayout.SetItemTemplate(startedTasksList, new DataTemplate(LoadTaskItemTemplate));
 
             var startedSection = new StackLayout();
             startedSection.Children.Add(startedHeader);

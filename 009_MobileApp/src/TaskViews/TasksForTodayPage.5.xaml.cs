@@ -18,7 +18,7 @@ namespace MobileApp.TaskViews
 			Frame currentItemsFrame = new Frame();
 			currentItemsFrame.SetDynamicResource(VisualElement.BackgroundColorProperty, "CardBackgroundColor");
 			currentItemsFrame.SetValue(Frame.CornerRadiusProperty, 5f);
-			currentItemsFrame.SetValue(Layout.PaddingProperty, new Thickness(0));
+			currentItemsFrame.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
 
 			Grid currentItemGrid = new Grid();
 			currentItemGrid.SetValue(VisualElement.IsVisibleProperty, true);
@@ -51,7 +51,7 @@ namespace MobileApp.TaskViews
 			// the frame when the theme resource changes.
 			currentItemInformationStackLayout.SetDynamicResource(VisualElement.BackgroundColorProperty, "CardBackgroundColor");
 			currentItemInformationStackLayout.SetValue(Grid.ColumnProperty, 1);
-			currentItemInformationStackLayout.SetValue(Layout.PaddingProperty, new Thickness(5));
+			currentItemInformationStackLayout.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(5));
 
 			Grid currentItemInformationGrid = new Grid();
 			RowDefinition titleRow = new RowDefinition {Height=(GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*")};
@@ -191,7 +191,7 @@ namespace MobileApp.TaskViews
 			portfolioStackLayout.Children.Add(nameStackLayout);
 
 			PancakeView doneButtonPancakeView = new PancakeView();
-			doneButtonPancakeView.SetValue(Layout.PaddingProperty, new Thickness(20, 0));
+			doneButtonPancakeView.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(20, 0));
 			// The negative margin pulls the finish area 10 units out past each side and 5 units
 			// out past top and bottom, so with the 5-unit padding of the information stack it sits
 			// against the card's right and bottom edges.

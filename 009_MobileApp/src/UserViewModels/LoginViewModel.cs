@@ -2,6 +2,7 @@ using MobileApp.ViewModels;
 using Application.MobileApp.Configurations;
 using Application.Platform.Helpers;
 using Application.Shared.Helpers;
+using TokenHelpers = Application.Platform.Helpers.TokenHelpers;
 using Application.Shared.UserRequests;
 using Application.Shared.UserResponses;
 using Domain.Enums;

@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
 using Application.Shared.UserResponses;
 using Application.Shared.Helpers;
+using TokenHelpers = Application.Platform.Helpers.TokenHelpers;
 using Xamarin.Essentials;
 
 namespace MobileApp.UserViewModels

@@ -19,6 +19,9 @@ namespace MobileApp.ViewModels
 {
     public abstract partial class BaseTaskViewModel : BaseViewModel
     {
+        private TaskDTO _selectedTask;
+        private ObservableCollection<SubtaskDTO> _subtasks;
+
         #region --- Properties ---
 
         private string _description;

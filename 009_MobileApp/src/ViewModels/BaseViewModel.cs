@@ -6,6 +6,7 @@ using Application.Platform.Colors;
 using Application.Platform.Helpers;
 using Application.Platform.Interfaces.Repositories;
 using Application.Shared.Helpers;
+using TokenHelpers = Application.Platform.Helpers.TokenHelpers;
 using Application.Shared.PortfolioRequests;
 using Application.Shared.PortfolioResponses;
 using Application.Shared.ProjectRequests;
@@ -29,6 +30,8 @@ namespace MobileApp.ViewModels
 {
     public abstract partial class BaseViewModel : BindableBase
     {
+        private List<TaskDTO> _tasks;
+
         #region Fields...
 
         public readonly string DefaultPortfolioId = "{d3c6d02d-4540-490c-85d5-bfc71ee03351}";

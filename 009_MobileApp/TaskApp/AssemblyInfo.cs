@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+// Every XAML of the UI is compiled at build time (XamlC), App.xaml included.
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
+// The icon font the pages name as "icons" (and "icons.ttf"). The font file is a blank placeholder: the
+// original glyph font is not in the code base.
+[assembly: ExportFont("icons.ttf", Alias = "icons")]
