@@ -9,9 +9,11 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -81,6 +83,35 @@ namespace FormsDevice
             LoadReferencedAssemblies(Assembly.GetEntryAssembly());
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IDeserializer, PropertiesStore>();
+        }
+
+        // For a host without a screen (a test): runs work with the calling thread as the device's main thread,
+        // running the main loop until the work has finished and the app is idle, as the screen waits after a
+        // command. What the work, or the app's work queued meanwhile, throws is thrown here.
+        public static void Run(Func<Task> work)
+        {
+            var loop = Loop ?? throw new InvalidOperationException("FormsDevice.Device.Init must be called first.");
+            var context = SynchronizationContext.Current;
+            var (thread, onError) = (loop.Thread, loop.OnError);
+            var errors = new List<Exception>();
+            loop.Thread = Thread.CurrentThread;
+            loop.OnError = errors.Add;
+            SynchronizationContext.SetSynchronizationContext(loop);
+            try
+            {
+                var task = work();
+                while (!task.IsCompleted)
+                    loop.RunOne(TimeSpan.FromMilliseconds(20));
+                Screen.Settle(loop);
+                task.GetAwaiter().GetResult();
+                if (errors.Count > 0)
+                    ExceptionDispatchInfo.Throw(errors[0]);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+                (loop.Thread, loop.OnError) = (thread, onError);
+            }
         }
 
         // The GPS fix the device reports through Geolocation.

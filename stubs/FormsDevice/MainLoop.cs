@@ -34,7 +34,8 @@ namespace FormsDevice
             WatchHttp();
         }
 
-        internal Thread Thread { get; }
+        // The thread that called Device.Init, or the one in Device.Run while it runs.
+        internal Thread Thread { get; set; }
 
         internal TimeSpan LastActivity { get; set; }
 

@@ -179,7 +179,7 @@ namespace FormsDevice
         }
 
         // Runs the app until it is idle (see the top of the file).
-        static void Settle(MainLoop loop)
+        internal static void Settle(MainLoop loop)
         {
             var start = loop.Now;
             while (!quitting)

@@ -11,7 +11,7 @@ namespace Cyveto.Tests
     /// </summary>
     public class AboutTests
     {
-        public AboutTests() => TestDevice.Start();
+        public AboutTests() => TestApp.Start();
 
         [Fact]
         public void CYV_24_About_shows_the_build_date_and_a_version_counted_from_it()

@@ -13,7 +13,7 @@ namespace Cyveto.Tests
     /// </summary>
     public class MeterReadingTests
     {
-        public MeterReadingTests() => TestDevice.Start();
+        public MeterReadingTests() => TestApp.Start();
 
         static void SignIn(bool updatable = true, bool collections = false, int meters = 1)
         {
@@ -34,7 +34,7 @@ namespace Cyveto.Tests
         {
             SignIn();
             SessionContext.Current.ApiAccessToken = "token-1";
-            TestDevice.Api.Replies["/api/v1/MyAccount/GetMeterReadings"] =
+            TestApp.Api.Replies["/api/v1/MyAccount/GetMeterReadings"] =
                 "[{\"Reading\":100,\"Date\":\"2024-01-10\",\"Type\":\"Actual\"},{\"Reading\":150,\"Date\":\"2024-06-10\",\"Type\":\"System Estimated\"}]";
             var viewModel = new MyMeterViewModel();
 
@@ -43,7 +43,7 @@ namespace Cyveto.Tests
             Assert.True(viewModel.ReadingStatus);
             Assert.Equal(new[] { "150", "100" }, viewModel.ListViewIS.Select(x => x.Reading));
             Assert.Equal(new[] { "Estimate", "Actual" }, viewModel.ListViewIS.Select(x => x.Type));
-            Assert.Contains("GET /api/v1/MyAccount/GetMeterReadings?authenticationKey=token-1&accountId=A1&contractId=C1", TestDevice.Api.Requests);
+            Assert.Contains("GET /api/v1/MyAccount/GetMeterReadings?authenticationKey=token-1&accountId=A1&contractId=C1", TestApp.Api.Requests);
             Assert.Equal("00000", viewModel.PlaceHolder);
         }
 
@@ -56,7 +56,7 @@ namespace Cyveto.Tests
         public void A_reading_is_refused_for_a_fixed_meter_several_meters_collections_or_no_connection(bool updatable, bool collections, int meters, NetworkAccess network, string reason)
         {
             SignIn(updatable, collections, meters);
-            TestDevice.Network = network;
+            FormsDevice.Device.SetOnline(network == NetworkAccess.Internet);
             try
             {
                 var viewModel = new MyMeterViewModel();
@@ -69,7 +69,7 @@ namespace Cyveto.Tests
             }
             finally
             {
-                TestDevice.Network = NetworkAccess.Internet;
+                FormsDevice.Device.SetOnline(true);
             }
         }
     }

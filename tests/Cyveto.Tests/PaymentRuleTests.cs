@@ -12,7 +12,7 @@ namespace Cyveto.Tests
     /// </summary>
     public class PaymentRuleTests
     {
-        public PaymentRuleTests() => TestDevice.Start();
+        public PaymentRuleTests() => TestApp.Start();
 
         static InstalmentsRequest Request(PlanType type, AvailablePlanPaymentType payment, Frequency frequency,
             decimal due, decimal first, decimal next, int instalments = 10, int remaining = 6) => new InstalmentsRequest

@@ -18,8 +18,8 @@ namespace Cyveto.Tests
     {
         public ServiceOutageTests()
         {
-            TestDevice.Start();
-            TestDevice.ClearCache();
+            TestApp.Start();
+            TestApp.ClearCache();
         }
 
         static ServiceOutage Outage(ServiceOutageType type, DateTime from, DateTime to, bool daily = false) =>
@@ -28,14 +28,14 @@ namespace Cyveto.Tests
         [Fact]
         public async Task CYV_22_Outages_are_fetched_for_the_brand_and_a_manual_one_blocks_sign_in()
         {
-            TestDevice.Api.Replies["/api/v1/Core/ServiceAvailability"] =
+            TestApp.Api.Replies["/api/v1/Core/ServiceAvailability"] =
                 "[{\"Headline\":\"Planned work\",\"OutageType\":1,\"EffectiveFrom\":\"2020-01-01T00:00:00\",\"EffectiveTo\":\"2020-01-02T00:00:00\"}]";
 
             await CoreController.GetServiceOutages("ServiceOutages");
             var login = new LoginViewModel();
             await login.SetOutagesContext();
 
-            Assert.Contains("GET /api/v1/Core/ServiceAvailability?company=CYVETO", TestDevice.Api.Requests);
+            Assert.Contains("GET /api/v1/Core/ServiceAvailability?company=CYVETO", TestApp.Api.Requests);
             Assert.Equal("Planned work", login.OutagesContext);
             Assert.True(login.OutagesBannerVisible);
             Assert.False(login.IsLoginAvailable);

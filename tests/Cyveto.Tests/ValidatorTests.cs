@@ -10,7 +10,7 @@ namespace Cyveto.Tests
     /// </summary>
     public class ValidatorTests
     {
-        public ValidatorTests() => TestDevice.Start();
+        public ValidatorTests() => TestApp.Start();
 
         [Theory]
         [InlineData("reference", "12345678", true)]

@@ -24,15 +24,15 @@ namespace MatchReport.Tests
     {
         static readonly Guid MatchId = Guid.Parse("6f1b2c3d-0000-4000-8000-000000000001");
 
-        public JobTests() => TestDevice.Start();
+        public JobTests() => TestApp.Start();
 
         static object Match(string team1, string team2) => new { MatchId, Team1Name = team1, Team2Name = team2, ReportStatus = 3 };
 
         [Fact]
         public async Task MR_1_LogInAndOut()
         {
-            TestDevice.Api.Reply("POST /oauth/token", new { access_token = "tok-1", token_type = "Bearer" });
-            TestDevice.Api.Reply("GET /api/v3/me", new { UserLoginName = "ref1", UserFirstName = "Ana", UserLastName = "Silva" });
+            TestApp.Api.Reply("POST /oauth/token", new { access_token = "tok-1", token_type = "Bearer" });
+            TestApp.Api.Reply("GET /api/v3/me", new { UserLoginName = "ref1", UserFirstName = "Ana", UserLastName = "Silva" });
             var vm = SimpleIoc.Default.GetInstance<LoginViewModel>();
             var signedIn = false;
             EventHandler onSuccess = (s, e) => signedIn = true;
@@ -47,8 +47,8 @@ namespace MatchReport.Tests
             Assert.True(signedIn);
             Assert.True(await auth.IsLoggedIn());
             Assert.Equal("Ana Silva", await Settings.Fullname());
-            Assert.Contains(TestDevice.Api.Requests, r => r.Request == "POST /oauth/token" && r.Body == "grant_type=password&username=ref1&password=secret");
-            Assert.Contains(TestDevice.Api.Requests, r => r.Request == "GET /api/v3/me" && r.Authorization == "Bearer tok-1");
+            Assert.Contains(TestApp.Api.Requests, r => r.Request == "POST /oauth/token" && r.Body == "grant_type=password&username=ref1&password=secret");
+            Assert.Contains(TestApp.Api.Requests, r => r.Request == "GET /api/v3/me" && r.Authorization == "Bearer tok-1");
             auth.LogoutUser();
             Assert.False(await auth.IsLoggedIn());
         }
@@ -56,7 +56,7 @@ namespace MatchReport.Tests
         [Fact]
         public async Task MR_1_RefusedLoginShowsTheServersReason()
         {
-            TestDevice.Api.Reply("POST /oauth/token", new { error = "invalid_grant", error_description = "Bad credentials" }, 400);
+            TestApp.Api.Reply("POST /oauth/token", new { error = "invalid_grant", error_description = "Bad credentials" }, 400);
             var vm = new LoginViewModel(SimpleIoc.Default.GetInstance<IAuthenticationService>()) { Username = "ref1", Password = "wrong" };
             var signedIn = false;
             vm.AuthenticationSuccess += (s, e) => signedIn = true;
@@ -64,13 +64,13 @@ namespace MatchReport.Tests
             await vm.Login();
 
             Assert.False(signedIn);
-            Assert.Equal("Bad credentials", Assert.Single(TestDevice.Dialogs.Messages));
+            Assert.Equal("Bad credentials", Assert.Single(TestApp.Dialogs.Messages));
         }
 
         [Fact]
         public async Task MR_2_LandingCountsOverdueReports()
         {
-            TestDevice.Api.Reply("GET /api/v3/matches/overdue", new[] { Match("Rovers", "United"), Match("City", "Town") });
+            TestApp.Api.Reply("GET /api/v3/matches/overdue", new[] { Match("Rovers", "United"), Match("City", "Town") });
             var vm = SimpleIoc.Default.GetInstance<LandingViewModel>();
 
             await vm.LoadDataAsync();
@@ -83,7 +83,7 @@ namespace MatchReport.Tests
         [Fact]
         public async Task MR_3_FixtureSchedule()
         {
-            TestDevice.Api.Reply("GET /api/v3/fixtures", new[] { Match("Rovers", "United") });
+            TestApp.Api.Reply("GET /api/v3/fixtures", new[] { Match("Rovers", "United") });
             var vm = SimpleIoc.Default.GetInstance<FixtureScheduleViewModel>();
 
             await vm.LoadDataAsync();
@@ -100,8 +100,8 @@ namespace MatchReport.Tests
         [InlineData(true, "Old v Archive")]
         public async Task MR_4_ReportListsSplitCurrentAndArchived(bool completed, string shown)
         {
-            TestDevice.Api.Reply("GET /api/v3/matches?completedReports=true", new[] { Match("Old", "Archive") });
-            TestDevice.Api.Reply("GET /api/v3/matches?completedReports=false", new[] { Match("New", "Open") });
+            TestApp.Api.Reply("GET /api/v3/matches?completedReports=true", new[] { Match("Old", "Archive") });
+            TestApp.Api.Reply("GET /api/v3/matches?completedReports=false", new[] { Match("New", "Open") });
             var vm = new MatchReportsListingViewModel(SimpleIoc.Default.GetInstance<IMatchReportsService>()) { CompletedMatches = completed };
 
             await vm.LoadDataAsync();
@@ -112,10 +112,10 @@ namespace MatchReport.Tests
         }
 
         [Fact]
-        public async Task MR_5_FillInAndSaveAReport()
+        public void MR_5_FillInAndSaveAReport() => FormsDevice.Device.Run(async () =>
         {
-            TestDevice.Api.Reply($"GET /api/v3/matches/{MatchId}/report", Report.Json);
-            TestDevice.Api.Reply($"POST /api/v3/matches/{MatchId}/report", new { SaveSuccessful = true, SuccessMsg = "Saved", ReportStatus = 2 });
+            TestApp.Api.Reply($"GET /api/v3/matches/{MatchId}/report", Report.Json);
+            TestApp.Api.Reply($"POST /api/v3/matches/{MatchId}/report", new { SaveSuccessful = true, SuccessMsg = "Saved", ReportStatus = 2 });
             var detail = OpenDetail(new ContentPage());
             var vm = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = MatchId };
 
@@ -126,25 +126,25 @@ namespace MatchReport.Tests
             questions[0].SelectedOptionIndex = 1;
             await vm.SaveReport();
 
-            Assert.Equal("Saved", Assert.Single(TestDevice.Dialogs.Messages));
+            Assert.Equal("Saved", Assert.Single(TestApp.Dialogs.Messages));
             Assert.Single(detail.Navigation.NavigationStack);
-            var sent = JArray.Parse(TestDevice.Api.Requests.Last().Body).Single();
+            var sent = JArray.Parse(TestApp.Api.Requests.Last().Body).Single();
             Assert.Equal("r-7", (string)sent["ReportUniqueId"]);
             var answers = sent["Answers"].ToDictionary(a => (int)a["QuestionId"]);
             Assert.Equal(2, (int)answers[10]["OptionId"]);
             Assert.Equal("Dry", (string)answers[11]["Comments"]);
             Assert.Equal("12", (string)answers[12]["AnswerParts"][0][0]["AnswerText"]);
-        }
+        });
 
         [Fact]
         public async Task MR_5_ForbiddenReportSaysSo()
         {
-            TestDevice.Api.Reply($"GET /api/v3/matches/{MatchId}/report", "{}", 403);
+            TestApp.Api.Reply($"GET /api/v3/matches/{MatchId}/report", "{}", 403);
             var vm = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = MatchId };
 
             await vm.LoadDataAsync();
 
-            Assert.Equal("Sorry, you don't have permission to access this report.", Assert.Single(TestDevice.Dialogs.Messages));
+            Assert.Equal("Sorry, you don't have permission to access this report.", Assert.Single(TestApp.Dialogs.Messages));
             Assert.Empty(vm.Questions);
         }
 
@@ -174,10 +174,10 @@ namespace MatchReport.Tests
         // A stored session starts the app at the menu and dashboard; the menu puts its pages in the
         // detail, and a match opens on top of it.
         [Fact]
-        public async Task MR_8_AppStartsAtTheMenuAndOpensPages()
+        public void MR_8_AppStartsAtTheMenuAndOpensPages() => FormsDevice.Device.Run(async () =>
         {
-            TestDevice.SecureStore["accesstoken_key"] = "tok-1";
-            TestDevice.Api.Reply("GET /api/v3/me", new { UserLoginName = "ref1" });
+            await Xamarin.Essentials.SecureStorage.SetAsync("accesstoken_key", "tok-1");
+            TestApp.Api.Reply("GET /api/v3/me", new { UserLoginName = "ref1" });
             var app = new App();
             for (var i = 0; i < 200 && !(app.MainPage is RootPage); i++)
                 await Task.Delay(10);
@@ -192,7 +192,7 @@ namespace MatchReport.Tests
             NavigationHelper.NavigateTo(NavigationHelper.MatchReportViewKey, MatchId);
             Assert.IsType<MatchReportPage>(Detail().CurrentPage);
             Assert.Equal(2, Detail().Navigation.NavigationStack.Count);
-        }
+        });
 
         /// <summary>
         /// A root page as App.GoToRoot builds it, with one more page pushed on the detail stack.

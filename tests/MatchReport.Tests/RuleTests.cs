@@ -24,7 +24,7 @@ namespace MatchReport.Tests
     /// </summary>
     public class RuleTests
     {
-        public RuleTests() => TestDevice.Start();
+        public RuleTests() => TestApp.Start();
 
         static ElementOptionModel Option(int id, string label, int value = 0) => new ElementOptionModel { OptionId = id, Label = label, Value = value };
 
@@ -80,7 +80,7 @@ namespace MatchReport.Tests
         [Fact]
         public async Task PitchRatingIsCalculatedFromTheGroupedDays()
         {
-            TestDevice.Api.Reply("POST /api/v3/pitchrating/calculate", new { OptionId = 9 });
+            TestApp.Api.Reply("POST /api/v3/pitchrating/calculate", new { OptionId = 9 });
             var days = new List<IElementOptionModel> { Option(1, "Good", 3), Option(2, "Poor", 1) };
             var matchVM = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = Guid.NewGuid() };
             var rating = new ReportQuestionViewModel(new ReportQuestionModel
@@ -105,7 +105,7 @@ namespace MatchReport.Tests
 
             Assert.Equal(9, rating.Answer.Answer.OptionId);
             Assert.False(rating.ShowPitchRatingLoadError);
-            var matrix = Assert.Single(JObject.Parse(TestDevice.Api.Requests.Single().Body)["PitchRatingMatrix"]);
+            var matrix = Assert.Single(JObject.Parse(TestApp.Api.Requests.Single().Body)["PitchRatingMatrix"]);
             Assert.Equal(20, (int)matrix["QuestionId"]);
             Assert.Equal("1:3 2:1 0:", string.Join(" ", matrix["DayRatings"].Select(d => $"{d["OptionId"]}:{d["Value"]}")));
         }
@@ -144,7 +144,7 @@ namespace MatchReport.Tests
         [InlineData(true, false)]
         public async Task UnauthorizedReplySendsUserToLogin(bool suppress, bool sent)
         {
-            TestDevice.Api.Reply("GET /api/v3/matches/overdue", "{}", 401);
+            TestApp.Api.Reply("GET /api/v3/matches/overdue", "{}", 401);
             var received = false;
             var recipient = new object();
             AppMessages.UserUnauthorizedMessage.Register(recipient, m => received = true);

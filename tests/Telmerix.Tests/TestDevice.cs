@@ -23,7 +23,11 @@ namespace Telmerix.Tests
             var folder = Path.Combine(Path.GetTempPath(), "telmerix-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_FILE", Path.Combine(folder, "settings.json"));
             Environment.SetEnvironmentVariable("TELMERIX_DATA_DIR", Path.Combine(folder, "data"));
-            FormsDevice.Device.Init("Telmerix");
+            Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Path.Combine(folder, "device"));
+            // Init on a thread of its own, so no test thread is left as the device's main thread.
+            var init = new Thread(() => FormsDevice.Device.Init("Telmerix"));
+            init.Start();
+            init.Join();
             App.RegisterPlatformHooks();
         }
 
