@@ -22,10 +22,10 @@ namespace MobileApp
         public static string CopyRightText = "Copyright " + DateTime.Now.Year.ToString(EnforcedCulture) + " FABRIKAM";
 
         //WSDL endpoint for Gateway Service
-        public static string SoapUrl = "https://mobile.fabrikam.example/CONTOSO/PortalGateway.svc";
+        public static string SoapUrl = Environment.GetEnvironmentVariable("ENGAGE_SOAP_URL") ?? "https://mobile.fabrikam.example/CONTOSO/PortalGateway.svc";
 
         //Sales Payments Gateway
-        public static string QuickPayGateWayURL = "https://oss.contoso.example/DesktopModules/Agility.Payments.RENREBEX/MobilePaymentHandler.ashx";
+        public static string QuickPayGateWayURL = Environment.GetEnvironmentVariable("ENGAGE_QUICKPAY_URL") ?? "https://oss.contoso.example/DesktopModules/Agility.Payments.RENREBEX/MobilePaymentHandler.ashx";
 
         //Web image and configuration storage
         public static string BaseUrl = "https://mobile.fabrikam.example/CONTOSO/";
@@ -37,7 +37,7 @@ namespace MobileApp
         //Simple regex check for enough to match almost everything.  Better to regex properly after a succesful match 
         public static string EmailRegex = @"^(?:[_a-zA-Z0-9-]+(\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-zA-Z]{2,4}))$";
 
-        public static int AnimationSpeed = 300;
+        public static uint AnimationSpeed = 300;
         /// <summary>
         /// Only the number is given here. Its unit comes from whatever reads it.
         /// </summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using ValtaTra.Engage.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,14 +9,6 @@ namespace MobileApp
     {
         #region "Constructors"
 
-        /// <summary>
-        /// The page is built entirely in code, so this InitializeComponent is the private method
-        /// below, not one generated from XAML.
-        /// </summary>
-        public ContactUsPage()
-        {
-            InitializeComponent();
-        }
         
         #endregion
 
@@ -27,7 +18,7 @@ namespace MobileApp
         {
             contactusPage = this;
             Title = Translate("ContactUsText");
-            SetBinding(IsBusyProperty, "IsBusy");
+            this.SetBinding(IsBusyProperty, "IsBusy");
 
             requiredEnquiryValidator = new PickerBehavior();
             var requiredStyleConverter = FindResource<IValueConverter>("boolToStyleRequired");
@@ -420,7 +411,7 @@ namespace MobileApp
         #endregion
     }
 
-    public class ContactUsPageXaml : ContentPageBase<ContactUsViewModel>
+    public class ContactUsPageXaml : BaseContentPage<ContactUsViewModel>
     {
         #region Methods
 

@@ -1,11 +1,6 @@
-using ValtaTra.Engage.Models.Interfaces;
-using ValtaTra.Engage.Models.Serializable.API.ReturnModels;
 using ValtaTra.Engage.Portable;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
-using ValtaTra.Engage.Models.Serializable.Enums;
-using ValtaTra.Engage.Models.Serializable.API.FilterViewModels;
-using ValtaTra.Engage.Models.Serializable.API.RequestModels;
 using Plugin.Permissions;
 
 namespace MobileApp

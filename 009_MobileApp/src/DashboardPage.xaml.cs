@@ -3,8 +3,6 @@ using ValtaTra.Engage.Models;
 using ValtaTra.Engage.Models.Mobile;
 using ValtaTra.Engage.Portable;
 using MobileApp.Resx;
-using MobileApp.Model;
-using MobileApp.ViewModel;
 using Plugin.Toasts;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -11,7 +11,6 @@ using Device = Xamarin.Forms.Device;
 
 namespace MobileApp
 {
-    [XamlFilePath("Pages\\MyAccount\\MyAccountPage.xaml")]
     public partial class MyAccountPage : MyAccountPageXaml
     {
         private string _accountName;
@@ -398,14 +397,5 @@ namespace MobileApp
             );
             return true;
         }
-    }
-
-
-    /// <summary>
-    /// A non-generic base so the XAML root element can name a page type built on
-    /// BasePage&lt;CustomerAccountViewModel&gt;.
-    /// </summary>
-    class MyAccountPageXaml : BasePage<CustomerAccountViewModel>
-    {
     }
 }

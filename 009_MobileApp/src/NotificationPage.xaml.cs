@@ -90,7 +90,7 @@ namespace MobileApp
 
                 var parameters = new Dictionary<string, string>();
                 parameters.Add("NotificationID", _notificationId.ToString());
-                Models.Notification notification = (Models.Notification)await App.CallMobileApiAuthenticatedAsync(
+                ValtaTra.Engage.Models.Notification notification = (ValtaTra.Engage.Models.Notification)await App.CallMobileApiAuthenticatedAsync(
                     App.MobileApi.BeginUpdateDeviceNotification, App.MobileApi.EndUpdateDeviceNotification, parameters);
 
                 // Any result code other than ERROR, in any letter case, counts as success.

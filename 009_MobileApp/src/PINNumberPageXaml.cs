@@ -1,7 +1,3 @@
-using MobileApp.ViewModel;
-using ValtaTra.Engage.Portable.DataContracts;
-using MobileApp.Messaging;
-using MobileApp.ViewModel.Other;
 using Xamarin.Forms;
 namespace MobileApp
 {

@@ -540,8 +540,4 @@ namespace MobileApp
             });
         }
     }
-    /// <summary>
-    /// This gives the page a non-generic base type, so the XAML root element can name it.
-    /// </summary>
-    public class PaymentPageXaml : CoreContentPage<PaymentPageViewModel> { }
 }

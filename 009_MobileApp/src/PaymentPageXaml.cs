@@ -1,7 +1,5 @@
 using ValtaTra.Engage.Models;
 using Newtonsoft.Json;
-using MobileApp.Controls;
-using MobileApp.ViewModels;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using ValtaTra.Engage.Models.Mobile;
 using ValtaTra.Engage.Portable.Enums;
-using ValtaTra.Engage.Portable.Localization.Enums;
 using Plugin.Settings;
 using Rg.Plugins.Popup.Extensions;
 using System;
@@ -12,7 +11,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ValtaTra.Engage.Portable.Localization.Language;
 
 namespace MobileApp
 {

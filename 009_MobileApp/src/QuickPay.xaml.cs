@@ -94,7 +94,7 @@ namespace MobileApp
 				{
 					await btnCyberSource.ScaleTo(0.95, Constants.AnimationSpeed, Easing.CubicOut);
 					await btnCyberSource.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
-					PaymentProcess(Gateway.CyberSource);
+					PaymentProcess(Gateway.Cybersource);
 				}
 				else
 				{

@@ -1,4 +1,3 @@
-using MobileApp.Controls;
 
 namespace MobileApp
 {

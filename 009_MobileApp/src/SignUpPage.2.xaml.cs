@@ -15,7 +15,6 @@ namespace MobileApp
     [SuppressMessage("ReSharper", "RedundantStringFormatCall")]
     [SuppressMessage("ReSharper", "RedundantExplicitArrayCreation")]
     [SuppressMessage("ReSharper", "LocalizableElement")]
-    [XamlFilePath("Pages\\Account\\SignUpPage.xaml")]
 	public partial class SignUpPage : SignUpPageXaml
 	{
         /// <summary>

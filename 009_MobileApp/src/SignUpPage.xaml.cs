@@ -14,7 +14,6 @@ namespace MobileApp
     /// SignUpPage - used for Signup and and verify OTP. Inherit from SignUpPageXaml page
     /// </summary>
     /// <seealso cref="MobileApp.SignUpPageXaml" />
-    [XamlFilePath("Pages\\Account\\SignUpPage.xaml")]
     public partial class SignUpPage : SignUpPageXaml
     {
         /// <summary>

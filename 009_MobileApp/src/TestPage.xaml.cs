@@ -1,22 +1,12 @@
 using System;
 using System.Collections.Generic;
-using MobileApp.Api.CustomerAPI;
 using Xamarin.Forms;
-using MobileApp.Extensions;
-using MobileApp.Pages.Global;
 using MobileApp.Models;
-using MobileApp.Pages.Utility;
 using MobileApp.Resx;
-using ValtaTra.Engage.Portable.MobileData;
-using MobileApp.Pages.Validations;
 using ValtaTra.Engage.Models.Mobile;
-using ValtaTra.Engage.Portable.Policy;
-using ValtaTra.Engage.Models.ResidentialClasses;
 using ValtaTra.Engage.Portable;
 using ValtaTra.Engage.Models;
-using MobileApp.Models.ClaimsModels;
 using System.Linq;
-using ValtaTra.Engage.Models.CondoManager;
 using Plugin.DeviceInfo;
 using Plugin.Toasts;
 

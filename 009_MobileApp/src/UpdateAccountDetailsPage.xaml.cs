@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace MobileApp
 {
-    [XamlFilePath("Pages\\MyAccount\\UpdateAccountDetailsPage.xaml")]
     public partial class UpdateAccountDetailsPage :
     UpdateAccountDetailsPageXaml
     {
@@ -257,7 +256,7 @@ namespace MobileApp
                         headerDict.Add("PostCode", entryPostCode.Text);
                         headerDict.Add("State", SelectedState.Code);
                         headerDict.Add("PreferredLang", SelectedLang.Code);
-                        var response = await App.CallMobileApiAuthenticatedAsync(App.MobileApi.BeginUpdateCustomerDetails, App.MobileApi.EndUpdateCustomerDetails, headerDict) as Message;
+                        var response = await App.CallMobileApiAuthenticatedAsync(App.MobileApi.BeginUpdateCustomerDetails, App.MobileApi.EndUpdateCustomerDetails, headerDict) as BaseModel;
                         // Any result code other than "ERROR", compared case-insensitively, counts
                         // as success, including an empty or unexpected code.
                         if (response.ResultCode.ToUpper() != "ERROR")

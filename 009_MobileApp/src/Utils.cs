@@ -81,7 +81,7 @@ namespace MobileApp
             return fieldValue;
         }
 
-        public static StackLayout CreateStackLayout(Thickness padding, int spacing, int scale)
+        public static StackLayout CreateStackLayout(Thickness padding, int spacing, int scale = 0)
         {
             return new StackLayout { Padding = padding, Spacing = spacing, Scale = scale };
         }
@@ -139,28 +139,28 @@ namespace MobileApp
                         // special-character failures are listed.
                         case PasswordRules.None:
                         case PasswordRules.CONFIRMPASSWORD_FAIL:
-                        case PasswordRules.LOWERCASE:
+                        case PasswordRules.LowerCase:
                         case PasswordRules.NONMATCH:
                         case PasswordRules.NOTBLANK:
                         case PasswordRules.SAMEAS_OLD:
                         case PasswordRules.UNKNOWN:
                             break;
-                        case PasswordRules.MINLENGTH:
+                        case PasswordRules.MinLength:
                             // Each failure becomes one bullet line, e.g. "• " plus MinLengthText
                             // formatted with the policy's MinLength.
                             failedRulesString.AppendLine($"• {string.Format(AppResources.MinLengthText, passPolicy.MinLength)}");
                             break;
-                        case PasswordRules.MAXLENGTH:
+                        case PasswordRules.MaxLength:
                             failedRulesString.AppendLine($"• {string.Format(AppResources.MaxLengthText, passPolicy.MaxLength)}");
                             break;
-                        case PasswordRules.NUMBER:
+                        case PasswordRules.Numeric:
                             // The required count is fixed at 1 here, not read from the policy.
                             failedRulesString.AppendLine($"• {string.Format(AppResources.NumberText, 1)}");
                             break;
-                        case PasswordRules.UPPERCASE:
+                        case PasswordRules.UpperCase:
                             failedRulesString.AppendLine($"• {string.Format(AppResources.UpperCaseText, 1)}");
                             break;
-                        case PasswordRules.SPECIALCHAR:
+                        case PasswordRules.SpecialChar:
                             failedRulesString.AppendLine($"• {string.Format(AppResources.SpecialCharText, 1)}");
                             break;
                     }
@@ -273,7 +273,7 @@ namespace MobileApp
         /// Always uses the configured source; the override in GetLogSource is not reachable from
         /// here.
         /// </summary>
-        public static void LogError(Exception ex, string methodName, string ExtraMessage = null)
+        public static void LogError(this Exception ex, string methodName, string ExtraMessage = null)
         {
             GetLogSource().LogError(ex, methodName, ExtraMessage);
         }

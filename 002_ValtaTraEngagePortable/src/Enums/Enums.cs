@@ -79,7 +79,8 @@ namespace ValtaTra.Engage.Portable.Enums
 		BPoint,
 		Cybersource,
 		OmanNet,
-		NABDirectPost
+		NABDirectPost,
+		MPGS
 		}
 
 	/// <summary>
@@ -175,7 +176,8 @@ namespace ValtaTra.Engage.Portable.Enums
         OSS,
         Mobile,
         WebForms,
-        QuickPay
+        QuickPay,
+        AppRegistration
         }
     /// <summary>
     /// How to open the URL

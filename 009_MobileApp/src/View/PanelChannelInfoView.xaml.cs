@@ -6,7 +6,6 @@ using MobileApp.Model;
 
 namespace MobileApp.View
 {
-    [XamlFilePath("View\\PanelInfo\\PanelChannelInfoView.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PanelChannelInfoView : StackLayout
     {

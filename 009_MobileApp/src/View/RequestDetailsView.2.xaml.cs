@@ -15,7 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RequestDetailsView : ContentPage
     {
         /// <summary>

@@ -4,6 +4,7 @@ using Xamarin.Forms.Internals;
 namespace MobileApp.View {
 	public partial class RequestDetailsView : ContentPage {
 		private sealed partial class u {
+			internal object[] parentValues;
 			internal object LoadDataTemplate () {
 				ViewCell viewCell = new ViewCell ();
 				Grid grid = new Grid ();

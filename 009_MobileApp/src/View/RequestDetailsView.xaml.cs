@@ -21,6 +21,8 @@ namespace MobileApp.View
             BindingContext = _rDetailsViewModel;
             this.Appearing += OnAppearing;
             InitializeComponent ();
+            ProblemsList.ItemTemplate = CreateProblemTemplate();
+            WorkDoneList.ItemTemplate = new DataTemplate(() => new u { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         protected void OnAppearing(object sender, EventArgs e)

@@ -577,16 +577,15 @@ namespace MobileApp.ViewModel
                     }
 
                     // Save, state change and reload must run in this order so that the state is
-                    // changed on the saved data. The ContinueWith lambdas are async, so each step
-                    // waits only until the previous lambda returns its inner task, not until that
-                    // task finishes.
+                    // changed on the saved data. The ContinueWith lambdas are async, so the state
+                    // change is unwrapped: the reload waits until it has finished.
                     Task.Run(async () => //текущая заявка уже обновлена через биндинг, поэтому сохраняем заявку на сервере
                     {
                         await SaveRequestAsync();
                     }).ContinueWith(async (prevTask) =>
                     {
                         await UpdateRequestStateAsync(nState); //обновляем состояние заявки на сервере
-                    }).ContinueWith(async (prevTask) =>
+                    }).Unwrap().ContinueWith(async (prevTask) =>
                     {
                         await LoadRequestDataAsync(_request.RequestId); //обновляем информацию по заявке из бд
                     });

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.View.PanelInfo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PanelCardView : ContentPage
     {
         /// <summary>

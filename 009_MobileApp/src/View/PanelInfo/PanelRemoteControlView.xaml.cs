@@ -1,6 +1,4 @@
 using MobileApp.Helpers;
-using MobileApp.Local_Database;
-using MobileApp.Services;
 using MobileApp.ViewModel.PanelInfo;
 using System;
 using System.Threading.Tasks;

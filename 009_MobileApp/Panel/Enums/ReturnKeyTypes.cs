@@ -1,0 +1,11 @@
+namespace MobileApp.Enums
+{
+    /// <summary>
+    /// The keyboard's return key of a CustomEditor.
+    /// </summary>
+    public enum ReturnKeyTypes
+    {
+        Default,
+        Done
+    }
+}

@@ -1,0 +1,78 @@
+// Stand-in for the Xam.Plugin.PushNotification package: registration with a push service and the
+// listener it calls back, written from their callers. A machine has no push service, so
+// registering hands out a token of its own and tells the listener at once.
+using System;
+using Newtonsoft.Json.Linq;
+using PushNotification.Plugin.Abstractions;
+
+namespace PushNotification.Plugin.Abstractions
+{
+    public enum DeviceType
+    {
+        Android,
+        iOS,
+        WindowsPhone,
+        Windows
+    }
+
+    public interface IPushNotificationListener
+    {
+        void OnMessage(JObject values, DeviceType deviceType);
+
+        void OnRegistered(string token, DeviceType deviceType);
+
+        void OnUnregistered(DeviceType deviceType);
+
+        void OnError(string message, DeviceType deviceType);
+
+        bool ShouldShowNotification();
+    }
+
+    public interface IPushNotification
+    {
+        string Token { get; }
+
+        void Register();
+
+        void Unregister();
+    }
+}
+
+namespace PushNotification.Plugin
+{
+    public static class CrossPushNotification
+    {
+        static IPushNotificationListener listener;
+
+        public static IPushNotification Current { get; } = new MachinePushNotification();
+
+        public static void Initialize<T>(T pushListener, params string[] senderIds) where T : IPushNotificationListener
+        {
+            listener = pushListener;
+        }
+
+        private class MachinePushNotification : IPushNotification
+        {
+            static DeviceType Platform => OperatingSystem.IsIOS() ? DeviceType.iOS : OperatingSystem.IsWindows() ? DeviceType.Windows : DeviceType.Android;
+
+            public string Token { get; private set; }
+
+            public void Register()
+            {
+                if (listener == null)
+                {
+                    throw new InvalidOperationException("CrossPushNotification.Initialize must be called before Register.");
+                }
+
+                Token = Token ?? Guid.NewGuid().ToString("N");
+                listener.OnRegistered(Token, Platform);
+            }
+
+            public void Unregister()
+            {
+                Token = null;
+                listener?.OnUnregistered(Platform);
+            }
+        }
+    }
+}
