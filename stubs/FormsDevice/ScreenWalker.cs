@@ -79,11 +79,11 @@ namespace FormsDevice
                     return;
                 case Button button:
                     var caption = string.IsNullOrEmpty(button.Text) ? ImageName(button.ImageSource) : button.Text;
-                    Add(button, $"({caption}){Disabled(button)}", caption, depth).Tap = button.SendClicked;
+                    Add(button, $"({caption}){Disabled(button)}", caption, depth).Tap = () => { button.SendPressed(); button.SendReleased(); button.SendClicked(); };
                     return;
                 case ImageButton imageButton:
                     var image = ImageName(imageButton.Source);
-                    Add(imageButton, $"({image}){Disabled(imageButton)}", image, depth).Tap = imageButton.SendClicked;
+                    Add(imageButton, $"({image}){Disabled(imageButton)}", image, depth).Tap = () => { imageButton.SendPressed(); imageButton.SendReleased(); imageButton.SendClicked(); };
                     return;
                 case SearchBar search:
                     AddInput(search, search.Placeholder, search.Text, false, depth, ((ISearchBarController)search).OnSearchButtonPressed);
@@ -158,7 +158,7 @@ namespace FormsDevice
                     Add(picture, $"({name})", name, depth).Tap = () => Tap(picture);
                     return;
                 case View custom when custom.GetType().Assembly != typeof(View).Assembly && CustomTap(custom) is Action tapCustom:
-                    var customText = CustomText(custom) ?? LabelsOf(custom);
+                    var customText = CustomText(custom) is string { Length: > 0 } ownText ? ownText : LabelsOf(custom);
                     Add(custom, $"({customText}){Disabled(custom)}", customText, depth).Tap = tapCustom;
                     WalkChildren(custom, depth, true);
                     return;
