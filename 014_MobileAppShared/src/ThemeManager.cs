@@ -14,6 +14,8 @@ namespace MobileApp.Shared
 		{
 			Mobile,
 			MobilePro,
+			// Mobile or MobilePro, after the kind of subscription the user logged in with.
+			Dynamic,
 		}
 
 		public static void ChangeTheme(Themes theme)
@@ -23,6 +25,11 @@ namespace MobileApp.Shared
 			if (dicts == null)
 			{
 				return;
+			}
+
+			if (theme == Themes.Dynamic)
+			{
+				theme = DrameLix.Util.PreferencesUtils.GetBool("IsProfessionalSubscription") ? Themes.MobilePro : Themes.Mobile;
 			}
 
 			switch (theme)

@@ -23,27 +23,27 @@ namespace MobileApp.Shared.Controllers
         {
             // The lambda picks the interface member that names the remote operation, so renaming a
             // member on IBeneficiariesController changes which operation is posted.
-            return PostAsync(x => x.GetBeneficiaries, request);
+            return PostAsync<GetBeneficiariesRequest, GetBeneficiariesResponse>(x => x.GetBeneficiaries, request);
         }
 
         public Task<CreateBeneficiaryResponse> CreateBeneficiary(CreateBeneficiaryRequest request)
         {
-            return PostAsync(x => x.CreateBeneficiary, request);
+            return PostAsync<CreateBeneficiaryRequest, CreateBeneficiaryResponse>(x => x.CreateBeneficiary, request);
         }
 
         public Task<ModifyBeneficiaryResponse> ModifyBeneficiary(ModifyBeneficiaryRequest request)
         {
-            return PostAsync(x => x.ModifyBeneficiary, request);
+            return PostAsync<ModifyBeneficiaryRequest, ModifyBeneficiaryResponse>(x => x.ModifyBeneficiary, request);
         }
 
         public Task<DeleteBeneficiaryResponse> DeleteBeneficiary(DeleteBeneficiaryRequest request)
         {
-            return PostAsync(x => x.DeleteBeneficiary, request);
+            return PostAsync<DeleteBeneficiaryRequest, DeleteBeneficiaryResponse>(x => x.DeleteBeneficiary, request);
         }
 
         public Task<ValidateBeneficiaryResponse> ValidateBeneficiary(ValidateBeneficiaryRequest request)
         {
-            return PostAsync(x => x.ValidateBeneficiary, request);
+            return PostAsync<ValidateBeneficiaryRequest, ValidateBeneficiaryResponse>(x => x.ValidateBeneficiary, request);
         }
 
         /// <summary>
@@ -53,13 +53,13 @@ namespace MobileApp.Shared.Controllers
         [Obsolete("Please use BeneficiaryScaSignStart")]
         public Task<BeneficiarySignStartResponse> BeneficiarySignStart(BeneficiarySignStartRequest request)
         {
-            return PostAsync(x => x.BeneficiarySignStart, request);
+            return PostAsync<BeneficiarySignStartRequest, BeneficiarySignStartResponse>(x => x.BeneficiarySignStart, request);
         }
 
         [Obsolete("Please use BeneficiaryScaSignFinish")]
         public Task<BeneficiarySignFinishResponse> BeneficiarySignFinish(BeneficiarySignFinishRequest request)
         {
-            return PostAsync(x => x.BeneficiarySignFinish, request);
+            return PostAsync<BeneficiarySignFinishRequest, BeneficiarySignFinishResponse>(x => x.BeneficiarySignFinish, request);
         }
 
         /// <summary>
@@ -68,11 +68,11 @@ namespace MobileApp.Shared.Controllers
         /// </summary>
         public Task<BeneficiaryScaSignStartResponse> BeneficiaryScaSignStart(BeneficiaryScaSignStartRequest request)
         {
-            return PostAsync(x => x.BeneficiaryScaSignStart, request);
+            return PostAsync<BeneficiaryScaSignStartRequest, BeneficiaryScaSignStartResponse>(x => x.BeneficiaryScaSignStart, request);
         }
         public Task<BeneficiaryScaSignFinishResponse> BeneficiaryScaSignFinish(BeneficiaryScaSignFinishRequest request)
         {
-            return PostAsync(x => x.BeneficiaryScaSignFinish, request);
+            return PostAsync<BeneficiaryScaSignFinishRequest, BeneficiaryScaSignFinishResponse>(x => x.BeneficiaryScaSignFinish, request);
         }
 
         /// <summary>
@@ -81,12 +81,12 @@ namespace MobileApp.Shared.Controllers
         /// </summary>
         public Task<BeneficiaryScaSignGetConfigResponse> BeneficiaryScaSignGetConfig(BeneficiaryScaSignGetConfigRequest request) 
         {
-            return PostAsync(x => x.BeneficiaryScaSignGetConfig, request);
+            return PostAsync<BeneficiaryScaSignGetConfigRequest, BeneficiaryScaSignGetConfigResponse>(x => x.BeneficiaryScaSignGetConfig, request);
         }
 
         public Task<VerifyBeneficiaryResponse> VerifyBeneficiary(VerifyBeneficiaryRequest request)
         {
-            return PostAsync(x => x.VerifyBeneficiary, request);
+            return PostAsync<VerifyBeneficiaryRequest, VerifyBeneficiaryResponse>(x => x.VerifyBeneficiary, request);
         }
     }
 }

@@ -15,10 +15,10 @@ internal class ContactController(IWebApiClient webApiClient) : ClientControllerB
     /// <summary>
     /// Reads the service links from the web service, so the app holds none of its own.
     /// </summary>
-    public Task<GetVdkUrlsResponse> GetVdkUrls(GetVdkUrlsRequest request)
+    public Task<GetSelvezoUrlsResponse> GetSelvezoUrls(GetSelvezoUrlsRequest request)
     {
-        return PostAsync<GetVdkUrlsRequest, GetVdkUrlsResponse>(
-            x => x.GetVdkUrls, request);
+        return PostAsync<GetSelvezoUrlsRequest, GetSelvezoUrlsResponse>(
+            x => x.GetSelvezoUrls, request);
     }
 
     /// <summary>

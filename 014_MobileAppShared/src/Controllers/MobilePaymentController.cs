@@ -18,20 +18,20 @@ internal class MobilePaymentController(IWebApiClient webApiClient) : ClientContr
     /// Pointing it at a different member would send the request to that member's endpoint without
     /// any compile error whenever the request and response types still fit.
     /// </summary>
-    public Task<StartMobilePaymentResponse> StartMobilePayment(StartMobilePaymentRequest request) => PostAsync((x) => x.StartMobilePayment, request);
-    public Task<RetrieveMobilePaymentResponse> RetrieveMobilePayment(RetrieveMobilePaymentRequest request) => PostAsync((x) => x.RetrieveMobilePayment, request);
-    public Task<InitiateMobilePaymentResponse> InitiateMobilePayment(InitiateMobilePaymentRequest request) => PostAsync((x) => x.InitiateMobilePayment, request);
-    public Task<GetDataMobilePaymentResponse> GetDataMobilePayment(GetDataMobilePaymentRequest request) => PostAsync((x) => x.GetDataMobilePayment, request);
-    public Task<CancelMobilePaymentResponse> CancelMobilePayment(CancelMobilePaymentRequest request) => PostAsync((x) => x.CancelMobilePayment, request);
+    public Task<StartMobilePaymentResponse> StartMobilePayment(StartMobilePaymentRequest request) => PostAsync<StartMobilePaymentRequest, StartMobilePaymentResponse>((x) => x.StartMobilePayment, request);
+    public Task<RetrieveMobilePaymentResponse> RetrieveMobilePayment(RetrieveMobilePaymentRequest request) => PostAsync<RetrieveMobilePaymentRequest, RetrieveMobilePaymentResponse>((x) => x.RetrieveMobilePayment, request);
+    public Task<InitiateMobilePaymentResponse> InitiateMobilePayment(InitiateMobilePaymentRequest request) => PostAsync<InitiateMobilePaymentRequest, InitiateMobilePaymentResponse>((x) => x.InitiateMobilePayment, request);
+    public Task<GetDataMobilePaymentResponse> GetDataMobilePayment(GetDataMobilePaymentRequest request) => PostAsync<GetDataMobilePaymentRequest, GetDataMobilePaymentResponse>((x) => x.GetDataMobilePayment, request);
+    public Task<CancelMobilePaymentResponse> CancelMobilePayment(CancelMobilePaymentRequest request) => PostAsync<CancelMobilePaymentRequest, CancelMobilePaymentResponse>((x) => x.CancelMobilePayment, request);
     /// <summary>
     /// Each signing flow takes three calls, GetConfig, Start and Finish. Their order is up to the
     /// caller, because this class keeps no state between calls.
     /// </summary>
-    public Task<MobilePaymentSignGetConfigResponse> MobilePaymentSignGetConfig(MobilePaymentSignGetConfigRequest request) => PostAsync((x) => x.MobilePaymentSignGetConfig, request);
-    public Task<MobilePaymentSignStartResponse> MobilePaymentSignStart(MobilePaymentSignStartRequest request) => PostAsync((x) => x.MobilePaymentSignStart, request);
-    public Task<MobilePaymentSignFinishResponse> MobilePaymentSignFinish(MobilePaymentSignFinishRequest request) => PostAsync((x) => x.MobilePaymentSignFinish, request);
-    public Task<ShowBalanceSignGetConfigResponse> ShowBalanceSignGetConfig(ShowBalanceSignGetConfigRequest request) => PostAsync((x) => x.ShowBalanceSignGetConfig, request);
-    public Task<ShowBalanceSignStartResponse> ShowBalanceSignStart(ShowBalanceSignStartRequest request) => PostAsync((x) => x.ShowBalanceSignStart, request);
-    public Task<ShowBalanceSignFinishResponse> ShowBalanceSignFinish(ShowBalanceSignFinishRequest request) => PostAsync((x) => x.ShowBalanceSignFinish, request);
-    public Task<HideBalanceResponse> HideBalance(HideBalanceRequest request) => PostAsync((x) => x.HideBalance, request);
+    public Task<MobilePaymentSignGetConfigResponse> MobilePaymentSignGetConfig(MobilePaymentSignGetConfigRequest request) => PostAsync<MobilePaymentSignGetConfigRequest, MobilePaymentSignGetConfigResponse>((x) => x.MobilePaymentSignGetConfig, request);
+    public Task<MobilePaymentSignStartResponse> MobilePaymentSignStart(MobilePaymentSignStartRequest request) => PostAsync<MobilePaymentSignStartRequest, MobilePaymentSignStartResponse>((x) => x.MobilePaymentSignStart, request);
+    public Task<MobilePaymentSignFinishResponse> MobilePaymentSignFinish(MobilePaymentSignFinishRequest request) => PostAsync<MobilePaymentSignFinishRequest, MobilePaymentSignFinishResponse>((x) => x.MobilePaymentSignFinish, request);
+    public Task<ShowBalanceSignGetConfigResponse> ShowBalanceSignGetConfig(ShowBalanceSignGetConfigRequest request) => PostAsync<ShowBalanceSignGetConfigRequest, ShowBalanceSignGetConfigResponse>((x) => x.ShowBalanceSignGetConfig, request);
+    public Task<ShowBalanceSignStartResponse> ShowBalanceSignStart(ShowBalanceSignStartRequest request) => PostAsync<ShowBalanceSignStartRequest, ShowBalanceSignStartResponse>((x) => x.ShowBalanceSignStart, request);
+    public Task<ShowBalanceSignFinishResponse> ShowBalanceSignFinish(ShowBalanceSignFinishRequest request) => PostAsync<ShowBalanceSignFinishRequest, ShowBalanceSignFinishResponse>((x) => x.ShowBalanceSignFinish, request);
+    public Task<HideBalanceResponse> HideBalance(HideBalanceRequest request) => PostAsync<HideBalanceRequest, HideBalanceResponse>((x) => x.HideBalance, request);
 }

@@ -22,27 +22,27 @@ namespace MobileApp.Shared.Controllers
         {
             // The lambda only selects which interface member names the remote action; it is not
             // invoked locally.
-            return PostAsync(x => x.ConfirmRegistration, request);
+            return PostAsync<ConfirmRegistrationRequest, ConfirmRegistrationResponse>(x => x.ConfirmRegistration, request);
         }
 
         public Task<CreateItsMeSessionRegistrationResponse> CreateItsMeSessionRegistration(CreateItsMeSessionRegistrationRequest request)
         {
-            return PostAsync(x => x.CreateItsMeSessionRegistration, request);
+            return PostAsync<CreateItsMeSessionRegistrationRequest, CreateItsMeSessionRegistrationResponse>(x => x.CreateItsMeSessionRegistration, request);
         }
 
         public Task<GetItsmeRegistrationInfoResponse> GetItsmeRegistrationInfo(GetItsmeRegistrationInfoRequest request)
         {
-            return PostAsync(x => x.GetItsmeRegistrationInfo, request);
+            return PostAsync<GetItsmeRegistrationInfoRequest, GetItsmeRegistrationInfoResponse>(x => x.GetItsmeRegistrationInfo, request);
         }
 
         public Task<PostRegistrationCodesResponse> PostRegistrationCodes(PostRegistrationCodesRequest request)
         {
-            return PostAsync(x => x.PostRegistrationCodes, request);
+            return PostAsync<PostRegistrationCodesRequest, PostRegistrationCodesResponse>(x => x.PostRegistrationCodes, request);
         }
 
         public Task<PostPasswordResponse> PostPassword(PostPasswordRequest request)
         {
-            return PostAsync(x => x.PostPassword, request);
+            return PostAsync<PostPasswordRequest, PostPasswordResponse>(x => x.PostPassword, request);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace MobileApp.Shared.Controllers
         /// </summary>
         public Task<StartRegistrationResponse> StartRegistration(StartRegistrationRequest registrationRequest)
         {
-            return PostAsync(x => x.StartRegistration, registrationRequest);
+            return PostAsync<StartRegistrationRequest, StartRegistrationResponse>(x => x.StartRegistration, registrationRequest);
         }
     }
 }

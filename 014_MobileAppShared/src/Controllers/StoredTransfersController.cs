@@ -20,27 +20,27 @@ internal class StoredTransfersController : ClientControllerBase<IStoredTransfers
     /// The lambda only selects which interface member to call; PostAsync receives it as an
     /// expression, so renaming a member on IStoredTransfersController changes what is sent.
     /// </summary>
-    public Task<GetStoredTransfersResponse> GetStoredTransfers(GetStoredTransfersRequest request) => PostAsync(x => x.GetStoredTransfers, request);
+    public Task<GetStoredTransfersResponse> GetStoredTransfers(GetStoredTransfersRequest request) => PostAsync<GetStoredTransfersRequest, GetStoredTransfersResponse>(x => x.GetStoredTransfers, request);
 
-    public Task<GetUnsignedStoredTransferByIdResponse> GetUnsignedStoredTransferById(GetUnsignedStoredTransferByIdRequest request) => PostAsync(x => x.GetUnsignedStoredTransferById, request);
+    public Task<GetUnsignedStoredTransferByIdResponse> GetUnsignedStoredTransferById(GetUnsignedStoredTransferByIdRequest request) => PostAsync<GetUnsignedStoredTransferByIdRequest, GetUnsignedStoredTransferByIdResponse>(x => x.GetUnsignedStoredTransferById, request);
 
-    public Task<DeleteStoredTransferResponse> DeleteStoredTransfer(DeleteStoredTransferRequest request) => PostAsync(x => x.DeleteStoredTransfer, request);
+    public Task<DeleteStoredTransferResponse> DeleteStoredTransfer(DeleteStoredTransferRequest request) => PostAsync<DeleteStoredTransferRequest, DeleteStoredTransferResponse>(x => x.DeleteStoredTransfer, request);
 
     /// <summary>
     /// Kept so callers of the older signing flow still compile; new code should pair
     /// StoredTransferScaSignStart with StoredTransferScaSignFinish.
     /// </summary>
     [Obsolete("Please use StoredTransferScaSignStart")]
-    public Task<StoredTransferSignStartResponse> StoredTransferSignStart(StoredTransferSignStartRequest request) => PostAsync(x => x.StoredTransferSignStart, request);
+    public Task<StoredTransferSignStartResponse> StoredTransferSignStart(StoredTransferSignStartRequest request) => PostAsync<StoredTransferSignStartRequest, StoredTransferSignStartResponse>(x => x.StoredTransferSignStart, request);
 
-    public Task<StoredTransferScaSignStartResponse> StoredTransferScaSignStart(StoredTransferScaSignStartRequest request) => PostAsync(x => x.StoredTransferScaSignStart, request);
+    public Task<StoredTransferScaSignStartResponse> StoredTransferScaSignStart(StoredTransferScaSignStartRequest request) => PostAsync<StoredTransferScaSignStartRequest, StoredTransferScaSignStartResponse>(x => x.StoredTransferScaSignStart, request);
 
     [Obsolete("Please use StoredTransferScaSignFinish")]
-    public Task<StoredTransferSignFinishResponse> StoredTransferSignFinish(StoredTransferSignFinishRequest request) => PostAsync(x => x.StoredTransferSignFinish, request);
+    public Task<StoredTransferSignFinishResponse> StoredTransferSignFinish(StoredTransferSignFinishRequest request) => PostAsync<StoredTransferSignFinishRequest, StoredTransferSignFinishResponse>(x => x.StoredTransferSignFinish, request);
 
-    public Task<StoredTransferScaSignFinishResponse> StoredTransferScaSignFinish(StoredTransferScaSignFinishRequest request) => PostAsync(x => x.StoredTransferScaSignFinish, request);
+    public Task<StoredTransferScaSignFinishResponse> StoredTransferScaSignFinish(StoredTransferScaSignFinishRequest request) => PostAsync<StoredTransferScaSignFinishRequest, StoredTransferScaSignFinishResponse>(x => x.StoredTransferScaSignFinish, request);
 
-    public Task<ExecuteSignedTransferResponse> ExecuteSignedTransfer(ExecuteSignedTransferRequest request) => PostAsync(x => x.ExecuteSignedTransfer, request);
+    public Task<ExecuteSignedTransferResponse> ExecuteSignedTransfer(ExecuteSignedTransferRequest request) => PostAsync<ExecuteSignedTransferRequest, ExecuteSignedTransferResponse>(x => x.ExecuteSignedTransfer, request);
 
-    public Task<StoredTransferScaSignGetConfigResponse> StoredTransferScaSignGetConfig(StoredTransferScaSignGetConfigRequest request) => PostAsync(x => x.StoredTransferScaSignGetConfig, request);
+    public Task<StoredTransferScaSignGetConfigResponse> StoredTransferScaSignGetConfig(StoredTransferScaSignGetConfigRequest request) => PostAsync<StoredTransferScaSignGetConfigRequest, StoredTransferScaSignGetConfigResponse>(x => x.StoredTransferScaSignGetConfig, request);
 }

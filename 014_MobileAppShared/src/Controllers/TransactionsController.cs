@@ -13,24 +13,24 @@ namespace MobileApp.Shared.Controllers;
 internal class TransactionsController(IWebApiClient webApiClient) : ClientControllerBase<ITransactionsController>(webApiClient), ITransactionsController
 {
     public Task<GetTransactionsResponse> GetTransactions(GetTransactionsRequest request)
-        => PostAsync(x => x.GetTransactions,request);
+        => PostAsync<GetTransactionsRequest, GetTransactionsResponse>(x => x.GetTransactions,request);
     
     public Task<GetTransactionsInProgressResponse> GetTransactionsInProgress(GetTransactionsInProgressRequest request)
-        => PostAsync(x => x.GetTransactionsInProgress,request);
+        => PostAsync<GetTransactionsInProgressRequest, GetTransactionsInProgressResponse>(x => x.GetTransactionsInProgress,request);
     
     /// <summary>
     /// Cancelling a pending transaction takes two calls: SignStart first, then SignFinish with the
     /// result of signing.
     /// </summary>
     public Task<DeleteTransactionInProgressSignStartResponse> DeleteTransactionInProgressSignStart(DeleteTransactionInProgressSignStartRequest request)
-        => PostAsync(x => x.DeleteTransactionInProgressSignStart,request);
+        => PostAsync<DeleteTransactionInProgressSignStartRequest, DeleteTransactionInProgressSignStartResponse>(x => x.DeleteTransactionInProgressSignStart,request);
     
     /// <summary>
     /// Call only after DeleteTransactionInProgressSignStart for the same transaction.
     /// </summary>
     public Task<DeleteTransactionInProgressSignFinishResponse> DeleteTransactionInProgressSignFinish(DeleteTransactionInProgressSignFinishRequest request)
-        => PostAsync(x => x.DeleteTransactionInProgressSignFinish,request);
+        => PostAsync<DeleteTransactionInProgressSignFinishRequest, DeleteTransactionInProgressSignFinishResponse>(x => x.DeleteTransactionInProgressSignFinish,request);
     
     public Task<GetTransactionDetailResponse> GetTransactionDetail(GetTransactionDetailRequest request)
-        => PostAsync(x => x.GetTransactionDetail,request);
+        => PostAsync<GetTransactionDetailRequest, GetTransactionDetailResponse>(x => x.GetTransactionDetail,request);
 }

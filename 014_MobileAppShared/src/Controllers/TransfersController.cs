@@ -16,23 +16,23 @@ namespace MobileApp.Shared.Controllers
         /// A SEPA transfer runs Start, then Check, then Store; each step sends its own request
         /// type.
         /// </summary>
-        public Task<StartTransferSepaResponse> StartTransferSepa(StartTransferSepaRequest request) => PostAsync(x => x.StartTransferSepa, request);
+        public Task<StartTransferSepaResponse> StartTransferSepa(StartTransferSepaRequest request) => PostAsync<StartTransferSepaRequest, StartTransferSepaResponse>(x => x.StartTransferSepa, request);
 
-        public Task<CheckTransferSepaResponse> CheckTransferSepa(CheckTransferSepaRequest request) => PostAsync(x => x.CheckTransferSepa, request);
+        public Task<CheckTransferSepaResponse> CheckTransferSepa(CheckTransferSepaRequest request) => PostAsync<CheckTransferSepaRequest, CheckTransferSepaResponse>(x => x.CheckTransferSepa, request);
 
         /// <summary>
         /// Call only after CheckTransferSepa, as the last step of the SEPA flow.
         /// </summary>
-        public Task<StoreTransferSepaResponse> StoreTransferSepa(StoreTransferSepaRequest request) => PostAsync(x => x.StoreTransferSepa, request);
+        public Task<StoreTransferSepaResponse> StoreTransferSepa(StoreTransferSepaRequest request) => PostAsync<StoreTransferSepaRequest, StoreTransferSepaResponse>(x => x.StoreTransferSepa, request);
 
         /// <summary>
         /// International transfers use the same Start, Check, Store order as the SEPA calls, with
         /// their own request types.
         /// </summary>
-        public Task<StartTransferInternationalResponse> StartTransferInternational(StartTransferInternationalRequest request) => PostAsync(x => x.StartTransferInternational, request);
+        public Task<StartTransferInternationalResponse> StartTransferInternational(StartTransferInternationalRequest request) => PostAsync<StartTransferInternationalRequest, StartTransferInternationalResponse>(x => x.StartTransferInternational, request);
 
-        public Task<CheckTransferInternationalResponse> CheckTransferInternational(CheckTransferInternationalRequest request) => PostAsync(x => x.CheckTransferInternational, request);
+        public Task<CheckTransferInternationalResponse> CheckTransferInternational(CheckTransferInternationalRequest request) => PostAsync<CheckTransferInternationalRequest, CheckTransferInternationalResponse>(x => x.CheckTransferInternational, request);
 
-        public Task<StoreTransferInternationalResponse> StoreTransferInternational(StoreTransferInternationalRequest request) => PostAsync(x => x.StoreTransferInternational, request);
+        public Task<StoreTransferInternationalResponse> StoreTransferInternational(StoreTransferInternationalRequest request) => PostAsync<StoreTransferInternationalRequest, StoreTransferInternationalResponse>(x => x.StoreTransferInternational, request);
     }
 }

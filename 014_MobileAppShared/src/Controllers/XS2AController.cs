@@ -1,7 +1,6 @@
 using System.Net.Http.Json;
 using System.Web;
 using QuaroNo;
-using DrameLix.DataExchange.Frontend;
 using DrameLix.Communication;
 using ZalriFen.Frontend.Shared.Modules.XS2A.Interfaces;
 using ZalriFen.Frontend.Shared.Modules.XS2A.Requests;
@@ -20,29 +19,29 @@ internal class XS2AController(IWebApiClient webApiClient) : ClientControllerBase
     /// Consent lookup, separate from the account-access (Ais) and payment (Pis) detail calls below.
     /// </summary>
     public Task<GetConsentInfoResponse> GetConsentInfo(GetConsentInfoRequest request)
-        => PostAsync(x => x.GetConsentInfo, request);
+        => PostAsync<GetConsentInfoRequest, GetConsentInfoResponse>(x => x.GetConsentInfo, request);
 
     public Task<GetAisInfoResponse> GetAisInfo(GetAisInfoRequest request)
-        => PostAsync(x => x.GetAisInfo, request);
+        => PostAsync<GetAisInfoRequest, GetAisInfoResponse>(x => x.GetAisInfo, request);
 
     public Task<GetPisInfoResponse> GetPisInfo(GetPisInfoRequest request)
-        => PostAsync(x => x.GetPisInfo, request);
+        => PostAsync<GetPisInfoRequest, GetPisInfoResponse>(x => x.GetPisInfo, request);
 
     /// <summary>
     /// Sign start and finish come in Ais and Pis pairs; each finish uses its own request type.
     /// </summary>
     public Task<AisSignStartResponse> AisSignStart(AisSignStartRequest request)
-        => PostAsync(x => x.AisSignStart, request);
+        => PostAsync<AisSignStartRequest, AisSignStartResponse>(x => x.AisSignStart, request);
 
     public Task<PisSignStartResponse> PisSignStart(PisSignStartRequest request)
-        => PostAsync(x => x.PisSignStart, request);
+        => PostAsync<PisSignStartRequest, PisSignStartResponse>(x => x.PisSignStart, request);
 
     public Task<AisSignFinishResponse> AisSignFinish(AisSignFinishRequest request)
-        => PostAsync(x => x.AisSignFinish, request);
+        => PostAsync<AisSignFinishRequest, AisSignFinishResponse>(x => x.AisSignFinish, request);
 
     public Task<PisSignFinishResponse> PisSignFinish(PisSignFinishRequest request)
-        => PostAsync(x => x.PisSignFinish, request);
+        => PostAsync<PisSignFinishRequest, PisSignFinishResponse>(x => x.PisSignFinish, request);
 
     public Task<CancelAuthenticationResponse> CancelAuthentication(CancelAuthenticationRequest request)
-        => PostAsync(x => x.CancelAuthentication, request);
+        => PostAsync<CancelAuthenticationRequest, CancelAuthenticationResponse>(x => x.CancelAuthentication, request);
 }

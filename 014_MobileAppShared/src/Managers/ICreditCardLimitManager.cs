@@ -1,4 +1,3 @@
-using MobileApp.Shared.Models.Launch;
 using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 
 namespace MobileApp.Shared.Managers;

@@ -1,5 +1,4 @@
 using QuaroNo.Response;
-using ZalriFen.Frontend.Shared.Modules.Sign.Responses;
 
 namespace MobileApp.Shared.Managers;
 

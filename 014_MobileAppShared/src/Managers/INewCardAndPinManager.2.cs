@@ -11,15 +11,13 @@ namespace MobileApp.Shared.Managers;
 /// <summary>
 /// State for ordering a card, replacing a card or PIN, or requesting a credit card.
 /// </summary>
-public interface INewCardAndPinManager
+public partial interface INewCardAndPinManager
     : IManager
 {
     List<decimal> CreditCardLimits { get; set; }
     decimal? SelectedCreditCardLimit { get; set; }
     bool CardIsCredit { get; }
     CardInfoModel Card { get; set; }
-    ObservableCollection<IListItem> Accounts { get; set; }
-    bool AccountsInitialized { get; set; }
     BankAccountModel Account { get; set; }
     string CurrentUserName { get; set; }
     string AddressLine1 { get; set; }

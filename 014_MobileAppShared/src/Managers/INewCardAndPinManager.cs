@@ -1,14 +1,13 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using QuaroNo.Interfaces;
-using QuaroNo.Mobile.Modules;
 
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
 /// Interface for managing new card and PIN submission
 /// </summary>
-public interface INewCardAndPinManager : INotifyPropertyChanged, ICommunicationWrapper
+public partial interface INewCardAndPinManager : INotifyPropertyChanged, ICommunicationWrapper
 {
     #region Properties
 

@@ -1,6 +1,5 @@
 using MobileApp.Shared.Models.Common;
 using ZalriFen.Frontend.Shared.Modules.ChangePassword.Responses;
-using ZalriFen.Frontend.Shared.Modules.Sign.Responses;
 
 namespace MobileApp.Shared.Managers;
 

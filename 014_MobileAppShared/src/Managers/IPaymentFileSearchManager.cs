@@ -1,5 +1,4 @@
 using QuaroNo.Interfaces;
-using ZalriFen.Frontend.Shared.Modules.Onlinekas.Enums;
 using MobileApp.Shared.Models.Payment;
 
 namespace MobileApp.Shared.Managers;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Models.Common;
-using MobileApp.Shared.Models.Configuration;
 using MobileApp.Shared.Processors;
 using ZalriFen.Frontend.Shared.Modules.ChangePassword.Enums;
 using ZalriFen.Frontend.Shared.Modules.ChangePassword.Interfaces;
@@ -46,7 +45,7 @@ namespace MobileApp.Shared.Services
 
             // The installation file is replaced only when the server answers OK and returns a
             // file; otherwise the local file is left unchanged.
-            if (changePasswordStartResponse.ResultCode == ChangePasswordResult.OK &&
+            if (changePasswordStartResponse.ResultCode == ChangePasswordResult.Success &&
                 changePasswordStartResponse.InstallationFileResult != null)
             {
                 ReplaceInstallationFile(changePasswordStartResponse.InstallationFileResult, installationFileName);
@@ -120,7 +119,7 @@ namespace MobileApp.Shared.Services
 
             // On any non-OK result the installation file and the biometric PIN stay as they were,
             // so the current PIN keeps working.
-            if (response.ResultCode != ChangePasswordResult.OK)
+            if (response.ResultCode != ChangePasswordResult.Success)
             {
                 return controllerResult;
             }
@@ -150,12 +149,12 @@ namespace MobileApp.Shared.Services
         {
             switch (changePasswordResult)
             {
-                case ChangePasswordResult.OK:
-                    return AuthenticationVerifyAction.OK;
-                case ChangePasswordResult.GeneralError:
-                    return AuthenticationVerifyAction.TryAgain;
-                case ChangePasswordResult.SessionExpired:
-                    return AuthenticationVerifyAction.SessionExpired;
+                case ChangePasswordResult.Success:
+                    return AuthenticationVerifyAction.Success;
+                case ChangePasswordResult.NoSuccessAllowNewAttempt:
+                    return AuthenticationVerifyAction.Retry;
+                case ChangePasswordResult.NoSuccessBlockInstallation:
+                    return AuthenticationVerifyAction.LogoutAndBlock;
                 // Any result code without a mapping throws rather than being treated as success or
                 // retry.
                 default:

@@ -1,4 +1,4 @@
-using MobileApp.Shared.Models.Main;
+using Action = MobileApp.Shared.Models.Main.Action;
 using System.Collections.Generic;
 
 namespace MobileApp.Shared.Services

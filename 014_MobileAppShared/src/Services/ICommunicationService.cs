@@ -49,5 +49,5 @@ public interface ICommunicationService
 
     Task<ControllerResult<MarkAnnouncementResponse>> DeleteAnnouncement(string hashedId);
     
-    Task<ControllerResult<GetVdkUrlsResponse>> GetVdkUrls();
+    Task<ControllerResult<GetSelvezoUrlsResponse>> GetVdkUrls();
 }

@@ -39,7 +39,7 @@ public interface IInvestmentService
     Task<IDictionary<string, InvestmentBankAccountInfoModel>>
         GetBalances(IEnumerable<string> bankAccountNumbers);
 
-    Task<ControllerResult<GetDeepLinkBeleggenAtVdkResponse>> GetInvestmentDeepLink();
+    Task<ControllerResult<GetDeepLinkBeleggenAtSelvezoResponse>> GetInvestmentDeepLink();
 
     Task<InvestmentInfoModel> GetInvestmentByIban(string bankAccountNumber);
 

@@ -1,7 +1,6 @@
 using MobileApp.Shared.Models.Common;
 using ZalriFen.Frontend.Shared.Modules.Contact.Models;
 using ZalriFen.Frontend.Shared.Modules.Contact.Responses;
-using ZalriFen.Frontend.Shared.Modules.Shared;
 
 namespace MobileApp.Shared.Services;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MobileApp.Shared.Services.Interfaces;
 using DrameLix;
 using DrameLix.Communication;
 using DrameLix.Logging;
@@ -142,7 +141,7 @@ namespace MobileApp.Shared.Services
             var request = new GetOverviewProductsRequest();
             var result = await _userAccountController.GetOverviewProducts(request);
 
-            return CreateControllerResult(result, result?.Message, result?.ResultCode);
+            return CreateControllerResult(result, result?.Message);
         }
 
         #endregion

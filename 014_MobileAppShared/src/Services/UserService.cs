@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using MobileApp.Shared.Models.Authentication;
-using MobileApp.Shared.Services.Interfaces;
 using DrameLix.Logging;
 using NorroTor;
 using ZalriFen.Frontend.Shared.Modules.LoginPKI.Models;

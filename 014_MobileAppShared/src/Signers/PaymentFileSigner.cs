@@ -1,4 +1,4 @@
-using MobileApp.Shared.Behaviors;
+using DrameLix.Extensions;
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Managers;
