@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -11,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using MobileApp;
 using MobileApp.Helpers;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -19,34 +21,40 @@ using Xamarin.Forms.Internals;
 namespace Panel.Tests
 {
     /// <summary>
-    /// What the phone gives the app here: Xamarin.Forms' platform services (the main thread runs work at
-    /// once), secure storage in a temporary folder, the real App with its resources, the alerts shown,
-    /// and the panel server: a listener on a free 127.0.0.1 port that Settings points the app at.
+    /// The app on the console device (stubs/FormsDevice), its secure storage in a temporary folder, the
+    /// alerts it shows (each answered with its OK button), and the panel server: a listener on a free
+    /// 127.0.0.1 port that the stored server address points the app at.
     /// </summary>
-    public static class TestDevice
+    public static class TestApp
     {
         public static PanelServer Server { get; } = new PanelServer();
         public static ConcurrentQueue<string> Alerts { get; } = new ConcurrentQueue<string>();
-        public static App App { get; }
+        public static App App { get; private set; }
 
-        static TestDevice()
+        static TestApp()
         {
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("panel-tests").FullName);
-            Device.PlatformServices = new PlatformServices();
-            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            // On a thread of its own: outside FormsDevice.Device.Run no test thread is the main thread or runs its loop.
+            var init = new Thread(() => FormsDevice.Device.Init("Panel"));
+            init.Start();
+            init.Join();
             // The server address as the settings page keeps it; the launch page reads it from there.
-            Xamarin.Essentials.SecureStorage.SetAsync(AppConstants.ServerIP, "127.0.0.1").Wait();
-            Xamarin.Essentials.SecureStorage.SetAsync(AppConstants.ServerPort, Server.Port.ToString()).Wait();
-            Settings.getInstance().IP = "127.0.0.1";
-            Settings.getInstance().Port = Server.Port.ToString();
-            MessagingCenter.Subscribe<Page, AlertArguments>(Alerts, "Xamarin.SendAlert", (page, alert) => Alerts.Enqueue(alert.Message));
+            SecureStorage.SetAsync(AppConstants.ServerIP, "127.0.0.1").Wait();
+            SecureStorage.SetAsync(AppConstants.ServerPort, Server.Port.ToString()).Wait();
+            MessagingCenter.Subscribe<Page, AlertArguments>(Alerts, "Xamarin.SendAlert", (page, alert) =>
+            {
+                Alerts.Enqueue(alert.Message);
+                alert.SetResult(false);
+            });
             // The launch page finds no stored login and moves on to the login page.
-            App = new App();
-            for (var i = 0; i < 200 && App.MainPage is MobileApp.View.LaunchScreenView; i++)
-                Thread.Sleep(25);
+            FormsDevice.Device.Run(async () =>
+            {
+                App = new App();
+                await WaitFor(() => !(App.MainPage is MobileApp.View.LaunchScreenView));
+            });
         }
 
-        /// <summary>Puts the page on screen as the app's main page, where it can show alerts.</summary>
+        /// <summary>Puts the page on screen as the app's main page, where it can show alerts. On the main thread.</summary>
         public static T Show<T>(T page) where T : Page
         {
             typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, true);
@@ -57,8 +65,8 @@ namespace Panel.Tests
         /// <summary>A fresh start: no stored login, no server routes, no calls, no alerts.</summary>
         public static void Reset()
         {
-            Xamarin.Essentials.SecureStorage.Remove(AppConstants.JwtTokenSecureKey);
-            Xamarin.Essentials.SecureStorage.Remove(AppConstants.UserLoginKey);
+            SecureStorage.Remove(AppConstants.JwtTokenSecureKey);
+            SecureStorage.Remove(AppConstants.UserLoginKey);
             Settings.getInstance().IP = "127.0.0.1";
             Settings.getInstance().Port = Server.Port.ToString();
             Server.Routes.Clear();
@@ -66,10 +74,12 @@ namespace Panel.Tests
             Alerts.Clear();
         }
 
+        /// <summary>Lets the app run until the condition holds, for at most 30 s.</summary>
         public static async Task WaitFor(Func<bool> condition)
         {
-            for (var i = 0; i < 200 && !condition(); i++)
-                await Task.Delay(25);
+            var waited = Stopwatch.StartNew();
+            while (!condition() && waited.Elapsed < TimeSpan.FromSeconds(30))
+                await Task.Delay(20);
             Xunit.Assert.True(condition(), "timed out");
         }
 
@@ -78,31 +88,6 @@ namespace Panel.Tests
         {
             static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
             return Part("{\"alg\":\"HS256\"}") + "." + Part("{\"sub\":\"ivanov\",\"exp\":" + DateTimeOffset.UtcNow.AddSeconds(expiresIn).ToUnixTimeSeconds() + "}") + ".c2ln";
-        }
-
-        class SystemResources : ISystemResourcesProvider
-        {
-            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
-        }
-
-        class PlatformServices : IPlatformServices
-        {
-            public bool IsInvokeRequired => false;
-            public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
-            public string RuntimePlatform => Device.Android;
-            public void BeginInvokeOnMainThread(Action action) => action();
-            public Ticker CreateTicker() => null;
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public string GetHash(string input) => input.GetHashCode().ToString("x");
-            public string GetMD5Hash(string input) => GetHash(input);
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public Color GetNamedColor(string name) => Color.Default;
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) { }
-            public void StartTimer(TimeSpan interval, Func<bool> callback) { }
-            public void QuitApplication() { }
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
         }
     }
 
