@@ -7,3 +7,6 @@ using Xamarin.Forms.Xaml;
 // The icon font the pages name as "icons" (and "icons.ttf"). The font file is a blank placeholder: the
 // original glyph font is not in the code base.
 [assembly: ExportFont("icons.ttf", Alias = "icons")]
+
+// The tests (tests/TaskApp.Tests) drive the view models the code declares internal.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TaskApp.Tests")]

@@ -101,11 +101,16 @@ namespace MobileApp
             if (!isConfirmed)
                 return;
 
-            // Preferences are cleared before the device is deregistered, so the stored session is
-            // gone even if deregistration throws.
-            Preferences.Clear();
-
-            await NotificationRegistrationService.DeregisterDeviceAsync().ConfigureAwait(true);
+            // The device is deregistered with the session's token; the stored session is cleared
+            // even if deregistration throws.
+            try
+            {
+                await NotificationRegistrationService.DeregisterDeviceAsync().ConfigureAwait(true);
+            }
+            finally
+            {
+                Preferences.Clear();
+            }
 
             // The absolute URI resets the navigation stack, so Back cannot return to pages that
             // need a signed-in user.

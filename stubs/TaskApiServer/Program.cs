@@ -303,13 +303,15 @@ Api<UpdateNotificationInstallationRequest>("Notification/UpdateNotificationInsta
 {
     if (string.IsNullOrWhiteSpace(r.Id)) return Bad("id is required");
     store.Installations[r.Id] = (c.Me.Id, r);
+    Console.WriteLine($"[push] installation {r.Id} registered for {string.Join(", ", r.Tags ?? Array.Empty<string>())}");
     return Ok();
 });
 
 // Idempotent, as a push hub's delete is: an unknown or foreign installation is left alone.
 Api<DeleteNotificationInstallationByIdRequest>("Notification/DeleteNotificationInstallationById", (c, r) =>
 {
-    if (r.Id != null && store.Installations.TryGetValue(r.Id, out var entry) && entry.UserId == c.Me.Id) store.Installations.Remove(r.Id);
+    if (r.Id != null && store.Installations.TryGetValue(r.Id, out var entry) && entry.UserId == c.Me.Id && store.Installations.Remove(r.Id))
+        Console.WriteLine($"[push] installation {r.Id} removed");
     return Ok();
 });
 

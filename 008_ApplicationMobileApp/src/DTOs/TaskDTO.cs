@@ -672,16 +672,14 @@ namespace Application.MobileApp.DTOs
                 {
                     VisibleDateIcon = "\ue82c"; 
                     DaysDescriptionIcon = "\ue828";
-                    // Requires a start date whenever the helper returns Blue, since Value throws
-                    // on null.
-                    VisibleDate = _startDate.Value.ToString("yyyy-MM-dd");
+                    // A task with neither date is Blue too: it shows no date.
+                    VisibleDate = _startDate?.ToString("yyyy-MM-dd");
                 }
                 else
                 {
                     VisibleDateIcon = "\ue82b";
-                    // Requires a deadline for every other non-Finish colour, since Value throws on
-                    // null.
-                    VisibleDate = _deadline.Value.ToString("yyyy-MM-dd");
+                    // A Gray task (not started yet) may have no deadline: it shows no date.
+                    VisibleDate = _deadline?.ToString("yyyy-MM-dd");
                     DaysDescriptionIcon = TaskColor.Equals(TaskColor.Red) ? "\ue826" : "\ue828";
                 }
         }

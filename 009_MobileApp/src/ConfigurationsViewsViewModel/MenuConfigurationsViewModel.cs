@@ -94,14 +94,12 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 { "IsDeletedAccount", isDeletedAccount }
             };
 
-            // Local preferences are cleared only after the server has confirmed the deletion.
-            // SecureStorage is not cleared here, so DeregisterDeviceAsync can still find the
-            // cached device token.
-            Preferences.Clear();
-
             // If deregistration throws, the navigation to login below never happens, even though
-            // the account is already deleted.
+            // the account is already deleted. It still reads the session's token.
             await NotificationRegistrationService.DeregisterDeviceAsync().ConfigureAwait(true);
+
+            // Local preferences are cleared only after the server has confirmed the deletion.
+            Preferences.Clear();
 
             // Navigating with an absolute URI resets the navigation stack, so the user cannot go
             // back into the deleted account's pages.

@@ -809,9 +809,9 @@ namespace MobileApp.FolderViewModels
             }
 
             IsBusy = true;
-            // The status passed depends on IsPendingView: Finished when it is true, Pending when
+            // The status passed depends on IsPendingView: Pending when it is true, Finished when
             // it is false.
-            await LoadDataAsync(IsPendingView ? Domain.Enums.TaskStatus.Finished : Domain.Enums.TaskStatus.Pending, IsPersonalView).ConfigureAwait(true);
+            await LoadDataAsync(IsPendingView ? Domain.Enums.TaskStatus.Pending : Domain.Enums.TaskStatus.Finished, IsPersonalView).ConfigureAwait(true);
             Folders = Portfolios;
             _originalfolders = Folders;
 

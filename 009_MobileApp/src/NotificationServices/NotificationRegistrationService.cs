@@ -53,6 +53,9 @@ namespace MobileApp.NotificationServices
 
             await UnitOfWork.NotificationRepository.DeleteNotificationInstallationByIdAsync
                     (deleteNotificationInstallationByIdRequest, token).ConfigureAwait(true);
+
+            SecureStorage.Remove(CachedDeviceTokenKey);
+            SecureStorage.Remove(CachedTagsKey);
         }
 
         public async Task RegisterDeviceAsync(params string[] tags)
@@ -71,8 +74,15 @@ namespace MobileApp.NotificationServices
                     deviceInstallation.Tags
                 );
 
-            await UnitOfWork.NotificationRepository.UpdateNotificationInstallationAsync
+            var (result, _) = await UnitOfWork.NotificationRepository.UpdateNotificationInstallationAsync
                     (updateNotificationInstallationRequest, token).ConfigureAwait(true);
+
+            // The registered push channel is what DeregisterDeviceAsync looks for.
+            if (result is APIResponseCodeType.Successful)
+            {
+                await SecureStorage.SetAsync(CachedDeviceTokenKey, deviceInstallation.PushChannel).ConfigureAwait(true);
+                await SecureStorage.SetAsync(CachedTagsKey, string.Join(",", tags)).ConfigureAwait(true);
+            }
         }
 
         /// <summary>

@@ -465,22 +465,22 @@ namespace MobileApp.TaskViewModels
                 switch (task.TaskColor)
                 {
                     case TaskColor.Red:
-                        // Colours map to filters by index: Red 0, Yellow 1, Orange 2, Blue 3,
-                        // Green 4, Gray 5. This order must match UpdateTraficLight, and the list
-                        // built in InitializeTraficLigth must hold at least six entries.
+                        // Colours map to filters by index as InitializeTraficLigth lists them: Red 0,
+                        // Orange 1, Yellow 2, Green 3, Blue 4, Gray 5. This order must match
+                        // UpdateTraficLight.
                         TaskColorFilters[0].Count++;
                         break;
                     case TaskColor.Yellow:
-                        TaskColorFilters[1].Count++;
-                        break;
-                    case TaskColor.Orange:
                         TaskColorFilters[2].Count++;
                         break;
+                    case TaskColor.Orange:
+                        TaskColorFilters[1].Count++;
+                        break;
                     case TaskColor.Blue:
-                        TaskColorFilters[3].Count++;
+                        TaskColorFilters[4].Count++;
                         break;
                     case TaskColor.Green:
-                        TaskColorFilters[4].Count++;
+                        TaskColorFilters[3].Count++;
                         break;
                     case TaskColor.Gray:
                         TaskColorFilters[5].Count++;
@@ -1075,16 +1075,16 @@ namespace MobileApp.TaskViewModels
                     TaskColorFilters[0].Count--;
                     break;
                 case TaskColor.Yellow:
-                    TaskColorFilters[1].Count--;
-                    break;
-                case TaskColor.Orange:
                     TaskColorFilters[2].Count--;
                     break;
+                case TaskColor.Orange:
+                    TaskColorFilters[1].Count--;
+                    break;
                 case TaskColor.Blue:
-                    TaskColorFilters[3].Count--;
+                    TaskColorFilters[4].Count--;
                     break;
                 case TaskColor.Green:
-                    TaskColorFilters[4].Count--;
+                    TaskColorFilters[3].Count--;
                     break;
                 case TaskColor.Gray:
                     TaskColorFilters[5].Count--;

@@ -27,8 +27,8 @@ namespace MobileApp.TaskViewModels
         private string _collaboratorsFilterText;
         private Collection<MultipleOptionDTO> _collaboratorsForSelect;
         /// <summary>
-        /// The order of this list matters: index 0 is the default filter, and the restored enum
-        /// value is used as an index into it.
+        /// The order of this list matters: index 0 is the default filter; a restored enum value is
+        /// looked up by its key.
         /// </summary>
         public Collection<TaskTimeFilterDTO> _timeFilters = new ()
         {
@@ -620,7 +620,7 @@ namespace MobileApp.TaskViewModels
                 IsDeadlineChecked = lastSelectedOptions.IsDeadlineChecked;
 
                 // Recover selected timing option.
-                SelectedTimeFilter = _timeFilters[(int)lastSelectedOptions.TimeFilter];
+                SelectedTimeFilter = _timeFilters.First(e => e.Key.Equals(lastSelectedOptions.TimeFilter));
 
                 // Update the visibility of the button to clear applied filters.
                 SetClearFiltersButtonVisibility();

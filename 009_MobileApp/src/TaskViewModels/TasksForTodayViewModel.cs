@@ -754,6 +754,8 @@ namespace MobileApp.TaskViewModels
             PersonalAccentColor = PersonalColorAccent;
             SelectedPersonalIndex = 0;
             SelectedTaskStatusIndex = 0;
+            // As on Home: a failed first load leaves an empty list rather than none.
+            Tasks = new List<TaskDTO>();
             SortIcon = "\ue809";
             SortIconColor = TextColors.PrimaryTextColor;
             // The sort cycle starts at "0", so the first tap sorts ascending by Title.

@@ -132,9 +132,9 @@ namespace MobileApp.UserViewModels
         private async Task SignOutAsync()
         {
             // Unlike the menu sign-out, this one asks for no confirmation.
-            Preferences.Clear();
-
             await NotificationRegistrationService.DeregisterDeviceAsync().ConfigureAwait(true);
+
+            Preferences.Clear();
 
             await NavigationService.NavigateAsync("/NavigationPage/LoginPage").ConfigureAwait(false);
         }

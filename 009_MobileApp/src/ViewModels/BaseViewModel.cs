@@ -417,9 +417,9 @@ namespace MobileApp.ViewModels
                 // not completed.
                 var isCompleted = taskState.Equals(TaskStatus.Completed) ? true : false;
 
-                var getPortfoliosByStatusRequest = new GetPersonalPortfoliosByStatusRequest(isCompleted);
-                var getProjectsByPortfolioIdAndStatusRequest = new GetPersonalProjectsByPortfolioIdAndStatusRequest(null, isCompleted);
-                var getTasksByProjectIdAndStatusRequest = new GetPersonalTasksByProjectIdAndStatusRequest(null, isCompleted);
+                var getPortfoliosByStatusRequest = new GetPersonalPortfoliosByStatusRequest(!isCompleted);
+                var getProjectsByPortfolioIdAndStatusRequest = new GetPersonalProjectsByPortfolioIdAndStatusRequest(null, !isCompleted);
+                var getTasksByProjectIdAndStatusRequest = new GetPersonalTasksByProjectIdAndStatusRequest(null, !isCompleted);
 
                 collection.Add(UnitOfWork.PortfolioRepository.GetPersonalPortfoliosByStatusAsync(getPortfoliosByStatusRequest, token));
                 collection.Add(UnitOfWork.ProjectRepository.GetPersonalProjectsByPortfolioIdAndStatusAsync(getProjectsByPortfolioIdAndStatusRequest, token));
@@ -427,8 +427,8 @@ namespace MobileApp.ViewModels
             }
             else
             {
-                var getPortfoliosByStatusRequest = new GetSharedPortfoliosByStatusRequest(taskState.Equals(TaskStatus.Completed));
-                var getProjectsByPortfolioIdAndStatusRequest = new GetSharedProjectsByPortfolioIdAndStatusRequest(null, taskState.Equals(TaskStatus.Completed));
+                var getPortfoliosByStatusRequest = new GetSharedPortfoliosByStatusRequest(!taskState.Equals(TaskStatus.Completed));
+                var getProjectsByPortfolioIdAndStatusRequest = new GetSharedProjectsByPortfolioIdAndStatusRequest(null, !taskState.Equals(TaskStatus.Completed));
                 
                 collection.Add(UnitOfWork.PortfolioRepository.GetSharedPortfoliosByStatusAsync(getPortfoliosByStatusRequest, token));
                 collection.Add(UnitOfWork.ProjectRepository.GetSharedProjectsByPortfolioIdAndStatusAsync(getProjectsByPortfolioIdAndStatusRequest, token));
