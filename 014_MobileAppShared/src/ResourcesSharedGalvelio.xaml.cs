@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace MobileApp.Shared;
 
-[XamlFilePath("ResourcesSharedGalvelio.xaml")]
 public partial class ResourcesSharedGalvelio : ResourceDictionary
 {
     public ResourcesSharedGalvelio()

@@ -81,6 +81,60 @@ public static class RegistrationExtensions
         return builder;
     }
 
+    /// <summary>
+    /// The app's controls on the stock handlers of the views they extend.
+    /// </summary>
+    public static MauiAppBuilder RegisterHandlers(this MauiAppBuilder builder)
+    {
+        builder.ConfigureMauiHandlers(handlers =>
+        {
+            handlers.AddHandler<ViewControls.Common.Spinner, Microsoft.Maui.Handlers.ActivityIndicatorHandler>();
+            handlers.AddHandler<ViewControls.Common.TintedImage, Microsoft.Maui.Handlers.ImageHandler>();
+            handlers.AddHandler<ViewControls.Common.ExtendedButton, Microsoft.Maui.Handlers.ButtonHandler>();
+            handlers.AddHandler<ViewControls.Common.HtmlLinkLabel, Microsoft.Maui.Handlers.LabelHandler>();
+        });
+        return builder;
+    }
+
+    public static MauiAppBuilder RegisterViewModels(this MauiAppBuilder builder)
+    {
+        builder.Services.AddViewModels();
+        return builder;
+    }
+
+    public static MauiAppBuilder RegisterPages(this MauiAppBuilder builder)
+    {
+        builder.Services.AddPages();
+        return builder;
+    }
+
+    /// <summary>
+    /// Every view model, once: a page and the flows it starts share its state for the session
+    /// (BaseViewModel resets it on log-out).
+    /// </summary>
+    public static IServiceCollection AddViewModels(this IServiceCollection services)
+    {
+        foreach (var type in typeof(RegistrationExtensions).Assembly.GetTypes().Where(type => type is { IsClass: true, IsAbstract: false } && typeof(ViewModels.IViewModel).IsAssignableFrom(type)))
+        {
+            services.TryAddSingleton(type);
+        }
+
+        return services;
+    }
+
+    /// <summary>
+    /// Every page, new each time it is shown (the shell's routes create them through the container).
+    /// </summary>
+    public static IServiceCollection AddPages(this IServiceCollection services)
+    {
+        foreach (var type in AppShell.PageTypes())
+        {
+            services.TryAddTransient(type);
+        }
+
+        return services;
+    }
+
     public static IServiceCollection AddControllers(this IServiceCollection services, bool applyMocking)
     {
         void Add<TInterface, TController>() where TInterface : class where TController : class, TInterface

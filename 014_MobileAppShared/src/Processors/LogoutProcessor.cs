@@ -87,6 +87,8 @@ public class LogoutProcessor : ILogoutProcessor
         {
             manager.Reset();
         }
+
+        InternalCommunicationUtil.Trigger(new LoggedOutEvent());
     }
 
     private void OnUnblocked()

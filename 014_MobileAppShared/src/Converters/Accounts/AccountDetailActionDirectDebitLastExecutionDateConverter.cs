@@ -1,5 +1,5 @@
 using MobileApp.Shared.Localization;
-using DrameLix.Converters;
+using MobileApp.Shared.Converters.Common;
 using DrameLix.Util;
 using ZalriFen.Frontend.Shared.Modules.DirectDebits.Enums;
 using ZalriFen.Frontend.Shared.Modules.DirectDebits.Models;
@@ -31,9 +31,9 @@ namespace MobileApp.Shared.Converters.Accounts
             // A refused debit shows when the refusal was last updated, not when it last ran; both
             // the date and the label prefix below hinge on the same status check.
             object date = new DateTimeToStringConverter().Convert(
-                directDebit.RefusalStatus == DirectDebitRefusalStatus.NONE ? directDebit.LastExecutionDate : directDebit.LastRefusalUpdateDate, null, null, null);
+                directDebit.RefusalStatus == DirectDebitRefusalStatus.None ? directDebit.LastExecutionDate : directDebit.LastRefusalUpdateDate, null, null, null);
 
-            return directDebit.RefusalStatus == DirectDebitRefusalStatus.NONE
+            return directDebit.RefusalStatus == DirectDebitRefusalStatus.None
                 ? $"{AppResources.account_detail_action_direct_debit_list_last_execution} {date}"
                 : $"{AppResources.account_detail_action_direct_debit_list_refused_since} {date}";
         }

@@ -24,19 +24,19 @@ namespace MobileApp.Shared.Converters.Accounts
 
             switch (frequency)
             {
-                case RecurringTransferFrequency.DAILY:
+                case RecurringTransferFrequency.Daily:
                     return AppResources.account_detail_action_recurring_transfer_frequency_daily;
-                case RecurringTransferFrequency.WEEKLY:
+                case RecurringTransferFrequency.Weekly:
                     return AppResources.account_detail_action_recurring_transfer_frequency_weekly;
-                case RecurringTransferFrequency.MONTHLY:
+                case RecurringTransferFrequency.Monthly:
                     return AppResources.account_detail_action_recurring_transfer_frequency_monthly;
-                case RecurringTransferFrequency.YEARLY:
+                case RecurringTransferFrequency.Yearly:
                     return AppResources.account_detail_action_recurring_transfer_frequency_yearly;
                 // Only the "every x" variants insert the count into the resource text, e.g. 3 with
-                // EVERY_X_WEEKS fills the placeholder with 3.
-                case RecurringTransferFrequency.EVERY_X_WEEKS:
+                // EveryAmountOfWeeks fills the placeholder with 3.
+                case RecurringTransferFrequency.EveryAmountOfWeeks:
                     return string.Format(AppResources.account_detail_action_recurring_transfer_frequency_every_x_weeks, frequencyValue);
-                case RecurringTransferFrequency.EVERY_X_MONTHS:
+                case RecurringTransferFrequency.EveryAmountOfMonths:
                     return string.Format(AppResources.account_detail_action_recurring_transfer_frequency_every_x_months, frequencyValue);
                 // Frequencies without a text here show nothing rather than failing.
                 default:

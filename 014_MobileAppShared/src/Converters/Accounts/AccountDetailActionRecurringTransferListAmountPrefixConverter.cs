@@ -10,14 +10,14 @@ namespace MobileApp.Shared.Converters.Accounts
         /// <inheritdoc/>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Only MINIMUM gets a prefix, marking the amount as a lower bound; every other amount
+            // Only AmountAbove gets a prefix, marking the amount as a lower bound; every other amount
             // type, and any non-enum value, gets nothing.
             if (value is not RecurringTransferAmount transferAmount)
             {
                 return string.Empty;
             }
 
-            if (transferAmount == RecurringTransferAmount.MINIMUM)
+            if (transferAmount == RecurringTransferAmount.AmountAbove)
             {
                 return "> ";
             }

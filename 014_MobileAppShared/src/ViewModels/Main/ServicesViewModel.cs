@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using MobileApp.Shared.Attributes;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Models.Common;
-using MobileApp.Shared.Models.Exceptions;
 using MobileApp.Shared.Models.InternalCommunication.App;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.Utils;
@@ -438,8 +437,8 @@ public class ServicesViewModel : BaseViewModel
             // The insurance category opens a separate linked app rather than a page. When no
             // package name comes back, the tap does nothing.
             GetLinkedAppInfoResponse linkedApps = await _linkedAppService.GetLinkedApps();
-            if (!string.IsNullOrWhiteSpace(linkedApps?.VerzekerenAtVdkPackageName))
-                await _appManager.LaunchApp(linkedApps.VerzekerenAtVdkPackageName, true);
+            if (!string.IsNullOrWhiteSpace(linkedApps?.VerzekerenAtSelvezoPackageName))
+                await _appManager.LaunchApp(linkedApps.VerzekerenAtSelvezoPackageName, true);
         });
     }
 
@@ -544,7 +543,7 @@ public class ServicesViewModel : BaseViewModel
             if (!AnnouncementsInitialized)
             {
                 // Get announcements
-                IEnumerable<AnnouncementModel> allAnnouncements = await _communicationService.GetAnnouncements(AnnouncementDisplayPage.Services);
+                IEnumerable<AnnouncementModel> allAnnouncements = await _communicationService.GetAnnouncements(AnnouncementDisplayPage.ServicesPage);
                     
                 // Set announcements
                 Announcements = new ObservableCollection<AnnouncementModel>(allAnnouncements);

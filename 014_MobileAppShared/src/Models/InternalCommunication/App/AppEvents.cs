@@ -21,3 +21,8 @@ public class ResumeEvent;
 public class BlockLogoutEvent;
 
 public class UnblockLogoutEvent;
+
+/// <summary>
+/// The session ended on this device: what the user saw is forgotten.
+/// </summary>
+public class LoggedOutEvent;

@@ -1,8 +1,7 @@
 #pragma warning disable
 namespace MobileApp.Shared.Views.Phone.Main {
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute(@"Views\Phone\Main\CommunicationPage.xaml")]
 [global::Microsoft.Maui.Controls.Xaml.XamlCompilationAttribute(global::Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
-public partial class CommunicationPage : global::MobileApp.Shared.Views.Phone.Main.BaseContentPage {
+public partial class CommunicationPage : global::MobileApp.Shared.Views.BaseContentPage {
     public CommunicationPage() {
         InitializeComponent();
     }

@@ -1,4 +1,3 @@
-using MobileApp.Shared.BaseViewControls;
 using MobileApp.Shared.ViewControls.BottomSheet;
 using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewControls.Common.BottomSheet;

@@ -37,6 +37,24 @@ public partial class ProfilePage : BaseContentPage
     }
 
     /// <summary>
+    /// The view model asks for the subscription sheet through its interaction.
+    /// </summary>
+    protected override void UpdateBindings()
+    {
+        base.UpdateBindings();
+        if (BindingContext is ProfileViewModel model)
+        {
+            model.OpenSubscriptionSelectionInteraction.Requested -= OnOpenSubscriptionSelection;
+            model.OpenSubscriptionSelectionInteraction.Requested += OnOpenSubscriptionSelection;
+        }
+    }
+
+    private async void OnOpenSubscriptionSelection(object sender, EventArgs e)
+    {
+        await BstSubscriptionSelection.OpenSheet();
+    }
+
+    /// <summary>
     /// Builds the page layout.
     /// </summary>
     [MemberNotNull(nameof(ContentContainer), nameof(Spinner), nameof(BstSubscriptionSelection))]
