@@ -487,6 +487,9 @@ namespace FormsDevice
                     }
                 });
             walker.Walk(page, 0, false);
+            // The navigation bar's own content (NavigationPage.TitleView), after the page so its numbers stay.
+            foreach (var titleView in chain.Select(NavigationPage.GetTitleView).Where(v => v != null).Distinct())
+                walker.Walk(titleView, 0, false);
             lock (Subscriber)
             {
                 output.WriteLine($"== {title} =={marks}");

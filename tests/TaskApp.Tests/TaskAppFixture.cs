@@ -134,6 +134,7 @@ namespace TaskApp.Tests
         /// </summary>
         public static async Task<string> SignInNewUserAsync(string firstName = "Ana", string lastName = "Prueba", bool verified = true)
         {
+            ForgetEarlierScreens();
             var email = NewEmail(firstName.ToLowerInvariant());
             var (code, _) = await UnitOfWork.UserRepository.SignUpUserAsync(new SignUpUserRequest(email, firstName, lastName, Password));
             if (code != APIResponseCodeType.Success)
@@ -147,6 +148,17 @@ namespace TaskApp.Tests
             new LoginViewModel(Navigation).SetInitialPreferences(email, user.FirstName, user.Id, user.LastName, user.RefreshToken, user.Token);
             Preferences.Set("IsEmailVerified", verified);
             return email;
+        }
+
+        /// <summary>
+        /// Drops the event subscriptions of the view models of earlier tests' screens: Prism holds subscribers weakly,
+        /// so they go with their pages, while the stand-in keeps them and they would act on another user's events.
+        /// </summary>
+        static void ForgetEarlierScreens()
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            foreach (var e in ((System.Collections.IDictionary)typeof(EventAggregator).GetField("_events", flags).GetValue(Events)).Values)
+                ((System.Collections.IList)typeof(EventBase).GetField("_subscriptions", flags).GetValue(e)).Clear();
         }
 
         /// <summary>Data of the signed-in user's account, made through the app's repositories. Call inside Run.</summary>

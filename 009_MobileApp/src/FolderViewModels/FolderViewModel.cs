@@ -643,7 +643,8 @@ namespace MobileApp.FolderViewModels
             var navigationParameters = new NavigationParameters
             {
                 { "FoldersForProjects", portfoliosForProjects },
-                { "FoldersForTasks", foldersForTasks }
+                { "FoldersForTasks", foldersForTasks },
+                { "IsPersonalTasksVisible", IsPersonalView }
             };
 
             await NavigationService.NavigateAsync("AddPickerPopUp", navigationParameters).ConfigureAwait(false);

@@ -1,7 +1,9 @@
 using Application.MobileApp.DTOs;
 using Application.MobileApp.Inbox.Events;
 using Application.Shared.Helpers;
+using Acr.UserDialogs;
 using Application.Shared.NotificationHistoryResponses;
+using Application.Shared.ProjectCollaboratorRequests;
 using Application.Shared.UpdateNotificationHistoryRequests;
 using Domain.Enums;
 using MobileApp.ViewModels;
@@ -20,6 +22,7 @@ namespace MobileApp.NotificationsViewModels
     internal partial class NotificationsListViewModel : BaseViewModel, INavigatedAware
     {
         private ObservableCollection<NotificationDTO> _notifications;
+        private const string InvitationReceivedTypeId = "{c27beb4f-d782-4495-a2f5-d36a4a70631a}";
 
         public DelegateCommand<NotificationDTO> UpdateReviewedNotificationAsyncCommand { get; private set; }
 
@@ -193,9 +196,27 @@ namespace MobileApp.NotificationsViewModels
 
             // A notification that is already reviewed skips the server call but still stores its
             // redirect data and navigates back.
+            var redirectTo = notification.TypeId;
             if (!notification.IsReviwed)
             {
                 string token = await GetToken().ConfigureAwait(true);
+
+                // An invitation to a subfolder is answered from its notification; only an accepted one opens the subfolder.
+                if (notification.TypeId == InvitationReceivedTypeId)
+                {
+                    var invitation = new AcceptOrRejectProjectInvitationByIdRequest(notification.ResourceId);
+                    var accept = await UserDialogs.Instance.ConfirmAsync(notification.Content, "Invitación a subcarpeta", "Aceptar", "Rechazar").ConfigureAwait(true);
+                    var (answerCode, _) = await (accept ? UnitOfWork.ProjectCollaboratorRepository.AcceptProjectInvitationByIdAsync(invitation, token)
+                        : UnitOfWork.ProjectCollaboratorRepository.RejectProjectInvitationByIdAsync(invitation, token)).ConfigureAwait(true);
+                    if (!answerCode.Equals(APIResponseCodeType.Ok))
+                    {
+                        IsBusy = false;
+                        ToastMessage = "Por el momento no es posible responder la invitación";
+                        ShowDangerToast();
+                        return;
+                    }
+                    redirectTo = accept ? redirectTo : null;
+                }
                 var request = new UpdateNotificationHistoryRequest(notification.Id);
 
                 var (apiStatusCode, _) = await UnitOfWork.NotificationHistoryRepository
@@ -218,7 +239,7 @@ namespace MobileApp.NotificationsViewModels
 
             // These values are written before navigating back so the previous page can read where
             // to redirect when it reappears.
-            Preferences.Set("RedirectTo", notification.TypeId);
+            Preferences.Set("RedirectTo", redirectTo);
             Preferences.Set("ResourceId", notification.ResourceId);
             Preferences.Set("ContentType", notification.ContentType);
             Preferences.Set("ParentId", notification.ParentId);

@@ -164,7 +164,7 @@ namespace MobileApp.SharedPopupsViewModels
             }
             else
             {
-                EventAggregator.GetEvent<OpenPopupEvent>().Publish(PopupName.FolderForm);
+                EventAggregator.GetEvent<OpenPopupEvent>().Publish(PopupName.SubfolderForm);
             }
 
             IsBusy = false;
@@ -186,7 +186,7 @@ namespace MobileApp.SharedPopupsViewModels
             }
             else
             {
-                EventAggregator.GetEvent<OpenPopupEvent>().Publish(PopupName.FolderDetails);
+                EventAggregator.GetEvent<OpenPopupEvent>().Publish(PopupName.SubfolderDetails);
             }
 
             IsBusy = false;

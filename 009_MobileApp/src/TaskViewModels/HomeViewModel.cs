@@ -760,7 +760,8 @@ namespace MobileApp.TaskViewModels
             NavigationParameters navigationParameters = new NavigationParameters
             {
                 { "FoldersForProjects", folders },
-                { "FoldersForTasks", foldersForTasks }
+                { "FoldersForTasks", foldersForTasks },
+                { "IsPersonalTasksVisible", IsPersonalView }
             };
             // Both folder lists are built while IsBusy is set, so a second tap cannot open a
             // second picker.

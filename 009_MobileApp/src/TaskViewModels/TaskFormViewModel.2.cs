@@ -126,9 +126,9 @@ namespace MobileApp.TaskViewModels {
                       new Recurrence
                       { Id = "{e3d0eb40-0f05-406d-9812-bf44491d2f36}", Name = TaskRecurrence.SpecificTime.GetDescription() },
                       new Recurrence
-                      { Id = "{03d921d0-dd2b-4f83-839b-af1125865c6f}", Name = TaskRecurrence.Daily.GetDescription() },
+                      { Id = "{03d921d0-dd2b-4f83-839b-af1125865c6f}", Name = TaskRecurrence.Annually.GetDescription() },
                       new Recurrence
-                      { Id = "{1fb72e0b-a8b6-421a-8b37-5d4e1489f64a}", Name = TaskRecurrence.Weekly.GetDescription() },
+                      { Id = "{1fb72e0b-a8b6-421a-8b37-5d4e1489f64a}", Name = TaskRecurrence.Monthly.GetDescription() },
                   };
         }
 
@@ -312,9 +312,9 @@ namespace MobileApp.TaskViewModels {
                                               new SingleOptionDTO("{cee63583-86dd-4996-92b1-d2e13f79252a}",
                                                   TaskRecurrence.DaysToRepeat.GetDescription()),
                                               new SingleOptionDTO("{1fb72e0b-a8b6-421a-8b37-5d4e1489f64a}",
-                                                  TaskRecurrence.Weekly.GetDescription()),
+                                                  TaskRecurrence.Monthly.GetDescription()),
                                               new SingleOptionDTO("{03d921d0-dd2b-4f83-839b-af1125865c6f}",
-                                                  TaskRecurrence.Daily.GetDescription()),
+                                                  TaskRecurrence.Annually.GetDescription()),
                                               new SingleOptionDTO("{e3d0eb40-0f05-406d-9812-bf44491d2f36}",
                                                   TaskRecurrence.SpecificTime.GetDescription()),
                                               new SingleOptionDTO("{ea1bec04-8830-4ef6-9890-5d57c3783703}",
@@ -322,7 +322,7 @@ namespace MobileApp.TaskViewModels {
                                           };
 
             SingleOptionDTO selectedOption =
-                new SingleOptionDTO("{1ee63583-86dd-4996-92b1-d2e13f79252a}",
+                new SingleOptionDTO("{cee63583-86dd-4996-92b1-d2e13f79252a}",
                     TaskRecurrence.DaysToRepeat.GetDescription());
 
             NavigationParameters navigationParameters = new NavigationParameters

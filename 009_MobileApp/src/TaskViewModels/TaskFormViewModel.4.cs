@@ -145,11 +145,11 @@ namespace MobileApp.TaskViewModels
                     // already created the tasks.
                     var recurrence = _selectedRecurrence.Id switch
                     {
-                        "{cee63583-86dd-4996-92b1-d2e13f79252a}" => TaskRecurrence.Day,
+                        "{cee63583-86dd-4996-92b1-d2e13f79252a}" => TaskRecurrence.Nothing,
                         "{1fb72e0b-a8b6-421a-8b37-5d4e1489f64a}" => TaskRecurrence.Month,
-                        "{03d921d0-dd2b-4f83-839b-af1125865c6f}" => TaskRecurrence.Week,
-                        "{e3d0eb40-0f05-406d-9812-bf44491d2f36}" => TaskRecurrence.WorkDay,
-                        "{ea1bec04-8830-4ef6-9890-5d57c3783703}" => TaskRecurrence.Year,
+                        "{03d921d0-dd2b-4f83-839b-af1125865c6f}" => TaskRecurrence.Year,
+                        "{e3d0eb40-0f05-406d-9812-bf44491d2f36}" => TaskRecurrence.Day,
+                        "{ea1bec04-8830-4ef6-9890-5d57c3783703}" => TaskRecurrence.Week,
                         _ => throw new InvalidOperationException()
                     };
 

@@ -59,6 +59,8 @@ namespace MobileApp.TaskViewModels
                 return;
             }
 
+            // As after deleting a series, the pages that reload on this flag drop the task.
+            Xamarin.Essentials.Preferences.Set(nameof(IsReload), true);
             // The recurrence cleanup runs only after the server confirms the delete, and before
             // listeners hear of it.
             await this.GetTasksByRecurrenceToTaskId().ConfigureAwait(true);

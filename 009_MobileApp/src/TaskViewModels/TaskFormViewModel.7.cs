@@ -224,6 +224,7 @@ namespace MobileApp.TaskViewModels
                 }
             }
 
+            Xamarin.Essentials.Preferences.Set(nameof(IsReload), true);
             ToastMessage = "Tareas recurrentes actualizadas correctamente";
             ShowSuccessToast();
         }

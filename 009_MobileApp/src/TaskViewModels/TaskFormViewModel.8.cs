@@ -198,6 +198,8 @@ namespace MobileApp.TaskViewModels
                 return;
             }
 
+            // As after a creation, the pages that reload on this flag show the edited task.
+            Xamarin.Essentials.Preferences.Set(nameof(IsReload), true);
             UpdateScreensDate();
 
             ToastMessage = "Tarea actualizada correctamente";

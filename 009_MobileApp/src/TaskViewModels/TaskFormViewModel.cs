@@ -477,6 +477,11 @@ namespace MobileApp.TaskViewModels
                 {
                     _selectedDeadline = value;
                     RaisePropertyChanged(nameof(SelectedDeadline));
+                    // The row shows the chosen day; recurrence steps from both dates, so it is offered once both are set.
+                    DeadlineText = value?.ToString("ddd, dd MMM yyy").FirstCharToUpper() ?? "Sin establecer";
+                    DeadlineTextColor = value == null ? TextColors.SecondaryTextColor : TextColors.PrimaryTextColor;
+                    IsDeadlineSelected = value.HasValue;
+                    IsRecurrenceVisible = value.HasValue && _selectedStartDate.HasValue;
                 }
             }
         }
@@ -713,6 +718,10 @@ namespace MobileApp.TaskViewModels
                 {
                     _selectedStartDate = value;
                     RaisePropertyChanged(nameof(SelectedStartDate));
+                    StartDateText = value?.ToString("ddd, dd MMM yyy").FirstCharToUpper() ?? "Sin establecer";
+                    StartDateTextColor = value == null ? TextColors.SecondaryTextColor : TextColors.PrimaryTextColor;
+                    IsStartDateSelected = value.HasValue;
+                    IsRecurrenceVisible = value.HasValue && _selectedDeadline.HasValue;
                 }
             }
         }

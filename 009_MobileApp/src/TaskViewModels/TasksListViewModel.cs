@@ -1716,7 +1716,7 @@ namespace MobileApp.TaskViewModels
             {
                 _selectedFolder = portfolio;
             }
-            if (parameters.TryGetValue("SelectedSubFolder", out ProjectDTO project))
+            if (parameters.TryGetValue("SelectedSubFolder", out ProjectDTO project) && project != null)
             {
                 _selectedSubFolder = project;
                 // The subfolder option is set here, but its folder option is not.
