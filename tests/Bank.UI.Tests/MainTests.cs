@@ -40,7 +40,6 @@ public class MainTests
     {
         var accounts = new Queue<Func<IEnumerable<BankAccountModel>>>([() => throw new HttpRequestException("down"), () => [new BankAccountModel { BankAccountNumberIban = "BE68539007547034" }]]);
         Ui.Start(services => services.Fake<IBankAccountService>().On("GetAccounts", _ => accounts.Dequeue()()));
-        Routing.RegisterRoute("AccountDetailActionBankAccountDetailsPage", typeof(ContentPage)); // its folder joins later
         await Shell.Current.GoToAsync("///ServicesPage");
         await ((ServicesViewModel)(await Ui.Appear()).BindingContext).ToAccountsCommand.ExecuteAsync(null);
         var model = Assert.IsType<AccountsListViewModel>(Assert.IsType<AccountsListPage>(await Ui.Appear()).BindingContext);

@@ -28,6 +28,8 @@ public static class Ui
         services.Fake<ICommunicationService>().On("GetAnnouncements", _ => Enumerable.Empty<ZalriFen.Frontend.Shared.Modules.Communication.Models.AnnouncementModel>());
         services.Fake<ILinkedAppService>();
         services.Fake<IUserAccountService>();
+        // The PIN rules: the PIN page counts its digits by them.
+        services.AddSingleton<MobileApp.Shared.Processors.IPasswordProcessor, MobileApp.Shared.Processors.PasswordProcessor>();
         fakes(services);
         // Every other service, processor and signer the managers take: a fake answering nothing.
         foreach (var type in typeof(IStartupService).Assembly.GetTypes().Where(type => type.IsInterface && type.Namespace is "MobileApp.Shared.Services" or "MobileApp.Shared.Processors" or "MobileApp.Shared.Signers"))

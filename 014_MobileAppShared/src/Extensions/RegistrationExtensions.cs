@@ -318,6 +318,7 @@ public static class RegistrationExtensions
         services.AddSingleton<IPaymentFileSigner, PaymentFileSigner>();
         services.AddSingleton<IPisSigner, PisSigner>();
         services.AddSingleton<IProfileBiometricsSigner, ProfileBiometricsSigner>();
+        services.AddSingleton<IInstantPaymentSigner, InstantPaymentSigner>();
         services.AddSingleton<IRaiseFiscalCeilingSigner, RaiseFiscalCeilingSigner>();
         services.AddSingleton<IRecurringTransferSigner, RecurringTransferSigner>();
         services.AddSingleton<IScheduledTransactionCancelSigner, ScheduledTransactionCancelSigner>();

@@ -19,6 +19,11 @@ namespace MobileApp.Shared.Managers
         /// </summary>
         public bool IsStructuredStatement { get; }
 
+        /// <summary>
+        /// Whether the statement may be sent: empty, structured, or free text of allowed characters and length.
+        /// </summary>
+        public bool IsStatementValid();
+
         #endregion
     }
 }

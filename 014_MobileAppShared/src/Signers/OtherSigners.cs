@@ -73,6 +73,28 @@ public class ProfileBiometricsSigner(ISettingsService settingsService, IProfileM
 }
 
 /// <summary>
+/// Turning instant payments on (BANK-21): signed with the PIN; the profile is fetched again after.
+/// </summary>
+public class InstantPaymentSigner(ISettingsService settingsService, IProfileManager profileManager) : BaseSigner, IInstantPaymentSigner
+{
+    private ZalriFen.Frontend.Shared.Modules.Settings.Responses.InstantPayment.EnableInstantPaymentSignStartResponse _signStartResponse;
+
+    public override Task StartSigning() =>
+        StartSigning(SignStart, AppResources.profile_instant_payment_enable_sign_page_title, AuthenticationPageType.EnableInstantPayments, () => _signStartResponse.AuthenticationModusPki);
+
+    public override Task FinishSigning(string pin, AuthenticationMethod authenticationMethod) =>
+        FinishSigning(() => settingsService.EnableInstantPaymentSignFinish(_signStartResponse, pin, authenticationMethod), async _ =>
+        {
+            await profileManager.InitProfile(true);
+            await ShowConfirmation(AppResources.profile_instant_payment_confirm);
+        }, SignStart);
+
+    private Task<IControllerResult> SignStart() =>
+        PerformSignStart(file => settingsService.EnableInstantPaymentSignStart(file.InstallationFileName, file.InstallationFileByteArray),
+            response => _signStartResponse = response);
+}
+
+/// <summary>
 /// Stored transfers signed in the older way (PIN, or a card reader for the given card). After
 /// signing, the given navigator goes on; without one, a confirmation tells how far each transfer got.
 /// </summary>

@@ -1,9 +1,9 @@
+using MobileApp.Shared.ViewControls.Card;
 using System.CodeDom.Compiler;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.ViewControls.Card;
 using MobileApp.Shared.ViewControls.Common;
 using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 

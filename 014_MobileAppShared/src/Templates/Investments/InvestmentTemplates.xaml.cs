@@ -7,4 +7,11 @@ namespace MobileApp.Shared.Templates.Investments
        /// </summary>
        public InvestmentTemplates() { InitializeComponent(); }
    }
+
+   /// <summary>
+   /// The rows of an investment account's holdings (and the common list rows).
+   /// </summary>
+   public class InvestmentAccountHoldingListTemplateSelector : ListTemplateSelector<global::ZalriFen.Frontend.Shared.Modules.Investments.Models.InvestmentHoldingInfoModel>
+   {
+   }
 }

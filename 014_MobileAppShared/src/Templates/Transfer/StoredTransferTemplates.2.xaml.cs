@@ -11,11 +11,6 @@ namespace MobileApp.Shared.Templates.Transfer;
 
 public partial class StoredTransferTemplates : ResourceDictionary
 {
-    public StoredTransferTemplates()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the visual tree for one stored-transfer row and returns it as the template content.
     /// The row is an eight-row, four-column grid: row 0 holds the selection image, description,

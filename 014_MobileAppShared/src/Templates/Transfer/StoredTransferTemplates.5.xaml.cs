@@ -12,7 +12,7 @@ namespace MobileApp.Shared.Templates.Transfer;
 
 public partial class StoredTransferTemplates : ResourceDictionary
 {
-    private sealed partial class StoredTransferItemTemplate
+    private sealed partial class WaitingForSignatureTemplateLoader
     {
         /// <summary>
         /// Builds the list entry in code. The grid has eight auto rows and three columns (auto,

@@ -9,7 +9,7 @@ namespace MobileApp.Shared.Templates.Transfer;
 
 public partial class StoredTransferTemplates : ResourceDictionary
 {
-    private sealed partial class bqb
+    private sealed partial class ExecuteTemplateLoader
     {
         /// <summary>
         /// Builds the view for a single stored transfer entry. All bindings are relative to that

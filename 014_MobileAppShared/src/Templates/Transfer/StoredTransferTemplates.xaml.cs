@@ -73,7 +73,38 @@ namespace MobileApp.Shared.Templates.Transfer
 			Add("StoredTransferSignatureDataTemplate", signatureTemplate);
 		}
 
-		private sealed partial class SignTemplateLoader
+		/// <summary>
+		/// The rows to sign (LoadStoredTransferItemTemplate), waiting for others' signatures and to
+		/// execute are built by their loaders; a signature is its signer and date.
+		/// </summary>
+		private sealed class SignTemplateLoader : TemplateLoader
+		{
+			internal object LoadDataTemplate() => root.LoadStoredTransferItemTemplate();
+		}
+
+		private sealed partial class WaitingForSignatureTemplateLoader : TemplateLoader;
+
+		private sealed partial class ExecuteTemplateLoader : TemplateLoader;
+
+		private sealed class SignatureTemplateLoader : TemplateLoader
+		{
+			internal object LoadDataTemplate()
+			{
+				var signature = new Label { FontSize = 14 };
+				signature.SetBinding(Label.TextProperty, new Binding(".", converter: new SignatureToTextConverter()));
+				return signature;
+			}
+		}
+
+		private sealed class SignatureToTextConverter : IValueConverter
+		{
+			public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => value is ZalriFen.Frontend.Shared.Modules.StoredTransfers.Models.StoredTransferSignatureModel signature
+				? $"{signature.Name}, {DrameLix.Util.UtilFormatting.FormatDate(signature.DateSignature, DrameLix.Util.UtilFormatting.DateTimeFormat.DdMMyyyy)}" : null;
+
+			public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
+		}
+
+		private class TemplateLoader
 		{
 			/// <summary>
 			/// Holds the owning DataTemplate first, then this dictionary.

@@ -106,7 +106,17 @@ public class ProgressBar : Microsoft.Maui.Controls.ProgressBar
 /// <summary>
 /// A progress bar that runs while something loads.
 /// </summary>
-public class CustomProgressBar : Microsoft.Maui.Controls.ProgressBar;
+public class CustomProgressBar : Microsoft.Maui.Controls.ProgressBar
+{
+    /// <summary>
+    /// The progress as a percentage (0 to 100) in text.
+    /// </summary>
+    public static readonly BindableProperty ProgressValueProperty =
+        BindableProperty.Create(nameof(ProgressValue), typeof(string), typeof(CustomProgressBar), propertyChanged: (b, _, n) =>
+            ((CustomProgressBar)b).Progress = double.TryParse((string)n, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var percent) ? percent / 100 : 0);
+
+    public string ProgressValue { get => (string)GetValue(ProgressValueProperty); set => SetValue(ProgressValueProperty, value); }
+}
 
 /// <summary>
 /// An icon and a text in the place of an empty list.

@@ -262,19 +262,26 @@ public class LabelValueDatePickerControl : LabelValueControl
 }
 
 /// <summary>
-/// A check box that toggles IsSelected when tapped.
+/// A check box before its content (a label or an input), tapped anywhere to toggle; IsSelected
+/// follows the box.
 /// </summary>
-public class CheckboxControl : CheckBox
+[ContentProperty(nameof(Content))]
+public class CheckboxControl : Grid
 {
     public static readonly BindableProperty IsSelectedProperty =
-        BindableProperty.Create(nameof(IsSelected), typeof(bool), typeof(CheckboxControl), false, BindingMode.TwoWay, propertyChanged: (b, _, n) => ((CheckBox)b).IsChecked = (bool)n);
+        BindableProperty.Create(nameof(IsSelected), typeof(bool), typeof(CheckboxControl), false, BindingMode.TwoWay, propertyChanged: (b, _, n) => ((CheckboxControl)b)._box.IsChecked = (bool)n);
 
     public static readonly BindableProperty ToggleBehaviourProperty =
         BindableProperty.Create(nameof(ToggleBehaviour), typeof(bool), typeof(CheckboxControl), true);
 
+    private readonly CheckBox _box = new() { VerticalOptions = LayoutOptions.Center };
+    private View _content;
+
     public CheckboxControl()
     {
-        CheckedChanged += (_, e) =>
+        ColumnDefinitions = [new(GridLength.Auto), new(GridLength.Star)];
+        this.Add(_box, 0);
+        _box.CheckedChanged += (_, e) =>
         {
             if (ToggleBehaviour)
             {
@@ -282,9 +289,12 @@ public class CheckboxControl : CheckBox
             }
             else if (e.Value != IsSelected)
             {
-                IsChecked = IsSelected;
+                _box.IsChecked = IsSelected;
             }
         };
+        var tap = new TapGestureRecognizer();
+        tap.Tapped += (_, _) => _box.IsChecked = !_box.IsChecked;
+        GestureRecognizers.Add(tap);
     }
 
     public bool IsSelected { get => (bool)GetValue(IsSelectedProperty); set => SetValue(IsSelectedProperty, value); }
@@ -293,6 +303,24 @@ public class CheckboxControl : CheckBox
     /// Without it, a tap does not change IsSelected (the view model decides).
     /// </summary>
     public bool ToggleBehaviour { get => (bool)GetValue(ToggleBehaviourProperty); set => SetValue(ToggleBehaviourProperty, value); }
+
+    public View Content
+    {
+        get => _content;
+        set
+        {
+            if (_content != null)
+            {
+                Children.Remove(_content);
+            }
+
+            _content = value;
+            if (value != null)
+            {
+                this.Add(value, 1);
+            }
+        }
+    }
 }
 
 /// <summary>

@@ -110,6 +110,24 @@ public class BeneficiaryVerificationControl : BindableMessageControl
 
     public ICommand UseSuggestionCommand { get => (ICommand)GetValue(UseSuggestionCommandProperty); set => SetValue(UseSuggestionCommandProperty, value); }
 
+    /// <summary>
+    /// Idle while a new check is awaited: the last outcome is no longer shown.
+    /// </summary>
+    public BeneficiaryVerificationState BeneficiaryVerificationState
+    {
+        get => _state;
+        set
+        {
+            _state = value;
+            if (value == BeneficiaryVerificationState.Idle)
+            {
+                Show(null, null, MessageWidgetType.INFO);
+            }
+        }
+    }
+
+    private BeneficiaryVerificationState _state;
+
     private void Update()
     {
         var verification = BeneficiaryVerification;
@@ -122,4 +140,14 @@ public class BeneficiaryVerificationControl : BindableMessageControl
         var text = string.IsNullOrEmpty(verification.SuggestedName) ? Name : verification.SuggestedName;
         Show(verification.Status.ToString(), text, MessageWidgetType.WARNING);
     }
+}
+
+/// <summary>
+/// Where the check of a payee's name stands.
+/// </summary>
+public enum BeneficiaryVerificationState
+{
+    Idle,
+    Verifying,
+    Verified
 }

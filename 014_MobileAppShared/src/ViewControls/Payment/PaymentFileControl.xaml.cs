@@ -35,7 +35,7 @@ public partial class PaymentFileControl : Border
         // Users without signing permission see the no-permissions notice in place of the status
         // description.
         control.LabelStatus.Text =
-            (view.Item.SigningStatus == PaymentFileSigningStatus.NotAuthorizedForSigning)
+            (view.Item.SigningStatus == PaymentFileSigningStatus.CannotSign)
                 ? AppResources.paymentfiles_no_permissions
                 : view.StatusDescription;
     }

@@ -27,6 +27,7 @@ public class ServicesViewModel : BaseViewModel
     #region --- Fields ---
 
     private readonly ICommunicationService _communicationService;
+    private readonly Managers.ICommunicationManager _communicationManager;
     private readonly ILinkedAppService _linkedAppService;
     private readonly IAppManager _appManager;
     private readonly IUserAccountService _userAccountService;
@@ -256,8 +257,10 @@ public class ServicesViewModel : BaseViewModel
 
     #region --- Constructor ---
 
-    public ServicesViewModel(ICommunicationService communicationService, ILinkedAppService linkedAppService, IAppManager appManager, IUserAccountService userAccountService)
+    public ServicesViewModel(ICommunicationService communicationService, ILinkedAppService linkedAppService, IAppManager appManager, IUserAccountService userAccountService,
+        Managers.ICommunicationManager communicationManager)
     {
+        _communicationManager = communicationManager;
         // Set services and utilities.
         _communicationService = communicationService;
         _linkedAppService = linkedAppService;
@@ -351,6 +354,11 @@ public class ServicesViewModel : BaseViewModel
                         // browser.
                         if (!string.IsNullOrWhiteSpace(url.Url))
                             await Browser.OpenAsync(url.Url);
+                        break;
+                    // An announcement without a target is an article, shown in full on its own page.
+                    case null when !string.IsNullOrEmpty(announcement.FullContent):
+                        _communicationManager.SelectedAnnouncement = announcement;
+                        await this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync("CommunicationArticleDetailPage"));
                         break;
                     default:
                         break;

@@ -178,10 +178,10 @@ public class OnboardingCreationViewModel : BaseViewModel
 
         switch (status.ResultCode)
         {
-            case ZalriFen.Frontend.Shared.Modules.OnBoarding.Enums.GetProspectResultCode.Success:
+            case ZalriFen.Frontend.Shared.Modules.OnBoarding.Enums.GetProspectResultCode.ProspectCreationSuccess:
                 await Shell.Current.GoToAsync("OnboardingCompletedPage");
                 break;
-            case ZalriFen.Frontend.Shared.Modules.OnBoarding.Enums.GetProspectResultCode.Pending:
+            case ZalriFen.Frontend.Shared.Modules.OnBoarding.Enums.GetProspectResultCode.ProspectCreationInProgress:
                 // A zero or negative interval stops polling even if the server asks to continue,
                 // which avoids a tight loop.
                 if (status.ContinuePolling && status.PolingIntervalInMs > 0)

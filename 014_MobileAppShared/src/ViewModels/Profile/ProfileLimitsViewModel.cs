@@ -1,16 +1,37 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using MobileApp.Shared.Authentication;
+using MobileApp.Shared.Localization;
 using MobileApp.Shared.Managers;
-using MobileApp.Shared.Messages;
-using MobileApp.Shared.Validations;
 using System.Threading.Tasks;
 
 namespace MobileApp.Shared.ViewModels.Profile;
 
 [QueryProperty(nameof(IsProfessional), nameof(IsProfessional))]
-public partial class ProfileLimitsViewModel : BaseViewModel
+public partial class ProfileLimitsViewModel(IProfileManager profileManager) : BaseViewModel
 {
+    public IProfileManager ProfileManager { get; } = profileManager;
+
+    [ObservableProperty]
+    private string title;
+
+    /// <summary>
+    /// The daily limits are fetched each time the page shows.
+    /// </summary>
+    protected override async Task OnAppearingAsync()
+    {
+        IsFetchingLimits = true;
+        try
+        {
+            await ProfileManager.InitDailyLimits();
+        }
+        catch (Exception exception)
+        {
+            HandleException(exception);
+        }
+
+        Init();
+    }
+
     #region -- Private helpers --
 
     /// <summary>
@@ -18,7 +39,7 @@ public partial class ProfileLimitsViewModel : BaseViewModel
     /// </summary>
     private void Init()
     {
-        Title = TextResources.Profile_Limits_Title;
+        Title = AppResources.profile_limits_page_title;
 
         IsFetchingLimits = false;
     }
@@ -65,7 +86,10 @@ public partial class ProfileLimitsViewModel : BaseViewModel
     #region -- Commands --
 
     [RelayCommand]
-    private async Task GoToOffice() => await NavigationManager.NavigateTo(Pages.ProfileLimitsPage);
+    private async Task GoToOffice() => await Shell.Current.GoToAsync("OfficeListPage");
+
+    [RelayCommand]
+    private async Task GoBack() => await Shell.Current.GoToAsync("..");
 
     #endregion
 }

@@ -105,6 +105,21 @@ public class BaseContentPage : ContentPage, IAsyncContentPage
     }
 
     /// <summary>
+    /// A link tapped in one of the page's web views opens outside the app (browser, mail, phone)
+    /// instead of inside the page.
+    /// </summary>
+    protected void HandleWebViewNavigation(WebNavigatingEventArgs e)
+    {
+        if (e.NavigationEvent != WebNavigationEvent.NewPage || !Uri.TryCreate(e.Url, UriKind.Absolute, out var uri) || uri.Scheme is not ("http" or "https" or "mailto" or "tel"))
+        {
+            return;
+        }
+
+        e.Cancel = true;
+        _ = Launcher.Default.OpenAsync(uri);
+    }
+
+    /// <summary>
     /// Binds what the XAML cannot: called each time the page gets a new binding context.
     /// </summary>
     protected virtual void UpdateBindings()

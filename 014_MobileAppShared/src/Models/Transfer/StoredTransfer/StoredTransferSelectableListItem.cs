@@ -20,4 +20,11 @@ public class StoredTransferSelectableListItem : SelectableListItem<StoredTransfe
     public string FromAccountDescription => UtilFormatting.FormatAccountNumber(Item.BankAccountDebit?.BankAccountNumber);
 
     public bool HasVerificationOfPayee => Item.BeneficiaryVerificationInfo != null;
+
+    public string ExecutionDateDescription => UtilFormatting.FormatDate(Item.ExecutionDate, UtilFormatting.DateTimeFormat.DdMMyyyy);
+
+    /// <summary>
+    /// Who signed already (the transfers waiting for others' signatures, or to execute).
+    /// </summary>
+    public List<StoredTransferSignatureModel> Signatures => Item.Signatures ?? [];
 }

@@ -1,16 +1,8 @@
 using Microsoft.Maui.Controls;
 using MobileApp.Shared.Configuration;
-using MobileApp.Shared.Messaging.Accounts.Creation;
-using MobileApp.Shared.Models;
-using MobileApp.Shared.Models.Accounts;
 using MobileApp.Shared.Models.Accounts.Creation;
-using MobileApp.Shared.Models.BetaFeatures;
-using MobileApp.Shared.Models.Cards;
 using MobileApp.Shared.ViewControls.Common;
-using MobileApp.Shared.ViewControls.TransfersAndRequests;
 using MobileApp.Shared.ViewModels.Accounts.Creation;
-using DrameLix.Framework;
-using DrameLix.Framework.I18N;
 using ZalriFen.Frontend.Shared.Modules.BankAccountCreation.Models;
 namespace MobileApp.Shared.Templates.Accounts.Creation;
 

@@ -67,7 +67,7 @@ public class OnboardingCountrySelectionViewModel : BaseViewModel
         try
         {
             var countries = await _onboardingService.GetCountries();
-            var selectableItems = countries.Select(x => new SelectableListItem { Text = x.Name }).ToList();
+            var selectableItems = countries.Select(x => new SelectableListItem { Title = x.Name }).ToList();
 
             // The collection is replaced on the dispatcher because bound UI state is changed after
             // an awaited call.
@@ -86,7 +86,7 @@ public class OnboardingCountrySelectionViewModel : BaseViewModel
                         NextCommand.NotifyCanExecuteChanged();
                     }
 
-                    var selected = Countries.FirstOrDefault(x => x.Text == OnboardingManager.Personal.CountryOfBirth);
+                    var selected = Countries.FirstOrDefault(x => x.Title == OnboardingManager.Personal.CountryOfBirth);
                     if (selected != null)
                     {
                         selected.IsSelected = true;
@@ -113,7 +113,7 @@ public class OnboardingCountrySelectionViewModel : BaseViewModel
             }
 
             SelectedCountry.IsSelected = true;
-            OnboardingManager.Personal.CountryOfBirth = SelectedCountry.Text;
+            OnboardingManager.Personal.CountryOfBirth = SelectedCountry.Title;
             NextCommand.NotifyCanExecuteChanged();
         }
         // Clearing the selection lets the same row be tapped again and fire the command.

@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.Views.Phone.Base;
 
 namespace MobileApp.Shared.Views.Phone.Bancontact
 {

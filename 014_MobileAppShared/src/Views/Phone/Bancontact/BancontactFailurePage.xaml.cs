@@ -1,4 +1,3 @@
-using SelvezoMaui.Views.Base;
 using MobileApp.Shared.ViewModels.Bancontact;
 
 namespace MobileApp.Shared.Views.Phone.Bancontact;

@@ -8,7 +8,6 @@ using Microsoft.Maui.Graphics;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewModels.BankSwitch;
-using DrameLix.Analytics;
 
 namespace MobileApp.Shared.Views.Phone.BankSwitch;
 
@@ -21,7 +20,6 @@ public partial class BankSwitchIntroPage : BaseContentPage
     private Image HeaderImage;
     private Button BtnCancel;
 
-    [AnalyticsPage("bankswitch_introduction_screen")]
     public BankSwitchIntroPage()
     {
         InitializeComponent();

@@ -121,7 +121,7 @@ public partial class BankSwitchPendingRequestPage : BaseContentPage
         var accountItem = new AccountListItemControl();
         accountItem.SetBinding(AccountListItemControl.BankAccountProperty, "BankSwitch.SelvezoBankAccount");
         accountItem.SetValue(AccountListItemControl.ShowBalanceProperty, false);
-        accountItem.SetValue(Layout.PaddingProperty, new Thickness(12));
+        accountItem.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(12));
 
         var accountBorder = new Border
         {

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 using MobileApp.Shared.ViewModels.BankSwitch;
 
 namespace MobileApp.Shared.Views.Phone.BankSwitch;

@@ -1,6 +1,3 @@
-using MobileApp.Shared.Models.Investments;
-using MobileApp.Shared.ViewModels.Phone.Investments;
-
 namespace MobileApp.Shared.Views.Phone.Investments;
 /// <summary>
 /// Page for displaying details of a single investment holding.
@@ -15,4 +12,9 @@ public partial class InvestmentHoldingDetailPage : BaseContentPage
         // Builds the layout from the XAML markup; named elements stay null until this call runs.
         InitializeComponent();
     }
+
+    /// <summary>
+    /// The layout is built in code (CreateHoldingDetailsView).
+    /// </summary>
+    private void InitializeComponent() => Content = CreateHoldingDetailsView();
 }

@@ -1,4 +1,4 @@
-using MobileApp.Shared.ViewModels.Profile;
+using MobileApp.Shared.ViewModels.Onboarding;
 
 namespace MobileApp.Shared.Views.Phone.Onboarding;
 

@@ -11,6 +11,11 @@ public partial class PSD2AccountPage : BaseContentPage
     #endregion
 
     #region CONSTRUCTOR
+    /// <summary>
+    /// Opened by route (LoginManager): the identifier and consent id come as query parameters.
+    /// </summary>
+    public PSD2AccountPage() => InitializeComponent();
+
     public PSD2AccountPage(string xs2aIdentifier, int consentId)
     {
         InitializeComponent();

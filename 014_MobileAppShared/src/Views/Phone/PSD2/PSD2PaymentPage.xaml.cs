@@ -12,6 +12,11 @@ namespace MobileApp.Shared.Views.Phone.PSD2
 		public override string ViewModelName { get { return "Psd2PaymentViewModel"; } }
 
 
+		/// <summary>
+		/// Opened by route (LoginManager): the identifier and consent id come as query parameters.
+		/// </summary>
+		public PSD2PaymentPage() => InitializeComponent();
+
 		public PSD2PaymentPage(string xs2aIdentifier, int consentId)
 		{
 			InitializeComponent();

@@ -1,12 +1,10 @@
 using Microsoft.Maui.Controls.Xaml;
 using CommunityToolkit.Maui.Converters;
-using CommunityToolkit.Maui.Extensions;
 using MobileApp.Shared.Models.Payment;
 using MobileApp.Shared.ViewModels.Payment;
 
 namespace MobileApp.Shared.Views.Phone.Payment;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class PaymentFilesOverviewPage : BaseContentPage
 {
     /// <summary>

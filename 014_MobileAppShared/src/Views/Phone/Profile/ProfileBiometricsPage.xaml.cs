@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Graphics;
 using MobileApp.Shared.ViewModels.Profile;
 using QuaroNo.Response;

@@ -1,5 +1,3 @@
-using MobileApp.Shared.Views.Base;
-
 namespace MobileApp.Shared.Views.Phone.Profile;
 
 public partial class ProfileInstantPaymentPage : BaseContentPage

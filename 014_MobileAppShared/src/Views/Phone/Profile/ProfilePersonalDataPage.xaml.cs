@@ -1,9 +1,3 @@
-using DrameLix.Helpers;
-using DrameLix.Models;
-using DrameLix.Resources.Languages;
-using DrameLix.ViewModels;
-
-
 namespace MobileApp.Shared.Views.Phone.Profile;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]

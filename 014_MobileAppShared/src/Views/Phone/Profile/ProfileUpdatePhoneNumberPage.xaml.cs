@@ -1,7 +1,4 @@
-using MobileApp.Shared.Resources.Enums.Common;
 using MobileApp.Shared.ViewModels.Profile;
-using MobileApp.Shared.ViewModels.Shared;
-using MobileApp.Shared.ViewModels.Verification;
 namespace MobileApp.Shared.Views.Phone.Profile;
 
 public partial class ProfileUpdatePhoneNumberPage : BaseContentPage

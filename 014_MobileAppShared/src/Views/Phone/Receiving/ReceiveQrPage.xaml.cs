@@ -7,7 +7,6 @@ using MobileApp.Shared.ViewControls.BottomSheet;
 using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewControls.Payment.BottomSheet;
 using MobileApp.Shared.ViewModels.Receiving;
-using MobileApp.Shared.Views.Shared;
 
 namespace MobileApp.Shared.Views.Phone.Receiving;
 

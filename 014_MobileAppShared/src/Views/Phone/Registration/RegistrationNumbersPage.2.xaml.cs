@@ -11,6 +11,9 @@ namespace MobileApp.Shared.Views.Phone.Registration;
 
 public partial class RegistrationNumbersPage : BaseContentPage
 {
+    private Border SubscriptionNumber;
+    private Border InstallationNumber;
+
     private void InitializeComponent()
     {
         SetDynamicResource(BaseContentPage.StatusBarColorProperty, "Primary-600");

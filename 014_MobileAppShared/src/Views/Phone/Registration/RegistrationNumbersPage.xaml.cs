@@ -1,5 +1,3 @@
-using MobileApp.Shared.Localization.Registration;
-using MobileApp.Shared.Utilities;
 using MobileApp.Shared.ViewControls.Registration;
 using MobileApp.Shared.ViewModels.Registration;
 

@@ -28,19 +28,19 @@ public partial class ItsmeSignFailedPage : BaseContentPage
         }
     }
 
-    public MessageModel ErrorMessage
+    public object ErrorMessage
     {
         set
         {
             // A null message is replaced by a default inline warning, so the page always shows
-            // some error text.
+            // some error text; a plain text becomes that warning's text.
             if (this.BindingContext is ItsmeSignFailedViewModel bc)
-                bc.ErrorMessage = value ?? new MessageModel()
+                bc.ErrorMessage = value as MessageModel ?? new MessageModel()
                 {
                     DisplayType = MessageDisplayType.INLINE_TEXT,
                     Type = MessageWidgetType.WARNING,
                     Title = Localization.AppResources.authentication_sca_signing_failed,
-                    Text = Localization.AppResources.authentication_sca_signing_failed_itsme
+                    Text = value as string ?? Localization.AppResources.authentication_sca_signing_failed_itsme
                 };
         }
     }

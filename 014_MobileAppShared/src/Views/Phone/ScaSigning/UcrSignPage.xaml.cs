@@ -4,13 +4,36 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;
+using MobileApp.Shared.Models.Authentication;
+using CustomKeyboard = MobileApp.Shared.ViewControls.Authentication.CustomKeyboard;
 using MobileApp.Shared.ViewControls.Card;
 using MobileApp.Shared.ViewControls.Common;
+using MobileApp.Shared.ViewModels.ScaSigning;
+using ZalriFen.Frontend.Shared.Modules.Authentication.Models;
+using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 
 namespace MobileApp.Shared.Views.Phone.ScaSigning;
 
+[QueryProperty(nameof(SignType), "signType")]
+[QueryProperty(nameof(Card), "card")]
+[QueryProperty(nameof(Display), "display")]
 public partial class UcrSignPage : BaseContentPage
 {
+    public UcrSignPage()
+    {
+        InitializeComponent();
+        Model?.Reset();
+    }
+
+    private UcrSignViewModel Model => BindingContext as UcrSignViewModel;
+
+    // The navigation parameters, handed to the view model.
+    public ScaSignType SignType { set => Model?.SignType = value; }
+
+    public CardInfoModel Card { set => Model?.SignCard = value; }
+
+    public MobileUcrTicketDisplayModel Display { set => Model?.Challenges = value?.Challenges; }
+
     private ScrollView ScrScrollableContent;
     private Border EcvM2;
     private Label stepOne;
@@ -123,7 +146,6 @@ public partial class UcrSignPage : BaseContentPage
         cardBorder.Padding = new Thickness(12);
         var cardItem = new CardItemControl();
         cardItem.SetBinding(CardItemControl.CardProperty, new Binding("SignCard"));
-        cardItem.SetValue(CardItemControl.HideChevronProperty, true);
         cardBorder.Content = cardItem;
         contentStack.Children.Add(cardBorder);
 
@@ -474,5 +496,22 @@ public partial class UcrSignPage : BaseContentPage
         }
 
         return null;
+    }
+
+    /// <summary>
+    /// One challenge of the server: the step's text and the number to type on the card reader.
+    /// </summary>
+    private sealed class ChallengeTemplateLoader
+    {
+        internal UcrSignPage root;
+
+        internal object LoadDataTemplate()
+        {
+            var info = new Label { LineBreakMode = LineBreakMode.WordWrap, Style = (Style)root.Resources["InstructionTextStyle"] };
+            info.SetBinding(Label.TextProperty, nameof(MobileDisplayableChallengeModel.InfoMessage));
+            var value = new Label { FontAttributes = FontAttributes.Bold };
+            value.SetBinding(Label.TextProperty, nameof(MobileDisplayableChallengeModel.DisplayValue));
+            return new VerticalStackLayout { Margin = new Thickness(28, 0, 0, 0), Children = { info, value } };
+        }
     }
 }

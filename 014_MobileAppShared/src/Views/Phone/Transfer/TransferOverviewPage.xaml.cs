@@ -1,12 +1,8 @@
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using MobileApp.Shared.Attributes;
-using MobileApp.Shared.Controls;
-using MobileApp.Shared.Models;
 using MobileApp.Shared.Models.Transfer;
 using MobileApp.Shared.Mvvm;
-using MobileApp.Shared.Resources.Strings;
 using MobileApp.Shared.ViewModels.Transfer;
 using Exception = System.Exception;
 

@@ -5,17 +5,12 @@ using LocalizationResourceManager.Maui;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Controls.Xaml;
 using MobileApp.Shared.Extensions;
-using MobileApp.Shared.Helpers;
-using MobileApp.Shared.Models;
 using MobileApp.Shared.Models.Transfer.To;
-using MobileApp.Shared.Resources.Styles;
 using MobileApp.Shared.ViewControls.BottomSheet;
 using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewControls.Common.BottomSheet;
 using MobileApp.Shared.ViewControls.Transfer;
-using MobileApp.Shared.ViewControls.Transfer.PayBills.BankBill;
 using MobileApp.Shared.ViewModels.Transfer;
-using ZalriFen.Frontend.Shared.Fonts;
 using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
 
 namespace MobileApp.Shared.Views.Phone.Transfer;
@@ -43,6 +38,11 @@ public partial class TransferToPage : BaseContentPage
     public TransferToPage()
     {
         InitializeComponent();
+    }
+
+    public string Type
+    {
+        set => ((TransferToViewModel)BindingContext).Type = Enum.Parse<Models.Transfer.TransferViewModelType>(value);
     }
 
     /// <summary>

@@ -56,6 +56,13 @@ public class Transaction : IListItem
     public bool CanCancel { get; set; }
 
     /// <summary>
+    /// The place of the row in its group (a day of the timeline): its corners and borders follow it.
+    /// </summary>
+    public bool IsFirstInGroup { get; set; }
+
+    public bool IsLastInGroup { get; set; }
+
+    /// <summary>
     /// A booked outgoing transfer to a known account can be made again.
     /// </summary>
     public bool CanRepeat => !InProgress && Amount < 0 && !string.IsNullOrEmpty(ToAccountNumber);

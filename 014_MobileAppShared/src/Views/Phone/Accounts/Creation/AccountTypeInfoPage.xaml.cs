@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Views;
 using MobileApp.Shared.Managers;
 using MobileApp.Shared.ViewModels.Accounts.Creation;
-using MobileApp.Shared.Views.Phone.Commande;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Creation;
 

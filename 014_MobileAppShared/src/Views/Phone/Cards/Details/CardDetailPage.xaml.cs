@@ -5,6 +5,11 @@ namespace MobileApp.Shared.Views.Phone.Cards.Details;
 
 public partial class CardDetailPage : BaseContentPage
 {
+    public CardDetailPage()
+    {
+        InitializeComponent();
+    }
+
     /// <summary>
     /// HasExpenseStates is set before the commands are refreshed.
     /// </summary>

@@ -1,35 +1,29 @@
+using MobileApp.Shared.ViewModels.Cards.NewCard;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui.Controls.Shapes;
-using MobileApp.Shared.Placeholder;
 using MobileApp.Shared.ViewControls.Common;
-using MobileApp.Shared.ViewModels.Cards.NewCard;
-using MobileApp.Shared.Views.Templates.Common;
-using MobileApp.Shared.Views.Templates.Common.Wells;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 
 public partial class AutoReplaceCardPage : BaseContentPage
 {
     public AutoReplaceCardPage()
-#if DEBUG
-           : base((new ReplaceCardViewModel() { Model = SingletonHelper<ReplaceCardPlaceholder>.Instance! }))
-#endif
     {
         InitializeComponent();
 
-        Shell.SetBackgroundColor(this, (Color)App.Current!.Resources["White"]);
-        Shell.SetForegroundColor(this, (Color)App.Current!.Resources["Black"]);
-        Shell.SetTitleColor(this, (Color)App.Current!.Resources["Black"]);
+        Shell.SetBackgroundColor(this, (Color)Application.Current!.Resources["White"]);
+        Shell.SetForegroundColor(this, (Color)Application.Current!.Resources["Black"]);
+        Shell.SetTitleColor(this, (Color)Application.Current!.Resources["Black"]);
 
         Shell.SetNavBarHasShadow(this, false);
         Shell.SetTabBarIsVisible(this, false);
 
-        StatusBarColor = (Color)App.Current!.Resources["White"];
+        StatusBarColor = (Color)Application.Current!.Resources["White"];
         IsDarkStatusBar = false;
-        SetBinding(TitleProperty, static (ReplaceCardViewModel viewModel) => viewModel.Title);
+        SetBinding(TitleProperty, new Binding(nameof(ReplaceCardViewModel.Title)));
     }
 
-    private static T GetResource<T>(string key) => (T)App.Current!.Resources[key];
+    private static T GetResource<T>(string key) => (T)Application.Current!.Resources[key];
 
     private static BindingBase Translate(string key) =>
         ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);

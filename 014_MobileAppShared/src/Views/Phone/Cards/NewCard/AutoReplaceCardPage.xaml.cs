@@ -1,7 +1,5 @@
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Domain.Interfaces.AppEvents;
-using MobileApp.Shared.ViewModels.Phone.Cards;
-using MobileApp.Shared.VmContracts.Phone.Cards;
+using MobileApp.Shared.ViewModels.Cards.NewCard;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 
@@ -12,9 +10,4 @@ public partial class AutoReplaceCardPage : BaseContentPage {
     /// Points at the shared replace-card view model; nameof keeps this string in step with renames.
     /// </summary>
     public override string ViewModelName => nameof(ReplaceCardViewModel);
-
-    public AutoReplaceCardPage() {
-        // Loads the compiled XAML layout, so named elements exist only after this.
-        InitializeComponent();
-    }
 }

@@ -1,5 +1,5 @@
-using MobileApp.Shared.ViewModels.Cards.NewCard;
 
+using MobileApp.Shared.ViewModels.Cards.NewCard;
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 
 public partial class CardAtRiskPage : BaseContentPage

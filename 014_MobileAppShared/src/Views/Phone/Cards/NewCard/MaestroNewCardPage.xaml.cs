@@ -1,5 +1,5 @@
-using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewModels.Cards.NewCard;
+using MobileApp.Shared.ViewControls.Common;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;

@@ -1,10 +1,7 @@
+using MobileApp.Shared.ViewModels.Cards.NewCard;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
-using MobileApp.Shared.Resources.Localization;
-using MobileApp.Shared.Resources.Styles;
-using MobileApp.Shared.ViewModels.Cards.NewCard;
-using DrameLix.Essentials.Common;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 

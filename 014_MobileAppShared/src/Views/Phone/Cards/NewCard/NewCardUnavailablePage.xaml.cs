@@ -1,8 +1,6 @@
+using MobileApp.Shared.ViewModels.Cards.NewCard;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.ViewModels.Cards.NewCard;
-using DrameLix.Essentials.Common;
-using static MobileApp.Shared.Views.Popup.Cards.NewCardMaximumCardLimitationReachedPopup;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 

@@ -1,15 +1,8 @@
 using System.Collections;
 using Microsoft.Maui.Controls.Shapes;
-using DrameLix.Frontend.Helper.ExtensionMethods.VisualElement;
-using MobileApp.Frontend.Helper.ExtensionMethods;
-using MobileApp.Shared.Resources.Strings;
 using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.ViewControls.BottomSheet;
 using Microsoft.Maui.Layouts;
-using MobileApp.Shared.ViewControls.PageHeader;
-using MobileApp.Shared.ViewControls.PageContent;
-using MobileApp.Shared.ViewControls.Button;
-using MobileApp.Shared.ViewControls.Loader;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 
@@ -43,7 +36,7 @@ public partial class ReplaceCardPage : BaseContentPage
             new Binding
             {
                 Source = BindingContext,
-                Path = nameof(IReplaceCardPageViewModel.OpenReplaceCardConfirmationInteraction)
+                Path = nameof(ViewModels.Cards.NewCard.ReplaceCardViewModel.OpenReplaceCardConfirmationInteraction)
             });
     }
 

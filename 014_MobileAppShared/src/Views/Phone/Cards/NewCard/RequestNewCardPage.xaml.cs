@@ -1,15 +1,7 @@
-using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.Constants;
-using MobileApp.Shared.Mvvm;
-using MobileApp.Shared.Resources.Strings.Pages.Subscriptions;
 using MobileApp.Shared.ViewModels.Cards.NewCard;
-using MobileApp.Shared.ViewModels.Subscriptions;
-using MobileApp.Shared.ViewModels.Subscriptions.Steps;
+using Microsoft.Maui.Controls.Xaml;
+using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.Views.Phone.Login;
-using MobileApp.Shared.Views.Phone.Subscriptions.Login;
-using MobileApp.Shared.Views.Phone.Subscriptions.Steps;
-using ZalriFen.FrontendFramework.Api.Authentication;
-using VdkMaui.Framework.Converters;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 
@@ -64,7 +56,7 @@ public partial class RequestNewCardPage : BaseContentPage
             binding: new Binding
             {
                 Source = BindingContext,
-                Path = nameof(RequestNewCardPageViewModel.OpenNewCardConfirmationInteraction)
+                Path = nameof(RequestNewCardViewModel.OpenNewCardConfirmationInteraction)
             });
     }
 

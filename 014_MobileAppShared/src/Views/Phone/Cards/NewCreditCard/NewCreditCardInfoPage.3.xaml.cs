@@ -1,17 +1,9 @@
-using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.Localizations.Views.Phone.Cards.NewCreditCard;
 using MobileApp.Shared.ViewModels.Cards.NewCreditCard;
-using MobileApp.Shared.Views.Phone.WhatIsMyIp;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCreditCard;
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class NewCreditCardInfoPage : BaseContentPage
 {
-    public NewCreditCardInfoPage()
-    {
-        InitializeComponent();
-    }
-
     protected override bool OnBackButtonPressed()
     {
         if (CanNavigateBack())

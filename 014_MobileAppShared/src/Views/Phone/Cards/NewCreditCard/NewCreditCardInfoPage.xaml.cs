@@ -1,6 +1,6 @@
+using MobileApp.Shared.ViewModels.Cards.NewCreditCard;
 using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.ViewControls.BottomSheet;
-using MobileApp.Shared.ViewModels.Cards.NewCreditCard;
 using DrameLix.Util;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCreditCard;
@@ -8,12 +8,6 @@ namespace MobileApp.Shared.Views.Phone.Cards.NewCreditCard;
 
 public partial class NewCreditCardInfoPage : BaseContentPage
 {
-
-    public IInteraction OpenNewCardConfirmationInteraction
-    {
-        get { return (IInteraction)GetValue(OpenNewCardConfirmationInteractionProperty); }
-        set { SetValue(OpenNewCardConfirmationInteractionProperty, value); }
-    }
 
     public NewCreditCardInfoPage()
 	{

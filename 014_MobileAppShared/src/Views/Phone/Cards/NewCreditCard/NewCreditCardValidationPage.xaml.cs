@@ -1,4 +1,3 @@
-using MobileApp.Shared.Resources;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCreditCard
 {

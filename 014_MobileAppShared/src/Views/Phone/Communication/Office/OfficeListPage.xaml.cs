@@ -1,6 +1,3 @@
-using MobileApp.Shared.Resources.Constants;
-using MobileApp.Shared.Services.Navigation;
-using MobileApp.Shared.Resources.Helpers;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.ApplicationModel;
 using MobileApp.Shared.ViewModels.Communication.Office;

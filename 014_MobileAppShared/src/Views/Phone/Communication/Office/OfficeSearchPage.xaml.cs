@@ -1,6 +1,3 @@
-using MobileApp.Shared.Resources.Constants;
-using MobileApp.Shared.Resources.Languages;
-using MobileApp.Shared.Services.Navigation;
 using MobileApp.Shared.ViewModels.Communication.Office;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.ApplicationModel;

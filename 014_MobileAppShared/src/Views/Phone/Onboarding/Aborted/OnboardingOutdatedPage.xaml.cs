@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls.Xaml;
 using MobileApp.Shared.ViewModels.Onboarding.Aborted;
-using MobileApp.Shared.Views.Phone.Base;
 
 namespace MobileApp.Shared.Views.Phone.Onboarding.Aborted
 {

@@ -1,4 +1,3 @@
-using MobileApp.Shared.Resources.Styles;
 using MobileApp.Shared.ViewModels.Onboarding.Aborted;
 
 namespace MobileApp.Shared.Views.Phone.Onboarding.Aborted;

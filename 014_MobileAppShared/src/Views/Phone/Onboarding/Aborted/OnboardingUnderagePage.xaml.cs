@@ -1,4 +1,3 @@
-using MobileApp.Shared.Resources.Strings;
 using MobileApp.Shared.ViewModels.Onboarding.Aborted;
 
 namespace MobileApp.Shared.Views.Phone.Onboarding.Aborted;

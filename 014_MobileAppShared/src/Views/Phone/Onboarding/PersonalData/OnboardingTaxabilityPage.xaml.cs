@@ -1,7 +1,4 @@
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.ViewControls.Controls;
-using MobileApp.Shared.Util;
-using MobileApp.Shared.Views.ContentViews.Onboarding;
 using MobileApp.Shared.ViewModels.Onboarding.PersonalData;
 
 namespace MobileApp.Shared.Views.Phone.Onboarding.PersonalData;

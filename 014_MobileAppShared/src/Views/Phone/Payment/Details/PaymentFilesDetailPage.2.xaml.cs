@@ -14,6 +14,12 @@ namespace MobileApp.Shared.Views.Phone.Payment.Details;
 
 public partial class PaymentFilesDetailPage : BaseContentPage
 {
+	private Grid ContentContainer;
+	private StackLayout StackLayout;
+	private LayoutItemTappedBehavior subsetTappedBehavior;
+	private Grid Grid;
+	private BottomSheetControl BstConfirmDeletion;
+
 	/// <summary>
 	/// Fields are created before registration so each name resolves.
 	/// </summary>
@@ -72,8 +78,8 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 			HorizontalOptions = LayoutOptions.Center,
 			VerticalOptions = LayoutOptions.Center
 		};
-		Grid.SetRow(deletingSpinner, 0);
-		Grid.SetRowSpan(deletingSpinner, 4);
+		Microsoft.Maui.Controls.Grid.SetRow(deletingSpinner, 0);
+		Microsoft.Maui.Controls.Grid.SetRowSpan(deletingSpinner, 4);
 		deletingSpinner.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsDeleting"));
 		ContentContainer.Children.Add(deletingSpinner);
 
@@ -81,7 +87,7 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 		{
 			Margin = new Thickness(16)
 		};
-		Grid.SetRow(messageControl, 0);
+		Microsoft.Maui.Controls.Grid.SetRow(messageControl, 0);
 		ContentContainer.Children.Add(messageControl);
 
 		var validationsContainer = new StackLayout
@@ -90,7 +96,7 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 			Spacing = 0
 		};
 		validationsContainer.SetBinding(VisualElement.IsVisibleProperty, new Binding("PaymentFile.Validations", converter: GetStaticResource("HasItemsConverter") as IValueConverter));
-		Grid.SetRow(validationsContainer, 1);
+		Microsoft.Maui.Controls.Grid.SetRow(validationsContainer, 1);
 		validationsContainer.SetValue(VisualElement.BackgroundColorProperty, GetStaticResource("White"));
 
 		var statusLabel = new Label
@@ -127,7 +133,7 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 		validationsContainer.Children.Add(validationsRule);
 		ContentContainer.Children.Add(validationsContainer);
 
-		Grid.SetRow(StackLayout, 2);
+		Microsoft.Maui.Controls.Grid.SetRow(StackLayout, 2);
 		StackLayout.Spacing = 0;
 		StackLayout.SetValue(VisualElement.BackgroundColorProperty, GetStaticResource("White"));
 		AutomationProperties.SetIsInAccessibleTree(StackLayout, true);
@@ -152,8 +158,8 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 		{
 			FontSize = 18
 		};
-		Grid.SetRow(fileNameLabel, 0);
-		Grid.SetColumn(fileNameLabel, 0);
+		Microsoft.Maui.Controls.Grid.SetRow(fileNameLabel, 0);
+		Microsoft.Maui.Controls.Grid.SetColumn(fileNameLabel, 0);
 		fileNameLabel.SetBinding(Label.TextProperty, new Binding("PaymentFileManager.SelectedPaymentFile.Item.Name"));
 		fileNameLabel.SetValue(Label.FontFamilyProperty, GetStaticResource("Mulish-700"));
 		fileNameLabel.SetValue(Label.TextColorProperty, GetStaticResource("Neutral-900"));
@@ -165,8 +171,8 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 			Padding = new Thickness(8, 4, 0, 4)
 		};
 		deleteIconButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("PaymentFileManager.SelectedPaymentFile.Item.IsRemovable"));
-		Grid.SetRow(deleteIconButton, 0);
-		Grid.SetColumn(deleteIconButton, 1);
+		Microsoft.Maui.Controls.Grid.SetRow(deleteIconButton, 0);
+		Microsoft.Maui.Controls.Grid.SetColumn(deleteIconButton, 1);
 		AutomationProperties.SetIsInAccessibleTree(deleteIconButton, true);
 		deleteIconButton.SetBinding(SemanticProperties.HintProperty, TranslateBinding("accessibility_double_tap"));
 
@@ -200,8 +206,8 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 		{
 			FontSize = 14
 		};
-		Grid.SetRow(fileStatusLabel, 1);
-		Grid.SetColumn(fileStatusLabel, 0);
+		Microsoft.Maui.Controls.Grid.SetRow(fileStatusLabel, 1);
+		Microsoft.Maui.Controls.Grid.SetColumn(fileStatusLabel, 0);
 		fileStatusLabel.SetBinding(Label.TextProperty, new Binding("PaymentFileManager.SelectedPaymentFile.StatusDescription"));
 		fileStatusLabel.SetValue(Label.FontFamilyProperty, GetStaticResource("Mulish-600"));
 		fileStatusLabel.SetValue(Label.TextColorProperty, GetStaticResource("Neutral-700"));
@@ -211,8 +217,8 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 		{
 			FontSize = 14
 		};
-		Grid.SetRow(fileDateLabel, 2);
-		Grid.SetColumn(fileDateLabel, 0);
+		Microsoft.Maui.Controls.Grid.SetRow(fileDateLabel, 2);
+		Microsoft.Maui.Controls.Grid.SetColumn(fileDateLabel, 0);
 		fileDateLabel.SetBinding(Label.TextProperty, new Binding("PaymentFileManager.SelectedPaymentFile.DateDescription"));
 		fileDateLabel.SetValue(Label.FontFamilyProperty, GetStaticResource("Mulish-600"));
 		fileDateLabel.SetValue(Label.TextColorProperty, GetStaticResource("Neutral-700"));
@@ -247,8 +253,8 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 		signingContainer.SetBinding(VisualElement.IsVisibleProperty, new Binding(
 			"PaymentFileManager.SelectedPaymentFile.Item.SigningStatus",
 			converter: GetStaticResource("EnumToBoolConverter") as IValueConverter,
-			converterParameter: PaymentFileSigningStatus.Approved));
-		Grid.SetRow(signingContainer, 3);
+			converterParameter: PaymentFileSigningStatus.CanSign));
+		Microsoft.Maui.Controls.Grid.SetRow(signingContainer, 3);
 		signingContainer.SetValue(VisualElement.BackgroundColorProperty, GetStaticResource("White"));
 
 		var signingRule = new RuleControl
@@ -271,7 +277,7 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 			FontSize = 18,
 			HorizontalTextAlignment = TextAlignment.Center
 		};
-		Grid.SetColumn(totalLabel, 0);
+		Microsoft.Maui.Controls.Grid.SetColumn(totalLabel, 0);
 		totalLabel.SetBinding(Label.TextProperty, TranslateBinding("paymentfiles_list_total"));
 		totalLabel.SetValue(Label.FontFamilyProperty, GetStaticResource("Mulish-400"));
 		totalLabel.SetValue(Label.TextColorProperty, GetStaticResource("Neutral-900"));
@@ -283,7 +289,7 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 			StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(8) },
 			HorizontalOptions = LayoutOptions.Center
 		};
-		Grid.SetColumn(totalBadge, 1);
+		Microsoft.Maui.Controls.Grid.SetColumn(totalBadge, 1);
 		totalBadge.SetValue(VisualElement.BackgroundColorProperty, GetStaticResource("Error-100"));
 
 		var totalAmountLabel = new Label
@@ -315,7 +321,7 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 			Orientation = StackOrientation.Vertical,
 			Margin = new Thickness(0, 8, 0, 0)
 		};
-		Grid.SetRow(deleteContainer, 5);
+		Microsoft.Maui.Controls.Grid.SetRow(deleteContainer, 5);
 		deleteContainer.SetBinding(VisualElement.IsVisibleProperty, new Binding("PaymentFile.Validations", converter: GetStaticResource("HasItemsConverter") as IValueConverter));
 		deleteContainer.SetValue(VisualElement.BackgroundColorProperty, GetStaticResource("White"));
 

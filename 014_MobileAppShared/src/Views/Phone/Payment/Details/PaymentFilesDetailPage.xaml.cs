@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
 using MobileApp.Shared.Extensions;
-using MobileApp.Shared.Resources.Strings;
 using MobileApp.Shared.ViewControls.BottomSheet;
 using MobileApp.Shared.ViewModels.Payment.Details;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Models.Payment;
-using MobileApp.Shared.Resx;
 using MobileApp.Shared.ViewModels.Payment.Details;
 using DrameLix.Extensions;
 using ZalriFen.Frontend.Shared.Modules.PaymentFiles.Enums;

@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace MobileApp.Shared.Views.Phone.Profile.Beneficiaries;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ProfileBeneficiaryDetailPage : BaseContentPage
 {
     public ProfileBeneficiaryDetailPage()

@@ -1,8 +1,5 @@
-using MobileApp.Shared.Classes;
-
 namespace MobileApp.Shared.Views.Phone.Profile.Beneficiaries;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ProfileBeneficiaryEditPage : BaseContentPage
 {
     /// <summary>

@@ -1,7 +1,4 @@
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.Enums;
-using MobileApp.Shared.Messages;
-using MobileApp.Shared.ViewModels.Lookups;
 using MobileApp.Shared.ViewModels.Profile.Beneficiaries;
 
 namespace MobileApp.Shared.Views.Phone.Profile.Beneficiaries;

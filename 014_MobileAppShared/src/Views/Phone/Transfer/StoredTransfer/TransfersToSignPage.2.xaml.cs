@@ -9,12 +9,17 @@ using MobileApp.Shared.Localization;
 using MobileApp.Shared.ViewControls.BottomSheet;
 using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewControls.Common.BottomSheet;
+using MobileApp.Shared.ViewControls.Transfer;
 
 namespace MobileApp.Shared.Views.Phone.Transfer.StoredTransfer;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class TransfersToSignPage : BaseContentPage
 {
+	private Grid ContentContainer;
+	private BottomSheetControl BstConfirmDeletion;
+	private BottomSheetControl BstBeneficiaryVerificationWarning;
+
 	/// <summary>
 	/// Builds the page in code. The three MemberNotNull fields are assigned near the end, and each
 	/// is also registered in the page's name scope so it can be found by name.

@@ -3,10 +3,6 @@ using Microsoft.Maui.Controls;
 using MobileApp.Shared.Models.Transfer.StoredTransfer;
 using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.ViewModels.Transfer.StoredTransfer;
-using MobileApp.Shared.Views.Popups.Popups;
-using Plugin.Maui.Audio;
-using SELVEZO.MobileApp.Framework.Views;
-using SELVEZO.Shared.Framework.Exceptions;
 
 namespace MobileApp.Shared.Views.Phone.Transfer.StoredTransfer;
 

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Resx;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.Models;
 using MobileApp.Shared.Mvvm;
-using MobileApp.Shared.Resources.Styles;
 using MobileApp.Shared.ViewControls.BottomSheet;
 
 namespace MobileApp.Shared.Views.Phone.Transfer.StoredTransfer;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class TransfersToSignPage : BaseContentPage
 {
         #region public and internal properties
@@ -52,7 +48,7 @@ public partial class TransfersToSignPage : BaseContentPage
                 SetBinding(OpenBeneficiaryVerificationWarningInteractionProperty, new Binding
                 {
                         Source = BindingContext,
-                        Path = $"{nameof(TransfersToSignPageModel.BeneficiaryManager)}.{nameof(BeneficiaryManager.OpenBeneficiaryVerificationWarningInteraction)}"
+                        Path = $"{nameof(ViewModels.Transfer.StoredTransfer.TransfersToSignViewModel.BeneficiaryManager)}.{nameof(Managers.IBeneficiaryManager.OpenBeneficiaryVerificationWarningInteraction)}"
                 });
         }
 

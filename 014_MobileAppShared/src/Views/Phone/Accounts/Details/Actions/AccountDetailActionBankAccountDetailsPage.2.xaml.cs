@@ -1,13 +1,7 @@
 using CommunityToolkit.Maui.Markup;
 using MobileApp.Shared;
-using MobileApp.Shared.Core;
 using MobileApp.Shared.Models.Accounts.Details;
-using MobileApp.Shared.Resources.Styles;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions;
-using DrameLix.Core;
-using DrameLix.Modules.Extensions;
-using DrameLix.Modules.Markup;
-using DrameLix.Modules.Markup.Styles.Buttons;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions;
 

@@ -16,6 +16,11 @@ public partial class AccountDetailActionBankAccountDetailsPage : BaseContentPage
 	/// Named elements are registered in the page's name scope, and StyleId is set only when none is
 	/// set yet.
 	/// </summary>
+	private StackLayout MandateHoldersStackLayout;
+	private BottomSheetControl BottomSheetThirdPartyClause;
+
+	private object LoadDataTemplate() => new BankDetailsTemplateBuilder().LoadDataTemplate();
+
 	private void InitializeComponent()
 	{
 		var rootGrid = new Grid();

@@ -21,7 +21,7 @@ namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions
             var rootStack = new StackLayout();
             rootStack.SetValue(StackLayout.OrientationProperty, StackOrientation.Vertical);
             rootStack.SetValue(StackBase.SpacingProperty, 0d);
-            rootStack.SetValue(Layout.PaddingProperty, new Thickness(16d));
+            rootStack.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(16d));
 
             // Card header
             var headerGrid = new Grid();

@@ -1,3 +1,4 @@
+using MobileApp.Shared.ViewControls.Card.BottomSheet;
 using System.Diagnostics.CodeAnalysis;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui;
@@ -5,7 +6,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Controls.Xaml;
 using MobileApp.Shared.ViewControls.BottomSheet;
-using MobileApp.Shared.ViewControls.Card.BottomSheet;
 using MobileApp.Shared.ViewControls.Common;
 
 namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions;
@@ -17,6 +17,9 @@ public partial class RequestNewPinPage : BaseContentPage
     /// name scope so lookups by name resolve, and the sheet is added last so it overlays the
     /// content.
     /// </summary>
+    private Grid ContentContainer;
+    private BottomSheetControl BstNewPinConfirmation;
+
     [MemberNotNull(nameof(ContentContainer))]
     [MemberNotNull(nameof(BstNewPinConfirmation))]
     private void InitializeComponent()

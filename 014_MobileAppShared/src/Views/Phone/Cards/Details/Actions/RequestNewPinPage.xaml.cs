@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using MobileApp.Shared.Classes.BaseClasses;
 using MobileApp.Shared.Mvvm;
 
 namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions

@@ -1,4 +1,3 @@
-using MobileApp.Shared.ViewModels.Accounts.Details.Actions.Cards.Abstraction;
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.Cards;
 
 /// <inheritdoc />

@@ -1,8 +1,6 @@
-using CommunityToolkit.Maui.Alerts;
 using LocalizationResourceManager.Maui;
 using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.Utils;
-using DrameLix.App.Views;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.Consents;
 
@@ -34,7 +32,7 @@ public partial class AccountDetailActionConsentsListPage : BaseContentPage
   public AccountDetailActionConsentsListPage()
   {
     InitializeComponent();
-    if (PlatformUtils.IsIOS)
+    if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
     {
       // Only iOS sets emptyState and starts the spinner. It stays on until the view model raises
       // ForceSpinnerDeactivation.
@@ -71,7 +69,7 @@ public partial class AccountDetailActionConsentsListPage : BaseContentPage
 
   private void OnForceSpinnerDeactivation(object sender, EventArgs e)
   {
-    emptyState.IsFetching = false;
+    emptyState?.IsFetching = false;
   }
   
   #endregion

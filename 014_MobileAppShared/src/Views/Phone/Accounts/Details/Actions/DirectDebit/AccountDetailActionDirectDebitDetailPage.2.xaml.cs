@@ -27,8 +27,8 @@ public partial class AccountDetailActionDirectDebitDetailPage : BaseContentPage
         SetBinding(Page.TitleProperty, Translate("account_detail_action_direct_debit_summary_page_title"));
 
         var isDirectDebitRefused = new EnumToBoolConverter();
-        isDirectDebitRefused.TrueValues.Add(DirectDebitRefusalStatus.PendingRefusal);
-        isDirectDebitRefused.TrueValues.Add(DirectDebitRefusalStatus.Refused);
+        isDirectDebitRefused.TrueValues.Add(DirectDebitRefusalStatus.RefuseNextOnly);
+        isDirectDebitRefused.TrueValues.Add(DirectDebitRefusalStatus.RefuseAll);
         Resources.Add("IsDirectDebitRefused", isDirectDebitRefused);
 
         var rootGrid = new Grid { RowSpacing = 0 };
@@ -101,7 +101,7 @@ public partial class AccountDetailActionDirectDebitDetailPage : BaseContentPage
             {
                 new Binding("DirectDebitManager.SelectedDirectDebit.Status",
                     converter: (IValueConverter)GetResource("EnumToBoolConverter"),
-                    converterParameter: DirectDebitStatus.Inactive),
+                    converterParameter: DirectDebitStatus.Ended),
                 new Binding("DirectDebitManager.SelectedDirectDebit.LastStatusUpdateDate",
                     converter: (IValueConverter)GetResource("DateIsMinDateOrBaseDateToBoolConverter"),
                     converterParameter: "invert")

@@ -1,4 +1,3 @@
-using MobileApp.Shared.Views.Base;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.DirectDebit;
 

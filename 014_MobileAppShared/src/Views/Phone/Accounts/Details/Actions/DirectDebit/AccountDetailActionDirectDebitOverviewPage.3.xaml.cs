@@ -16,6 +16,8 @@ public partial class AccountDetailActionDirectDebitOverviewPage : BaseContentPag
     /// The typed lambda bindings resolve paths at compile time; "{0:d}" and "{0:t}" split one
     /// timestamp into date and time.
     /// </summary>
+    private VerticalStackLayout DetailsBlock;
+
     private void InitializeComponent()
     {
         var bankAccountNameLabel = new Label();
@@ -54,9 +56,12 @@ public partial class AccountDetailActionDirectDebitOverviewPage : BaseContentPag
         var creditorNumberLabel = new Label();
         creditorNumberLabel.SetBinding(Label.TextProperty, static (AccountDetailActionDirectDebitOverviewViewModel vm) => vm.DirectDebitManager.SelectedDirectDebit.Creditor.Number);
 
+        var signButton = new Button();
+        signButton.SetBinding(Button.TextProperty, new Binding("DirectDebitManager.Type"));
+        signButton.SetBinding(Button.CommandProperty, nameof(AccountDetailActionDirectDebitOverviewViewModel.StartSignCommand));
         Content = new ScrollView
         {
-            Content = new VerticalStackLayout
+            Content = DetailsBlock = new VerticalStackLayout
             {
                 Children =
                 {
@@ -71,7 +76,8 @@ public partial class AccountDetailActionDirectDebitOverviewPage : BaseContentPag
                     lastStatusUpdateDateLabel,
                     lastStatusUpdateTimeLabel,
                     numberLabel,
-                    creditorNumberLabel
+                    creditorNumberLabel,
+                    signButton
                 }
             }
         };

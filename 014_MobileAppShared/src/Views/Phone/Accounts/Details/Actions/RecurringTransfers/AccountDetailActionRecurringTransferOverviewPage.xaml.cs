@@ -1,6 +1,4 @@
-using MobileApp.Shared.Resources.Styles;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
-using ZalriFen.Frontend.Shared.Modules.Currency.Models;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.RecurringTransfers;
 

@@ -1,4 +1,3 @@
-using DrameLix.Shared.Views;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.RecurringTransfers;
 

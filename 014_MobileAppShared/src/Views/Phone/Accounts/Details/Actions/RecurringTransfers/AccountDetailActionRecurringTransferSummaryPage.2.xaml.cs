@@ -2,7 +2,6 @@ using LocalizationResourceManager.Maui;
 using MobileApp.Shared.ViewControls.BankAccount;
 using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewControls.RecurringTransfer;
-using MobileApp.Shared.ViewModels.Common;
 
 namespace MobileApp.Shared.Views.Phone.Accounts.Details.Actions.RecurringTransfers;
 

@@ -1,6 +1,5 @@
-using MobileApp.Shared.Utilities;
-using MobileApp.Shared.ViewControls.Common;
 using MobileApp.Shared.ViewModels.Cards.Details.Actions.CreditCard;
+using MobileApp.Shared.ViewControls.Common;
 
 namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions.CreditCard;
 

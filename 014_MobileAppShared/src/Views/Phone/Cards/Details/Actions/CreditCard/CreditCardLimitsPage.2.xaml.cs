@@ -1,16 +1,22 @@
+using MobileApp.Shared.ViewControls.Card;
+using MobileApp.Shared.ViewControls.Card.BottomSheet;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using MobileApp.Shared.ViewControls.BottomSheet;
-using MobileApp.Shared.ViewControls.Card;
-using MobileApp.Shared.ViewControls.Card.BottomSheet;
 using MobileApp.Shared.ViewControls.Common;
 
 namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions.CreditCard;
 
 public partial class CreditCardLimitsPage : BaseContentPage
 {
+    private ScrollView ContentScrollView;
+    private Grid ContentContainer;
+    private CreditCardExpensesOverviewControl ExpensesControl;
+    private Border Whitespace;
+    private BottomSheetControl BstTemporaryCreditLimit;
+
     /// <summary>
     /// Builds the page in code. The MemberNotNull attributes promise the compiler that the five
     /// named fields are assigned here. The bottom sheet is added to the root grid after the scroll

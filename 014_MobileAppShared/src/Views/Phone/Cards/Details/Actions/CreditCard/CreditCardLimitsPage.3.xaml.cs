@@ -1,10 +1,6 @@
-using CommunityToolkit.Maui;
-using MobileApp.Domain.Security;
-using MobileApp.Shared.Mvvm;
-using MobileApp.Shared.Resources.Styles;
-using MobileApp.Shared.Security;
 using MobileApp.Shared.ViewModels.Cards.Details.Actions.CreditCard;
-using MobileApp.Shared.Views.Shared.Cards.Details.Actions.CreditCard;
+using CommunityToolkit.Maui;
+using MobileApp.Shared.Mvvm;
 using ZalriFen.Frontend.Shared.Modules.Cards.Enums;
 
 namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions.CreditCard;

@@ -1,3 +1,4 @@
+using MobileApp.Shared.ViewControls.Card;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -5,7 +6,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using MobileApp.Shared.Managers;
 using MobileApp.Shared.Mvvm;
-using MobileApp.Shared.ViewControls.Card;
 using DrameLix.Util;
 using MobileApp.Shared.Events;
 using MobileApp.Shared.Utils;
@@ -24,7 +24,7 @@ public partial class CreditCardLimitsPage : BaseContentPage
     public CreditCardLimitsPage()
     {
         InitializeComponent();
-        if (PlatformUtils.IsIOS)
+        if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
         {
             ExpensesControl.EwlExpensesLoaded += ResizeWhitespace;
             DependencyUtils.GetDependency<ICardManager>().CreditCardRealtimeInfoFetched += ResizeWhitespace;

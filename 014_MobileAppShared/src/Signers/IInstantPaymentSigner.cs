@@ -1,0 +1,6 @@
+namespace MobileApp.Shared.Signers;
+
+/// <summary>
+/// Signs turning instant payments on.
+/// </summary>
+public interface IInstantPaymentSigner : ISigner;

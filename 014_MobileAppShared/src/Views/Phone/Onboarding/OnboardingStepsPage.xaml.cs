@@ -1,0 +1,9 @@
+namespace MobileApp.Shared.Views.Phone.Onboarding;
+
+public partial class OnboardingStepsPage : BaseContentPage
+{
+    public OnboardingStepsPage()
+    {
+        InitializeComponent();
+    }
+}
