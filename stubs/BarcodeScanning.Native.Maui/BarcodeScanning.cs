@@ -15,11 +15,10 @@ namespace BarcodeScanning
     }
 
     /// <summary>
-    /// One code the scanner read: its text as shown and as encoded.
+    /// One code the scanner read: its text as encoded.
     /// </summary>
     public class BarcodeResult
     {
-        public string DisplayValue { get; set; }
         public string RawValue { get; set; }
     }
 }

@@ -1,6 +1,5 @@
-// Stands in for the LocalizationResourceManager.Maui package: the builder call that sets the manager up and registers it.
+// Stands in for the LocalizationResourceManager.Maui package: the builder call that sets the manager up.
 using System;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Hosting;
 
 namespace LocalizationResourceManager.Maui
@@ -10,7 +9,6 @@ namespace LocalizationResourceManager.Maui
         public static MauiAppBuilder UseLocalizationResourceManager(this MauiAppBuilder builder, Action<ILocalizationSettings> settings)
         {
             settings?.Invoke(LocalizationResourceManager.Current);
-            builder.Services.AddSingleton<ILocalizationResourceManager>(LocalizationResourceManager.Current);
             return builder;
         }
     }

@@ -7,18 +7,6 @@ using Microsoft.Maui.Storage;
 
 namespace LocalizationResourceManager.Maui
 {
-    public interface ILocalizationResourceManager
-    {
-        /// <summary>
-        /// Setting it switches the culture of the app and refreshes every translated text.
-        /// </summary>
-        CultureInfo CurrentCulture { get; set; }
-
-        string GetValue(string text);
-
-        string this[string text] { get; }
-    }
-
     /// <summary>
     /// What UseLocalizationResourceManager lets the app set up.
     /// </summary>
@@ -33,7 +21,7 @@ namespace LocalizationResourceManager.Maui
         void RestoreLatestCulture(bool restore);
     }
 
-    public class LocalizationResourceManager : INotifyPropertyChanged, ILocalizationResourceManager, ILocalizationSettings
+    public class LocalizationResourceManager : INotifyPropertyChanged, ILocalizationSettings
     {
         private const string CulturePreferenceKey = "LocalizationResourceManager_CurrentCulture";
 
@@ -48,6 +36,9 @@ namespace LocalizationResourceManager.Maui
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// Setting it switches the culture of the app and refreshes every translated text.
+        /// </summary>
         public CultureInfo CurrentCulture
         {
             get => _currentCulture;

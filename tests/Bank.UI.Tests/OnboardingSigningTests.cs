@@ -83,16 +83,18 @@ public class OnboardingSigningTests
     }
 
     [Fact]
-    public void EveryPageOfTheSignUpAndSigningFoldersLoadsItsLayout()
+    public void EveryPageLoadsItsLayoutWithTheSharedResourcesAndItsViewModel()
     {
         Start();
-        var folders = new[] { "Authentication", "Bancontact", "BankSwitch", "Onboarding", "Payconiq", "Registration", "ScaSigning" };
+        var withoutViewModel = new[] { "LoadingPageGalvelio", "ConfirmationPage", "PaymentFilesInfoPage", "AccountCreationProcessPage" };
         var failed = new List<string>();
-        foreach (var type in AppShell.PageTypes().Where(type => folders.Any(folder => type.Namespace!.StartsWith("MobileApp.Shared.Views.Phone." + folder))))
+        foreach (var type in AppShell.PageTypes())
         {
             try
             {
-                Assert.NotNull(((ContentPage)AppShell.CreatePage(type)).Content);
+                var page = (ContentPage)AppShell.CreatePage(type);
+                Assert.NotNull(page.Content);
+                Assert.Equal(!withoutViewModel.Contains(type.Name), page.BindingContext is MobileApp.Shared.ViewModels.IViewModel);
             }
             catch (Exception exception)
             {

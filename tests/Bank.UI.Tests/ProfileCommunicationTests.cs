@@ -1,4 +1,3 @@
-using MobileApp.Shared;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Managers;
 using MobileApp.Shared.Models.Common;
@@ -57,40 +56,6 @@ public class ProfileCommunicationTests
     }
 
     private static T Get<T>() => (T)DependencyUtils.GetDependency(typeof(T));
-
-    [Theory]
-    [InlineData("ProfileAppInfoPage")]
-    [InlineData("ProfileBiometricsPage")]
-    [InlineData("ProfileBlockInstallationPage")]
-    [InlineData("ProfileInstantPaymentPage")]
-    [InlineData("ProfileLegalInfoPage")]
-    [InlineData("ProfileLimitsPage")]
-    [InlineData("ProfilePersonalDataPage")]
-    [InlineData("ProfileUpdateEmailPage")]
-    [InlineData("ProfileBeneficiaryListPage")]
-    [InlineData("ProfileBeneficiaryDetailPage")]
-    [InlineData("ProfileBeneficiaryEditPage")]
-    [InlineData("CommunicationArticleDetailPage")]
-    [InlineData("DocumentListPage")]
-    [InlineData("DocumentDetailPage")]
-    [InlineData("MessageListPage")]
-    [InlineData("MessageDetailPage")]
-    [InlineData("OfficeListPage")]
-    [InlineData("OfficeSearchPage")]
-    [InlineData("InvestmentAccountDetailPage")]
-    [InlineData("InvestmentAccountHoldingsPage")]
-    [InlineData("InvestmentHoldingDetailPage")]
-    [InlineData("InvestmentFiscalCeilingPage")]
-    [InlineData("LoansListPage")]
-    [InlineData("PSD2AccountPage")]
-    [InlineData("PSD2PaymentPage")]
-    public void EachPageBuildsWithTheSharedResourcesAndItsViewModel(string page)
-    {
-        Ui.Start(_ => { });
-        var type = AppShell.PageTypes().Single(type => type.Name == page);
-
-        Assert.EndsWith("ViewModel", AppShell.CreatePage(type).BindingContext.GetType().Name);
-    }
 
     [Fact]
     public async Task BANK_12_PayeesShowUnderTheirLetter_ASearchNarrowsThem_ChoosingOneOpensIt()

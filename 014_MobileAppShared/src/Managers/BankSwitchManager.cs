@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Services;
-using DrameLix.Extensions;
+using MobileApp.Shared.Utils;
 using DrameLix.Util;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
 
@@ -110,7 +110,7 @@ public partial class BankSwitchManager(IBankSwitchService bankSwitchService) : O
         var config = await bankSwitchService.GetBankSwitchConfiguration();
         if (config.HasError || !config.Response.IsBankSwitchEnabledForUser)
         {
-            await Navigate("BankSwitchRefusedPage");
+            await NavigationUtils.Navigate("BankSwitchRefusedPage");
             return;
         }
 
@@ -121,17 +121,12 @@ public partial class BankSwitchManager(IBankSwitchService bankSwitchService) : O
         BankAccounts = (await bankSwitchService.GetEligibleAccounts()).ToList();
         BankAccount ??= BankAccounts.Count() == 1 ? BankAccounts.First() : null;
 
-        await Navigate(BankAccount == null ? "BankSwitchAccountSelectionPage" : "BankSwitchAccountTypePage");
+        await NavigationUtils.Navigate(BankAccount == null ? "BankSwitchAccountSelectionPage" : "BankSwitchAccountTypePage");
     }
 
     public void CancelBankSwitch()
     {
         Reset();
-    }
-
-    private Task Navigate(string route)
-    {
-        return this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync(route));
     }
 
     public void Reset()

@@ -4,16 +4,13 @@ using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Models.Authentication;
 using MobileApp.Shared.Models.Common;
-using MobileApp.Shared.Models.Navigation;
 using MobileApp.Shared.Models.PSD2;
 using MobileApp.Shared.Models.Startup;
 using MobileApp.Shared.Processors;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.Utils;
-using MobileApp.Shared.Views.Phone.Authentication;
 using DrameLix;
 using DrameLix.App;
-using DrameLix.Extensions;
 using DrameLix.UserActivity;
 using QuaroNo.Response;
 using ZalriFen.Frontend.Shared.Modules.Authentication.Enums;
@@ -145,7 +142,7 @@ public partial class PasswordManager(IChangePasswordService changePasswordServic
 
         if (!result.HasError && !fromAuthenticationPage)
         {
-            await Authenticate(AppResources.profile_change_pin_sign_old, AuthenticationPageType.SignChangePin);
+            await NavigationUtils.OpenAuthenticationPage(AppResources.profile_change_pin_sign_old, AuthenticationPageType.SignChangePin, AuthenticationModus.PinOnly);
         }
 
         return result;
@@ -166,7 +163,7 @@ public partial class PasswordManager(IChangePasswordService changePasswordServic
 
         _finishResponse = result.Response;
         _currentPin = pin;
-        await Authenticate(AppResources.profile_change_pin_sign_new, AuthenticationPageType.SetNewPin);
+        await NavigationUtils.OpenAuthenticationPage(AppResources.profile_change_pin_sign_new, AuthenticationPageType.SetNewPin, AuthenticationModus.PinOnly);
     }
 
     public async Task<bool> ChangePasswordNewPin(string newPin)
@@ -174,12 +171,12 @@ public partial class PasswordManager(IChangePasswordService changePasswordServic
         var validation = passwordProcessor.ValidatePassword(newPin, _currentPin);
         if (!validation.IsValid)
         {
-            await ShowError(validation.ErrorMessage);
+            await DisplayUtils.ShowInlineError(validation.ErrorMessage);
             return false;
         }
 
         _newPin = newPin;
-        await Authenticate(AppResources.profile_change_pin_sign_repeat_new, AuthenticationPageType.RepeatNewPin);
+        await NavigationUtils.OpenAuthenticationPage(AppResources.profile_change_pin_sign_repeat_new, AuthenticationPageType.RepeatNewPin, AuthenticationModus.PinOnly);
         return true;
     }
 
@@ -191,7 +188,7 @@ public partial class PasswordManager(IChangePasswordService changePasswordServic
         var validation = passwordProcessor.ValidatePasswordWithRepetition(_newPin, repeatedNewPin);
         if (!validation.IsValid)
         {
-            await ShowError(validation.ErrorMessage);
+            await DisplayUtils.ShowInlineError(validation.ErrorMessage);
             return false;
         }
 
@@ -207,21 +204,6 @@ public partial class PasswordManager(IChangePasswordService changePasswordServic
 
         Reset();
         return true;
-    }
-
-    private Task Authenticate(string title, AuthenticationPageType type)
-    {
-        var navigator = new PageNavigator<AuthenticationPage>()
-            .AddParameter("title", title)
-            .AddParameter("type", type)
-            .AddParameter("authenticationMode", AuthenticationModus.PinOnly);
-
-        return this.GetDispatcher().DispatchAsync(() => navigator.Navigate());
-    }
-
-    private static Task ShowError(string message)
-    {
-        return new ControllerResult<object> { HasError = true, Message = message, DisplayType = MessageDisplayType.INLINE_TEXT, WidgetType = MessageWidgetType.ERROR }.ShowControllerResultMessage();
     }
 
     public void Reset()

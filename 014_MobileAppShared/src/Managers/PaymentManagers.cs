@@ -12,6 +12,7 @@ using MobileApp.Shared.Models.ScaSigning;
 using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.Processors;
 using MobileApp.Shared.Services;
+using MobileApp.Shared.Utils;
 using MobileApp.Shared.Views.Phone.Common;
 using DrameLix.App;
 using DrameLix.Camera;
@@ -186,7 +187,7 @@ public partial class BancontactManager(IMobilePaymentService mobilePaymentServic
         }
         else
         {
-            await Navigate("BancontactFailurePage");
+            await NavigationUtils.Navigate("BancontactFailurePage");
         }
 
         PaymentManager.PaymentId = null;
@@ -225,7 +226,7 @@ public partial class BancontactManager(IMobilePaymentService mobilePaymentServic
         var payment = data?.ResponseParameters?.Payment;
         if (payment == null)
         {
-            await Navigate("BancontactFailurePage");
+            await NavigationUtils.Navigate("BancontactFailurePage");
             return;
         }
 
@@ -236,17 +237,12 @@ public partial class BancontactManager(IMobilePaymentService mobilePaymentServic
         IsReservation = payment.PaymentType == MobilePaymentType.P2MEDS;
         PaymentManager.SelectedCard = PaymentManager.Cards.FirstOrDefault(card => card.IsFavorite) ?? PaymentManager.Cards.FirstOrDefault();
 
-        await Navigate("BancontactCardSelectionPage");
+        await NavigationUtils.Navigate("BancontactCardSelectionPage");
     }
 
     private Task<GetDataMobilePaymentResponse> PaymentManager_Poll(MobilePaymentPollingAction action)
     {
         return Managers.PaymentManager.Poll(mobilePaymentService, PaymentManager.PaymentId, action);
-    }
-
-    private Task Navigate(string route)
-    {
-        return this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync(route));
     }
 
     public void Reset()

@@ -6,14 +6,12 @@ using MobileApp.Shared.Localization;
 using MobileApp.Shared.Models.Authentication;
 using MobileApp.Shared.Models.Common;
 using MobileApp.Shared.Models.Login;
-using MobileApp.Shared.Models.Navigation;
 using MobileApp.Shared.Models.Onboarding;
 using MobileApp.Shared.Models.Register;
 using MobileApp.Shared.Models.Startup;
 using MobileApp.Shared.Processors;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.Utils;
-using MobileApp.Shared.Views.Phone.Authentication;
 using DrameLix.Extensions;
 using DrameLix.Util;
 using QuaroNo.Response;
@@ -93,7 +91,7 @@ public partial class LoginManager(ILoginService loginService, IXS2AService xs2aS
         if (attemptLoginDefaultResult.MustSelectSubscription)
         {
             Subscriptions = attemptLoginDefaultResult.Subscriptions.ToList();
-            await Navigate("SubscriptionSelectionPage");
+            await NavigationUtils.Navigate("SubscriptionSelectionPage");
             return;
         }
 
@@ -115,7 +113,7 @@ public partial class LoginManager(ILoginService loginService, IXS2AService xs2aS
         }
 
         ThemeManager.ChangeTheme(ThemeManager.Themes.Dynamic);
-        await Navigate("///ServicesPage");
+        await NavigationUtils.Navigate("///ServicesPage");
     }
 
     /// <summary>
@@ -141,7 +139,7 @@ public partial class LoginManager(ILoginService loginService, IXS2AService xs2aS
 
         psd2Manager.XS2AIdentifier = xs2aIdentifier;
         var page = consent.Response.ConsentType == ConsentType.Ais ? "PSD2AccountPage" : "PSD2PaymentPage";
-        await Navigate($"{page}?xs2aIdentifier={Uri.EscapeDataString(xs2aIdentifier ?? string.Empty)}&consentId={consent.Response.ConsentId}");
+        await NavigationUtils.Navigate($"{page}?xs2aIdentifier={Uri.EscapeDataString(xs2aIdentifier ?? string.Empty)}&consentId={consent.Response.ConsentId}");
     }
 
     /// <summary>
@@ -183,11 +181,6 @@ public partial class LoginManager(ILoginService loginService, IXS2AService xs2aS
             ActionText = AppResources.general_retry,
             Action = action
         };
-    }
-
-    private Task Navigate(string route)
-    {
-        return this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync(route));
     }
 
     public void Reset()
@@ -318,7 +311,7 @@ public partial class RegistrationManager(IRegistrationService registrationServic
     {
         if (SelectedFlow == FlowSelectionType.Pro)
         {
-            await Navigate("RegistrationFlowSelectionProPage");
+            await NavigationUtils.Navigate("RegistrationFlowSelectionProPage");
             return;
         }
 
@@ -344,10 +337,10 @@ public partial class RegistrationManager(IRegistrationService registrationServic
                 break;
             case FlowSelectionType.Online:
             case FlowSelectionType.Scan:
-                await Navigate("ScanQrInfoPage");
+                await NavigationUtils.Navigate("ScanQrInfoPage");
                 break;
             default:
-                await Navigate("RegistrationNumbersPage");
+                await NavigationUtils.Navigate("RegistrationNumbersPage");
                 break;
         }
     }
@@ -394,7 +387,7 @@ public partial class RegistrationManager(IRegistrationService registrationServic
             return;
         }
 
-        await Authenticate(AppResources.registration_set_security_code, AuthenticationPageType.RegistrationSetSecurityCode);
+        await NavigationUtils.OpenAuthenticationPage(AppResources.registration_set_security_code, AuthenticationPageType.RegistrationSetSecurityCode, AuthenticationModus.PinOnly);
     }
 
     public async Task<bool> FinishSettingSecurityCode(string securityCode)
@@ -402,12 +395,12 @@ public partial class RegistrationManager(IRegistrationService registrationServic
         var validation = passwordProcessor.ValidatePassword(securityCode);
         if (!validation.IsValid)
         {
-            await ShowError(validation.ErrorMessage);
+            await DisplayUtils.ShowInlineError(validation.ErrorMessage);
             return false;
         }
 
         SecurityCode = securityCode;
-        await Authenticate(AppResources.onboarding_repeat_security_code, AuthenticationPageType.RegistrationRepeatSecurityCode);
+        await NavigationUtils.OpenAuthenticationPage(AppResources.onboarding_repeat_security_code, AuthenticationPageType.RegistrationRepeatSecurityCode, AuthenticationModus.PinOnly);
         return true;
     }
 
@@ -420,7 +413,7 @@ public partial class RegistrationManager(IRegistrationService registrationServic
         var validation = passwordProcessor.ValidatePasswordWithRepetition(SecurityCode, repetition);
         if (!validation.IsValid)
         {
-            await ShowError(validation.ErrorMessage);
+            await DisplayUtils.ShowInlineError(validation.ErrorMessage);
             return false;
         }
 
@@ -447,7 +440,7 @@ public partial class RegistrationManager(IRegistrationService registrationServic
 
                 if (confirmed.Response.ResultCode == RegistrationAction.Finished)
                 {
-                    await Navigate("///LoginPageGalvelio");
+                    await NavigationUtils.Navigate("///LoginPageGalvelio");
                     return true;
                 }
 
@@ -460,26 +453,6 @@ public partial class RegistrationManager(IRegistrationService registrationServic
         {
             IsAcceptingSecurityCode = false;
         }
-    }
-
-    private Task Authenticate(string title, AuthenticationPageType type)
-    {
-        var navigator = new PageNavigator<AuthenticationPage>()
-            .AddParameter("title", title)
-            .AddParameter("type", type)
-            .AddParameter("authenticationMode", AuthenticationModus.PinOnly);
-
-        return this.GetDispatcher().DispatchAsync(() => navigator.Navigate());
-    }
-
-    private static Task ShowError(string message)
-    {
-        return new ControllerResult<object> { HasError = true, Message = message, DisplayType = MessageDisplayType.INLINE_TEXT, WidgetType = MessageWidgetType.ERROR }.ShowControllerResultMessage();
-    }
-
-    private Task Navigate(string route)
-    {
-        return this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync(route));
     }
 
     public void Reset()

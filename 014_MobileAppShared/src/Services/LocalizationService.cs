@@ -1,15 +1,11 @@
-using MobileApp.Shared.Localization;
 using QuaroNo.Interfaces;
 
 namespace MobileApp.Shared.Services;
 
 /// <summary>
-/// The app's texts (AppResources) in the current culture.
+/// The app's source of texts, as the card manager is handed it; the texts themselves are read
+/// through AppResources.
 /// </summary>
 public class LocalizationService : ILocalizationService
 {
-    public string GetString(string key)
-    {
-        return AppResources.ResourceManager.GetString(key, AppResources.Culture) ?? key;
-    }
 }

@@ -7,7 +7,6 @@ using MobileApp.Shared.Models.Error;
 using MobileApp.Shared.Models.Navigation;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.Utils;
-using MobileApp.Shared.Views.Phone.Authentication;
 using MobileApp.Shared.Views.Phone.Common;
 using DrameLix.Error;
 using DrameLix.Extensions;
@@ -73,12 +72,7 @@ public abstract class BaseSigner : ISigner
 
             if (!result.HasError)
             {
-                var navigator = new PageNavigator<AuthenticationPage>()
-                    .AddParameter("title", title)
-                    .AddParameter("type", type)
-                    .AddParameter("authenticationMode", authenticationMode());
-
-                await this.GetDispatcher().DispatchAsync(() => navigator.Navigate());
+                await NavigationUtils.OpenAuthenticationPage(title, type, authenticationMode());
             }
         }
         catch (BlockInstallationException e)
@@ -109,7 +103,7 @@ public abstract class BaseSigner : ISigner
                 return;
             }
 
-            await this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync("../"));
+            await NavigationUtils.Navigate("../");
             await result.ShowControllerResultMessage();
         }
         catch (BlockInstallationException e)

@@ -1,7 +1,9 @@
+using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Models.Common;
 using MobileApp.Shared.Models.InternalCommunication.Display;
 using DrameLix.Extensions;
+using QuaroNo.Response;
 
 namespace MobileApp.Shared.Utils;
 
@@ -19,6 +21,14 @@ public static class DisplayUtils
     public static void HideInlineMessage()
     {
         InternalCommunicationUtil.Trigger(new HideInlineMessageEvent());
+    }
+
+    /// <summary>
+    /// An error text in the current page's message bar.
+    /// </summary>
+    public static Task ShowInlineError(string message)
+    {
+        return new ControllerResult<object> { HasError = true, Message = message, DisplayType = MessageDisplayType.INLINE_TEXT, WidgetType = MessageWidgetType.ERROR }.ShowControllerResultMessage();
     }
 
     /// <summary>

@@ -34,6 +34,8 @@ public static class LanguageUtils
 
         PreferencesUtils.Set(AppConstants.LANGUAGE, supported.Name);
         AppResources.Culture = supported;
+        // The {Translate} texts follow the resource manager's culture.
+        LocalizationResourceManager.Maui.LocalizationResourceManager.Current.CurrentCulture = supported;
         CultureInfo.CurrentCulture = supported;
         CultureInfo.CurrentUICulture = supported;
         CultureInfo.DefaultThreadCurrentCulture = supported;

@@ -1,3 +1,9 @@
+using DrameLix.Extensions;
+using MobileApp.Shared.Models.Authentication;
+using MobileApp.Shared.Models.Navigation;
+using MobileApp.Shared.Views.Phone.Authentication;
+using ZalriFen.Frontend.Shared.Modules.Authentication.Enums;
+
 namespace MobileApp.Shared.Utils;
 
 public static class NavigationUtils
@@ -26,5 +32,27 @@ public static class NavigationUtils
         {
             navigation.RemovePage(stack[index]);
         }
+    }
+
+    /// <summary>
+    /// Goes to the route on the UI thread.
+    /// </summary>
+    public static Task Navigate(string route)
+    {
+        return Application.Current.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync(route));
+    }
+
+    /// <summary>
+    /// Opens the authentication page on the UI thread: the title over the PIN pad of the given type,
+    /// and whether biometrics may stand in for the PIN.
+    /// </summary>
+    public static Task OpenAuthenticationPage(string title, AuthenticationPageType type, AuthenticationModus authenticationMode)
+    {
+        var navigator = new PageNavigator<AuthenticationPage>()
+            .AddParameter("title", title)
+            .AddParameter("type", type)
+            .AddParameter("authenticationMode", authenticationMode);
+
+        return Application.Current.GetDispatcher().DispatchAsync(() => navigator.Navigate());
     }
 }

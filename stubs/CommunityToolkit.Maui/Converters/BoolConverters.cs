@@ -66,8 +66,7 @@ namespace CommunityToolkit.Maui.Converters
     }
 
     /// <summary>
-    /// true when the enum value is one of TrueValues, or, with TrueValues empty, when it equals the
-    /// converter parameter (an enum value or its name).
+    /// true when the enum value is one of TrueValues.
     /// </summary>
     public class EnumToBoolConverter : BaseConverterOneWay
     {
@@ -75,19 +74,7 @@ namespace CommunityToolkit.Maui.Converters
 
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is not Enum enumValue)
-            {
-                throw new ArgumentException("Value must be an enum.", nameof(value));
-            }
-
-            if (TrueValues.Count > 0)
-            {
-                return TrueValues.Contains(enumValue);
-            }
-
-            return parameter is string name
-                ? Enum.TryParse(enumValue.GetType(), name, out var parsed) && enumValue.Equals(parsed)
-                : enumValue.Equals(parameter);
+            return value is Enum enumValue ? TrueValues.Contains(enumValue) : throw new ArgumentException("Value must be an enum.", nameof(value));
         }
     }
 

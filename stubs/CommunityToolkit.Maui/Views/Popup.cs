@@ -1,5 +1,4 @@
 // Stands in for the CommunityToolkit.Maui package: Popup, a view shown above the current page that hands a result back when closed.
-using System;
 using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
@@ -35,11 +34,6 @@ namespace CommunityToolkit.Maui.Views
             set => SetValue(SizeProperty, value);
         }
 
-        /// <summary>
-        /// Raised once the popup is closed, with the result given to Close.
-        /// </summary>
-        public event EventHandler<PopupClosedEventArgs> Closed;
-
         internal Task<object> Result => _result.Task;
 
         internal void Reset()
@@ -52,20 +46,7 @@ namespace CommunityToolkit.Maui.Views
         /// </summary>
         public void Close(object result = null)
         {
-            if (_result.TrySetResult(result))
-            {
-                Closed?.Invoke(this, new PopupClosedEventArgs(result));
-            }
-        }
-    }
-
-    public class PopupClosedEventArgs : EventArgs
-    {
-        public object Result { get; }
-
-        public PopupClosedEventArgs(object result)
-        {
-            Result = result;
+            _result.TrySetResult(result);
         }
     }
 

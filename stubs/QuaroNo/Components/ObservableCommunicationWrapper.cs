@@ -12,10 +12,7 @@ namespace QuaroNo.Components
 
         protected ObservableCommunicationWrapper(ILocalizationService localizationService)
         {
-            LocalizationService = localizationService;
         }
-
-        protected ILocalizationService LocalizationService { get; }
 
         public bool IsCommunicating => _runningCalls > 0;
 

@@ -6,14 +6,8 @@ namespace QuaroNo.Serialization
 {
     public interface ISerializationProvider
     {
-        string ContentType { get; }
-
-        T Deserialize<T>(Stream inputStream);
-
         object Deserialize(Stream inputStream, Type targetType);
 
         void Serialize<T>(Stream destinationStream, T input);
-
-        string GetLoggableString(byte[] contentBytes, int limitSize);
     }
 }

@@ -97,16 +97,6 @@ public class IntGreaterThanZeroToBoolConverter : IValueConverter
 }
 
 /// <summary>
-/// True for a number other than zero.
-/// </summary>
-public class IntToBoolConverter : IValueConverter
-{
-    public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value is int number && number != 0;
-
-    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
-}
-
-/// <summary>
 /// True when the value equals the parameter (an enum value, or its name).
 /// </summary>
 public class EnumToBoolConverter : IValueConverter

@@ -9,11 +9,6 @@ namespace MobileApp.Shared.Models.Startup;
 public class Xs2aIntentDataModel
 {
     public string ScaSessionToken { get; set; }
-
-    /// <summary>
-    /// True when the link was meant for the professional app.
-    /// </summary>
-    public bool IsPro { get; set; }
 }
 
 /// <summary>

@@ -66,13 +66,6 @@ public class AccountControl : Grid
     public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
     public bool IsSelectable { get => (bool)GetValue(IsSelectableProperty); set => SetValue(IsSelectableProperty, value); }
 
-    /// <summary>
-    /// The name and number the label texts show (for screen readers).
-    /// </summary>
-    public string ShownName => _name.Text;
-
-    public string ShownAccount => _account.Text;
-
     private void ShowAccount(BankAccountModel account)
     {
         if (account == null)

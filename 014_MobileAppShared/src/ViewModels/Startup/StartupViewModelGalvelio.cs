@@ -1,7 +1,7 @@
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Managers;
 using MobileApp.Shared.Services;
-using DrameLix.Extensions;
+using MobileApp.Shared.Utils;
 
 namespace MobileApp.Shared.ViewModels.Startup;
 
@@ -50,7 +50,7 @@ public class StartupViewModelGalvelio : BaseViewModel
 
         if (started)
         {
-            await Navigate(LoginRoute);
+            await NavigationUtils.Navigate(LoginRoute);
             return;
         }
 
@@ -60,12 +60,7 @@ public class StartupViewModelGalvelio : BaseViewModel
         _errorManager.RetryCallback = () => _ = Start();
         if (Shell.Current?.CurrentState?.Location.OriginalString.EndsWith(ErrorRoute) != true)
         {
-            await Navigate(ErrorRoute);
+            await NavigationUtils.Navigate(ErrorRoute);
         }
-    }
-
-    private Task Navigate(string route)
-    {
-        return this.GetDispatcher().DispatchAsync(() => Shell.Current.GoToAsync(route));
     }
 }

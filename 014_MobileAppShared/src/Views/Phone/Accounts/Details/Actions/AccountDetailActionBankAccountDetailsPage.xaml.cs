@@ -12,15 +12,20 @@ using MobileApp.Shared.ViewControls.Common;
 /// </summary>
 public partial class AccountDetailActionBankAccountDetailsPage : BaseContentPage
 {
+	private StackLayout MandateHoldersStackLayout;
+	private BottomSheetControl BottomSheetThirdPartyClause;
+
+	public AccountDetailActionBankAccountDetailsPage()
+	{
+		InitializeComponent();
+	}
+
+	private object LoadDataTemplate() => new BankDetailsTemplateBuilder().LoadDataTemplate();
+
 	/// <summary>
 	/// Named elements are registered in the page's name scope, and StyleId is set only when none is
 	/// set yet.
 	/// </summary>
-	private StackLayout MandateHoldersStackLayout;
-	private BottomSheetControl BottomSheetThirdPartyClause;
-
-	private object LoadDataTemplate() => new BankDetailsTemplateBuilder().LoadDataTemplate();
-
 	private void InitializeComponent()
 	{
 		var rootGrid = new Grid();
