@@ -68,7 +68,7 @@ namespace MobileApp
             }
         }
 
-#if false // repeats MarksComparer/NewsComparer of Entity.cs, which the build keeps
+#if false // another variant of the MarksComparer/NewsComparer of Entity.cs (matching on two fields); the build keeps Entity.cs's, which match on Id as its sync code says
         /// <summary>
         /// Equal when NewsId and UserId both match; the hash uses the same two fields, so it stays
         /// consistent with Equals.

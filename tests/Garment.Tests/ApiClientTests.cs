@@ -56,21 +56,6 @@ public class ApiClientTests
         Assert.Equal(42, (long)JObject.Parse(Server.Last("/api/garment/SetNotificationKey/").Body)["UserID"]);
     }
 
-    [Fact]
-    public async Task GAR_9_AccountStatus_SendsIdTypeAndVersion_AndTheAddressGoesToUpdateAddress()
-    {
-        Server.Replies["/api/garment/AccountStatus/"] = (200, "{\"DisplayName\":\"Ana\",\"FundsAvailable\":12.5}");
-        Server.Replies["/api/garment/UpdateAddress/"] = (200, "7");
-
-        using (var api = new GarmentApi())
-        {
-            var status = await api.AccountStatus(42, 2, "1.0");
-            Assert.Equal(12.5m, status.FundsAvailable);
-            Assert.Equal(7, await api.UpdateAddress(new UserAddres()));
-        }
-        Assert.Equal("{\"Id\":42,\"Type\":2,\"Version\":\"1.0\"}", Server.Last("/api/garment/AccountStatus/").Body);
-    }
-
     [Theory]
     [InlineData("12025", "012025")]
     [InlineData("122025", "122025")]

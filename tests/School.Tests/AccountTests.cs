@@ -93,7 +93,8 @@ namespace School.Tests
             Server.On("Push.Push.get", q => new[] { new { Id = 9, UserId = 1, Type = "Skud" } });
             Server.On("User.Skud.get", q => new[] { new { Id = 9, UserId = 1, DateTime = Day.AddDays(1).AddHours(8).AddMinutes(5), TypeKeyword = "Entrance" } });
 
-            await AppSetting.Get.UpdateTable(new Push(), new Dictionary<string, string> { { "tokens", "t1" } });
+            // On the device's main thread, until the notifications it posts there are shown.
+            FormsDevice.Device.Run(() => AppSetting.Get.UpdateTable(new Push(), new Dictionary<string, string> { { "tokens", "t1" } }));
 
             Assert.Equal("5", Server.LastQuery("User.Skud.get")["lastId"]);
             Assert.Equal(2, await AppSetting.Get.dbClassAsync.Table<Skud>().CountAsync());

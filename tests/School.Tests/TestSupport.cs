@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using MobileApp;
 using Newtonsoft.Json;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -82,7 +81,11 @@ namespace School.Tests
 
         static SchoolTest()
         {
-            Device.PlatformServices = new TestPlatform();
+            Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("school-tests").FullName);
+            // On a thread of its own, so no test thread is left as the device's main thread.
+            var init = new Thread(() => FormsDevice.Device.Init("School"));
+            init.Start();
+            init.Join();
             DependencyService.Register<ISQLite, TestDatabase>();
             DependencyService.Register<INotification, TestNotifications>();
         }
@@ -152,25 +155,5 @@ namespace School.Tests
     {
         public static readonly List<(string title, string message)> Shown = new List<(string, string)>();
         public void CreateNotification(string title, string message, int goUserId) => Shown.Add((title, message));
-    }
-
-    class TestPlatform : IPlatformServices
-    {
-        public bool IsInvokeRequired => false;
-        public OSAppTheme RequestedTheme => OSAppTheme.Light;
-        public string RuntimePlatform => Device.Android;
-        public void BeginInvokeOnMainThread(Action action) => action();
-        public Assembly[] GetAssemblies() => new[] { typeof(AppSetting).Assembly, typeof(SchoolTest).Assembly };
-        public Ticker CreateTicker() => throw new NotSupportedException();
-        public string GetHash(string input) => input;
-        public string GetMD5Hash(string input) => input;
-        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-        public Color GetNamedColor(string name) => Color.Default;
-        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-        public void OpenUriAction(Uri uri) { }
-        public void StartTimer(TimeSpan interval, Func<bool> callback) { }
-        public void QuitApplication() { }
-        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
     }
 }

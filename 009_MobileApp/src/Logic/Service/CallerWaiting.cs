@@ -55,6 +55,11 @@ namespace MobileApp.Logic.Service
         public int CallTimeout { get; set; } = -1;
 
         /// <summary>
+        /// When the first attempt of the call started (set by ApiCaller; retries keep it).
+        /// </summary>
+        public System.DateTime? FirstRequestStartTime { get; set; }
+
+        /// <summary>
         /// A call without parameters posted to the server (GetApp, GetDemoApp)
         /// </summary>
         public CallerWaiting(CallKind callKind, Language language)

@@ -1,4 +1,6 @@
 // Port of the MAUI generation's Logic/Services/WelvaVanClient.cs for the Xamarin.Forms generation (Logic.Service).
+// The original is not built here: it imports MobileApp.Ui.Helpers, and that namespace in this assembly would
+// hide the MobileApp.Helpers that the pages in MobileApp.Ui.* name as Helpers.Settings, Helpers.TelmerixHelper.
 using System;
 using System.Net.Http;
 using System.Text;

@@ -235,7 +235,7 @@ namespace MobileApp.Ui.Extension
         /// </summary>
         protected virtual void DisappearedHook()
         {
-            Logic.Platform.Hook.IAudioHook audioPlayer = DependencyService.Get<Logic.Platform.Hook.IAudioHook>();
+            PlatformsHooks.IAudioHook audioPlayer = DependencyService.Get<PlatformsHooks.IAudioHook>();
 
             if (audioPlayer != null && audioPlayer.IsPlaying)
             {
