@@ -4,7 +4,6 @@ using Prism.Events;
 using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Navigation;
-using Prism.Services;
 using Xamarin.Forms;
 
 namespace Prism
@@ -36,8 +35,6 @@ namespace Prism
             OnInitialized();
         }
 
-        public new static PrismApplicationBase Current => Application.Current as PrismApplicationBase;
-
         public IContainerProvider Container => _containerExtension;
 
         /// <summary>The application's navigation service: it is tied to no page, so a relative path goes on from the page on screen.</summary>
@@ -68,7 +65,6 @@ namespace Prism
         {
             containerRegistry.RegisterInstance(typeof(IContainerProvider), _containerExtension);
             containerRegistry.RegisterSingleton(typeof(IEventAggregator), typeof(EventAggregator));
-            containerRegistry.RegisterSingleton(typeof(IPageDialogService), typeof(PageDialogService));
             containerRegistry.Register(typeof(INavigationService), typeof(PageNavigationService));
         }
 

@@ -11,17 +11,7 @@ namespace Prism.Unity
 {
     public class UnityContainerExtension : IContainerExtension
     {
-        public UnityContainerExtension() : this(new UnityContainer())
-        {
-        }
-
-        public UnityContainerExtension(IUnityContainer container)
-        {
-            Instance = container;
-            Instance.RegisterInstance<IContainerExtension>(this);
-        }
-
-        public IUnityContainer Instance { get; }
+        public IUnityContainer Instance { get; } = new UnityContainer();
 
         public void FinalizeExtension()
         {
@@ -50,8 +40,6 @@ namespace Prism.Unity
             Instance.RegisterType(from, to, name);
             return this;
         }
-
-        public bool IsRegistered(Type type, string name) => Instance.IsRegistered(type, name);
 
         public object Resolve(Type type) => Instance.Resolve(type);
 

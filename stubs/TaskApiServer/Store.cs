@@ -130,8 +130,6 @@ namespace TaskApiServer
 
         #region Responses
 
-        public GetUserResponse UserResponse(User user) => new(user.Email, user.FirstName, user.Id, user.LastName);
-
         public GetTaskResponse TaskResponse(TaskItem task)
         {
             task.Creator = FindUser(task.CreatorId);

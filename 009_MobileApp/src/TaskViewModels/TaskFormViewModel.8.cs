@@ -15,7 +15,6 @@ using MobileApp.ViewModels;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Navigation;
-using Prism.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

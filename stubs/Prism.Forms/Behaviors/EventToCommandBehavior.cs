@@ -5,11 +5,10 @@ using System.Windows.Input;
 using Xamarin.Forms;
 
 [assembly: XmlnsDefinition("http://prismlibrary.com", "Prism.Behaviors")]
-[assembly: XmlnsDefinition("http://prismlibrary.com", "Prism.Mvvm")]
 
 namespace Prism.Behaviors
 {
-    /// <summary>Runs Command when the named event of the view fires; the command gets CommandParameter, else the event's args.</summary>
+    /// <summary>Runs Command when the named event of the view fires; the command gets the event's args.</summary>
     public class EventToCommandBehavior : Behavior<VisualElement>
     {
         public static readonly BindableProperty EventNameProperty =
@@ -17,9 +16,6 @@ namespace Prism.Behaviors
 
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-
-        public static readonly BindableProperty CommandParameterProperty =
-            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
 
         private EventInfo _eventInfo;
         private Delegate _handler;
@@ -35,12 +31,6 @@ namespace Prism.Behaviors
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
         }
 
         protected override void OnAttachedTo(VisualElement bindable)
@@ -68,9 +58,8 @@ namespace Prism.Behaviors
 
         private void OnEventRaised(object sender, EventArgs eventArgs)
         {
-            var parameter = CommandParameter ?? eventArgs;
-            if (Command != null && Command.CanExecute(parameter))
-                Command.Execute(parameter);
+            if (Command != null && Command.CanExecute(eventArgs))
+                Command.Execute(eventArgs);
         }
     }
 }

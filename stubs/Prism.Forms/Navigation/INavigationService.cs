@@ -16,22 +16,6 @@ namespace Prism.Navigation
         Task<INavigationResult> NavigateAsync(string name, INavigationParameters parameters);
     }
 
-    /// <summary>The navigation service with the platform options (modal, animation).</summary>
-    public interface IPlatformNavigationService : INavigationService
-    {
-        Task<INavigationResult> GoBackAsync(INavigationParameters parameters, bool? useModalNavigation, bool animated);
-    }
-
-    public static class INavigationServiceExtensions
-    {
-        public static Task<INavigationResult> GoBackAsync(this INavigationService navigationService, INavigationParameters parameters = null, bool? useModalNavigation = null, bool animated = true)
-        {
-            if (navigationService is IPlatformNavigationService platformNavigationService)
-                return platformNavigationService.GoBackAsync(parameters, useModalNavigation, animated);
-            return navigationService.GoBackAsync(parameters);
-        }
-    }
-
     public interface INavigationResult
     {
         bool Success { get; }
@@ -49,9 +33,7 @@ namespace Prism.Navigation
     public enum NavigationMode
     {
         Back,
-        New,
-        Forward,
-        Refresh
+        New
     }
 
     /// <summary>Called on a page or its view model after navigation reached it or left it.</summary>

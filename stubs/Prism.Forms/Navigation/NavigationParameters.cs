@@ -12,14 +12,6 @@ namespace Prism.Navigation
 
         bool ContainsKey(string key);
 
-        int Count { get; }
-
-        IEnumerable<string> Keys { get; }
-
-        object this[string key] { get; }
-
-        T GetValue<T>(string key);
-
         bool TryGetValue<T>(string key, out T value);
     }
 
@@ -32,19 +24,11 @@ namespace Prism.Navigation
         {
         }
 
-        public int Count => _entries.Count;
-
-        public IEnumerable<string> Keys => _entries.Select(e => e.Key);
-
-        public object this[string key] => _entries.FirstOrDefault(e => e.Key == key).Value;
-
         internal NavigationMode NavigationMode { get; set; } = NavigationMode.New;
 
         public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));
 
         public bool ContainsKey(string key) => _entries.Any(e => e.Key == key);
-
-        public T GetValue<T>(string key) => TryGetValue(key, out T value) ? value : default;
 
         /// <summary>True when the key is there and its value is a T (or convertible to it); null fits any reference type.</summary>
         public bool TryGetValue<T>(string key, out T value)

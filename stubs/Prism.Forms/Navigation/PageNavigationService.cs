@@ -12,7 +12,7 @@ using Xamarin.Forms;
 
 namespace Prism.Navigation
 {
-    public class PageNavigationService : IPlatformNavigationService, IPageAware
+    public class PageNavigationService : INavigationService, IPageAware
     {
         // Set while this service pops a page itself, so the NavigationPage.Popped handler leaves the callbacks to it.
         private static bool _isPoppingBySelf;
@@ -170,8 +170,7 @@ namespace Prism.Navigation
         {
             var page = Container.Resolve(typeof(object), segment) as Page
                 ?? throw new InvalidOperationException($"'{segment}' is not registered as a page for navigation.");
-            if (ViewModelLocator.GetAutowireViewModel(page) == null)
-                ViewModelLocator.SetAutowireViewModel(page, true);
+            ViewModelLocationProvider.AutoWireViewModelChanged(page, (view, viewModel) => ((Page)view).BindingContext = viewModel);
             if (page is NavigationPage navigationPage)
                 navigationPage.Popped += OnSystemPopped;
             return page;

@@ -14,8 +14,6 @@ namespace Prism.Ioc
         IContainerRegistry Register(Type from, Type to);
 
         IContainerRegistry Register(Type from, Type to, string name);
-
-        bool IsRegistered(Type type, string name);
     }
 
     /// <summary>Resolves types from the application's container.</summary>
