@@ -30,10 +30,8 @@ namespace Acr.UserDialogs
     {
         public Func<string, string, string, string, Task<bool>> ConfirmResponder { get; set; }
 
-        /// <summary>
-        /// The message of the loading overlay on screen, null while none is shown.
-        /// </summary>
-        public string LoadingMessage { get; private set; }
+        // The message of the loading overlay on screen, null while none is shown.
+        private string loadingMessage;
 
         public IDisposable Alert(string message, string title = null, string okText = null)
         {
@@ -59,17 +57,17 @@ namespace Acr.UserDialogs
 
         public void ShowLoading(string title = null)
         {
-            LoadingMessage = title ?? string.Empty;
-            Console.WriteLine("[loading] " + LoadingMessage);
+            loadingMessage = title ?? string.Empty;
+            Console.WriteLine("[loading] " + loadingMessage);
         }
 
         public void HideLoading()
         {
-            if (LoadingMessage != null)
+            if (loadingMessage != null)
             {
-                Console.WriteLine("[loading done] " + LoadingMessage);
+                Console.WriteLine("[loading done] " + loadingMessage);
             }
-            LoadingMessage = null;
+            loadingMessage = null;
         }
 
         private static void Write(string kind, string title, string message, string buttons)

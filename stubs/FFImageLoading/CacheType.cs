@@ -3,9 +3,6 @@ namespace FFImageLoading.Cache
 {
     public enum CacheType
     {
-        Memory,
-        Disk,
-        All,
-        None
+        All
     }
 }

@@ -26,21 +26,13 @@ namespace FormsDevice
 
         internal static MainLoop Loop { get; private set; }
 
-        public static string AppName => StandIn.AppName;
-
         public static string DataDirectory => StandIn.DataDirectory;
 
-        // The app's version and build as AppInfo reports them (default: the host assembly's version).
+        // The app's version as AppInfo reports it (default: the host assembly's version).
         public static string AppVersion
         {
             get => StandIn.AppVersion;
             set => StandIn.AppVersion = value;
-        }
-
-        public static string AppBuild
-        {
-            get => StandIn.AppBuild;
-            set => StandIn.AppBuild = value;
         }
 
         // This device's id for the app and its push token, made on first use and kept in device.json.

@@ -1,6 +1,6 @@
-// The console device's screen. After each command it prints the page on top (a popup, else the top modal,
-// else the main page, down through the navigation stack's top, the current tab and the flyout's detail, or
-// the flyout while it is open): a title line, then one numbered line per visible element (see ScreenWalker),
+// The console device's screen. After each command it prints the page on top (the top modal, else the main
+// page, down through the navigation stack's top, the current tab and the flyout's detail, or the flyout while
+// it is open): a title line, then one numbered line per visible element (see ScreenWalker),
 // then any dialog waiting for an answer.
 // Commands, one a line on the input (end of input = quit):
 //   tap N | tap <text>    button, tappable element, list item, toolbar item, tab, switch/check box (toggles),
@@ -17,8 +17,8 @@
 //   locate <lat> <lon>    sets the GPS fix (Geolocation)
 //   quit
 // Xamarin.Forms' DisplayAlert, DisplayActionSheet and DisplayPromptAsync reach the screen through the
-// MessagingCenter messages Forms sends to the platform; other libraries' stand-ins print with Screen.Print and
-// ask with Screen.Ask, and a popup library's stand-in shows its pages through Screen.UsePopups.
+// MessagingCenter messages Forms sends to the platform; the Xamarin.Essentials stand-in's dialogs and lines, and
+// a host's own, come through Screen.Ask and Screen.Print.
 // The screen waits after a command until the app is idle: no queued work, no async handler, timer or HTTP
 // request under way, for FORMSDEVICE_QUIET_MS (150 ms), at most FORMSDEVICE_WAIT_MS (10 s), or until a
 // dialog waits for an answer.
@@ -47,8 +47,6 @@ namespace FormsDevice
         static Application app;
         static List<Page> appeared = new List<Page>();
         static List<ScreenWalker.Line> shown = new List<ScreenWalker.Line>();
-        static Func<IReadOnlyList<Page>> popupStack;
-        static Func<Task> popPopup;
         static bool quitting, waitingForCommand;
 
         // Shows the app until quit or the end of the input. Call on the thread that called Device.Init.
@@ -138,13 +136,6 @@ namespace FormsDevice
             return answered.Task;
         }
 
-        // A popup library's stand-in tells the screen its pages (top last) and how the top one is closed.
-        public static void UsePopups(Func<IReadOnlyList<Page>> stack, Func<Task> popTop)
-        {
-            popupStack = stack;
-            popPopup = popTop;
-        }
-
         internal static void Quit() => quitting = true;
 
         // What the app throws is printed, as a crash report would be, and the device goes on.
@@ -162,8 +153,6 @@ namespace FormsDevice
 
         static TimeSpan Setting(string name, int milliseconds) =>
             TimeSpan.FromMilliseconds(int.TryParse(Environment.GetEnvironmentVariable(name), out var value) ? value : milliseconds);
-
-        static IReadOnlyList<Page> Popups => popupStack?.Invoke() ?? Array.Empty<Page>();
 
         // Dialogs may be asked for from any thread; the screen keeps them on the main thread.
         static void Show(Dialog dialog)
@@ -324,13 +313,6 @@ namespace FormsDevice
                 Complete(null);
                 return;
             }
-            var popups = Popups;
-            if (popups.Count > 0)
-            {
-                if (!popups[popups.Count - 1].SendBackButtonPressed() && popPopup != null)
-                    Observe(popPopup());
-                return;
-            }
             var flyout = Chain(true).OfType<FlyoutPage>().LastOrDefault(f => f.IsPresented);
             if (flyout != null)
             {
@@ -401,12 +383,6 @@ namespace FormsDevice
                 return chain;
             var modals = app.NavigationProxy.ModalStack;
             Add(modals.Count > 0 ? modals[modals.Count - 1] : app.MainPage);
-            foreach (var popup in Popups)
-            {
-                if (forPrint)
-                    chain.Clear();
-                Add(popup);
-            }
             return chain;
         }
 
@@ -466,7 +442,7 @@ namespace FormsDevice
             }
             var page = chain[chain.Count - 1];
             var title = Enumerable.Reverse(chain).Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrWhiteSpace(t)) ?? page.GetType().Name;
-            var marks = (Popups.Count > 0 ? " (popup)" : app.NavigationProxy.ModalStack.Count > 0 ? " (modal)" : "") + (chain.Any(p => p.IsBusy) ? " [busy]" : "");
+            var marks = (app.NavigationProxy.ModalStack.Count > 0 ? " (modal)" : "") + (chain.Any(p => p.IsBusy) ? " [busy]" : "");
             foreach (var tabs in chain.OfType<TabbedPage>())
                 foreach (var child in tabs.Children)
                 {

@@ -28,35 +28,23 @@ namespace Microcharts
 
     public enum GraphPosition
     {
-        AutoFill,
-        Center
+        AutoFill
     }
 
     /// <summary>
-    /// The data and scale a chart draws; without Min/MaxValue set the scale follows the entries.
+    /// The data and scale a chart draws.
     /// </summary>
     public abstract class Chart
     {
-        private float? minValue;
-        private float? maxValue;
-
         public IEnumerable<ChartEntry> Entries { get; set; } = Enumerable.Empty<ChartEntry>();
 
         public SKColor BackgroundColor { get; set; } = SKColors.White;
 
         public float LabelTextSize { get; set; } = 16;
 
-        public float MinValue
-        {
-            get => minValue ?? (Entries.Any() ? System.Math.Min(0, Entries.Min(e => e.Value)) : 0);
-            set => minValue = value;
-        }
+        public float MinValue { get; set; }
 
-        public float MaxValue
-        {
-            get => maxValue ?? (Entries.Any() ? System.Math.Max(0, Entries.Max(e => e.Value)) : 0);
-            set => maxValue = value;
-        }
+        public float MaxValue { get; set; }
     }
 
     public class LineChart : Chart

@@ -6,19 +6,13 @@ using System.Linq;
 namespace Microsoft.AppCenter
 {
     /// <summary>
-    /// Start records the app secret and the services named, and writes them to the trace log;
-    /// nothing is sent anywhere.
+    /// Start writes the app secret and the services named to the trace log; nothing is sent anywhere.
     /// </summary>
     public static class AppCenter
     {
-        static string appSecret;
-        static Type[] services = new Type[0];
-
         public static void Start(string appSecret, params Type[] services)
         {
-            AppCenter.appSecret = appSecret;
-            AppCenter.services = services ?? new Type[0];
-            Trace.WriteLine($"AppCenter started ({AppCenter.appSecret}): {string.Join(", ", AppCenter.services.Select(s => s.Name))}");
+            Trace.WriteLine($"AppCenter started ({appSecret}): {string.Join(", ", (services ?? new Type[0]).Select(s => s.Name))}");
         }
     }
 }

@@ -1,4 +1,6 @@
-// Stand-in for the Xam.Plugin.Connectivity package: network state read from this machine's interfaces, written from its callers.
+// Stand-in for the Xam.Plugin.Connectivity package, written from its callers: the network is the device's
+// (Xamarin.Essentials.Connectivity, which the console device switches on and off); its kinds are read from this
+// machine's interfaces.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,12 +13,8 @@ namespace Plugin.Connectivity.Abstractions
 {
     public enum ConnectionType
     {
-        Cellular,
         WiFi,
-        Desktop,
-        Wimax,
-        Other,
-        Bluetooth
+        Desktop
     }
 
     public interface IConnectivity
@@ -36,17 +34,22 @@ namespace Plugin.Connectivity
         public static IConnectivity Current { get; } = new MachineConnectivity();
 
         /// <summary>
-        /// Connected while an interface is up; a wireless interface counts as WiFi, every other one
-        /// (the loopback that reaches local servers included) as Desktop.
+        /// Connected while the device is online. Its connections are this machine's interfaces that are up: a
+        /// wireless one counts as WiFi, every other one (the loopback that reaches local servers included) as Desktop.
         /// </summary>
         private class MachineConnectivity : IConnectivity
         {
-            public bool IsConnected => ConnectionTypes.Any();
+            public bool IsConnected => Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet;
 
             public IEnumerable<ConnectionType> ConnectionTypes
             {
                 get
                 {
+                    if (!IsConnected)
+                    {
+                        return Enumerable.Empty<ConnectionType>();
+                    }
+
                     NetworkInterface[] interfaces;
                     try
                     {

@@ -1,4 +1,5 @@
-// Stand-in for the Xam.Plugin.DeviceInfo package: facts about the device, read from this machine, written from their callers.
+// Stand-in for the Xam.Plugin.DeviceInfo package, written from its callers: the device's model, version and platform
+// are the ones Xamarin.Essentials.DeviceInfo reports; its id is this machine's.
 using System;
 using System.IO;
 using Plugin.DeviceInfo.Abstractions;
@@ -9,9 +10,6 @@ namespace Plugin.DeviceInfo.Abstractions
     {
         Android,
         iOS,
-        WindowsPhone,
-        Windows,
-        macOS,
         Unknown
     }
 
@@ -47,15 +45,11 @@ namespace Plugin.DeviceInfo
                 }
             }
 
-            public string Model => Environment.MachineName;
+            public string Model => Xamarin.Essentials.DeviceInfo.Model;
 
-            public string Version => Environment.OSVersion.Version.ToString();
+            public string Version => Xamarin.Essentials.DeviceInfo.VersionString;
 
-            public Platform Platform => OperatingSystem.IsAndroid() ? Platform.Android
-                : OperatingSystem.IsIOS() ? Platform.iOS
-                : OperatingSystem.IsWindows() ? Platform.Windows
-                : OperatingSystem.IsMacOS() ? Platform.macOS
-                : Platform.Unknown;
+            public Platform Platform => Enum.TryParse<Platform>(Xamarin.Essentials.DeviceInfo.Platform.ToString(), out var platform) ? platform : Platform.Unknown;
 
             /// <summary>prefix + (the device id, or a new GUID) + suffix.</summary>
             public string GenerateAppId(bool usingPhoneId = false, string prefix = null, string suffix = null)

@@ -1,6 +1,5 @@
-// Stand-in for the Xamarin.Forms.InputKit package: its check box, a plain Xamarin.Forms view built from a mark and
-// a label; a tap toggles it, and every change raises CheckChanged and runs CheckChangedCommand.
-using System;
+// Stand-in for the Xamarin.Forms.InputKit package: its check box, a plain Xamarin.Forms view showing its mark; a tap
+// toggles it, and every change runs CheckChangedCommand.
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -11,16 +10,11 @@ namespace Plugin.InputKit.Shared.Controls
         public enum CheckType
         {
             Box,
-            Check,
-            Cross,
-            Star
+            Check
         }
 
         public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create(nameof(IsChecked), typeof(bool), typeof(CheckBox), false,
             BindingMode.TwoWay, propertyChanged: (b, o, n) => ((CheckBox)b).OnCheckChanged());
-
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(CheckBox), "",
-            propertyChanged: (b, o, n) => ((CheckBox)b).caption.Text = (string)n);
 
         public static readonly BindableProperty TypeProperty = BindableProperty.Create(nameof(Type), typeof(CheckType), typeof(CheckBox), CheckType.Box,
             propertyChanged: (b, o, n) => ((CheckBox)b).ShowMark());
@@ -34,29 +28,19 @@ namespace Plugin.InputKit.Shared.Controls
         public static readonly BindableProperty CheckChangedCommandProperty = BindableProperty.Create(nameof(CheckChangedCommand), typeof(ICommand), typeof(CheckBox));
 
         private readonly Label mark = new Label();
-        private readonly Label caption = new Label();
 
         public CheckBox()
         {
             Orientation = StackOrientation.Horizontal;
             Children.Add(mark);
-            Children.Add(caption);
             GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => IsChecked = !IsChecked) });
             ShowMark();
         }
-
-        public event EventHandler CheckChanged;
 
         public bool IsChecked
         {
             get { return (bool)GetValue(IsCheckedProperty); }
             set { SetValue(IsCheckedProperty, value); }
-        }
-
-        public string Text
-        {
-            get { return (string)GetValue(TextProperty); }
-            set { SetValue(TextProperty, value); }
         }
 
         public CheckType Type
@@ -92,7 +76,6 @@ namespace Plugin.InputKit.Shared.Controls
         private void OnCheckChanged()
         {
             ShowMark();
-            CheckChanged?.Invoke(this, EventArgs.Empty);
             if (CheckChangedCommand?.CanExecute(IsChecked) == true)
             {
                 CheckChangedCommand.Execute(IsChecked);
@@ -101,7 +84,7 @@ namespace Plugin.InputKit.Shared.Controls
 
         private void ShowMark()
         {
-            var glyph = Type == CheckType.Cross ? "x" : Type == CheckType.Star ? "*" : Type == CheckType.Check ? "v" : "#";
+            var glyph = Type == CheckType.Check ? "v" : "#";
             mark.Text = IsChecked ? "[" + glyph + "]" : "[ ]";
         }
     }

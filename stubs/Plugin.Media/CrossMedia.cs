@@ -1,19 +1,17 @@
-// Stand-in for the Xam.Plugin.Media package: the camera and the gallery, written from their callers.
+// Stand-in for the Xam.Plugin.Media package: the camera and the gallery, written from their callers. They are the
+// device's (Xamarin.Essentials.MediaPicker): the photo is the image file the user gives there.
 using System;
 using System.IO;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
+using Xamarin.Essentials;
 
 namespace Plugin.Media.Abstractions
 {
     public enum PhotoSize
     {
-        Small,
         Medium,
-        Large,
-        Full,
-        Custom,
-        MaxWidthHeight
+        Full
     }
 
     public class StoreCameraMediaOptions
@@ -72,31 +70,38 @@ namespace Plugin.Media
 {
     public static class CrossMedia
     {
-        public static IMedia Current { get; } = new NoCameraMedia();
+        public static IMedia Current { get; } = new DeviceMedia();
 
         /// <summary>
-        /// This machine has no camera: none is reported, and taking a photo ends as a cancelled
-        /// capture (null), as on a device whose user closes the camera. The gallery is the image
-        /// file named by the PLUGIN_MEDIA_PICK_FILE environment variable; with none named (or not
-        /// there), picking ends as cancelled too.
+        /// A taken photo is copied to Directory/Name under the app's folder; the photo given stands for the
+        /// album's copy when SaveToAlbum is set. Nothing given (the camera or gallery closed) gives null.
         /// </summary>
-        private class NoCameraMedia : IMedia
+        private class DeviceMedia : IMedia
         {
-            public bool IsCameraAvailable => false;
+            public bool IsCameraAvailable => true;
 
-            public bool IsTakePhotoSupported => false;
+            public bool IsTakePhotoSupported => true;
 
             public bool IsPickPhotoSupported => true;
 
-            public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+            public async Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
             {
-                return Task.FromResult<MediaFile>(null);
+                var photo = await MediaPicker.CapturePhotoAsync();
+                if (photo == null)
+                {
+                    return null;
+                }
+
+                var path = Path.Combine(FileSystem.AppDataDirectory, options?.Directory ?? string.Empty, options?.Name ?? photo.FileName);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.Copy(photo.FullPath, path, true);
+                return new MediaFile(path, options?.SaveToAlbum == true ? photo.FullPath : null);
             }
 
-            public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
+            public async Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
             {
-                var file = Environment.GetEnvironmentVariable("PLUGIN_MEDIA_PICK_FILE");
-                return Task.FromResult(!string.IsNullOrEmpty(file) && File.Exists(file) ? new MediaFile(Path.GetFullPath(file), null) : null);
+                var photo = await MediaPicker.PickPhotoAsync();
+                return photo == null ? null : new MediaFile(photo.FullPath, null);
             }
         }
     }

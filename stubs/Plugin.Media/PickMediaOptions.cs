@@ -3,6 +3,5 @@ namespace Plugin.Media.Abstractions
 {
     public class PickMediaOptions
     {
-        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
     }
 }

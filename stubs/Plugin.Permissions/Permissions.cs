@@ -1,35 +1,26 @@
 // Stand-in for the Plugin.Permissions package: runtime permissions, written from their callers.
-// A machine has no permission prompt: a permission is unknown until requested, and a request grants it.
+// They are the device's permissions (Xamarin.Essentials.Permissions): a request shows its Allow/Deny dialog and
+// the answer is kept for the app.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
+using Essentials = Xamarin.Essentials.Permissions;
 
 namespace Plugin.Permissions.Abstractions
 {
     public enum Permission
     {
-        Unknown,
-        Calendar,
-        Camera,
-        Contacts,
         Location,
-        Microphone,
         Phone,
-        Photos,
-        Reminders,
-        Sensors,
-        Sms,
-        Storage,
-        Speech
+        Storage
     }
 
     public enum PermissionStatus
     {
         Denied,
-        Disabled,
         Granted,
-        Restricted,
         Unknown
     }
 
@@ -47,38 +38,41 @@ namespace Plugin.Permissions
 {
     public static class CrossPermissions
     {
-        public static IPermissions Current { get; } = new MachinePermissions();
+        public static IPermissions Current { get; } = new DevicePermissions();
 
-        private class MachinePermissions : IPermissions
+        private class DevicePermissions : IPermissions
         {
-            private readonly Dictionary<Permission, PermissionStatus> statuses = new Dictionary<Permission, PermissionStatus>();
-
-            public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
+            public async Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
             {
-                lock (statuses)
-                {
-                    return Task.FromResult(statuses.TryGetValue(permission, out var status) ? status : PermissionStatus.Unknown);
-                }
+                return Status(await Of(permission).CheckStatusAsync());
             }
 
-            public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
+            public async Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
             {
-                lock (statuses)
+                var result = new Dictionary<Permission, PermissionStatus>();
+                foreach (var permission in permissions.Distinct())
                 {
-                    foreach (var permission in permissions)
-                    {
-                        statuses[permission] = PermissionStatus.Granted;
-                    }
-
-                    return Task.FromResult(permissions.Distinct().ToDictionary(p => p, p => statuses[p]));
+                    result[permission] = Status(await Of(permission).RequestAsync());
                 }
+
+                return result;
             }
 
-            /// <summary>There is no settings screen for this app on a machine.</summary>
+            /// <summary>There is no settings screen for this app on the device.</summary>
             public bool OpenAppSettings()
             {
                 return false;
             }
+
+            private static Essentials.BasePermission Of(Permission permission) => permission switch
+            {
+                Permission.Location => new Essentials.LocationWhenInUse(),
+                Permission.Phone => new Essentials.Phone(),
+                _ => new Essentials.StorageWrite(),
+            };
+
+            private static PermissionStatus Status(Xamarin.Essentials.PermissionStatus status) =>
+                Enum.TryParse<PermissionStatus>(status.ToString(), out var result) ? result : PermissionStatus.Unknown;
         }
     }
 }

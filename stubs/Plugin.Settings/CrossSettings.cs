@@ -1,11 +1,8 @@
 // Stand-in for the Xam.Plugins.Settings package: app settings kept by key, written from its callers.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Linq;
-using System.Text.Json;
 using Plugin.Settings.Abstractions;
+using Xamarin.Essentials;
 
 namespace Plugin.Settings.Abstractions
 {
@@ -23,29 +20,13 @@ namespace Plugin.Settings.Abstractions
 
         bool AddOrUpdateValue(string key, int value);
 
-        long GetValueOrDefault(string key, long defaultValue);
-
-        bool AddOrUpdateValue(string key, long value);
-
         double GetValueOrDefault(string key, double defaultValue);
 
         bool AddOrUpdateValue(string key, double value);
 
-        float GetValueOrDefault(string key, float defaultValue);
-
-        bool AddOrUpdateValue(string key, float value);
-
-        decimal GetValueOrDefault(string key, decimal defaultValue);
-
-        bool AddOrUpdateValue(string key, decimal value);
-
         DateTime GetValueOrDefault(string key, DateTime defaultValue);
 
         bool AddOrUpdateValue(string key, DateTime value);
-
-        Guid GetValueOrDefault(string key, Guid defaultValue);
-
-        bool AddOrUpdateValue(string key, Guid value);
 
         void Remove(string key);
     }
@@ -54,41 +35,16 @@ namespace Plugin.Settings.Abstractions
 namespace Plugin.Settings
 {
     /// <summary>
-    /// The settings live in a JSON file: the file named by PLUGIN_SETTINGS_FILE, else
-    /// settings.json under the user's local application data, in a folder named after the program.
+    /// The settings are the device's preferences of the app (Xamarin.Essentials.Preferences), in a store of their
+    /// own, as the plugin keeps its own preferences file on the phone.
     /// </summary>
     public static class CrossSettings
     {
-        private static readonly Lazy<ISettings> current = new Lazy<ISettings>(() => new FileSettings(SettingsFile()));
+        public static ISettings Current { get; } = new DeviceSettings();
 
-        public static ISettings Current => current.Value;
-
-        private static string SettingsFile()
+        private class DeviceSettings : ISettings
         {
-            var file = Environment.GetEnvironmentVariable("PLUGIN_SETTINGS_FILE");
-            if (!string.IsNullOrEmpty(file))
-            {
-                return file;
-            }
-
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
-                "Plugin.Settings", AppDomain.CurrentDomain.FriendlyName);
-            return Path.Combine(folder, "settings.json");
-        }
-
-        private class FileSettings : ISettings
-        {
-            private readonly object locker = new object();
-            private readonly string file;
-            private readonly Dictionary<string, string> values;
-
-            public FileSettings(string file)
-            {
-                this.file = file;
-                values = File.Exists(file)
-                    ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) ?? new Dictionary<string, string>()
-                    : new Dictionary<string, string>();
-            }
+            private const string SharedName = "Plugin.Settings";
 
             public string GetValueOrDefault(string key, string defaultValue) => Get(key, defaultValue);
 
@@ -102,76 +58,36 @@ namespace Plugin.Settings
 
             public bool AddOrUpdateValue(string key, int value) => Set(key, value);
 
-            public long GetValueOrDefault(string key, long defaultValue) => Get(key, defaultValue);
-
-            public bool AddOrUpdateValue(string key, long value) => Set(key, value);
-
             public double GetValueOrDefault(string key, double defaultValue) => Get(key, defaultValue);
 
             public bool AddOrUpdateValue(string key, double value) => Set(key, value);
-
-            public float GetValueOrDefault(string key, float defaultValue) => Get(key, defaultValue);
-
-            public bool AddOrUpdateValue(string key, float value) => Set(key, value);
-
-            public decimal GetValueOrDefault(string key, decimal defaultValue) => Get(key, defaultValue);
-
-            public bool AddOrUpdateValue(string key, decimal value) => Set(key, value);
 
             public DateTime GetValueOrDefault(string key, DateTime defaultValue) => Get(key, defaultValue);
 
             public bool AddOrUpdateValue(string key, DateTime value) => Set(key, value);
 
-            public Guid GetValueOrDefault(string key, Guid defaultValue) => Get(key, defaultValue);
+            public void Remove(string key) => Preferences.Remove(key, SharedName);
 
-            public bool AddOrUpdateValue(string key, Guid value) => Set(key, value);
-
-            private T Get<T>(string key, T defaultValue)
+            private static T Get<T>(string key, T defaultValue)
             {
-                lock (locker)
+                var text = Preferences.Get(key, null, SharedName);
+                if (text == null)
                 {
-                    if (!values.TryGetValue(key, out var text) || text == null)
-                    {
-                        return defaultValue;
-                    }
-
-                    var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-                    if (type == typeof(string)) return (T)(object)text;
-                    if (type == typeof(DateTime)) return (T)(object)DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-                    if (type == typeof(Guid)) return (T)(object)Guid.Parse(text);
-                    return (T)Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+                    return defaultValue;
                 }
+
+                if (typeof(T) == typeof(DateTime)) return (T)(object)DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
             }
 
-            private bool Set<T>(string key, T value)
+            private static bool Set<T>(string key, T value)
             {
-                lock (locker)
-                {
-                    string text = value is DateTime date ? date.ToString("O", CultureInfo.InvariantCulture)
-                        : value is IFormattable formattable ? formattable.ToString(null, CultureInfo.InvariantCulture)
-                        : value?.ToString();
-                    values.TryGetValue(key, out var old);
-                    values[key] = text;
-                    Save();
-                    return old != text;
-                }
-            }
-
-            public void Remove(string key)
-            {
-                lock (locker)
-                {
-                    if (values.Remove(key))
-                    {
-                        Save();
-                    }
-                }
-            }
-
-            private void Save()
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-                File.WriteAllText(file, JsonSerializer.Serialize(values.ToDictionary(p => p.Key, p => p.Value)));
+                string text = value is DateTime date ? date.ToString("O", CultureInfo.InvariantCulture)
+                    : value is IFormattable formattable ? formattable.ToString(null, CultureInfo.InvariantCulture)
+                    : value?.ToString();
+                var old = Preferences.Get(key, null, SharedName);
+                Preferences.Set(key, text, SharedName);
+                return old != text;
             }
         }
     }

@@ -11,8 +11,7 @@ namespace Plugin.Toasts
         Info,
         Success,
         Error,
-        Warning,
-        Custom
+        Warning
     }
 
     public interface IToastNotificator

@@ -11,7 +11,6 @@ namespace PushNotification.Plugin.Abstractions
     {
         Android,
         iOS,
-        WindowsPhone,
         Windows
     }
 
@@ -30,11 +29,7 @@ namespace PushNotification.Plugin.Abstractions
 
     public interface IPushNotification
     {
-        string Token { get; }
-
         void Register();
-
-        void Unregister();
     }
 }
 
@@ -55,7 +50,7 @@ namespace PushNotification.Plugin
         {
             static DeviceType Platform => OperatingSystem.IsIOS() ? DeviceType.iOS : OperatingSystem.IsWindows() ? DeviceType.Windows : DeviceType.Android;
 
-            public string Token { get; private set; }
+            private string token;
 
             public void Register()
             {
@@ -64,14 +59,8 @@ namespace PushNotification.Plugin
                     throw new InvalidOperationException("CrossPushNotification.Initialize must be called before Register.");
                 }
 
-                Token = Token ?? Guid.NewGuid().ToString("N");
-                listener.OnRegistered(Token, Platform);
-            }
-
-            public void Unregister()
-            {
-                Token = null;
-                listener?.OnUnregistered(Platform);
+                token = token ?? Guid.NewGuid().ToString("N");
+                listener.OnRegistered(token, Platform);
             }
         }
     }

@@ -8,10 +8,6 @@ namespace Syncfusion.XForms.Buttons
 {
     public enum Alignment
     {
-        Start,
-        Top,
-        End,
-        Bottom,
         Left,
         Right
     }

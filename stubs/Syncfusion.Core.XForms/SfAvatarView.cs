@@ -9,10 +9,7 @@ namespace Syncfusion.XForms.AvatarView
     public enum ContentType
     {
         Default,
-        Initials,
-        AvatarCharacter,
-        Custom,
-        Group
+        Initials
     }
 
     public enum InitialsType
@@ -24,17 +21,13 @@ namespace Syncfusion.XForms.AvatarView
     public enum AvatarShape
     {
         Circle,
-        Square,
-        RoundedRectangle,
-        Custom
+        RoundedRectangle
     }
 
     public enum AvatarSize
     {
-        ExtraLarge,
         Large,
         Medium,
-        Small,
         ExtraSmall
     }
 

@@ -12,8 +12,7 @@ namespace Syncfusion.XForms.TextInputLayout
 
     public enum ViewPosition
     {
-        Inside,
-        Outside
+        Inside
     }
 
     /// <summary>

@@ -9,7 +9,6 @@ namespace Syncfusion.SfCalendar.XForms
     public enum SelectionMode
     {
         SingleSelection,
-        MultiSelection,
         RangeSelection
     }
 

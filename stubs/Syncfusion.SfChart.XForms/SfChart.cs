@@ -74,13 +74,7 @@ namespace Syncfusion.SfChart.XForms
     public enum DateTimeIntervalType
     {
         Auto,
-        Milliseconds,
-        Seconds,
-        Minutes,
-        Hours,
-        Days,
-        Months,
-        Years
+        Months
     }
 
     public class DateTimeAxis : ChartAxis
@@ -106,9 +100,7 @@ namespace Syncfusion.SfChart.XForms
     public enum LegendPlacement
     {
         Top,
-        Bottom,
-        Left,
-        Right
+        Bottom
     }
 
     public class ChartLegend
@@ -121,10 +113,7 @@ namespace Syncfusion.SfChart.XForms
     public enum ChartLegendIcon
     {
         SeriesType,
-        Rectangle,
-        Circle,
-        Diamond,
-        Triangle
+        Rectangle
     }
 
     public class ChartDataMarker

@@ -15,15 +15,12 @@ namespace Syncfusion.SfPicker.XForms
 
     public class PickerViewEventArgs : EventArgs
     {
-        public PickerViewEventArgs(object item, int index)
+        public PickerViewEventArgs(object item)
         {
             Item = item;
-            Index = index;
         }
 
         public object Item { get; }
-
-        public int Index { get; }
 
         /// <summary>The view to show for the item; a handler may set it.</summary>
         public View View { get; set; }
@@ -117,7 +114,7 @@ namespace Syncfusion.SfPicker.XForms
             var items = Items();
             for (int i = 0; i < items.Length; i++)
             {
-                var args = new PickerViewEventArgs(items[i], i);
+                var args = new PickerViewEventArgs(items[i]);
                 OnPickerItemLoaded?.Invoke(this, args);
                 var view = args.View ?? new Label { Text = (i == SelectedIndex ? "> " : string.Empty) + ItemText(items[i]) };
                 int index = i;

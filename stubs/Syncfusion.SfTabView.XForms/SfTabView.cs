@@ -68,9 +68,6 @@ namespace Syncfusion.XForms.TabView
         public static readonly BindableProperty TabHeaderBackgroundColorProperty =
             BindableProperty.Create(nameof(TabHeaderBackgroundColor), typeof(Color), typeof(SfTabView), Color.Default);
 
-        public static readonly BindableProperty TabHeightProperty =
-            BindableProperty.Create(nameof(TabHeight), typeof(double), typeof(SfTabView), 48d);
-
         public SfTabView()
         {
             Items = new ObservableCollection<SfTabItem>();
@@ -95,12 +92,6 @@ namespace Syncfusion.XForms.TabView
         {
             get { return (Color)GetValue(TabHeaderBackgroundColorProperty); }
             set { SetValue(TabHeaderBackgroundColorProperty, value); }
-        }
-
-        public double TabHeight
-        {
-            get { return (double)GetValue(TabHeightProperty); }
-            set { SetValue(TabHeightProperty, value); }
         }
 
         private void ShowTabs()

@@ -12,10 +12,6 @@ namespace XamEffects
     {
         public static readonly BindableProperty ColorProperty =
             BindableProperty.CreateAttached("Color", typeof(Color), typeof(TouchEffect), Color.Default);
-
-        public static Color GetColor(BindableObject view) => (Color)view.GetValue(ColorProperty);
-
-        public static void SetColor(BindableObject view, Color value) => view.SetValue(ColorProperty, value);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ using Xamarin.Forms;
 
 namespace Xamarin.CommunityToolkit.Behaviors
 {
-    /// <summary>Runs Command when the named event of the view fires; the command gets CommandParameter, else the event's args.</summary>
+    /// <summary>Runs Command with the event's args when the named event of the view fires.</summary>
     public class EventToCommandBehavior : Behavior<VisualElement>
     {
         public static readonly BindableProperty EventNameProperty =
@@ -17,9 +17,6 @@ namespace Xamarin.CommunityToolkit.Behaviors
 
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-
-        public static readonly BindableProperty CommandParameterProperty =
-            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
 
         private EventInfo _eventInfo;
         private Delegate _handler;
@@ -35,12 +32,6 @@ namespace Xamarin.CommunityToolkit.Behaviors
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
         }
 
         protected override void OnAttachedTo(VisualElement bindable)
@@ -67,9 +58,8 @@ namespace Xamarin.CommunityToolkit.Behaviors
 
         private void OnTriggerHandled(object sender, EventArgs eventArgs)
         {
-            var parameter = CommandParameter ?? eventArgs;
-            if (Command?.CanExecute(parameter) ?? false)
-                Command.Execute(parameter);
+            if (Command?.CanExecute(eventArgs) ?? false)
+                Command.Execute(eventArgs);
         }
     }
 }

@@ -76,7 +76,6 @@ namespace Xamarin.Essentials
 
     public enum DeviceType
     {
-        Unknown = 0,
         Physical = 1,
         Virtual = 2
     }
@@ -106,34 +105,31 @@ namespace Xamarin.Essentials
 
         static bool Track()
         {
-            var versions = (Preferences.GetRaw(Section, "VersionTracking.Versions") ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries).ToList();
-            var builds = (Preferences.GetRaw(Section, "VersionTracking.Builds") ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries).ToList();
+            var versions = (Preferences.Get("VersionTracking.Versions", null, Section) ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries).ToList();
+            var builds = (Preferences.Get("VersionTracking.Builds", null, Section) ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries).ToList();
             var first = !versions.Contains(CurrentVersion);
             if (first)
-                Preferences.SetRaw(Section, "VersionTracking.Versions", string.Join("|", versions.Append(CurrentVersion)));
+                Preferences.Set("VersionTracking.Versions", string.Join("|", versions.Append(CurrentVersion)), Section);
             if (!builds.Contains(AppInfo.BuildString))
-                Preferences.SetRaw(Section, "VersionTracking.Builds", string.Join("|", builds.Append(AppInfo.BuildString)));
+                Preferences.Set("VersionTracking.Builds", string.Join("|", builds.Append(AppInfo.BuildString)), Section);
             return first;
         }
     }
 
     public static class DeviceDisplay
     {
-        public static bool KeepScreenOn { get; set; }
-
         public static DisplayInfo MainDisplayInfo => new DisplayInfo(StandIn.DisplayWidth, StandIn.DisplayHeight, StandIn.DisplayDensity,
-            StandIn.DisplayWidth <= StandIn.DisplayHeight ? DisplayOrientation.Portrait : DisplayOrientation.Landscape, DisplayRotation.Rotation0);
+            StandIn.DisplayWidth <= StandIn.DisplayHeight ? DisplayOrientation.Portrait : DisplayOrientation.Landscape);
     }
 
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation, DisplayRotation rotation)
+        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation)
         {
             Width = width;
             Height = height;
             Density = density;
             Orientation = orientation;
-            Rotation = rotation;
         }
 
         public double Width { get; }
@@ -143,24 +139,12 @@ namespace Xamarin.Essentials
         public double Density { get; }
 
         public DisplayOrientation Orientation { get; }
-
-        public DisplayRotation Rotation { get; }
     }
 
     public enum DisplayOrientation
     {
-        Unknown = 0,
         Portrait = 1,
         Landscape = 2
-    }
-
-    public enum DisplayRotation
-    {
-        Unknown = 0,
-        Rotation0 = 1,
-        Rotation90 = 2,
-        Rotation180 = 3,
-        Rotation270 = 4
     }
 
     public static class MainThread
@@ -198,15 +182,11 @@ namespace Xamarin.Essentials
         internal ConnectivityChangedEventArgs(NetworkAccess access) => NetworkAccess = access;
 
         public NetworkAccess NetworkAccess { get; }
-
-        public override string ToString() => $"{nameof(NetworkAccess)}: {NetworkAccess}";
     }
 
     public enum NetworkAccess
     {
-        Unknown = 0,
         None = 1,
-        Local = 2,
         ConstrainedInternet = 3,
         Internet = 4
     }

@@ -8,25 +8,20 @@ namespace Xamarin.Essentials
 {
     public enum GeolocationAccuracy
     {
-        Default = 0,
-        Lowest = 1,
-        Low = 2,
-        Medium = 3,
-        High = 4,
-        Best = 5
+        Medium = 3
     }
 
     public enum DistanceUnits
     {
-        Kilometers = 0,
-        Miles = 1
+        Kilometers = 0
     }
 
+    // The console device has one fix, whatever the accuracy asked for.
     public class GeolocationRequest
     {
-        public GeolocationRequest(GeolocationAccuracy accuracy) => DesiredAccuracy = accuracy;
-
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
+        public GeolocationRequest(GeolocationAccuracy accuracy)
+        {
+        }
     }
 
     public class Location
@@ -35,14 +30,11 @@ namespace Xamarin.Essentials
         {
             Latitude = latitude;
             Longitude = longitude;
-            Timestamp = DateTimeOffset.UtcNow;
         }
 
-        public DateTimeOffset Timestamp { get; set; }
+        public double Latitude { get; }
 
-        public double Latitude { get; set; }
-
-        public double Longitude { get; set; }
+        public double Longitude { get; }
 
         // Great-circle distance (haversine) on a sphere of the Earth's mean radius.
         public static double CalculateDistance(Location locationStart, Location locationEnd, DistanceUnits units)
@@ -52,8 +44,7 @@ namespace Xamarin.Essentials
             var dLat = Rad(locationEnd.Latitude - locationStart.Latitude);
             var dLon = Rad(locationEnd.Longitude - locationStart.Longitude);
             var a = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(Rad(locationStart.Latitude)) * Math.Cos(Rad(locationEnd.Latitude)) * Math.Pow(Math.Sin(dLon / 2), 2);
-            var km = EarthRadiusKm * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
-            return units == DistanceUnits.Miles ? km / 1.609344 : km;
+            return EarthRadiusKm * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
         public override string ToString() => $"Latitude: {Latitude}, Longitude: {Longitude}";
@@ -62,11 +53,7 @@ namespace Xamarin.Essentials
     public enum NavigationMode
     {
         None = 0,
-        Default = 1,
-        Bicycling = 2,
-        Driving = 3,
-        Transit = 4,
-        Walking = 5
+        Driving = 3
     }
 
     public class MapLaunchOptions

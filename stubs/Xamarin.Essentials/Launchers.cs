@@ -11,8 +11,7 @@ namespace Xamarin.Essentials
 {
     public enum BrowserLaunchMode
     {
-        SystemPreferred = 0,
-        External = 1
+        SystemPreferred = 0
     }
 
     public static class Browser
@@ -142,18 +141,5 @@ namespace Xamarin.Essentials
 
     public class FeatureNotSupportedException : NotSupportedException
     {
-        public FeatureNotSupportedException()
-        {
-        }
-
-        public FeatureNotSupportedException(string message)
-            : base(message)
-        {
-        }
-
-        public FeatureNotSupportedException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
     }
 }

@@ -7,11 +7,8 @@ namespace Xamarin.Essentials
 {
     public enum PermissionStatus
     {
-        Unknown = 0,
         Denied = 1,
-        Disabled = 2,
-        Granted = 3,
-        Restricted = 4
+        Granted = 3
     }
 
     public class PermissionException : UnauthorizedAccessException
@@ -42,10 +39,6 @@ namespace Xamarin.Essentials
             public abstract Task<PermissionStatus> CheckStatusAsync();
 
             public abstract Task<PermissionStatus> RequestAsync();
-
-            public abstract void EnsureDeclared();
-
-            public abstract bool ShouldShowRationale();
         }
 
         public class BasePlatformPermission : BasePermission
@@ -63,16 +56,6 @@ namespace Xamarin.Essentials
                 Store.Set(Section, Name, status.ToString());
                 return status;
             }
-
-            public override void EnsureDeclared()
-            {
-            }
-
-            public override bool ShouldShowRationale() => Store.Get(Section, Name) == nameof(PermissionStatus.Denied);
-        }
-
-        public class CalendarRead : BasePlatformPermission
-        {
         }
 
         public class CalendarWrite : BasePlatformPermission
@@ -96,6 +79,10 @@ namespace Xamarin.Essentials
         }
 
         public class Microphone : BasePlatformPermission
+        {
+        }
+
+        public class Phone : BasePlatformPermission
         {
         }
 

@@ -20,7 +20,7 @@ namespace Xamarin.Essentials
 
         public string FullPath { get; }
 
-        public string FileName { get; set; }
+        public string FileName { get; }
 
         public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(FullPath));
     }
@@ -73,24 +73,23 @@ namespace Xamarin.Essentials
 
     public class MediaPickerOptions
     {
-        public string Title { get; set; }
     }
 
     // The gallery and the camera of the console device: the photo is an image file whose path is typed.
     public static class MediaPicker
     {
         public static async Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null) =>
-            await FilePicker.PickAsync(new PickOptions { PickerTitle = options?.Title ?? "Pick a photo" });
+            await FilePicker.PickAsync(new PickOptions { PickerTitle = "Pick a photo" });
 
         public static async Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null) =>
-            await FilePicker.PickAsync(new PickOptions { PickerTitle = options?.Title ?? "Take a photo (the path of an image file)" });
+            await FilePicker.PickAsync(new PickOptions { PickerTitle = "Take a photo (the path of an image file)" });
     }
 
     public class ContactPhone
     {
         public ContactPhone(string phoneNumber) => PhoneNumber = phoneNumber;
 
-        public string PhoneNumber { get; set; }
+        public string PhoneNumber { get; }
 
         public override string ToString() => PhoneNumber;
     }
@@ -99,7 +98,7 @@ namespace Xamarin.Essentials
     {
         public ContactEmail(string emailAddress) => EmailAddress = emailAddress;
 
-        public string EmailAddress { get; set; }
+        public string EmailAddress { get; }
 
         public override string ToString() => EmailAddress;
     }

@@ -23,41 +23,26 @@ namespace Xamarin.Essentials
 
         public static bool Get(string key, bool defaultValue) => Get(key, defaultValue, bool.Parse);
 
-        public static int Get(string key, int defaultValue) => Get(key, defaultValue, s => int.Parse(s, CultureInfo.InvariantCulture));
-
-        public static double Get(string key, double defaultValue) => Get(key, defaultValue, s => double.Parse(s, CultureInfo.InvariantCulture));
-
-        public static float Get(string key, float defaultValue) => Get(key, defaultValue, s => float.Parse(s, CultureInfo.InvariantCulture));
-
         public static long Get(string key, long defaultValue) => Get(key, defaultValue, s => long.Parse(s, CultureInfo.InvariantCulture));
 
-        public static DateTime Get(string key, DateTime defaultValue) => Get(key, defaultValue, s => DateTime.FromBinary(long.Parse(s, CultureInfo.InvariantCulture)));
+        public static void Set(string key, string value) => Set(key, value, DefaultSection);
 
-        public static void Set(string key, string value) => Put(key, value);
+        public static void Set(string key, bool value) => Set(key, value.ToString());
 
-        public static void Set(string key, bool value) => Put(key, value.ToString());
+        public static void Set(string key, long value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
 
-        public static void Set(string key, int value) => Put(key, value.ToString(CultureInfo.InvariantCulture));
+        // A shared name is a store of its own (another preferences file on the phone).
+        public static string Get(string key, string defaultValue, string sharedName) => Store.Get(sharedName, key) ?? defaultValue;
 
-        public static void Set(string key, double value) => Put(key, value.ToString("R", CultureInfo.InvariantCulture));
-
-        public static void Set(string key, float value) => Put(key, value.ToString("R", CultureInfo.InvariantCulture));
-
-        public static void Set(string key, long value) => Put(key, value.ToString(CultureInfo.InvariantCulture));
-
-        public static void Set(string key, DateTime value) => Put(key, value.ToBinary().ToString(CultureInfo.InvariantCulture));
-
-        internal static string GetRaw(string section, string key) => Store.Get(section, key);
-
-        internal static void SetRaw(string section, string key, string value) => Store.Set(section, key, value);
+        public static void Remove(string key, string sharedName) => Store.Remove(sharedName, key);
 
         // As on the phone, a null value removes the key.
-        static void Put(string key, string value)
+        public static void Set(string key, string value, string sharedName)
         {
             if (value == null)
-                Store.Remove(DefaultSection, key);
+                Store.Remove(sharedName, key);
             else
-                Store.Set(DefaultSection, key, value);
+                Store.Set(sharedName, key, value);
         }
 
         // A value stored under another type reads as the default.

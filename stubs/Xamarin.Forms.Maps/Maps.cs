@@ -17,9 +17,7 @@ namespace Xamarin.Forms.Maps
     public enum PinType
     {
         Generic,
-        Place,
-        SavedPin,
-        SearchResult
+        Place
     }
 
     public struct Position : IEquatable<Position>
@@ -39,10 +37,6 @@ namespace Xamarin.Forms.Maps
         public override bool Equals(object obj) => obj is Position other && Equals(other);
 
         public override int GetHashCode() => HashCode.Combine(Latitude, Longitude);
-
-        public static bool operator ==(Position left, Position right) => left.Equals(right);
-
-        public static bool operator !=(Position left, Position right) => !left.Equals(right);
     }
 
     public struct Distance
@@ -53,12 +47,6 @@ namespace Xamarin.Forms.Maps
         }
 
         public double Meters { get; }
-
-        public double Kilometers => Meters / 1000.0;
-
-        public static Distance FromMeters(double meters) => new Distance(meters);
-
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000.0);
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
-// Stand-in for the ZXing.Net.Mobile.Forms package: the camera scanner view. A machine has no camera: the device
-// hands frames to AnalyzeFrame, which decodes them with ZXing.Net and raises OnScanResult while analysing.
-using System.Linq;
+// Stand-in for the ZXing.Net.Mobile.Forms package: the camera scanner view, with the bindable properties its callers
+// set. The console device has no camera, so no frame is scanned and OnScanResult is not raised.
 using Xamarin.Forms;
 using ZXing.Mobile;
 
@@ -46,31 +45,6 @@ namespace ZXing.Net.Mobile.Forms
         {
             get { return (MobileBarcodeScanningOptions)GetValue(OptionsProperty); }
             set { SetValue(OptionsProperty, value); }
-        }
-
-        /// <summary>
-        /// One camera frame: decoded only while scanning and analysing; a hit raises OnScanResult.
-        /// </summary>
-        public Result AnalyzeFrame(LuminanceSource frame)
-        {
-            if (!IsScanning || !IsAnalyzing || frame == null)
-            {
-                return null;
-            }
-
-            var reader = new BarcodeReaderGeneric { AutoRotate = Options?.AutoRotate ?? false };
-            if (Options?.PossibleFormats != null && Options.PossibleFormats.Any())
-            {
-                reader.Options.PossibleFormats = Options.PossibleFormats.ToList();
-            }
-
-            var result = reader.Decode(frame);
-            if (result != null)
-            {
-                OnScanResult?.Invoke(result);
-            }
-
-            return result;
         }
     }
 }
