@@ -190,7 +190,7 @@ namespace CYVETO.Api.ApiClient
 
       // override the timeout if provided: HttpClient refuses a new Timeout once it has sent a
       // request, so the override cancels this call only (it cannot exceed the client's timeout).
-      var overrideTimeout = new System.Threading.CancellationTokenSource();
+      using var overrideTimeout = new System.Threading.CancellationTokenSource();
       if (overrideTimeoutSeconds != null && overrideTimeoutSeconds>0)
       {
         overrideTimeout.CancelAfter(TimeSpan.FromSeconds((double)overrideTimeoutSeconds));

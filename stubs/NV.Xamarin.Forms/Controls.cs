@@ -1,7 +1,6 @@
 // Stand-in for the NV.Xamarin.Forms control library (NV.Xamarin.Forms.Controls): plain Xamarin.Forms
 // views with the bindable properties and members the match-report app sets and calls.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
@@ -130,8 +129,8 @@ namespace NV.Xamarin.Forms.Controls
     }
 
     /// <summary>
-    /// A WebView that opens a page with the signed-in user's access token; AccessToken and Url keep
-    /// what it was made with.
+    /// A WebView made with the signed-in user's access token and the page's address; this plain
+    /// view sends no token, and shows what its Source is set to.
     /// </summary>
     public class HybridWebView : WebView
     {
@@ -141,12 +140,7 @@ namespace NV.Xamarin.Forms.Controls
 
         public HybridWebView(string accessToken, string url)
         {
-            AccessToken = accessToken;
-            Url = url;
         }
-
-        public string AccessToken { get; }
-        public string Url { get; }
     }
 
     /// <summary>

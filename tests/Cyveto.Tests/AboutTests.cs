@@ -16,7 +16,6 @@ namespace Cyveto.Tests
         [Fact]
         public void CYV_24_About_shows_the_build_date_and_a_version_counted_from_it()
         {
-            new App();
             var about = new AboutViewModel();
 
             var built = DateTime.ParseExact(about.BuildDate, "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);

@@ -5,9 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using MobileApp.Shared.Services;
+using MobileApp.Shared;
 using Xamarin.Essentials;
-using Xamarin.Forms;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -29,8 +28,7 @@ namespace Cyveto.Tests
             var init = new Thread(() => FormsDevice.Device.Init("Northbrook Water"));
             init.Start();
             init.Join();
-            DependencyService.Register<ConnectivityCheckService>();
-            DependencyService.Register<ServiceOutageService>();
+            new App();
         }
 
         public static void Start()

@@ -7,11 +7,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using GalaSoft.MvvmLight.Ioc;
 using MobileApp;
-using MobileApp.Contracts.Repositories;
 using MobileApp.Helpers;
-using MobileApp.Repositories;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -39,9 +36,6 @@ namespace MatchReport.Tests
             UserDialogs.Instance = Dialogs;
 
             ViewModelLocator.Init();
-            SimpleIoc.Default.Unregister<ILogRepository>();
-            var logPath = Path.Combine(folder, "log.jsonl");
-            SimpleIoc.Default.Register<ILogRepository>(() => new LogRepository(logPath));
             NavigationHelper.SetupNavigation();
         }
 

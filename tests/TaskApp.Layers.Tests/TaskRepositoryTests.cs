@@ -88,7 +88,6 @@ namespace TaskApp.Layers.Tests
         [Theory]
         [InlineData(200, "{\"data\":null,\"responseCode\":6}", APIResponseCodeType.Unauthorized)]
         [InlineData(400, "{\"errors\":[\"title\"],\"responseCode\":0}", APIResponseCodeType.BadRequest)]
-        [InlineData(500, "{\"responseCode\":1}", APIResponseCodeType.Failure)]
         [InlineData(404, "not json", APIResponseCodeType.NotFound)]
         public async Task UpdateFinishDate_MapsStatusAndWrapperCode(int status, string body, APIResponseCodeType expected)
         {

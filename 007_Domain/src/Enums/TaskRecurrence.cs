@@ -24,8 +24,6 @@ namespace Domain.Enums
         // as in TaskDTO's table).
         [Description("Diariamente")]
         Day = Daily,
-        [Description("Días laborables")]
-        WorkDay = WorkDays,
         [Description("Semanalmente")]
         Week = Weekly,
         [Description("Mensualmente")]

@@ -1,4 +1,3 @@
-using ValtaTra.Engage.Models;
 using Xamarin.Forms;
 
 namespace MobileApp
@@ -59,8 +58,7 @@ namespace MobileApp
 
         void OnSelectedIndexChanged(object sender, System.EventArgs e)
         {
-            var item = ((Picker)sender).SelectedItem;
-            IsValid = item != null && !(item is LookupListItem lookup && string.IsNullOrEmpty(lookup.Code));
+            IsValid = HasSelectedItemConverter.IsChosen(((Picker)sender).SelectedItem);
         }
     }
 }

@@ -37,8 +37,9 @@ namespace MobileApp
     /// <summary>A picker's SelectedItem to whether a real item (not the empty "choose" entry) is chosen.</summary>
     public class HasSelectedItemConverter : IValueConverter
     {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            value != null && !(value is LookupListItem item && string.IsNullOrEmpty(item.Code));
+        public static bool IsChosen(object value) => value != null && !(value is LookupListItem item && string.IsNullOrEmpty(item.Code));
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => IsChosen(value);
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }

@@ -54,7 +54,7 @@ namespace MobileApp.Helpers
         /// True when the token is no JWT or its "exp" time (seconds since 1970, UTC) has passed; a
         /// token without "exp" does not expire.
         /// </summary>
-        public static bool IsTokenExpired(string token)
+        private static bool IsTokenExpired(string token)
         {
             var parts = token.Split('.');
             if (parts.Length != 3)

@@ -7,27 +7,18 @@ using MobileApp.Contracts.Models;
 using MobileApp.Contracts.Repositories;
 using MobileApp.Models;
 using Newtonsoft.Json;
+using Xamarin.Essentials;
 
 namespace MobileApp.Repositories
 {
     /// <summary>
-    /// The local log: one JSON line per entry in a file under the user's local application data.
+    /// The local log: one JSON line per entry in a file in the app's data folder.
     /// </summary>
     public class LogRepository : ILogRepository
     {
         private readonly object _lock = new object();
-        private readonly string _path;
+        private readonly string _path = Path.Combine(FileSystem.AppDataDirectory, "matchreport-log.jsonl");
         private int _lastLogId = -1;
-
-        public LogRepository()
-            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MobileApp", "matchreport-log.jsonl"))
-        {
-        }
-
-        internal LogRepository(string path)
-        {
-            _path = path;
-        }
 
         public void Log(string message)
         {

@@ -9,7 +9,7 @@ public static class InstallatieFileUtils
 {
     /// <summary>
     /// The id of this device installation, as the platform's update manager reports it (on
-    /// Android the secure Android id); it never leaves the device.
+    /// Android the secure Android id).
     /// </summary>
     public static string GetUniqueId(IUpdateManager updateManager)
     {

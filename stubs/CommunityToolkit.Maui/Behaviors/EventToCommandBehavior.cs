@@ -8,7 +8,7 @@ namespace CommunityToolkit.Maui.Behaviors
 {
     /// <summary>
     /// Hooks the event named by EventName on the attached view; each time it fires, Command runs
-    /// with CommandParameter when it can execute. The behaviour takes the view's binding context, so
+    /// when it can execute. The behaviour takes the view's binding context, so
     /// Command can be bound to the view model.
     /// </summary>
     public class EventToCommandBehavior : Behavior<VisualElement>
@@ -18,9 +18,6 @@ namespace CommunityToolkit.Maui.Behaviors
 
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-
-        public static readonly BindableProperty CommandParameterProperty =
-            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
 
         private static readonly MethodInfo OnEventMethod =
             typeof(EventToCommandBehavior).GetMethod(nameof(OnEvent), BindingFlags.Instance | BindingFlags.NonPublic);
@@ -39,12 +36,6 @@ namespace CommunityToolkit.Maui.Behaviors
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
         }
 
         protected override void OnAttachedTo(VisualElement bindable)
@@ -76,9 +67,9 @@ namespace CommunityToolkit.Maui.Behaviors
         private void OnEvent(object sender, object eventArgs)
         {
             var command = Command;
-            if (command?.CanExecute(CommandParameter) == true)
+            if (command?.CanExecute(null) == true)
             {
-                command.Execute(CommandParameter);
+                command.Execute(null);
             }
         }
     }

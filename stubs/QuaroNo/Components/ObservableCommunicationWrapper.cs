@@ -8,30 +8,13 @@ namespace QuaroNo.Components
 {
     public abstract class ObservableCommunicationWrapper : ObservableObject, ICommunicationWrapper
     {
-        private int _runningCalls;
-
         protected ObservableCommunicationWrapper(ILocalizationService localizationService)
         {
         }
 
-        public bool IsCommunicating => _runningCalls > 0;
-
         /// <summary>
-        /// Runs the call, keeping IsCommunicating true until every call made this way has ended.
+        /// Runs one call to the server and hands back its result.
         /// </summary>
-        protected async Task<T> CommunicateAsync<T>(Func<Task<T>> call)
-        {
-            _runningCalls++;
-            OnPropertyChanged(nameof(IsCommunicating));
-            try
-            {
-                return await call();
-            }
-            finally
-            {
-                _runningCalls--;
-                OnPropertyChanged(nameof(IsCommunicating));
-            }
-        }
+        protected Task<T> CommunicateAsync<T>(Func<Task<T>> call) => call();
     }
 }
