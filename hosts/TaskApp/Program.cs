@@ -22,17 +22,23 @@ namespace TaskApp
         public static void Main()
         {
             FormsDevice.Device.Init("TaskApp");
-            Startup.Init(() => new DeviceInstallationService());
-
-            // A push reaching the device goes to the app's action service, as the platform's push receiver does.
-            FormsDevice.Device.PushReceived += data =>
-                ServiceContainer.Resolve<IPushNotificationActionService>().TriggerAction(data.TryGetValue("action", out var action) ? action : null);
+            Start();
 
             // The platform's confirm dialogs wait for the user's answer on the screen.
             ((ConsoleUserDialogs)UserDialogs.Instance).ConfirmResponder = async (message, title, ok, cancel) =>
                 await FormsDevice.Screen.Ask(title, message, ok, cancel) == ok;
 
             FormsDevice.Screen.Run(new App(new PlatformInitializer()), Console.In, Console.Out);
+        }
+
+        /// <summary>The platform's part before the app is made: the app's services with this device's installation, and its pushes.</summary>
+        public static void Start()
+        {
+            Startup.Init(() => new DeviceInstallationService());
+
+            // A push reaching the device goes to the app's action service, as the platform's push receiver does.
+            FormsDevice.Device.PushReceived += data =>
+                ServiceContainer.Resolve<IPushNotificationActionService>().TriggerAction(data.TryGetValue("action", out var action) ? action : null);
         }
     }
 }

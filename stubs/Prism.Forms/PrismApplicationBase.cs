@@ -23,10 +23,6 @@ namespace Prism
         private readonly IPlatformInitializer _platformInitializer;
         private IContainerExtension _containerExtension;
 
-        protected PrismApplicationBase() : this(null)
-        {
-        }
-
         protected PrismApplicationBase(IPlatformInitializer platformInitializer)
         {
             _platformInitializer = platformInitializer;
@@ -55,7 +51,6 @@ namespace Prism
             RegisterRequiredTypes(_containerExtension);
             _platformInitializer?.RegisterTypes(_containerExtension);
             RegisterTypes(_containerExtension);
-            _containerExtension.FinalizeExtension();
             NavigationService = CreateNavigationService(null);
         }
 

@@ -55,16 +55,16 @@ namespace Prism.Plugin.Popups
             await base.AddChildAsync(parent, page, animated);
         }
 
-        protected override async Task<bool> RemovePageAsync(Page page, bool? useModalNavigation, bool animated)
+        protected override async Task<bool> RemovePageAsync(Page page)
         {
             if (page is PopupPage popupPage)
             {
                 if (_popupNavigation.PopupStack.LastOrDefault() != popupPage)
                     return false;
-                await _popupNavigation.PopAsync(animated);
+                await _popupNavigation.PopAsync();
                 return true;
             }
-            return await base.RemovePageAsync(page, useModalNavigation, animated);
+            return await base.RemovePageAsync(page);
         }
 
         private async Task CloseAllPopupsAsync()

@@ -6,10 +6,6 @@ namespace Prism.Unity
     /// <summary>A Prism application whose container is Unity.</summary>
     public abstract class PrismApplication : PrismApplicationBase
     {
-        protected PrismApplication() : this(null)
-        {
-        }
-
         protected PrismApplication(IPlatformInitializer platformInitializer) : base(platformInitializer)
         {
         }

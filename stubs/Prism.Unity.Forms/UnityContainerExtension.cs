@@ -13,10 +13,6 @@ namespace Prism.Unity
     {
         public IUnityContainer Instance { get; } = new UnityContainer();
 
-        public void FinalizeExtension()
-        {
-        }
-
         public IContainerRegistry RegisterInstance(Type type, object instance)
         {
             Instance.RegisterInstance(type, instance);

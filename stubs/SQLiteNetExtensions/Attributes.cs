@@ -29,8 +29,8 @@ namespace SQLiteNetExtensions.Attributes
     [AttributeUsage(AttributeTargets.Property)]
     public class ForeignKeyAttribute : IndexedAttribute
     {
-        public ForeignKeyAttribute(Type foreignType) => ForeignType = foreignType;
-
-        public Type ForeignType { get; }
+        public ForeignKeyAttribute(Type foreignType)
+        {
+        }
     }
 }

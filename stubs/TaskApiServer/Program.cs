@@ -390,12 +390,14 @@ Api<DeletePortfolioByIdRequest>("Portfolio/DeleteById", (c, r) =>
     return Ok();
 });
 
-// Personal: the user's folders with the subfolders nobody else shares; shared: the user's folders and the
-// folders of others that hold a subfolder shared with the user, with the shared subfolders.
+// Personal: the user's folders and the folders of others that hold a subfolder the user is a member of, with
+// those subfolders and, in each, the tasks whose responsible is the user; shared: the user's folders and the
+// folders of others that hold a subfolder shared with the user, with the shared subfolders and all their tasks.
 Api<GetPersonalPortfoliosByStatusRequest>("Portfolio/GetPersonalPortfoliosByStatus", (c, r) =>
 {
-    var projects = store.Projects.Where(p => p.CreatorId == c.Me.Id && !store.IsShared(p)).ToList();
-    return Ok(store.Portfolios.Where(e => e.CreatorId == c.Me.Id).Select(e => store.PortfolioResponse(e, projects, r.IsPending)).ToList());
+    var projects = store.Projects.Where(p => store.IsMember(p, c.Me.Id)).ToList();
+    return Ok(store.Portfolios.Where(e => e.CreatorId == c.Me.Id || projects.Any(p => p.PortfolioId == e.Id))
+        .Select(e => store.PortfolioResponse(e, projects, r.IsPending, c.Me.Id)).ToList());
 });
 
 Api<GetSharedPortfoliosByStatusRequest>("Portfolio/GetSharedPortfoliosByStatus", (c, r) =>
@@ -450,13 +452,14 @@ Call("Project/GetAllInvitationProjects", c =>
 Api<GetInvitationProjectsByPortfolioIdRequest>("Project/GetInvitationProjectsByPortfolioId", (c, r) =>
     Ok(store.Projects.Where(p => p.PortfolioId == r.PortfolioId && store.IsInvited(p, c.Me.Id)).Select(p => store.ProjectResponse(p, null)).ToList()));
 
+// Personal: the subfolders the user is a member of, each with the tasks whose responsible is the user.
 Api<GetPersonalProjectsByStatusRequest>("Project/GetPersonalProjectsByStatus", (c, r) =>
-    Ok(store.Projects.Where(p => p.CreatorId == c.Me.Id && !store.IsShared(p)).Select(p => store.ProjectResponse(p, r.IsPending)).ToList()));
+    Ok(store.Projects.Where(p => store.IsMember(p, c.Me.Id)).Select(p => store.ProjectResponse(p, r.IsPending, c.Me.Id)).ToList()));
 
 // A null portfolioId asks for the subfolders outside any folder.
 Api<GetPersonalProjectsByPortfolioIdAndStatusRequest>("Project/GetPersonalProjectsByPortfolioIdAndStatus", (c, r) =>
-    Ok(store.Projects.Where(p => p.PortfolioId == r.PortfolioId && p.CreatorId == c.Me.Id && !store.IsShared(p))
-        .Select(p => store.ProjectResponse(p, r.IsPending)).ToList()));
+    Ok(store.Projects.Where(p => p.PortfolioId == r.PortfolioId && store.IsMember(p, c.Me.Id))
+        .Select(p => store.ProjectResponse(p, r.IsPending, c.Me.Id)).ToList()));
 
 Api<GetSharedProjectsByPortfolioIdAndStatusRequest>("Project/GetSharedProjectsByPortfolioIdAndStatus", (c, r) =>
     Ok(store.Projects.Where(p => p.PortfolioId == r.PortfolioId && store.IsShared(p) && store.IsMember(p, c.Me.Id))
@@ -599,15 +602,12 @@ Api<GetAssignedTasksByStatusRequest>("Task/GetAssignedTasksByStatus", (c, r) => 
 Api<GetReceivedTasksByStatusRequest>("Task/GetReceivedTasksByStatus", (c, r) => Ok(TaskList(store.Tasks.Where(t =>
     t.ResponsableId == c.Me.Id && t.CreatorId != c.Me.Id && Store.MatchesStatus(t, r.IsPending)))));
 
-// A null projectId asks for the user's own tasks outside any subfolder.
+// The tasks of the subfolder whose responsible is the user; a null projectId asks for those outside any subfolder.
 Api<GetPersonalTasksByProjectIdAndStatusRequest>("Task/GetPersonalTasksByProjectIdAndStatus", (c, r) =>
 {
-    if (r.ProjectId == null)
-        return Ok(TaskList(store.Tasks.Where(t => t.ProjectId == null && t.CreatorId == c.Me.Id
-            && (t.ResponsableId == null || t.ResponsableId == c.Me.Id) && Store.MatchesStatus(t, r.IsPending))));
     var project = store.FindProject(r.ProjectId);
-    if (project == null || !store.IsMember(project, c.Me.Id)) return Missing("Project");
-    return Ok(TaskList(store.Tasks.Where(t => t.ProjectId == project.Id && Store.MatchesStatus(t, r.IsPending))));
+    if (r.ProjectId != null && (project == null || !store.IsMember(project, c.Me.Id))) return Missing("Project");
+    return Ok(TaskList(store.Tasks.Where(t => t.ProjectId == r.ProjectId && t.ResponsableId == c.Me.Id && Store.MatchesStatus(t, r.IsPending))));
 });
 
 Api<GetTasksByProjectIdRequest>("Task/GetTasksByProjectId", (c, r) =>

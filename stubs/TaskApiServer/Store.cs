@@ -147,23 +147,25 @@ namespace TaskApiServer
                 collaborator.RoleId, collaborator.ContactId, user?.Id);
         }
 
-        public GetProjectResponse ProjectResponse(Project project, bool? isPending)
+        /// <summary>The project with its collaborators and its tasks of the status (only those of responsableId when given).</summary>
+        public GetProjectResponse ProjectResponse(Project project, bool? isPending, string responsableId = null)
         {
             project.Creator = FindUser(project.CreatorId);
             var response = new GetProjectResponse(project)
             {
                 ProjectCollaborators = CollaboratorsOf(project).Select(CollaboratorResponse).ToList(),
-                Tasks = Tasks.Where(e => e.ProjectId == project.Id && MatchesStatus(e, isPending)).Select(TaskResponse).ToList()
+                Tasks = Tasks.Where(e => e.ProjectId == project.Id && MatchesStatus(e, isPending)
+                    && (responsableId == null || e.ResponsableId == responsableId)).Select(TaskResponse).ToList()
             };
             return response;
         }
 
-        public GetPortfolioResponse PortfolioResponse(Portfolio portfolio, IEnumerable<Project> projects, bool? isPending)
+        public GetPortfolioResponse PortfolioResponse(Portfolio portfolio, IEnumerable<Project> projects, bool? isPending, string responsableId = null)
         {
             portfolio.Creator = FindUser(portfolio.CreatorId);
             return new GetPortfolioResponse(portfolio)
             {
-                Projects = projects.Where(e => e.PortfolioId == portfolio.Id).Select(e => ProjectResponse(e, isPending)).ToList()
+                Projects = projects.Where(e => e.PortfolioId == portfolio.Id).Select(e => ProjectResponse(e, isPending, responsableId)).ToList()
             };
         }
 

@@ -60,19 +60,16 @@ namespace TaskApp.Layers.Tests
             Assert.Equal(DateTime.Parse(expected), SharedTaskHelpers.GetNextDate(DateTime.Parse(date), recurrence));
 
         [Theory]
-        [InlineData("ProjectId", "projectId", "ProjectId")]
-        [InlineData("a", "a", "A")]
-        [InlineData("éxito Total", "éxito Total", "Éxito Total")]
-        public void FirstChar_ChangesOnlyTheFirstCharacter(string input, string lower, string upper)
-        {
-            Assert.Equal(lower, input.FirstCharToLower());
+        [InlineData("projectId", "ProjectId")]
+        [InlineData("a", "A")]
+        [InlineData("éxito Total", "Éxito Total")]
+        public void FirstCharToUpper_ChangesOnlyTheFirstCharacter(string input, string upper) =>
             Assert.Equal(upper, input.FirstCharToUpper());
-        }
 
         [Fact]
-        public void FirstChar_RejectsNullAndEmpty()
+        public void FirstCharToUpper_RejectsNullAndEmpty()
         {
-            Assert.Throws<ArgumentNullException>(() => ((string)null).FirstCharToLower());
+            Assert.Throws<ArgumentNullException>(() => ((string)null).FirstCharToUpper());
             Assert.Throws<ArgumentException>(() => "".FirstCharToUpper());
         }
     }

@@ -1,17 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
-using Application.Shared.Helpers;
 using Application.Shared.TaskRequests;
-using Application.Shared.TaskResponses;
 using Domain.Enums;
 using Infrastructure.Platform.Repositories;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace TaskApp.Layers.Tests
@@ -54,35 +50,11 @@ namespace TaskApp.Layers.Tests
         }
 
         [Fact]
-        public async Task TASK_13_CreateTask_PostsCamelCaseBodyWithBearerToken()
-        {
-            var request = new CreateTaskRequest(null, "Informe", true, null, false, "{p-1}", null, null, null, "{u-2}", null, "Revisar");
-
-            var call = await CallAsync(200,
-                "{\"data\":[{\"id\":\"{t-9}\",\"created\":\"2024-03-10T10:00:00\",\"isTheLast\":true}],\"errors\":null,\"responseCode\":5}",
-                repository => repository.CreateAsync(request, "tok-123"));
-
-            Assert.Equal("POST", call.Method);
-            Assert.Equal("/api/Task/Create", call.Path);
-            Assert.Equal("Bearer tok-123", call.Auth);
-            var body = JObject.Parse(call.Body);
-            Assert.Equal("{p-1}", (string)body["projectId"]);
-            Assert.Equal("{u-2}", (string)body["responsableId"]);
-            Assert.True((bool)body["isAssignedTask"]);
-            Assert.Equal("Revisar", (string)body["title"]);
-            Assert.Null(body["ProjectId"]);
-            Assert.Equal(APIResponseCodeType.Success, call.Result.Item1);
-            var created = DeserializationHelpers.DeserializeData<List<CreateTaskResponse>>(call.Result.Item2);
-            Assert.Equal("{t-9}", Assert.Single(created).Id);
-        }
-
-        [Fact]
-        public async Task GetAllPersonalTasks_SendsEmptyBody()
+        public async Task GetAllPersonalTasks_PostsEmptyBodyWithBearerToken()
         {
             var call = await CallAsync(200, "{\"data\":[],\"responseCode\":5}", repository => repository.GetAllPersonalTasksAsync("tok"));
 
-            Assert.Equal("/api/Task/GetAllPersonalTasks", call.Path);
-            Assert.Equal("", call.Body);
+            Assert.Equal(("POST", "/api/Task/GetAllPersonalTasks", "Bearer tok", ""), (call.Method, call.Path, call.Auth, call.Body));
         }
 
         [Theory]

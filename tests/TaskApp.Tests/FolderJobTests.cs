@@ -21,19 +21,6 @@ namespace TaskApp.Tests
     /// <summary>Jobs TASK-17 … TASK-26: folders, subfolders and sharing, contacts, notifications and reminders.</summary>
     public class FolderJobTests
     {
-        static HomeViewModel Home(bool team = false)
-        {
-            Run(async () => await Navigation.NavigateAsync("/MasterPage/NavigationPage/HomePage"));
-            var home = ViewModel<HomeViewModel>();
-            if (team)
-                Run(() =>
-                {
-                    home.SelectedIndex = 1;
-                    home.ChangeViewCommand.Execute();
-                });
-            return home;
-        }
-
         // The server's answer of a call of the signed-in user, as JSON.
         static JToken Server(System.Func<string, System.Threading.Tasks.Task<(Domain.Enums.APIResponseCodeType, object)>> call)
         {
@@ -62,22 +49,6 @@ namespace TaskApp.Tests
             });
             return (email, token, contactId);
         }
-
-        // Signs in again as the user of the e-mail, as the login page does.
-        static void SignInAs(string email) => Run(async () =>
-        {
-            var user = Application.Shared.Helpers.DeserializationHelpers.DeserializeData<Application.Shared.UserResponses.SignInUserResponse>(
-                (await UnitOfWork.UserRepository.SignInUserWithPasswordAsync(new Application.Shared.UserRequests.SignInUserWithPasswordRequest(email, Password))).Item2);
-            new MobileApp.UserViewModels.LoginViewModel(Navigation).SetInitialPreferences(email, user.FirstName, user.Id, user.LastName, user.RefreshToken, user.Token);
-        });
-
-        // Chooses the option in the single-option picker on screen.
-        static void Pick(string option) => Run(() =>
-        {
-            var picker = ViewModel<SingleOptionPickerViewModel>();
-            picker.SelectedSingleOption = picker.SingleOptions.Single(o => o.Value == option);
-            picker.SelectSingleOptionAsyncCommand.Execute();
-        });
 
         [Fact]
         public void TASK_17_CreateAndRenameFolder()
@@ -221,7 +192,7 @@ namespace TaskApp.Tests
             Run(() => form.SaveFolderAsyncCommand.Execute());
             var collaborator = SharedProjects().Single()["projectCollaborators"].Single();
             Assert.Equal(("Beto", "Ramos"), ((string)collaborator["firstName"], (string)collaborator["lastName"]));
-            // Shared, the subfolder moves from the personal view to the team view.
+            // Shared, the subfolder is also in the team view.
             Run(() =>
             {
                 subfolders.SelectedPersonalIndex = 1;
@@ -290,15 +261,19 @@ namespace TaskApp.Tests
         [Fact]
         public void TASK_25_NotificationInbox()
         {
-            SignInAs(AnaAndBeto(accepted: false).Email);
+            SignInAs(TaskForMateo());
             Run(() => Home().OpenInboxAsyncCommand.Execute());
             var inbox = ViewModel<NotificationsListViewModel>();
-            var request = inbox.Notifications.Single();
-            Assert.Equal("Ana Prueba te envió una solicitud de contacto", request.Content);
-            Run(() => inbox.UpdateReviewedNotificationAsyncCommand.Execute(request));
-            Assert.True((bool)Server(UnitOfWork.NotificationHistoryRepository.GetPersonalNotificationHistoriesAsync).Single()["isReviewed"]);
-            // Back on Home, the notification opens the contact inbox it is about.
-            Assert.IsType<DirectoryInboxViewModel>(CurrentPage.BindingContext);
+            var notification = inbox.Notifications.Single(n => n.Content == "Lucia Mendez te asignó la tarea «Embalar libros»");
+            Run(() => inbox.UpdateReviewedNotificationAsyncCommand.Execute(notification));
+            Assert.True(notification.IsReviwed);
+            // Back on Home, the notification opens the tasks of its subfolder with the task marked; a tap opens the task.
+            var list = ViewModel<TasksListViewModel>();
+            var task = list.TasksToDisplay.Single();
+            Assert.True(task.IsNotificationIndicatorVisible);
+            Run(() => list.SelectedTaskAsyncCommand.Execute(task));
+            var form = ViewModel<TaskFormViewModel>();
+            Assert.Equal(("Embalar libros", "Mudanza"), (form.Title, form.SelectedSubfolderText));
         }
 
         [Fact]

@@ -9,9 +9,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Application.MobileApp.Configurations;
-using Application.MobileApp.Interfaces.Services;
 using Application.Platform.Interfaces.Repositories;
 using Application.Shared.Helpers;
+using Application.Shared.ContactRequests;
 using Application.Shared.PortfolioRequests;
 using Application.Shared.ProjectCollaboratorRequests;
 using Application.Shared.ProjectRequests;
@@ -21,7 +21,8 @@ using Application.Shared.UserResponses;
 using Domain.Enums;
 using Microsoft.Extensions.DependencyInjection;
 using MobileApp;
-using MobileApp.NotificationServices;
+using MobileApp.SharedPopupsViewModels;
+using MobileApp.TaskViewModels;
 using MobileApp.UserViewModels;
 using Newtonsoft.Json.Linq;
 using Prism.Events;
@@ -36,8 +37,8 @@ namespace TaskApp.Tests
     /// <summary>
     /// One stand-in server (stubs/TaskApiServer, a child process on a free port, its console lines kept) for the
     /// test run, TASKS_API_URI pointed at it, the device (stubs/FormsDevice) with its data in a temporary folder,
-    /// the app started as the host starts it (Startup.Init with the host's DeviceInstallationService, then the
-    /// real App), toasts recorded. Code that touches the app runs on the device through Run.
+    /// the app started as the host starts it (the host's Program.Start, then the real App), toasts recorded.
+    /// Code that touches the app runs on the device through Run.
     /// </summary>
     public static class TaskAppFixture
     {
@@ -87,10 +88,7 @@ namespace TaskApp.Tests
             init.Start();
             init.Join();
             UserDialogs.Instance = Dialogs;
-            Startup.Init(() => new DeviceInstallationService());
-            // As the host's Program: a push reaching the device goes to the app's action service.
-            FormsDevice.Device.PushReceived += data =>
-                ServiceContainer.Resolve<IPushNotificationActionService>().TriggerAction(data.TryGetValue("action", out var action) ? action : null);
+            Program.Start();
             Run(() => { App = new App(new PlatformInitializer()); return Task.CompletedTask; });
         }
 
@@ -179,6 +177,70 @@ namespace TaskApp.Tests
             };
             var (code, data) = await UnitOfWork.TaskRepository.CreateAsync(request, UserConfigurations.Token);
             return code == APIResponseCodeType.Success ? (string)JArray.FromObject(data)[0]["id"] : throw new InvalidOperationException("Task/Create: " + code);
+        }
+
+        /// <summary>Home, in the team view when asked.</summary>
+        internal static HomeViewModel Home(bool team = false)
+        {
+            Run(async () => await Navigation.NavigateAsync("/MasterPage/NavigationPage/HomePage"));
+            var home = ViewModel<HomeViewModel>();
+            if (team)
+                Run(() =>
+                {
+                    home.SelectedIndex = 1;
+                    home.ChangeViewCommand.Execute();
+                });
+            return home;
+        }
+
+        /// <summary>Signs in again as the user of the e-mail, as the login page does.</summary>
+        public static void SignInAs(string email) => Run(async () =>
+        {
+            var user = DeserializationHelpers.DeserializeData<SignInUserResponse>(
+                (await UnitOfWork.UserRepository.SignInUserWithPasswordAsync(new SignInUserWithPasswordRequest(email, Password))).Item2);
+            new LoginViewModel(Navigation).SetInitialPreferences(email, user.FirstName, user.Id, user.LastName, user.RefreshToken, user.Token);
+        });
+
+        /// <summary>Chooses the option in the single-option picker on screen.</summary>
+        public static void Pick(string option) => Run(() =>
+        {
+            var picker = ViewModel<SingleOptionPickerViewModel>();
+            picker.SelectedSingleOption = picker.SingleOptions.Single(o => o.Value == option);
+            picker.SelectSingleOptionAsyncCommand.Execute();
+        });
+
+        /// <summary>
+        /// Lucia shares her subfolder "Mudanza" with her contact Mateo, who accepts; then, on the task form opened from
+        /// Home's '+', she makes the task "Embalar libros" there for him. Lucia stays signed in; gives Mateo's e-mail.
+        /// </summary>
+        public static string TaskForMateo()
+        {
+            string mateo = null;
+            Run(async () =>
+            {
+                mateo = await SignInNewUserAsync("Mateo", "Rios");
+                var (mateoToken, mateoId) = (UserConfigurations.Token, UserConfigurations.Id);
+                await SignInNewUserAsync("Lucia", "Mendez");
+                var contactId = Id(await UnitOfWork.ContactRepository.CreateAsync(new CreateContactRequest(mateoId), UserConfigurations.Token));
+                await UnitOfWork.ContactRepository.AcceptContactInvitationByIdAsync(new AcceptContactInvitationByIdRequest(contactId), mateoToken);
+                var invitations = new List<CreateProjectInvitationRequest> { new CreateProjectInvitationRequest("{e085eb95-acc6-46a9-802f-e073cfb9153f}", contactId) };
+                var projectId = Id(await UnitOfWork.ProjectRepository.CreateAsync(new CreateProjectRequest("Mudanza", null, invitations), UserConfigurations.Token));
+                await UnitOfWork.ProjectCollaboratorRepository.AcceptProjectInvitationByIdAsync(new AcceptOrRejectProjectInvitationByIdRequest(projectId), mateoToken);
+            });
+            Run(() => Home().OpenAddPickerAsyncCommand.Execute());
+            Run(() => ViewModel<AddPickerViewModel>().OpenTaskFormAsyncCommand.Execute());
+            var form = ViewModel<TaskFormViewModel>();
+            Run(() => form.OpenFolderPickerAsyncCommand.Execute());
+            Pick("Mudanza");
+            Run(() => form.OpenResponsablePickerAsyncCommand.Execute());
+            Pick("Mateo Rios");
+            Run(() =>
+            {
+                form.Title = "Embalar libros";
+                form.Description = "Cajas del salón";
+                form.SaveTaskAsyncCommand.Execute();
+            });
+            return mateo;
         }
 
         static string Id((APIResponseCodeType Code, object Data) reply) =>

@@ -7,8 +7,6 @@ using Application.MobileApp.Events;
 using Application.Shared.Helpers;
 using Application.Shared.SubtaskRequests;
 using Application.Shared.SubtaskResponses;
-using Application.Shared.TaskRequests;
-using Application.Shared.TaskResponses;
 using MobileApp.SharedPopupsViewModels;
 using MobileApp.TaskViewModels;
 using Xunit;
@@ -60,13 +58,11 @@ namespace TaskApp.Tests
             return published;
         }
 
-        // The signed-in user's pending tasks outside any subfolder, as the server holds them.
-        static List<GetTaskResponse> ServerTasks()
+        // The signed-in user's pending tasks as the app lists them (Home, then the list of all tasks), by start date.
+        static List<TaskDTO> ListedTasks()
         {
-            List<GetTaskResponse> tasks = null;
-            Run(async () => tasks = DeserializationHelpers.DeserializeData<List<GetTaskResponse>>((await UnitOfWork.TaskRepository
-                .GetPersonalTasksByProjectIdAndStatusAsync(new GetPersonalTasksByProjectIdAndStatusRequest(null, true), UserConfigurations.Token)).Item2));
-            return tasks.OrderBy(t => t.StartDate).ToList();
+            Run(() => Home().OpenTasksPageAsyncCommand.Execute(null));
+            return ViewModel<TasksListViewModel>().TasksList.OrderBy(t => t.StartDate).ToList();
         }
 
         // The form opened on the first of the user's tasks with the title, as the lists open a task.
@@ -85,22 +81,19 @@ namespace TaskApp.Tests
             return today.StartedTasksToDisplay.Concat(today.FinishedTasksToDisplay).Select(t => t.Title);
         }
 
+        // A task for another user, in a subfolder shared with him, made on the form: it is in his list.
         [Fact]
         public void TASK_13_CreateTask()
         {
-            var form = NewTaskForm();
-            Assert.Equal("Ana Prueba", form.SelectedResponsable.FullName);
-            Run(() => form.Description = "Integral");
-            var published = Save(form, "Comprar pan");
+            SignInAs(TaskForMateo());
             Assert.Equal("Tarea creada correctamente", TaskAppFixture.Dialogs.Last);
-            var task = ServerTasks().Single();
-            Assert.Equal(("Comprar pan", "Integral", DateTime.Today, DateTime.Today), (task.Title, task.Description, task.StartDate?.ToLocalTime(), task.Deadline?.ToLocalTime()));
-            Assert.Equal(task.Id, published.Single().Id);
-            Assert.Null(form.Title);
+            var task = ListedTasks().Single();
+            Assert.Equal(("Embalar libros", "Cajas del salón", "Mudanza", DateTime.Today, DateTime.Today),
+                (task.Title, task.Description, task.ProjectName, task.StartDate, task.Deadline));
         }
 
         // The five recurrence ids mean the same in the form's picker, in the series the form publishes and in the
-        // series the server makes (TaskDTO's table).
+        // series the server makes, as the lists show it (TaskDTO's table).
         [Theory]
         [InlineData("{cee63583-86dd-4996-92b1-d2e13f79252a}", "Ninguna", 7, 1)]
         [InlineData("{e3d0eb40-0f05-406d-9812-bf44491d2f36}", "Diariamente", 2, 3)]
@@ -111,11 +104,11 @@ namespace TaskApp.Tests
         {
             var form = NewTaskForm();
             var published = Save(form, "Regar", recurrenceId, untilDays);
-            var series = ServerTasks();
+            var series = ListedTasks();
             Assert.Equal(count, series.Count);
-            Assert.Equal(series.Select(t => t.StartDate?.ToLocalTime()), published.Select(t => t.StartDate));
-            Assert.Equal(series.Select(t => t.Deadline?.ToLocalTime()), published.Select(t => t.Deadline));
-            Assert.All(series, t => Assert.Equal(label, new TaskDTO(t, null, null, null, null).Recurrence.Name));
+            Assert.Equal(series.Select(t => t.StartDate), published.Select(t => t.StartDate));
+            Assert.Equal(series.Select(t => t.Deadline), published.Select(t => t.Deadline));
+            Assert.All(series, t => Assert.Equal(label, t.Recurrence.Name));
             Assert.Equal(label, published[0].Recurrence.Name);
         }
 
@@ -133,7 +126,7 @@ namespace TaskApp.Tests
             });
             Save(form, title, Weekly, 1);
             Assert.Equal(warning, TaskAppFixture.Dialogs.Last);
-            Assert.Empty(ServerTasks());
+            Assert.Empty(ListedTasks());
         }
 
         [Theory]
@@ -151,9 +144,9 @@ namespace TaskApp.Tests
             });
             var options = ViewModel<TaskUpdateOptionsViewModel>();
             Run(() => (wholeSeries ? options.UpdateAllTaskAsyncCommand : options.UpdateSingleTaskAsyncCommand).Execute());
-            Assert.Equal(titles, ServerTasks().Select(t => t.Title));
             // Back on the list it was opened from, which shows the edit.
             Assert.Contains("Regar todo", TodayTitles());
+            Assert.Equal(titles, ListedTasks().Select(t => t.Title));
         }
 
         [Theory]
@@ -166,8 +159,8 @@ namespace TaskApp.Tests
             Run(() => form.DeleteTaskAsyncCommand.Execute());
             if (recurrenceId != null)
                 Run(() => ViewModel<TaskDeleteOptionsViewModel>().DeleteAllTaskAsyncCommand.Execute());
-            Assert.Empty(ServerTasks());
             Assert.Empty(TodayTitles());
+            Assert.Empty(ListedTasks());
         }
 
         [Fact]

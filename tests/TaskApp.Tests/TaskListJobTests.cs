@@ -8,11 +8,9 @@ using Application.Shared.Helpers;
 using Application.Shared.TaskCommentRequests;
 using Application.Shared.TaskRequests;
 using Application.Shared.TaskResponses;
-using MobileApp.PeopleTeamViews;
 using MobileApp.SharedPopupsViewModels;
 using MobileApp.TaskViewModels;
 using MobileApp.UserViewModels;
-using Prism.Navigation;
 using Xunit;
 using static TaskApp.Tests.TaskAppFixture;
 using TokenHelpers = Application.Platform.Helpers.TokenHelpers;
@@ -114,46 +112,49 @@ namespace TaskApp.Tests
             });
         }
 
-        // The detail page of one of the user's tasks with a subtask and a comment, as the lists open it.
-        static TaskDetailViewModel DetailOfTask()
+        // Lucia's detail page of the task she gave Mateo, with a subtask and a comment, opened as her team list opens it.
+        static TaskDetailViewModel DetailOfTaskForMateo()
         {
-            var home = HomeWithTasks();
-            var task = home.Tasks.First(t => t.Title == "Pagar");
+            TaskForMateo();
+            var home = Home(team: true);
+            Run(() => home.SelectedSubFolderAsyncCommand.Execute(home.ProjectsToDisplay.Single(p => p.Name == "Mudanza")));
+            var list = ViewModel<TasksListViewModel>();
+            var task = list.TasksToDisplay.Single();
             Run(async () =>
             {
-                await UnitOfWork.SubtaskRepository.CreateAsync(new Application.Shared.SubtaskRequests.CreateSubtaskRequest(null, null, false, null, task.Id, "Buscar factura"), UserConfigurations.Token);
-                await UnitOfWork.TaskCommentRepository.CreateAsync(new CreateTaskCommentRequest("¿Cuánto es?", task.Id), UserConfigurations.Token);
-                await Navigation.NavigateAsync("TaskDetailPage", new NavigationParameters { { "SelectedTask", task } });
+                await UnitOfWork.SubtaskRepository.CreateAsync(new Application.Shared.SubtaskRequests.CreateSubtaskRequest(null, null, false, null, task.Id, "Buscar cinta"), UserConfigurations.Token);
+                await UnitOfWork.TaskCommentRepository.CreateAsync(new CreateTaskCommentRequest("¿Cuántas cajas?", task.Id), UserConfigurations.Token);
             });
+            Run(() => list.SelectedTaskAsyncCommand.Execute(task));
             return ViewModel<TaskDetailViewModel>();
         }
 
         [Fact]
         public void TASK_11_TaskDetail()
         {
-            var detail = DetailOfTask();
-            Assert.Equal("Pagar", detail.Title);
-            Assert.Equal("Buscar factura", detail.Subtasks.Single().Title);
-            Assert.Equal("¿Cuánto es?", detail.TaskComments.Single().Comment);
+            var detail = DetailOfTaskForMateo();
+            Assert.Equal("Embalar libros", detail.Title);
+            Assert.Equal("Buscar cinta", detail.Subtasks.Single().Title);
+            Assert.Equal("¿Cuántas cajas?", detail.TaskComments.Single().Comment);
             Assert.Equal(3, detail.TaskHistories.Count);
         }
 
         [Fact]
         public void TASK_12_AddAndDeleteComment()
         {
-            var detail = DetailOfTask();
+            var detail = DetailOfTaskForMateo();
             Run(() =>
             {
-                detail.TaskComment = "Pagado";
+                detail.TaskComment = "Están en el garaje";
                 detail.AddTaskCommentAsyncCommand.Execute();
             });
             Assert.Equal("Comentario creado correctamente", TaskAppFixture.Dialogs.Last);
-            Run(() => detail.DeleteTaskCommentAsyncCommand.Execute(detail.TaskComments.First(c => c.Comment == "¿Cuánto es?")));
-            Assert.Equal(new[] { "Pagado" }, detail.TaskComments.Select(c => c.Comment));
+            Run(() => detail.DeleteTaskCommentAsyncCommand.Execute(detail.TaskComments.First(c => c.Comment == "¿Cuántas cajas?")));
+            Assert.Equal(new[] { "Están en el garaje" }, detail.TaskComments.Select(c => c.Comment));
             Run(async () =>
             {
                 var (_, data) = await UnitOfWork.TaskCommentRepository.GetByTaskIdAsync(new GetTaskCommentsByTaskIdRequest(detail.SelectedTask.Id), UserConfigurations.Token);
-                Assert.Equal("Pagado", (string)Newtonsoft.Json.Linq.JArray.FromObject(data).Single()["comment"]);
+                Assert.Equal("Están en el garaje", (string)Newtonsoft.Json.Linq.JArray.FromObject(data).Single()["comment"]);
             });
         }
 
@@ -167,16 +168,15 @@ namespace TaskApp.Tests
             Assert.Equal((inbox + 1).ToString(), home.InboxCountText);
         }
 
+        // The people/team list (PeopleTeamList) is registered, but no tap or command of the app opens it.
         [Fact]
-        public void TASK_28_HelpAndPeopleTeam()
+        public void TASK_28_HelpPopup()
         {
             var home = HomeWithTasks();
             Run(() => home.OpenHelpInfoPopupAsyncCommand.Execute("0"));
             Assert.Equal("Semáforo  Personal", ViewModel<HomeHelpInfoViewModel>().HelpTitleToDisplay);
             Run(() => home.OpenHelpInfoPopupAsyncCommand.Execute("2"));
             Assert.Equal("Carpetas", ViewModel<HomeHelpInfoViewModel>().HelpTitleToDisplay);
-            Run(async () => await Navigation.NavigateAsync("/NavigationPage/PeopleTeamList"));
-            Assert.IsType<PeopleTeamList>(CurrentPage);
         }
 
         [Fact]

@@ -9,8 +9,39 @@ using Syncfusion.XForms.Buttons;
 
 namespace MobileApp.SubfolderViews
 {
+#if false // repeats the attribute of SubfolderPage.xaml.cs
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class SubfolderPage : ContentPage
     {
+#if false // repeat the SubfolderPage() and FindStaticResource of SubfolderPage.xaml.cs, which the build keeps
+        public SubfolderPage()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Page resources are searched before application resources, so a key defined on the page
+        /// overrides the app-wide one. A key found in neither returns null, and the casts below
+        /// then leave that Style unset.
+        /// </summary>
+        private object FindStaticResource(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+            {
+                return value;
+            }
+
+            if (Xamarin.Forms.Application.Current?.Resources != null
+                && Xamarin.Forms.Application.Current.Resources.TryGetValue(key, out value))
+            {
+                return value;
+            }
+
+            return null;
+        }
+#endif
+
         /// <summary>
         /// Builds one subfolder card in code. Its own BindingContext is the subfolder item, so
         /// every plain binding below resolves against that item.

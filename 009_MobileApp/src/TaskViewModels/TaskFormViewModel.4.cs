@@ -322,5 +322,60 @@ namespace MobileApp.TaskViewModels
 
             SetSecondaryActivityIndicatorVisibility(false);
         }
+
+#if false // repeats DeleteTaskCommentCommandAsync of .6, which the build keeps (reads SelectedTaskComment, NumberConstants and a TaskCommentRepository.DeleteAsync(id) that 006 lacks)
+        private async Task DeleteTaskCommentAsync()
+        {
+            const string Message = "Estas seguro de querer eliminar este comentario";
+
+            // Returns without touching IsBusy when the user declines.
+            if (!await Acr.UserDialogs.UserDialogs
+                .Instance
+                .ConfirmAsync(Message, okText: "Sí", cancelText: "No").ConfigureAwait(true))
+            {
+                return;
+            }
+
+            IsBusy = true;
+
+            var token = await GetToken();
+            var (apiResponseCodeType, data) = await UnitOfWork.TaskCommentRepository.DeleteAsync(SelectedTaskComment.Id, token).ConfigureAwait(true);
+
+            if (!apiResponseCodeType.Equals(APIResponseCodeType.OK))
+            {
+                ToastMessage = "Por el momento no es posible eliminar el comentario";
+                ShowDangerToast();
+
+                IsBusy = false;
+                return;
+            }
+
+            // The comment is removed locally only after the server confirms the delete.
+            TaskComments.Remove(SelectedTaskComment);
+            IsVisibleComments = TaskComments.Any();
+            IsVisibleCommentsNotFound = !IsVisibleComments;
+
+            IsBusy = false;
+
+            ToastMessage = "Comentario eliminado correctamente";
+            ShowSuccessToast();
+
+            // CommentsCount is stored as a string and must hold an integer for this parse. It is
+            // decremented once per deleted comment.
+            var commentsCount = int.Parse(SelectedTask.CommentsCount);
+            commentsCount--;
+
+            // The comment indicator is cleared only when no comments remain in the loaded list.
+            if (TaskComments.Count.Equals(NumberConstants.ZERO))
+            {
+                var updateTaskIndicatorEvent = new UpdateTaskIndicatorDTO(AdditionalTaskData.Comment,
+                    false, SelectedTask.ProjectId, SelectedTask.PortfolioId, SelectedTask.Id);
+
+                EventAggregator.GetEvent<UpdateTaskIndicatorEvent>().Publish(updateTaskIndicatorEvent);
+            }
+
+            SelectedTask.CommentsCount = commentsCount.ToString();
+        }
+#endif
     }
 }

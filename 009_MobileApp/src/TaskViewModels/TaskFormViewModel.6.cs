@@ -156,5 +156,67 @@ namespace MobileApp.TaskViewModels
             UpdateTaskIndicatorDTO updateTaskIndicator = new UpdateTaskIndicatorDTO(AdditionalTaskData.None, false, this.SelectedTask.ProjectId, this.SelectedTask.PortfolioId, this.SelectedTask.Id);
             this.EventAggregator.GetEvent<UpdateTaskIndicatorEvent>().Publish(updateTaskIndicator);
         }
+
+#if false // repeat OpenSubtaskStartDateOptionPickerAsync and OpenSubtaskDeadlineOptionPickerAsync of .2, which the build keeps (SubTaskDTO: the DTO is SubtaskDTO)
+        /// <summary>
+        /// Updates the selected subtask's start date with a given date.
+        /// </summary>
+        /// <param name="subtask">Represents the selected subtask to update its start date.</param>
+        /// <returns>A task that represents the asynchronous operation.</returns>
+        private async Task EditSubtaskStartDateCommandAsync(SubTaskDTO subtask)
+        {
+            if (this.IsBusy == true)
+            {
+                return;
+            }
+
+            this.IsBusy = true;
+            // Stored so the date handler knows which subtask to change once the popup returns a
+            // date.
+            this._selectedSubtask = subtask;
+
+            NavigationParameters navigationParameters = new NavigationParameters
+            {
+                { "SelectedSingleDate", subtask.StartDate },
+            };
+
+            // The handler subscribes on each open of the picker, so the popup's date reaches
+            // SetSelectedSubtaskStartDate for the subtask stored just above.
+            this.EventAggregator.GetEvent<SingleDateSelectionEvent>().Subscribe(this.SetSelectedSubtaskStartDate);
+
+            // IsBusy clears once navigation to the popup completes, not when the user picks a
+            // date.
+            await this.NavigationService.NavigateAsync(nameof(CalendarPickerPopup), navigationParameters).ConfigureAwait(false);
+            this.IsBusy = false;
+        }
+
+        /// <summary>
+        /// Updates the selected subtask's deadline with a given date.
+        /// </summary>
+        /// <param name="subtask">Represents the selected subtask to update its deadline.</param>
+        /// <returns>A task that represents the asynchronous operation.</returns>
+        private async Task EditSubtaskDeadlineCommandAsync(SubTaskDTO subtask)
+        {
+            if (this.IsBusy == true)
+            {
+                return;
+            }
+
+            this.IsBusy = true;
+            this._selectedSubtask = subtask;
+
+            NavigationParameters navigationParameters = new NavigationParameters
+            {
+                { "SelectedSingleDate", subtask.Deadline },
+            };
+
+            // Same pattern as the start date, routing the popup's date to
+            // SetSelectedSubtaskDeadline for the stored subtask.
+            this.EventAggregator.GetEvent<SingleDateSelectionEvent>().Subscribe(this.SetSelectedSubtaskDeadline);
+
+            await this.NavigationService.NavigateAsync(nameof(CalendarPickerPopup), navigationParameters).ConfigureAwait(false);
+            this.IsBusy = false;
+        }
+#endif
     }
 }

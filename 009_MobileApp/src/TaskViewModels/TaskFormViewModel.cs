@@ -967,6 +967,247 @@ namespace MobileApp.TaskViewModels
 
         #region -- Private helpers --
 
+#if false // another API (NewSubtaskRequest, SubtaskRepository.AddAsync, APIResponseCodeType.Created); AddSubtaskAsync of .3 is built
+        /// <summary>
+        ///     Add subtask into task
+        /// </summary>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task AddSubtaskAsync()
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+            // The button color resets before validation, so it also returns to gray when the title
+            // is blank.
+            AddSubtaskButtonColor = MainColors.LightGrayColor;
+
+            // A blank or whitespace title is ignored silently, with no message to the user.
+            if (string.IsNullOrWhiteSpace(SubtaskTitle))
+            {
+                IsBusy = false;
+                return;
+            }
+
+            var token = await GetToken().ConfigureAwait(true);
+
+            var request = new NewSubtaskRequest
+            {
+                CreationDate = DateTime.Now,
+                Title = SubtaskTitle,
+                TaskId = SelectedTask.Id
+            };
+
+            var result = await UnitOfWork.SubtaskRepository.AddAsync(request, token).ConfigureAwait(true);
+
+            if (!result.Item1.Equals(APIResponseCodeType.Created))
+            {
+                ToastMessage = "Por el momento no es posible crear una subtarea";
+                ShowDangerToast();
+                IsBusy = false;
+                return;
+            }
+
+            // The input is cleared only after the server accepted the subtask, so a failed add
+            // keeps the typed text for another try.
+            SubtaskTitle = null;
+
+            var subtask = new SubtaskDTO();
+            // The local item is copied from the server response, so it carries the server-assigned
+            // id needed for a later delete.
+            subtask.CopyPropertiesToNew(result.Item2);
+            Subtasks.Add(subtask);
+            // Switches between the subtask list and the "not found" message after each change.
+            IsVisibleSubtask = Subtasks.Any();
+            IsVisibleSubtaskNotFound = !IsVisibleSubtask;
+
+            IsBusy = false;
+        }
+#endif
+
+#if false // another API (NewTaskRequest, TaskRepository.AddAsync, SelectedSubFolder.AssociatedProjectId, TaskCollectionPage); CreateTaskAsync of .4 is built
+        /// <summary>
+        ///     Add task to database
+        /// </summary>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task AddTaskAsync()
+        {
+            var token = await GetToken().ConfigureAwait(true);
+            NewTaskRequest request;
+
+            // Personal tasks take project and portfolio from the chosen subfolder and are flagged
+            // FromSubfolder; otherwise the current project is used.
+            if (_isPersonalTasksVisible)
+            {
+                request = new NewTaskRequest
+                {
+                    CreationDate = DateTime.UtcNow.ToLocalTime(),
+                    Deadline = SelectedDeadline,
+                    Description = Description,
+                    PriorityLevelId = DefaultPriorityLevel.Id,
+                    ProjectId = SelectedSubFolder.AssociatedProjectId,
+                    PortfolioId = SelectedSubFolder.PortfolioId,
+                    RecurrenceId = SelectedRecurrence.Id,
+                    RecurrenceTime = SelectedRecurrenceTime,
+                    RecurrenceToTaskId = SelectedRecurrence.Id == DefaultRecurrence.Id
+                        ? DefaultRecurrenceToTaskId
+                        : null,
+                    ReminderTime = SelectedReminderTime,
+                    StartDate = SelectedStartDate,
+                    StatusId = DefaultTaskStatus.Id,
+                    Title = Title,
+                    FromSubfolder = true
+                };
+            }
+            else
+            {
+                request = new NewTaskRequest
+                {
+                    CreationDate = DateTime.UtcNow.ToLocalTime(),
+                    Deadline = SelectedDeadline,
+                    Description = Description,
+                    PriorityLevelId = DefaultPriorityLevel.Id,
+                    ProjectId = Project.Id,
+                    PortfolioId = Project.PortfolioId,
+                    RecurrenceId = SelectedRecurrence.Id,
+                    RecurrenceTime = SelectedRecurrenceTime,
+                    RecurrenceToTaskId = SelectedRecurrence.Id == DefaultRecurrence.Id
+                        ? DefaultRecurrenceToTaskId
+                        : null,
+                    ReminderTime = SelectedReminderTime,
+                    StartDate = SelectedStartDate,
+                    StatusId = DefaultTaskStatus.Id,
+                    Title = Title,
+                    FromSubfolder = false
+                };
+            }
+
+            var result = await UnitOfWork.TaskRepository.AddAsync(request, token).ConfigureAwait(true);
+
+            if (result.Item1.Equals(APIResponseCodeType.Created))
+            {
+                ToastMessage = "Tarea creada correctamente";
+                ShowSuccessToast();
+
+                //If task is a recurrent task
+                if (SelectedRecurrence.Id != DefaultRecurrence.Id && RecurrenceToTaskId != DefaultRecurrenceToTaskId)
+                {
+                    // For a recurring task the response payload is cast to the collection of
+                    // generated tasks; a different payload type would throw here.
+                    var newTasks = (ObservableCollection<TaskDTO>) result.Item2;
+                    // Links the new tasks to their recurrence.
+                    await AddRecurrenceToTaskAsync(newTasks, 1).ConfigureAwait(true);
+                }
+
+                //Clean inputs for new task
+                if (_isPersonalTasksVisible)
+                    SetSelectedDefaultFolder();
+
+                // Inputs are cleared before navigating so the form starts empty if it is reused;
+                // with personal tasks CleanInputs also resets the folder, which was already done
+                // just above.
+                CleanInputs();
+
+                var parameters = new NavigationParameters
+                {
+                    {"HomeTitle", "Todas mis tareas"},
+                    {"IsPersonalTasksVisible", true},
+                    {"IsTeamTaskVisible", false}
+                };
+
+                // After creating, the user is always sent to the list of all personal tasks,
+                // whichever project the form was opened from.
+                await NavigationService.NavigateAsync("TaskCollectionPage", parameters).ConfigureAwait(true);
+            }
+            else
+            {
+                ToastMessage = "Por el momento no es posible crear tareas";
+                ShowDangerToast();
+            }
+
+            // IsBusy is cleared here but never set or checked in this method, so the caller is
+            // expected to manage the busy flag.
+            IsBusy = false;
+        }
+#endif
+
+#if false // another API (NewTaskCommentRequest, TaskCommentRepository.AddAsync, ViewActionType, TotalComments); CreateTaskCommentAsync of .4 is built
+        /// <summary>
+        ///     Add task comment to database
+        /// </summary>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task AddTaskCommentAsync()
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+            AddTaskCommentButtonColor = MainColors.LightGrayColor;
+
+            if (string.IsNullOrWhiteSpace(TaskComment))
+            {
+                IsBusy = false;
+                return;
+            }
+
+            var token = await GetToken().ConfigureAwait(true);
+
+            var request = new NewTaskCommentRequest
+            {
+                Text = TaskComment,
+                CreatedBy = UserConfigurations.Id,
+                CreationDate = DateTime.Now,
+                TaskId = SelectedTask.Id
+            };
+
+            // This await lacks ConfigureAwait(true), unlike the rest; the UI properties after it
+            // are set on whatever context it resumes on.
+            var result = await UnitOfWork.TaskCommentRepository.AddAsync(request, token);
+
+            if (!result.Item1.Equals(APIResponseCodeType.Created))
+            {
+                ToastMessage = "Por el momento no es posible crear comentarios";
+                ShowDangerToast();
+                IsBusy = false;
+                return;
+            }
+
+            TaskComment = null;
+
+            var taskComment = result.Item2;
+
+            // The author fields come from the current user's settings, not the response, since the
+            // current user wrote it.
+            var taskCommentDTO = new TaskCommentDTO
+            {
+                Id = taskComment.Id,
+                UserFirstName = UserConfigurations.FirstName,
+                UserFirstSurname = UserConfigurations.FirstSurname,
+                UserPhotoUrl = UserConfigurations.ActualPhotoUrl,
+                CreationDate = taskComment.CreationDate,
+                Text = taskComment.Text,
+                SelfDestructed = false,
+                UserId = UserConfigurations.Id,
+            };
+
+            // The view action is marked as Adding while the list is replaced and reset to None at
+            // the end.
+            ViewActionType = ViewActionType.Adding;
+            // New comments go first, so the list runs newest to oldest.
+            TaskComments.Insert(0, taskCommentDTO);
+            // The collection is replaced after the insert so bindings to TaskComments see a new
+            // instance.
+            TaskComments = new ObservableCollection<TaskCommentDTO>(TaskComments);
+
+            TotalComments = TaskComments.Count;
+            IsTaskCommentsListVisible = TaskComments.Any();
+            IsTaskCommentsNotFoundMessageVisible = !IsTaskCommentsListVisible;
+
+            ViewActionType = ViewActionType.None;
+            IsBusy = false;
+        }
+#endif
+
         /// <summary>
         ///     Clean deadline selected
         /// </summary>
@@ -1053,6 +1294,407 @@ namespace MobileApp.TaskViewModels
         {
             SelectedStartDate = null;
         }
+
+#if false // the series deletes of another API (APIResponseCodeType.NoContent, DeleteRecurrenceToTaskRequest, DeleteSerialTasksRequest, CurrentRecurrenceToTaskId); DeleteTaskWithRecurrenceAsync of .4 and the deletes of .5 are built
+        /// <summary>
+        ///     Delete task and her recurrence 
+        /// </summary>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task DeleteAllRecurrenceTasksAsync()
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+
+            var message = "¿Estás seguro de querer eliminar esta tarea y su recurrencia?";
+            var confirmResult = await Acr.UserDialogs.UserDialogs.Instance
+                .ConfirmAsync(message, "Eliminar tarea", "Eliminar", "Cancelar").ConfigureAwait(true);
+
+            if (!confirmResult)
+            {
+                IsBusy = false;
+                return;
+            }
+
+            var token = await GetToken().ConfigureAwait(true);
+            var request = new DeleteTaskByIdRequest(SelectedTask.Id);
+            // Only NoContent counts as success; any other code keeps the task and leaves the form
+            // open.
+            var (statusCode, _) = await UnitOfWork.TaskRepository.DeleteByIdAsync(request, token).ConfigureAwait(true);
+
+            if (!statusCode.Equals(APIResponseCodeType.NoContent))
+            {
+                ToastMessage = "Por el momento no es posible eliminar esta tarea";
+                ShowDangerToast();
+                IsBusy = false;
+                return;
+            }
+
+            // The recurrence link is removed only after the task delete returned NoContent; its
+            // own result is not checked, so the success toast shows even if this step fails.
+            await DeleteRecurrenceToTaskAsync().ConfigureAwait(true);
+
+            ToastMessage = "Tarea eliminada correctamente";
+            ShowSuccessToast();
+
+            IsBusy = false;
+
+            await NavigationService.GoBackAsync(null, true, false).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        ///     Delete recurrence to task
+        /// </summary>
+        private async Task DeleteRecurrenceToTaskAsync()
+        {
+            var token = await GetToken().ConfigureAwait(true);
+
+            var request = new DeleteRecurrenceToTaskRequest
+            {
+                RecurrenceToTaskId = RecurrenceToTaskId
+            };
+
+            await UnitOfWork.RecurrenceToTaskRepository.DeleteRecurrenceToTaskAsync(request, token).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        ///     Delete recurrence to task of a task of serial task
+        /// </summary>
+        private async Task DeleteRecurrenceToTaskOfOneTaskAsync()
+        {
+            var token = await GetToken().ConfigureAwait(true);
+
+            // Uses the stored CurrentRecurrenceToTaskId, not RecurrenceToTaskId, so only the link
+            // of the task shown is removed.
+            var request = new DeleteRecurrenceToTaskRequest
+            {
+                RecurrenceToTaskId = CurrentRecurrenceToTaskId
+            };
+
+            await UnitOfWork.RecurrenceToTaskRepository.DeleteRecurrenceToTaskAsync(request, token).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        ///     Delete All task of serial task
+        /// </summary>
+        private async Task DeleteSerialTasksAsync()
+        {
+            var token = await GetToken().ConfigureAwait(true);
+
+            // Removes the whole series within the current portfolio and project, keyed by the
+            // recurrence link id.
+            var request = new DeleteSerialTasksRequest
+            {
+                RecurrenceToTaskId = RecurrenceToTaskId,
+                PortfolioId = Portfolio.Id,
+                ProjectId = Project.Id
+            };
+
+            await UnitOfWork.TaskRepository.DeleteSerialTasksAsync(request, token).ConfigureAwait(true);
+        }
+#endif
+
+#if false // repeats DeleteSubtaskAsync of .5, which the build keeps (written against APIResponseCodeType.NoContent)
+        /// <summary>
+        ///     Delete a subtask
+        /// </summary>
+        /// <param name="subtask">Subtask to delete</param>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task DeleteSubtaskAsync(SubtaskDTO subtask)
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+            const string message = "¿Estás seguro de querer eliminar esta subtarea?";
+            var confirmResult = await Acr.UserDialogs.UserDialogs.Instance
+                .ConfirmAsync(message, "Eliminar subtarea", "Eliminar", "Cancelar").ConfigureAwait(true);
+
+            if (!confirmResult)
+            {
+                IsBusy = false;
+                return;
+            }
+
+            // Shows a spinner on the subtask row only after confirmation, so cancelling never
+            // shows it.
+            subtask.SetSecondaryActivityIndicatorVisibility(true);
+
+            var token = await GetToken().ConfigureAwait(true);
+            var request = new DeleteSubtaskByIdRequest(subtask.Id);
+            var (statusCode, _) = await UnitOfWork.SubtaskRepository.DeleteByIdAsync(request, token)
+                .ConfigureAwait(true);
+
+            if (!statusCode.Equals(APIResponseCodeType.NoContent))
+            {
+                IsBusy = false;
+                subtask.SetSecondaryActivityIndicatorVisibility(false);
+                ToastMessage = "Por el momento no es posible eliminar esta subtarea";
+                ShowDangerToast();
+                return;
+            }
+
+            Subtasks.Remove(subtask);
+            IsVisibleSubtask = Subtasks.Any();
+            IsVisibleSubtaskNotFound = !IsVisibleSubtask;
+            IsBusy = false;
+            subtask.SetSecondaryActivityIndicatorVisibility(false);
+            ToastMessage = "Subtarea eliminada correctamente";
+            ShowSuccessToast();
+
+            // Tells other views that this task's subtasks changed, so their indicators refresh
+            // without reloading.
+            var data = new UpdateTaskIndicatorDTO(AdditionalTaskData.Subtasks, false, SelectedTask.ProjectId,
+                SelectedTask.PortfolioId, SelectedTask.Id);
+            EventAggregator.GetEvent<UpdateTaskIndicatorEvent>().Publish(data);
+        }
+#endif
+
+#if false // the task delete of another API (TaskResponsableRepository, DeletePersonalTaskRequest, UpdateIndicatorDTO, TaskDeleteType, DeleteOptionPopup, NoContent); DeleteTaskAsync and DeleteTaskCommandAsync of .6 are built
+        /// <summary>
+        ///     Delete task by id
+        /// </summary>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task DeleteTaskAsync()
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+
+            var message = string.Empty;
+
+            // An assigned task is never deleted from here; the user is only removed as
+            // responsible, and then also from personal tasks when the personal list is shown.
+            if (IsAssignedTask)
+            {
+                message = "¿Estás seguro de querer eliminar tu asignación de esta tarea?";
+                var confirmResult = await Acr.UserDialogs.UserDialogs.Instance
+                    .ConfirmAsync(message, "Desasignarme", "Desasignarme", "Cancelar").ConfigureAwait(true);
+
+                if (!confirmResult)
+                {
+                    IsBusy = false;
+                    return;
+                }
+
+                var token1 = await GetToken().ConfigureAwait(true);
+                // Takes the first responsible entry and assumes it belongs to the current user;
+                // First throws if the task has no responsible entries.
+                var taskResponsableId = SelectedTask.TaskResponsable.First().Id;
+
+                var request1 = new DeleteTaskResponsableRequest(taskResponsableId);
+                var (statusCode1, _) = await UnitOfWork.TaskResponsableRepository.DeleteByIdAsync(request1, token1)
+                    .ConfigureAwait(true);
+
+                if (!statusCode1.Equals(APIResponseCodeType.NoContent))
+                {
+                    ToastMessage = "Por el momento no es posible desasignarte de esta tarea";
+                    ShowDangerToast();
+                    IsBusy = false;
+                    return;
+                }
+
+                if (_isPersonalTasksVisible)
+                {
+                    var request2 = new DeletePersonalTaskRequest
+                    {
+                        PortfolioId = SelectedSubFolder.PortfolioId,
+                        ProjectId = SelectedSubFolder.AssociatedProjectId,
+                        TaskId = SelectedTask.Id
+                    };
+
+                    // The personal-task removal result is ignored, so the success toast follows
+                    // whenever unassigning itself succeeded.
+                    await UnitOfWork.TaskRepository.DeletePersonalTaskAsync(request2, token1)
+                        .ConfigureAwait(true);
+                }
+
+                ToastMessage = "Ya no estás asignado a esta tarea";
+                ShowSuccessToast();
+
+                IsBusy = false;
+
+                await NavigationService.GoBackAsync(null, true, false).ConfigureAwait(true);
+
+                return;
+            }
+
+            message = "¿Estás seguro de querer eliminar esta tarea?";
+            var confirmResult1 = await Acr.UserDialogs.UserDialogs.Instance
+                .ConfirmAsync(message, "Eliminar tarea", "Eliminar", "Cancelar").ConfigureAwait(true);
+
+            if (!confirmResult1)
+            {
+                IsBusy = false;
+                return;
+            }
+
+            var token2 = await GetToken().ConfigureAwait(true);
+            var request3 = new DeleteTaskByIdRequest(SelectedTask.Id);
+
+            var (statusCode, _) = await UnitOfWork.TaskRepository.DeleteByIdAsync(request3, token2)
+                .ConfigureAwait(true);
+
+            if (!statusCode.Equals(APIResponseCodeType.NoContent))
+            {
+                ToastMessage = "Por el momento no es posible eliminar esta tarea";
+                ShowDangerToast();
+                IsBusy = false;
+                return;
+            }
+
+            ToastMessage = "Tarea eliminada correctamente";
+            ShowSuccessToast();
+
+            // Other pages are told the task count changed only for a real deletion, not on the
+            // unassign path above.
+            var data = new UpdateIndicatorDTO(statusCode);
+            EventAggregator.GetEvent<UpdateIndicatorEvent>().Publish(data);
+
+            IsBusy = false;
+
+            await NavigationService.GoBackAsync(null, true, false).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        ///     Show delete options
+        /// </summary>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task DeleteOptionsAsync()
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+
+            var deleteType = (int) TaskDeleteType.Single;
+
+            // The picker for single versus series deletion is offered only when the loaded list
+            // holds some other task whose RecurrenceToTaskId is not the default, meaning another
+            // member of a series may exist.
+            if (TaskList.Any(e => e.RecurrenceToTaskId != DefaultRecurrenceToTaskId && e.Id != SelectedTask.Id))
+            {
+                var deleteOptionPopUp = new DeleteOptionPopup();
+                deleteOptionPopUp.NavigationService = NavigationService;
+                await NavigationService.NavigateAsync(deleteOptionPopUp).ConfigureAwait(true);
+                var result = await deleteOptionPopUp.AwaitResultAsync().ConfigureAwait(true);
+
+                // A null or zero result means the popup was dismissed without choosing, so nothing
+                // is deleted.
+                if (result == null || result.Equals(0))
+                {
+                    IsBusy = false;
+                    return;
+                }
+
+                deleteType = (int) result;
+            }
+            else if (SelectedTask.RecurrenceToTaskId != DefaultRecurrenceToTaskId)
+            {
+                deleteType = 2;
+                // IsBusy must be cleared before delegating, because the delete methods return at
+                // once while IsBusy is still set.
+                IsBusy = false;
+                await DeleteTypeAsync(deleteType).ConfigureAwait(true);
+                return;
+            }
+
+            // Cleared before the call for the same reason: DeleteTaskAsync and
+            // DeleteAllRecurrenceTasksAsync each check and set IsBusy themselves.
+            IsBusy = false;
+            await DeleteTypeAsync(deleteType).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        ///     Delete type of task
+        /// </summary>
+        /// <param name="deleteType">
+        ///     1 = Delete single task
+        ///     2 = Delete serial task
+        /// </param>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task DeleteTypeAsync(int deleteType)
+        {
+            // Values other than the single and serial delete types do nothing.
+            switch (deleteType)
+            {
+                case (int) TaskDeleteType.Single:
+                    {
+                        await DeleteTaskAsync().ConfigureAwait(true);
+                        break;
+                    }
+                case (int) TaskDeleteType.Serial:
+                    {
+                        await DeleteAllRecurrenceTasksAsync().ConfigureAwait(true);
+                        break;
+                    }
+            }
+        }
+#endif
+
+#if false // the comment delete of another API (TaskCommentDTO.UserId/FullName/IsBusy, TotalComments, NoContent); DeleteTaskCommentCommandAsync of .6 is built
+        /// <summary>
+        ///     Delete task comment
+        /// </summary>
+        /// <param name="taskComment">Task comment to delete</param>
+        /// <returns>A task representing the asynchronous operation</returns>
+        private async Task DeleteTaskCommentAsync(TaskCommentDTO taskComment)
+        {
+            var confirmDeleteMessage = "¿Estás seguro de querer eliminar este comentario?";
+            bool isTaskCommentConfirmed;
+
+            // Deleting another user's comment asks with a message naming the author; deleting
+            // one's own uses a short prompt.
+            if (taskComment.UserId.Equals(UserConfigurations.Id))
+            {
+                // These awaits lack ConfigureAwait(true); the busy flag after them is set on
+                // whatever context they resume on.
+                isTaskCommentConfirmed = await UserDialogs.Instance.ConfirmAsync(confirmDeleteMessage, "Eliminar", "Eliminar", "Cancelar");
+            }
+            else
+            {
+                confirmDeleteMessage = "¿Estás seguro de querer eliminar este comentario de " + taskComment.FullName
+                                      + " del chat de la tarea?";
+                isTaskCommentConfirmed = await UserDialogs.Instance
+                    .ConfirmAsync(confirmDeleteMessage, "Eliminar comentario", "Eliminar", "Cancelar");
+            }
+
+            // This method uses the comment's own IsBusy instead of the page flag, so several
+            // comments can be deleted at once.
+            if (!isTaskCommentConfirmed)
+            {
+                taskComment.IsBusy = false;
+                return;
+            }
+
+            taskComment.IsBusy = true;
+
+            var token = await GetToken().ConfigureAwait(true);
+            var request = new DeleteTaskCommentByIdRequest(taskComment.Id);
+            var result = await UnitOfWork.TaskCommentRepository.DeleteByIdAsync(request, token)
+                .ConfigureAwait(true);
+
+            if (!result.Item1.Equals(APIResponseCodeType.NoContent))
+            {
+                taskComment.IsBusy = false;
+                ToastMessage = "Por el momento no es posible eliminar este comentarios de la tarea";
+                ShowDangerToast();
+                return;
+            }
+
+            // TaskComments is edited in place here, unlike the add path, which replaces the
+            // collection.
+            TaskComments.Remove(taskComment);
+
+            TotalComments = TaskComments.Count;
+            // IsTaskCommentsListVisible is not updated here, unlike when adding.
+            IsTaskCommentsNotFoundMessageVisible = !TaskComments.Any();
+
+            taskComment.IsBusy = false;
+        }
+#endif
 
         #endregion
     }

@@ -4,8 +4,18 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileApp.TaskViews
 {
+#if false // repeats the attribute of TaskDetailPage.xaml.cs
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
     public partial class TaskDetailPage : ContentPage
     {
+#if false // repeats the TaskDetailPage() of TaskDetailPage.xaml.cs, which the build keeps
+        public TaskDetailPage()
+        {
+            InitializeComponent();
+        }
+#endif
+
         /// <summary>
         /// Builds one comment card per item; the closure runs once per card, so every card gets its
         /// own controls and its binding context is the comment item.

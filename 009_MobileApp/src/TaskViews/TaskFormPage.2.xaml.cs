@@ -7,6 +7,13 @@ namespace MobileApp.TaskViews
 {
     public partial class TaskFormPage : ContentPage
     {
+#if false // repeats the TaskFormPage() of TaskFormPage.xaml.cs (InitializeComponent, then BuildForm), which the build keeps
+        public TaskFormPage()
+        {
+            BuildForm();
+        }
+#endif
+
         private void BuildForm()
         {
             var form = new StackLayout { Padding = new Thickness(16), Spacing = 12 };

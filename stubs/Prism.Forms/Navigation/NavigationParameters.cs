@@ -20,10 +20,6 @@ namespace Prism.Navigation
     {
         private readonly List<KeyValuePair<string, object>> _entries = new List<KeyValuePair<string, object>>();
 
-        public NavigationParameters()
-        {
-        }
-
         internal NavigationMode NavigationMode { get; set; } = NavigationMode.New;
 
         public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));

@@ -51,16 +51,14 @@ namespace Prism.Navigation
             }
         }
 
-        public Task<INavigationResult> GoBackAsync() => GoBackAsync(null, null, true);
+        public Task<INavigationResult> GoBackAsync() => GoBackAsync(null);
 
-        public Task<INavigationResult> GoBackAsync(INavigationParameters parameters) => GoBackAsync(parameters, null, true);
-
-        public virtual async Task<INavigationResult> GoBackAsync(INavigationParameters parameters, bool? useModalNavigation, bool animated)
+        public async Task<INavigationResult> GoBackAsync(INavigationParameters parameters)
         {
             try
             {
                 var page = Page ?? GetCurrentPage();
-                if (page == null || !await RemovePageAsync(page, useModalNavigation, animated))
+                if (page == null || !await RemovePageAsync(page))
                     return new NavigationResult { Exception = new InvalidOperationException("There is no page to go back to.") };
                 var navigationParameters = Copy(parameters, NavigationMode.Back);
                 OnNavigatedFrom(page, navigationParameters);
@@ -136,16 +134,16 @@ namespace Prism.Navigation
         }
 
         /// <summary>Takes the page off its NavigationPage, or off the modal stack when it (or its NavigationPage) is shown modally.</summary>
-        protected virtual async Task<bool> RemovePageAsync(Page page, bool? useModalNavigation, bool animated)
+        protected virtual async Task<bool> RemovePageAsync(Page page)
         {
             var navigationPage = page.Parent as NavigationPage;
-            if (useModalNavigation != true && navigationPage != null && navigationPage.Navigation.NavigationStack.Count > 1)
+            if (navigationPage != null && navigationPage.Navigation.NavigationStack.Count > 1)
             {
                 _isPoppingBySelf = true;
                 try
                 {
                     if (navigationPage.CurrentPage == page)
-                        await navigationPage.PopAsync(animated);
+                        await navigationPage.PopAsync();
                     else
                         navigationPage.Navigation.RemovePage(page);
                 }
@@ -159,7 +157,7 @@ namespace Prism.Navigation
             var modalStack = ModalNavigation.ModalStack;
             if (modalStack.Count > 0 && modalStack[modalStack.Count - 1] == shown)
             {
-                await ModalNavigation.PopModalAsync(animated);
+                await ModalNavigation.PopModalAsync();
                 return true;
             }
             return false;

@@ -29,7 +29,5 @@ namespace Prism.Ioc
 
     public interface IContainerExtension : IContainerProvider, IContainerRegistry
     {
-        /// <summary>Called once every registration is made.</summary>
-        void FinalizeExtension();
     }
 }
