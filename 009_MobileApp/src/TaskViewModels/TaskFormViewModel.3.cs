@@ -785,7 +785,6 @@ namespace MobileApp.TaskViewModels
             }
         }
 
-
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
         }
