@@ -105,6 +105,13 @@ namespace Rg.Plugins.Popup.Services
             /// <summary>Closes the given popup wherever it stands in the stack; a popup not shown is ignored.</summary>
             public async Task RemovePageAsync(PopupPage page, bool animate = true)
             {
+                // Called from any thread; the popup closes on the main thread.
+                if (Device.IsInvokeRequired)
+                {
+                    await Device.InvokeOnMainThreadAsync(() => RemovePageAsync(page, animate));
+                    return;
+                }
+
                 if (!stack.Remove(page))
                 {
                     return;
