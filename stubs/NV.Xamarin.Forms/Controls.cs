@@ -78,7 +78,7 @@ namespace NV.Xamarin.Forms.Controls
 
     /// <summary>
     /// A row of buttons, one per segment; tapping one makes it the SelectedSegment (an index, -1
-    /// for none), which is shown bold.
+    /// for none), which is shown bold and ticked.
     /// </summary>
     public class SegmentedButtons : ContentView
     {
@@ -123,14 +123,16 @@ namespace NV.Xamarin.Forms.Controls
         {
             for (var i = 0; i < _row.Children.Count; i++)
             {
-                ((Button)_row.Children[i]).FontAttributes = i == SelectedSegment ? FontAttributes.Bold : FontAttributes.None;
+                var button = (Button)_row.Children[i];
+                button.FontAttributes = i == SelectedSegment ? FontAttributes.Bold : FontAttributes.None;
+                button.Text = Segments[i].Label + (i == SelectedSegment ? " \u2713" : string.Empty);
             }
         }
     }
 
     /// <summary>
-    /// A WebView made with the signed-in user's access token and the page's address; this plain
-    /// view sends no token, and shows what its Source is set to.
+    /// A WebView made with the signed-in user's access token and the page's address; the
+    /// platform's renderer sends the token when it loads that address.
     /// </summary>
     public class HybridWebView : WebView
     {
@@ -140,7 +142,13 @@ namespace NV.Xamarin.Forms.Controls
 
         public HybridWebView(string accessToken, string url)
         {
+            AccessToken = accessToken;
+            OriginalUrl = url;
         }
+
+        public string AccessToken { get; }
+
+        public string OriginalUrl { get; }
     }
 
     /// <summary>

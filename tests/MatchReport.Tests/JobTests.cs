@@ -1,208 +1,132 @@
 using System;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Ioc;
-using MobileApp;
-using MobileApp.Contracts.Services;
-using MobileApp.Helpers;
 using MobileApp.Services;
-using MobileApp.ViewModels;
-using MobileApp.ViewModels.ReportQuestions;
-using MobileApp.Views;
-using Newtonsoft.Json.Linq;
-using Xamarin.Forms;
 using Xunit;
 
 namespace MatchReport.Tests
 {
     /// <summary>
-    /// One test per job of the map (MR-1 … MR-8), from the view model the page binds through the
-    /// service and repository to the local API.
+    /// One test per job of the map (MR-1 … MR-9): the app started on the host's screen, driven as the official
+    /// does, against the stand-in server.
     /// </summary>
     public class JobTests
     {
-        static readonly Guid MatchId = Guid.Parse("6f1b2c3d-0000-4000-8000-000000000001");
-
-        public JobTests() => TestApp.Start();
-
-        static object Match(string team1, string team2) => new { MatchId, Team1Name = team1, Team2Name = team2, ReportStatus = 3 };
-
         [Fact]
-        public async Task MR_1_LogInAndOut()
+        public void MR_1_LogInStayLoggedInAndLogOut()
         {
-            TestApp.Api.Reply("POST /oauth/token", new { access_token = "tok-1", token_type = "Bearer" });
-            TestApp.Api.Reply("GET /api/v3/me", new { UserLoginName = "ref1", UserFirstName = "Ana", UserLastName = "Silva" });
-            var vm = SimpleIoc.Default.GetInstance<LoginViewModel>();
-            var signedIn = false;
-            EventHandler onSuccess = (s, e) => signedIn = true;
-            vm.AuthenticationSuccess += onSuccess;
-            vm.Username = "ref1";
-            vm.Password = "secret";
+            TestApp.Start(signedIn: false);
 
-            await vm.Login();
-            vm.AuthenticationSuccess -= onSuccess;
+            var screens = TestApp.Screen("type 2 jsmith", "type 4 wrong", "tap Log In", "type 4 Whistle#2024", "tap Log In");
+            Assert.Equal("The user name or password is incorrect.", Assert.Single(TestApp.Dialogs.Messages));
+            Assert.Contains("Welcome back Jordan Smith", screens.Last());
 
-            var auth = SimpleIoc.Default.GetInstance<IAuthenticationService>();
-            Assert.True(signedIn);
-            Assert.True(await auth.IsLoggedIn());
-            Assert.Equal("Ana Silva", await Settings.Fullname());
-            Assert.Contains(TestApp.Api.Requests, r => r.Request == "POST /oauth/token" && r.Body == "grant_type=password&username=ref1&password=secret");
-            Assert.Contains(TestApp.Api.Requests, r => r.Request == "GET /api/v3/me" && r.Authorization == "Bearer tok-1");
-            auth.LogoutUser();
-            Assert.False(await auth.IsLoggedIn());
+            screens = TestApp.Screen("tap menu", "tap Sign Out");
+            Assert.StartsWith("== DASHBOARD ==", screens[0]);
+            Assert.StartsWith("== Log In ==", screens.Last());
+            Assert.StartsWith("== Log In ==", TestApp.Screen()[0]);
         }
 
         [Fact]
-        public async Task MR_1_RefusedLoginShowsTheServersReason()
+        public void MR_2_LandingShowsTheOverdueReport()
         {
-            TestApp.Api.Reply("POST /oauth/token", new { error = "invalid_grant", error_description = "Bad credentials" }, 400);
-            var vm = new LoginViewModel(SimpleIoc.Default.GetInstance<IAuthenticationService>()) { Username = "ref1", Password = "wrong" };
-            var signedIn = false;
-            vm.AuthenticationSuccess += (s, e) => signedIn = true;
+            TestApp.Start();
 
-            await vm.Login();
+            var screens = TestApp.Screen("tap Rovers v United");
 
-            Assert.False(signedIn);
-            Assert.Equal("Bad credentials", Assert.Single(TestApp.Dialogs.Messages));
+            Assert.Contains("(Report Status: Incomplete & Overdue | Rovers v United)", screens[0]);
+            Assert.DoesNotContain("City v Town", screens[0]);
+            Assert.Contains("== Match Report ==", screens[1]);
         }
 
         [Fact]
-        public async Task MR_2_LandingCountsOverdueReports()
+        public void MR_3_FixtureSchedule()
         {
-            TestApp.Api.Reply("GET /api/v3/matches/overdue", new[] { Match("Rovers", "United"), Match("City", "Town") });
-            var vm = SimpleIoc.Default.GetInstance<LandingViewModel>();
+            TestApp.Start();
 
-            await vm.LoadDataAsync();
+            var fixtures = TestApp.Screen("tap Fixtures Schedule").Last();
 
-            Assert.Equal(2, vm.NumOverdueReports);
-            Assert.True(vm.ShowMultipleOverdueMatches);
-            Assert.False(vm.ShowOverdueMatch);
+            Assert.StartsWith("== Fixtures Schedule ==", fixtures);
+            Assert.InRange(fixtures.IndexOf("- Harbour v Valley", StringComparison.Ordinal), 0, fixtures.IndexOf("- County v Albion", StringComparison.Ordinal));
         }
 
         [Fact]
-        public async Task MR_3_FixtureSchedule()
+        public void MR_4_ReportListsCurrentAndArchived()
         {
-            TestApp.Api.Reply("GET /api/v3/fixtures", new[] { Match("Rovers", "United") });
-            var vm = SimpleIoc.Default.GetInstance<FixtureScheduleViewModel>();
+            TestApp.Start();
 
-            await vm.LoadDataAsync();
+            var screens = TestApp.Screen("tap Submit Match Report", "tap menu", "tap Match Reports Archive");
 
-            var fixture = Assert.Single(vm.Matches);
-            Assert.Equal("Rovers v United", fixture.MatchName);
-            Assert.True(fixture.ShowBasicInfo);
+            Assert.Contains("- Rovers v United", screens[1]);
+            Assert.DoesNotContain("Athletic v Wanderers", screens[1]);
+            Assert.StartsWith("== Match Reports Archive ==", screens[3]);
+            Assert.Contains("- Athletic v Wanderers", screens[3]);
+            Assert.DoesNotContain("Rovers v United", screens[3]);
         }
 
-        // The listing and the archive share one view model; the flag picks the list asked for and
-        // switching it drops the other list at once.
-        [Theory]
-        [InlineData(false, "New v Open")]
-        [InlineData(true, "Old v Archive")]
-        public async Task MR_4_ReportListsSplitCurrentAndArchived(bool completed, string shown)
+        // Answers typed, chosen and picked are saved on the server and read back when the report opens again.
+        [Fact]
+        public void MR_5_FillInAndSaveAReport()
         {
-            TestApp.Api.Reply("GET /api/v3/matches?completedReports=true", new[] { Match("Old", "Archive") });
-            TestApp.Api.Reply("GET /api/v3/matches?completedReports=false", new[] { Match("New", "Open") });
-            var vm = new MatchReportsListingViewModel(SimpleIoc.Default.GetInstance<IMatchReportsService>()) { CompletedMatches = completed };
+            TestApp.Start();
 
-            await vm.LoadDataAsync();
+            var screens = TestApp.Screen("tap Rovers v United", "type 9 Dry, light wind", "type 11 10", "tap 15", "pick 19 On time", "tap Save");
+            Assert.Contains("[done] Report saved", screens.Last());
+            Assert.StartsWith("== DASHBOARD ==", screens.Last().Split('\n').Last(l => l.StartsWith("==")));
 
-            Assert.Equal(shown, Assert.Single(vm.Matches).MatchName);
-            vm.CompletedMatches = !completed;
-            Assert.Empty(vm.Matches);
+            var report = TestApp.Screen("tap Rovers v United").Last();
+            Assert.Contains("9.   [] = Dry, light wind", report);
+            Assert.Contains("11.   [] = 10", report);
+            Assert.Contains("15.   (Good \u2713)", report);
+            Assert.Contains("19.   {: On time}", report);
+        }
+
+        // The report's page on the reporting site opens with the official's token; a question's PDF is downloaded.
+        [Fact]
+        public void MR_6_ReportOnTheReportingSiteAndAsPdf()
+        {
+            TestApp.Start();
+
+            var screens = TestApp.Screen("tap Rovers v United", "tap Open this report on the reporting site", "back", "tap Pitch rating guide (PDF)");
+
+            Assert.Contains("<web: html: <html><head><title>Rovers v United</title>", screens[2]);
+            Assert.Contains("Match Observation: Incomplete &amp; Overdue", screens[2]);
+            Assert.Matches(@"\[pdf\] .*/PDF/pitch-rating-guide.pdf: 1 page\(s\)", screens[4]);
+        }
+
+        // A failed call is logged; the log page lists it before an earlier entry.
+        [Fact]
+        public void MR_7_LocalLogNewestFirst()
+        {
+            TestApp.Start();
+            var earlier = "earlier entry " + Guid.NewGuid();
+            Logger.Log(earlier);
+
+            var log = TestApp.Screen("tap Rovers v United", "tap Calculate Rating", "back", "tap menu", "tap Version").Last();
+
+            Assert.StartsWith("== View Log ==", log);
+            Assert.InRange(log.IndexOf("API call failed", StringComparison.Ordinal), 0, log.IndexOf(earlier, StringComparison.Ordinal));
         }
 
         [Fact]
-        public void MR_5_FillInAndSaveAReport() => FormsDevice.Device.Run(async () =>
+        public void MR_8_MenuOpensEachPage()
         {
-            TestApp.Api.Reply($"GET /api/v3/matches/{MatchId}/report", Report.Json);
-            TestApp.Api.Reply($"POST /api/v3/matches/{MatchId}/report", new { SaveSuccessful = true, SuccessMsg = "Saved", ReportStatus = 2 });
-            var detail = OpenDetail(new ContentPage());
-            var vm = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = MatchId };
+            TestApp.Start();
 
-            await vm.LoadDataAsync();
-            var questions = vm.Questions.OfType<ReportQuestionViewModel>().ToList();
-            Assert.Equal(new[] { typeof(ReportHeaderViewModel), typeof(ReportSectionViewModel) }, vm.Questions.Take(2).Select(q => q.GetType()));
-            Assert.Equal("Rovers v United", vm.Match.MatchName);
-            questions[0].SelectedOptionIndex = 1;
-            await vm.SaveReport();
+            var screens = TestApp.Screen("tap menu", "tap Fixtures Schedule", "tap menu", "tap Match Reports Archive", "tap menu", "tap Dashboard");
 
-            Assert.Equal("Saved", Assert.Single(TestApp.Dialogs.Messages));
-            Assert.Single(detail.Navigation.NavigationStack);
-            var sent = JArray.Parse(TestApp.Api.Requests.Last().Body).Single();
-            Assert.Equal("r-7", (string)sent["ReportUniqueId"]);
-            var answers = sent["Answers"].ToDictionary(a => (int)a["QuestionId"]);
-            Assert.Equal(2, (int)answers[10]["OptionId"]);
-            Assert.Equal("Dry", (string)answers[11]["Comments"]);
-            Assert.Equal("12", (string)answers[12]["AnswerParts"][0][0]["AnswerText"]);
-        });
-
-        [Fact]
-        public async Task MR_5_ForbiddenReportSaysSo()
-        {
-            TestApp.Api.Reply($"GET /api/v3/matches/{MatchId}/report", "{}", 403);
-            var vm = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = MatchId };
-
-            await vm.LoadDataAsync();
-
-            Assert.Equal("Sorry, you don't have permission to access this report.", Assert.Single(TestApp.Dialogs.Messages));
-            Assert.Empty(vm.Questions);
-        }
-
-        [Theory]
-        [InlineData("https://fa.example/rules.html", false, "https://fa.example/rules.html")]
-        [InlineData("/reports/7", false, "http://reports.test/reports/7")]
-        [InlineData("reports/7", true, "http://reports.test/reports/7")]
-        public void MR_6_WebLinksOpenOnTheReportingSite(string link, bool authenticated, string url)
-        {
-            Environment.SetEnvironmentVariable("MATCHREPORT_REPORTING_BASE_URL", "http://reports.test/");
-            Assert.Equal(url, new WebViewViewModel { Uri = link, IsAuthenticatedLink = authenticated }.GetUrl());
+            Assert.Equal(new[] { "DASHBOARD", "Menu", "Fixtures Schedule", "Menu", "Match Reports Archive", "Menu", "DASHBOARD" },
+                screens.Select(s => s.Split('\n').First(l => l.StartsWith("== ")).Split("==")[1].Trim()));
         }
 
         [Fact]
-        public async Task MR_7_LocalLogNewestFirst()
+        public void MR_9_SearchFromTheMenu()
         {
-            Logger.Log("first entry");
-            Thread.Sleep(20);
-            Logger.Log("second entry");
-            var vm = new ViewLogViewModel();
+            TestApp.Start();
 
-            await vm.LoadDataAsync();
+            var search = TestApp.Screen("tap menu", "tap Search", "type 2 Rovers").Last();
 
-            Assert.True(vm.LogText.IndexOf("second entry") < vm.LogText.IndexOf("first entry"));
-        }
-
-        // A stored session starts the app at the menu and dashboard; the menu puts its pages in the
-        // detail, and a match opens on top of it.
-        [Fact]
-        public void MR_8_AppStartsAtTheMenuAndOpensPages() => FormsDevice.Device.Run(async () =>
-        {
-            await Xamarin.Essentials.SecureStorage.SetAsync("accesstoken_key", "tok-1");
-            TestApp.Api.Reply("GET /api/v3/me", new { UserLoginName = "ref1" });
-            var app = new App();
-            for (var i = 0; i < 200 && !(app.MainPage is RootPage); i++)
-                await Task.Delay(10);
-            AppMessages.UserUnauthorizedMessage.Unregister(app);
-            var root = Assert.IsType<RootPage>(app.MainPage);
-            NavigationPage Detail() => (NavigationPage)root.Detail;
-
-            Assert.IsType<MenuPage>(root.Master);
-            Assert.IsType<LandingPage>(Detail().CurrentPage);
-            await NavigationHelper.SetRootPageDetail(NavigationHelper.ReportArchiveViewKey);
-            Assert.IsType<MatchReportArchivesPage>(Detail().CurrentPage);
-            NavigationHelper.NavigateTo(NavigationHelper.MatchReportViewKey, MatchId);
-            Assert.IsType<MatchReportPage>(Detail().CurrentPage);
-            Assert.Equal(2, Detail().Navigation.NavigationStack.Count);
-        });
-
-        /// <summary>
-        /// A root page as App.GoToRoot builds it, with one more page pushed on the detail stack.
-        /// </summary>
-        static NavigationPage OpenDetail(Page pushed)
-        {
-            var detail = new NavigationPage(new ContentPage());
-            NavigationHelper.SetRootPage(new MasterDetailPage { Master = new ContentPage { Title = "Menu" }, Detail = detail });
-            detail.PushAsync(pushed);
-            return detail;
+            Assert.StartsWith("== Search ==", search);
+            Assert.Contains("2. [Search] = Rovers", search);
         }
     }
 }

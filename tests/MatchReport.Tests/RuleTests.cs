@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using GalaSoft.MvvmLight.Ioc;
 using MobileApp.Contracts.Enums;
 using MobileApp.Contracts.Models;
 using MobileApp.Contracts.Models.ReportStructure;
@@ -12,7 +11,6 @@ using MobileApp.Models.Internal;
 using MobileApp.Models.ReportStructure;
 using MobileApp.ViewModels;
 using MobileApp.ViewModels.ReportQuestions;
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -20,7 +18,8 @@ namespace MatchReport.Tests
 {
     /// <summary>
     /// The rules the report jobs rest on: visibility conditions, validation before saving, the
-    /// pitch-rating calculation, which questions render and save how, and the way back to login.
+    /// pitch-rating calculation, which questions render and save how, the way back to login, the
+    /// refused report and completing a report.
     /// </summary>
     public class RuleTests
     {
@@ -75,51 +74,47 @@ namespace MatchReport.Tests
             Assert.Equal(string.Empty, q313.AnswerText);
         }
 
-        // Each grouped occurrence of a contributor is one day; an unanswered day is sent blank and a
-        // contributor asked once is left out. The rating the API works out becomes the answer.
+        // Each grouped occurrence of a contributor is one day; an unanswered day is sent blank and a contributor
+        // asked once is left out. The rating the server works out from the days becomes the answer.
         [Fact]
         public async Task PitchRatingIsCalculatedFromTheGroupedDays()
         {
-            TestApp.Api.Reply("POST /api/v3/pitchrating/calculate", new { OptionId = 9 });
-            var days = new List<IElementOptionModel> { Option(1, "Good", 3), Option(2, "Poor", 1) };
-            var matchVM = new MatchReportViewModel(SimpleIoc.Default.GetInstance<IMatchReportService>(), SimpleIoc.Default.GetInstance<IPitchRatingCalculatorService>()) { MatchId = Guid.NewGuid() };
+            var days = new List<IElementOptionModel> { Option(1, "Good", 3), Option(3, "Poor", 1) };
+            var matchVM = new MatchReportViewModel(TestApp.Get<IMatchReportService>(), TestApp.Get<IPitchRatingCalculatorService>()) { MatchId = TestApp.Match("Rovers").MatchId };
             var rating = new ReportQuestionViewModel(new ReportQuestionModel
             {
-                QuestionId = 30, IsPitchRatingQuestion = true, PitchRatingCalculationQuestionsIds = new List<int> { 20, 21 },
-                Options = new List<IElementOptionModel> { Option(8, "Unfit"), Option(9, "Fit") }
+                QuestionId = 203, IsPitchRatingQuestion = true, PitchRatingCalculationQuestionsIds = new List<int> { 201, 202 },
+                Options = new List<IElementOptionModel> { Option(11, "Excellent"), Option(13, "Acceptable"), Option(14, "Unfit for play") }
             }, new ReportAnswerViewModel(new ReportAnswerModel()), null, matchVM);
             var questions = new List<IReportViewModel>
             {
-                Question(20, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 1 }, days),
-                Question(20, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 2 }, days),
-                Question(20, ReportQuestionType.MultiChoice, new ReportAnswerModel(), days),
-                Question(21, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 1 }, days),
+                Question(201, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 3 }, days),
+                Question(201, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 3 }, days),
+                Question(201, ReportQuestionType.MultiChoice, new ReportAnswerModel(), days),
+                Question(202, ReportQuestionType.MultiChoice, new ReportAnswerModel { OptionId = 1 }, days),
                 rating
             };
             questions.OfType<ReportQuestionViewModel>().Take(3).ToList().ForEach(q => q.IsGrouped = true);
             matchVM.Questions = questions;
 
             rating.LoadPitchRatingCommand.Execute(null);
-            for (var i = 0; i < 200 && rating.Answer.Answer.OptionId == 0; i++)
+            for (var i = 0; i < 500 && rating.IsLoadingPitchRating; i++)
                 await Task.Delay(10);
 
-            Assert.Equal(9, rating.Answer.Answer.OptionId);
+            Assert.Equal(14, rating.Answer.Answer.OptionId);
             Assert.False(rating.ShowPitchRatingLoadError);
-            var matrix = Assert.Single(JObject.Parse(TestApp.Api.Requests.Single().Body)["PitchRatingMatrix"]);
-            Assert.Equal(20, (int)matrix["QuestionId"]);
-            Assert.Equal("1:3 2:1 0:", string.Join(" ", matrix["DayRatings"].Select(d => $"{d["OptionId"]}:{d["Value"]}")));
         }
 
         // How each question type renders in the report and when its answer counts as given (only
         // answered questions are saved).
         [Theory]
         [InlineData(ReportQuestionType.Text, "Dry", 0, "text", true)]
-        [InlineData(ReportQuestionType.Number, "12", 0, "number", true)]
-        [InlineData(ReportQuestionType.NumberComplex, "1.5", 0, "number", true)]
+        [InlineData(ReportQuestionType.PlayerField, "12", 0, "number", true)]
+        [InlineData(ReportQuestionType.OfficialField, "4521", 0, "number", true)]
         [InlineData(ReportQuestionType.MultiChoice, null, 2, "radio", true)]
         [InlineData(ReportQuestionType.MultiChoice, null, 0, "radio", false)]
         [InlineData(ReportQuestionType.ModalInputList, null, 0, "modal", true)]
-        [InlineData(ReportQuestionType.Unknown, "x", 0, "unknown", false)]
+        [InlineData(ReportQuestionType.Number, "5", 0, "unknown", false)]
         public void QuestionTypesRenderAndSave(ReportQuestionType type, string text, int option, string template, bool answered)
         {
             var vm = Question(1, type, new ReportAnswerModel { Comments = text, OptionId = option }, new List<IElementOptionModel> { Option(1, "Yes"), Option(2, "No") });
@@ -144,15 +139,44 @@ namespace MatchReport.Tests
         [InlineData(true, false)]
         public async Task UnauthorizedReplySendsUserToLogin(bool suppress, bool sent)
         {
-            TestApp.Api.Reply("GET /api/v3/matches/overdue", "{}", 401);
+            TestApp.Start(signedIn: false);
             var received = false;
             var recipient = new object();
             AppMessages.UserUnauthorizedMessage.Register(recipient, m => received = true);
 
-            await Assert.ThrowsAsync<UnauthorizedException>(() => SimpleIoc.Default.GetInstance<IMatchReportsService>().GetReportOverdueMatches(suppress));
+            await Assert.ThrowsAsync<UnauthorizedException>(() => TestApp.Get<IMatchReportsService>().GetReportOverdueMatches(suppress));
             AppMessages.UserUnauthorizedMessage.Unregister(recipient);
 
             Assert.Equal(sent, received);
+        }
+
+        // The server refuses the report of a match not yet played; the page says so and shows nothing.
+        [Fact]
+        public async Task ForbiddenReportSaysSo()
+        {
+            var vm = new MatchReportViewModel(TestApp.Get<IMatchReportService>(), TestApp.Get<IPitchRatingCalculatorService>())
+            {
+                MatchId = (await TestApp.Get<IMatchReportsService>().GetFixtures()).First().MatchId
+            };
+
+            await vm.LoadDataAsync();
+
+            Assert.Equal("Sorry, you don't have permission to access this report.", Assert.Single(TestApp.Dialogs.Messages));
+            Assert.Empty(vm.Questions);
+        }
+
+        // Completing is refused while a required question is unanswered (the answers are kept); once they are
+        // answered the report is submitted and moves to the archive.
+        [Fact]
+        public void CompletingAReportNeedsItsRequiredAnswers()
+        {
+            var screens = TestApp.Screen("tap Submit Match Report", "tap Match Observation", "tap Complete Report",
+                "type 9 Sunny", "tap 15", "tap 25", "tap Calculate Rating", "tap Complete Report", "tap menu", "tap Match Reports Archive");
+
+            Assert.Equal("Your answers are saved. Please answer before completing: Weather and ground conditions, Crowd behaviour, Pitch rating.",
+                Assert.Single(TestApp.Dialogs.Messages));
+            Assert.Contains("[done] Report completed", screens[8]);
+            Assert.Contains("- City v Town", screens.Last());
         }
     }
 }

@@ -14,23 +14,26 @@ namespace MobileApp.Contracts.Enums
         NumberComplex = 5,
         FullscreenPickerList = 6,
 
-        // The names the app reads (its template selectors, answer checks and save) for the same
-        // seven types; each switch keeps its labels apart.
+        // The other types the app reads (its template selectors, answer checks and save).
+        PlayerField = 7,
+        OfficialField = 8,
+        Integer = 9,
+        RichEditTextBox = 10,
+        SectionLink = 11,
+        Multiselect = 12,
+
+        // Other names the app reads for the same types: a text field or box is the text input, a
+        // dropdown the single choice of options, a multi-line string or comment list the entries
+        // added through the modal input, a picklist the full-screen picker.
         NotSet = Unknown,
         TextField = Text,
         TextBox = Text,
-        PlayerField = Number,
-        RichEditTextBox = Number,
         Dropdown = MultiChoice,
-        Integer = MultiChoice,
         ModalListInput = ModalInputList,
         MultilineString = ModalInputList,
         Comment = ModalInputList,
         Complex = NumberComplex,
-        OfficialField = NumberComplex,
-        SectionLink = NumberComplex,
         FullscreenPicker = FullscreenPickerList,
-        Picklist = FullscreenPickerList,
-        Multiselect = FullscreenPickerList
+        Picklist = FullscreenPickerList
     }
 }

@@ -18,6 +18,7 @@ namespace MobileApp.ViewModels
             new MenuItem { DisplayName = "Submit Match Report", NavigationPageKey = NavigationHelper.ReportsListingViewKey },
             new MenuItem { DisplayName = "Fixtures Schedule", NavigationPageKey = NavigationHelper.FixtureScheduleViewKey },
             new MenuItem { DisplayName = "Match Reports Archive", NavigationPageKey = NavigationHelper.ReportArchiveViewKey },
+            new MenuItem { DisplayName = "Search", NavigationPageKey = NavigationHelper.SearchViewKey },
             new MenuItem { DisplayName = "Sign Out", NavigationAction = App.GoToLogin }
         };
 

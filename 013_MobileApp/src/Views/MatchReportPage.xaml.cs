@@ -23,6 +23,9 @@ namespace MobileApp.Views
             // model already held this same match.
             var oldMatchId = vm?.MatchId;
             vm.MatchId = matchId;
+            // The match's report, not the one a ReportLoadRequest chose earlier on this shared view model.
+            vm.ReportTypeId = null;
+            vm.ReportUniqueId = null;
             vm.CellResizingEventHandler += Vm_CellResizingEventHandler;
 
             InitializeComponent();

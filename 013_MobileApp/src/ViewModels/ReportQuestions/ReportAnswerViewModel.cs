@@ -74,6 +74,8 @@ namespace MobileApp.ViewModels.ReportQuestions
                 case ReportQuestionType.TextBox:
                 case ReportQuestionType.RichEditTextBox:
                 case ReportQuestionType.SectionLink:
+                case ReportQuestionType.PlayerField:
+                case ReportQuestionType.OfficialField:
                     // Text counts as answered if either the current or the original comment has
                     // non-blank content, so clearing the text does not unanswer the question.
                     return !string.IsNullOrWhiteSpace(Answer.Comments) || !string.IsNullOrWhiteSpace(_originalText);
