@@ -1,28 +1,16 @@
-using MobileApp.Services;
 using MobileApp.Views;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace MobileApp
 {
     /// <summary>
-    /// The canvassing app: the link-button style its pages take from the resources, the screen and device values
-    /// the pages size and sign in with, and the splash page that leads to sign-in and then to the tabs.
+    /// The canvassing app: the link-button style its pages take from the resources, and the splash page that leads
+    /// to sign-in and then to the tabs. The platform head registers the device service and fills deviceParam first.
     /// </summary>
     public class App : Application
     {
         public App()
         {
-            DependencyService.Register<IDeviceService, DeviceService>();
-
-            var display = DeviceDisplay.MainDisplayInfo;
-            deviceParam.ScreenWidth = display.Width;
-            deviceParam.ScreenHeight = display.Height;
-            deviceParam.ScreenDensity = display.Density;
-            deviceParam.ScreenOrientation = display.Orientation.ToString();
-            deviceParam.AppVer = AppInfo.VersionString;
-            deviceParam.IdDevice = DependencyService.Get<IDeviceService>().GetId();
-
             Resources = new ResourceDictionary
             {
                 {

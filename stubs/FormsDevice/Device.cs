@@ -38,6 +38,9 @@ namespace FormsDevice
         // This device's id for the app and its push token, made on first use and kept in device.json.
         public static string DeviceId => IdentityValue("deviceId", () => Guid.NewGuid().ToString("N"));
 
+        // Whether the device is locked with a passcode (FORMSDEVICE_PASSCODE=off: it is not).
+        public static bool HasPasscode => !string.Equals(Environment.GetEnvironmentVariable("FORMSDEVICE_PASSCODE"), "off", StringComparison.OrdinalIgnoreCase);
+
         public static string PushToken => IdentityValue("pushToken", () => Convert.ToHexString(RandomNumberGenerator.GetBytes(32)).ToLowerInvariant());
 
         // A push notification reaching the device (the `push` command, or Push from a host), raised on the main thread.

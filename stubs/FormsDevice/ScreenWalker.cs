@@ -11,6 +11,8 @@
 // A custom view (outside Xamarin.Forms, e.g. a stand-in control) is tappable when it has a public ICommand
 // Command or a public SendClicked()/SendTapped(); a leaf custom view with a public string Text shows it and
 // takes `type` when Text can be set.
+// A map whose pins can be tapped (a custom view with Pins, each pin with SendTap()) shows a "(pin: label | address)" line
+// per pin.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -156,6 +158,13 @@ namespace FormsDevice
                 case Image picture when HasTap(picture):
                     var name = ImageName(picture.Source);
                     Add(picture, $"({name})", name, depth).Tap = () => Tap(picture);
+                    return;
+                case View map when map.GetType().GetProperty("Pins")?.GetValue(map) is IEnumerable pins && map.GetType().GetProperty("Pins").PropertyType.GenericTypeArguments.FirstOrDefault()?.GetMethod("SendTap", Type.EmptyTypes) is System.Reflection.MethodInfo sendTap:
+                    foreach (var pin in pins.Cast<object>().ToList())
+                    {
+                        var pinText = string.Join(" | ", new[] { "Label", "Address" }.Select(p => pin.GetType().GetProperty(p)?.GetValue(pin) as string).Where(t => !string.IsNullOrEmpty(t)));
+                        Add(map, $"(pin: {pinText})", pinText, depth).Tap = () => sendTap.Invoke(pin, null);
+                    }
                     return;
                 case View custom when custom.GetType().Assembly != typeof(View).Assembly && CustomTap(custom) is Action tapCustom:
                     var customText = CustomText(custom) is string { Length: > 0 } ownText ? ownText : LabelsOf(custom);

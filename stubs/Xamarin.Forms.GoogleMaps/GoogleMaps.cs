@@ -1,5 +1,6 @@
 // Stand-in for the Xamarin.Forms.GoogleMaps package: a map view whose pins come from its items and a template, the
-// region it shows, and marker icons drawn from views, written from its callers.
+// region it shows, and marker icons drawn from views, written from its callers. The console screen shows each pin as
+// an element that `tap` reaches (SendTap).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,20 +70,17 @@ namespace Xamarin.Forms.GoogleMaps
         }
     }
 
-    /// <summary>A marker image: here the view it was drawn from.</summary>
+    /// <summary>A marker image (drawn by the platform; the console screen shows the pin's label and address).</summary>
     public sealed class BitmapDescriptor
     {
-        internal BitmapDescriptor(View view)
+        internal BitmapDescriptor()
         {
-            View = view;
         }
-
-        public View View { get; }
     }
 
     public static class BitmapDescriptorFactory
     {
-        public static BitmapDescriptor FromView(View view) => new BitmapDescriptor(view ?? throw new ArgumentNullException(nameof(view)));
+        public static BitmapDescriptor FromView(View view) => view == null ? throw new ArgumentNullException(nameof(view)) : new BitmapDescriptor();
     }
 
     public class Pin : BindableObject
@@ -129,6 +127,9 @@ namespace Xamarin.Forms.GoogleMaps
             get { return (int)GetValue(ZIndexProperty); }
             set { SetValue(ZIndexProperty, value); }
         }
+
+        /// <summary>The user taps the marker on the map (the console screen shows each pin as an element to tap).</summary>
+        public void SendTap() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class UiSettings
