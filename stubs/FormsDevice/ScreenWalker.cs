@@ -270,6 +270,9 @@ namespace FormsDevice
                 case ViewCell viewCell when viewCell.View != null:
                     Enable(viewCell.View);
                     line.Tap = HasTap(viewCell.View) ? () => Tap(viewCell.View) : tapped;
+                    // A cell whose view is a single control (an entry in a table's cell): the control itself.
+                    if (Children(viewCell.View).Count == 0)
+                        Walk(viewCell.View, depth + 1, true);
                     WalkChildren(viewCell.View, depth + 1, true);
                     break;
                 default:

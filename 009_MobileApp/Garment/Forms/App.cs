@@ -1,18 +1,15 @@
-using Devices;
 using Xamarin.Forms;
 
 namespace MobileApp.Forms
 {
     /// <summary>
-    /// The garment marketplace: the device its settings and photos go through, the menu page with its detail,
-    /// and the switch the pages make to another page once signed in.
+    /// The garment marketplace: the menu page with its detail, and the switch the pages make to another page once
+    /// signed in. The platform head registers the device (IDevice) its settings and photos go through first.
     /// </summary>
     public class App : Application
     {
         public App()
         {
-            // Registered before GlobalAccess first reads the device.
-            DependencyService.Register<IDevice, EssentialsDevice>();
             MainPage = new RootPage();
         }
 

@@ -61,8 +61,8 @@ namespace MobileApp.BLL
                 IsTestAccount = isText,
                 Gender = 0,
                 CatagoryId = 1, 
-                Take = 0,
-                Skip = 100,
+                Take = 100,
+                Skip = 0,
                 Min = 0,
                 Max = 5000,
                 SubCatagoryId = 0

@@ -343,6 +343,8 @@ namespace MobileApp.Forms.Items
                 LabelPurchase.Text = "Sell Price";
                 _product.IsRentOrSale = 2;
             }
+            // Only a rental takes a deposit.
+            StackLayoutItemValue.IsVisible = _product.IsRentOrSale == 1;
         }
     }
 }

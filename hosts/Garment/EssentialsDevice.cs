@@ -1,17 +1,18 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using Devices;
 using Devices.Core;
 using Devices.Media;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 
-namespace Devices
+namespace Garment
 {
     /// <summary>
-    /// IDevice on Xamarin.Essentials: values as JSON in the app's preferences, photos from its media picker, the
-    /// type number the app sends the server for this platform (Xamarin.Forms' TargetPlatform) and the app's
-    /// version.
+    /// The platform's IDevice, on Xamarin.Essentials: values as JSON in the app's preferences, photos from its media
+    /// picker, the type number the app sends the server for this platform (Xamarin.Forms' TargetPlatform) and the
+    /// app's version.
     /// </summary>
     public class EssentialsDevice : IDevice
     {
