@@ -442,7 +442,8 @@ namespace FormsDevice
         {
             foreach (var gesture in view.GestureRecognizers.ToList())
             {
-                if (gesture is TapGestureRecognizer tap)
+                // One tap: a recognizer that needs more taps (a double tap) does not fire.
+                if (gesture is TapGestureRecognizer tap && tap.NumberOfTapsRequired <= 1)
                     tap.SendTapped(view);
                 else if (gesture is ClickGestureRecognizer click)
                     click.SendClicked(view, ButtonsMask.Primary);

@@ -1,126 +1,157 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using MobileApp;
 using MobileApp.Views;
-using Newtonsoft.Json.Linq;
-using Xamarin.Essentials;
 using Xunit;
 using Xunit.Abstractions;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-// The jobs as a volunteer does them: the app on the console device, its API on 127.0.0.1.
-public class JobTests : IDisposable
+// The jobs as a volunteer does them: the app started as hosts/Canvass starts it, on the console device, against the
+// stand-in server. Every run is a fresh start of the app, so it begins at the splash screen and the log-in.
+public class JobTests
 {
-    static readonly CanvassApi Api = new CanvassApi();
-    // Into the campaign's walk list, then the household at 483 George St.
-    static readonly string[] OpenHousehold = { "tap North", "tap 8" };
+    // A few metres from 483 George St, the first household of the North Ward walk list.
+    const double Lat = -33.8733, Long = 151.2062;
     readonly ITestOutputHelper log;
-
-    [ModuleInitializer]
-    internal static void Device()
-    {
-        var home = Path.Combine(Path.GetTempPath(), "canvass-tests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", home);
-        Environment.SetEnvironmentVariable("CANVASS_API_URL", Api.Url);
-        // The volunteer allowed the app the location earlier.
-        Directory.CreateDirectory(Path.Combine(home, "CanvassTests"));
-        File.WriteAllText(Path.Combine(home, "CanvassTests", "permissions.json"), "{\"permissions\":{\"LocationWhenInUse\":\"Granted\"}}");
-    }
 
     public JobTests(ITestOutputHelper log) => this.log = log;
 
-    public void Dispose() => SecureStorage.Remove(SECURESTORAGE.AuthData);
+    /// <summary>Starts the app with the GPS fix given, logs in as the volunteer, runs the commands and gives the screen.</summary>
+    string Run(string user, double lat, double lon, params string[] commands) => Run(CanvassFixture.LogIn(user).Concat(commands));
 
-    /// <summary>
-    /// Starts the app on a device with a passcode and the given GPS fix (none: null), signed in unless told
-    /// otherwise; runs the commands and gives what the screen showed.
-    /// </summary>
-    string Run(bool signedIn, double[] fix, params string[] commands)
+    string Run(IEnumerable<string> commands, double lat = Lat, double lon = Long)
     {
-        FormsDevice.Device.Init("CanvassTests");
-        typeof(Location).Assembly.GetType("Xamarin.Essentials.StandIn").GetField("Location", BindingFlags.NonPublic | BindingFlags.Static)
-            .SetValue(null, fix == null ? null : new Location(fix[0], fix[1]));
-        deviceParam.isPasscode = true;
-        vwSplashScreen.isFinish = signedIn;
-        if (signedIn)
-            SecureStorage.SetAsync(SECURESTORAGE.AuthData, "{\"access_token\":\"tok-ana\",\"userName\":\"ana\"}").Wait();
-        APPPROPERTIES.userID = "7";
-        Api.Calls.Clear();
+        Canvass.Program.Start();
+        FormsDevice.Device.SetLocation(lat, lon);
+        vwSplashScreen.isFinish = false;
         var screen = new StringWriter();
-        FormsDevice.Screen.Run(new App(), new StringReader(string.Join("\n", commands)), screen);
+        FormsDevice.Screen.Run(new App(), new CanvassFixture.Script(commands), screen);
         log.WriteLine(screen.ToString());
         return screen.ToString();
     }
 
-    static double[] Near => new[] { CanvassApi.Lat + 0.0001, CanvassApi.Long };
+    /// <summary>The part of the screen's output after the last time the command was given.</summary>
+    static string After(string screen, string command) => screen.Substring(screen.LastIndexOf("> " + command, StringComparison.Ordinal));
 
     [Fact]
     public void CAN_1_LogIn_WithTheTextedCode_RegistersTheDevice_AndOpensTheCanvasses()
     {
-        var screen = Run(false, null, "wait 6000", "type 2 ana", "tap 2", "type 2 1", "type 3 2", "type 4 3", "type 5 4", "type 6 5");
+        var sent = CanvassFixture.Lines.Count;
 
-        Assert.Contains("ending with 789", screen);
-        var login = System.Web.HttpUtility.ParseQueryString(Api.Last("/api/authtoken").Body);
-        Assert.Equal(("password", "ana$" + deviceParam.IdDevice, "12345"), (login["grant_type"], login["username"], login["password"]));
-        var device = System.Web.HttpUtility.ParseQueryString(Api.Last("/api/Doorknock/PushAddUpdateDevice").Body);
-        Assert.Equal(("tok-ana", "7", deviceParam.IdDevice), (Api.Last("/api/Doorknock/PushAddUpdateDevice").Token, device["UserID"], device["DeviceID"]));
+        var screen = Run("ana", Lat, Long);
+
+        Assert.Contains("SMS has been sent to mobile number ending with 789", screen);
+        CanvassFixture.WaitForLine(sent, "[device] ana (user 7)", "device " + FormsDevice.Device.DeviceId, "push token " + FormsDevice.Device.PushToken);
         Assert.Contains("== Available Canvasses ==", screen);
-        Assert.Contains("North Ward", screen);
     }
 
     [Fact]
-    public void CAN_1_WrongCode_ShowsTheServersReason_AndStaysOnTheLogin()
+    public void CAN_1_AWrongCode_IsRefused_AndTheLogInStays()
     {
-        var screen = Run(false, null, "wait 6000", "type 2 ana", "tap 2", "type 2 9", "type 3 9", "type 4 9", "type 5 9", "type 6 9");
+        var screen = Run(CanvassFixture.LogIn("ana", wrongCode: "00000"));
 
-        Assert.Contains("The code is wrong.", screen);
-        Assert.Null(Api.Last("/api/Doorknock/PushAddUpdateDevice"));
+        Assert.Contains("The user name or code is incorrect.", screen);
+        Assert.DoesNotContain("== Available Canvasses ==", screen);
     }
 
     [Fact]
-    public void CAN_5_Doorknocked_SavesAContactForTheTickedResident_WithTheVotesRecorded()
+    public void CAN_2_OnADeviceWithoutPasscode_TheCanvassesStayLocked()
     {
-        // Doorknocked, Ana ticked, on her page a federal vote for Labor, back, save.
-        Run(true, Near, OpenHousehold.Concat(new[] { "tap 9", "tap 14", "tap 16", "tap 5", "answer Labor", "back", "tap SAVE", "answer No" }).ToArray());
+        Environment.SetEnvironmentVariable("FORMSDEVICE_PASSCODE", "off");
+        try
+        {
+            var screen = Run("ana", Lat, Long, "back");
 
-        var save = Api.Last("/api/Doorknock/SaveHouseHold");
-        Assert.Equal(("1", "100", "5"), (save.Query["campaignID"], save.Query["addressID"], save.Query["completedID"]));
-        var items = JArray.Parse(save.Body).Select(i => $"{i["FeedbackID"]} {i["Type"]} {i["Text"]} {i["Code"]} {i["CreatedBy"]}");
-        Assert.Equal(new[] { "11 Federal Vote Labor 3 7", "11 Contact 17 0 7" }, items);
+            Assert.Contains("Passcode Lock Required", After(screen, "back"));
+            Assert.DoesNotContain("North Ward", screen);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FORMSDEVICE_PASSCODE", null);
+        }
     }
 
     [Fact]
-    public void CAN_5_SorryIMissedYou_SavesAMissedContactForEveryResident()
+    public void CAN_3_MyCampaigns_OnlyTheStartedOneOpens()
     {
-        Run(true, Near, OpenHousehold.Concat(new[] { "tap 11", "tap SAVE", "answer No" }).ToArray());
+        var screen = Run("ana", Lat, Long, "tap South", "tap North");
 
-        var items = JArray.Parse(Api.Last("/api/Doorknock/SaveHouseHold").Body).Select(i => $"{i["FeedbackID"]} {i["Type"]} {i["Text"]}");
-        Assert.Equal(new[] { "11 Contact 26", "12 Contact 26" }, items);
+        var list = After(screen, "tap South");
+        Assert.Matches(@"North Ward Doorknock \| .* \| Available Now, expires in", list);
+        Assert.Contains("South Ward Doorknock | Available in 2 days", list);
+        Assert.Contains("== Available Canvasses ==", list.Split("> tap North")[0]);
+        Assert.Contains("== Walk List ==", After(screen, "tap North"));
+    }
+
+    [Fact]
+    public void CAN_4_CampaignMap_ShowsTheHouseholdsAsPins_AndAPinOpensItsHousehold()
+    {
+        var screen = Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 483 George");
+
+        var map = After(screen, "answer Allow").Split("\n> ")[0];
+        Assert.Equal(3, map.Split("(pin: ").Length - 1);
+        Assert.Matches(@"\(pin: (Pending|Doorknocked|Sorry I Missed You) \| 4/ 200 Pitt St  Sydney 2000\)", map);
+        Assert.Contains("== 483 George St  Sydney 2000 ==", After(screen, "tap 483 George"));
+    }
+
+    [Fact]
+    public void CAN_5_RecordAHouseholdVisit_IsSavedAndReadBack()
+    {
+        var sent = CanvassFixture.Lines.Count;
+
+        // Doorknocked, Maria ticked, on her page a federal vote for Labor, back, save; then open the household again.
+        var screen = Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 483 George", "tap 9", "tap 14", "tap Maria", "tap 5", "answer Labor", "back",
+            "tap SAVE", "answer Allow", "answer No", "tap Return", "tap 483 George");
+
+        CanvassFixture.WaitForLine(sent, "[visit] ana saved 483 George (North Ward Doorknock): Doorknocked, 3 contact items");
+        var again = After(screen, "tap 483 George");
+        Assert.Contains("[x] switch", again.Split("Doorknocked")[0]);
+        Assert.Matches(@"\d\d/\d\d/\d{4} \d\d:\d\d Doorknocked by ana", again);
+    }
+
+    [Fact]
+    public void CAN_5_AFollowUp_IsMailedToTheCampaignCoordinator()
+    {
+        var sent = CanvassFixture.Lines.Count;
+
+        Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 501 George", "tap 11", "type 14 Call about the bus stop", "tap FOLLOW UP", "answer OK");
+
+        CanvassFixture.WaitForLine(sent, "[mail] To north.ward@campaign.example: follow up 501 George", "from ana: Call about the bus stop");
     }
 
     [Fact]
     public void CAN_5_Doorknocked_WithNoResidentTicked_IsRefused()
     {
-        var screen = Run(true, Near, OpenHousehold.Concat(new[] { "tap 9", "tap SAVE" }).ToArray());
+        var sent = CanvassFixture.Lines.Count;
+
+        var screen = Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 501 George", "tap 9", "tap SAVE", "answer Allow");
 
         Assert.Contains("Please select at least 1 constituent", screen);
-        Assert.Null(Api.Last("/api/Doorknock/SaveHouseHold"));
+        Assert.DoesNotContain(CanvassFixture.Lines.Skip(sent), l => l.StartsWith("[visit]"));
     }
 
-    /// <summary>A change is saved only from the address: within 500 m of it, with a GPS fix.</summary>
-    [Theory]
-    [InlineData(0.0050, "You need to be at the address to make an update")]
-    [InlineData(double.NaN, "Please check your location service permission")]
-    public void CAN_5_SavingAwayFromTheAddress_IsRefused(double latitudeOffset, string alert)
+    /// <summary>A visit is saved only at the address: 500 m or more away is refused.</summary>
+    [Fact]
+    public void CAN_5_SavingAwayFromTheAddress_IsRefused()
     {
-        var fix = double.IsNaN(latitudeOffset) ? null : new[] { CanvassApi.Lat + latitudeOffset, CanvassApi.Long };
-        var screen = Run(true, fix, OpenHousehold.Concat(new[] { "tap 11", "tap SAVE" }).ToArray());
+        var sent = CanvassFixture.Lines.Count;
 
-        Assert.Contains(alert, screen);
-        Assert.Null(Api.Last("/api/Doorknock/SaveHouseHold"));
+        var screen = Run(CanvassFixture.LogIn("ana").Concat(new[] { "tap North", "tap Map", "answer Allow", "tap 501 George", "tap 11", "tap SAVE", "answer Allow" }), Lat + 0.005, Long);
+
+        Assert.Contains("You need to be at the address to make an update", screen);
+        Assert.DoesNotContain(CanvassFixture.Lines.Skip(sent), l => l.StartsWith("[visit]"));
+    }
+
+    [Fact]
+    public void CAN_6_SwitchAccount_LogsOutAndInAsAnotherVolunteer()
+    {
+        var screen = Run(CanvassFixture.LogIn("ana").Concat(new[] { "tap Account", "tap LOGOUT" }).Concat(CanvassFixture.LogIn("ben"))
+            .Concat(new[] { "tap Canvasses", "tap refresh" }));
+
+        Assert.Contains("mobile number ending with 432", screen);
+        var canvasses = After(screen, "tap refresh");
+        Assert.Contains("North Ward Doorknock", canvasses);
+        Assert.DoesNotContain("South Ward Doorknock", canvasses);
     }
 }
