@@ -4,19 +4,16 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
-/// The garment API for the tests on a free 127.0.0.1 port: answers a path with the reply set for it (404
-/// otherwise) and keeps every request. GARMENT_API_URL and GARMENT_COUNTRIES_URL point the app at it.
+/// For the API client's error paths: a listener on a free 127.0.0.1 port that answers a path with the reply set for it
+/// (404 otherwise) and keeps every request.
 /// </summary>
-public sealed class GarmentServer
+public sealed class ScriptedApi
 {
-    public static GarmentServer Instance { get; } = new GarmentServer();
+    public static ScriptedApi Instance { get; } = new ScriptedApi();
 
     readonly HttpListener listener = new HttpListener();
 
@@ -26,15 +23,7 @@ public sealed class GarmentServer
     public ConcurrentQueue<Request> Requests { get; } = new ConcurrentQueue<Request>();
     public string Url { get; }
 
-    [ModuleInitializer]
-    internal static void PointTheAppHere()
-    {
-        Environment.SetEnvironmentVariable("GARMENT_API_URL", Instance.Url + "/api/garment");
-        Environment.SetEnvironmentVariable("GARMENT_COUNTRIES_URL", Instance.Url + "/uploads/countries.json");
-        Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Path.Combine(Path.GetTempPath(), "garment-tests-" + Guid.NewGuid().ToString("N")));
-    }
-
-    GarmentServer()
+    ScriptedApi()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
