@@ -73,6 +73,10 @@ void Api(string name, Func<HttpContext, User, Task<IResult>> handle) =>
 void Locked(string name, Func<HttpContext, User, IResult> handle) =>
     Api(name, (http, user) => { lock (store) return Task.FromResult(handle(http, user)); });
 
+// "4/200 Pitt St": the address as the volunteer reads it.
+string Place(Campaign campaign, Address address) =>
+    $"{address.FlatNumber}{address.StreetNumber} {campaign.Streets.First(s => s.StreetID == address.StreetID).StreetName} {campaign.Streets.First(s => s.StreetID == address.StreetID).StreetType}";
+
 int Query(HttpContext http, string name) => int.TryParse(http.Request.Query[name], out var value) ? value : 0;
 
 Locked("GetUserID", (http, user) => Results.Json(user.UserID));
@@ -144,7 +148,7 @@ Api("SaveHouseHold", async (http, user) =>
         var status = items.Any(i => i.Type == "Contact" && i.Text == "17") ? "Doorknocked" : items.Any(i => i.Type == "Contact" && i.Text == "26") ? "SIMY" : "None";
         var visit = new Visit(++store.LastVisitID, campaign.CampaignID, address.AddressID, user.UserName, DateTime.UtcNow, status, items);
         store.Visits.Add(visit);
-        Console.WriteLine($"[visit] {user.UserName} saved {address.StreetNumber} {campaign.Streets.First(s => s.StreetID == address.StreetID).StreetName} ({campaign.Name}): {status}, {items.Count} contact items");
+        Console.WriteLine($"[visit] {user.UserName} saved {Place(campaign, address)} ({campaign.Name}): {status}, {items.Count} contact items");
         return Results.Json(visit.CompletedID);
     }
 });
@@ -158,7 +162,7 @@ Locked("SendEmail", (http, user) =>
     if (message.Trim().Length == 0)
         return Results.Json(new { Message = "The message is empty" }, statusCode: 400);
     var cc = bool.TryParse(http.Request.Query["ccCanvasser"], out var copy) && copy ? $", cc {user.Email}" : "";
-    Console.WriteLine($"[mail] To {campaign.CoordinatorEmail}{cc}: follow up {address.StreetNumber} {campaign.Streets.First(s => s.StreetID == address.StreetID).StreetName} ({campaign.Name}) from {user.UserName}: {message}");
+    Console.WriteLine($"[mail] To {campaign.CoordinatorEmail}{cc}: follow up {Place(campaign, address)} ({campaign.Name}) from {user.UserName}: {message}");
     return Results.Json(true);
 });
 

@@ -104,7 +104,7 @@ public class JobTests
         var screen = Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 483 George", "tap 9", "tap 14", "tap Maria", "tap 5", "answer Labor", "back",
             "tap SAVE", "answer Allow", "answer No", "tap Return", "tap 483 George");
 
-        CanvassFixture.WaitForLine(sent, "[visit] ana saved 483 George (North Ward Doorknock): Doorknocked, 3 contact items");
+        CanvassFixture.WaitForLine(sent, "[visit] ana saved 483 George St (North Ward Doorknock): Doorknocked, 3 contact items");
         var again = After(screen, "tap 483 George");
         Assert.Contains("[x] switch", again.Split("Doorknocked")[0]);
         Assert.Matches(@"\d\d/\d\d/\d{4} \d\d:\d\d Doorknocked by ana", again);
@@ -117,7 +117,7 @@ public class JobTests
 
         Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 501 George", "tap 11", "type 14 Call about the bus stop", "tap FOLLOW UP", "answer OK");
 
-        CanvassFixture.WaitForLine(sent, "[mail] To north.ward@campaign.example: follow up 501 George", "from ana: Call about the bus stop");
+        CanvassFixture.WaitForLine(sent, "[mail] To north.ward@campaign.example: follow up 501 George St (North Ward Doorknock)", "from ana: Call about the bus stop");
     }
 
     [Fact]
