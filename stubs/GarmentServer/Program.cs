@@ -72,7 +72,6 @@ app.MapPost("/courier/delivered", (string waybill, DateTime? date) =>
 });
 
 T Input<T>(JsonElement body) => body.ValueKind == JsonValueKind.Undefined ? default : body.Deserialize<T>(json);
-long Id(JsonElement body) => Input<GetModel>(body)?.Id ?? 0;
 void Method<T>(string name, Func<T, object> handle) => methods[name] = body => handle(Input<T>(body));
 
 Method<LoginModel>("Login", login =>

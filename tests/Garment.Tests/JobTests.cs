@@ -135,17 +135,21 @@ public class JobTests
     }
 
     [Fact]
-    public void GAR_7_RejectingAParcel_SendsTheReasonWithAPhotoFromTheCamera()
+    public void GAR_7_RejectingAParcel_SendsTheReasonWithAPhoto_AndItGoesBackToTheSender()
     {
         var buyer = NewUser(addressAndCard: true);
         Delivered(Bought(buyer.Id, "Red linen skirt"), DateTime.Today.AddDays(-1));
         var printed = Printed;
 
-        var screen = Run(SignIn(buyer.Email).Concat(new[] { "tap menu", "tap Transactions", "tap Red linen", "type 7 Torn seam", "tap Reject Parcel", "answer " + photo }));
+        var screen = Run(SignIn(buyer.Email).Concat(new[]
+        {
+            "tap menu", "tap Transactions", "tap Red linen", "type 7 Torn seam", "tap Reject Parcel", "answer " + photo, "tap Red linen", "tap Return"
+        }));
 
         var mail = WaitForLine(printed, "rejected by the buyer: Torn seam, photo ");
         Assert.Equal(File.ReadAllBytes(photo), Image(mail.Split("photo ")[1]));
         Assert.Contains("Red linen skirt | Rejected: return it to the sender", After(screen, "answer " + photo));
+        WaitForLine(printed, "[courier] Return booked: Economy Road", "to Cape Town City Bowl (CPT01)");
     }
 
     [Fact]
