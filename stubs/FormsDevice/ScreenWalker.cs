@@ -11,6 +11,8 @@
 // A custom view (outside Xamarin.Forms, e.g. a stand-in control) is tappable when it has a public ICommand
 // Command or a public SendClicked()/SendTapped(); a leaf custom view with a public string Text shows it and
 // takes `type` when Text can be set.
+// A map whose pins can be tapped (a custom view with Pins, each pin with SendTap()) shows a "(pin: label | address)" line
+// per pin.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -157,6 +159,13 @@ namespace FormsDevice
                     var name = ImageName(picture.Source);
                     Add(picture, $"({name})", name, depth).Tap = () => Tap(picture);
                     return;
+                case View map when map.GetType().GetProperty("Pins")?.GetValue(map) is IEnumerable pins && map.GetType().GetProperty("Pins").PropertyType.GenericTypeArguments.FirstOrDefault()?.GetMethod("SendTap", Type.EmptyTypes) is System.Reflection.MethodInfo sendTap:
+                    foreach (var pin in pins.Cast<object>().ToList())
+                    {
+                        var pinText = string.Join(" | ", new[] { "Label", "Address" }.Select(p => pin.GetType().GetProperty(p)?.GetValue(pin) as string).Where(t => !string.IsNullOrEmpty(t)));
+                        Add(map, $"(pin: {pinText})", pinText, depth).Tap = () => sendTap.Invoke(pin, null);
+                    }
+                    return;
                 case View custom when custom.GetType().Assembly != typeof(View).Assembly && CustomTap(custom) is Action tapCustom:
                     var customText = CustomText(custom) is string { Length: > 0 } ownText ? ownText : LabelsOf(custom);
                     Add(custom, $"({customText}){Disabled(custom)}", customText, depth).Tap = tapCustom;
@@ -261,6 +270,9 @@ namespace FormsDevice
                 case ViewCell viewCell when viewCell.View != null:
                     Enable(viewCell.View);
                     line.Tap = HasTap(viewCell.View) ? () => Tap(viewCell.View) : tapped;
+                    // A cell whose view is a single control (an entry in a table's cell): the control itself.
+                    if (Children(viewCell.View).Count == 0)
+                        Walk(viewCell.View, depth + 1, true);
                     WalkChildren(viewCell.View, depth + 1, true);
                     break;
                 default:
@@ -430,7 +442,8 @@ namespace FormsDevice
         {
             foreach (var gesture in view.GestureRecognizers.ToList())
             {
-                if (gesture is TapGestureRecognizer tap)
+                // One tap: a recognizer that needs more taps (a double tap) does not fire.
+                if (gesture is TapGestureRecognizer tap && tap.NumberOfTapsRequired <= 1)
                     tap.SendTapped(view);
                 else if (gesture is ClickGestureRecognizer click)
                     click.SendClicked(view, ButtonsMask.Primary);
