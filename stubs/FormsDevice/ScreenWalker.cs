@@ -416,7 +416,11 @@ namespace FormsDevice
         internal static void Enable(Element element)
         {
             if (element is VisualElement visual)
+            {
+                if (!visual.IsPlatformEnabled)
+                    NativeViews.Attach(visual);
                 visual.IsPlatformEnabled = true;
+            }
             foreach (var child in Children(element))
                 Enable(child);
         }

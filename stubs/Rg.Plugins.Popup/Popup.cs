@@ -40,6 +40,17 @@ namespace Rg.Plugins.Popup.Pages
         {
             return true;
         }
+
+        /// <summary>The device's back button: unless the page takes it, the popup handles it as a tap outside.</summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+
+        internal bool SendBackgroundClicked()
+        {
+            return OnBackgroundClicked();
+        }
     }
 }
 
@@ -62,7 +73,9 @@ namespace Rg.Plugins.Popup.Contracts
 namespace Rg.Plugins.Popup.Services
 {
     /// <summary>
-    /// Keeps the stack of shown popups; each popup is pushed as a modal page over the main page.
+    /// Keeps the stack of shown popups; each popup is pushed as a modal page over the main page. A popup that the
+    /// device pops (its back button) goes through the popup's background handling instead: OnBackgroundClicked
+    /// decides whether it closes, and it closes through this stack.
     /// </summary>
     public static class PopupNavigation
     {
@@ -76,11 +89,14 @@ namespace Rg.Plugins.Popup.Services
         private class PopupNavigationImpl : IPopupNavigation
         {
             private readonly List<PopupPage> stack = new List<PopupPage>();
+            private Application watched;
+            private PopupPage closing;
 
             public IReadOnlyList<PopupPage> PopupStack => stack.ToList();
 
             public async Task PushAsync(PopupPage page, bool animate = true)
             {
+                Watch(Application.Current);
                 stack.Add(page);
                 var navigation = Application.Current?.MainPage?.Navigation;
                 if (navigation != null)
@@ -115,11 +131,7 @@ namespace Rg.Plugins.Popup.Services
                     await page.Animation.Disappearing(page.Content, page);
                 }
 
-                var navigation = Application.Current?.MainPage?.Navigation;
-                if (navigation != null && navigation.ModalStack.LastOrDefault() == page)
-                {
-                    await navigation.PopModalAsync(animate);
-                }
+                await PopModalAsync(page, animate);
             }
 
             public async Task PopAsync(bool animate = true)
@@ -136,11 +148,49 @@ namespace Rg.Plugins.Popup.Services
                     await page.Animation.Disappearing(page.Content, page);
                 }
 
+                await PopModalAsync(page, animate);
+            }
+
+            private async Task PopModalAsync(PopupPage page, bool animate)
+            {
                 var navigation = Application.Current?.MainPage?.Navigation;
                 if (navigation != null && navigation.ModalStack.LastOrDefault() == page)
                 {
-                    await navigation.PopModalAsync(animate);
+                    closing = page;
+                    try
+                    {
+                        await navigation.PopModalAsync(animate);
+                    }
+                    finally
+                    {
+                        closing = null;
+                    }
                 }
+            }
+
+            /// <summary>Stops the app's modal navigation from popping a shown popup behind this stack's back.</summary>
+            private void Watch(Application app)
+            {
+                if (app == null || app == watched)
+                {
+                    return;
+                }
+
+                watched = app;
+                app.ModalPopping += (sender, e) =>
+                {
+                    if (e.Modal is PopupPage page && page != closing && stack.Contains(page))
+                    {
+                        e.Cancel = true;
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            if (page.SendBackgroundClicked())
+                            {
+                                await RemovePageAsync(page);
+                            }
+                        });
+                    }
+                };
             }
         }
     }

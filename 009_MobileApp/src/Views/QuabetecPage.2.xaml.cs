@@ -342,7 +342,9 @@ namespace MobileApp.Views
 			try
 			{
 				// Subscribes per download and unsubscribes on the first message, so each popup
-				// triggers at most one download.
+				// triggers at most one download; a popup closed without a download leaves no
+				// subscription behind.
+				MessagingCenter.Unsubscribe<FileSavePopUp>(this, "DownloadPopUpData");
 				MessagingCenter.Subscribe<FileSavePopUp>(this, "DownloadPopUpData", value =>
 				{
 					DependencyService.Get<IDownloadManager>().GetDownloadManager(filename, newFileName, downloadUrl);

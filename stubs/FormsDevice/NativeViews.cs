@@ -1,0 +1,85 @@
+// What the platform's own views do on the console device, beside what the screen prints of them:
+// - a web view loads its page when it is shown and whenever its source changes (Navigating, then Navigated with
+//   the page's HTTP outcome); the device has no script engine, so EvaluateJavaScriptAsync answers null;
+// - a date picker that the app focuses from code (one kept hidden, as the platform's date dialog) opens a date
+//   dialog on the screen: the date answered is set, back cancels; the picker is focused until the dialog closes.
+using System;
+using System.Globalization;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace FormsDevice
+{
+    internal static class NativeViews
+    {
+        static readonly HttpClient Http = new HttpClient();
+
+        // Called once per element, when it first comes on a page the screen shows.
+        internal static void Attach(VisualElement element)
+        {
+            switch (element)
+            {
+                case WebView web:
+                    ((IWebViewController)web).EvaluateJavaScriptRequested += script => Task.FromResult<string>(null);
+                    web.PropertyChanged += (sender, e) =>
+                    {
+                        if (e.PropertyName == WebView.SourceProperty.PropertyName)
+                            Load(web);
+                    };
+                    Load(web);
+                    break;
+                case DatePicker date:
+                    date.FocusChangeRequested += (sender, e) =>
+                    {
+                        if (e.Focus && !date.IsFocused)
+                        {
+                            e.Result = true;
+                            AskDate(date);
+                        }
+                    };
+                    break;
+            }
+        }
+
+        static async void Load(WebView web)
+        {
+            if (!(web.Source is UrlWebViewSource source) || string.IsNullOrEmpty(source.Url))
+                return;
+            var url = source.Url;
+            ((IWebViewController)web).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url));
+            WebNavigationResult result;
+            try
+            {
+                using var response = await Http.GetAsync(url);
+                result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is NotSupportedException)
+            {
+                result = WebNavigationResult.Failure;
+            }
+            if (web.Source == source)
+                ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, result));
+        }
+
+        static async void AskDate(DatePicker date)
+        {
+            var focus = (IVisualElementController)date;
+            focus.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            try
+            {
+                var format = string.IsNullOrEmpty(date.Format) ? "d" : date.Format;
+                var answer = await Screen.Ask("date", $"{date.Date.ToString(format, CultureInfo.CurrentCulture)} ({date.MinimumDate:d} – {date.MaximumDate:d})");
+                if (answer != null && DateTime.TryParse(answer, CultureInfo.CurrentCulture, DateTimeStyles.None, out var picked))
+                    ((IElementController)date).SetValueFromRenderer(DatePicker.DateProperty, picked.Date);
+                else if (answer != null)
+                    Screen.Print($"!! not a date: {answer}");
+            }
+            finally
+            {
+                focus.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            }
+        }
+    }
+}
