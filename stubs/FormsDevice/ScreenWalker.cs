@@ -336,7 +336,12 @@ namespace FormsDevice
                         selectable.SelectedItems.Add(item);
                 };
             else if (items is CarouselView current)
-                line.Tap = () => current.CurrentItem = item;
+                line.Tap = () =>
+                {
+                    // As a swipe to the item: the carousel moves to its position (PositionChanged), then it is current.
+                    current.Position = items.ItemsSource.Cast<object>().ToList().IndexOf(item);
+                    current.CurrentItem = item;
+                };
             if (view != null)
                 WalkChildren(view, depth + 1, true);
         }

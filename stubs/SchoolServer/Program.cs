@@ -78,8 +78,7 @@ ClassTable("Department.InstituteToDiscipline.get", _ => school.InstituteToDiscip
 ClassTable("Department.Bell.get", _ => school.Bells);
 ClassTable("Department.Room.get", _ => school.Rooms);
 ClassTable("Department.Teacher.get", _ => school.Teachers);
-ClassTable("Department.Lesson.get", cls => school.Lessons.Where(l => l.DepartmentId == cls)
-    .Select(l => { l.IsLoadHomework = school.TeacherFiles.Any(f => f.LessonId == l.Id && f.Active); return l; }));
+ClassTable("Department.Lesson.get", cls => school.Lessons.Where(l => l.DepartmentId == cls));
 ClassTable("Department.Schedule.get", cls => school.Schedules.Where(s => s.DepartmentId == cls));
 ClassTable("Department.ScheduleToWeek.get", cls => school.ScheduleToWeeks.Where(w => school.Schedules.Any(s => s.Id == w.ScheduleId && s.DepartmentId == cls)));
 ClassTable("Department.Calendar.get", cls => school.Calendars.Where(c => c.DepartmentId == null || c.DepartmentId == cls));

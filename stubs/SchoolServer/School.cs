@@ -103,10 +103,10 @@ public class School
             [10] = new[] { new[] { 1, 2, 4, 6 }, new[] { 2, 1, 3 }, new[] { 1, 4, 5, 2 }, new[] { 2, 1, 3 }, new[] { 1, 5, 6 } },
             [11] = new[] { new[] { 2, 1, 7 }, new[] { 1, 2, 6 }, new[] { 2, 1, 3 }, new[] { 1, 7, 2 }, new[] { 3, 1, 6 } },
         };
-        int periodId = 0, scheduleId = 0, weekId = 0, lessonId = 1000;
+        int periodId = 0, scheduleId = 0, weekId = 0;
+        var held = new List<Lesson>();
         foreach (var cls in Classes.Keys)
         {
-            var lessonCount = new Dictionary<int, int>();
             foreach (var quarter in quarters)
             {
                 var period = new Period { Id = ++periodId, DepartmentId = cls, Title = quarter.title + " четверть", ShortTitle = quarter.title, StartDate = quarter.start, EndDate = quarter.start.AddDays(55), EducationPeriodTypeKeyword = "Quarter" };
@@ -121,14 +121,21 @@ public class School
                         {
                             ScheduleToWeeks.Add(new(++weekId, slot.Id, week, slot.InstituteToDisciplineId, true));
                             var date = period.StartDate.AddDays((week - 1) * 7 + day - 1);
-                            if (date > monday.AddDays(6))
-                                continue;
-                            int n = lessonCount[discipline] = lessonCount.GetValueOrDefault(discipline) + 1;
-                            Lessons.Add(new Lesson { Id = ++lessonId, DepartmentId = cls, DisciplineId = discipline, TeacherId = slot.TeacherId, BellId = bell, PeriodId = period.Id, DateTime = date,
-                                Theme = $"{Disciplines[discipline - 1].Title}: урок {n}", HomeWork = discipline == 6 ? "" : HomeWork(discipline, n) });
+                            if (date <= monday.AddDays(6))
+                                held.Add(new Lesson { DepartmentId = cls, DisciplineId = discipline, TeacherId = slot.TeacherId, BellId = bell, PeriodId = period.Id, DateTime = date });
                         }
                     }
             }
+        }
+        // Lessons are numbered in the order they are held; mathematics and literature homework is handed in as a file.
+        foreach (var lesson in held.OrderBy(l => l.DateTime).ThenBy(l => l.DepartmentId).ThenBy(l => l.BellId))
+        {
+            int n = Lessons.Count(l => l.DepartmentId == lesson.DepartmentId && l.DisciplineId == lesson.DisciplineId) + 1;
+            lesson.Id = 1001 + Lessons.Count;
+            lesson.Theme = $"{Disciplines[lesson.DisciplineId - 1].Title}: урок {n}";
+            lesson.HomeWork = lesson.DisciplineId == 6 ? "" : HomeWork(lesson.DisciplineId, n);
+            lesson.IsLoadHomework = lesson.DisciplineId == 1 || lesson.DisciplineId == 3;
+            Lessons.Add(lesson);
         }
         for (var day = quarters[0].start.AddDays(56); day < quarters[1].start; day = day.AddDays(1))
             Calendars.Add(new(Calendars.Count + 1, InstituteId, null, day, "Holiday"));
@@ -221,7 +228,7 @@ public class School
             AddMessage(chat, pupil.Id, "Хорошо, спасибо!", Today.AddDays(-2).AddHours(18), "Readed");
             AddMessage(chat, teacher.Id, "Завтра классный час после третьего урока.", Today.AddDays(-1).AddHours(15), "Unread");
         }
-        var essay = Lessons.Last(l => l.DepartmentId == 10 && l.DisciplineId == 3 && l.DateTime < Today);
+        var essay = Lessons.Where(l => l.DepartmentId == 10 && l.DisciplineId == 3 && l.DateTime < Today).OrderBy(l => l.DateTime).SkipLast(1).Last();
         UserFiles.Add(new UserFiles { Id = NextId(), UserId = 1, LessonId = essay.Id, Title = "Сочинение", Type = ".txt", Content = Encoding.UTF8.GetBytes("Сочинение: как я провёл каникулы.") });
         foreach (var lesson in Lessons.Where(l => l.DateTime >= Today.AddDays(-7) && l.DisciplineId == 1))
             TeacherFiles.Add(new(NextId(), lesson.Id, "Задачи к уроку " + lesson.DateTime.ToString("dd.MM"), ".txt", true, Encoding.UTF8.GetBytes($"{lesson.Theme}\n{lesson.HomeWork}")));

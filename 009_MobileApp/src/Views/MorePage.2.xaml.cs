@@ -11,8 +11,8 @@ namespace MobileApp.Views
 {
 	public partial class MorePage : ContentPage
 	{
-		Grid grid_school, grid_myclass, grid_skud, grid_add_edu, grid_settings, grid_accounts, grid_faq, grid_feedback, grid_about, grid_exit;
-		Label school, myclass, skud, add_edu, settings, accounts, faq, feedback, about, exit;
+		Grid grid_school, grid_myclass, grid_chat, grid_skud, grid_add_edu, grid_settings, grid_accounts, grid_faq, grid_feedback, grid_about, grid_exit;
+		Label school, myclass, chat, skud, add_edu, settings, accounts, faq, feedback, about, exit;
 
 #if false // repeats the MorePage() of MorePage.xaml.cs, which the build keeps
 		public MorePage ()
@@ -36,8 +36,8 @@ namespace MobileApp.Views
 			content.SetAppThemeColor (VisualElement.BackgroundColorProperty,
 				(Color)Application.Current.Resources["background_page_light"],
 				(Color)Application.Current.Resources["background_page_dark"]);
-			// Eleven Auto rows cover indices 0 to 10. Rows 2 and 4 hold no item, so an Auto row
-			// with no children takes no height and leaves no gap.
+			// Eleven Auto rows cover indices 0 to 10. Row 4 holds no item, so an Auto row with no
+			// children takes no height and leaves no gap.
 			for (int row = 0; row < 11; row++)
 			{
 				content.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
@@ -50,6 +50,10 @@ namespace MobileApp.Views
 			myclass = CreateMenuLabel ("Класс");
 			grid_myclass = CreateMenuItem (1, CreateThemedIcon ("classes_light", "classes_dark"), myclass);
 			content.Children.Add (grid_myclass);
+
+			chat = CreateMenuLabel ("Сообщения");
+			grid_chat = CreateMenuItem (2, CreateThemedIcon ("chat_light", "chat_dark"), chat);
+			content.Children.Add (grid_chat);
 
 			skud = CreateMenuLabel ("Проходы");
 			grid_skud = CreateMenuItem (3, CreateThemedIcon ("skud_light", "skud_dark"), skud);

@@ -31,6 +31,10 @@ namespace MobileApp.Views
             {
                 await Navigation.PushAsync(new ContingentPage());
             }));
+            grid_chat.SetTap(new Command(async () =>
+            {
+                await Navigation.PushAsync(new ChatPage());
+            }));
             grid_skud.SetTap(new Command(async () =>
             {
                 await Navigation.PushAsync(new SkudPage());

@@ -37,6 +37,8 @@ namespace MobileApp.Views
 				HorizontalOptions = LayoutOptions.Center,
 				Margin = new Thickness(0, 15, 0, 10)
 			};
+			// The files stack this label is made for: the page field moves on to the next lesson's.
+			StackLayout filesStack = stackMyFiles;
 			TapGestureRecognizer tapGesture = new TapGestureRecognizer();
 			tapGesture.Tapped += async (s, e) => {
 				Dictionary<string, int> DateTimeDictonary = new Dictionary<string, int>();
@@ -104,11 +106,11 @@ namespace MobileApp.Views
 							{
 								
 							};
-							// The lesson id is read back from the second child of stackMyFiles, so
+							// The lesson id is read back from the second child of the files stack, so
 							// that child must stay a Label holding the numeric lesson id; a
 							// non-numeric text makes Int32.Parse throw, which the outer catch
 							// turns into the generic upload error toast.
-							string prevLessonId = (stackMyFiles.Children[1] as Label).Text;
+							string prevLessonId = (filesStack.Children[1] as Label).Text;
 							dict.Add("LessonId", Int32.Parse(prevLessonId));
 							dict.Add("UserId", AppSetting.Get.currentUser.Id);
 							dict.Add("DepartmentId", AppSetting.Get.currentUser.DepartmentId);
