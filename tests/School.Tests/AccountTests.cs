@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MobileApp;
@@ -9,110 +8,98 @@ using static MobileApp.Entity;
 
 namespace School.Tests
 {
-    /// <summary>The canteen account, the school entry log, the home page, school card, pushes and chat.</summary>
+    /// <summary>Logging in and keeping accounts, the home page, school card, settings and chat.</summary>
     public class AccountTests : SchoolTest
     {
-        static readonly DateTime Day = new DateTime(2025, 9, 9);
-
         [Fact]
-        public async Task SCH_4_CanteenListsChargesNegativeAndTopUpsAndSyncsFromTheLastIds()
+        public async Task SCH_1_LogInOnTheLoginPageAndAddThePupilsOwnAccount()
         {
-            await Pupil();
-            await Store(new FoodTransaction { Id = 11, UserId = 1, Sum = 120, Subsidy = 50, MenuId = 7, ProcessingDate = Day.AddHours(12), Active = true },
-                new FoodTransaction { Id = 12, UserId = 1, CardId = 5, Sum = 40, ProcessingDate = Day.AddHours(10), Active = true },
-                new FoodTransaction { Id = 13, UserId = 1, Sum = 99, ProcessingDate = Day, Active = false },
-                new BillReplenishment { Id = 21, UserId = 1, Sum = 500, CreatedDate = Day.AddDays(-1) });
-            MainPageShell();
+            var screen = SchoolFixture.Screen("type 2 ivanova", "type 4 wrong", "tap Войти", "answer Ок", "type 2 ivanova", "type 4 parol", "tap Войти",
+                "tap Еще", "tap Управление", "tap 6", "type 7 petr", "type 9 petr2015", "tap Войти", "tap Еще", "tap Управление");
 
-            var vm = new FoodModel();
-            await Until(() => Server.LastQuery("User.FoodTransaction.get") != null && !vm.IsLoad);
-
-            Assert.Equal(new[] { "08.09:500", "09.09:-120,-40" }, vm.Data.OrderBy(g => g.Name).Select(g => g.Name.ToString("dd.MM") + ":" + string.Join(",", g.MyItem.Select(x => x.Sum))));
-            Assert.Equal(("12", "21"), (Server.LastQuery("User.FoodTransaction.get")["lastId"], Server.LastQuery("User.BillReplenishment.get")["lastId"]));
+            Assert.Contains("Неверный логин или пароль", screen);
+            Assert.Contains("ivanova [Родитель] | Иванов Пётр Сергеевич / Иванова Анна Сергеевна", screen);
+            Assert.Contains("petr [Учащийся] | Иванов Пётр Сергеевич", screen);
+            var links = await AppSetting.Get.dbClassAsync.Table<LoginToUser>().ToListAsync();
+            Assert.Equal(new[] { (1, 1), (1, 2), (2, 1) }, links.Select(x => (x.LoginId, x.UserId)).OrderBy(x => x));
         }
 
         [Fact]
-        public async Task SCH_5_EntryLogDropsRepeatedPassesAndFetchesTheNewOnes()
+        public async Task RemovingALoginDropsOnlyPupilsNoOtherLoginHolds()
         {
             await Pupil();
-            await Store(new Skud { Id = 5, UserId = 1, DateTime = Day.AddHours(8), TypeKeyword = "Entrance" },
-                new Skud { Id = 6, UserId = 1, DateTime = Day.AddHours(8), TypeKeyword = "Entrance" });
-            Server.On("User.Skud.get", q => int.Parse(q["lastId"]) < 7 ? new[] { new { Id = 7, UserId = 1, DateTime = Day.AddHours(14), TypeKeyword = "Exit" } } : new object[0]);
+            await Store(new Logins { Id = 2, Token = "t2" }, new User { Id = 2, DepartmentId = 11 }, new Bill { Id = 5, UserId = 2 }, new Bill { Id = 6, UserId = 1 });
+            await AppSetting.Get.dbClassAsync.InsertAllAsync(new[] { new LoginToUser { LoginId = 2, UserId = 1 }, new LoginToUser { LoginId = 2, UserId = 2 } });
+            await AppSetting.Get.SetCurrentUser(2);
 
-            var vm = new SkudModel();
-            await Until(() => vm.allSkud?.Count == 2 && !vm.IsBusy);
+            await AppSetting.Get.RemoveLogin(new Logins { Id = 2 });
 
-            Assert.Equal("5", Server.LastQuery("User.Skud.get")["lastId"]);
-            Assert.Equal(new[] { 5, 7 }, vm.allSkud.Select(x => x.Id));
+            Assert.Equal(new[] { 1 }, (await AppSetting.Get.dbClassAsync.Table<User>().ToListAsync()).Select(x => x.Id));
+            Assert.Equal(new[] { 6 }, (await AppSetting.Get.dbClassAsync.Table<Bill>().ToListAsync()).Select(x => x.Id));
+            Assert.Equal(1, AppSetting.Get.currentUser.Id);
         }
 
         [Theory]
-        [InlineData(LoginType.Parent, "Каникулы,Собрание")]
-        [InlineData(LoginType.Child, "Каникулы")]
-        public async Task SCH_6_HomeShowsBalancesAndTheNewsTheLoginMaySee(LoginType type, string news)
+        [InlineData("ivanova", "parol", "День открытых дверей,Итоги первой четверти,Родительское собрание")]
+        [InlineData("petr", "petr2015", "День открытых дверей,Итоги первой четверти")]
+        public async Task SCH_6_HomeShowsThePupilsBalancesAndTheNewsTheLoginMaySee(string login, string password, string news)
         {
-            await Pupil(type);
-            await Store(new Bill { Id = 1, UserId = 1, BillType = "Buffet", Balance = 150 }, new Bill { Id = 2, UserId = 1, BillType = "Diningroom", Balance = 80 },
-                new News { Id = 1001, NewsId = 1, UserId = 1, Visible = 1, IsParent = 1, Title = "Собрание", StartDate = Day },
-                new News { Id = 2001, NewsId = 2, UserId = 1, Visible = 1, Title = "Каникулы", StartDate = Day.AddDays(1) },
-                new News { Id = 3001, NewsId = 3, UserId = 1, Visible = 0, Title = "Черновик" });
+            await LogIn(login, password);
 
             var vm = new HomeViewModel();
             await Until(() => vm.Profiles != null && !vm.IsBusy);
             await vm.FillDataNews();
 
-            var profile = Assert.Single(vm.Profiles);
-            Assert.Equal(("ИП", "5 А", 150.0, 80.0), (profile.ShortName, profile.DepartmentTitle, profile.BuffetMoney, profile.DiningroomMoney));
-            Assert.Equal(news, string.Join(",", vm.allNews.Select(x => x.Title)));
+            var bills = await AppSetting.Get.dbClassAsync.Table<Bill>().Where(x => x.UserId == 1).ToListAsync();
+            var profile = vm.Profiles.First(x => x.Id == 1);
+            Assert.Equal(("ИП", "5 А", bills.Single(x => x.BillType == "Buffet").Balance, bills.Single(x => x.BillType == "Diningroom").Balance),
+                (profile.ShortName, profile.DepartmentTitle, profile.BuffetMoney, profile.DiningroomMoney));
+            Assert.Equal(news, string.Join(",", vm.allNews.Select(x => x.Title).OrderBy(x => x)));
         }
 
         [Fact]
-        public async Task SCH_8_SchoolCardComesForThePupilsSchool()
+        public async Task SCH_8_SchoolCardAndClassListOfThePupilsSchool()
         {
-            await Pupil();
-            Server.On("school.view.get", q => new[] { new { info = new { FullTitle = "МБОУ Школа № 1", Director = "Петрова" } } });
+            await LogIn();
 
-            var vm = new SchoolViewModel();
-            vm.Init();
-            await Until(() => vm.SchoolLoad);
+            var school = new SchoolViewModel();
+            school.Init();
+            var contingent = new ContingentViewModel();
+            contingent.Init();
+            await Until(() => school.SchoolLoad && contingent.ContLoad);
 
-            Assert.Equal("МБОУ Школа № 1", vm.school_list.Single().info.FullTitle);
-            Assert.Equal(("t1", "100"), (Server.LastQuery("school.view.get")["token"], Server.LastQuery("school.view.get")["instituteId"]));
-        }
-
-        [Theory]
-        [InlineData(true, 1)]
-        [InlineData(false, 0)]
-        public async Task SCH_9_PushFetchesNewPassesAndNotifiesWhenTheChildsSettingAllows(bool skudNotify, int shown)
-        {
-            await Pupil();
-            var today = DateTime.Now.Date;
-            await Store(new Subscribe { Id = 1, UserId = 1, StartDate = today.AddDays(-1), StopDate = today.AddDays(30) },
-                new Skud { Id = 5, UserId = 1, DateTime = Day.AddHours(8), TypeKeyword = "Entrance" });
-            await AppSetting.Get.dbClassAsync.InsertAsync(new NotifySettings { Id = 0, UserId = 1, SkudNotify = skudNotify });
-            Server.On("Push.Push.get", q => new[] { new { Id = 9, UserId = 1, Type = "Skud" } });
-            Server.On("User.Skud.get", q => new[] { new { Id = 9, UserId = 1, DateTime = Day.AddDays(1).AddHours(8).AddMinutes(5), TypeKeyword = "Entrance" } });
-
-            // On the device's main thread, until the notifications it posts there are shown.
-            FormsDevice.Device.Run(() => AppSetting.Get.UpdateTable(new Push(), new Dictionary<string, string> { { "tokens", "t1" } }));
-
-            Assert.Equal("5", Server.LastQuery("User.Skud.get")["lastId"]);
-            Assert.Equal(2, await AppSetting.Get.dbClassAsync.Table<Skud>().CountAsync());
-            Assert.Equal(Enumerable.Repeat(("Иванов Пётр", "[10.09.2025] Скуд: Вход в 08:05\n"), shown), TestNotifications.Shown);
+            Assert.Equal(("МБОУ Средняя школа № 1", "5 А,2 Б"), (school.school_list.Single().info.FullTitle, string.Join(",", school.school_list.Single().depList.Select(x => x.Title))));
+            Assert.Equal("Кузнецова", contingent.contingent_list.Single(x => x.isstudent == "0").surname);
+            Assert.Equal(new[] { "Иванов", "Петрова", "Сидоров", "Фёдорова" }, contingent.contingent_list.Where(x => x.isstudent == "1").Select(x => x.surname));
         }
 
         [Fact]
-        public async Task SCH_11_ChatsOfThePupilWithUnreadCount()
+        public async Task SCH_10_SettingsSwitchOffPassNotificationsAndTheHelpPageLoads()
         {
-            await Pupil();
-            await Store(new Chat { Id = 1, UserId = 1, PeerId = 77, LastMessageId = 3 }, new Chat { Id = 2, UserId = 2, PeerId = 78 },
-                new CMessage { Id = 3, ChatId = 1, Type = "Unread" }, new CMessage { Id = 2, ChatId = 1, Type = "Readed" });
+            await LogIn();
+
+            var screen = SchoolFixture.Screen("tap Еще", "tap Настройки", "tap 8", "back", "tap Вопросы");
+
+            var settings = await AppSetting.Get.dbClassAsync.Table<NotifySettings>().FirstAsync(x => x.UserId == 1);
+            Assert.Equal((false, true), (settings.SkudNotify, settings.MarkValueNotify));
+            Assert.Contains($"<web: {SchoolFixture.BaseUrl}/faq>", screen);
+        }
+
+        [Fact]
+        public async Task SCH_11_ChatsOfThePupilWithTheTeachersNewMessage()
+        {
+            await LogIn();
+            var text = "Классный час " + Guid.NewGuid().ToString("N")[..6];
+            SchoolFixture.Office("message?userId=1&text=" + Uri.EscapeDataString(text));
 
             var vm = new ChatModel { СycleUpdate = false };
-            await Until(() => vm.allChat != null && Server.LastQuery("User.CMessage.get") != null && !vm.IsLoad);
+            await Until(() => vm.allChat?.Count > 0 && !vm.IsBusy && !vm.IsLoad);
 
             var chat = Assert.Single(vm.allChat);
-            Assert.Equal((1, 1, 3), (chat.Id, chat.NotReadCount, chat.LastMessage.Id));
+            var unread = await AppSetting.Get.dbClassAsync.Table<CMessage>().CountAsync(x => x.ChatId == chat.Id && x.Type == "Unread");
+            Assert.Equal(("Кузнецова Елена Павловна", text), (chat.PeerFIO, chat.LastMessage.Text));
+            Assert.True(unread >= 2);
+            Assert.Equal(unread, chat.NotReadCount);
         }
     }
 }

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Net.Http;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using MobileApp;
-using Newtonsoft.Json;
-using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,113 +15,128 @@ using Xunit;
 namespace School.Tests
 {
     /// <summary>
-    /// The school's server on a free localhost port: each method answers the rows a test gives it
-    /// in the {result, error} envelope; the asked queries are kept.
+    /// One stand-in school server (stubs/SchoolServer, a child process on a free port) for the test run, the SCHOOL_*
+    /// settings pointed at it, and the device as the host starts it (School.Program.Start: the console device with the
+    /// host's platform services and push receiver), its data in a temporary folder. What the device prints
+    /// (notifications, toasts) is kept.
     /// </summary>
-    public sealed class SchoolServer : IDisposable
+    public static class SchoolFixture
     {
-        readonly HttpListener listener = new HttpListener();
-        readonly ConcurrentDictionary<string, Func<Dictionary<string, string>, object>> methods = new ConcurrentDictionary<string, Func<Dictionary<string, string>, object>>(StringComparer.OrdinalIgnoreCase);
-        public readonly ConcurrentQueue<(string method, Dictionary<string, string> query)> Asked = new ConcurrentQueue<(string, Dictionary<string, string>)>();
-        public string BaseUrl { get; }
+        static readonly Process Server;
+        static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
+        public static readonly StringWriter Printed = new StringWriter();
+        public static string BaseUrl { get; }
 
-        public SchoolServer()
+        static SchoolFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUrl = $"http://127.0.0.1:{port}/api/";
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Task.Run(Serve);
-        }
-
-        /// <summary>Rows, or an error when the function returns (code, text).</summary>
-        public void On(string method, Func<Dictionary<string, string>, object> answer) => methods[method] = answer;
-
-        public Dictionary<string, string> LastQuery(string method) => Asked.LastOrDefault(x => x.method.Equals(method, StringComparison.OrdinalIgnoreCase)).query;
-
-        async Task Serve()
-        {
-            while (listener.IsListening)
+            Server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "SchoolServer.dll")}\" --urls http://127.0.0.1:0")
             {
-                HttpListenerContext context;
-                try { context = await listener.GetContextAsync(); } catch { return; }
-                var method = context.Request.Url.AbsolutePath.Substring("/api/".Length).TrimEnd('/');
-                var query = context.Request.QueryString.AllKeys.Where(k => k != null).ToDictionary(k => k, k => context.Request.QueryString[k]);
-                Asked.Enqueue((method, query));
-                object answer = methods.TryGetValue(method, out var f) ? f(query) : new object[0];
-                var body = answer is ValueTuple<int, string> error
-                    ? JsonConvert.SerializeObject(new { result = (object)null, error = new { code = error.Item1, description = error.Item2 } })
-                    : answer is string raw ? raw
-                    : JsonConvert.SerializeObject(new { result = answer, error = new { code = 200, description = "" } });
-                var bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
+                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
+            });
+            var server = Server;
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => { try { server.Kill(true); } catch (InvalidOperationException) { } };
+            var lines = ServerLines;
+            var started = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Server.OutputDataReceived += (_, e) =>
+            {
+                if (e.Data == null) { started.TrySetException(new InvalidOperationException("SchoolServer ended")); return; }
+                lines.Enqueue(e.Data);
+                if (e.Data.StartsWith("SchoolServer listening on ")) started.TrySetResult(e.Data.Substring(26).Split(',')[0].Trim());
+            };
+            Server.BeginOutputReadLine();
+            Server.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
+            Server.BeginErrorReadLine();
+            if (!started.Task.Wait(TimeSpan.FromSeconds(60)))
+                throw new TimeoutException("SchoolServer did not start: " + string.Join("\n", ServerLines));
+            BaseUrl = started.Task.Result.TrimEnd('/');
+
+            foreach (var name in new[] { "SCHOOL_API_URL", "SCHOOL_PORTAL_API_URL", "SCHOOL_DIARY_SERVICE_URL" })
+                Environment.SetEnvironmentVariable(name, BaseUrl + "/api/");
+            Environment.SetEnvironmentVariable("SCHOOL_FAQ_URL", BaseUrl + "/faq");
+            Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("school-tests").FullName);
+            Console.SetOut(Printed);
+            // On a thread of its own: outside FormsDevice.Device.Run no test thread is the device's main thread.
+            var init = new Thread(Program.Start);
+            init.Start();
+            init.Join();
         }
 
-        public void Dispose() => listener.Close();
+        /// <summary>Runs work on the device's main thread until it and what the app queued meanwhile are done.</summary>
+        public static void Run(Func<Task> work) => FormsDevice.Device.Run(work);
+
+        /// <summary>The school's side (stubs/SchoolServer /office/…): a pass, a mark or a message, told by push.</summary>
+        public static string Office(string what)
+        {
+            using var http = new HttpClient();
+            return http.GetStringAsync(BaseUrl + "/office/" + what).Result;
+        }
+
+        /// <summary>The app as the host shows it, driven by screen commands; what the screen printed.</summary>
+        public static string Screen(params string[] commands)
+        {
+            var output = new StringWriter();
+            Run(() =>
+            {
+                FormsDevice.Screen.Run(new App(), new StringReader(string.Join("\n", commands) + "\nquit\n"), output);
+                return Task.CompletedTask;
+            });
+            return output.ToString();
+        }
     }
 
     /// <summary>
-    /// Each test gets a fresh temporary database, a fresh server and a clean AppSetting; the Forms
-    /// services the app asks for (platform, database path, notifications) are the test's.
+    /// Each test starts on a fresh device database with a clean AppSetting; LogIn signs in through the app's own
+    /// AppSetting.LogIn against the stand-in server, which syncs the pupils' tables.
     /// </summary>
     public abstract class SchoolTest : IAsyncLifetime
     {
-        protected readonly SchoolServer Server = new SchoolServer();
-        readonly string dbPath = Path.Combine(Path.GetTempPath(), "school-" + Guid.NewGuid().ToString("N") + ".db");
+        protected static readonly DateTime Monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
 
-        static SchoolTest()
-        {
-            Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("school-tests").FullName);
-            // On a thread of its own, so no test thread is left as the device's main thread.
-            var init = new Thread(() => FormsDevice.Device.Init("School"));
-            init.Start();
-            init.Join();
-            DependencyService.Register<ISQLite, TestDatabase>();
-            DependencyService.Register<INotification, TestNotifications>();
-        }
+        static SchoolTest() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(SchoolFixture).TypeHandle);
 
         public async Task InitializeAsync()
         {
-            Environment.SetEnvironmentVariable("SCHOOL_API_URL", Server.BaseUrl);
-            Environment.SetEnvironmentVariable("SCHOOL_PORTAL_API_URL", Server.BaseUrl);
-            TestDatabase.Path = dbPath;
-            DbClass._conn = null;
-            DbClass._connAsync = null;
+            if (DbClass._connAsync != null)
+            {
+                await DbClass._connAsync.CloseAsync();
+                DbClass._conn.Close();
+                DbClass._conn = null;
+                DbClass._connAsync = null;
+            }
+            var database = Path.Combine(FormsDevice.Device.DataDirectory, "mydb.db");
+            if (File.Exists(database))
+                File.Delete(database);
             await new DbClass().CreateDateBaseTable();
             AppSetting.Get.currentUser = null;
             AppSetting.activeNetwork = true;
             AppSetting.UpdateBusy = false;
-            AppSetting.sub_Temp = false;
-            TestNotifications.Shown.Clear();
+            AppSetting.callPushService = false;
+            AppSetting.selDatePicker = DateTime.Today;
+            SchoolFixture.Printed.GetStringBuilder().Clear();
         }
 
-        public async Task DisposeAsync()
+        public Task DisposeAsync() => Task.CompletedTask;
+
+        /// <summary>Signs in (by default the parent of both pupils); the first pupil is current.</summary>
+        protected static async Task LogIn(string login = "ivanova", string password = "parol")
         {
-            Server.Dispose();
-            await DbClass._connAsync.CloseAsync();
-            DbClass._conn.Close();
-            File.Delete(dbPath);
+            var status = await AppSetting.Get.LogIn(login, password);
+            Assert.False(status.isHasError, status.GetDescription);
         }
 
         protected static Task Store(params object[] rows) => AppSetting.Get.dbClassAsync.InsertAllAsync(rows, "OR REPLACE");
 
         /// <summary>
-        /// One parent login (id 1, token "t1") with pupil 1 of class 10 (school 100), current.
+        /// A local parent login (id 1, token "t1") with pupil 1 of class 10 (school 100), current; for rules that need
+        /// no server.
         /// </summary>
-        protected async Task<Entity.User> Pupil(Entity.LoginType type = Entity.LoginType.Parent)
+        protected static async Task Pupil(Entity.LoginType type = Entity.LoginType.Parent)
         {
             await Store(new Entity.Logins { Id = 1, Login = "ivanova", Password = "pw", Token = "t1", Type = type },
                 new Entity.User { Id = 1, Surname = "Иванов", FirstName = "Пётр", DepartmentId = 10 },
                 new Entity.Department { Id = 10, UserId = 1, InstituteId = 100, Title = "Школа 1", UserClass = "5 А", EducationPeriodTypeKeyWord = "Quarter" });
             await AppSetting.Get.dbClassAsync.InsertAsync(new Entity.LoginToUser { LoginId = 1, UserId = 1 });
             await AppSetting.Get.SetCurrentUser(1);
-            return AppSetting.Get.currentUser;
         }
 
         /// <summary>
@@ -139,21 +150,9 @@ namespace School.Tests
 
         protected static async Task Until(Func<bool> done)
         {
-            for (int i = 0; i < 200 && !done(); i++)
+            for (int i = 0; i < 400 && !done(); i++)
                 await Task.Delay(25);
             Assert.True(done(), "timed out");
         }
-    }
-
-    public class TestDatabase : ISQLite
-    {
-        public static string Path;
-        public string GetDatabasePath(string filename) => Path;
-    }
-
-    public class TestNotifications : INotification
-    {
-        public static readonly List<(string title, string message)> Shown = new List<(string, string)>();
-        public void CreateNotification(string title, string message, int goUserId) => Shown.Add((title, message));
     }
 }

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using MobileApp;
+using MobileApp.ViewModels;
+using Xunit;
+using static MobileApp.Entity;
+
+namespace School.Tests
+{
+    /// <summary>The canteen account, the entry log, pushes, and the sync every job rests on.</summary>
+    public class CanteenTests : SchoolTest
+    {
+        [Fact]
+        public async Task SCH_4_TransferBetweenTheCanteenBillsAndTheFeedShowsIt()
+        {
+            await LogIn();
+            MainPageShell();
+            var user = AppSetting.Get.currentUser;
+            var (buffet, dining) = (user.Bills.Single(x => x.BillType == "Buffet"), user.Bills.Single(x => x.BillType == "Diningroom"));
+
+            var response = await buffet.Transfer(dining.Id, "100");
+            await user.Update();
+
+            Assert.False(response.Action.isHasError);
+            Assert.Equal((buffet.Balance - 100, dining.Balance + 100), (user.Bills.Single(x => x.Id == buffet.Id).Balance, user.Bills.Single(x => x.Id == dining.Id).Balance));
+            var vm = new FoodModel();
+            await Until(() => vm.Data != null && !vm.IsBusy && !vm.IsLoad && vm.Data.Any(g => g.Name == DateTime.Today));
+            Assert.Equal(new[] { -100.0, 100.0 }, vm.Data.Single(g => g.Name == DateTime.Today).MyItem.Where(x => x.Id == 0).Select(x => x.Sum).OrderBy(x => x).TakeLast(2));
+            Assert.All(vm.Data.SelectMany(g => g.MyItem).Where(x => x.Id != 0), x => Assert.True(x.Sum < 0));
+        }
+
+        [Fact]
+        public async Task SCH_5_EntryLogFetchesOnlyTheNewPass()
+        {
+            await LogIn();
+            var pass = (int)Newtonsoft.Json.Linq.JObject.Parse(SchoolFixture.Office("pass?userId=1"))["Id"];
+
+            var vm = new SkudModel();
+            await Until(() => vm.allSkud?.Any(x => x.Id == pass) == true && !vm.IsBusy && !vm.IsLoad);
+
+            Assert.Equal(DateTime.Today, vm.allSkud.Single(x => x.Id == pass).DateTime.Date);
+            var sync = (await AppSetting.Get.dbClassAsync.Table<UpdateTableLog>().Where(x => x.Method == "User.Skud.get").ToListAsync()).Last();
+            Assert.Equal(1, sync.Count);
+        }
+
+        [Theory]
+        [InlineData(true, 1)]
+        [InlineData(false, 0)]
+        public async Task SCH_9_PushFetchesTheNewMarkAndNotifiesWhenTheChildsSettingAllows(bool markNotify, int shown)
+        {
+            await LogIn();
+            await Store(new NotifySettings { Id = 0, UserId = 1, MarkValueNotify = markNotify, SkudNotify = true }, new NotifySettings { Id = 1, UserId = 2, MarkValueNotify = true });
+            SchoolFixture.Office("mark?userId=1&value=5&disciplineId=1");
+
+            // What the host's background receiver does when a push reaches the device.
+            SchoolFixture.Run(School.Program.ReceivePush);
+
+            Assert.Equal(shown, Regex.Matches(SchoolFixture.Printed.ToString(), @"\[notification\] Иванов Пётр Сергеевич: \[\d\d\.\d\d\.\d{4}\] Оценка: 5 по предмету ""Математика""").Count);
+        }
+
+        [Fact]
+        public async Task SyncRefusedOrOfflineStoresNothing()
+        {
+            await LogIn();
+            await AppSetting.Get.dbClassAsync.DeleteAllAsync<Bill>();
+
+            var refused = await AppSetting.Get.UpdateTable(new Bill(), new Dictionary<string, string> { { "userId", "1" }, { "token", "forged" } });
+            AppSetting.activeNetwork = false;
+            var offline = await AppSetting.Get.UpdateTable(new Bill(), new Dictionary<string, string> { { "userId", "1" }, { "token", AppSetting.Get.currentUser.Login.Token } });
+
+            Assert.False(refused.needUpdate);
+            Assert.False(offline.needUpdate);
+            Assert.Empty(await AppSetting.Get.dbClassAsync.Table<Bill>().ToListAsync());
+        }
+    }
+}
