@@ -1,4 +1,4 @@
 using System.Runtime.CompilerServices;
 
-// The school tests reach the internal view models (SchoolViewModel) and DataSender.
+// The school tests reach the internal view models (SchoolViewModel, ContingentViewModel).
 [assembly: InternalsVisibleTo("School.Tests")]

@@ -8,8 +8,6 @@ public interface IRow { int Id { get; } }
 
 public interface IPupilRow : IRow { int UserId { get; } }
 
-public interface IClassRow : IRow { int DepartmentId { get; } }
-
 public class Logins : IRow
 {
     public int Id { get; set; }
@@ -34,7 +32,7 @@ public class User : IRow
 }
 
 /// <summary>A class of the school as one pupil's "Department" row.</summary>
-public class Department : IPupilRow
+public class Department
 {
     public int Id { get; set; }
     public int UserId { get; set; }
@@ -44,7 +42,7 @@ public class Department : IPupilRow
     public string EducationPeriodTypeKeyWord { get; set; }
 }
 
-public class Period : IClassRow
+public class Period : IRow
 {
     public int Id { get; set; }
     public int DepartmentId { get; set; }
@@ -71,7 +69,7 @@ public record MarkTypeValue(int Id, string Title) : IRow;
 
 public record MarkResultType(int Id, string Keyword, string Title) : IRow;
 
-public class Lesson : IClassRow
+public class Lesson : IRow
 {
     public int Id { get; set; }
     public int DepartmentId { get; set; }
@@ -86,7 +84,7 @@ public class Lesson : IClassRow
     public bool Active { get; set; } = true;
 }
 
-public class Schedule : IClassRow
+public class Schedule : IRow
 {
     public int Id { get; set; }
     public int DepartmentId { get; set; }
