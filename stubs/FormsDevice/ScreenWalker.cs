@@ -348,7 +348,12 @@ namespace FormsDevice
                         selectable.SelectedItems.Add(item);
                 };
             else if (items is CarouselView current)
-                line.Tap = () => current.CurrentItem = item;
+                line.Tap = () =>
+                {
+                    // As a swipe to the item: the carousel moves to its position (PositionChanged), then it is current.
+                    current.Position = items.ItemsSource.Cast<object>().ToList().IndexOf(item);
+                    current.CurrentItem = item;
+                };
             if (view != null)
                 WalkChildren(view, depth + 1, true);
         }
@@ -428,7 +433,11 @@ namespace FormsDevice
         internal static void Enable(Element element)
         {
             if (element is VisualElement visual)
+            {
+                if (!visual.IsPlatformEnabled)
+                    NativeViews.Attach(visual);
                 visual.IsPlatformEnabled = true;
+            }
             foreach (var child in Children(element))
                 Enable(child);
         }
