@@ -9,8 +9,6 @@ using MobileApp.Shared.Common.Logger;
 using MobileApp.Shared.Controllers;
 using MobileApp.Shared.Helpers;
 using MobileApp.Shared.Models;
-using MobileApp.Shared.PlatformSpecific;
-using MobileApp.Shared.PlatformSpecific.Interfaces;
 using MobileApp.Shared.Services;
 using CYVETO.Api.ApiClient;
 using Xamarin.Essentials;
@@ -41,7 +39,6 @@ namespace MobileApp.Shared
             DependencyService.Register<ServiceOutageService>();
             DependencyService.Register<ApiClient>();
             DependencyService.Register<ILogger, Common.Logger.Logger>();
-            DependencyService.Register<IFileDownloader, FileDownloader>();
         }
 
         protected override async void OnStart()

@@ -241,7 +241,8 @@ namespace MobileApp.Shared
             _common.Api.ClientSecret                = CompanySpecific.Api.ClientSecret;
 
             // Common
-            _common.Common.Website                  = CompanySpecific.Common.Website;
+            // A host can point the app's web pages (payment, pay now, sign-out) at another site.
+            _common.Common.Website                  = Environment.GetEnvironmentVariable("CYVETO_WEBSITE_URI") ?? CompanySpecific.Common.Website;
             _common.Common.BroucherWebsite          = CompanySpecific.Common.BroucherWebsite;
             _common.Common.ReportALeakUri           = CompanySpecific.Common.ReportALeakUri;
             _common.Common.PayNowPath               = CompanySpecific.Common.PayNowPath;

@@ -5,10 +5,11 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using MobileApp.Shared.Common.Helpers;
 using MobileApp.Shared.Helpers;
+using MobileApp.Shared;
 using MobileApp.Shared.PlatformSpecific.Interfaces;
 using Xamarin.Essentials;
 
-namespace MobileApp.Shared.PlatformSpecific
+namespace Cyveto
 {
     /// <summary>
     /// Downloads into a folder under the app's data directory with the bearer token, off the UI

@@ -1,0 +1,39 @@
+using System;
+using MobileApp.Shared;
+using MobileApp.Shared.PlatformSpecific.Interfaces;
+using Xamarin.Forms;
+
+namespace Cyveto
+{
+    public static class Program
+    {
+        // The brand comes from the app's name (Settings.IsCYVETO / IsCAM): the phone's app is "Northbrook Water".
+        public const string AppName = "Northbrook Water";
+
+        /// <summary>
+        /// What the platform head does before it loads the app: the device, then the head's own services.
+        /// Call on the thread that will run the app's main loop.
+        /// </summary>
+        public static void Init()
+        {
+            FormsDevice.Device.Init(AppName);
+            DependencyService.Register<IFileDownloader, FileDownloader>();
+            DependencyService.Register<IDocumentView, DocumentViewer>();
+            DependencyService.Register<IWebViewHelperService, WebViewHelperService>();
+        }
+
+        /// <summary>The app as the head loads it, its views rendered as the platform renders them.</summary>
+        public static App LoadApplication()
+        {
+            var app = new App();
+            app.DescendantAdded += (sender, e) => Renderers.Attach(e.Element);
+            return app;
+        }
+
+        public static void Main()
+        {
+            Init();
+            FormsDevice.Screen.Run(LoadApplication(), Console.In, Console.Out);
+        }
+    }
+}
