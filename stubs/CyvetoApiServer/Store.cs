@@ -115,8 +115,6 @@ public class Store
         if (!meter.IsUpdatable) return Refused(MeterReadResponseCode.MeterNotUpdateable, "MeterNotUpdateable");
         if (s.Collections) return Refused(MeterReadResponseCode.Collections, "CollectionsInProcess");
         if (r.MeterRead.ToString().Length > meter.Dials) return Refused(MeterReadResponseCode.RejectedWrongDigits, "MeterReadTooManyDigits");
-        if (meter.Readings.Any(x => x.Type == "Customer" && x.Date?.Year == DateTime.Today.Year && x.Date?.Month == DateTime.Today.Month))
-            return Refused(MeterReadResponseCode.RejectedDuplicateRead, MeterReadResponseCode.RejectedDuplicateRead.ToString());
         if (last != null && r.MeterRead < last.Reading) return Refused(MeterReadResponseCode.RejectedLower, "MeterReadingTooLow");
         if (last != null && !r.OverrideWarnings)
         {
@@ -128,6 +126,9 @@ public class Store
             if (r.MeterRead - last.Reading > days * Math.Max(1, usual * 3))
                 return Refused(MeterReadResponseCode.RejectedAboveThreshold, "MeterReadHigherThanExpected", warning: true);
         }
+        // One reading from the customer a month: the next one waits for the next billing period.
+        if (meter.Readings.Any(x => x.Type == "Customer" && x.Date?.Year == DateTime.Today.Year && x.Date?.Month == DateTime.Today.Month))
+            return Refused(MeterReadResponseCode.RejectedDuplicateRead, MeterReadResponseCode.RejectedDuplicateRead.ToString());
         meter.Readings.Add(new MeterReading { Reading = r.MeterRead, Date = DateTime.Now, Type = "Customer", Consumption = r.MeterRead - (last?.Reading ?? 0) });
         return new MeterReadResponse { IsSuccess = true, Code = MeterReadResponseCode.Accepted, ValidationErrors = new List<string>(), ValidationWarnings = new List<string>() };
     }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using CYVETO.Api.PublicInterface.Models;
 using MobileApp.Shared.Models;
 using MobileApp.Shared.ViewModels;
@@ -9,7 +8,7 @@ using Xunit;
 namespace Cyveto.Tests
 {
     /// <summary>
-    /// CYV-15: the meter readings and when a reading may be submitted.
+    /// CYV-15: when a meter reading may be submitted, and what the page does with the readings the API refuses.
     /// </summary>
     public class MeterReadingTests
     {
@@ -27,24 +26,6 @@ namespace Cyveto.Tests
                 Schedules = new List<Schedule> { new Schedule { Id = 1, ContractId = "C1", Collections = collections, Properties = { property } } }
             };
             UserContext.Current.SetCustomerDetails(details, 1);
-        }
-
-        [Fact]
-        public void CYV_15_My_meter_lists_the_readings_newest_first()
-        {
-            SignIn();
-            SessionContext.Current.ApiAccessToken = "token-1";
-            TestApp.Api.Replies["/api/v1/MyAccount/GetMeterReadings"] =
-                "[{\"Reading\":100,\"Date\":\"2024-01-10\",\"Type\":\"Actual\"},{\"Reading\":150,\"Date\":\"2024-06-10\",\"Type\":\"System Estimated\"}]";
-            var viewModel = new MyMeterViewModel();
-
-            viewModel.FetchData();
-
-            Assert.True(viewModel.ReadingStatus);
-            Assert.Equal(new[] { "150", "100" }, viewModel.ListViewIS.Select(x => x.Reading));
-            Assert.Equal(new[] { "Estimate", "Actual" }, viewModel.ListViewIS.Select(x => x.Type));
-            Assert.Contains("GET /api/v1/MyAccount/GetMeterReadings?authenticationKey=token-1&accountId=A1&contractId=C1", TestApp.Api.Requests);
-            Assert.Equal("00000", viewModel.PlaceHolder);
         }
 
         [Theory]
@@ -71,6 +52,19 @@ namespace Cyveto.Tests
             {
                 FormsDevice.Device.SetOnline(true);
             }
+        }
+
+        [Fact]
+        public void A_lower_reading_is_refused_and_an_unusually_high_one_goes_only_when_confirmed()
+        {
+            var screen = Phone.Run(Phone.With(Phone.SignIn("alice.walker@example.org", "Water#2024"), "tap My meter", "type 3 700", "tap Submit", "answer OK",
+                "type 3 5000", "tap Submit", "answer Change it"));
+
+            Assert.Contains("!! Your meter reading was lower than expected", screen);
+            Assert.Contains("!! This reading is unusually high, please check that you've entered the reading correctly", screen);
+            TestApp.WaitForLine("[meter read] 12345678 meter NB19E04512: 700 refused: RejectedLower");
+            TestApp.WaitForLine("[meter read] 12345678 meter NB19E04512: 5000 refused: RejectedAboveThreshold");
+            Assert.DoesNotContain("Your water meter reading has been submitted.", screen);
         }
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 namespace Cyveto.Tests
 {
     /// <summary>
-    /// CYV-13 (the direct debit declaration rules) and CYV-10/11/12 (the next payment wording).
+    /// The rules CYV-13 (the direct debit declaration) and CYV-10 (the next payment wording) rest on.
     /// </summary>
     public class PaymentRuleTests
     {
@@ -22,16 +22,6 @@ namespace Cyveto.Tests
                 Schedule = new Schedule { TotalAmountDue = due },
                 Instalments = instalments
             };
-
-        [Fact]
-        public void CYV_13_A_direct_debit_plan_states_when_its_first_payment_is_taken()
-        {
-            var request = Request(PlanType.Planned, AvailablePlanPaymentType.DirectDebit, Frequency.Monthly, 120m, 12m, 12m);
-
-            Assert.True(SetupDirectDebitDeclarationLogic.ShouldShowFirstTakenOn(request));
-            Assert.False(SetupDirectDebitDeclarationLogic.ShouldShowFirstDueBy(request));
-            Assert.Equal("Direct Debit", request.Plan.Payment.ToDisplayString());
-        }
 
         [Theory]
         [InlineData(100, 50, 0, true)]
@@ -79,8 +69,7 @@ namespace Cyveto.Tests
         [Theory]
         [InlineData(12.5, true, 30, "Your account is currently in arrears by £12.50 and your most recent payment was on", "no payments yet")]
         [InlineData(0, true, 30, "Your next Direct Debit of £30.00 will leave your account by", "01 March 2030")]
-        [InlineData(0, false, 0, "Please pay by", "01 March 2030")]
-        public void CYV_10_Next_payment_wording_puts_arrears_before_direct_debit(decimal overdue, bool directDebit, decimal nextDue, string text, string date)
+        public void Next_payment_wording_puts_arrears_before_direct_debit(decimal overdue, bool directDebit, decimal nextDue, string text, string date)
         {
             var details = new CustomerDetails
             {

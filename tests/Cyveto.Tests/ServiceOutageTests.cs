@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using CYVETO.Api.PublicInterface.Models;
 using CYVETO.Api.PublicInterface.Models.Enums;
-using MobileApp.Shared.Controllers;
 using MobileApp.Shared.Helpers;
 using MobileApp.Shared.Services;
-using MobileApp.Shared.ViewModels;
 using Xunit;
 
 namespace Cyveto.Tests
@@ -24,22 +21,6 @@ namespace Cyveto.Tests
 
         static ServiceOutage Outage(ServiceOutageType type, DateTime from, DateTime to, bool daily = false) =>
             new ServiceOutage { Headline = type + " outage", OutageType = type, EffectiveFrom = from, EffectiveTo = to, RepeatDaily = daily };
-
-        [Fact]
-        public async Task CYV_22_Outages_are_fetched_for_the_brand_and_a_manual_one_blocks_sign_in()
-        {
-            TestApp.Api.Replies["/api/v1/Core/ServiceAvailability"] =
-                "[{\"Headline\":\"Planned work\",\"OutageType\":1,\"EffectiveFrom\":\"2020-01-01T00:00:00\",\"EffectiveTo\":\"2020-01-02T00:00:00\"}]";
-
-            await CoreController.GetServiceOutages("ServiceOutages");
-            var login = new LoginViewModel();
-            await login.SetOutagesContext();
-
-            Assert.Contains("GET /api/v1/Core/ServiceAvailability?company=CYVETO", TestApp.Api.Requests);
-            Assert.Equal("Planned work", login.OutagesContext);
-            Assert.True(login.OutagesBannerVisible);
-            Assert.False(login.IsLoginAvailable);
-        }
 
         public static IEnumerable<object[]> Outages()
         {

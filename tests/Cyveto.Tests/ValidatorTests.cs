@@ -45,7 +45,7 @@ namespace Cyveto.Tests
         }
 
         [Fact]
-        public void CYV_15_MaxLengthValidator_cuts_a_meter_reading_to_its_length()
+        public void MaxLengthValidator_cuts_a_meter_reading_to_its_length()
         {
             var validator = new MaxLengthValidator { MaxLength = 5 };
             var entry = new Entry();
