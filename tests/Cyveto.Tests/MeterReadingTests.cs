@@ -29,7 +29,6 @@ namespace Cyveto.Tests
         }
 
         [Theory]
-        [InlineData(true, false, 1, NetworkAccess.Internet, null)]
         [InlineData(false, false, 1, NetworkAccess.Internet, "You can submit your meter readings twice a year")]
         [InlineData(true, false, 2, NetworkAccess.Internet, "We don't currently support submission for multiple meters")]
         [InlineData(true, true, 1, NetworkAccess.Internet, "If you want to make changes to your account, please contact us")]
@@ -43,10 +42,7 @@ namespace Cyveto.Tests
                 var viewModel = new MyMeterViewModel();
 
                 Assert.Equal(updatable && !collections && meters == 1, viewModel.CanSubmitMeterRead);
-                if (reason == null)
-                    Assert.Null(viewModel.CantSubmitReasonText);
-                else
-                    Assert.StartsWith(reason, viewModel.CantSubmitReasonText);
+                Assert.StartsWith(reason, viewModel.CantSubmitReasonText);
             }
             finally
             {

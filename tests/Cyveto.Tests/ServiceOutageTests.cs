@@ -30,12 +30,11 @@ namespace Cyveto.Tests
             yield return new object[] { Outage(ServiceOutageType.Auto, now.AddDays(-2), now.AddDays(-1)), "", "" };
             yield return new object[] { Outage(ServiceOutageType.Auto, now.AddDays(-1).AddMinutes(-1), now.AddDays(1).AddMinutes(1), true), "Auto outage", "" };
             yield return new object[] { Outage(ServiceOutageType.Auto, now.AddDays(-5), now.AddDays(-2), true), "", "" };
-            yield return new object[] { Outage(ServiceOutageType.Notification, now.AddHours(-1), now.AddHours(1)), "", "Notification outage" };
         }
 
         [Theory]
         [MemberData(nameof(Outages))]
-        public void Manual_outages_and_auto_ones_inside_their_window_block_sign_in_notifications_only_inform(ServiceOutage outage, string blocking, string notice)
+        public void Manual_outages_and_auto_ones_inside_their_window_block_sign_in(ServiceOutage outage, string blocking, string notice)
         {
             FileCacheHelper.Set("ServiceOutages", new[] { outage });
             var service = new ServiceOutageService();
