@@ -25,6 +25,9 @@ namespace Cyveto.Tests
         static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
 
         public static string ApiUri { get; }
+
+        /// <summary>The folder of the devices of this test run.</summary>
+        public static string Home { get; }
         public static HttpClient Http { get; } = new HttpClient();
 
         static TestApp()
@@ -54,7 +57,8 @@ namespace Cyveto.Tests
 
             Environment.SetEnvironmentVariable("CYVETO_API_URI_BASE", ApiUri + "/");
             Environment.SetEnvironmentVariable("CYVETO_WEBSITE_URI", ApiUri);
-            Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("cyveto-tests").FullName);
+            Home = Directory.CreateTempSubdirectory("cyveto-tests").FullName;
+            Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Home);
             // On a thread of its own: outside FormsDevice.Device.Run no test thread is the main thread or runs its loop.
             var init = new Thread(Program.Init);
             init.Start();
@@ -100,7 +104,7 @@ namespace Cyveto.Tests
         public Phone(string device = null)
         {
             TestApp.Start();
-            Device = device ?? Directory.CreateTempSubdirectory("cyveto-phone").FullName;
+            Device = device ?? Directory.CreateDirectory(Path.Combine(TestApp.Home, "phone-" + Guid.NewGuid().ToString("N"))).FullName;
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Cyveto.dll")}\"")
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
