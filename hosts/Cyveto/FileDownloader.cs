@@ -12,9 +12,9 @@ using Xamarin.Essentials;
 namespace Cyveto
 {
     /// <summary>
-    /// Downloads into a folder under the app's data directory with the bearer token, off the UI
-    /// thread, and raises OnFileDownloaded back on the UI thread. A relative URL is taken from the
-    /// API's base address.
+    /// The platform's file downloader (the bill PDFs of MyBills): downloads into a folder under the app's data
+    /// directory with the bearer token, off the UI thread, and raises OnFileDownloaded back on the UI thread.
+    /// A relative URL is taken from the API's base address.
     /// </summary>
     public class FileDownloader : IFileDownloader
     {
