@@ -46,6 +46,8 @@ public static class CanvassFixture
         Url = started.Task.Result.TrimEnd('/');
         Environment.SetEnvironmentVariable("CANVASS_API_URL", Url);
         Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("canvass-tests").FullName);
+        // A loaded machine (the other test projects run beside these) may keep the app busy past the device's 10 s.
+        Environment.SetEnvironmentVariable("FORMSDEVICE_WAIT_MS", "60000");
     }
 
     /// <summary>The server's console lines so far ("[sms] …", "[visit] …", "[mail] …").</summary>
