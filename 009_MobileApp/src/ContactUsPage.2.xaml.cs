@@ -9,6 +9,16 @@ namespace MobileApp
     {
         #region "Constructors"
 
+#if false // repeats ContactUsPage() of ContactUsPage.xaml.cs, which also calls InitializeComponent (through Initialize)
+        /// <summary>
+        /// The page is built entirely in code, so this InitializeComponent is the private method
+        /// below, not one generated from XAML.
+        /// </summary>
+        public ContactUsPage()
+        {
+            InitializeComponent();
+        }
+#endif
         
         #endregion
 

@@ -398,4 +398,15 @@ namespace MobileApp
             return true;
         }
     }
+
+
+#if false // another variant: BasePage<> and CustomerAccountViewModel exist nowhere; MyAccountPageXAML.cs builds the class
+    /// <summary>
+    /// A non-generic base so the XAML root element can name a page type built on
+    /// BasePage&lt;CustomerAccountViewModel&gt;.
+    /// </summary>
+    class MyAccountPageXaml : BasePage<CustomerAccountViewModel>
+    {
+    }
+#endif
 }

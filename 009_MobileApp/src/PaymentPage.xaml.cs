@@ -540,4 +540,10 @@ namespace MobileApp
             });
         }
     }
+#if false // another variant: CoreContentPage<> and PaymentPageViewModel exist nowhere; PaymentPageXaml.cs builds the class
+    /// <summary>
+    /// This gives the page a non-generic base type, so the XAML root element can name it.
+    /// </summary>
+    public class PaymentPageXaml : CoreContentPage<PaymentPageViewModel> { }
+#endif
 }

@@ -21,6 +21,7 @@ namespace ValtaTra.Engage.Models.Mobile
     [KnownType(typeof(UnauthenticatedConfiguration))]
     [KnownType(typeof(HashResult))]
     [KnownType(typeof(Notifications))]
+    [KnownType(typeof(Notification))]
     [KnownType(typeof(Payments))]
     [KnownType(typeof(Reads))]
     [KnownType(typeof(Sites))]

@@ -1,19 +1,15 @@
 using System;
 using System.Globalization;
 using System.IO;
+using MobileApp;
 using Plugin.Settings;
+using SkiaSharp;
 using Xamarin.Forms;
 
-[assembly: Dependency(typeof(MobileApp.Services.CredentialsService))]
-[assembly: Dependency(typeof(MobileApp.Services.InfoService))]
-[assembly: Dependency(typeof(MobileApp.Services.LocalizeService))]
-[assembly: Dependency(typeof(MobileApp.Services.FileService))]
-[assembly: Dependency(typeof(MobileApp.Services.DialerService))]
-
-// The device services the pages fetch from the DependencyService, which the platform projects
-// of a phone would register; there is none for this app, so they are written here on what any
-// platform has: the app's settings store, its culture, its files and the system's URI handling.
-namespace MobileApp.Services
+// The device services the pages fetch from the DependencyService, which the platform head of a phone registers
+// (Program.Init does here); no file of the app holds them, so they are written from their callers on what this
+// machine has: the app's settings store, its culture, its files, the system's URI handling and SkiaSharp for images.
+namespace Engage
 {
     /// <summary>The login and its token, kept together in the app's settings store.</summary>
     public class CredentialsService : ICredentialsService
@@ -55,7 +51,7 @@ namespace MobileApp.Services
     /// <summary>The documents the app downloads, kept in its own folder and opened by the system.</summary>
     public class FileService : IFile
     {
-        static string Folder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), Constants.AppName, "Documents");
+        static string Folder => Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "Documents");
 
         public bool CheckFileAsync(string filename) => File.Exists(Path.Combine(Folder, filename));
 
@@ -87,5 +83,32 @@ namespace MobileApp.Services
             Device.OpenUri(new Uri("tel:" + number));
             return true;
         }
+    }
+
+    /// <summary>
+    /// The photo of a meter read, made small enough to send: scaled down to at most MaxSide pixels on its longer side
+    /// and stored as a JPEG of the given quality.
+    /// </summary>
+    public class MediaService : IMediaService
+    {
+        const int MaxSide = 1024, Quality = 80;
+
+        public byte[] ResizeImage(byte[] imageData)
+        {
+            using var original = SKBitmap.Decode(imageData) ?? throw new ArgumentException("The photo is no image.", nameof(imageData));
+            var scale = Math.Min(1.0, (double)MaxSide / Math.Max(original.Width, original.Height));
+            using var resized = scale < 1 ? original.Resize(new SKImageInfo((int)Math.Round(original.Width * scale), (int)Math.Round(original.Height * scale)), new SKSamplingOptions(SKCubicResampler.Mitchell)) : null;
+            using var image = SKImage.FromBitmap(resized ?? original);
+            using var data = image.Encode(SKEncodedImageFormat.Jpeg, Quality);
+            return data.ToArray();
+        }
+    }
+
+    /// <summary>The app icon's badge of unread notifications: shown on the device's screen.</summary>
+    public class ShortcutBadger : IShortcutBadger
+    {
+        public void ApplyCount(int count) => FormsDevice.Screen.Print($"[badge] {count}");
+
+        public void RemoveCount() => FormsDevice.Screen.Print("[badge] none");
     }
 }
