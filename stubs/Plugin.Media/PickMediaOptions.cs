@@ -3,5 +3,8 @@ namespace Plugin.Media.Abstractions
 {
     public class PickMediaOptions
     {
+        public int CompressionQuality { get; set; } = 100;
+
+        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
     }
 }

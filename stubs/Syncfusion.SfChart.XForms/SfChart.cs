@@ -1,13 +1,37 @@
 // Stand-in for the Syncfusion.Xamarin.SfChart package: a chart view holding its axes, legend and
-// series, written from its callers. It draws nothing; the series keep the data they are given.
+// series, written from its callers. It draws no plot: it shows its points as lines of the screen, one a point
+// ("series: x = y", x in the axis' label format), and a point of a series that allows selection is a button that
+// selects it (again: clears the selection) and raises SelectionChanged, as a touch on the column does.
 using System;
+using System.Collections;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace Syncfusion.SfChart.XForms
 {
-    public class SfChart : View
+    public class SfChart : ContentView
     {
+        private readonly StackLayout points = new StackLayout { Spacing = 0 };
+        private ChartSeries selectedSeries;
+        private int selectedIndex = -1;
+
+        public SfChart()
+        {
+            Content = points;
+            Series.CollectionChanged += (sender, e) =>
+            {
+                foreach (var series in Series)
+                {
+                    series.Chart = this;
+                }
+
+                Refresh();
+            };
+        }
+
         public static readonly BindableProperty PrimaryAxisProperty =
             BindableProperty.Create(nameof(PrimaryAxis), typeof(ChartAxis), typeof(SfChart));
 
@@ -40,6 +64,43 @@ namespace Syncfusion.SfChart.XForms
         public ObservableCollection<ChartBehavior> ChartBehaviors { get; } = new ObservableCollection<ChartBehavior>();
 
         public event EventHandler<ChartSelectionEventArgs> SelectionChanged;
+
+        internal void Refresh()
+        {
+            points.Children.Clear();
+            foreach (var series in Series)
+            {
+                var items = (series.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new System.Collections.Generic.List<object>();
+                for (var i = 0; i < items.Count; i++)
+                {
+                    var format = series.XAxis?.LabelStyle?.LabelFormat ?? PrimaryAxis?.LabelStyle?.LabelFormat;
+                    var x = Value(items[i], series.XBindingPath);
+                    var text = $"{series.Label}: {(x is IFormattable f && format != null ? f.ToString(format, CultureInfo.CurrentCulture) : x)} = {Value(items[i], series.YBindingPath)}";
+                    if (!series.EnableDataPointSelection)
+                    {
+                        points.Children.Add(new Label { Text = text });
+                        continue;
+                    }
+
+                    var (pointSeries, index) = (series, i);
+                    var button = new Button { Text = (series == selectedSeries && i == selectedIndex ? "* " : "") + text };
+                    button.Clicked += (sender, e) => Select(pointSeries, index);
+                    points.Children.Add(button);
+                }
+            }
+        }
+
+        private void Select(ChartSeries series, int index)
+        {
+            var again = series == selectedSeries && index == selectedIndex;
+            selectedSeries = again ? null : series;
+            selectedIndex = again ? -1 : index;
+            Refresh();
+            SelectionChanged?.Invoke(this, new ChartSelectionEventArgs { SelectedSeries = series, SelectedDataPointIndex = selectedIndex });
+        }
+
+        private static object Value(object item, string path) =>
+            path == null ? item : item?.GetType().GetProperty(path)?.GetValue(item);
     }
 
     public class ChartBehavior
@@ -133,11 +194,52 @@ namespace Syncfusion.SfChart.XForms
 
     public abstract class ChartSeries
     {
-        public object ItemsSource { get; set; }
+        private object itemsSource;
 
-        public string XBindingPath { get; set; }
+        internal SfChart Chart { get; set; }
 
-        public string YBindingPath { get; set; }
+        /// <summary>The points; a collection that tells of its changes redraws the chart when they come.</summary>
+        public object ItemsSource
+        {
+            get => itemsSource;
+            set
+            {
+                if (itemsSource is INotifyCollectionChanged before)
+                {
+                    before.CollectionChanged -= OnPointsChanged;
+                }
+
+                itemsSource = value;
+                if (value is INotifyCollectionChanged after)
+                {
+                    after.CollectionChanged += OnPointsChanged;
+                }
+
+                Chart?.Refresh();
+            }
+        }
+
+        private string xBindingPath, yBindingPath;
+
+        public string XBindingPath
+        {
+            get => xBindingPath;
+            set
+            {
+                xBindingPath = value;
+                Chart?.Refresh();
+            }
+        }
+
+        public string YBindingPath
+        {
+            get => yBindingPath;
+            set
+            {
+                yBindingPath = value;
+                Chart?.Refresh();
+            }
+        }
 
         public string Label { get; set; }
 
@@ -158,6 +260,8 @@ namespace Syncfusion.SfChart.XForms
         public ChartAxis XAxis { get; set; }
 
         public ChartDataMarker DataMarker { get; set; }
+
+        private void OnPointsChanged(object sender, NotifyCollectionChangedEventArgs e) => Chart?.Refresh();
     }
 
     public class ColumnSeries : ChartSeries
