@@ -134,7 +134,7 @@ namespace EngageGatewayServer
                             payload = Result("ERROR", "The link has expired; ask for a new one.");
                             break;
                         }
-                        if (PasswordPolicy.Validate(Get(p, "NewPassword") ?? "", out var failed))
+                        if (!PasswordPolicy.Validate(Get(p, "NewPassword") ?? "", out var failed))
                         {
                             payload = Result("ERROR", "The password does not meet the policy: " + failed);
                             break;
@@ -239,7 +239,7 @@ namespace EngageGatewayServer
                         var forced = p.ContainsKey("AccessCode") && party.MustChangePassword;
                         if (!forced && !Store.CheckPassword(party, Get(p, "OldPassword")))
                             return Result("ERROR", "The current password is wrong.");
-                        if (PasswordPolicy.Validate(Get(p, "NewPassword") ?? "", out var failed))
+                        if (!PasswordPolicy.Validate(Get(p, "NewPassword") ?? "", out var failed))
                             return Result("ERROR", "The password does not meet the policy: " + failed);
                         Store.SetPassword(party, Get(p, "NewPassword"));
                         party.MustChangePassword = false;
@@ -480,7 +480,7 @@ namespace EngageGatewayServer
             site.Reads.Add(read);
             var invoice = store.AddInvoice(party, party.Accounts.First(a => a.Id == site.AccountId), DateTime.Today, new[] { read }, "to " + DateTime.Today.ToString("dd MMM yyyy", Invariant));
             Console.WriteLine($"[read] {party.Code} {site.Code}: {reading:0} ({used:0} kWh), photo {imageName} ({Convert.FromBase64String(image).Length} bytes), invoice {invoice.Number}");
-            Notify(party, "BILL", $"Invoice {invoice.Number}", $"Your meter read of {reading:0} was invoiced: {Store.Money(invoice.Amount)} {Store.Currency}.");
+            Notify(party, "Invoice", $"Invoice {invoice.Number}", $"Your meter read of {reading:0} was invoiced: {Store.Money(invoice.Amount)} {Store.Currency}.");
             return Result("SUCCESS", $"Read {reading:0} accepted: {used:0} kWh, invoice {invoice.Number} of {Store.Money(invoice.Amount)} {Store.Currency}.");
         }
 

@@ -8,6 +8,7 @@
 //   - item, * item           an item of a list or collection (* selected), its labels joined by " | ";
 //                            buttons and other controls inside an item follow it, indented
 //   # header                 a group or table section header
+//   <web: address>           a web view; tapped, it loads its page (see Browser)
 // A custom view (outside Xamarin.Forms, e.g. a stand-in control) is tappable when it has a public ICommand
 // Command or a public SendClicked()/SendTapped(); a leaf custom view with a public string Text shows it and
 // takes `type` when Text can be set.
@@ -139,7 +140,9 @@ namespace FormsDevice
                     return;
                 case WebView web:
                     var source = web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? "html: " + html.Html : "";
-                    Add(web, $"<web: {source}>", source, depth);
+                    var page = Add(web, $"<web: {source}>", source, depth);
+                    if (web.Source is UrlWebViewSource)
+                        page.Tap = () => Browser.Load(web, source);
                     return;
                 case ListView list:
                     WalkList(list, depth);

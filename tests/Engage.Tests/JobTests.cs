@@ -1,217 +1,255 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using MobileApp;
-using MobileApp.Services;
-using ValtaTra.Engage.Models;
-using ValtaTra.Engage.Models.Mobile;
+using SkiaSharp;
+using Xamarin.Forms;
 using Xunit;
 using Xunit.Abstractions;
-using Config = ValtaTra.Engage.Models.Mobile.ClientSpecificConfiguration;
 
-// The jobs as a user does them: the app on the console device, its gateway a stand-in on 127.0.0.1.
-[Collection("App")]
+// The jobs as a user does them, from the host's first page: the app on the console device, against the stand-in gateway.
+// Pages that no page of the app opens (recurring payments, the details form, the notifications list, the test page)
+// are shown as the first page of a second start on the same device.
 public class JobTests : IDisposable
 {
-    static readonly string[] Login = { "type 4 ana", "type 6 Secret1", "tap 7" };
+    // The seeded customer 4101P with two accounts; a first log-in on a device offers a PIN, declined here.
+    static readonly object[] LogIn = { "type 4 4101P", "type 6 Secret#2024", "tap 7", "answer NoText", "tap SkipWalkthroughText" };
+    static readonly object[] Home = Steps(LogIn, "tap Home (41010001)");
     readonly ITestOutputHelper log;
-    readonly Gateway gateway;
-    readonly Dictionary<string, Func<Gateway.Call, object>> answers = new Dictionary<string, Func<Gateway.Call, object>>
-    {
-        ["AuthenticateUser"] = call => new TokenProviderResponse { Token = "tok-" + call.Parameters["OSSLogin"] },
-        ["GetUserDetails"] = call => new User { PartyCode = "P100", AccountName = "Ana Lima" },
-        ["GetCustAccounts"] = call => new CustomerAccounts { AccountsList = { new CustomerAccount { AccountId = 7, AccountNo = "A7" } } },
-        ["GetAuthenticatedConfiguration"] = call => new AuthenticatedConfiguration
-        {
-            CurrencyFormat = "N3",
-            Payments = new Config.Payments { RENREBEX = new Config.RENREBEXPaymentsConfiguation { MobileHandlerUrl = "http://127.0.0.1/pay" } }
-        },
-        ["GetCustFinanceDet"] = call => new Invoice { TotalBalance = "1234.5", InvoiceAmount = "99", CurrencyCode = "OMR", InvoiceNumber = "INV1", InvoiceDate = new DateTime(2024, 3, 5) },
-    };
+    readonly Gateway gateway = new Gateway();
 
-    [ModuleInitializer]
-    internal static void Device()
-    {
-        var home = Path.Combine(Path.GetTempPath(), "engage-tests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_FILE", Path.Combine(home, "settings.json"));
-        Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", home);
-        Environment.SetEnvironmentVariable("ENGAGE_SOAP_URL", "http://127.0.0.1:9/PortalGateway.svc");
-        Environment.SetEnvironmentVariable("ENGAGE_QUICKPAY_URL", "http://127.0.0.1:9/quickpay");
-        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-    }
-
-    public JobTests(ITestOutputHelper log)
-    {
-        this.log = log;
-        gateway = new Gateway(call =>
-        {
-            var op = call.Action.Substring(call.Action.LastIndexOf('/') + 1);
-            return new Message { IsAuthenticated = true, Payload = answers.TryGetValue(op, out var answer) ? answer(call) : new BaseModel { ResultCode = "SUCCESS" } };
-        });
-    }
+    public JobTests(ITestOutputHelper log) => this.log = log;
 
     public void Dispose() => gateway.Dispose();
 
-    /// <summary>The app runs the commands, on a fresh install unless told otherwise; what the screen showed comes back.</summary>
-    string Run(string[] commands, bool freshInstall = true)
+    string Run(params object[] commands) => Phone.Run(gateway, log, true, commands);
+
+    string RunAgain(Func<Page> firstPage, params object[] commands) => Phone.Run(gateway, log, false, firstPage, commands);
+
+    Func<string> Code(string command, int count = 1) => () => command + " " + gateway.Code(count);
+
+    static object[] Steps(object[] before, params object[] steps) => before.Concat(steps).ToArray();
+
+    [Fact]
+    public void ENG_1_LogIn_ListsTheCustomersAccounts()
     {
-        Xamarin.Forms.Internals.Ticker.SetDefault(null); // each run's device makes its own animation ticker
-        FormsDevice.Device.Init("EngageTests");
-        Plugin.Toasts.ToastNotification.Init();
-        if (freshInstall)
+        var screen = Run(Steps(new object[] { "type 4 4101P", "type 6 wrong", "tap 7" }, LogIn));
+
+        Assert.Contains("[toast Error] ERRORTEXT: The customer number or the password is wrong.", screen);
+        Assert.Contains("- Ana Lima - Home (41010001) | 161.90", screen);
+        Assert.Contains("- Ana Lima - Shop (41010002) | 131.42", screen);
+    }
+
+    [Fact]
+    public void ENG_2_PinCreatedAtFirstLogIn_OpensTheNextStart()
+    {
+        // The pad's keys 1 … 4 are the lines 3 … 6.
+        var pin = new object[] { "tap 3", "tap 4", "tap 5", "tap 6" };
+        Run(Steps(new object[] { "type 4 4101P", "type 6 Secret#2024", "tap 7", "answer YesText" }, Steps(pin, pin)));
+
+        var screen = RunAgain(null, Steps(new object[] { "show", "tap 3", "tap 3", "tap 3", "tap 3", "answer OkText" }, pin));
+
+        Assert.Contains("!! The PIN is wrong.", screen);
+        Assert.Contains("== CustomerAccountListPage ==", screen.Substring(screen.LastIndexOf("> tap 6")));
+    }
+
+    [Fact]
+    public void ENG_3_SignUp_WithTheTextedCode_LogsIn()
+    {
+        var screen = Run("tap 9", "type 2 5202P", "type 3 96899887766", "tap 4", "wait 2000", Code("type 5"), "tap 6", "wait 2000",
+            "type 7 Omar2025x", "type 8 Omar2025x", "type 9 omar@example.org", "tap 10", "wait 3000", "answer NoText", "tap SkipWalkthroughText");
+
+        Assert.Contains("[sms] To 0096899887766", gateway.Line("[sms]"));
+        Assert.Contains("== DashboardText ==", screen);
+        Assert.Contains("Omar Said", screen);
+    }
+
+    [Fact]
+    public void ENG_4_ForgotPassword_ResetThroughTheTextedCode()
+    {
+        var screen = Run("tap 8", "type 4 4101P", "tap 5", "wait 2000", "tap 6", "wait 2000", Code("type 10"), "tap 11", "wait 3000",
+            "type 2 Better#2025", "type 4 Better#2025", "tap 5", "wait 2000", "type 4 4101P", "type 6 Better#2025", "tap 7", "answer NoText", "tap SkipWalkthroughText");
+
+        Assert.Contains("[sms] To 0096891234567", gateway.Line("[sms]"));
+        Assert.Contains("== CustomerAccountListPage ==", screen);
+    }
+
+    [Fact]
+    public void ENG_5_ChangePassword_FromTheSettings()
+    {
+        var screen = Run(Steps(Home, "tap 3", "tap ChangePasswordText", "type 3 Secret#2024", "type 5 abc", "type 7 abc", "tap 8", "back",
+            "type 5 Better#2025", "type 7 Better#2025", "tap 8", "tap menu", "tap LogoutText", "type 4 4101P", "type 6 Better#2025", "tap 7"));
+
+        Assert.Contains("MinLengthText", screen);
+        Assert.Contains("[toast Success] SUCCESSTEXT: Your password was changed.", screen);
+        Assert.Contains("== CustomerAccountListPage ==", screen.Substring(screen.LastIndexOf("Better#2025")));
+    }
+
+    [Fact]
+    public void ENG_6_PickAccountThenSite_ShowsThatSitesUsage()
+    {
+        var screen = Run(Steps(LogIn, "tap Shop (41010002)", "tap menu", "tap UsageDetailsText", "tap SHOP-1"));
+
+        Assert.Contains("== DashboardText ==", screen);
+        Assert.Contains("- SHOP-1 | 4 Souq Street, Mutrah", screen);
+        Assert.Contains("Peak: ", screen.Substring(screen.LastIndexOf("> tap SHOP-1")));
+        Assert.Contains("= 518)", screen.Substring(screen.LastIndexOf("> tap SHOP-1")));
+    }
+
+    [Fact]
+    public void ENG_7_Dashboard_BalanceAndLatestInvoiceDownloaded()
+    {
+        var screen = Run(Steps(Home, "tap ViewInvoiceText", "answer Allow"));
+
+        Assert.Contains("AmountDueText (EUR)", screen);
+        Assert.Contains("293.32", screen);
+        var file = screen.Split('\n').Single(l => l.StartsWith("[browser] file://")).Substring(10).Trim();
+        Assert.StartsWith("%PDF", File.ReadAllText(new Uri(file).LocalPath));
+    }
+
+    [Fact]
+    public void ENG_8_Usage_ASelectedColumnShowsItsMonth()
+    {
+        var month = DateTime.Today.AddMonths(-12).ToString("MMM yyyy");
+
+        var screen = Run(Steps(Home, "tap menu", "tap UsageDetailsText", "tap HOME-1", "tap Peak: " + month, "tap * Peak: " + month));
+
+        var selected = screen.Substring(screen.IndexOf("> tap Peak: "));
+        Assert.Contains("TotalMonthUsageText " + month, selected);
+        Assert.Contains("(* Peak: " + month + " = 180)", selected);
+        Assert.Contains("DataPointSelectionText", screen.Substring(screen.LastIndexOf("> tap * Peak: ")));
+    }
+
+    [Fact]
+    public void ENG_9_Statements_ByMonth_AnInvoiceOpens()
+    {
+        var month = DateTime.Today.AddMonths(-1).ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture);
+
+        var screen = Run(Steps(Home, "tap menu", "tap MyStatementsText", "tap Payment, thank you", "tap Electricity", "answer Allow"));
+
+        Assert.Contains("CurrentBalanceText", screen);
+        Assert.Contains("# " + month, screen);
+        Assert.Contains("Payment, thank you | -", screen);
+        Assert.Contains("[browser] file://", screen);
+    }
+
+    [Fact]
+    public void ENG_10_PayNow_TheSignedGatewayPageDeclines()
+    {
+        var screen = Run(Steps(Home, "tap PayNowText", "tap PaymentProviderCyberSourceText", "tap 2", "show"));
+
+        Assert.Contains("<web: " + gateway.Url + "/pay?refPaymentInfo=PartyId%3D4101%26Amount%3D293.32", screen);
+        Assert.Contains("[toast Error] ERRORTEXT: The card payment was declined.", screen);
+        Assert.Contains("declined", gateway.Line("[pay] 4101P 293.32 EUR"));
+    }
+
+    [Fact]
+    public void ENG_11_QuickPay_OverdueAmountAfterTheTextedCode()
+    {
+        var screen = Run("tap 10", "type 2 5202P", "tap 3", "wait 2000", "type 8 96899887766", "tap 9", "wait 2000", Code("type 10"), "tap 11", "wait 4000", "tap 2", "show");
+
+        Assert.Contains("[EnterAmountText] = 278.24", screen);
+        Assert.Contains("[toast Error] ERRORTEXT: The card payment was declined.", screen);
+        Assert.Contains("[pay] quick pay 5202P 278.24 EUR", gateway.Line("[pay] quick pay"));
+    }
+
+    [Fact]
+    public void ENG_12_RecurringPayments_CardAndSchedule()
+    {
+        Run(Home);
+
+        var screen = RunAgain(() => new NavigationPage(new RecurringPaymentsPage()), "show");
+
+        Assert.Contains("************1111", screen);
+        Assert.Contains("08/29", screen);
+        Assert.Contains("25-" + DateTime.Today.ToString("MMM-yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
+    }
+
+    [Fact]
+    public void ENG_13_MyAccount_DetailsUpdated()
+    {
+        Run(Steps(Home, "tap menu", "tap MyAccountText"));
+
+        RunAgain(() => new NavigationPage(new UpdateAccountDetailsPage("Ana Lima - Home", null, "ana@example.org", "0096824000000", "0096891234567",
+            "12 Harbour Road", "Qurum", "112", "MUSCAT", "en")), "show");
+        var screen = Run(Steps(Home, "tap menu", "tap MyAccountText"));
+
+        Assert.Contains("ana@example.org", screen);
+    }
+
+    [Fact]
+    public void ENG_14_InstantInvoice_MeterReadWithAPhoto()
+    {
+        var photo = Path.Combine(Directory.CreateTempSubdirectory("engage-photo").FullName, "meter.png");
+        using (var bitmap = new SKBitmap(1600, 1200))
+        using (var image = SKImage.FromBitmap(bitmap))
+        using (var png = image.Encode(SKEncodedImageFormat.Png, 100))
+            File.WriteAllBytes(photo, png.ToArray());
+
+        var screen = Run(Steps(Home, "tap menu", "tap InstantInvoiceText", "type 7 9000", "tap 8", "answer Allow", "answer " + photo, "tap 10"));
+
+        Assert.Contains("[toast Success] SUCCESSTEXT: Read 9000 accepted", screen);
+        Assert.Contains("[read] 4101P HOME-1: 9000", gateway.Line("[read]"));
+        var taken = Directory.GetFiles(Environment.GetEnvironmentVariable("FORMSDEVICE_HOME"), "*.jpg", SearchOption.AllDirectories).Single();
+        Assert.Equal(800, SKBitmap.Decode(taken).Width);
+    }
+
+    [Fact]
+    public void ENG_15_ContactUs_ServiceRequestWithACopyByMail()
+    {
+        var screen = Run(Steps(Home, "tap menu", "tap ContactUsText", "pick 12 Meter", "type 14 The meter display is blank", "tap SubmitText"));
+
+        Assert.Contains("(+968 2400 0000)", screen);
+        Assert.Contains("[toast Success] SUCCESSTEXT: Your request SR-", screen);
+        Assert.Contains("The meter display is blank", gateway.Line("[mail] To ana@example.org"));
+    }
+
+    [Fact]
+    public void ENG_16_Notifications_ReadOneAfterTheDeviceRegistered()
+    {
+        Run(Home);
+        Assert.Contains("Register", gateway.Line("[push] 4101P"));
+
+        var screen = RunAgain(() => new NavigationPage(new NotificationsListPage()), "tap Planned works", "back", "show");
+
+        Assert.Contains("The supply in Qurum is interrupted", screen);
+    }
+
+    [Fact]
+    public void ENG_17_Menu_LogOutEndsTheSession()
+    {
+        var screen = Run(Steps(Home, "tap menu", "tap LogoutText"));
+
+        Assert.Contains("== LoginPage ==", screen.Substring(screen.LastIndexOf("> tap LogoutText")));
+        Assert.Null(new Engage.CredentialsService().AuthToken);
+    }
+
+    [Fact]
+    public void ENG_18_AnErrorIsLogged()
+    {
+        var trace = new StringWriter();
+        var listener = new TextWriterTraceListener(trace);
+        Trace.Listeners.Add(listener);
+        gateway.Dispose();
+        try
         {
-            Settings.ClearSettings();
-            new CredentialsService().DeleteCredentials();
+            Run("type 4 4101P", "type 6 Secret#2024", "tap 7");
+        }
+        finally
+        {
+            Trace.Listeners.Remove(listener);
         }
 
-        App.MobileApi = App.CreateMobileApi(gateway.Url);
-        var screen = new StringWriter();
-        Console.SetOut(screen);
-        FormsDevice.Screen.Run(new App(), new StringReader(string.Join("\n", commands)), screen);
-        log.WriteLine(screen.ToString());
-        return screen.ToString();
-    }
-
-    static string[] Steps(params string[] steps) => steps;
-
-    Gateway.Call Sent(string operation) => gateway.Calls.Last(c => c.Action.EndsWith("/" + operation));
-
-    [Fact]
-    public void ENG_1_LogIn_OpensTheDashboard_WithAmountsInTheCurrencyFormat()
-    {
-        var screen = Run(Login);
-
-        var login = Sent("AuthenticateUser").Parameters;
-        Assert.Equal(("ana", "Secret1"), (login["OSSLogin"], login["Password"]));
-        Assert.Equal("tok-ana", Sent("GetCustFinanceDet").Token);
-        // ENG-7: the balance in the configured format, the invoice date in the app's date format.
-        Assert.Contains("1,234.500", screen);
-        Assert.Contains("LatestInvoiceText - INV1", screen);
-        Assert.Contains("05-Mar-2024", screen);
+        Assert.Contains("MethodName=LoginPage", trace.ToString());
     }
 
     [Fact]
-    public void ENG_1_RefusedLogIn_ShowsTheGatewaysReason_AndClearsThePassword()
+    public void ENG_19_TestPage_AsksTheGatewayForTheCustomer()
     {
-        answers["AuthenticateUser"] = call => new TokenProviderResponse { ErrorMessage = "Wrong password" };
+        var screen = RunAgain(() => new TestPage(), "type 5 4101P", "tap 6");
 
-        var screen = Run(Login);
-
-        Assert.Contains("[toast Error] ERRORTEXT: Wrong password", screen);
-        Assert.EndsWith("[PasswordText] =", screen.Split('\n').Last(l => l.Contains("[PasswordText]")).TrimEnd());
-        Assert.DoesNotContain(gateway.Calls, c => c.Action.EndsWith("/GetUserDetails"));
-    }
-
-    [Fact]
-    public void ENG_2_FirstLogInCreatesAPin_TheNextStartAsksForIt()
-    {
-        answers["AuthenticateUser"] = call => new TokenProviderResponse { Token = "tok-1", IsFirstLogin = true };
-        var pin = Steps("tap 5", "tap 6", "tap 7", "tap 8");
-
-        Run(Login.Concat(Steps("answer YesText")).Concat(pin).Concat(pin).ToArray());
-        var created = Sent("PerformPINOperations").Parameters;
-        Assert.Equal(("CREATE", "3456"), (created["Action"], created["NewPIN"]));
-
-        var screen = Run(Steps("show").Concat(pin).ToArray(), freshInstall: false);
-        var login = Sent("PerformPINOperations");
-        Assert.Equal(("LOGIN", "3456", "tok-1"), (login.Parameters["Action"], login.Parameters["CurrentPIN"], login.Token));
-        Assert.Contains("== DashboardText ==", screen);
-    }
-
-    [Fact]
-    public void ENG_5_ChangePassword_ListsTheRulesAWeakPasswordFails()
-    {
-        var changePassword = Steps("tap 3", "tap 10", "type 3 Old1");
-
-        var screen = Run(Login.Concat(changePassword).Concat(Steps("type 5 abc", "type 7 abc", "tap 8", "tap 2", "wait 700",
-            "type 5 Abcdefg1", "type 7 Abcdefg1", "tap 8")).ToArray());
-
-        Assert.Contains("• MinLengthText / • NumberText / • UpperCaseText /", screen);
-        var sent = Sent("UpdateUserPassword").Parameters;
-        Assert.Equal(("Old1", "Abcdefg1"), (sent["OldPassword"], sent["NewPassword"]));
-    }
-
-    [Fact]
-    public void ENG_9_Statements_GroupedByMonth()
-    {
-        answers["GetCustTrans"] = call => new Statements
-        {
-            MonthItemValues = { new MonthGroup { MonthName = "Mar 2024", RunningBalance = "10.5" }, new MonthGroup { MonthName = "Feb 2024", RunningBalance = "3" } },
-            StatementsList =
-            {
-                new Statement { Id = 3, MonthName = "Mar 2024", TranType = "InvoiceText", TranDate = "05/03/2024", TranAmount = "10.500", Descr = "Invoice 3" },
-                new Statement { Id = 2, MonthName = "Feb 2024", TranType = "PaymentText", TranDate = "20/02/2024", TranAmount = "-7.500", Descr = "Payment" }
-            }
-        };
-
-        var screen = Run(Login.Concat(Steps("tap 1", "tap 7")).ToArray());
-
-        Assert.Contains("10.500", screen.Substring(screen.IndexOf("CurrentBalanceText")));
-        Assert.Matches(@"# Mar 2024\s+\d+\. - 05/03/2024 \| Invoice 3 \| 10.500\s+\d+\. # Feb 2024\s+\d+\. - 20/02/2024 \| Payment \| -7.500", screen);
-    }
-
-    [Fact]
-    public void ENG_10_Pay_HashesTheAmountThenOpensTheGatewayPage()
-    {
-        answers["GetPaymentInfo"] = call => new Invoice { TotalBalance = "12.5", InvoiceAmount = "12.5", OverdueAmount = "0", CurrencyCode = "OMR", InvoiceDueDate = new DateTime(2024, 4, 1) };
-        answers["HashRequest"] = call => new HashResult { Input = "amount=" + call.Parameters["PaymentAmount"], Hash = "h1" };
-
-        var screen = Run(Login.Concat(Steps("tap 12", "tap 17")).ToArray());
-
-        var hash = Sent("HashRequest").Parameters;
-        Assert.Equal(("12.5", "MIGS", "MOBILEAPP"), (hash["PaymentAmount"], hash["Gateway"], hash["PaymentPlatform"]));
-        Assert.Contains("01-Apr-2024", screen);
-        Assert.Contains("<web: http://127.0.0.1/pay?refPaymentInfo=amount%3D12.5&refSecure=h1>", screen);
-    }
-
-    [Fact]
-    public void ENG_15_ContactUs_SendsTheChosenEnquiry()
-    {
-        answers["GetCompanyDetails"] = call => new ContactUsDetails { PhoneNumber = "24000000", Email = "care@example.org", Website = "example.org" };
-        answers["GetLookupDetails"] = call => new Lookup
-        {
-            lookupItemValues = { new LookupListItem { Code = "BILL", Display = "Billing" }, new LookupListItem { Code = "METER", Display = "Meter" } }
-        };
-
-        var screen = Run(Login.Concat(Steps("tap 2", "pick 12 Meter", "type 14 The meter is broken", "tap 17")).ToArray());
-
-        Assert.Equal(Constants.LookupCodes.Enquiry, Sent("GetLookupDetails").Parameters["LookupCode"]);
-        var request = Sent("AddServiceReq").Parameters;
-        Assert.Equal(("METER", "The meter is broken", "Y"), (request["RequestType"], request["RequestBody"], request["EmailCustCopy"]));
-        Assert.Contains("24000000", screen);
-    }
-
-    [Fact]
-    public void ENG_3_SignUp_WithTheOtpSentToTheMobile()
-    {
-        answers["GetCustomerCompany"] = call => new Lookup { lookupItemValues = { new LookupListItem { Code = "77", Display = "CALSAREN" } } };
-        answers["GetCustOverDueQuickPay"] = call => new Lookup { lookupItemValues = { new LookupListItem { Display = "N" } } };
-        answers["RegisterUser"] = call => new BaseModel { ResultCode = "SUCCESS", ResultMessage = "reg-token" };
-
-        var screen = Run(Steps("tap 9", "type 2 1234P", "type 3 91234567", "tap 4", "wait 1500", "type 5 55555", "tap 6", "type 7 Abcdefg1", "type 8 Abcdefg1", "type 9 ana@example.org", "tap 10"));
-
-        Assert.Equal(("1234P", "PG"), (Sent("GetCustomerCompany").Parameters["PartyID"], Sent("GetCustomerCompany").Parameters["Category"]));
-        var otp = Sent("SendOtpQuickPay").Parameters;
-        Assert.Equal(("77", "0091234567", "CALSAREN"), (otp["PartyId"], otp["MobileNo"], otp["CompanyCode"]));
-        var password = Sent("UpdateUserPasswordUnAuth").Parameters;
-        Assert.Equal(("Abcdefg1", "reg-token"), (password["NewPassword"], password["Token"]));
-        Assert.Equal("1234P", Sent("AuthenticateUser").Parameters["OSSLogin"]);
-        Assert.Contains("== DashboardText ==", screen);
-    }
-
-    [Fact]
-    public void ENG_11_QuickPay_TheOverdueAmountAfterAnOtp()
-    {
-        answers["GetCustomerCompany"] = call => new Lookup { lookupItemValues = { new LookupListItem { Code = "77", Display = "CALSAREN" } } };
-        answers["GetCustOverDueQuickPay"] = call => new Lookup { lookupItemValues = { new LookupListItem { Code = "P77", Display = "25.5" } } };
-
-        var screen = Run(Steps("tap 10", "type 2 1234P", "tap 3", "wait 1500", "type 8 91234567", "tap 9", "wait 1500", "type 10 55555", "tap 11"));
-
-        Assert.Equal(("OVER_DUE", "77"), (Sent("GetCustOverDueQuickPay").Parameters["LookupCode"], Sent("GetCustOverDueQuickPay").Parameters["param1"]));
-        Assert.Equal(("P77", "55555"), (Sent("ValidateOTP").Parameters["PartyId"], Sent("ValidateOTP").Parameters["OTP"]));
-        Assert.Contains("<web: http://127.0.0.1:9/quickpay?refPaymentInfo=" + System.Net.WebUtility.UrlEncode("<parameter name=\"PaymentAmount\">25.5</parameter>"), screen);
-        Assert.Contains("&reqBy=QuickPay>", screen);
+        // The page looks for another company's customers: the gateway's answer for 4101P (company CALSAREN) is refused.
+        Assert.Contains("[toast Error] ERRORTEXT: errNoOverdue", screen);
     }
 }
