@@ -24,6 +24,7 @@ namespace MobileApp
 		protected override void Initialize()
 		{
 			InitializeComponent();
+			btnAccountNumber.Clicked += (sender, e) => GetCustomerOverDue();
 			if (Device.RuntimePlatform == Device.Android)
 			{
 				// Android and iOS need different vertical offsets for the account icon, and only

@@ -68,6 +68,7 @@ namespace FormsDevice
             MessagingCenter.Subscribe<Page, PromptArguments>(Subscriber, Page.PromptSignalName, (page, a) => Show(new Dialog(a.Title,
                 a.Message + (string.IsNullOrEmpty(a.Placeholder) ? "" : $" [{a.Placeholder}]") + (string.IsNullOrEmpty(a.InitialValue) ? "" : $" = {a.InitialValue}"),
                 Array.Empty<string>(), true, answer => a.SetResult(answer == null || a.MaxLength < 0 || answer.Length <= a.MaxLength ? answer : answer.Substring(0, a.MaxLength)))));
+            app.PropertyChanged += ReplaceScreen;
             loop.AfterEach = FollowPages;
             loop.OnError = e => Print($"!! {e.GetType().Name}: {e.Message}{Environment.NewLine}{e.StackTrace}");
             var reader = new Thread(() =>
@@ -110,6 +111,7 @@ namespace FormsDevice
                 MessagingCenter.Unsubscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName);
                 MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName);
                 MessagingCenter.Unsubscribe<Page, PromptArguments>(Subscriber, Page.PromptSignalName);
+                app.PropertyChanged -= ReplaceScreen;
                 loop.AfterEach = null;
                 output.Flush();
                 Screen.output = null;
@@ -327,6 +329,14 @@ namespace FormsDevice
             }
             else if (app.MainPage != null && !app.MainPage.SendBackButtonPressed())
                 Print("(back on the first page: the app would close; ignored)");
+        }
+
+        // A new main page replaces the whole screen, the modal pages over the old one included, as a platform does.
+        static void ReplaceScreen(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            var modals = app.NavigationProxy.ModalStack;
+            for (var count = modals.Count; e.PropertyName == nameof(Application.MainPage) && count > 0; count--)
+                Observe(app.NavigationProxy.PopModalAsync(false));
         }
 
         static void Answer(string text)

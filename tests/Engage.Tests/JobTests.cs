@@ -57,10 +57,10 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_3_SignUp_WithTheTextedCode_LogsIn()
     {
-        var screen = Run("tap 9", "type 2 5202P", "type 3 96899887766", "tap 4", "wait 2000", Code("type 5"), "tap 6", "wait 2000",
+        var screen = Run("tap 9", "type 2 5202P", "type 3 99887766", "tap 4", "wait 2000", Code("type 5"), "tap 6", "wait 2000",
             "type 7 Omar2025x", "type 8 Omar2025x", "type 9 omar@example.org", "tap 10", "wait 3000", "answer NoText", "tap SkipWalkthroughText");
 
-        Assert.Contains("[sms] To 0096899887766", gateway.Line("[sms]"));
+        Assert.Contains("[sms] To 0099887766", gateway.Line("[sms]"));
         Assert.Contains("== DashboardText ==", screen);
         Assert.Contains("Omar Said", screen);
     }
@@ -71,7 +71,7 @@ public class JobTests : IDisposable
         var screen = Run("tap 8", "type 4 4101P", "tap 5", "wait 2000", "tap 6", "wait 2000", Code("type 10"), "tap 11", "wait 3000",
             "type 2 Better#2025", "type 4 Better#2025", "tap 5", "wait 2000", "type 4 4101P", "type 6 Better#2025", "tap 7", "answer NoText", "tap SkipWalkthroughText");
 
-        Assert.Contains("[sms] To 0096891234567", gateway.Line("[sms]"));
+        Assert.Contains("[sms] To 0091234567", gateway.Line("[sms]"));
         Assert.Contains("== CustomerAccountListPage ==", screen);
     }
 
@@ -147,7 +147,7 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_11_QuickPay_OverdueAmountAfterTheTextedCode()
     {
-        var screen = Run("tap 10", "type 2 5202P", "tap 3", "wait 2000", "type 8 96899887766", "tap 9", "wait 2000", Code("type 10"), "tap 11", "wait 4000", "tap 2", "show");
+        var screen = Run("tap 10", "type 2 5202P", "tap 3", "wait 2000", "type 8 99887766", "tap 9", "wait 2000", Code("type 10"), "tap 11", "wait 4000", "tap 1", "show");
 
         Assert.Contains("[EnterAmountText] = 278.24", screen);
         Assert.Contains("[toast Error] ERRORTEXT: The card payment was declined.", screen);
