@@ -26,6 +26,8 @@ sealed class Gateway : IDisposable
         };
         start.Environment["ENGAGE_TOKEN_MINUTES"] = tokenMinutes.ToString();
         process = Process.Start(start);
+        var child = process;
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => { try { child.Kill(true); } catch (InvalidOperationException) { } };
         var started = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
         process.OutputDataReceived += (_, e) =>
         {
