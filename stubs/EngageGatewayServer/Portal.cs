@@ -54,7 +54,7 @@ namespace EngageGatewayServer
                     Console.WriteLine($"[log] {Get(p, "Module")} {Get(p, "PartyCode")}: {Get(p, "LogText")} ({Get(p, "LogDetails")})");
                     return null;
                 case "GetUnauthenticatedConfiguration":
-                    payload = new UnauthenticatedConfiguration { TermsUrl = baseUrl + "/terms", PrivacyUrl = baseUrl + "/terms", SignUpUrl = baseUrl + "/terms", WebImagesUrl = baseUrl + "/images/", UserMode = "CUSTOMER" };
+                    payload = new UnauthenticatedConfiguration { TermsUrl = baseUrl + "/terms", PrivacyUrl = baseUrl + "/terms" };
                     break;
                 case "AuthenticateUser":
                     payload = Authenticate(p);

@@ -169,13 +169,14 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_13_MyAccount_DetailsUpdated()
     {
-        Run(Steps(Home, "tap menu", "tap MyAccountText"));
+        Run(Home);
 
-        RunAgain(() => new NavigationPage(new UpdateAccountDetailsPage("Ana Lima - Home", null, "ana@example.org", "0096824000000", "0096891234567",
-            "12 Harbour Road", "Qurum", "112", "MUSCAT", "en")), "show");
+        var form = RunAgain(() => new NavigationPage(new UpdateAccountDetailsPage("Ana Lima - Home", null, "ana@example.org", "0096824000000", "0091234567",
+            "12 Harbour Road", "Qurum", "112", "MUSCAT", "en")), "type 3 ana.lima@example.org", "type 11 Ruwi", "tap SubmitText");
         var screen = Run(Steps(Home, "tap menu", "tap MyAccountText"));
 
-        Assert.Contains("ana@example.org", screen);
+        Assert.Contains("[toast Success] SUCCESSTEXT: Your details were updated.", form);
+        Assert.Contains("ana.lima@example.org", screen.Substring(screen.LastIndexOf("== MyAccountText ==")));
     }
 
     [Fact]
