@@ -6,6 +6,8 @@ namespace QuaroNo.Serialization
 {
     public interface ISerializationProvider
     {
+        string ContentType { get; }
+
         object Deserialize(Stream inputStream, Type targetType);
 
         void Serialize<T>(Stream destinationStream, T input);

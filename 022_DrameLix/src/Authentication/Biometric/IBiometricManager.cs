@@ -29,6 +29,10 @@ public enum BiometricErrorState
 
     AuthenticationCompletedPincodeDecryptionFailed,
 
+    BadPaddingException,
+
+    IllegalBlockSizeException,
+
     Unknown
 }
 

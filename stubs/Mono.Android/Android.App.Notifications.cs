@@ -1,0 +1,159 @@
+// Stand-in for Mono.Android's notification, alarm, dialog and activity-manager types in Android.App: a
+// notification manager that keeps what was posted, alarms that are recorded, dialogs that hold their texts.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.App
+{
+    public class Notification : Java.Lang.Object
+    {
+        public string ChannelId { get; set; }
+        public string Title { get; set; }
+        public string Text { get; set; }
+        public PendingIntent ContentIntent { get; set; }
+        public NotificationFlags Flags { get; set; }
+    }
+
+    [Flags]
+    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64 }
+
+    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, Java.Lang.ICharSequence name, NotificationImportance importance) { Id = id; Name = name?.ToString(); Importance = importance; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
+        public string Id { get; }
+        public string Name { get; }
+        public NotificationImportance Importance { get; }
+        public string Description { get; set; }
+        public void EnableVibration(bool vibration) { }
+        public void EnableLights(bool lights) { }
+        public void SetShowBadge(bool showBadge) { }
+        public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) { }
+    }
+
+    public class NotificationManager : Java.Lang.Object
+    {
+        public readonly Dictionary<int, Notification> Posted = new Dictionary<int, Notification>();
+        public readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
+        public void Notify(int id, Notification notification) { lock (Posted) Posted[id] = notification; }
+        public void Notify(string tag, int id, Notification notification) => Notify(id, notification);
+        public void Cancel(int id) { lock (Posted) Posted.Remove(id); }
+        public void CancelAll() { lock (Posted) Posted.Clear(); }
+        public void CreateNotificationChannel(NotificationChannel channel) { lock (Channels) Channels[channel.Id] = channel; }
+        public NotificationChannel GetNotificationChannel(string channelId) { lock (Channels) return Channels.TryGetValue(channelId, out var c) ? c : null; }
+        public bool AreNotificationsEnabled() => true;
+    }
+
+    [Flags]
+    public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864, Mutable = 33554432 }
+
+    public sealed class PendingIntent : Java.Lang.Object
+    {
+        PendingIntent(Intent intent, int requestCode, string kind) { Intent = intent; RequestCode = requestCode; Kind = kind; }
+        public Intent Intent { get; }
+        public int RequestCode { get; }
+        public string Kind { get; }
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, requestCode, "activity");
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, requestCode, "broadcast");
+        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, requestCode, "service");
+        public void Cancel() { }
+    }
+
+    public enum AlarmType { Rtc = 1, RtcWakeup = 0, ElapsedRealtime = 3, ElapsedRealtimeWakeup = 2 }
+
+    public class AlarmManager : Java.Lang.Object
+    {
+        public const long IntervalFifteenMinutes = 900000;
+        public const long IntervalHalfHour = 1800000;
+        public const long IntervalHour = 3600000;
+        public const long IntervalDay = 86400000;
+        public readonly List<(AlarmType type, long at, long interval, PendingIntent operation)> Alarms = new List<(AlarmType, long, long, PendingIntent)>();
+        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation) => Alarms.Add((type, triggerAtMillis, 0, operation));
+        public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
+        public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
+        public void SetAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
+        public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Alarms.Add((type, triggerAtMillis, intervalMillis, operation));
+        public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => SetRepeating(type, triggerAtMillis, intervalMillis, operation);
+        public void Cancel(PendingIntent operation) => Alarms.RemoveAll(a => a.operation == operation);
+    }
+
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        public Dialog(Context context) { Context = context; }
+        public Context Context { get; }
+        public bool IsShowing { get; private set; }
+        public Android.Views.Window Window { get; } = new Android.Views.Window();
+        public virtual void Show() => IsShowing = true;
+        public virtual void Dismiss() => IsShowing = false;
+        public virtual void Cancel() => Dismiss();
+        public void Hide() => IsShowing = false;
+        public void SetCancelable(bool flag) => Cancelable = flag;
+        public bool Cancelable { get; private set; } = true;
+        public void SetCanceledOnTouchOutside(bool cancel) { }
+        public void SetContentView(Android.Views.View view) => Window.SetContentView(view);
+        public void SetContentView(int layoutResId) { }
+        public virtual void SetTitle(string title) => Title = title;
+        public string Title { get; private set; }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        readonly Dictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
+        protected AlertDialog(Context context) : base(context) { }
+        public string Message { get; private set; }
+        public void SetMessage(string message) => Message = message;
+        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
+        /// <summary>Presses a button as a user would: its handler runs and the dialog closes.</summary>
+        public void Press(DialogButtonType which)
+        {
+            if (buttons.TryGetValue((int)which, out var b)) b.handler?.Invoke(this, new DialogClickEventArgs((int)which));
+            Dismiss();
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            readonly AlertDialog dialog;
+            public Builder(Context context) { dialog = new AlertDialog(context); }
+            public Builder SetTitle(string title) { dialog.SetTitle(title); return this; }
+            public Builder SetMessage(string message) { dialog.SetMessage(message); return this; }
+            public Builder SetCancelable(bool cancelable) { dialog.SetCancelable(cancelable); return this; }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Positive, text, handler); return this; }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Negative, text, handler); return this; }
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Neutral, text, handler); return this; }
+            public Builder SetView(Android.Views.View view) { dialog.SetContentView(view); return this; }
+            public AlertDialog Create() => dialog;
+            public AlertDialog Show() { dialog.Show(); return dialog; }
+        }
+    }
+
+    public enum Importance { Foreground = 100, Visible = 200, Service = 300, Cached = 400, Gone = 1000 }
+
+    public class ActivityManager : Java.Lang.Object
+    {
+        public IList<RunningAppProcessInfo> RunningAppProcesses { get; } = new List<RunningAppProcessInfo>
+        {
+            new RunningAppProcessInfo { ProcessName = Application.Context.PackageName, Importance = Importance.Foreground },
+        };
+        public bool IsLowRamDevice => false;
+        public int MemoryClass => 256;
+        public void GetMemoryInfo(MemoryInfo outInfo) { outInfo.AvailMem = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes - GC.GetTotalMemory(false); outInfo.TotalMem = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; }
+
+        public class RunningAppProcessInfo : Java.Lang.Object
+        {
+            public string ProcessName { get; set; }
+            public Importance Importance { get; set; }
+        }
+
+        public class MemoryInfo : Java.Lang.Object
+        {
+            public long AvailMem { get; set; }
+            public long TotalMem { get; set; }
+            public bool LowMemory { get; set; }
+        }
+    }
+}

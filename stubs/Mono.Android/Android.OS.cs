@@ -1,0 +1,117 @@
+// Stand-in for Mono.Android's Android.OS namespace: bundles, the build version, handlers and file descriptors.
+using System;
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Android.OS
+{
+    public enum BuildVersionCodes
+    {
+        Base = 1, Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27,
+        P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34,
+    }
+
+    public static class Build
+    {
+        public static string Manufacturer => "generic";
+        public static string Model => "stand-in";
+        public static string Brand => "generic";
+        public static string Device => "generic";
+        public static string Product => "generic";
+        public static string Id => "STANDIN";
+
+        public static class VERSION
+        {
+            /// <summary>The API level the stand-in device reports (ANDROID_SDK_INT, else 33).</summary>
+            public static BuildVersionCodes SdkInt =>
+                int.TryParse(System.Environment.GetEnvironmentVariable("ANDROID_SDK_INT"), out var level) ? (BuildVersionCodes)level : BuildVersionCodes.Tiramisu;
+            public static string Release => ((int)SdkInt).ToString();
+            public static string Sdk => ((int)SdkInt).ToString();
+        }
+    }
+
+    public interface IParcelable : IJavaObject
+    {
+    }
+
+    public class Bundle : Java.Lang.Object, IParcelable
+    {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        public Bundle() { }
+        public ICollection<string> KeySet() => values.Keys;
+        public bool ContainsKey(string key) => values.ContainsKey(key);
+        public bool IsEmpty => values.Count == 0;
+        public void Put(string key, object value) => values[key] = value;
+        public object Get(string key) => values.TryGetValue(key, out var v) ? v : null;
+        public void PutAll(Bundle other) { foreach (var kv in other.values) values[kv.Key] = kv.Value; }
+        public void PutString(string key, string value) => values[key] = value;
+        public void PutInt(string key, int value) => values[key] = value;
+        public void PutLong(string key, long value) => values[key] = value;
+        public void PutBoolean(string key, bool value) => values[key] = value;
+        public void PutDouble(string key, double value) => values[key] = value;
+        public string GetString(string key) => Get(key) as string;
+        public string GetString(string key, string defaultValue) => Get(key) as string ?? defaultValue;
+        public int GetInt(string key, int defaultValue = 0) => Get(key) is int v ? v : defaultValue;
+        public long GetLong(string key, long defaultValue = 0) => Get(key) is long v ? v : defaultValue;
+        public bool GetBoolean(string key, bool defaultValue = false) => Get(key) is bool v ? v : defaultValue;
+        public double GetDouble(string key, double defaultValue = 0) => Get(key) is double v ? v : defaultValue;
+    }
+
+    public class Looper : Java.Lang.Object
+    {
+        static readonly Looper main = new Looper();
+        public static Looper MainLooper => main;
+        public static Looper MyLooper() => main;
+    }
+
+    /// <summary>Runs posted work at once, or after its delay on the thread pool.</summary>
+    public class Handler : Java.Lang.Object
+    {
+        public Handler() { }
+        public Handler(Looper looper) { }
+        public bool Post(Action action) { action(); return true; }
+        public bool Post(Java.Lang.IRunnable runnable) { runnable.Run(); return true; }
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => action());
+            return true;
+        }
+        public bool PostDelayed(Java.Lang.IRunnable runnable, long delayMillis) => PostDelayed(runnable.Run, delayMillis);
+        public void RemoveCallbacks(Java.Lang.IRunnable runnable) { }
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) { }
+    }
+
+    public class CancellationSignal : Java.Lang.Object
+    {
+        public bool IsCanceled { get; private set; }
+        public void Cancel() => IsCanceled = true;
+    }
+
+    public interface IBinder : IJavaObject
+    {
+    }
+
+    public class Binder : Java.Lang.Object, IBinder
+    {
+    }
+
+    public enum ParcelFileMode
+    {
+        ReadOnly = 268435456,
+        WriteOnly = 536870912,
+        ReadWrite = 805306368,
+        Create = 134217728,
+        Truncate = 67108864,
+    }
+
+    /// <summary>An open file, as the platform hands one to a reader or a writer.</summary>
+    public class ParcelFileDescriptor : Java.Lang.Object
+    {
+        ParcelFileDescriptor(string path, ParcelFileMode mode) { Path = path; Mode = mode; }
+        public string Path { get; }
+        public ParcelFileMode Mode { get; }
+        public Java.IO.FileDescriptor FileDescriptor => new Java.IO.FileDescriptor(Path);
+        public static ParcelFileDescriptor Open(Java.IO.File file, ParcelFileMode mode) => new ParcelFileDescriptor(file.AbsolutePath, mode);
+        public void Close() { }
+    }
+}

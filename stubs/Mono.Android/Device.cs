@@ -1,0 +1,45 @@
+// Stand-in for the Android system around an app: what the platform would do with started activities and
+// services, broadcasts, permissions and system services. No device is rebuilt; intents are recorded and
+// broadcasts reach the receivers registered in this process.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Content.PM;
+
+namespace Android.App
+{
+    /// <summary>The stand-in device of this process: what the system was asked to do, for hosts and tests to read.</summary>
+    public sealed class AndroidDevice
+    {
+        public static AndroidDevice Current => Application.Device;
+
+        /// <summary>The activity last created or resumed and not yet destroyed.</summary>
+        public Activity ForegroundActivity { get; internal set; }
+
+        readonly List<(BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(BroadcastReceiver, IntentFilter)>();
+        public readonly List<Intent> StartedActivities = new List<Intent>();
+        public readonly List<Intent> StartedServices = new List<Intent>();
+
+        public void StartActivity(Context from, Intent intent) { lock (this) StartedActivities.Add(intent); }
+
+        public ComponentName StartService(Context from, Intent intent)
+        {
+            lock (this) StartedServices.Add(intent);
+            return intent.Component;
+        }
+
+        public bool StopService(Intent intent) { lock (this) return StartedServices.RemoveAll(i => i.ComponentType == intent.ComponentType) > 0; }
+
+        public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { lock (this) receivers.Add((receiver, filter)); }
+        public void UnregisterReceiver(BroadcastReceiver receiver) { lock (this) receivers.RemoveAll(r => r.receiver == receiver); }
+
+        public void SendBroadcast(Context from, Intent intent)
+        {
+            List<BroadcastReceiver> targets;
+            lock (this) targets = receivers.FindAll(r => r.filter.HasAction(intent.Action)).ConvertAll(r => r.receiver);
+            foreach (var receiver in targets) receiver.OnReceive(from, intent);
+        }
+
+        public Permission CheckPermission(string permission) => Permission.Granted;
+    }
+}

@@ -1,0 +1,110 @@
+// Stand-in for the Xamarin.AndroidX.Core binding: ContextCompat, ActivityCompat and NotificationCompat over the
+// Mono.Android stand-in, with the members the Android heads call.
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Java.Util.Concurrent;
+
+namespace AndroidX.Core.Content
+{
+    public static class ContextCompat
+    {
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
+        public static Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
+        public static ColorStateList GetColorStateList(Context context, int id) => new ColorStateList(new[] { new int[0] }, new[] { GetColor(context, id) });
+        public static int CheckSelfPermission(Context context, string permission) => (int)context.CheckSelfPermission(permission);
+        public static IExecutor GetMainExecutor(Context context) => MainExecutor.Instance;
+
+        sealed class MainExecutor : Java.Lang.Object, IExecutor
+        {
+            public static readonly MainExecutor Instance = new MainExecutor();
+            public void Execute(Java.Lang.IRunnable command) => command.Run();
+        }
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public static class ActivityCompat
+    {
+        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
+        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => activity.ShouldShowRequestPermissionRationale(permission);
+    }
+
+    public static class NotificationCompat
+    {
+        public const int PriorityDefault = 0;
+        public const int PriorityHigh = 1;
+        public const int PriorityMax = 2;
+        public const int PriorityLow = -1;
+        public const int VisibilityPublic = 1;
+        public const string CategoryService = "service";
+
+        public abstract class Style : Java.Lang.Object
+        {
+        }
+
+        public class BigTextStyle : Style
+        {
+            public string Text { get; private set; }
+            public BigTextStyle BigText(string text) { Text = text; return this; }
+        }
+
+        /// <summary>Gathers a notification's settings; Build hands them to a Notification.</summary>
+        public class Builder : Java.Lang.Object
+        {
+            readonly Notification notification = new Notification();
+            public Builder(Context context) { }
+            public Builder(Context context, string channelId) { notification.ChannelId = channelId; }
+            public Builder SetContentTitle(string title) { notification.Title = title; return this; }
+            public Builder SetContentText(string text) { notification.Text = text; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
+            public Builder SetAutoCancel(bool autoCancel) { Flag(NotificationFlags.AutoCancel, autoCancel); return this; }
+            public Builder SetOngoing(bool ongoing) { Flag(NotificationFlags.OngoingEvent, ongoing); return this; }
+            public Builder SetSmallIcon(int icon) { SmallIcon = icon; return this; }
+            public Builder SetLargeIcon(Bitmap icon) => this;
+            public Builder SetColor(int argb) => this;
+            public Builder SetPriority(int priority) { Priority = priority; return this; }
+            public Builder SetStyle(Style style) { if (style is BigTextStyle big && big.Text != null) notification.Text = big.Text; return this; }
+            public Builder SetSound(Android.Net.Uri sound) => this;
+            public Builder SetVibrate(long[] pattern) => this;
+            public Builder SetDefaults(int defaults) => this;
+            public Builder SetChannelId(string channelId) { notification.ChannelId = channelId; return this; }
+            public Builder SetCategory(string category) => this;
+            public Builder SetVisibility(int visibility) => this;
+            public Builder SetGroup(string groupKey) => this;
+            public Builder SetGroupSummary(bool isGroupSummary) => this;
+            public Builder SetNumber(int number) => this;
+            public Builder SetWhen(long when) => this;
+            public Builder SetShowWhen(bool show) => this;
+            public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
+            public int SmallIcon { get; private set; }
+            public int Priority { get; private set; }
+            public Notification Build() => notification;
+            void Flag(NotificationFlags flag, bool on) => notification.Flags = on ? notification.Flags | flag : notification.Flags & ~flag;
+        }
+    }
+
+    public sealed class NotificationManagerCompat : Java.Lang.Object
+    {
+        readonly NotificationManager manager;
+        NotificationManagerCompat(Context context) { manager = (NotificationManager)context.GetSystemService(Context.NotificationService); }
+        public static NotificationManagerCompat From(Context context) => new NotificationManagerCompat(context);
+        public void Notify(int id, Notification notification) => manager.Notify(id, notification);
+        public void Cancel(int id) => manager.Cancel(id);
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public class ComponentActivity : Android.App.Activity
+    {
+        public ComponentActivity() { }
+        protected ComponentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
