@@ -64,6 +64,18 @@ namespace Android.App
         public Android.Content.PM.ForegroundService ForegroundServiceType { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+        public string[] Actions { get; }
+        public string[] Categories { get; set; }
+        public string DataScheme { get; set; }
+        public string DataHost { get; set; }
+        public string DataMimeType { get; set; }
+        public int Priority { get; set; }
+    }
+
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class MetaDataAttribute : Attribute
     {

@@ -60,8 +60,15 @@ namespace Android.Graphics
         public enum Direction { Cw = 0, Ccw = 1 }
     }
 
+    /// <summary>A 3x3 affine matrix, row-major as Android keeps it.</summary>
     public class Matrix : Java.Lang.Object
     {
+        public const int MscaleX = 0, MskewX = 1, MtransX = 2, MskewY = 3, MscaleY = 4, MtransY = 5;
+        readonly float[] values = { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
+        public void SetScale(float sx, float sy) { Reset(); values[MscaleX] = sx; values[MscaleY] = sy; }
+        public void Set(Matrix src) => Array.Copy(src.values, values, 9);
+        public void GetValues(float[] dest) => Array.Copy(values, dest, 9);
+        public void Reset() { Array.Clear(values); values[0] = values[4] = values[8] = 1; }
         public bool PostRotate(float degrees) => true;
         public bool PostScale(float sx, float sy) => true;
         public bool PostTranslate(float dx, float dy) => true;

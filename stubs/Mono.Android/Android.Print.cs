@@ -101,3 +101,55 @@ namespace Android.Print
         }
     }
 }
+
+namespace Android.Graphics.Pdf
+{
+    public enum PdfRenderMode { ForDisplay = 1, ForPrint = 2 }
+
+    /// <summary>
+    /// Opens a PDF file's pages: the page count and each page's size come from the file's page objects and
+    /// their MediaBox; rendering leaves the bitmap as it is (no PDF rasterizer is rebuilt).
+    /// </summary>
+    public sealed class PdfRenderer : Java.Lang.Object
+    {
+        static readonly System.Text.RegularExpressions.Regex PageObject = new System.Text.RegularExpressions.Regex(@"/Type\s*/Page(?![s\w])");
+        static readonly System.Text.RegularExpressions.Regex MediaBox = new System.Text.RegularExpressions.Regex(@"/MediaBox\s*\[\s*([-\d.]+)\s+([-\d.]+)\s+([-\d.]+)\s+([-\d.]+)\s*\]");
+        readonly System.Collections.Generic.List<(int width, int height)> pages = new System.Collections.Generic.List<(int, int)>();
+        bool pageOpen;
+
+        public PdfRenderer(Android.OS.ParcelFileDescriptor input)
+        {
+            var text = System.Text.Encoding.Latin1.GetString(System.IO.File.ReadAllBytes(input.Path));
+            if (!text.StartsWith("%PDF")) throw new Java.IO.IOException("file not in PDF format or corrupted");
+            var box = MediaBox.Match(text);
+            var size = box.Success
+                ? ((int)(double.Parse(box.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture) - double.Parse(box.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)),
+                   (int)(double.Parse(box.Groups[4].Value, System.Globalization.CultureInfo.InvariantCulture) - double.Parse(box.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture)))
+                : (612, 792);
+            foreach (System.Text.RegularExpressions.Match m in PageObject.Matches(text)) pages.Add(size);
+        }
+
+        public int PageCount => pages.Count;
+
+        public Page OpenPage(int index)
+        {
+            if (pageOpen) throw new Java.Lang.IllegalStateException("Current page not closed");
+            if (index < 0 || index >= pages.Count) throw new Java.Lang.IllegalArgumentException("Invalid page index");
+            pageOpen = true;
+            return new Page(this, index, pages[index].width, pages[index].height);
+        }
+
+        public void Close() { }
+
+        public sealed class Page : Java.Lang.Object
+        {
+            readonly PdfRenderer owner;
+            internal Page(PdfRenderer owner, int index, int width, int height) { this.owner = owner; Index = index; Width = width; Height = height; }
+            public int Index { get; }
+            public int Width { get; }
+            public int Height { get; }
+            public void Render(Bitmap destination, Rect destClip, Matrix transform, PdfRenderMode renderMode) { }
+            public void Close() => owner.pageOpen = false;
+        }
+    }
+}

@@ -194,6 +194,7 @@ namespace Android.Views
         public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
         public void SetBackgroundResource(int resId) => Background = Resources.GetDrawable(resId);
         public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
+        public void SetBackground(Drawable background) => Background = background;
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
         public void SetMinimumHeight(int height) => MinimumHeight = height;

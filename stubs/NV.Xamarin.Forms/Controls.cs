@@ -51,6 +51,18 @@ namespace NV.Xamarin.Forms.Controls
     /// <summary>
     /// A Picker with border, background and a drop-down image on its right.
     /// </summary>
+    /// <summary>An Entry with border and background colours for the platform's renderer.</summary>
+    public class CustomEntry : Entry
+    {
+        public static readonly BindableProperty BorderColorProperty =
+            BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CustomEntry), Color.Default);
+        public static readonly BindableProperty InputBackgroundColorProperty =
+            BindableProperty.Create(nameof(InputBackgroundColor), typeof(Color), typeof(CustomEntry), Color.Default);
+
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public Color InputBackgroundColor { get => (Color)GetValue(InputBackgroundColorProperty); set => SetValue(InputBackgroundColorProperty, value); }
+    }
+
     public class CustomPicker : Picker
     {
         public static readonly BindableProperty BorderColorProperty =
@@ -104,6 +116,11 @@ namespace NV.Xamarin.Forms.Controls
         public int SelectedSegment { get => (int)GetValue(SelectedSegmentProperty); set => SetValue(SelectedSegmentProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public bool ShowBorder { get => (bool)GetValue(ShowBorderProperty); set => SetValue(ShowBorderProperty, value); }
+
+        /// <summary>Raised by the platform's renderer when the selected segment has changed.</summary>
+        public event EventHandler ValueChanged;
+
+        public void SendValueChanged() => ValueChanged?.Invoke(this, EventArgs.Empty);
 
         private void BuildButtons()
         {

@@ -14,6 +14,7 @@ namespace MobileApp.Droid
     /// orientation and screen-size changes here keeps the activity from being recreated on
     /// rotation.
     /// </summary>
+#if false // Left out: a second MainActivity (MainActivity.2.cs is built, whose push services FirebaseServices.cs names); its app type QuasaniaApp is in no file.
     [Activity(Theme = "@style/MobileAppTheme", LaunchMode = LaunchMode.SingleTop, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class MainActivity: MainActivityBase<QuasaniaApp>
     {
@@ -34,6 +35,7 @@ namespace MobileApp.Droid
             Designer.CurrentTheme.Grid.ConvertedListViewLongPressedColor = new Android.Graphics.Color(ContextCompat.GetColor(this, Resource.Color.colorWelteZaVerde)).ToColor();
         }
     }
+#endif
 
     [Application]
     public class MainApplication: MainApplicationBase
@@ -45,6 +47,12 @@ namespace MobileApp.Droid
         public MainApplication(IntPtr handle, JniHandleOwnership transer) : base(typeof(MainActivity), handle, transer, Scenario.MobileApp)
         {
 
+        }
+
+        public override void OnCreate()
+        {
+            base.OnCreate();
+            MobileApp.Droid.Helpers.ActivityLifeCycleListener.Register(this);
         }
     }
 }

@@ -5,6 +5,8 @@ using MobileApp.DependencyService;
 using MobileApp.Droid.DependencyService;
 using MobileApp.Droid.Helpers;
 
+[assembly: Xamarin.Forms.Dependency(typeof(LoadingDialog))]
+
 namespace MobileApp.Droid.DependencyService
 {
     /// <summary>

@@ -1,0 +1,36 @@
+// Stand-in for the Xamarin.Firebase.Messaging binding: FirebaseMessagingService and RemoteMessage.
+using System.Collections.Generic;
+using Android.App;
+
+namespace Firebase.Messaging
+{
+    public class FirebaseMessagingService : Service
+    {
+        public virtual void OnMessageReceived(RemoteMessage message) { }
+        public virtual void OnNewToken(string token) { }
+        public virtual void OnDeletedMessages() { }
+    }
+
+    public sealed class RemoteMessage : Java.Lang.Object
+    {
+        readonly Notification notification;
+
+        public RemoteMessage(IDictionary<string, string> data, Notification notification = null)
+        {
+            Data = data ?? new Dictionary<string, string>();
+            this.notification = notification;
+        }
+
+        public IDictionary<string, string> Data { get; }
+        public string From { get; set; }
+        public string MessageId { get; set; }
+        public Notification GetNotification() => notification;
+
+        public sealed class Notification : Java.Lang.Object
+        {
+            public Notification(string title, string body) { Title = title; Body = body; }
+            public string Title { get; }
+            public string Body { get; }
+        }
+    }
+}
