@@ -28,10 +28,11 @@ namespace Android.App
         public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
         public string Id { get; }
         public string Name { get; }
-        public NotificationImportance Importance { get; }
+        public NotificationImportance Importance { get; set; }
         public string Description { get; set; }
         public void EnableVibration(bool vibration) { }
         public void EnableLights(bool lights) { }
+        public void SetVibrationPattern(long[] pattern) { }
         public void SetShowBadge(bool showBadge) { }
         public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) { }
     }
@@ -79,7 +80,8 @@ namespace Android.App
         public void SetAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
         public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Alarms.Add((type, triggerAtMillis, intervalMillis, operation));
         public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => SetRepeating(type, triggerAtMillis, intervalMillis, operation);
-        public void Cancel(PendingIntent operation) => Alarms.RemoveAll(a => a.operation == operation);
+        public void SetWindow(AlarmType type, long windowStartMillis, long windowLengthMillis, PendingIntent operation) => Set(type, windowStartMillis, operation);
+        public void Cancel(PendingIntent operation) => Alarms.RemoveAll(a => a.operation == operation || (a.operation.Kind == operation.Kind && a.operation.RequestCode == operation.RequestCode && a.operation.Intent?.ComponentType == operation.Intent?.ComponentType));
     }
 
     public class Dialog : Java.Lang.Object, IDialogInterface

@@ -64,6 +64,9 @@ namespace Android.Content
         public virtual Java.IO.File FilesDir => Java.IO.File.InAppData("files");
         public virtual Java.IO.File CacheDir => Java.IO.File.InAppData("cache");
         public virtual Resources.Theme Theme { get; } = new Resources.Theme();
+        public virtual AssetManager Assets { get; } = new AssetManager();
+        public int ThemeResId { get; private set; }
+        public virtual void SetTheme(int resid) => ThemeResId = resid;
 
         public virtual object GetSystemService(string name) => SystemServices.Get(name, this);
         public virtual Java.IO.File GetExternalFilesDir(string type) => Java.IO.File.InAppData(type == null ? "external" : "external/" + type);
@@ -125,6 +128,8 @@ namespace Android.Content
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+        public const string ActionAirplaneModeChanged = "android.intent.action.AIRPLANE_MODE";
+        public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionPick = "android.intent.action.PICK";
         public const string ActionCreateDocument = "android.intent.action.CREATE_DOCUMENT";
@@ -330,6 +335,12 @@ namespace Android.Content
 
     public class ContentResolver : Java.Lang.Object
     {
+        /// <summary>Adds a row to a media collection: a file under the stand-in device's storage, named by its display name.</summary>
+        public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values)
+        {
+            var dir = Java.IO.File.InAppData("media/" + url.LastPathSegment);
+            return Android.Net.Uri.FromFile(new Java.IO.File(dir, values.Get(Android.Provider.MediaStore.IMediaColumns.DisplayName)?.ToString() ?? System.Guid.NewGuid().ToString("N")));
+        }
         public System.IO.Stream OpenInputStream(Android.Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
         public System.IO.Stream OpenOutputStream(Android.Net.Uri uri) => System.IO.File.Create(uri.Path);
         public ParcelFileDescriptor OpenFileDescriptor(Android.Net.Uri uri, string mode) => ParcelFileDescriptor.Open(new Java.IO.File(uri.Path), mode.Contains("w") ? ParcelFileMode.ReadWrite : ParcelFileMode.ReadOnly);

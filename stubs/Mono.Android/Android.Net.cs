@@ -48,7 +48,7 @@ namespace Android.Net
 
 namespace Android.Media
 {
-    public class AudioAttributes : Java.Lang.Object
+    public partial class AudioAttributes : Java.Lang.Object
     {
     }
 }

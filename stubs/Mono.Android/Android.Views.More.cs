@@ -38,6 +38,7 @@ namespace Android.Content.Res
 {
     public class AssetManager : Java.Lang.Object
     {
+        public AssetFileDescriptor OpenFd(string fileName) => new AssetFileDescriptor(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Assets", fileName));
         public System.IO.Stream Open(string fileName) => System.IO.File.OpenRead(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Assets", fileName));
         public string[] List(string path)
         {

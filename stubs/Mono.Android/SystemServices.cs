@@ -31,6 +31,7 @@ namespace Android.App
             Context.PrintService => new Android.Print.PrintManager(),
             Context.PowerService => new Android.OS.PowerManager(),
             Context.AccessibilityService => new Android.Views.Accessibility.AccessibilityManager(),
+            Context.DownloadService => new DownloadManager(),
             _ => null,
         };
     }

@@ -82,3 +82,14 @@ namespace Xamarin.Forms.Platform.Android
         public static double FromPixels(this Context self, double pixels) => pixels / self.Resources.DisplayMetrics.Density;
     }
 }
+
+namespace Xamarin.Forms
+{
+    /// <summary>Names the Android renderer of a Forms view (declared by each platform assembly of Xamarin.Forms).</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
+        public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : base(handler, target, supportedVisuals) { }
+    }
+}

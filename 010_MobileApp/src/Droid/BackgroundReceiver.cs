@@ -9,7 +9,7 @@ using Android.Runtime;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Collections.Generic;
-using Entity;
+using static MobileApp.Entity;
 using Plugin.LocalNotifications;
 using SQLite;
 using Android.Views;

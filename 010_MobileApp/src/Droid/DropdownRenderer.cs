@@ -4,6 +4,7 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using MobileApp;
 using MobileApp.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

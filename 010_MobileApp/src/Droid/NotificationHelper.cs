@@ -6,6 +6,7 @@ using Android.Media;
 using Android.OS;
 using Android.Graphics;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MobileApp.Droid.NotificationHelper))]
 namespace MobileApp.Droid
 {
     /// <summary>
