@@ -1,8 +1,10 @@
 using Plugin.Maui.Audio;
+#if ANDROID
 using Android.App;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
+#endif
 using BarcodeScanning;
 using CommunityToolkit.Maui;
 using LocalizationResourceManager.Maui;
@@ -10,8 +12,10 @@ using Microsoft.Maui.LifecycleEvents;
 using DrameLix;
 using MobileApp.App.Configuration;
 using MobileApp.App.Extensions;
+#if ANDROID
 using MobileApp.App.Platforms.Android.Callbacks;
 using MobileApp.App.Platforms.Android.Extensions;
+#endif
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Localization;
 using SkiaSharp.Views.Maui.Controls.Hosting;
@@ -74,6 +78,7 @@ public static class MauiProgram
         return app;
     }
 
+#if ANDROID
     /// <summary>
     /// Applies workarounds for issue in DotNet MAUI related to modal pages that use their own window (e.g. Syncfusion top sheet): https://github.com/dotnet/maui/issues/21364.
     /// It changes the callback of the window and removes the first call to OnWindowFocusChanged.
@@ -135,4 +140,8 @@ public static class MauiProgram
             catch { }
         })));
     }
+#else
+    // The workarounds are for Android's modal windows; without that platform the builder is left as it is.
+    private static MauiAppBuilder ApplyModalWindowWorkarounds(MauiAppBuilder builder) => builder;
+#endif
 }

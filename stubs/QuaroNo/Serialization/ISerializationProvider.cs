@@ -6,6 +6,11 @@ namespace QuaroNo.Serialization
 {
     public interface ISerializationProvider
     {
+        /// <summary>
+        /// The media type of what it writes, sent with each request.
+        /// </summary>
+        string ContentType { get; }
+
         object Deserialize(Stream inputStream, Type targetType);
 
         void Serialize<T>(Stream destinationStream, T input);

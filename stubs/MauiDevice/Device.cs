@@ -1,0 +1,222 @@
+// The console device for .NET MAUI apps (stands in for the phone and its MAUI platform: the main thread and
+// dispatcher, the application and its window, Essentials' platform part), as stubs/FormsDevice is for the
+// Xamarin.Forms apps. Init before the app's MauiApp is built, then Screen.Run(mauiApp, ...) starts the app as the
+// platform does and shows it. Everything the device keeps for an app lives in ~/.formsdevice/<app>
+// (FORMSDEVICE_HOME names another base folder): preferences.json, securestorage.json, device.json, files/, cache/.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Handlers;
+using Microsoft.Maui.Hosting;
+using Microsoft.Maui.Networking;
+using Microsoft.Maui.Storage;
+
+namespace MauiDevice
+{
+    public static class Device
+    {
+        static readonly Dictionary<string, string> Identity = new Dictionary<string, string>();
+        static readonly DeviceConnectivity Network = new DeviceConnectivity();
+        static string dataDirectory;
+
+        internal static MainLoop Loop { get; private set; }
+
+        internal static MauiContext Context { get; private set; }
+
+        public static string AppName { get; private set; } = Assembly.GetEntryAssembly()?.GetName().Name ?? "app";
+
+        // ~/.formsdevice/<app> unless FORMSDEVICE_HOME names another base folder.
+        public static string DataDirectory => dataDirectory ??= Path.Combine(Environment.GetEnvironmentVariable("FORMSDEVICE_HOME")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".formsdevice"), AppName);
+
+        // This device's id for the app, made on first use and kept in device.json.
+        public static string DeviceId => IdentityValue("deviceId", () => Guid.NewGuid().ToString("N"));
+
+        // The app's window, once Start has made it.
+        public static Window Window { get; private set; }
+
+        // Makes the calling thread the device's main thread and gives MAUI what a platform gives it.
+        public static void Init(string appName)
+        {
+            if (string.IsNullOrWhiteSpace(appName))
+                throw new ArgumentNullException(nameof(appName));
+            AppName = appName;
+            dataDirectory = null;
+            Identity.Clear();
+            Window = null;
+
+            // A phone always has a language: this machine's, English (US) where it has none.
+            if (string.IsNullOrEmpty(CultureInfo.CurrentUICulture.Name))
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+
+            Loop = new MainLoop();
+            SynchronizationContext.SetSynchronizationContext(Loop);
+            var dispatcher = new DeviceDispatcher(Loop);
+            DispatcherProvider.SetCurrent(dispatcher);
+            Platform(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => Thread.CurrentThread == Loop.Thread), (Action<Action>)(action => dispatcher.Dispatch(action)));
+            Platform(typeof(Preferences), "SetDefault", new DevicePreferences());
+            Platform(typeof(SecureStorage), "SetDefault", new DeviceSecureStorage());
+            Platform(typeof(FileSystem), "SetCurrent", new DeviceFileSystem());
+            Platform(typeof(Connectivity), "SetCurrent", Network);
+            Platform(typeof(DeviceInfo), "SetCurrent", new DeviceInformation());
+            Platform(typeof(AppInfo), "SetCurrent", new ApplicationInformation());
+            var otherApps = new OtherApps();
+            Platform(typeof(Launcher), "SetDefault", otherApps);
+            Platform(typeof(Browser), "SetDefault", otherApps);
+            Platform(typeof(Share), "SetDefault", otherApps);
+        }
+
+        // What the platform does with a built app: makes the application from its services, then its window (with
+        // the platform's handler, so the window's pages can show dialogs), created and activated, which starts the
+        // app (OnStart).
+        public static Window Start(MauiApp app)
+        {
+            _ = Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called first.");
+            Context = new MauiContext(new DeviceServices(app.Services));
+            var application = app.Services.GetRequiredService<IApplication>();
+            if (application is Application controls)
+                Application.Current = controls;
+            var window = (Window)application.CreateWindow(new ActivationState(Context));
+            window.Handler = new DeviceWindowHandler(Context);
+            Window = window;
+            Attach(window.Page);
+            window.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == Window.PageProperty.PropertyName)
+                    Attach(window.Page);
+            };
+            try
+            {
+                ((IWindow)window).Created();
+            }
+            finally
+            {
+                ((IWindow)window).Activated();
+            }
+            return window;
+        }
+
+        // The app goes to the background (OnSleep), as when the user leaves it.
+        public static void Stop()
+        {
+            if (Window is IWindow window && Window.IsActivated)
+            {
+                window.Deactivated();
+                window.Stopped();
+            }
+        }
+
+        // For a host without a screen (a test): runs work with the calling thread as the device's main thread,
+        // running the main loop until the work has finished and the app is idle, as the screen waits after a
+        // command. What the work, or the app's work queued meanwhile, throws is thrown here.
+        public static void Run(Func<Task> work)
+        {
+            var loop = Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called first.");
+            var context = SynchronizationContext.Current;
+            var (thread, onError) = (loop.Thread, loop.OnError);
+            var errors = new List<Exception>();
+            loop.Thread = Thread.CurrentThread;
+            loop.OnError = errors.Add;
+            SynchronizationContext.SetSynchronizationContext(loop);
+            try
+            {
+                var task = work();
+                while (!task.IsCompleted)
+                    loop.RunOne(TimeSpan.FromMilliseconds(20));
+                Screen.Settle(loop);
+                task.GetAwaiter().GetResult();
+                if (errors.Count > 0)
+                    ExceptionDispatchInfo.Throw(errors[0]);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+                (loop.Thread, loop.OnError) = (thread, onError);
+            }
+        }
+
+        // Switches the device's network on or off; Connectivity.ConnectivityChanged tells the app.
+        public static void SetOnline(bool online) => Network.Change(online ? NetworkAccess.Internet : NetworkAccess.None);
+
+        // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
+        // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them).
+        internal static void Attach(Page page)
+        {
+            if (page != null && page.Handler == null && Context != null)
+                page.Handler = new DevicePageHandler(Context);
+        }
+
+        // MAUI's own hooks for a platform's Essentials (internal setters of the static classes).
+        static void Platform(Type type, string method, params object[] arguments) =>
+            (type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic) ?? throw new MissingMethodException(type.Name, method)).Invoke(null, arguments);
+
+        static string IdentityValue(string key, Func<string> make)
+        {
+            lock (Identity)
+            {
+                var path = Path.Combine(DataDirectory, "device.json");
+                if (Identity.Count == 0 && File.Exists(path))
+                    foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)))
+                        Identity[pair.Key] = pair.Value;
+                if (!Identity.TryGetValue(key, out var value))
+                {
+                    Identity[key] = value = make();
+                    Directory.CreateDirectory(DataDirectory);
+                    File.WriteAllText(path, JsonSerializer.Serialize(Identity));
+                }
+                return value;
+            }
+        }
+    }
+
+    // The platform's handlers of the window and of a page: no platform view to keep in step, only the app's context.
+    internal sealed class DeviceWindowHandler : ElementHandler<IWindow, object>
+    {
+        internal DeviceWindowHandler(IMauiContext context) : base(new PropertyMapper<IWindow, DeviceWindowHandler>()) => SetMauiContext(context);
+
+        protected override object CreatePlatformElement() => new object();
+    }
+
+    internal sealed class DevicePageHandler : ViewHandler<IView, object>
+    {
+        internal DevicePageHandler(IMauiContext context) : base(new PropertyMapper<IView, DevicePageHandler>()) => SetMauiContext(context);
+
+        protected override object CreatePlatformView() => new object();
+    }
+
+    // The app's services as the platform's context hands them to MAUI, with the screen's dialogs for the alerts,
+    // action sheets and prompts of the pages (the keyed services MAUI asks a platform for).
+    internal sealed class DeviceServices : IServiceProvider, IKeyedServiceProvider
+    {
+        readonly IServiceProvider services;
+
+        internal DeviceServices(IServiceProvider services) => this.services = services;
+
+        public object GetService(Type serviceType) => serviceType == typeof(IServiceProvider) || serviceType == typeof(IKeyedServiceProvider) ? this : services.GetService(serviceType);
+
+        public object GetKeyedService(Type serviceType, object serviceKey) => serviceKey switch
+        {
+            "Microsoft.Maui.Controls.DisplayAlert" when serviceType == typeof(Func<Page, AlertArguments, Task<bool>>) => (Func<Page, AlertArguments, Task<bool>>)Screen.Alert,
+            "Microsoft.Maui.Controls.DisplayActionSheet" when serviceType == typeof(Func<Page, ActionSheetArguments, Task<string>>) => (Func<Page, ActionSheetArguments, Task<string>>)Screen.ActionSheet,
+            "Microsoft.Maui.Controls.DisplayPrompt" when serviceType == typeof(Func<Page, PromptArguments, Task<string>>) => (Func<Page, PromptArguments, Task<string>>)Screen.Prompt,
+            _ => (services as IKeyedServiceProvider)?.GetKeyedService(serviceType, serviceKey),
+        };
+
+        public object GetRequiredKeyedService(Type serviceType, object serviceKey) =>
+            GetKeyedService(serviceType, serviceKey) ?? throw new InvalidOperationException($"No service for {serviceType} under {serviceKey}.");
+    }
+}
