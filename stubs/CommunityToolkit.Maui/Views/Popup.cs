@@ -58,13 +58,25 @@ namespace CommunityToolkit.Maui.Views
         public static async Task<object> ShowPopupAsync(this Page page, Popup popup)
         {
             popup.Reset();
-            var host = new ContentPage { Content = popup, BackgroundColor = popup.Color };
+            var host = new PopupHost(popup) { Content = popup, BackgroundColor = popup.Color };
             await page.Navigation.PushModalAsync(host, false);
 
             var result = await popup.Result;
             host.Content = null;
             await page.Navigation.PopModalAsync(false);
             return result;
+        }
+
+        /// <summary>
+        /// The modal page a popup sits on: the back button closes the popup (without a result).
+        /// </summary>
+        private sealed class PopupHost(Popup popup) : ContentPage
+        {
+            protected override bool OnBackButtonPressed()
+            {
+                popup.Close();
+                return true;
+            }
         }
     }
 }
