@@ -110,11 +110,20 @@ public class AppShell : Shell
         return tab;
     }
 
+    /// <summary>
+    /// Equal for the same page, so a new shell (the app's restart) registers the routes again.
+    /// </summary>
     private sealed class PageRouteFactory(Type type) : RouteFactory
     {
         public override Element GetOrCreate() => CreatePage(type);
 
         public override Element GetOrCreate(IServiceProvider services) => CreatePage(type);
+
+        public override bool Equals(object obj) => obj is PageRouteFactory other && other.Type == type;
+
+        public override int GetHashCode() => type.GetHashCode();
+
+        private Type Type => type;
     }
 
     private void OnUserHasBecomeInactive(object sender, EventArgs e)

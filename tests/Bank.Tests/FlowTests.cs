@@ -48,9 +48,8 @@ public class FlowTests
     private const string Iban = "BE68539007547034";
 
     [Fact]
-    public async Task BANK_5_AccountDetailLoadsDetailsAndTheTimelinePageByPage()
+    public void BANK_5_AccountDetailLoadsDetailsAndTheTimelinePageByPage() => Device.Run(async () =>
     {
-        Device.Reset();
         var (accounts, accountsFake) = FakeController.Create<IBankAccountController>();
         var (transactions, fake) = FakeController.Create<ITransactionsController>();
         accountsFake.On<GetBankAccountDetailsRequest>("GetBankAccountDetails", _ => new GetBankAccountDetailsResponse { ResultCode = GeneralResultCode.Success, AvailableBalance = 12 });
@@ -81,7 +80,7 @@ public class FlowTests
         Assert.Single(await manager.GetNextTransactionsPage());
         Assert.Equal((3, false), (manager.Transactions.Count, manager.HasMoreTransactions));
         Assert.Empty(await manager.GetNextTransactionsPage());
-    }
+    });
 
     [Fact]
     public async Task BANK_4_AccountsAreKeptUntilTheCacheIsCleared()
@@ -153,16 +152,16 @@ public class FlowTests
     }
 
     [Fact]
-    public async Task BANK_25_LogoutForgetsTheSessionAndIsPutOffWhileBlocked()
+    public void BANK_25_LogoutForgetsTheSessionAndIsPutOffWhileBlocked() => Device.Run(async () =>
     {
         var manager = new AccountManager(null) { Initialized = true };
         var services = new ServiceCollection().AddSingleton<IManager>(manager).BuildServiceProvider();
-        Device.Reset(services);
+        DependencyUtils.RegisterServiceProvider(services);
         var session = new Session();
         session.SetSessionId("s-1");
         PreferencesUtils.Set("CurrentUser", new ZalriFen.Frontend.Shared.Modules.LoginPKI.Models.LoginUser());
         var (logout, fake) = FakeController.Create<ILogoutController>();
-        var processor = new LogoutProcessor(logout, session, new TestPlatform(), new LogHandler(), services);
+        var processor = new LogoutProcessor(logout, session, new BankApp.DevicePlatform(), new LogHandler(), services);
 
         InternalCommunicationUtil.Trigger(new BlockLogoutEvent());
         await processor.Logout(false, "timed out");
@@ -174,7 +173,7 @@ public class FlowTests
         Assert.Null(BaseService.GetCurrentUser());
         Assert.False(manager.Initialized);
         GC.KeepAlive(processor);
-    }
+    });
 
     [Fact]
     public async Task BANK_28_TheInactivityWarningLogsOutWhenTimeRunsOut()
@@ -189,10 +188,10 @@ public class FlowTests
     }
 
     [Fact]
-    public void EveryLayerOfTheAppResolvesFromItsRegistrations()
+    public void EveryLayerOfTheAppResolvesFromItsRegistrations() => Device.Run(async () =>
     {
         var services = new ServiceCollection()
-            .AddSingleton<IPlatform>(new TestPlatform())
+            .AddSingleton<IPlatform>(new BankApp.DevicePlatform())
             .AddSingleton<ILogHandler, LogHandler>()
             .AddSingleton(Device.SecurityApi)
             .AddSingleton<ISession, Session>()
@@ -210,5 +209,5 @@ public class FlowTests
         Assert.InRange(interfaces.Count, 95, 110);
         Assert.All(interfaces, type => Assert.NotNull(provider.GetService(type)));
         Assert.All(Enum.GetValues<ScaSignType>(), type => Assert.NotNull(provider.GetRequiredService<IScaSignProcessor>().GetSigner(type)));
-    }
+    });
 }

@@ -59,9 +59,8 @@ public class RuleTests
     [InlineData("+++090/9337/55493+++", true, true)]
     [InlineData("090933755494", false, true)]
     [InlineData("pay <now>", false, false)]
-    public void StructuredStatementsAreRecognisedByTheirCheckDigits(string statement, bool isStructured, bool isValid)
+    public void StructuredStatementsAreRecognisedByTheirCheckDigits(string statement, bool isStructured, bool isValid) => Device.Run(async () =>
     {
-        Device.Reset();
         var manager = new TransferManager(null, null, null, null)
         {
             FromAccount = new BankAccountModel { BankAccountNumberIban = "BE68539007547034" },
@@ -75,7 +74,7 @@ public class RuleTests
 
         manager.ToBeneficiary.BankAccountNumber = "BE68 5390 0754 7034";
         Assert.False(manager.Validate());
-    }
+    });
 
     [Fact]
     public void AmountsAreTotalledPerCurrency()
@@ -138,10 +137,9 @@ public class RuleTests
     [InlineData(DeleteTransactionInProgressSignFinishResultCode.Success, null)]
     [InlineData(DeleteTransactionInProgressSignFinishResultCode.ErrorRetryAllowed, typeof(AuthenticationFailedException))]
     [InlineData(DeleteTransactionInProgressSignFinishResultCode.ErrorBlockInstallation, typeof(BlockInstallationException))]
-    public async Task SigningResultsOfTheServerFailTheSigning(DeleteTransactionInProgressSignFinishResultCode resultCode, Type exception)
+    public void SigningResultsOfTheServerFailTheSigning(DeleteTransactionInProgressSignFinishResultCode resultCode, Type exception) => Device.Run(async () =>
     {
-        Device.Reset();
-        var platform = new TestPlatform();
+        var platform = new BankApp.DevicePlatform();
         var user = new EnrolledUser(platform);
         var (transactions, fake) = FakeController.Create<ITransactionsController>();
         fake.On<DeleteTransactionInProgressSignFinishRequest>("DeleteTransactionInProgressSignFinish", _ => new DeleteTransactionInProgressSignFinishResponse { ResultCode = resultCode });
@@ -158,7 +156,7 @@ public class RuleTests
         {
             Assert.IsType(exception, await Record.ExceptionAsync(() => finish));
         }
-    }
+    });
 
     [Theory]
     [InlineData("24680", null, true, null)]

@@ -38,20 +38,19 @@ using Xunit;
 
 public class SigningTests
 {
-    private readonly TestPlatform _platform = new();
+    private readonly BankApp.DevicePlatform _platform = new();
     private readonly LogHandler _log = new();
     private readonly InstallationProcessor _installation = new();
 
     [Fact]
-    public async Task BANK_9_RefusingADirectDebitIsSignedWithThePinAndConfirmed()
+    public void BANK_9_RefusingADirectDebitIsSignedWithThePinAndConfirmed() => Device.Run(async () =>
     {
         var (session, sessionFake) = FakeController.Create<ISessionController>();
         var (directDebits, fake) = FakeController.Create<IDirectDebitsController>();
         var errors = new CollectingErrorProcessor();
-        Device.Reset(new ServiceCollection()
-                .AddSingleton<IUserService>(new UserService(session, null, _platform, _log, _installation, Device.SecurityApi))
-                .AddSingleton<IErrorProcessor>(errors).BuildServiceProvider(),
-            ("AuthenticationPage", typeof(AuthenticationPage)), ("ConfirmationPage", typeof(ConfirmationPage)));
+        Ui.Start(services => services
+            .AddSingleton<IUserService>(new UserService(session, null, _platform, _log, _installation, Device.SecurityApi))
+            .AddSingleton<IErrorProcessor>(errors));
         var user = new EnrolledUser(_platform);
 
         var challenge = 0;
@@ -66,7 +65,7 @@ public class SigningTests
         signer.Prepare(DirectDebitActionType.Refuse, new DirectDebitModel { HashedId = "dd-1", BankAccount = new BankAccountModel { BankAccountNumberIban = "BE68539007547034" } }, DirectDebitRefusalStatus.RefuseNextOnly);
 
         await signer.StartSigning();
-        Assert.IsType<AuthenticationPage>(Device.CurrentPage);
+        Assert.IsType<AuthenticationPage>(Ui.Current);
         var start = fake.Last<ModifyDirectDebitSignStartRequest>();
         Assert.Equal((ModifyDirectDebitType.FirstIncoming, "dd-1"), (start.ModifyType, start.HashedId));
         Assert.Equal("installation-file", Encoding.UTF8.GetString(start.InstallationFileInfo.Item2));
@@ -77,14 +76,13 @@ public class SigningTests
         Assert.DoesNotContain(fake.Calls, call => call.Method == "ModifyDirectDebitSignFinish");
 
         await signer.FinishSigning(EnrolledUser.Pin, AuthenticationMethod.Pin);
-        Assert.Equal(AppResources.account_detail_action_direct_debit_confirm_refuse, Assert.IsType<ConfirmationPage>(Device.CurrentPage).Message);
+        Assert.Equal(AppResources.account_detail_action_direct_debit_confirm_refuse, Assert.IsType<ConfirmationPage>(Ui.Current).Message);
         Assert.Empty(errors.Exceptions);
-    }
+    });
 
     [Fact]
-    public async Task BANK_2_TheSecurityCodeSetAtRegistrationOpensTheKeyTheServerGot()
+    public void BANK_2_TheSecurityCodeSetAtRegistrationOpensTheKeyTheServerGot() => Device.Run(async () =>
     {
-        Device.Reset();
         var (registration, fake) = FakeController.Create<IRegistrationController>();
         var posted = (PostPasswordRequest)null;
         fake.On<PostPasswordRequest>("PostPassword", request => { posted = request; return new PostPasswordResponse { ResultCode = GeneralResultCode.Success, ConfirmationCode = "4321" }; })
@@ -101,16 +99,15 @@ public class SigningTests
 
         var info = posted.RegistrationInfo;
         var publicKey = Convert.FromBase64String(info.PublicKey).ImportPublicKey();
-        Assert.True(Device.SecurityApi.For(Convert.FromBase64String(info.Challenge)).VerifySignature(publicKey, "device-1"u8.ToArray()));
+        Assert.True(Device.SecurityApi.For(Convert.FromBase64String(info.Challenge)).VerifySignature(publicKey, System.Text.Encoding.UTF8.GetBytes(MauiDevice.Device.DeviceId)));
         var signature = _installation.GetSignature(Device.SecurityApi, _log, "97531", "login", $"{info.EncryptedPrivateKey}#{info.Salt}#{info.Iv}", false);
         Assert.True(Device.SecurityApi.For(Convert.FromBase64String(signature)).VerifySignature(publicKey, "login"u8.ToArray()));
         Assert.Equal([1, 2, 3], _installation.DecryptInstallationFile("inst_new=_v1", Device.SecurityApi, _platform, _log));
-    }
+    });
 
     [Fact]
-    public async Task BANK_3_LoginFindsTheUsersOfTheInstallationFilesAndSignsTheChallenge()
+    public void BANK_3_LoginFindsTheUsersOfTheInstallationFilesAndSignsTheChallenge() => Device.Run(async () =>
     {
-        Device.Reset();
         var user = new EnrolledUser(_platform);
         PreferencesUtils.Remove("CurrentUser");
         var (session, _) = FakeController.Create<ISessionController>();
@@ -137,12 +134,11 @@ public class SigningTests
         await Assert.ThrowsAsync<AuthenticationFailedException>(() => service.AttemptLoginDefault(loginUser, "11111", AuthenticationMethod.Pin));
         Assert.False((await service.AttemptLoginDefault(loginUser, EnrolledUser.Pin, AuthenticationMethod.Pin)).HasError);
         Assert.Same(loginUser, BaseService.GetCurrentUser());
-    }
+    });
 
     [Fact]
-    public async Task BANK_1_TheSessionKeyTravelsEncryptedWithTheServersPublicKey()
+    public void BANK_1_TheSessionKeyTravelsEncryptedWithTheServersPublicKey() => Device.Run(async () =>
     {
-        Device.Reset();
         var serverKey = Device.SecurityApi.GenerateKeyPair();
         byte[] received = null;
         var (session, fake) = FakeController.Create<ISessionController>();
@@ -163,5 +159,5 @@ public class SigningTests
 
         fake.On<CheckSupportedRequest>("CheckSupported", _ => new CheckSupportedResponse { ResultCode = GeneralResultCode.Success, AllowAccess = false });
         Assert.False(await new StartupService(_platform, _log, _installation, Device.SecurityApi, session, new Session(), new MobileHttpConfig()).Startup());
-    }
+    });
 }

@@ -1,28 +1,12 @@
 using System.Reflection;
 using System.Security.Cryptography;
 using DrameLix;
-using DrameLix.Accessibility;
-using DrameLix.App;
-using DrameLix.Authentication.Biometric;
-using DrameLix.Base;
-using DrameLix.Camera;
-using DrameLix.Communication.Http;
 using DrameLix.Error;
-using DrameLix.File;
-using DrameLix.KeyStoreManager;
 using DrameLix.Logging;
-using DrameLix.Print;
-using DrameLix.Update;
-using DrameLix.UserActivity;
 using DrameLix.Util;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Maui.Dispatching;
 using MobileApp.Shared.Processors;
 using NorroTor;
 using NorroTor.Extensions;
-using QuaroNo.Mobile;
-using AppInfo = QuaroNo.Mobile.Update.AppInfo;
-using DeviceInfo = QuaroNo.Mobile.Update.DeviceInfo;
 using ZalriFen.Frontend.Shared.Modules.LoginPKI.Models;
 using Xunit;
 
@@ -30,65 +14,33 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The device for the tests: in-memory preferences and files, a dispatcher that runs at once, and an
-/// application whose shell has the routes the flows navigate to.
+/// The tests' phone: the console device (stubs/MauiDevice), fresh for each test, its main thread running the test.
 /// </summary>
 public static class Device
 {
-    private static readonly Dictionary<string, object> Stored = new();
-
     public static readonly ISecurityApi SecurityApi = new SecurityApi(new SecurityApiConfig(true));
 
-    public static Shell Shell { get; private set; }
-
-    static Device()
-    {
-        typeof(Preferences).GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [new MemoryPreferences()]);
-        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
-    }
-
     /// <summary>
-    /// A fresh device: empty preferences, the given services in the service locator and, for flows
-    /// that navigate, a shell on its start page.
+    /// Runs a test on a fresh device (no preferences, files or id yet) as its main thread, until the test and the
+    /// app's work it started are done.
     /// </summary>
-    public static void Reset(IServiceProvider services = null, params (string Route, Type Page)[] routes)
+    public static void Run(Func<Task> test)
     {
-        Stored.Clear();
-        PreferencesUtils.ClearAll();
-        DependencyUtils.RegisterServiceProvider(services ?? new ServiceCollection().BuildServiceProvider());
-
-        var app = new Application();
-        Application.Current = app;
-        Shell = new Shell();
-        Shell.Items.Add(new ShellContent { Content = new ContentPage { Title = "start" }, Route = "start" });
-        app.MainPage = Shell;
-        ((IApplication)app).CreateWindow(new ActivationState(new MauiContext(new ServiceCollection().BuildServiceProvider())));
-
-        typeof(Routing).GetMethod("Clear", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, null);
-        foreach (var (route, page) in routes)
+        var home = Directory.CreateTempSubdirectory("bank-device-");
+        Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", home.FullName);
+        // Made on a thread of its own: the test thread becomes the main thread only while MauiDevice runs it.
+        var init = new Thread(() => MauiDevice.Device.Init("BankApp"));
+        init.Start();
+        init.Join();
+        try
         {
-            Routing.RegisterRoute(route, page);
+            PreferencesUtils.ClearAll();
+            MauiDevice.Device.Run(test);
         }
-    }
-
-    public static Page CurrentPage => Shell.Navigation.NavigationStack.LastOrDefault() ?? Shell.CurrentPage;
-
-    private class MemoryPreferences : IPreferences
-    {
-        public bool ContainsKey(string key, string sharedName = null) => Stored.ContainsKey(key);
-        public void Remove(string key, string sharedName = null) => Stored.Remove(key);
-        public void Clear(string sharedName = null) => Stored.Clear();
-        public void Set<T>(string key, T value, string sharedName = null) => Stored[key] = value;
-        public T Get<T>(string key, T defaultValue, string sharedName = null) => Stored.TryGetValue(key, out var value) && value is T typed ? typed : defaultValue;
-    }
-
-    private class InlineDispatcherProvider : IDispatcherProvider, IDispatcher
-    {
-        public IDispatcher GetForCurrentThread() => this;
-        public bool IsDispatchRequired => false;
-        public bool Dispatch(Action action) { action(); return true; }
-        public bool DispatchDelayed(TimeSpan delay, Action action) { action(); return true; }
-        public IDispatcherTimer CreateTimer() => throw new NotSupportedException();
+        finally
+        {
+            home.Delete(true);
+        }
     }
 }
 
@@ -132,43 +84,6 @@ public class FakeController : DispatchProxy
     }
 }
 
-/// <summary>
-/// This device as the services see it: files in memory and a fixed unique id.
-/// </summary>
-public class TestPlatform : IPlatform, IUpdateManager
-{
-    public MemoryFileManager Files { get; } = new();
-    public PlatformType Type => PlatformType.Android;
-    public IAppManager AppManager => null;
-    public IMobileHttpClient HttpClient => null;
-    public IFileManager FileManager => Files;
-    public IUpdateManager UpdateManager => this;
-    public IBiometricManager BiometricManager => null;
-    public IPrintManager PrintManager => null;
-    public IUserActivityChecker UserActivityManager { get; set; }
-    public IKeyStoreManager KeyStoreManager => null;
-    public ICameraManager CameraManager => null;
-    public IAccessibilityManager AccessibilityManager => null;
-    public IBaseUrl BaseUrl => null;
-
-    public DeviceInfo GetDeviceInfo() => new() { UniqueId = "device-1", DeviceName = "phone", VersionName = "14" };
-    public AppInfo GetAppInfo() => new() { AppName = "bank", VersionName = "1.0" };
-    public void RefreshDeviceInfo() { }
-}
-
-public class MemoryFileManager : IFileManager
-{
-    public Dictionary<string, byte[]> Files { get; } = new();
-    public Stream ReadFileFromPrivateStorage(string fileName) => new MemoryStream(Files[fileName]);
-    public void StoreFileIntoPrivateStorage(Stream fileStream, string fileName, bool overwriteIfExists) { using var copy = new MemoryStream(); fileStream.CopyTo(copy); Files[fileName] = copy.ToArray(); }
-    public void DeleteFileFromPrivateStorage(string fileName) => Files.Remove(fileName);
-    public bool FileExistsPrivateStorage(string fileName) => fileName != null && Files.ContainsKey(fileName);
-    public List<string> GetFilesInPrivateStorage() => Files.Keys.ToList();
-    public List<string> GetFilesInPrivateStorage(GetFileFilter filter) => Files.Keys.Where(name => filter(name)).ToList();
-    public void RenameFileFromPrivateStorage(string oldName, string newName) { Files[newName] = Files[oldName]; Files.Remove(oldName); }
-    public Task<bool> OpenFileFromStream(Stream fileStream, string fileName, bool overwriteIfExists, bool throwException = true) => Task.FromResult(true);
-}
-
 public class CollectingErrorProcessor : IErrorProcessor
 {
     public IList<Exception> Exceptions { get; } = [];
@@ -186,7 +101,7 @@ public class EnrolledUser
     public const string Pin = "24680";
     public const string InstallationFileName = "inst_user1=_v1";
 
-    public EnrolledUser(TestPlatform platform)
+    public EnrolledUser(IPlatform platform)
     {
         KeyPair = Device.SecurityApi.GenerateKeyPair();
         var key = Device.SecurityApi.GenerateTransmissionKeyBasedOn(Pin);

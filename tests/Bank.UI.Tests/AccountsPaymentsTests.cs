@@ -63,7 +63,7 @@ public class AccountsPaymentsTests
     private static ControllerResult<T> Failed<T>(string message) => new() { HasError = true, Message = message };
 
     [Fact]
-    public async Task BANK_5_AnAccountIsRenamed_ANameTooLongIsRefused()
+    public void BANK_5_AnAccountIsRenamed_ANameTooLongIsRefused() => Device.Run(async () =>
     {
         var account = new BankAccountModel { BankAccountNumberIban = Iban, UserDescription = "Daily", IsUserDescriptionModifiable = true };
         FakeController service = null;
@@ -80,13 +80,13 @@ public class AccountsPaymentsTests
         await model.ModifyUserDescription(" Holidays ");
         Assert.Equal("Holidays", account.UserDescription);
         Assert.False(model.MessageHandler.IsVisible);
-    }
+    });
 
     [Theory]
     [InlineData(0, "BE71096123456769", "transfer_amount_placeholder")]
     [InlineData(10, null, "transfer_no_to_exception")]
     [InlineData(10, "BE71096123456769", null)]
-    public async Task BANK_6_ATransferIsCheckedByTheBankOnlyOnceComplete(int amount, string to, string message)
+    public void BANK_6_ATransferIsCheckedByTheBankOnlyOnceComplete(int amount, string to, string message) => Device.Run(async () =>
     {
         FakeController transfers = null;
         var provider = Ui.Start(services => transfers = services.Fake<ITransferService>()
@@ -102,13 +102,13 @@ public class AccountsPaymentsTests
         Assert.Equal(message == null ? null : AppResources.ResourceManager.GetString(message), model.MessageHandler.IsVisible ? model.MessageHandler.Text : null);
         Assert.Equal(message == null, transfers.Calls.Any(call => call.Method == "CheckTransferSepa"));
         Assert.Equal(message == null, Shell.Current.CurrentState.Location.OriginalString.EndsWith("/TransferSummaryPage"));
-    }
+    });
 
     [Theory]
     [InlineData("BE71 0961 2345 6767", "transfer_to_account_error_iban", false)]
     [InlineData("US12345678901234567890", "transfer_to_account_error_iban", false)]
     [InlineData("be71096123456769", null, true)]
-    public void BANK_6_ANewReceiverNeedsAValidSepaAccount(string account, string error, bool canAdd)
+    public void BANK_6_ANewReceiverNeedsAValidSepaAccount(string account, string error, bool canAdd) => Device.Run(async () =>
     {
         var model = Ui.Start(services => services.AddSingleton<MobileApp.Shared.Processors.ITransferToProcessor, MobileApp.Shared.Processors.TransferToProcessor>()).GetRequiredService<TransferToViewModel>();
         model.NameQuery = "Bob";
@@ -117,10 +117,10 @@ public class AccountsPaymentsTests
 
         Assert.Equal(error == null ? null : AppResources.ResourceManager.GetString(error), model.AccountQueryError);
         Assert.Equal(canAdd, model.CanAddBeneficiary);
-    }
+    });
 
     [Fact]
-    public async Task BANK_7_TransfersToSignAreAllChosen_TheChosenOnesAreDeletedAfterConfirmation()
+    public void BANK_7_TransfersToSignAreAllChosen_TheChosenOnesAreDeletedAfterConfirmation() => Device.Run(async () =>
     {
         var stored = new[] { new StoredTransferModel { HashedId = "a", Amount = 10, Currency = "EUR" }, new StoredTransferModel { HashedId = "b", Amount = 5, Currency = "EUR" } };
         FakeController transfers = null;
@@ -138,13 +138,13 @@ public class AccountsPaymentsTests
         Assert.DoesNotContain(transfers.Calls, call => call.Method == "DeleteStoredTransfers");
         await Confirm(model);
         Assert.Equal(["a"], transfers.Last<string[]>());
-    }
+    });
 
     [Theory]
     [InlineData(RecurringTransferFrequency.EveryAmountOfWeeks, "0", false)]
     [InlineData(RecurringTransferFrequency.EveryAmountOfMonths, "3", true)]
     [InlineData(RecurringTransferFrequency.Monthly, null, true)]
-    public async Task BANK_8_AScheduleOfEverySoManyPeriodsNeedsANumber(RecurringTransferFrequency frequency, string amount, bool taken)
+    public void BANK_8_AScheduleOfEverySoManyPeriodsNeedsANumber(RecurringTransferFrequency frequency, string amount, bool taken) => Device.Run(async () =>
     {
         var provider = Ui.Start(_ => { });
         var model = Show<AccountDetailActionRecurringTransferFrequencyViewModel>(provider);
@@ -155,10 +155,10 @@ public class AccountsPaymentsTests
 
         Assert.Equal(taken ? frequency : null, provider.GetRequiredService<IRecurringTransferPeriodManager>().Frequency);
         Assert.Equal(!taken, model.MessageHandler.IsVisible);
-    }
+    });
 
     [Fact]
-    public async Task BANK_9_ADirectDebitIsRefusedForGood_TheSignerGetsTheChoice()
+    public void BANK_9_ADirectDebitIsRefusedForGood_TheSignerGetsTheChoice() => Device.Run(async () =>
     {
         var active = new DirectDebitModel { Number = "1", Status = DirectDebitStatus.Active, IsRefusalModifiable = true, BankAccount = new() { BankAccountNumberIban = Iban } };
         var provider = Ui.Start(services =>
@@ -180,13 +180,13 @@ public class AccountsPaymentsTests
 
         Assert.Equal(["Prepare", "StartSigning"], signer.Fake.Calls.Select(call => call.Method));
         Assert.Equal(DirectDebitRefusalStatus.RefuseAll, provider.GetRequiredService<IDirectDebitManager>().RefuseStatus);
-    }
+    });
 
     [Theory]
     [InlineData(0, 3, true)]
     [InlineData(0, 0, false)]
     [InlineData(-1, 3, false)]
-    public void BANK_11_ACardIsOpenedToTheWorldForAPeriodWithinTheBounds(int startDays, int lengthDays, bool valid)
+    public void BANK_11_ACardIsOpenedToTheWorldForAPeriodWithinTheBounds(int startDays, int lengthDays, bool valid) => Device.Run(async () =>
     {
         var provider = Ui.Start(_ => { });
         provider.GetRequiredService<ICardManager>().SelectedCard = new DebitCardInfoModel { Pan = "6703000000000001", ActivationMaestroGlobalPeriodMin = 1, ActivationMaestroGlobalPeriodMax = 30 };
@@ -195,10 +195,10 @@ public class AccountsPaymentsTests
         model.End = model.Start.AddDays(lengthDays);
 
         Assert.Equal(valid, model.IsPeriodValid);
-    }
+    });
 
     [Fact]
-    public async Task BANK_22_AnAccountReceivesByATransferQrCode()
+    public void BANK_22_AnAccountReceivesByATransferQrCode() => Device.Run(async () =>
     {
         FakeController qr = null;
         var provider = Ui.Start(services =>
@@ -217,10 +217,10 @@ public class AccountsPaymentsTests
         Assert.Equal(Iban, qr.Calls.Single().Request);
         Assert.Equal([1, 2], model.ReceiveManager.QrCode);
         Assert.Equal(AppResources.receive_info, model.EPCInfoMessage);
-    }
+    });
 
     [Fact]
-    public async Task BANK_23_APaymentFileShowsItsChecks_AFailedDeleteSaysWhy()
+    public void BANK_23_APaymentFileShowsItsChecks_AFailedDeleteSaysWhy() => Device.Run(async () =>
     {
         var file = new PaymentFileModel { HashedId = "f1", Type = ZalriFen.Frontend.Shared.Modules.PaymentFiles.Enums.PaymentFileType.Transfers, CountTransactions = 3 };
         var provider = Ui.Start(services => services.Fake<IPaymentService>()
@@ -237,10 +237,10 @@ public class AccountsPaymentsTests
         await Confirm(model);
         Assert.Equal("locked", model.MessageHandler.Text);
         Assert.False(model.IsDeleting);
-    }
+    });
 
     [Fact]
-    public async Task BANK_18_IncomeSourcesNeedAChoice_AFailedSaveOfTheAnswersStopsTheFlow()
+    public void BANK_18_IncomeSourcesNeedAChoice_AFailedSaveOfTheAnswersStopsTheFlow() => Device.Run(async () =>
     {
         var salary = new IncomeSourceModel { Description = "Salary" };
         var provider = Ui.Start(services => services.Fake<IOnboardingService>()
@@ -261,5 +261,5 @@ public class AccountsPaymentsTests
         await correctness.ConfirmCommand.ExecuteAsync(null);
         Assert.Equal("try later", correctness.MessageHandler.Text);
         Assert.Equal(progress, manager.Progress);
-    }
+    });
 }

@@ -37,7 +37,7 @@ public class LoginTests
     private static LoginUser User(LoginUserStatus status = LoginUserStatus.Actief) => new() { Id = "u1", FirstName = "Ann", Status = status, CanAuthenticate = true };
 
     [Fact]
-    public async Task BANK_3_LogInOpensTheAuthenticationOfTheEnrolledUser()
+    public void BANK_3_LogInOpensTheAuthenticationOfTheEnrolledUser() => Device.Run(async () =>
     {
         var model = await ShowLogin(Users(User()));
 
@@ -46,23 +46,23 @@ public class LoginTests
 
         Assert.IsType<AuthenticationPage>(Ui.Current);
         Assert.Same(model.SelectedUser, model.LoginManager.LoginUser);
-    }
+    });
 
     [Theory]
     [InlineData(LoginUserStatus.Geblokeerd, true, false)]
     [InlineData(LoginUserStatus.RegistratieVervallen, false, true)]
     [InlineData(LoginUserStatus.Inactief, false, false)]
-    public async Task AUserWhoCannotLogInIsToldWhyAndTheLogInStaysDisabled(LoginUserStatus status, bool blocked, bool expired)
+    public void AUserWhoCannotLogInIsToldWhyAndTheLogInStaysDisabled(LoginUserStatus status, bool blocked, bool expired) => Device.Run(async () =>
     {
         var model = await ShowLogin(Users(User(status)));
 
         Assert.False(model.LoginCommand.CanExecute(null));
         Assert.Equal(blocked, model.LoginManager.ShowInstallationBlockedMessage);
         Assert.Equal(expired, model.LoginManager.ShowCertificateExpiredMessage);
-    }
+    });
 
     [Fact]
-    public async Task AFailedLogInStartShowsTheServerUnavailableAndItsRetryLoadsTheUsers()
+    public void AFailedLogInStartShowsTheServerUnavailableAndItsRetryLoadsTheUsers() => Device.Run(async () =>
     {
         var model = await ShowLogin(new InitializeLoginResult { HasError = true }, Users(User()));
 
@@ -74,20 +74,20 @@ public class LoginTests
 
         Assert.Null(model.LoginManager.BackendUnavailableMessage);
         Assert.True(model.LoginCommand.CanExecute(null));
-    }
+    });
 
     [Fact]
-    public async Task ADeviceWithoutUsersOffersToRegister()
+    public void ADeviceWithoutUsersOffersToRegister() => Device.Run(async () =>
     {
         var model = await ShowLogin(Users());
 
         Assert.True(model.CanRegister);
         Assert.False(model.HasUsers);
         Assert.False(model.LoginCommand.CanExecute(null));
-    }
+    });
 
     [Fact]
-    public async Task BANK_3_ARefusedSubscriptionIsToldOnThePage_AnAcceptedOneOpensTheProducts()
+    public void BANK_3_ARefusedSubscriptionIsToldOnThePage_AnAcceptedOneOpensTheProducts() => Device.Run(async () =>
     {
         await ShowLogin(Users(User()));
         var results = new Queue<SelectSubscriptionResult>([new() { HasError = true, Message = "refused" }, new()]);
@@ -110,5 +110,5 @@ public class LoginTests
         await Ui.Settle();
         Assert.Equal("B2", _login.Last<string>());
         Assert.IsType<ServicesPage>(Ui.Current);
-    }
+    });
 }

@@ -17,7 +17,7 @@ using Xunit;
 public class MainTests
 {
     [Fact]
-    public async Task BANK_4_TheProductsTabCountsTheProducts_ALogOutForgetsThem()
+    public void BANK_4_TheProductsTabCountsTheProducts_ALogOutForgetsThem() => Device.Run(async () =>
     {
         var provider = Ui.Start(services => services.Fake<IUserAccountService>()
             .On("GetOverviewProducts", _ => new ControllerResult<GetOverviewProductsResponse> { Response = new() { IsCountAccountsSucces = true, CountAccounts = 2, CountCards = 1 } })
@@ -33,10 +33,10 @@ public class MainTests
 
         Assert.Equal("", model.AccountsDescription);
         Assert.False(model.ProductsInitialized);
-    }
+    });
 
     [Fact]
-    public async Task AProductListThatFailsToLoadSaysSoInItsMessageBar_ChoosingAnAccountOpensIt()
+    public void AProductListThatFailsToLoadSaysSoInItsMessageBar_ChoosingAnAccountOpensIt() => Device.Run(async () =>
     {
         var accounts = new Queue<Func<IEnumerable<BankAccountModel>>>([() => throw new HttpRequestException("down"), () => [new BankAccountModel { BankAccountNumberIban = "BE68539007547034" }]]);
         Ui.Start(services => services.Fake<IBankAccountService>().On("GetAccounts", _ => accounts.Dequeue()()));
@@ -54,10 +54,10 @@ public class MainTests
         Assert.False(model.MessageHandler.IsVisible);
         await model.SelectCommand.ExecuteAsync(Assert.Single(model.Items));
         Assert.EndsWith("/AccountDetailActionBankAccountDetailsPage", Shell.Current.CurrentState.Location.OriginalString);
-    }
+    });
 
     [Fact]
-    public async Task TheDefaultSubscriptionIsSavedOnlyOnceOneIsChosen()
+    public void TheDefaultSubscriptionIsSavedOnlyOnceOneIsChosen() => Device.Run(async () =>
     {
         Ui.Start(services => services.Fake<IUserAccountService>().On("GetUserAccounts", _ => new[] { new UserAccountSelectionModel { UserAccountNumber = "A1" } }.AsEnumerable()));
         await Shell.Current.GoToAsync("DefaultSubscriptionSelectionPage");
@@ -68,5 +68,5 @@ public class MainTests
         await model.SaveSelectedSubscriptionCommand.ExecuteAsync(null);
 
         Assert.Equal("A1", PreferencesUtils.GetString(DefaultSubscriptionSelectionViewModel.DefaultSubscriptionKey));
-    }
+    });
 }

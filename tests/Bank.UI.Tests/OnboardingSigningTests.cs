@@ -83,7 +83,7 @@ public class OnboardingSigningTests
     }
 
     [Fact]
-    public void EveryPageLoadsItsLayoutWithTheSharedResourcesAndItsViewModel()
+    public void EveryPageLoadsItsLayoutWithTheSharedResourcesAndItsViewModel() => Device.Run(async () =>
     {
         Start();
         var withoutViewModel = new[] { "LoadingPageGalvelio", "ConfirmationPage", "PaymentFilesInfoPage", "AccountCreationProcessPage" };
@@ -103,10 +103,10 @@ public class OnboardingSigningTests
         }
 
         Assert.True(failed.Count == 0, string.Join("\n", failed));
-    }
+    });
 
     [Fact]
-    public async Task BANK_3_AWrongPinIsToldAndCleared_TheRightOneLogsIn()
+    public void BANK_3_AWrongPinIsToldAndCleared_TheRightOneLogsIn() => Device.Run(async () =>
     {
         var attempts = new Queue<Func<object>>([() => throw new AuthenticationFailedException("wrong PIN"), () => new AttemptLoginResultGalvelio { Response = new AttemptLoginPkiResponse { ResultCode = AttemptLoginResult.Success } }]);
         Start(services => services.Fake<ILoginService>().On("InitializeLogin", _ => new InitializeLoginResult())
@@ -123,10 +123,10 @@ public class OnboardingSigningTests
         await Type(model, "13579");
         await Ui.Settle();
         Assert.IsType<ServicesPage>(Ui.Current);
-    }
+    });
 
     [Fact]
-    public async Task BANK_7_ThePinFinishesTheScaSigning_ACardReaderResponseIsSentOnlyWhenComplete()
+    public void BANK_7_ThePinFinishesTheScaSigning_ACardReaderResponseIsSentOnlyWhenComplete() => Device.Run(async () =>
     {
         Start();
         await new PageNavigator<AuthenticationPage>().AddParameter("type", AuthenticationPageType.StoredTransfers).AddParameter("signType", ScaSignType.StoredTransfer).Navigate();
@@ -150,22 +150,22 @@ public class OnboardingSigningTests
         await ucr.ConfirmResponseCommand.ExecuteAsync(null);
         Assert.Equal("12345678", ucr.Response);
         Assert.Equal(("FinishUcrSigning", (object)ScaSignType.Transfer), Fake<IScaSignProcessor>().Calls.Last());
-    }
+    });
 
     [Theory]
     [InlineData(AuthenticationPageType.BankSwitch, typeof(IBankSwitchSigner))]
     [InlineData(AuthenticationPageType.Document, typeof(IDocumentSigner))]
-    public async Task ThePinFinishesTheSigningThatOpenedThePage(AuthenticationPageType type, Type signer)
+    public void ThePinFinishesTheSigningThatOpenedThePage(AuthenticationPageType type, Type signer) => Device.Run(async () =>
     {
         Start();
         await new PageNavigator<AuthenticationPage>().AddParameter("type", type).Navigate();
         await Type(Assert.IsType<AuthenticationViewModel>((await Ui.Appear()).BindingContext), "24680");
 
         Assert.Equal(("FinishSigning", (object)"24680"), ((FakeController)_provider.GetRequiredService(signer)).Calls.Single());
-    }
+    });
 
     [Fact]
-    public async Task ABlockedInstallationIsToldAndRemovedFromTheDevice()
+    public void ABlockedInstallationIsToldAndRemovedFromTheDevice() => Device.Run(async () =>
     {
         Start(services => services.Fake<ILoginService>().On("AttemptLoginDefault", _ => throw new BlockInstallationException("blocked")));
         await new PageNavigator<AuthenticationPage>().AddParameter("type", AuthenticationPageType.Login).AddParameter("user", new LoginUser()).Navigate();
@@ -175,10 +175,10 @@ public class OnboardingSigningTests
 
         Assert.Equal("blocked", model.MessageHandler.Text);
         Assert.Contains(Fake<IUserService>().Calls, call => call.Method == "BlockInstallation");
-    }
+    });
 
     [Fact]
-    public void TheSigningWaysOfferedAreThoseTheServerAllows()
+    public void TheSigningWaysOfferedAreThoseTheServerAllows() => Device.Run(async () =>
     {
         Start();
         var model = Get<SignMethodSelectionViewModel>();
@@ -189,10 +189,10 @@ public class OnboardingSigningTests
         Assert.True(model.SignPkiCommand.CanExecute(null));
         Assert.True(model.SignUcrCommand.CanExecute(null));
         Assert.False(model.SignItsmeCommand.CanExecute(null));
-    }
+    });
 
     [Fact]
-    public async Task BANK_2_CheckedCodesOpenTheSecurityCode_AWeakOneIsRefused()
+    public void BANK_2_CheckedCodesOpenTheSecurityCode_AWeakOneIsRefused() => Device.Run(async () =>
     {
         Start(services => services.Fake<IRegistrationService>().On("CheckRegistrationNumbers", _ => new ControllerResult<PostRegistrationCodesResponse> { Response = new() }));
         var model = await Open<RegistrationNumbersViewModel>("RegistrationNumbersPage");
@@ -211,14 +211,14 @@ public class OnboardingSigningTests
         await Ui.Settle();
         Assert.Equal(AuthenticationPageType.RegistrationRepeatSecurityCode, code.Type);
         Assert.Equal("24680", model.RegistrationManager.SecurityCode);
-    }
+    });
 
     [Theory]
     [InlineData("1234", "12345678903", "registration_invalid_subscription_number_too_short", null)]
     [InlineData("123456789003", "12345678903", "registration_invalid_subscription_number", null)]
     [InlineData("123456789002", "1234567890", null, "registration_invalid_installation_number_too_short")]
     [InlineData("1234 5678 9002", "12345678904", null, "registration_invalid_installation_number")]
-    public async Task WrongActivationCodesAreToldAndNotSent(string subscription, string installation, string subscriptionMessage, string installationMessage)
+    public void WrongActivationCodesAreToldAndNotSent(string subscription, string installation, string subscriptionMessage, string installationMessage) => Device.Run(async () =>
     {
         Start();
         var model = await Open<RegistrationNumbersViewModel>("RegistrationNumbersPage");
@@ -230,10 +230,10 @@ public class OnboardingSigningTests
         Assert.Equal(subscriptionMessage, model.SubscriptionNumberValidationMessage);
         Assert.Equal(installationMessage, model.InstallationNumberValidationMessage);
         Assert.Empty(Fake<IRegistrationService>().Calls);
-    }
+    });
 
     [Fact]
-    public async Task BANK_19_ABankSwitchIsFilledInStepByStepAndSentForSigning()
+    public void BANK_19_ABankSwitchIsFilledInStepByStepAndSentForSigning() => Device.Run(async () =>
     {
         var day = DateTime.Today.AddDays(10);
         Start(services => services.Fake<IBankSwitchService>()
@@ -280,7 +280,7 @@ public class OnboardingSigningTests
         Assert.Equal(("BE71096123456769", "BE68539007547034", "Ann", "Peeters", day.AddDays(7)),
             (application.SelvezoBankAccountNumber, application.OtherBankAccountNumber, application.OtherBankAccountHolderFirstName, application.OtherBankAccountHolderLastName, application.PreferredTransferDate));
         Assert.Equal((true, true, false, false), (application.TakeOverPaymentOrders, application.InformCreditorsDirectDebit, application.InformPayersIncomingRecurringTransfers, application.OtherBankCloseAccount));
-    }
+    });
 
     [Theory]
     [InlineData(GetItsMeUserInfoResultCode.Success, typeof(OnboardingItsmeDataPage))]
@@ -288,7 +288,7 @@ public class OnboardingSigningTests
     [InlineData(GetItsMeUserInfoResultCode.OnboardingRefusedUserHasNoBelgianDomicile, typeof(OnboardingOutsideBelgiumPage))]
     [InlineData(GetItsMeUserInfoResultCode.UserIsAlreadyClientCanRegister, typeof(OnboardingAlreadyCustomerPage))]
     [InlineData(GetItsMeUserInfoResultCode.ItsmeFailure, typeof(OnboardingFailedPage))]
-    public async Task BANK_20_WhatItsmeTellsDecidesWhetherTheOnboardingGoesOn(GetItsMeUserInfoResultCode code, Type page)
+    public void BANK_20_WhatItsmeTellsDecidesWhetherTheOnboardingGoesOn(GetItsMeUserInfoResultCode code, Type page) => Device.Run(async () =>
     {
         Start(services => services.Fake<IItsmeService>().On("GetUserInfo", _ => new ControllerResult<GetItsMeUserInfoResponse>
         {
@@ -311,10 +311,10 @@ public class OnboardingSigningTests
                 Assert.Equal(AppResources.onboarding_customer_already_action_register, customer.ActionLabel);
                 break;
         }
-    }
+    });
 
     [Fact]
-    public async Task BANK_20_TheNewCustomerIsFollowedUntilCreated()
+    public void BANK_20_TheNewCustomerIsFollowedUntilCreated() => Device.Run(async () =>
     {
         var statuses = new Queue<GetProspectStatusResponse>([
             new() { ResultCode = GetProspectResultCode.ProspectCreationInProgress, ContinuePolling = true, PolingIntervalInMs = 1 },
@@ -332,10 +332,10 @@ public class OnboardingSigningTests
 
         Assert.IsType<OnboardingCompletedPage>(Ui.Current);
         Assert.Equal("p1", Fake<IOnboardingService>().Last<string>());
-    }
+    });
 
     [Fact]
-    public async Task BANK_22_TheCardChosenPaysTheBancontactPayment()
+    public void BANK_22_TheCardChosenPaysTheBancontactPayment() => Device.Run(async () =>
     {
         Start();
         var cards = new[] { new MobilePaymentCardModel { HashedId = "c1" }, new MobilePaymentCardModel { HashedId = "c2" } };
@@ -350,12 +350,12 @@ public class OnboardingSigningTests
         Assert.Same(cards[1], Get<IPaymentManager>().SelectedCard);
         var signing = Fake<IScaSignProcessor>().Calls.Single(call => call.Method == "InitiateSigning");
         Assert.Equal(ScaSignType.MobilePayment, signing.Request);
-    }
+    });
 
     [Theory]
     [InlineData(true, 1)]
     [InlineData(false, 0)]
-    public async Task BANK_22_APayconiqEnrolmentOffersTheAccountsOnlyWithValidIdentityData_TheChosenOneIsSigned(bool kycValid, int accounts)
+    public void BANK_22_APayconiqEnrolmentOffersTheAccountsOnlyWithValidIdentityData_TheChosenOneIsSigned(bool kycValid, int accounts) => Device.Run(async () =>
     {
         Start(services => services.Fake<IPayconiqService>()
             .On("GetPayconiqKycInfo", _ => new PayconiqKycInfo { Response = new() { IsKycValid = kycValid, IsPayconiqEnrollmentEnabled = true } })
@@ -375,5 +375,5 @@ public class OnboardingSigningTests
         await sign.ApproveCommand.ExecuteAsync(null);
         Assert.Equal("Zicht", Get<IPayconiqEnrollmentManager>().SelectedBankAccount.Name);
         Assert.Equal(new[] { "Prepare", "StartSigning" }, Fake<IPayconiqEnrollmentSigner>().Calls.Select(call => call.Method));
-    }
+    });
 }

@@ -58,7 +58,7 @@ public class ProfileCommunicationTests
     private static T Get<T>() => (T)DependencyUtils.GetDependency(typeof(T));
 
     [Fact]
-    public async Task BANK_12_PayeesShowUnderTheirLetter_ASearchNarrowsThem_ChoosingOneOpensIt()
+    public void BANK_12_PayeesShowUnderTheirLetter_ASearchNarrowsThem_ChoosingOneOpensIt() => Device.Run(async () =>
     {
         Ui.Start(services => services.Fake<IBeneficiaryService>().On("GetSepaBeneficiaries", _ => new GetBeneficiariesResponse
         {
@@ -78,14 +78,14 @@ public class ProfileCommunicationTests
 
         Assert.IsType<ProfileBeneficiaryDetailPage>(Ui.Current);
         Assert.Equal("bob", Get<IBeneficiaryManager>().SelectedBeneficiary.Name);
-    }
+    });
 
     [Theory]
     [InlineData("Anna", "BE68 5390 0754 7034", true)]
     [InlineData("Anna", "BE68 5390 0754 7035", false)]
     [InlineData(" ", "BE68539007547034", false)]
     [InlineData("Anna <b>", "BE68539007547034", false)]
-    public async Task APayeeIsSavedOnlyWithANameOfAllowedCharactersAndAValidIban(string name, string account, bool allowed)
+    public void APayeeIsSavedOnlyWithANameOfAllowedCharactersAndAValidIban(string name, string account, bool allowed) => Device.Run(async () =>
     {
         Ui.Start(_ => { });
         var model = await Open<ProfileBeneficiaryEditViewModel>("ProfileBeneficiaryEditPage");
@@ -95,10 +95,10 @@ public class ProfileCommunicationTests
 
         Assert.Equal(allowed, model.ConfirmCommand.CanExecute(null));
         Assert.Equal("BE", model.AccountQueryIso);
-    }
+    });
 
     [Fact]
-    public async Task BANK_12_ANewPayeeIsCreatedOnlyOnceTheBankValidatedIt()
+    public void BANK_12_ANewPayeeIsCreatedOnlyOnceTheBankValidatedIt() => Device.Run(async () =>
     {
         var validations = new Queue<bool>([false, true]);
         FakeController service = null;
@@ -116,12 +116,12 @@ public class ProfileCommunicationTests
         await model.ConfirmCommand.ExecuteAsync(null);
         var created = service.Last<BeneficiaryModel>();
         Assert.Equal(("Anna", "BE68539007547034", "CreateBeneficiary"), (created.Name, created.BankAccountNumber, service.Calls[^1].Method));
-    }
+    });
 
     [Theory]
     [InlineData("ann@", false)]
     [InlineData("ann@example.org", true)]
-    public async Task BANK_21_AnEmailAddressIsSentOnlyWhenItIsOne(string email, bool sent)
+    public void BANK_21_AnEmailAddressIsSentOnlyWhenItIsOne(string email, bool sent) => Device.Run(async () =>
     {
         FakeController settings = null;
         Ui.Start(services => settings = services.Fake<ISettingsService>().On("UpdateCustomerInfo", _ => Ok(new UpdateCustomerInfoResponse())));
@@ -132,10 +132,10 @@ public class ProfileCommunicationTests
 
         Assert.Equal(sent, settings.Calls.Any(call => call.Method == "UpdateCustomerInfo" && (ProfileAttribute)call.Request == ProfileAttribute.EmailAddress));
         Assert.Equal(sent ? null : AppResources.email_validation_error_invalid, model.MessageHandler.Text);
-    }
+    });
 
     [Fact]
-    public async Task BANK_21_SwitchingBiometricsOffIsOneCall_SwitchingThemOnIsSigned()
+    public void BANK_21_SwitchingBiometricsOffIsOneCall_SwitchingThemOnIsSigned() => Device.Run(async () =>
     {
         FakeController settings = null, signer = null;
         Ui.Start(services =>
@@ -156,10 +156,10 @@ public class ProfileCommunicationTests
         model.BiometricsActive = true;
         await model.ConfirmCommand.ExecuteAsync(null);
         Assert.Equal(["Prepare", "StartSigning"], signer.Calls.Select(call => call.Method));
-    }
+    });
 
     [Fact]
-    public async Task BANK_21_BlockingTheInstallationRemovesItOnBothSidesAndLogsOut()
+    public void BANK_21_BlockingTheInstallationRemovesItOnBothSidesAndLogsOut() => Device.Run(async () =>
     {
         FakeController user = null, logout = null;
         Ui.Start(services => (user, logout) = (services.Fake<IUserService>(), services.Fake<ILogoutProcessor>()));
@@ -169,10 +169,10 @@ public class ProfileCommunicationTests
 
         Assert.Equal(["RemoveInstallation", "BlockInstallation"], user.Calls.Select(call => call.Method));
         Assert.Equal("Logout", Assert.Single(logout.Calls).Method);
-    }
+    });
 
     [Fact]
-    public async Task BANK_13_DocumentsToSignAndToReadShowInTheirTabs_OneOpensWithItsDetailsAndIsSigned()
+    public void BANK_13_DocumentsToSignAndToReadShowInTheirTabs_OneOpensWithItsDetailsAndIsSigned() => Device.Run(async () =>
     {
         var document = new DocumentInfoModel { HashedId = "d1", Name = "Loan contract", CanUserSign = true };
         FakeController signer = null;
@@ -200,10 +200,10 @@ public class ProfileCommunicationTests
         Assert.Equal("100", Assert.Single(detail.AdditionalInfoItems).Value);
         await detail.SignCommand.ExecuteAsync(null);
         Assert.Same(document, signer.Last<DocumentInfoModel>());
-    }
+    });
 
     [Fact]
-    public async Task BANK_14_AFailedLoadOfTheMessagesIsShown_AnOpenedMessageIsMarkedRead()
+    public void BANK_14_AFailedLoadOfTheMessagesIsShown_AnOpenedMessageIsMarkedRead() => Device.Run(async () =>
     {
         var message = new CommunicationMessageWebbankingModel { HashedId = "m1", Status = CommunicationMessageStatus.Unread, ContentHtml = "<p>hi</p>" };
         var answers = new Queue<ControllerResult<GetPersonalCommunicationMessagesResponse>>([new() { HasError = true }, Ok(new GetPersonalCommunicationMessagesResponse { PersonalCommunicationMessages = [message] })]);
@@ -224,10 +224,10 @@ public class ProfileCommunicationTests
 
         Assert.Equal("<p>hi</p>", detail.HtmlContent);
         Assert.Equal(("m1", CommunicationMessageStatus.Read), (communication.Last<string>(), message.Status));
-    }
+    });
 
     [Fact]
-    public async Task BANK_14_AnAnnouncementWithoutTargetOpensAsAnArticle()
+    public void BANK_14_AnAnnouncementWithoutTargetOpensAsAnArticle() => Device.Run(async () =>
     {
         Ui.Start(_ => { });
         await Shell.Current.GoToAsync("///ServicesPage");
@@ -236,10 +236,10 @@ public class ProfileCommunicationTests
         await services.SelectAnnouncementCommand.ExecuteAsync(new AnnouncementModel { Title = "New app", FullContent = "All about it" });
 
         Assert.Equal("All about it", Assert.IsType<CommunicationArticleDetailViewModel>((await Ui.Appear()).BindingContext).SelectedAnnouncement.FullContent);
-    }
+    });
 
     [Fact]
-    public async Task BANK_15_MyOfficesLoadOnce_ASearchFindsOthers()
+    public void BANK_15_MyOfficesLoadOnce_ASearchFindsOthers() => Device.Run(async () =>
     {
         FakeController offices = null;
         Ui.Start(services => offices = services.Fake<IOfficeService>()
@@ -258,10 +258,10 @@ public class ProfileCommunicationTests
         await Shell.Current.GoToAsync("..");
         await Ui.Settle();
         Assert.Single(offices.Calls, call => call.Method == "GetMyOffices");
-    }
+    });
 
     [Fact]
-    public async Task BANK_16_RaisingTheFiscalCeilingIsSignedForTheRaisedAmount_KeepingTheStandardOneIsNot()
+    public void BANK_16_RaisingTheFiscalCeilingIsSignedForTheRaisedAmount_KeepingTheStandardOneIsNot() => Device.Run(async () =>
     {
         FakeController signer = null;
         Ui.Start(services =>
@@ -279,10 +279,10 @@ public class ProfileCommunicationTests
         Assert.Equal(AppResources.investment_fiscal_ceiling_warning, model.InfoMessage.Text);
         await model.ConfirmCommand.ExecuteAsync(null);
         Assert.Equal(["Prepare", "StartSigning"], signer.Calls.Select(call => call.Method));
-    }
+    });
 
     [Fact]
-    public async Task BANK_17_OnlyTheLoanAccountsAreListed()
+    public void BANK_17_OnlyTheLoanAccountsAreListed() => Device.Run(async () =>
     {
         Ui.Start(services => services.Fake<IBankAccountService>().On("GetAccounts", _ => new BankAccountModel[]
         {
@@ -293,10 +293,10 @@ public class ProfileCommunicationTests
 
         Assert.True(model.Initialized);
         Assert.Equal("BE68539007547034", ((SelectableListItem<BankAccountModel>)Assert.Single(model.Loans)).Item.BankAccountNumberIban);
-    }
+    });
 
     [Fact]
-    public async Task BANK_24_AThirdPartysAccountRequestOpenedByRouteShowsItsAccountsAndSignsTheConsent()
+    public void BANK_24_AThirdPartysAccountRequestOpenedByRouteShowsItsAccountsAndSignsTheConsent() => Device.Run(async () =>
     {
         FakeController xs2a = null, signer = null;
         Ui.Start(services =>
@@ -316,10 +316,10 @@ public class ProfileCommunicationTests
 
         await model.ConfirmCommand.ExecuteAsync(null);
         Assert.Equal(("sca/1", "StartSigning"), (signer.Last<string>(), signer.Calls[^1].Method));
-    }
+    });
 
     [Fact]
-    public async Task APaymentRequestWithEveryPaymentUntickedCannotBeSigned()
+    public void APaymentRequestWithEveryPaymentUntickedCannotBeSigned() => Device.Run(async () =>
     {
         Ui.Start(services => services.Fake<IXS2AService>().On("GetPisInfo", _ => Ok(new GetPisInfoResponse { Payments = [new() { CreditorName = "Shop", InstructedAmount = 12 }] })));
         var model = await Open<Psd2PaymentViewModel>("PSD2PaymentPage?xs2aIdentifier=s&consentId=3");
@@ -328,5 +328,5 @@ public class ProfileCommunicationTests
         model.ToggleSelectionCommand.Execute(Assert.Single(model.PSD2Manager.Payments));
 
         Assert.False(model.ConfirmCommand.CanExecute(null));
-    }
+    });
 }

@@ -9,7 +9,7 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public async Task BANK_1_StartupOpensTheSessionThenShowsTheLogIn_AFailureShowsTheErrorPageWhoseRetryStartsAgain()
+    public void BANK_1_StartupOpensTheSessionThenShowsTheLogIn_AFailureShowsTheErrorPageWhoseRetryStartsAgain() => Device.Run(async () =>
     {
         var attempts = new Queue<bool>([false, true]);
         Ui.Start(services => services.Fake<IStartupService>().On("Startup", _ => attempts.Dequeue()));
@@ -25,5 +25,5 @@ public class StartTests
         Assert.IsType<LoginPageGalvelio>(Ui.Current);
         Assert.IsType<LoginViewModelGalvelio>(Ui.Current.BindingContext);
         Assert.Empty(attempts);
-    }
+    });
 }

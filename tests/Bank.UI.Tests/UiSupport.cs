@@ -1,26 +1,26 @@
-using DrameLix.Logging;
+using DrameLix.Extensions;
 using DrameLix.Util;
 using Microsoft.Extensions.DependencyInjection;
-using MobileApp.Shared;
+using MobileApp.App;
+using MobileApp.App.Configuration;
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Models.Login;
 using MobileApp.Shared.Services;
 
 /// <summary>
-/// The app's shell on the test device, its pages and view models resolved from a container holding
-/// the app's managers, fake services (the session opens, no user is enrolled) and the fakes a test
-/// gives in their place.
+/// The app on the test device: the head's application (AppGalvelio: its resources, window and shell) started as
+/// the platform starts it (stubs/MauiDevice), on this device's platform (hosts/BankApp), with the framework, pages,
+/// view models and managers as the head registers them, fake services (the session opens, no user is enrolled)
+/// and the fakes a test gives in their place.
 /// </summary>
 public static class Ui
 {
     public static IServiceProvider Start(Action<IServiceCollection> fakes)
     {
-        var services = new ServiceCollection().AddViewModels().AddPages().AddManagers();
-        services.AddSingleton<ILogHandler, LogHandler>();
-        services.Fake<DrameLix.App.IAppManager>();
-        services.AddSingleton<DrameLix.Session.ISession, DrameLix.Session.Session>();
-        services.AddSingleton<DrameLix.IPlatform>(new TestPlatform());
-        services.Fake<DrameLix.Camera.ICameraManager>();
+        var builder = MauiApp.CreateBuilder().UseMauiApp<AppGalvelio>()
+            .RegisterVdkFramework(new BankApp.DevicePlatform(), MobileAppStartup.GetConfig(MobileAppStartup.GetEnvironment()))
+            .RegisterManagers().RegisterViewModels().RegisterPages();
+        var services = builder.Services;
         services.Fake<QuaroNo.Interfaces.ILocalizationService>();
         services.Fake<IStartupService>().On("Startup", _ => true);
         services.Fake<ILoginService>().On("InitializeLogin", _ => new InitializeLoginResult());
@@ -40,12 +40,10 @@ public static class Ui
             }
         }
 
-        var provider = services.BuildServiceProvider();
-        Device.Reset(provider);
-        Application.Current!.Resources.MergedDictionaries.Add(new ResourcesSharedGalvelio());
-        Application.Current.Resources.MergedDictionaries.Add(new DrameLix.Style.Themes.MobileTheme());
-        Application.Current.MainPage = new AppShell(null);
-        return provider;
+        var app = builder.Build();
+        DependencyUtils.UseResolver(app);
+        MauiDevice.Device.Start(app);
+        return app.Services;
     }
 
     /// <summary>
@@ -56,10 +54,12 @@ public static class Ui
         ?? ((IShellContentController)Shell.Current.CurrentItem.CurrentItem.CurrentItem).GetOrCreateContent();
 
     /// <summary>
-    /// Shows the page on top as the platform does: it appears, and its view model loads.
+    /// Shows the page on top, once the navigation under way is done, as the platform does: it appears, and its
+    /// view model loads.
     /// </summary>
     public static async Task<Page> Appear()
     {
+        await Settle();
         var page = Current;
         await Settle();
         return page;
