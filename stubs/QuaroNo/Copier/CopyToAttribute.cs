@@ -10,23 +10,13 @@ namespace QuaroNo.Copier
     }
 
     /// <summary>
-    /// Target names the enum (or "Message.Code") the member is copied to; one member may name several targets.
+    /// Marks a member as copied to the enum (or "Message.Code") the target names; one member may name several targets.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class CopyToAttribute : Attribute
     {
-        public string Target { get; }
-        /// <summary>
-        /// Second value of the mark, kept as written for the copy tool that reads it.
-        /// </summary>
-        public bool Flag { get; }
-        public CopyOption Option { get; }
-
         public CopyToAttribute(string target, bool flag = false, CopyOption option = CopyOption.Default)
         {
-            Target = target;
-            Flag = flag;
-            Option = option;
         }
     }
 }

@@ -8,6 +8,11 @@ namespace MobileApp.Shared.Views.Phone.Cards.NewCard;
 public partial class AutoReplaceCardPage : BaseContentPage
 {
     public AutoReplaceCardPage()
+#if false // a Debug build's preview model: SingletonHelper and ReplaceCardPlaceholder (MobileApp.Shared.Placeholder) exist nowhere
+#if DEBUG
+           : base((new ReplaceCardViewModel() { Model = SingletonHelper<ReplaceCardPlaceholder>.Instance! }))
+#endif
+#endif
     {
         InitializeComponent();
 

@@ -2,8 +2,18 @@ using MobileApp.Shared.ViewModels.Cards.NewCreditCard;
 using Microsoft.Maui.Controls.Xaml;
 
 namespace MobileApp.Shared.Views.Phone.Cards.NewCreditCard;
+#if false // repeats the attribute and constructor of NewCreditCardInfoPage.xaml.cs, which the build keeps
+[XamlCompilation(XamlCompilationOptions.Compile)]
+#endif
 public partial class NewCreditCardInfoPage : BaseContentPage
 {
+#if false // repeats the constructor of NewCreditCardInfoPage.xaml.cs
+    public NewCreditCardInfoPage()
+    {
+        InitializeComponent();
+    }
+
+#endif
     protected override bool OnBackButtonPressed()
     {
         if (CanNavigateBack())
