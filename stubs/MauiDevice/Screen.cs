@@ -73,9 +73,10 @@ namespace MauiDevice
                 Guard(() => Device.Start(app));
                 Guard(FollowPages);
                 reader.Start();
+                Page modal = null;
                 while (true)
                 {
-                    Settle(loop);
+                    Settle(loop, modal);
                     if (quitting)
                         break;
                     Guard(ShowScreen);
@@ -84,6 +85,7 @@ namespace MauiDevice
                         break;
                     lock (Subscriber)
                         output.WriteLine($"> {line}");
+                    modal = TopModal();
                     Guard(() => Execute(line.Trim(), loop));
                     Guard(FollowPages);
                     loop.LastActivity = loop.Now;
@@ -163,14 +165,15 @@ namespace MauiDevice
                 PrintDialog();
         }
 
-        // Runs the app until it is idle (see the top of the file).
-        internal static void Settle(MainLoop loop)
+        // Runs the app until it is idle (see the top of the file). A modal page (a popup) that came up since the command
+        // waits for the user as a dialog does, though the command that showed it is still under way.
+        internal static void Settle(MainLoop loop, Page modal = null)
         {
             var start = loop.Now;
             while (!quitting)
             {
                 loop.RunOne(TimeSpan.FromMilliseconds(20));
-                if ((Dialogs.Count > 0 || !loop.Busy) && !loop.ActivityQueued && loop.Now - loop.LastActivity >= Quiet)
+                if ((Dialogs.Count > 0 || !loop.Busy || !loop.Working && TopModal() != modal) && !loop.ActivityQueued && loop.Now - loop.LastActivity >= Quiet)
                     return;
                 if (loop.Now - start >= MaxWait)
                 {
@@ -179,6 +182,8 @@ namespace MauiDevice
                 }
             }
         }
+
+        static Page TopModal() => Device.Window?.Navigation.ModalStack.LastOrDefault();
 
         static string NextCommand(MainLoop loop, ConcurrentQueue<string> commands)
         {
@@ -416,7 +421,8 @@ namespace MauiDevice
                 return;
             }
             var page = chain[chain.Count - 1];
-            var title = Enumerable.Reverse(chain).Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrWhiteSpace(t)) ?? page.GetType().Name;
+            var title = Enumerable.Reverse(chain).Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrWhiteSpace(t))
+                ?? chain.OfType<Shell>().Select(s => s.CurrentItem?.CurrentItem?.Title).FirstOrDefault(t => !string.IsNullOrWhiteSpace(t)) ?? page.GetType().Name;
             var marks = (Device.Window.Navigation.ModalStack.Count > 0 ? " (modal)" : "") + (chain.Any(p => p.IsBusy) ? " [busy]" : "");
             foreach (var shell in chain.OfType<Shell>())
                 AddShellLines(shell, page, lines);
