@@ -6,6 +6,9 @@ namespace QuaroNo.Serialization
 {
     public interface ISerializationProvider
     {
+        /// <summary>
+        /// The media type of what it writes, sent with each request.
+        /// </summary>
         string ContentType { get; }
 
         object Deserialize(Stream inputStream, Type targetType);
