@@ -22,12 +22,10 @@ namespace Cyveto
             DependencyService.Register<IWebViewHelperService, WebViewHelperService>();
         }
 
-        /// <summary>The app as the head loads it, its views rendered as the platform renders them.</summary>
+        /// <summary>The app as the head loads it.</summary>
         public static App LoadApplication()
         {
-            var app = new App();
-            app.DescendantAdded += (sender, e) => Renderers.Attach(e.Element);
-            return app;
+            return new App();
         }
 
         public static void Main()

@@ -1,6 +1,8 @@
 // What the platform's own views do on the console device, beside what the screen prints of them:
-// - a web view loads its page when it is shown and whenever its source changes (Navigating, then Navigated with
-//   the page's HTTP outcome); the device has no script engine, so EvaluateJavaScriptAsync answers null;
+// - a web view loads its page when it is shown and whenever its source changes (Navigating, then, unless the app
+//   cancels it, Navigated with the page's HTTP outcome); the device has no script engine, so
+//   EvaluateJavaScriptAsync answers null;
+// - a scroll view scrolls where it is asked: nothing is drawn, so ScrollToAsync ends there at once (ScrollFinished);
 // - a date picker that the app focuses from code (one kept hidden, as the platform's date dialog) opens a date
 //   dialog on the screen: the date answered is set, back cancels; the picker is focused until the dialog closes.
 using System;
@@ -30,6 +32,15 @@ namespace FormsDevice
                     };
                     Load(web);
                     break;
+                case ScrollView scroll:
+                    ((IScrollViewController)scroll).ScrollToRequested += (sender, e) =>
+                    {
+                        var controller = (IScrollViewController)scroll;
+                        var position = e.Mode == ScrollToMode.Element ? controller.GetScrollPositionForElement((VisualElement)e.Element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+                        controller.SetScrolledPosition(position.X, position.Y);
+                        controller.SendScrollFinished();
+                    };
+                    break;
                 case DatePicker date:
                     date.FocusChangeRequested += (sender, e) =>
                     {
@@ -48,7 +59,10 @@ namespace FormsDevice
             if (!(web.Source is UrlWebViewSource source) || string.IsNullOrEmpty(source.Url))
                 return;
             var url = source.Url;
-            ((IWebViewController)web).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url));
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url);
+            ((IWebViewController)web).SendNavigating(navigating);
+            if (navigating.Cancel)
+                return;
             WebNavigationResult result;
             try
             {

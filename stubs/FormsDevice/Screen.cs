@@ -1,6 +1,6 @@
-// The console device's screen. After each command it prints the page on top (the top modal, else the main
-// page, down through the navigation stack's top, the current tab and the flyout's detail, or the flyout while
-// it is open): a title line, then one numbered line per visible element (see ScreenWalker),
+// The console device's screen. After each command it prints the page on top (the top popup, else the top modal,
+// else the main page, down through the navigation stack's top, the current tab and the flyout's detail, or the
+// flyout while it is open): a title line, then one numbered line per visible element (see ScreenWalker),
 // then any dialog waiting for an answer.
 // Commands, one a line on the input (end of input = quit):
 //   tap N | tap <text>    button, tappable element, list item, toolbar item, tab, switch/check box (toggles),
@@ -31,6 +31,8 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -319,6 +321,13 @@ namespace FormsDevice
                 flyout.IsPresented = false;
                 return;
             }
+            var popup = Popups().LastOrDefault();
+            if (popup != null)
+            {
+                if (!popup.SendBackButtonPressed() && popup.SendBackgroundClicked())
+                    Observe(PopupNavigation.Instance.RemovePageAsync(popup));
+                return;
+            }
             var modals = app.NavigationProxy.ModalStack;
             if (modals.Count > 0)
             {
@@ -359,8 +368,11 @@ namespace FormsDevice
 
         static void Observe(Task task) => task.ContinueWith(t => Print($"!! {t.Exception.GetBaseException().Message}"), TaskContinuationOptions.OnlyOnFaulted);
 
+        // The app's popups (Rg.Plugins.Popup), bottom first: a layer over its pages, which stay on screen below.
+        static List<PopupPage> Popups() => PopupNavigation.Instance.PopupStack.Where(p => p.Parent == app).ToList();
+
         // The pages shown, outermost first: for the lifecycle every page on screen (a flyout page's flyout and
-        // detail both), for printing the path down to the one page printed.
+        // detail both, the popups over them), for printing the path down to the one page printed (the top popup).
         static List<Page> Chain(bool forPrint)
         {
             var chain = new List<Page>();
@@ -381,8 +393,13 @@ namespace FormsDevice
             }
             if (app?.MainPage == null)
                 return chain;
-            var modals = app.NavigationProxy.ModalStack;
-            Add(modals.Count > 0 ? modals[modals.Count - 1] : app.MainPage);
+            var popups = Popups();
+            if (!forPrint || popups.Count == 0)
+            {
+                var modals = app.NavigationProxy.ModalStack;
+                Add(modals.Count > 0 ? modals[modals.Count - 1] : app.MainPage);
+            }
+            chain.AddRange(forPrint ? popups.TakeLast(1) : popups);
             return chain;
         }
 
@@ -442,7 +459,7 @@ namespace FormsDevice
             }
             var page = chain[chain.Count - 1];
             var title = Enumerable.Reverse(chain).Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrWhiteSpace(t)) ?? page.GetType().Name;
-            var marks = (app.NavigationProxy.ModalStack.Count > 0 ? " (modal)" : "") + (chain.Any(p => p.IsBusy) ? " [busy]" : "");
+            var marks = (app.NavigationProxy.ModalStack.Count > 0 || page is PopupPage ? " (modal)" : "") + (chain.Any(p => p.IsBusy) ? " [busy]" : "");
             foreach (var tabs in chain.OfType<TabbedPage>())
                 foreach (var child in tabs.Children)
                 {

@@ -67,6 +67,12 @@ namespace Prism.Plugin.Popups
             return await base.RemovePageAsync(page);
         }
 
+        /// <summary>The top popup while one is shown: it is over every page.</summary>
+        protected override Page GetCurrentPage()
+        {
+            return _popupNavigation.PopupStack.LastOrDefault() ?? base.GetCurrentPage();
+        }
+
         private async Task CloseAllPopupsAsync()
         {
             while (_popupNavigation.PopupStack.Count > 0)

@@ -1,4 +1,5 @@
 // Stand-in for the Rg.Plugins.Popup package: popup pages shown over the current page, written from its callers.
+// The device (stubs/FormsDevice) is its platform part: it shows PopupNavigation's stack over the app's pages.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,10 +8,12 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("FormsDevice")]
+
 namespace Rg.Plugins.Popup.Pages
 {
     /// <summary>
-    /// A content page shown above the current page. Here it is shown as a modal page of the navigation that pushed it.
+    /// A content page shown above the current page, as a layer: the page below stays shown.
     /// </summary>
     public class PopupPage : ContentPage
     {
@@ -73,9 +76,9 @@ namespace Rg.Plugins.Popup.Contracts
 namespace Rg.Plugins.Popup.Services
 {
     /// <summary>
-    /// Keeps the stack of shown popups; each popup is pushed as a modal page over the main page. A popup that the
-    /// device pops (its back button) goes through the popup's background handling instead: OnBackgroundClicked
-    /// decides whether it closes, and it closes through this stack.
+    /// Keeps the stack of shown popups, a layer over the app's pages: the page below stays on screen (it neither
+    /// disappears nor appears again), and the device shows the top popup over it. The device's back button on a
+    /// popup goes through the popup's background handling: OnBackgroundClicked decides whether it closes.
     /// </summary>
     public static class PopupNavigation
     {
@@ -89,21 +92,14 @@ namespace Rg.Plugins.Popup.Services
         private class PopupNavigationImpl : IPopupNavigation
         {
             private readonly List<PopupPage> stack = new List<PopupPage>();
-            private Application watched;
-            private PopupPage closing;
 
             public IReadOnlyList<PopupPage> PopupStack => stack.ToList();
 
             public async Task PushAsync(PopupPage page, bool animate = true)
             {
-                Watch(Application.Current);
+                // Over the app: its resources and styles reach the popup, as they reach its pages.
+                page.Parent = Application.Current;
                 stack.Add(page);
-                var navigation = Application.Current?.MainPage?.Navigation;
-                if (navigation != null)
-                {
-                    await navigation.PushModalAsync(page, animate);
-                }
-
                 if (animate && page.IsAnimationEnabled && page.Animation != null)
                 {
                     await page.Animation.Appearing(page.Content, page);
@@ -137,8 +133,6 @@ namespace Rg.Plugins.Popup.Services
                 {
                     await page.Animation.Disappearing(page.Content, page);
                 }
-
-                await PopModalAsync(page, animate);
             }
 
             public async Task PopAsync(bool animate = true)
@@ -154,50 +148,6 @@ namespace Rg.Plugins.Popup.Services
                 {
                     await page.Animation.Disappearing(page.Content, page);
                 }
-
-                await PopModalAsync(page, animate);
-            }
-
-            private async Task PopModalAsync(PopupPage page, bool animate)
-            {
-                var navigation = Application.Current?.MainPage?.Navigation;
-                if (navigation != null && navigation.ModalStack.LastOrDefault() == page)
-                {
-                    closing = page;
-                    try
-                    {
-                        await navigation.PopModalAsync(animate);
-                    }
-                    finally
-                    {
-                        closing = null;
-                    }
-                }
-            }
-
-            /// <summary>Stops the app's modal navigation from popping a shown popup behind this stack's back.</summary>
-            private void Watch(Application app)
-            {
-                if (app == null || app == watched)
-                {
-                    return;
-                }
-
-                watched = app;
-                app.ModalPopping += (sender, e) =>
-                {
-                    if (e.Modal is PopupPage page && page != closing && stack.Contains(page))
-                    {
-                        e.Cancel = true;
-                        Device.BeginInvokeOnMainThread(async () =>
-                        {
-                            if (page.SendBackgroundClicked())
-                            {
-                                await RemovePageAsync(page);
-                            }
-                        });
-                    }
-                };
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Text.RegularExpressions;
 using MobileApp.Helpers;
 using Xamarin.Essentials;
 using Xunit;
@@ -69,16 +70,22 @@ namespace Panel.Tests
         public void PAN_5_A_new_request_is_accepted_then_finished_once_its_work_done_and_times_are_filled()
         {
             var screen = RunSignedIn("tap 2", "tap Принять заявку", "tap Выполнить заявку", "answer OK",
-                "tap 34", "tap Добавить", "pick 36 Замена аккумулятора", "type 37 клеммы", "tap 40", "type 42 09:00", "type 45 10:30",
+                "tap 34", "tap Добавить", "pick 36 Замена аккумулятора", "type 37 клеммы", "tap 40", "tap 43", "tap Постановка на охрану", "type 45 23:59",
                 "tap Выполнить заявку");
 
             Assert.Contains("В работе", After(screen, "tap Принять заявку"));
             Assert.Contains("Заполните пункт «Что сделано»", After(screen, "tap Выполнить заявку"));
+            // The work start picked from the panel's events popup is the event's time of day, kept once the popup closes.
+            var armed = Regex.Match(After(screen, "tap 43"), @"Постановка на охрану \| (\d\d:\d\d) ").Groups[1].Value;
+            Assert.Equal(armed, WorkStart(After(screen, "tap Постановка на охрану")));
             var done = AfterLast(screen, "tap Выполнить заявку");
             Assert.Contains("Выполнена", done);
             Assert.Contains("Выполнено: Замена аккумулятора[клеммы]", done);
             Assert.DoesNotContain("(Выполнить заявку)", done);
+            Assert.Equal(armed, WorkStart(done));
         }
+
+        static string WorkStart(string screen) => Regex.Match(screen, @"Дата работ[\s\S]*?\{time: (\d\d:\d\d)\}").Groups[1].Value;
 
         [Fact]
         public void PAN_6_A_saved_edit_shows_in_the_request_history()
