@@ -92,7 +92,9 @@ namespace TaskApp.Tests
                 filters.SelectedTimeFilter = filters._timeFilters.First(f => f.Key == TimeFilterType.NextWeek);
                 filters.ApplyFiltersAsyncCommand.Execute();
             });
-            Assert.Equal(new[] { "Regar", "Viajar" }, Titles(list.TasksToDisplay));
+            // The window starts now: "Entregar" (due today at noon) is in it only in the morning.
+            var expected = DateTime.Now < DateTime.Today.AddHours(12) ? new[] { "Regar", "Entregar", "Viajar" } : new[] { "Regar", "Viajar" };
+            Assert.Equal(expected, Titles(list.TasksToDisplay));
             Run(() => list.OpenTaskFiltersPopupAsyncCommand.Execute());
             Assert.Equal(TimeFilterType.NextWeek, ViewModel<TaskFiltersViewModel>().SelectedTimeFilter.Key);
         }
