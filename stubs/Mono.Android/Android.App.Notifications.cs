@@ -15,7 +15,36 @@ namespace Android.App
         public string Text { get; set; }
         public PendingIntent ContentIntent { get; set; }
         public NotificationFlags Flags { get; set; }
+        public int Number { get; set; }
+        public Android.Graphics.Bitmap LargeIcon { get; set; }
+        public string BigText { get; set; }
+
+        public class Builder : Java.Lang.Object
+        {
+            internal readonly Notification notification = new Notification();
+            public Builder(Context context, string channelId) { notification.ChannelId = channelId; }
+            public Builder SetContentTitle(string title) { notification.Title = title; return this; }
+            public Builder SetContentText(string text) { notification.Text = text; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
+            public Builder SetAutoCancel(bool autoCancel) { if (autoCancel) notification.Flags |= NotificationFlags.AutoCancel; return this; }
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetNumber(int number) { notification.Number = number; return this; }
+            public Builder SetDefaults(NotificationDefaults defaults) => this;
+            public Builder SetSound(Android.Net.Uri sound) => this;
+            public Builder SetChannelId(string channelId) { notification.ChannelId = channelId; return this; }
+            public Builder SetLargeIcon(Android.Graphics.Bitmap icon) { notification.LargeIcon = icon; return this; }
+            public Notification Build() => notification;
+        }
+
+        public class BigTextStyle : Java.Lang.Object
+        {
+            readonly Builder builder;
+            public BigTextStyle(Builder builder) { this.builder = builder; }
+            public BigTextStyle BigText(string text) { builder.notification.BigText = text; return this; }
+            public Notification Build() => builder.Build();
+        }
     }
+
 
     [Flags]
     public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64 }
@@ -98,9 +127,11 @@ namespace Android.App
         public bool Cancelable { get; private set; } = true;
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public void SetContentView(Android.Views.View view) => Window.SetContentView(view);
-        public void SetContentView(int layoutResId) { }
+        public void SetContentView(int layoutResId) { var view = Android.Content.Res.PackagedResources.Inflate(Context, layoutResId); if (view != null) Window.SetContentView(view); }
         public virtual void SetTitle(string title) => Title = title;
         public string Title { get; private set; }
+        public Android.Views.View FindViewById(int id) => Window.FindViewById(id);
+        public T FindViewById<T>(int id) where T : Android.Views.View => FindViewById(id) as T;
     }
 
     public class AlertDialog : Dialog
@@ -128,9 +159,34 @@ namespace Android.App
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Negative, text, handler); return this; }
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Neutral, text, handler); return this; }
             public Builder SetView(Android.Views.View view) { dialog.SetContentView(view); return this; }
+            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { dialog.SetSingleChoiceItems(items, checkedItem, handler); return this; }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }
+
+        // The device's view of dialogs: those showing, their buttons and choice items.
+        public static readonly List<AlertDialog> Showing = new List<AlertDialog>();
+        public override void Show() { base.Show(); lock (Showing) { Showing.Remove(this); Showing.Add(this); } }
+        public override void Dismiss() { base.Dismiss(); lock (Showing) Showing.Remove(this); }
+        readonly Dictionary<int, Android.Widget.Button> buttonViews = new Dictionary<int, Android.Widget.Button>();
+        public IEnumerable<(int which, string text)> ButtonTexts { get { foreach (var b in buttons) yield return (b.Key, b.Value.text); } }
+        public Android.Widget.Button GetButton(int whichButton)
+        {
+            if (!buttons.ContainsKey(whichButton)) return null;
+            if (!buttonViews.TryGetValue(whichButton, out var view)) buttonViews[whichButton] = view = new Android.Widget.Button(Context) { Text = buttons[whichButton].text };
+            return view;
+        }
+        /// <summary>Taps a button: its own click handlers where the app set some after Show, else the dialog's handler and close.</summary>
+        public void Tap(int whichButton)
+        {
+            if (buttonViews.TryGetValue(whichButton, out var view) && view.HasClickHandlers) view.PerformClick();
+            else Press((DialogButtonType)whichButton);
+        }
+        public string[] Items { get; private set; }
+        public int CheckedItem { get; private set; } = -1;
+        EventHandler<DialogClickEventArgs> itemHandler;
+        public void SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { Items = items; CheckedItem = checkedItem; itemHandler = handler; }
+        public void ChooseItem(int index) { CheckedItem = index; itemHandler?.Invoke(this, new DialogClickEventArgs(index)); }
     }
 
     public enum Importance { Foreground = 100, Visible = 200, Service = 300, Cached = 400, Gone = 1000 }

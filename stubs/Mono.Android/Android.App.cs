@@ -221,6 +221,9 @@ namespace Android.App
         public virtual bool ShouldShowRequestPermissionRationale(string permission) => false;
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public virtual void Recreate() { }
+        public virtual MenuInflater MenuInflater => new MenuInflater(this);
+        public virtual FragmentManager FragmentManager { get; } = new FragmentManager();
+        public void RequestWindowFeature(WindowFeatures featureId) { }
     }
 
     public class Service : ContextWrapper

@@ -120,7 +120,7 @@ namespace Android.Content.Res
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
         public static Resources System { get; } = new Resources();
 
-        public virtual string GetString(int id) => "@string/" + id;
+        public virtual string GetString(int id) => PackagedResources.GetString(id) ?? "@string/" + id;
         public virtual int GetColor(int id) => unchecked((int)0xFF000000);
         public virtual int GetIdentifier(string name, string defType, string defPackage) => 0;
         public virtual int GetDimensionPixelSize(int id) => 0;

@@ -49,6 +49,7 @@ namespace Android.Content
         public const string ClipboardService = "clipboard";
         public const string KeyguardService = "keyguard";
         public const string AccessibilityService = "accessibility";
+        public const string ShortcutService = "shortcut";
 
         static readonly Dictionary<string, SharedPreferences> preferences = new Dictionary<string, SharedPreferences>();
 

@@ -242,6 +242,12 @@ namespace Android
             public const int StateEnabled = 16842910;
             public const int StatePressed = 16842919;
         }
+
+        public static class Id
+        {
+            public const int Home = 16908332;
+            public const int Text1 = 16908308;
+        }
     }
 
     /// <summary>The framework's permission names.</summary>
@@ -257,6 +263,7 @@ namespace Android
             public const string ReadContacts = "android.permission.READ_CONTACTS";
             public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+            public const string ReadMediaImages = "android.permission.READ_MEDIA_IMAGES";
         }
     }
 }

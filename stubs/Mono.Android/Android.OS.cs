@@ -19,6 +19,8 @@ namespace Android.OS
         public static string Device => "generic";
         public static string Product => "generic";
         public static string Id => "STANDIN";
+        /// <summary>The device's serial number: this machine's name.</summary>
+        public static string Serial => System.Environment.MachineName;
 
         public static class VERSION
         {

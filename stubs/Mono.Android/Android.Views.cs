@@ -40,7 +40,7 @@ namespace Android.Views
         DrawsSystemBarBackgrounds = int.MinValue, TranslucentStatus = 67108864, TranslucentNavigation = 134217728,
     }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255 }
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Pointer2Up = 262, Mask = 255 }
 
     public enum Keycode { Back = 4, Enter = 66, Menu = 82, Del = 67, VolumeUp = 24, VolumeDown = 25 }
 
@@ -77,8 +77,16 @@ namespace Android.Views
         public Keycode KeyCode { get; }
     }
 
-    public interface IMenu : IJavaObject { }
-    public interface IMenuItem : IJavaObject { int ItemId { get; } }
+    public interface IMenu : IJavaObject { IMenuItem FindItem(int id); }
+    public interface IMenuItem : IJavaObject
+    {
+        int ItemId { get; }
+        View ActionView { get; }
+        IMenuItem SetVisible(bool visible);
+        IMenuItem SetChecked(bool isChecked);
+        IMenuItem SetTitle(Java.Lang.ICharSequence title);
+        IMenuItem SetIcon(Android.Graphics.Drawables.Drawable icon);
+    }
     public interface ISubMenu : IMenu { }
 
     public class View : Java.Lang.Object
@@ -275,8 +283,27 @@ namespace Android.Views
             public int Left { get; } public int Top { get; } public int Right { get; } public int Bottom { get; }
             public int OldLeft { get; } public int OldTop { get; } public int OldRight { get; } public int OldBottom { get; }
         }
+
+        /// <summary>The attributes the view's layout gave it (name without namespace prefix → value).</summary>
+        public System.Collections.Generic.IDictionary<string, string> LayoutAttributes { get; } = new System.Collections.Generic.Dictionary<string, string>();
+        // Animations run to their end at once (Android.Views.Animations.cs).
+        public Android.Views.Animations.Animation Animation { get; set; }
+        public event EventHandler<Android.Views.Animations.Animation.AnimationEndEventArgs> AnimationEnd;
+        public void StartAnimation(Android.Views.Animations.Animation animation)
+        {
+            Animation = animation;
+            animation.Run(this);
+            AnimationEnd?.Invoke(this, new Android.Views.Animations.Animation.AnimationEndEventArgs(animation));
+        }
+        public void ClearAnimation() => Animation = null;
+        public bool HasClickHandlers => Click != null || clickListener != null;
+        public bool VerticalScrollBarEnabled { get; set; }
+        public bool ScrollbarFadingEnabled { get; set; }
+        public ScrollbarStyles ScrollBarStyle { get; set; }
+        public void ScrollTo(int x, int y) { }
     }
 
+    public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = int.MinValue }
     public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
     public enum LayerType { None = 0, Software = 1, Hardware = 2 }
@@ -411,11 +438,11 @@ namespace Android.Views
         readonly Context context;
         LayoutInflater(Context context) { this.context = context; }
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
-        /// <summary>Layouts are not rebuilt: an inflated layout is an empty frame carrying the layout's id.</summary>
+        /// <summary>The app's packed layout (Android.Content.Res.Packaged.cs); without one, an empty frame carrying the layout's id.</summary>
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = new Android.Widget.FrameLayout(context) { Id = resource };
+            var view = Android.Content.Res.PackagedResources.Inflate(context, resource) ?? new Android.Widget.FrameLayout(context) { Id = resource };
             if (attachToRoot && root != null) { root.AddView(view); return root; }
             return view;
         }
@@ -444,6 +471,10 @@ namespace Android.Views
             decor.AddView(view);
         }
         public View FindViewById(int id) => DecorView.FindViewById(id);
+        public float DimAmount { get; private set; } = 0.5f;
+        public void SetDimAmount(float amount) => DimAmount = amount;
+        public GravityFlags Gravity { get; private set; }
+        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
 
         public interface ICallback : IJavaObject
         {
@@ -469,6 +500,8 @@ namespace Android.Views
         public WindowManagerFlags Flags { get; set; }
         public SoftInput SoftInputMode { get; set; }
         public float ScreenBrightness { get; set; } = -1f;
+        public int X { get; set; }
+        public int Y { get; set; }
         public int CopyFrom(WindowManagerLayoutParams o)
         {
             Flags = o.Flags; SoftInputMode = o.SoftInputMode; ScreenBrightness = o.ScreenBrightness; Width = o.Width; Height = o.Height;

@@ -44,6 +44,9 @@ namespace Android.Webkit
         public void SetSupportMultipleWindows(bool support) => SupportMultipleWindows = support;
         public void SetGeolocationEnabled(bool flag) => GeolocationEnabled = flag;
         public void SetSupportZoom(bool support) { }
+        public CacheModes CacheMode { get; set; }
+        public void SetRenderPriority(RenderPriority priority) { }
+        public enum RenderPriority { Normal = 0, High = 1, Low = 2 }
     }
 
     public class WebView : ViewGroup
@@ -144,6 +147,8 @@ namespace Android.Webkit
         public ClientError ErrorCode { get; set; }
     }
 
+    public enum CacheModes { Default = -1, Normal = 0, CacheElseNetwork = 1, NoCache = 2, CacheOnly = 3 }
+
     public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8 }
 
     public class SslErrorHandler : Java.Lang.Object
@@ -163,6 +168,7 @@ namespace Android.Webkit
         public virtual void OnPageFinished(WebView view, string url) { }
         public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
         public virtual void OnReceivedSslError(WebView view, SslErrorHandler handler, Android.Net.Http.SslError error) => handler.Cancel();
+        public virtual void OnReceivedError(WebView view, ClientError errorCode, string description, string failingUrl) { }
     }
 
     public class WebChromeClient : Java.Lang.Object

@@ -32,6 +32,10 @@ namespace Android.App
             Context.PowerService => new Android.OS.PowerManager(),
             Context.AccessibilityService => new Android.Views.Accessibility.AccessibilityManager(),
             Context.DownloadService => new DownloadManager(),
+            Context.VibratorService => new Android.OS.Vibrator(),
+            Context.ShortcutService => new Android.Content.PM.ShortcutManager(),
+            Context.ConnectivityService => new Android.Net.ConnectivityManager(),
+            Context.LayoutInflaterService => Android.Views.LayoutInflater.From(Application.Context),
             _ => null,
         };
     }

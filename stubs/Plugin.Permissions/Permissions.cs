@@ -14,7 +14,8 @@ namespace Plugin.Permissions.Abstractions
     {
         Location,
         Phone,
-        Storage
+        Storage,
+        Camera
     }
 
     public enum PermissionStatus
@@ -68,6 +69,7 @@ namespace Plugin.Permissions
             {
                 Permission.Location => new Essentials.LocationWhenInUse(),
                 Permission.Phone => new Essentials.Phone(),
+                Permission.Camera => new Essentials.Camera(),
                 _ => new Essentials.StorageWrite(),
             };
 
