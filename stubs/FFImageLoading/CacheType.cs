@@ -3,6 +3,8 @@ namespace FFImageLoading.Cache
 {
     public enum CacheType
     {
-        All
+        All,
+        Memory,
+        Disk
     }
 }
