@@ -5,6 +5,8 @@ using MobileApps.Common.Models;
 
 namespace MobileApps.Common
 {
+    public enum ActiveTab { Home }
+
     /// <summary>
     /// The app's shared state: the server's addresses, the app (tenant) loaded and its look, the access token, the
     /// saved apps with their member logins, and the data the home call brought; with the codes the screens test.
@@ -149,5 +151,18 @@ namespace MobileApps.Common
             AMAZON_SNS_TOPIC_ARN_STANDALONE_APP = response.StandaloneTopicArn;
             AMAZON_SNS_TOPIC_ARN_ADMIN = response.AdminTopicArn;
         }
+    }
+}
+
+namespace MobileApps.Common
+{
+    public static class StringExtensions
+    {
+        /// <summary>An e-mail address as typed, made plain: no spaces, lower case.</summary>
+        public static string FixEmailAddress(this string emailAddress) => emailAddress?.Replace(" ", "").ToLowerInvariant();
+
+        /// <summary>The text trimmed, with each word capitalised; null where there is no text.</summary>
+        public static string TrimOrNullTitleCase(this string text)
+            => string.IsNullOrWhiteSpace(text) ? null : System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase(text.Trim().ToLowerInvariant());
     }
 }

@@ -98,3 +98,16 @@ namespace Java.Interop
         public string Name { get; }
     }
 }
+
+namespace Android.Text.Method
+{
+    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod { }
+}
+
+namespace Android.Content
+{
+    public class ActivityNotFoundException : Java.Lang.RuntimeException
+    {
+        public ActivityNotFoundException() : base("No activity found to handle the intent.") { }
+    }
+}

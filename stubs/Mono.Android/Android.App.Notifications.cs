@@ -63,6 +63,8 @@ namespace Android.App
         public void EnableLights(bool lights) { }
         public void SetVibrationPattern(long[] pattern) { }
         public void SetShowBadge(bool showBadge) { }
+        public int LightColor { get; set; }
+        public NotificationVisibility LockscreenVisibility { get; set; }
         public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) { }
     }
 
@@ -73,6 +75,7 @@ namespace Android.App
         public void Notify(int id, Notification notification) { lock (Posted) Posted[id] = notification; }
         public void Notify(string tag, int id, Notification notification) => Notify(id, notification);
         public void Cancel(int id) { lock (Posted) Posted.Remove(id); }
+        public void DeleteNotificationChannel(string channelId) { lock (Channels) Channels.Remove(channelId ?? ""); }
         public void CancelAll() { lock (Posted) Posted.Clear(); }
         public void CreateNotificationChannel(NotificationChannel channel) { lock (Channels) Channels[channel.Id] = channel; }
         public NotificationChannel GetNotificationChannel(string channelId) { lock (Channels) return Channels.TryGetValue(channelId, out var c) ? c : null; }

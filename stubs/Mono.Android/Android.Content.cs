@@ -27,6 +27,7 @@ namespace Android.Content
         ReorderToFront = 131072,
         GrantReadUriPermission = 1,
         GrantWriteUriPermission = 2,
+        MultipleTask = 134217728,
     }
 
     public abstract class Context : Java.Lang.Object

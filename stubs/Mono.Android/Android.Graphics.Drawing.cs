@@ -81,7 +81,8 @@ namespace Android.Graphics
     {
         public Canvas() { }
         public Canvas(Bitmap bitmap) { Bitmap = bitmap; }
-        public Bitmap Bitmap { get; }
+        public Bitmap Bitmap { get; private set; }
+        public void SetBitmap(Bitmap bitmap) => Bitmap = bitmap;
         public int Width => Bitmap?.Width ?? 0;
         public int Height => Bitmap?.Height ?? 0;
         public void DrawColor(Color color) { }
@@ -108,7 +109,7 @@ namespace Android.Graphics
 
     public static class PorterDuff
     {
-        public enum Mode { Clear = 0, Src = 1, Dst = 2, SrcOver = 3, SrcIn = 5, SrcAtop = 9, Multiply = 14 }
+        public enum Mode { Clear = 0, Src = 1, Dst = 2, SrcOver = 3, SrcIn = 5, SrcAtop = 9, Multiply = 14, Lighten = 17 }
     }
 
     public class PorterDuffXfermode : Java.Lang.Object

@@ -38,6 +38,7 @@ namespace Android.App
         public enum DownloadStatus { Pending = 1, Running = 2, Paused = 4, Successful = 8, Failed = 16 }
 
         public long Enqueue(Request request) { lock (requests) { requests.Add(request); return requests.Count; } }
+        public Android.Net.Uri GetUriForDownloadedFile(long id) { lock (requests) return id >= 1 && id <= requests.Count && requests[(int)id - 1].Destination != null ? Android.Net.Uri.Parse("file://" + requests[(int)id - 1].Destination) : null; }
 
         public Android.Database.ICursor InvokeQuery(Query query)
         {
@@ -64,6 +65,9 @@ namespace Android.App
             public Request SetNotificationVisibility(DownloadVisibility visibility) => this;
             public Request SetMimeType(string mimeType) { MimeType = mimeType; return this; }
             public Request SetTitle(string title) => this;
+            public Request SetVisibleInDownloadsUi(bool isVisible) => this;
+            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
+            public Request AddRequestHeader(string header, string value) { Headers[header] = value; return this; }
             public Request SetDestinationInExternalPublicDir(string dirType, string subPath)
             {
                 Destination = System.IO.Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(dirType).AbsolutePath, subPath);

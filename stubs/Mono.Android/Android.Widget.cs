@@ -52,6 +52,7 @@ namespace Android.Widget
         public Orientation Orientation { get; set; }
         public GravityFlags Gravity { get; set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+        public void SetVerticalGravity(GravityFlags gravity) => Gravity = gravity;
 
         public new class LayoutParams : MarginLayoutParams
         {
@@ -153,6 +154,8 @@ namespace Android.Widget
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { }
         public Drawable[] CompoundDrawables { get; private set; } = new Drawable[4];
         public Drawable[] GetCompoundDrawables() => CompoundDrawables;
+        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom) => SetCompoundDrawablesWithIntrinsicBounds(start, top, end, bottom);
+        public int CompoundDrawablePadding { get; set; }
         public void AddTextChangedListener(ITextWatcher watcher) => watchers.Add(watcher);
         public void RemoveTextChangedListener(ITextWatcher watcher) => watchers.Remove(watcher);
         public void SetFilters(IInputFilter[] filters) => Filters = filters;
@@ -298,5 +301,6 @@ namespace Android.Widget
         public bool Indeterminate { get; set; }
         public int Progress { get; set; }
         public int Max { get; set; } = 100;
+        public Drawable IndeterminateDrawable { get; set; } = new ColorDrawable(Color.Transparent);
     }
 }

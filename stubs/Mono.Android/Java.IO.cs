@@ -8,6 +8,7 @@ namespace Java.IO
 {
     public class File : Java.Lang.Object
     {
+        public static readonly string Separator = "/";
         public File(string path) { Path = path; }
         public File(string parent, string child) { Path = System.IO.Path.Combine(parent ?? "", child); }
         public File(File parent, string child) : this(parent?.Path, child) { }

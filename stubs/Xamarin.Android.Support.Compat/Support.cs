@@ -23,3 +23,11 @@ namespace Android.Support.V4.App
         }
     }
 }
+
+namespace Android.Support.V4.App
+{
+    public static class ActivityCompat
+    {
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => AndroidX.Core.App.ActivityCompat.RequestPermissions(activity, permissions, requestCode);
+    }
+}

@@ -154,6 +154,8 @@ namespace MobileApps.Common.Models.Response
 
     public class SignupMemberApiResponse : ApiResponse { }
 
+    public class UpdateNotificationCountResponse : ApiResponse { public int Count { get; set; } }
+
     public class RegisterDeviceEndpointResponse : ApiResponse { }
 
     public class RegisterStatisticActionApiResponse : ApiResponse { }
@@ -178,10 +180,8 @@ namespace MobileApps.Common.Models.Response
     }
 }
 
-namespace MobileApps.Common.Models.Notification
+namespace MobileApps.Common.Models.Request
 {
-    public class UpdateNotificationCountResponse : ApiResponse { public int Count { get; set; } }
-
     public class GetSessionTopicArnRequest
     {
         public GetSessionTopicArnRequest() { }
@@ -191,6 +191,10 @@ namespace MobileApps.Common.Models.Notification
         public SessionTopicType TopicType { get; set; }
     }
 
+}
+
+namespace MobileApps.Common.Models.Notification
+{
     public class GetSessionTopicArnResponse : ApiResponse { public string TopicArn { get; set; } }
 }
 
@@ -257,14 +261,21 @@ namespace MobileApps.Common.Models.Loyalty
 
 namespace MobileApps.Common.Models.Ecommerce
 {
+
+    public class GetOfferApiResponse : ApiResponse { public int RedemptionsRemaining { get; set; } }
+
+
+    public class PurchaseOfferApiResponse : ApiResponse { public string PurchaseSuccessText { get; set; } }
+}
+
+namespace MobileApps.Common.Models.Request
+{
     public class GetOfferApiRequest
     {
         public GetOfferApiRequest() { }
         public GetOfferApiRequest(Guid offerUniqueID) { OfferUniqueID = offerUniqueID; }
         public Guid OfferUniqueID { get; set; }
     }
-
-    public class GetOfferApiResponse : ApiResponse { public int RedemptionsRemaining { get; set; } }
 
     public class PurchaseOfferApiRequest
     {
@@ -284,8 +295,6 @@ namespace MobileApps.Common.Models.Ecommerce
         public string EmailAddress { get; set; }
         public string Password { get; set; }
     }
-
-    public class PurchaseOfferApiResponse : ApiResponse { public string PurchaseSuccessText { get; set; } }
 }
 
 namespace MobileApps.Common.Models.ContainerApp
@@ -323,4 +332,16 @@ namespace MobileApps.Common.Models.ContainerApp
     }
 
     public class RemoveDataAccessApiResponse : ApiResponse { }
+}
+
+namespace MobileApps.Common.Models.Request
+{
+    /// <summary>A log entry kept on the device until it can be sent.</summary>
+    public class LogRequest
+    {
+        public string Message { get; set; }
+        public string Details { get; set; }
+        public string Exception { get; set; }
+        public int RetryCount { get; set; }
+    }
 }

@@ -43,7 +43,7 @@ namespace MobileApps.Common.Models
         public string HeaderImageUrl { get; set; }
         public bool IsHeaderVideo { get; set; }
         public bool IsTitleShownOnTile { get; set; } = true;
-        public double TileRatio { get; set; } = 0.5;
+        public double? TileRatio { get; set; }
         public TileVAlignment TileVerticalAlignment { get; set; } = TileVAlignment.BOTTOM;
         public TileHAlignment TileHorizontalAlignment { get; set; } = TileHAlignment.Left;
         public string LinkUrl { get; set; }
@@ -103,6 +103,17 @@ namespace MobileApps.Common.Models
         public string IconImage { get; set; }
     }
 
+    public class AppApiTickerImage
+    {
+        public string ImageUrl { get; set; }
+        public string Title { get; set; }
+        public string SubTitle { get; set; }
+        public bool IsTitleShownOnTile { get; set; }
+    }
+}
+
+namespace MobileApps.Common.Models.App
+{
     /// <summary>One stamp of a loyalty card as the card's grid shows it.</summary>
     public class AppLoyaltyPoint
     {
@@ -137,13 +148,6 @@ namespace MobileApps.Common.Models.Vendor
     }
 }
 
-namespace MobileApps.Common.Models.Promo
-{
-    public class AppApiTickerImage
-    {
-        public string ImageUrl { get; set; }
-    }
-}
 
 namespace MobileApps.Common.Models.Maps
 {

@@ -23,6 +23,8 @@ namespace MobileApp.Android
 		/// </summary>
 		private static App current = new App();
 
+		public static Context Context => global::Android.App.Application.Context;
+
 		public static App Current
 		{
 			get { return App.current; }

@@ -15,13 +15,10 @@ using Android.Support.V4.App;
 using Android.Support.V4.Content;
 using Android.Support.V4.View;
 using Android.Graphics.Drawables;
-using Android.Support.V4.Graphics.Drawable;
 using MobileApp.Android.Helpers;
 
 using Plugin.Geolocator;
-using MobileApps.Common.Models.Promo;
 using MobileApps.Common.Models;
-using Refractored.PagerSlidingTabStrip;
 using static MobileApps.Common.SharedMobileHelper;
 using Newtonsoft.Json;
 using MobileApps.Common.Models.ContainerApp;

@@ -18,7 +18,6 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using FFImageLoading.Src;
 using FFImageLoading.Views;
 using MobileApp.Android.Fragments;
 using MobileApp.Android.Helpers;
@@ -26,8 +25,7 @@ using MobileApps.Common;
 using MobileApps.Common.Models;
 using MobileApps.Common.Models.Request;
 using MobileApp.Android.Services;
-using MobileApp.Android.Services.ApiHelper;
-using MobileApp.Android.Services.ApiHelper.Controllers;
+using static MobileApp.Android.Services.ApiHelper;
 using Mobile = MobileApps.Common.SharedMobileHelper;
 using System.Net;
 

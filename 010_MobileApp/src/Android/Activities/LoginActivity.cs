@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.V4.OS;
 using Android.Text.Method;
 using Android.Views;
 using Android.Views.Animations;
@@ -304,14 +303,14 @@ namespace MobileApp.Android.Activities
                 }, 500);
                 // With loadOnlyIfCached, an image that is not cached yet leads to the failure
                 // callback. That callback still runs the fade.
-                CacheHelper.LoadImageFromUrlOrCachedAsync(this, loginSplashImageView, backDropUrl, loadOnlyIfCached: true, successCallback: delegate (ImageViewAsync imageView)
+                CacheHelper.LoadImageFromUrlOrCachedAsync(this, loginSplashImageView, backDropUrl, cache: true, loadCompleteCallback: delegate (ImageViewAsync imageView)
                 {
                     if (!splashDone)
                     {
                         splashDone = true;
                         startSplashAnimation();
                     }
-                }, failureCallback: delegate (ImageViewAsync imageView)
+                }, loadFailedCallback: delegate (ImageViewAsync imageView)
                 {
                     if (!splashDone)
                     {
@@ -392,7 +391,7 @@ namespace MobileApp.Android.Activities
             {
                 // The same callback is used for success and failure, so the logo sequence
                 // continues even when the logo is not cached.
-                CacheHelper.LoadImageFromUrlOrCachedAsync(this, logoImageView, logoUrl, loadOnlyIfCached: true, successCallback: animateLogoCallback, failureCallback: animateLogoCallback);
+                CacheHelper.LoadImageFromUrlOrCachedAsync(this, logoImageView, logoUrl, cache: true, loadCompleteCallback: animateLogoCallback, loadFailedCallback: animateLogoCallback);
 
                 // move logo to fit Container/Tenancy decided width 200 x height (which may not be square)
                 var logoImageViewLayoutParams = (RelativeLayout.LayoutParams)logoImageView.LayoutParameters;
@@ -721,7 +720,7 @@ namespace MobileApp.Android.Activities
                 {
                     // After a successful signup the member is logged in with the same plain-text
                     // credentials. Success closes the screen through this callback.
-                    MobileAppHelper.PerformMemberLogin(this, SharedMobileHelper.APPLICATION_KEY, emailAddress, password, passwordCrypted: false, successCallback: loginResponse =>
+                    MobileAppHelper.PerformMemberLogin(this, SharedMobileHelper.APPLICATION_KEY, emailAddress, password, memberPasswordCrypted: false, onCompleteCallback: loginResponse =>
                     {
                         MobileAppHelper.ShowLoading(this, false, "Loading...");
                         MobileAppHelper.ShowToast(this, String.Format("Thanks " + firstName + ". You are now a member with {0}!", SharedMobileHelper.APPLICATION_TITLE), ToastLength.Long);

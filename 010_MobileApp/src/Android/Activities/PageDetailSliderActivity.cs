@@ -11,12 +11,10 @@ using Android.Util;
 using Android.Widget;
 using MobileApp.Android.Adapters;
 using MobileApp.Android.Helpers;
-using MobileApp.Android.Views;
 using MobileApps.Common;
 using MobileApps.Common.Models;
 using Newtonsoft.Json;
 using PagerSlidingTabStrip = com.refractored.PagerSlidingTabStrip;
-using MobileApps.Common.Analytics.Models;
 using Android.Graphics;
 using Android.Webkit;
 using Android.Text;
@@ -170,13 +168,13 @@ namespace MobileApp.Android.Activities
                     updatePageActionBar();
                 }
                 else
-                    MobileAppHelper.ErrorDialog(this, SharedMobileHelper.AlertMessage.GeneralNotification, message: "Message");
+                    MobileAppHelper.ErrorDialog(this, SharedMobileHelper.AlertMessage.GeneralNotification, title: "Message");
             }
             catch (Exception ex)
             {
                 MobileApps.Common.Log.Error("FetchData error in PageDetailSliderActivity", ex.ToString());
 
-                MobileAppHelper.ErrorDialog(this, SharedMobileHelper.AlertMessage.GeneralNotification, message: "Message");
+                MobileAppHelper.ErrorDialog(this, SharedMobileHelper.AlertMessage.GeneralNotification, title: "Message");
             }
         }
 

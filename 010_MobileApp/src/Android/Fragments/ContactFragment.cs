@@ -4,7 +4,6 @@ using MobileApps.Common.Models;
 using Android.Support.V4.Widget;
 using Android.Views;
 using System.Linq;
-using MobileApps.Common.Interfaces;
 using Android.Widget;
 using FFImageLoading.Views;
 using MobileApp.Android;

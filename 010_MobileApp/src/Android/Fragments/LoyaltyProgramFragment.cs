@@ -13,7 +13,6 @@ using Android.Widget;
 using FFImageLoading.Views;
 using MobileApp.Android.Activities;
 using MobileApp.Android.Adapters;
-using MobileApp.Android.Factories;
 using MobileApp.Android.Helpers;
 using MobileApp.Android.Services;
 using MobileApps.Common;

@@ -3,7 +3,6 @@ using Android.Webkit;
 using MobileApps.Common.Models;
 using Android.Support.V4.Widget;
 using Android.Views;
-using MobileApps.Common.Interfaces;
 using Android.Widget;
 using FFImageLoading.Views;
 using MobileApp.Android;

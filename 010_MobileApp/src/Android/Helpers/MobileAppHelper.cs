@@ -18,7 +18,7 @@ using Firebase.Iid;
 using MobileApp.Android.Activities;
 using MobileApp.Android.Fragments;
 using MobileApp.Android.Services;
-using MobileApp.Android.Services.ApiHelper;
+using static MobileApp.Android.Services.ApiHelper;
 using MobileApps.Common;
 using MobileApps.Common.Models;
 using MobileApps.Common.Models.ContainerApp;
@@ -460,7 +460,7 @@ namespace MobileApp.Android.Helpers
             parentActivity.StartActivity(myIntent);
         }
 
-        public static void GotoContainerHome(Activity parentActivity, bool freshStart)
+        public static void GotoContainerHome(Activity parentActivity, bool freshStart = false)
         {
             if (IsContainerApp)
             {
@@ -1219,7 +1219,7 @@ namespace MobileApp.Android.Helpers
             };
         }
 
-        public async static void CommentPage(Activity activity, bool fromResult)
+        public async static void CommentPage(Activity activity, bool fromResult = false)
         {
             // Is user logged in?
             if (!fromResult && !APP_SETTINGS.IsLoggedIn)
@@ -1249,7 +1249,7 @@ namespace MobileApp.Android.Helpers
             }
         }
 
-        public static void UpdateNotificationCount(UpdateNotificationType updateNotificationType)
+        public static void UpdateNotificationCount(UpdateNotificationType updateNotificationType = UpdateNotificationType.Messages)
         {
             Task.Run(async () =>
             {

@@ -6,8 +6,6 @@ using Android.Widget;
 using FFImageLoading;
 using FFImageLoading.Cache;
 using FFImageLoading.Drawables;
-using FFImageLoading.Extensions;
-using FFImageLoading.Loaders;
 using FFImageLoading.Views;
 using FFImageLoading.Work;
 using MobileApps.Common;

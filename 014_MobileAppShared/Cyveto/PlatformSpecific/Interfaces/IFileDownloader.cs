@@ -28,6 +28,9 @@ namespace MobileApp.Shared.PlatformSpecific.Interfaces
             ShowDocument = showDocument;
         }
 
+        /// <summary>As the loyalty app's Android downloader reports a finished download.</summary>
+        public DownloadEventArgs(bool fileSaved, string pathToFile, bool showDocument) : this(pathToFile, showDocument) { }
+
         public string PathToFile { get; }
 
         /// <summary>

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Webkit;
+using MobileApp.Android.Fragments;
+using MobileApp.Android.Helpers;
+using MobileApp.Android.Services;
+using MobileApps.Common;
+using MobileApps.Common.Models;
+using Newtonsoft.Json;
+using static MobileApps.Common.SharedMobileHelper;
+
+namespace MobileApp.Android.Activities
+{
+    /// <summary>One page (PageService opens it): the fragment of its page type in frameLayoutMain and the page's
+    /// like, share and comment bar; a loyalty page opens the loyalty programmes.</summary>
+    [Activity(Label = "Detail")]
+    public class PageDetailActivity : BaseNavigationActivity
+    {
+        AppApiPage page;
+        IPageFragment fragment;
+
+        protected override int LayoutResource => Resource.Layout.activityPageDetail;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            page = JsonConvert.DeserializeObject<AppApiPage>(Intent.GetStringExtra("page"));
+            Title = page.Title;
+            base.OnCreate(savedInstanceState);
+            if (page.PageTypeCode == GetPageTypeCodeString(PageTypeCode.LOYALTY))
+            {
+                StartActivity(new Intent(this, typeof(LoyaltyProgramListActivity)));
+                Finish();
+                return;
+            }
+            MobileAppHelper.SetupPageActionsBar(this, page, () => { }, OpenComment);
+            FetchData();
+        }
+
+        public void FetchData()
+        {
+            var code = page.PageTypeCode;
+            var offer = page.OfferUniqueID.HasValue ? MobileAppHelper.GetOfferFromStore(page.OfferUniqueID.Value) : null;
+            global::Android.Support.V4.App.Fragment frag;
+            if (code == GetPageTypeCodeString(PageTypeCode.Contact)) frag = new ContactFragment(page);
+            else if (code == GetPageTypeCodeString(PageTypeCode.Map)) frag = new MapFragment(page);
+            else if (code == GetPageTypeCodeString(PageTypeCode.OFFER) && offer != null) frag = new PurchaseOfferFragment(page, offer);
+            else if (code == GetPageTypeCodeString(PageTypeCode.REDEEM) && offer != null) frag = new RedeemOfferFragment(offer);
+            else frag = new PageDetailWithHeaderFragment(Resource.Layout.fragment_page_detail_header, page, null);
+            fragment = frag as IPageFragment;
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frameLayoutMain, frag).Commit();
+        }
+
+        public void OpenComment() => fragment?.OpenComment();
+    }
+
+    /// <summary>A container page: its child pages as tiles.</summary>
+    [Activity(Label = "Pages")]
+    public class PageTileViewActivity : BaseNavigationActivity
+    {
+        protected override int LayoutResource => Resource.Layout.activityLoyaltyProgramList;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            var page = JsonConvert.DeserializeObject<AppApiPage>(Intent.GetStringExtra("page"));
+            Title = page.Title;
+            base.OnCreate(savedInstanceState);
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frameLayoutMain, new HomePageFragment(page.ChildPages, page)).Commit();
+        }
+    }
+
+    /// <summary>A page's address in a web view.</summary>
+    [Activity(Label = "Web")]
+    public class WebPageActivity : BaseNavigationActivity
+    {
+        protected override int LayoutResource => Resource.Layout.activityWebChatPage;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            Title = Intent.GetStringExtra("title");
+            base.OnCreate(savedInstanceState);
+            FindViewById<WebView>(Resource.Id.webView1).LoadUrl(SharedMobileHelper.ParseUrl(Intent.GetStringExtra("url")));
+        }
+    }
+
+    /// <summary>The offer redemption's scan: the code read is handed back to the offer's page.</summary>
+    [Activity(Label = "QR Scan")]
+    public class OfferQRScanActivity : BaseActivity
+    {
+        protected override async void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            var result = await new ZXing.Mobile.MobileBarcodeScanner().Scan();
+            var data = new Intent();
+            data.PutExtra("responseReceived", result != null);
+            SetResult(result != null ? Result.Ok : Result.Canceled, data);
+            Finish();
+        }
+    }
+}
