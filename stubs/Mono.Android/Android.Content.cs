@@ -27,6 +27,7 @@ namespace Android.Content
         ReorderToFront = 131072,
         GrantReadUriPermission = 1,
         GrantWriteUriPermission = 2,
+        MultipleTask = 134217728,
     }
 
     public abstract class Context : Java.Lang.Object
@@ -49,6 +50,7 @@ namespace Android.Content
         public const string ClipboardService = "clipboard";
         public const string KeyguardService = "keyguard";
         public const string AccessibilityService = "accessibility";
+        public const string ShortcutService = "shortcut";
 
         static readonly Dictionary<string, SharedPreferences> preferences = new Dictionary<string, SharedPreferences>();
 
