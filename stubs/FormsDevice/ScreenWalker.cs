@@ -237,6 +237,9 @@ namespace FormsDevice
                     var group = cells.GetGroup(g);
                     if (group.HeaderContent != null)
                         Add(group.HeaderContent, $"# {CellText(group.HeaderContent)}", CellText(group.HeaderContent), depth);
+                    // A header whose view has a tap gesture (a group that opens and closes) is tapped as on a phone.
+                    if (group.HeaderContent is ViewCell { View: { } headerView } && HasTap(headerView))
+                        lines[^1].Tap = () => Tap(headerView);
                     for (var i = 0; i < group.Count && count++ < MaxItems; i++)
                     {
                         int groupIndex = g, index = i;

@@ -232,14 +232,21 @@ namespace Cyveto.Tests
         }
 
         [Fact]
-        public void CYV_19_HelpAndAdvice() =>
-            Assert.Contains("<web: https://www.northbrook-water.example/help-and-advice>", After(Run("tap Help & advice"), "tap Help & advice"));
+        public void CYV_19_HelpAndAdvice()
+        {
+            var screen = Run("tap Help & advice", "tap Meters", "tap How do I read my meter?");
+
+            Assert.Matches("# Meters\\s+\\d+\\. - How do I read my meter\\?\\s+\\d+\\. # Leaks", After(screen, "tap Meters"));
+            Assert.Contains("== Advice ==", After(screen, "tap How do I read my meter?"));
+            Assert.Contains("Read the black numbers from left to right; ignore the red ones.", After(screen, "tap How do I read my meter?"));
+        }
 
         [Fact]
         public void CYV_20_ContactUs()
         {
-            var screen = Run("tap Contact us", "tap Call us", "tap Billing & account line", "tap Twitter");
+            var screen = Run("tap Contact us", "tap Chat", "tap Call us", "tap Billing & account line", "tap Twitter");
 
+            Assert.Contains($"[browser] {ApiUri}/chat?entryPointId=1", After(screen, "tap Chat"));
             Assert.Contains("- Emergencies (24 hours) | 0345 600 1003", After(screen, "tap Call us"));
             Assert.Contains("[dialer] 0345 600 1001", After(screen, "tap Billing & account line"));
             Assert.Contains("<web: https://microblog.example/northbrookwater>", After(screen, "tap Twitter"));

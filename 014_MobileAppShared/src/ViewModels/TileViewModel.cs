@@ -63,8 +63,7 @@ namespace MobileApp.Shared.ViewModels
         {
             WireUpTileToCommand(page, "ReportALeak", "report_a_leak2.png", () => ReportALeak(page));
             WireUpTileToCommand(page, "ContactUs", "contact_us.png", () => ContactUs(page));
-            // Help and advice opens the in-app browser view, not the HelpAndAdvice page.
-            WireUpTileToCommand(page, "HelpAndAdvice", "help_advice.png", () => HelpAndAdviceExternal(page));
+            WireUpTileToCommand(page, "HelpAndAdvice", "help_advice.png", () => HelpAndAdvice(page));
             WireUpTileToCommand(page, "Incidents", "no_incidents.png", () => Incidents(page));
         }
 

@@ -27,6 +27,7 @@ namespace MobileApp.Shared.Views
 
             SendEnquiry.Command = new Command(EnquiryNav);
             CallUs.Command = new Command(CallUsNav);
+            Chat.Command = new Command(ChatNav);
 
             viewModel.SetupChatData(null);
 
