@@ -9,7 +9,7 @@ namespace MobileApp
 
         public MenuViewModel()
         {
-            // Ids follow insertion order, so Dashboard is 0 and Logout is 7; adding, removing or
+            // Ids follow insertion order, so Dashboard is 0 and Logout is 8; adding, removing or
             // reordering an item shifts the ids of every item after it.
             int id = 0;
             this.Title = AppResources.AppNameText;
@@ -19,6 +19,7 @@ namespace MobileApp
             this.MenuListItems.Add(new MenuListItem() { Id = id++, ItemLabel = AppResources.UsageDetailsText, MenuType = MenuType.UsageDetails, ItemIcon = FontAwesome.FABarChartO });
             this.MenuListItems.Add(new MenuListItem() { Id = id++, ItemLabel = AppResources.MyStatementsText, MenuType = MenuType.Statements, ItemIcon = FontAwesome.FAFileTextO });
             this.MenuListItems.Add(new MenuListItem() { Id = id++, ItemLabel = AppResources.MakePaymentText, MenuType = MenuType.Payment, ItemIcon = FontAwesome.FAMoney });
+            this.MenuListItems.Add(new MenuListItem() { Id = id++, ItemLabel = AppResources.RecurringPaymentsText, MenuType = MenuType.RecurringPayments, ItemIcon = FontAwesome.FACreditCard });
             // Instant invoice uses the same tachometer icon as the dashboard.
             this.MenuListItems.Add(new MenuListItem() { Id = id++, ItemLabel = AppResources.InstantInvoiceText, MenuType = MenuType.InstantInvoice, ItemIcon = FontAwesome.FATachometer });
             this.MenuListItems.Add(new MenuListItem() { Id = id++, ItemLabel = AppResources.ContactUsText,  MenuType = MenuType.ContactUs, ItemIcon = FontAwesome.FAPhoneSquare });

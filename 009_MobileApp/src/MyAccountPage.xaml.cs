@@ -176,6 +176,7 @@ namespace MobileApp
 
             var accountDetailsHeading = Utils.CreateMainHeading(AppResources.AccountDetailsText, FontAwesome.FAUser);
             accountDetailsHeading.HorizontalOptions = FieldDirection;
+            accountDetailsHeading.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(async () => await Navigation.PushAsync(new UpdateAccountDetailsPage(_accountName, _altName, _email, _phone, _mobile, _postalAddr, _suburb, _postCode, _state, _prefLang))) });
 
             var accountGrid = CreateChildGrid();
             accountStack.Children.Add(accountDetailsHeading);

@@ -9,8 +9,8 @@ using Xunit;
 using Xunit.Abstractions;
 
 // The jobs as a user does them, from the host's first page: the app on the console device, against the stand-in gateway.
-// Pages that no page of the app opens (recurring payments, the details form, the notifications list, the test page)
-// are shown as the first page of a second start on the same device.
+// Pages that no page of the app opens (the notifications list, the test page) are shown as the first page of a second
+// start on the same device.
 public class JobTests : IDisposable
 {
     // The seeded customer 4101P with two accounts; a first log-in on a device offers a PIN, declined here.
@@ -157,9 +157,7 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_12_RecurringPayments_CardAndSchedule()
     {
-        Run(Home);
-
-        var screen = RunAgain(() => new NavigationPage(new RecurringPaymentsPage()), "show");
+        var screen = Run(Steps(Home, "tap menu", "tap RecurringPaymentsText"));
 
         Assert.Contains("************1111", screen);
         Assert.Contains("08/29", screen);
@@ -169,13 +167,10 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_13_MyAccount_DetailsUpdated()
     {
-        Run(Home);
+        var screen = Run(Steps(Home, "tap menu", "tap MyAccountText", "tap AccountDetailsText", "type 4 ana.lima@example.org", "tap SubmitText"));
 
-        var form = RunAgain(() => new NavigationPage(new UpdateAccountDetailsPage("Ana Lima - Home", null, "ana@example.org", "0096824000000", "0091234567",
-            "12 Harbour Road", "Qurum", "112", "MUSCAT", "en")), "type 3 ana.lima@example.org", "type 11 Ruwi", "tap SubmitText");
-        var screen = Run(Steps(Home, "tap menu", "tap MyAccountText"));
-
-        Assert.Contains("[toast Success] SUCCESSTEXT: Your details were updated.", form);
+        Assert.Contains("[] = 12 Harbour Road", screen.Substring(screen.LastIndexOf("> tap AccountDetailsText")));
+        Assert.Contains("[toast Success] SUCCESSTEXT: Your details were updated.", screen);
         Assert.Contains("ana.lima@example.org", screen.Substring(screen.LastIndexOf("== MyAccountText ==")));
     }
 
