@@ -109,6 +109,14 @@ namespace MobileApp
         }
 
         /// <summary>
+        /// Called by the Android head each time its activity resumes: the same check as OnResume.
+        /// </summary>
+        public void ApplicationActivatedAgain()
+        {
+            OnResume();
+        }
+
+        /// <summary>
         /// Opens the start page (openParentPage, when the content has one) or the menu built for the
         /// content's navigation type. closeModalsAndPutParentPageInNavigation only closes the modals and
         /// returns the current navigation to its root, so a page pushed next sits above the main page.

@@ -18,7 +18,7 @@ namespace Android.App
     }
 
     [Flags]
-    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64 }
+    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64, OnlyAlertOnce = 8, Ongoing = OngoingEvent }
 
     public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
 
@@ -35,6 +35,8 @@ namespace Android.App
         public void SetVibrationPattern(long[] pattern) { }
         public void SetShowBadge(bool showBadge) { }
         public void SetSound(Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) { }
+
+        public NotificationVisibility LockscreenVisibility { get; set; }
     }
 
     public class NotificationManager : Java.Lang.Object
@@ -90,8 +92,8 @@ namespace Android.App
         public Context Context { get; }
         public bool IsShowing { get; private set; }
         public Android.Views.Window Window { get; } = new Android.Views.Window();
-        public virtual void Show() => IsShowing = true;
-        public virtual void Dismiss() => IsShowing = false;
+        public virtual void Show() { IsShowing = true; showListener?.OnShow(this); }
+        public virtual void Dismiss() { var was = IsShowing; IsShowing = false; if (was) { DismissEvent?.Invoke(this, EventArgs.Empty); dismissListener?.OnDismiss(this); } }
         public virtual void Cancel() => Dismiss();
         public void Hide() => IsShowing = false;
         public void SetCancelable(bool flag) => Cancelable = flag;
@@ -101,6 +103,13 @@ namespace Android.App
         public void SetContentView(int layoutResId) { }
         public virtual void SetTitle(string title) => Title = title;
         public string Title { get; private set; }
+
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnShowListener showListener;
+        public event EventHandler DismissEvent;
+        public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
+        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
+        public T FindViewById<T>(int id) where T : Android.Views.View => Window.FindViewById(id) as T;
     }
 
     public class AlertDialog : Dialog
@@ -130,6 +139,28 @@ namespace Android.App
             public Builder SetView(Android.Views.View view) { dialog.SetContentView(view); return this; }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
+
+            public Builder(Context context, int themeResId) : this(context) { }
+            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(dialog.Context.GetString(textId), handler);
+            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { dialog.SetSingleChoiceItems(items, checkedItem, handler); return this; }
+        }
+
+        public Android.Widget.ListView ListView { get; private set; }
+        readonly Dictionary<int, Android.Widget.Button> buttonViews = new Dictionary<int, Android.Widget.Button>();
+        /// <summary>The view of a button (DialogButtonType); it exists once the dialog is shown.</summary>
+        public Android.Widget.Button GetButton(int whichButton)
+        {
+            if (!IsShowing || !buttons.TryGetValue(whichButton, out var b)) return null;
+            if (!buttonViews.TryGetValue(whichButton, out var view)) buttonViews[whichButton] = view = new Android.Widget.Button(Context) { Text = b.text };
+            return view;
+        }
+        /// <summary>Chooses an item of a single-choice list as a user would: its handler runs.</summary>
+        public void ChooseItem(int which) => itemHandler?.Invoke(this, new DialogClickEventArgs(which));
+        EventHandler<DialogClickEventArgs> itemHandler;
+        internal void SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
+        {
+            ListView = new Android.Widget.ListView(Context) { Items = items, CheckedItemPosition = checkedItem };
+            itemHandler = handler;
         }
     }
 

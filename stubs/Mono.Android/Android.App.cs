@@ -50,6 +50,8 @@ namespace Android.App
         public bool UsesCleartextTraffic { get; set; }
         public bool LargeHeap { get; set; }
         public string Name { get; set; }
+
+        public bool ResizeableActivity { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -221,6 +223,8 @@ namespace Android.App
         public virtual bool ShouldShowRequestPermissionRationale(string permission) => false;
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public virtual void Recreate() { }
+
+        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
     }
 
     public class Service : ContextWrapper
@@ -238,6 +242,8 @@ namespace Android.App
         public void StopForeground(StopForegroundFlags flags) => StopForeground(flags == StopForegroundFlags.Remove);
         public void StopSelf() => Application.Device.StopService(new Intent(this, GetType()));
         public Notification ForegroundNotification { get; private set; }
+
+        public Application Application => Android.App.Application.Context as Application;
     }
 
     public enum StartCommandResult { NotSticky = 2, RedeliverIntent = 3, Sticky = 1, StickyCompatibility = 0 }

@@ -41,6 +41,7 @@ namespace Android.Content.PM
     {
         public Java.Lang.ICharSequence NonLocalizedLabel { get; set; }
         public string DataDir { get; set; }
+        public string LoadLabel(PackageManager pm) => NonLocalizedLabel?.ToString() ?? PackageName;
     }
 
     public class PackageInfo : Java.Lang.Object
@@ -130,7 +131,15 @@ namespace Android.Content.Res
 
         public class Theme : Java.Lang.Object
         {
+            /// <summary>The theme's values of the given attributes: the device theme's action bar is 56 dp high.</summary>
+            public TypedArray ObtainStyledAttributes(int[] attrs)
+            {
+                var density = System.DisplayMetrics.Density;
+                return new TypedArray(Array.ConvertAll(attrs, a => a == Android.Resource.Attribute.ActionBarSize ? 56f * density : (float?)null));
+            }
         }
+
+        public virtual float GetDimension(int id) => GetDimensionPixelSize(id);
     }
 
     public class ColorStateList : Java.Lang.Object
@@ -140,5 +149,18 @@ namespace Android.Content.Res
         public int[] Colors { get; }
         public int DefaultColor => Colors.Length > 0 ? Colors[Colors.Length - 1] : 0;
         public static ColorStateList ValueOf(Android.Graphics.Color color) => new ColorStateList(new[] { new int[0] }, new[] { color.ToArgb() });
+    }
+}
+
+namespace Android.Content.Res
+{
+    /// <summary>Attribute values a theme answered, by index.</summary>
+    public class TypedArray : Java.Lang.Object
+    {
+        readonly float?[] dimensions;
+        public TypedArray(float?[] dimensions) { this.dimensions = dimensions; }
+        public int Length => dimensions.Length;
+        public float GetDimension(int index, float defValue) => index < dimensions.Length && dimensions[index].HasValue ? dimensions[index].Value : defValue;
+        public void Recycle() { }
     }
 }

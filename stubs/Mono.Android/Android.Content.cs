@@ -27,6 +27,7 @@ namespace Android.Content
         ReorderToFront = 131072,
         GrantReadUriPermission = 1,
         GrantWriteUriPermission = 2,
+        PreviousIsTop = 16777216,
     }
 
     public abstract class Context : Java.Lang.Object
@@ -68,7 +69,7 @@ namespace Android.Content
         public int ThemeResId { get; private set; }
         public virtual void SetTheme(int resid) => ThemeResId = resid;
 
-        public virtual object GetSystemService(string name) => SystemServices.Get(name, this);
+        public virtual Java.Lang.Object GetSystemService(string name) => (Java.Lang.Object)SystemServices.Get(name, this);
         public virtual Java.IO.File GetExternalFilesDir(string type) => Java.IO.File.InAppData(type == null ? "external" : "external/" + type);
         public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => Java.IO.File.InAppData("app_" + name);
 
@@ -95,13 +96,16 @@ namespace Android.Content
 
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
-            Application.Device.RegisterReceiver(receiver, filter);
-            return null;
+            if (receiver != null) Application.Device.RegisterReceiver(receiver, filter);
+            return filter.HasAction(Intent.ActionBatteryChanged) ? Application.Device.BatteryStatus() : null;
         }
 
         public virtual void UnregisterReceiver(BroadcastReceiver receiver) => Application.Device.UnregisterReceiver(receiver);
 
         public virtual Permission CheckSelfPermission(string permission) => Application.Device.CheckPermission(permission);
+        public const string AccountService = "account";
+
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
     }
 
     public class ContextWrapper : Context
@@ -197,6 +201,29 @@ namespace Android.Content
 
         public static Intent CreateChooser(Intent target, string title) => new Intent("android.intent.action.CHOOSER") { Chooser = target };
         public Intent Chooser { get; private set; }
+
+        public Intent PutExtra(string name, Java.Lang.ICharSequence value) { Extra.PutString(name, value?.ToString()); return this; }
+        public Intent PutExtras(Intent src) { if (src?.Extras != null) Extra.PutAll(src.Extras); return this; }
+
+        /// <summary>The activity that would handle the intent: on the stand-in device only this app's own
+        /// activities (an explicit component) are installed.</summary>
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType != null ? Component : null;
+
+        /// <summary>An intent from a URI: an "intent:" URI's action and data, else a view intent on the URI.</summary>
+        public static Intent ParseUri(string uri, IntentUriType flags)
+        {
+            if (!uri.StartsWith("intent:")) return new Intent(ActionView, Android.Net.Uri.Parse(uri));
+            var hash = uri.IndexOf("#Intent;", StringComparison.Ordinal);
+            if (hash < 0) throw new Java.Net.URISyntaxException(uri, "Missing #Intent");
+            var intent = new Intent(ActionView, Android.Net.Uri.Parse(uri.Substring(7, hash - 7)));
+            foreach (var part in uri.Substring(hash + 8).Split(';'))
+            {
+                if (part.StartsWith("action=")) intent.Action = part.Substring(7);
+                else if (part.StartsWith("scheme=")) intent.Data = Android.Net.Uri.Parse(part.Substring(7) + ":" + uri.Substring(7, hash - 7));
+                else if (part.StartsWith("package=")) intent.SetPackage(part.Substring(8));
+            }
+            return intent;
+        }
     }
 
     public class IntentFilter : Java.Lang.Object
@@ -331,6 +358,8 @@ namespace Android.Content
         public void Put(string key, long value) => values[key] = value;
         public void Put(string key, bool value) => values[key] = value;
         public object Get(string key) => values.TryGetValue(key, out var v) ? v : null;
+
+        internal Dictionary<string, object> Values => values;
     }
 
     public class ContentResolver : Java.Lang.Object
@@ -338,11 +367,30 @@ namespace Android.Content
         /// <summary>Adds a row to a media collection: a file under the stand-in device's storage, named by its display name.</summary>
         public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values)
         {
+            if (url.Host == Android.Provider.CalendarContract.Authority) return Android.Provider.CalendarContract.Insert(url, values);
             var dir = Java.IO.File.InAppData("media/" + url.LastPathSegment);
             return Android.Net.Uri.FromFile(new Java.IO.File(dir, values.Get(Android.Provider.MediaStore.IMediaColumns.DisplayName)?.ToString() ?? System.Guid.NewGuid().ToString("N")));
         }
         public System.IO.Stream OpenInputStream(Android.Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
         public System.IO.Stream OpenOutputStream(Android.Net.Uri uri) => System.IO.File.Create(uri.Path);
         public ParcelFileDescriptor OpenFileDescriptor(Android.Net.Uri uri, string mode) => ParcelFileDescriptor.Open(new Java.IO.File(uri.Path), mode.Contains("w") ? ParcelFileMode.ReadWrite : ParcelFileMode.ReadOnly);
+
+        /// <summary>The rows of a provider's table (the calendar provider's) that match the selection.</summary>
+        public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
+            => uri.Host == Android.Provider.CalendarContract.Authority ? Android.Provider.CalendarContract.Query(uri, projection, selection, selectionArgs) : null;
+    }
+}
+
+namespace Android.Content
+{
+    public enum IntentUriType { None = 0, Scheme = 1, AndroidAppScheme = 2 }
+}
+
+namespace Android.OS
+{
+    public static class BatteryManager
+    {
+        public const string ExtraLevel = "level";
+        public const string ExtraScale = "scale";
     }
 }

@@ -43,6 +43,10 @@ namespace Android.Graphics
         public enum Style { Fill = 0, Stroke = 1, FillAndStroke = 2 }
         public enum Cap { Butt = 0, Round = 1, Square = 2 }
         public enum Join { Miter = 0, Round = 1, Bevel = 2 }
+
+        public bool Dither { get; set; }
+        public Join StrokeJoin { get; set; }
+        public Cap StrokeCap { get; set; }
     }
 
     [Flags]
@@ -74,6 +78,26 @@ namespace Android.Graphics
         public bool PostTranslate(float dx, float dy) => true;
         public bool PreScale(float sx, float sy) => true;
         public void SetRotate(float degrees) { }
+
+        public enum ScaleToFit { Fill = 0, Start = 1, Center = 2, End = 3 }
+
+        /// <summary>Maps src onto dst: scaled to fill, or uniformly to fit at the start, centre or end.</summary>
+        public bool SetRectToRect(RectF src, RectF dst, ScaleToFit stf)
+        {
+            Reset();
+            if (src.Width() <= 0 || src.Height() <= 0) return false;
+            float sx = dst.Width() / src.Width(), sy = dst.Height() / src.Height(), tx = 0, ty = 0;
+            if (stf != ScaleToFit.Fill)
+            {
+                sx = sy = Math.Min(sx, sy);
+                float diffX = dst.Width() - src.Width() * sx, diffY = dst.Height() - src.Height() * sy;
+                if (stf == ScaleToFit.Center) { tx = diffX / 2; ty = diffY / 2; }
+                else if (stf == ScaleToFit.End) { tx = diffX; ty = diffY; }
+            }
+            values[MscaleX] = sx; values[MscaleY] = sy;
+            values[MtransX] = dst.Left - src.Left * sx + tx; values[MtransY] = dst.Top - src.Top * sy + ty;
+            return true;
+        }
     }
 
     /// <summary>A canvas over a bitmap or a view; drawing leaves the pixels as they are.</summary>
@@ -248,6 +272,10 @@ namespace Android.Graphics
             public int OutHeight { get; set; }
             public bool InMutable { get; set; }
             public Bitmap.Config InPreferredConfig { get; set; }
+            public int InDensity { get; set; }
+            public int InTargetDensity { get; set; }
+            public int InScreenDensity { get; set; }
+            public bool InDither { get; set; }
         }
     }
 }
@@ -261,7 +289,7 @@ namespace Android.Graphics.Drawables
         public virtual int IntrinsicHeight => -1;
         public int Alpha { get; set; } = 255;
         public ColorFilter ColorFilter { get; private set; }
-        public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
+        public void SetBounds(int left, int top, int right, int bottom) { Bounds = new Rect(left, top, right, bottom); OnBoundsChange(Bounds); }
         public void SetColorFilter(ColorFilter filter) => ColorFilter = filter;
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
         public void ClearColorFilter() => ColorFilter = null;
@@ -269,6 +297,20 @@ namespace Android.Graphics.Drawables
         public int? Tint { get; private set; }
         public virtual void Draw(Canvas canvas) { }
         public Drawable Mutate() => this;
+
+        protected virtual void OnBoundsChange(Rect bounds) { }
+        public ICallback Callback { get; private set; }
+        public void SetCallback(ICallback callback) => Callback = callback;
+        public static Drawable CreateFromStream(System.IO.Stream stream, string srcName)
+        {
+            var bitmap = BitmapFactory.DecodeStream(stream);
+            return bitmap == null ? null : new BitmapDrawable(bitmap);
+        }
+
+        public interface ICallback : Android.Runtime.IJavaObject
+        {
+            void InvalidateDrawable(Drawable who);
+        }
     }
 
     public class ColorDrawable : Drawable
@@ -335,5 +377,8 @@ namespace Android.Graphics.Drawables
         public int GetDuration(int index) => frames[index].duration;
         public void Start() => IsRunning = true;
         public void Stop() => IsRunning = false;
+
+        public int CurrentFrame { get; private set; }
+        public bool SelectDrawable(int index) { if (index < 0 || index >= frames.Count) return false; CurrentFrame = index; return true; }
     }
 }

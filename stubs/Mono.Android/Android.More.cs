@@ -91,6 +91,7 @@ namespace Android.Database
         int GetInt(int columnIndex);
         long GetLong(int columnIndex);
         void Close();
+        int GetColumnIndexOrThrow(string columnName);
     }
 
     /// <summary>A cursor over rows held in memory.</summary>
@@ -113,6 +114,7 @@ namespace Android.Database
         public int GetInt(int columnIndex) => Convert.ToInt32(Value(columnIndex) ?? 0);
         public long GetLong(int columnIndex) => Convert.ToInt64(Value(columnIndex) ?? 0L);
         public void Close() { }
+        public int GetColumnIndexOrThrow(string columnName) { var index = columns.IndexOf(columnName); return index >= 0 ? index : throw new Java.Lang.IllegalArgumentException("column '" + columnName + "' does not exist"); }
     }
 }
 
@@ -241,6 +243,13 @@ namespace Android
             public const int StateChecked = 16842912;
             public const int StateEnabled = 16842910;
             public const int StatePressed = 16842919;
+            public const int ActionBarSize = 16843499;
+        }
+
+        public static class String
+        {
+            public const int Cancel = 17039360;
+            public const int Ok = 17039370;
         }
     }
 
@@ -257,6 +266,7 @@ namespace Android
             public const string ReadContacts = "android.permission.READ_CONTACTS";
             public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+            public const string PostNotifications = "android.permission.POST_NOTIFICATIONS";
         }
     }
 }

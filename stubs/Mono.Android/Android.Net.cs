@@ -3,7 +3,7 @@ using System;
 
 namespace Android.Net
 {
-    public abstract class Uri : Java.Lang.Object
+    public abstract class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         public static Uri Parse(string uriString) => new StringUri(uriString);
         public static Uri FromFile(Java.IO.File file) => new StringUri("file://" + file.AbsolutePath);

@@ -73,12 +73,30 @@ namespace Android.OS
         public bool Post(Java.Lang.IRunnable runnable) { runnable.Run(); return true; }
         public bool PostDelayed(Action action, long delayMillis)
         {
-            System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => action());
+            var cancel = new System.Threading.CancellationTokenSource();
+            lock (delayed) delayed.Add((action, cancel));
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis), cancel.Token).ContinueWith(t =>
+            {
+                lock (delayed) delayed.Remove((action, cancel));
+                if (!t.IsCanceled) action();
+            });
             return true;
         }
         public bool PostDelayed(Java.Lang.IRunnable runnable, long delayMillis) => PostDelayed(runnable.Run, delayMillis);
-        public void RemoveCallbacks(Java.Lang.IRunnable runnable) { }
+        public void RemoveCallbacks(Java.Lang.IRunnable runnable) => RemoveCallbacks(runnable.Run);
         public void RemoveCallbacksAndMessages(Java.Lang.Object token) { }
+
+        readonly System.Collections.Generic.List<(Action action, System.Threading.CancellationTokenSource cancel)> delayed = new System.Collections.Generic.List<(Action, System.Threading.CancellationTokenSource)>();
+
+        /// <summary>Drops the action's delayed posts that have not run yet.</summary>
+        public void RemoveCallbacks(Action action)
+        {
+            lock (delayed)
+            {
+                foreach (var post in delayed.FindAll(p => p.action == action)) post.cancel.Cancel();
+                delayed.RemoveAll(p => p.action == action);
+            }
+        }
     }
 
     public class CancellationSignal : Java.Lang.Object

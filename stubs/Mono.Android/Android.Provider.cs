@@ -20,6 +20,9 @@ namespace Android.Provider
             public const string TransitionAnimationScale = "transition_animation_scale";
             public static float GetFloat(ContentResolver resolver, string name, float def) => def;
         }
+
+        public const string ActionIgnoreBatteryOptimizationSettings = "android.settings.IGNORE_BATTERY_OPTIMIZATION_SETTINGS";
+        public const string ActionRequestIgnoreBatteryOptimizations = "android.settings.REQUEST_IGNORE_BATTERY_OPTIMIZATIONS";
     }
 }
 

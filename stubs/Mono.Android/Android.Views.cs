@@ -128,7 +128,7 @@ namespace Android.Views
         public IViewParent Parent { get; internal set; }
         public View RootView => Parent is View parent ? parent.RootView : this;
         public SystemUiFlags SystemUiFlags { get; set; }
-        public SystemUiFlags SystemUiVisibility { get => SystemUiFlags; set => SystemUiFlags = value; }
+        public StatusBarVisibility SystemUiVisibility { get => (StatusBarVisibility)SystemUiFlags; set => SystemUiFlags = (SystemUiFlags)value; }
         public Android.OS.IBinder WindowToken => null;
         public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver();
         public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.System;
@@ -228,7 +228,7 @@ namespace Android.Views
         protected virtual void OnVisibilityChanged(View changedView, [GeneratedEnum] ViewStates visibility) { }
         public virtual void OnWindowFocusChanged(bool hasWindowFocus) { }
 
-        public void Invalidate() { }
+        public virtual void Invalidate() { }
         public void PostInvalidate() { }
         public void RequestLayout() { }
         public void ForceLayout() { }
@@ -275,6 +275,9 @@ namespace Android.Views
             public int Left { get; } public int Top { get; } public int Right { get; } public int Bottom { get; }
             public int OldLeft { get; } public int OldTop { get; } public int OldRight { get; } public int OldBottom { get; }
         }
+
+        public Android.Animation.StateListAnimator StateListAnimator { get; set; }
+        public bool HorizontalScrollBarEnabled { get; set; }
     }
 
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = int.MinValue }
@@ -321,6 +324,14 @@ namespace Android.Views
         public void DispatchOnGlobalLayout() { GlobalLayout?.Invoke(this, EventArgs.Empty); foreach (var l in listeners.ToArray()) l.OnGlobalLayout(); }
         public bool IsAlive => true;
         public interface IOnGlobalLayoutListener : IJavaObject { void OnGlobalLayout(); }
+
+        public event EventHandler<PreDrawEventArgs> PreDraw;
+
+        public class PreDrawEventArgs : EventArgs
+        {
+            public PreDrawEventArgs(bool handled) { Handled = handled; }
+            public bool Handled { get; set; }
+        }
     }
 
     public class ViewGroup : View, IViewParent
@@ -347,6 +358,7 @@ namespace Android.Views
             child.Parent = this;
             if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
             OnViewAdded(child);
+            ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
         }
         public virtual void AddView(View child, LayoutParams layoutParams) { child.LayoutParameters = layoutParams; AddView(child); }
         public virtual void AddView(View child, int index, LayoutParams layoutParams) { child.LayoutParameters = layoutParams; AddView(child, index); }
@@ -401,6 +413,15 @@ namespace Android.Views
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
             public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+        }
+
+        public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
+
+        public class ChildViewAddedEventArgs : EventArgs
+        {
+            public ChildViewAddedEventArgs(View parent, View child) { Parent = parent; Child = child; }
+            public View Parent { get; }
+            public View Child { get; }
         }
     }
 

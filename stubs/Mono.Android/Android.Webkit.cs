@@ -13,15 +13,6 @@ namespace Android.Webkit
 {
     public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
 
-    public sealed class PluginState : Java.Lang.Object
-    {
-        PluginState(string name) { Name = name; }
-        public string Name { get; }
-        public static PluginState On { get; } = new PluginState("ON");
-        public static PluginState Off { get; } = new PluginState("OFF");
-        public static PluginState OnDemand { get; } = new PluginState("ON_DEMAND");
-    }
-
     public class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
@@ -37,13 +28,22 @@ namespace Android.Webkit
         public bool AllowUniversalAccessFromFileURLs { get; set; }
         public MixedContentHandling MixedContentMode { get; set; } = MixedContentHandling.NeverAllow;
         public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android) AppleWebKit/537.36 (KHTML, like Gecko) Mobile";
-        public PluginState PluginState { get; private set; } = PluginState.Off;
+        public PluginState CurrentPluginState { get; private set; } = PluginState.Off;
         public bool SupportMultipleWindows { get; private set; }
         public bool GeolocationEnabled { get; private set; }
-        public void SetPluginState(PluginState state) => PluginState = state;
+        public void SetPluginState(PluginState state) => CurrentPluginState = state;
         public void SetSupportMultipleWindows(bool support) => SupportMultipleWindows = support;
         public void SetGeolocationEnabled(bool flag) => GeolocationEnabled = flag;
         public void SetSupportZoom(bool support) { }
+
+        public sealed class PluginState : Java.Lang.Object
+        {
+            PluginState(string name) { Name = name; }
+            public string Name { get; }
+            public static PluginState On { get; } = new PluginState("ON");
+            public static PluginState Off { get; } = new PluginState("OFF");
+            public static PluginState OnDemand { get; } = new PluginState("ON_DEMAND");
+        }
     }
 
     public class WebView : ViewGroup
@@ -187,6 +187,8 @@ namespace Android.Webkit
         {
             public abstract Intent CreateIntent();
         }
+
+        public virtual Android.Graphics.Bitmap DefaultVideoPoster => null;
     }
 
     public class PermissionRequest : Java.Lang.Object

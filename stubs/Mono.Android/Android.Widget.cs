@@ -107,7 +107,7 @@ namespace Android.Widget
         }
         public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(text); set => Text = value?.ToString(); }
         public string Hint { get; set; }
-        public float TextSize { get; private set; } = 14f;
+        public float TextSize { get; set; } = 14f;
         public Typeface Typeface { get; set; }
         public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; }
@@ -170,6 +170,14 @@ namespace Android.Widget
             public bool Handled { get; set; }
             public ImeAction ActionId { get; }
             public KeyEvent Event { get; }
+        }
+
+        public Android.Text.Method.IKeyListener KeyListener { get; set; }
+        /// <summary>Sets the start, top, end and bottom drawables from their resource ids (0 for none).</summary>
+        public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom)
+        {
+            Drawable Get(int id) => id == 0 ? null : Resources.GetDrawable(id);
+            CompoundDrawables = new[] { Get(start), Get(top), Get(end), Get(bottom) };
         }
     }
 
@@ -234,6 +242,8 @@ namespace Android.Widget
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Drawable ThumbDrawable { get; set; }
         public Drawable TrackDrawable { get; set; }
+
+        public Android.Content.Res.ColorStateList ThumbTintList { get; set; }
     }
 
     public class RadioGroup : LinearLayout
@@ -285,6 +295,8 @@ namespace Android.Widget
             public static ScaleType FitXy { get; } = new ScaleType("FIT_XY");
             public static ScaleType Matrix { get; } = new ScaleType("MATRIX");
         }
+
+        public int ImageAlpha { get; set; } = 255;
     }
 
     public class ImageButton : ImageView

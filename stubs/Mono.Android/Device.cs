@@ -41,5 +41,17 @@ namespace Android.App
         }
 
         public Permission CheckPermission(string permission) => Permission.Granted;
+
+        /// <summary>The battery level, in percent: the stand-in device runs on a full battery.</summary>
+        public int BatteryLevel { get; set; } = 100;
+
+        /// <summary>The sticky ACTION_BATTERY_CHANGED broadcast: level out of a scale of 100.</summary>
+        public Intent BatteryStatus()
+        {
+            var status = new Intent(Intent.ActionBatteryChanged);
+            status.PutExtra(Android.OS.BatteryManager.ExtraLevel, BatteryLevel);
+            status.PutExtra(Android.OS.BatteryManager.ExtraScale, 100);
+            return status;
+        }
     }
 }

@@ -69,6 +69,8 @@ namespace Java.Lang
         public int Value { get; }
         public int IntValue() => Value;
         public override string ToString() => Value.ToString();
+
+        public static int ParseInt(string s) => int.TryParse(s, out var value) ? value : throw new NumberFormatException("For input string: \"" + s + "\"");
     }
 
     public sealed class Boolean : Object

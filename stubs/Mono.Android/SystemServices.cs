@@ -32,6 +32,11 @@ namespace Android.App
             Context.PowerService => new Android.OS.PowerManager(),
             Context.AccessibilityService => new Android.Views.Accessibility.AccessibilityManager(),
             Context.DownloadService => new DownloadManager(),
+            Context.LocationService => new Android.Locations.LocationManager(),
+            Context.SensorService => new Android.Hardware.SensorManager(),
+            Context.AccountService => new Android.Accounts.AccountManager(),
+            Context.ConnectivityService => new Android.Net.ConnectivityManager(),
+            Context.WindowService => new Android.Views.WindowManagerImpl(),
             _ => null,
         };
     }

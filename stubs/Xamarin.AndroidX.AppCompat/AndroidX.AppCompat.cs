@@ -21,6 +21,9 @@ namespace AndroidX.AppCompat.App
         public void Show() => IsShowing = true;
         public bool IsShowing { get; private set; } = true;
         public string Title { get; set; }
+
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
+        public bool DisplayHomeAsUpEnabled { get; private set; }
     }
 }
 
@@ -31,5 +34,13 @@ namespace AndroidX.AppCompat.Widget
         public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public string Title { get; set; }
+    }
+}
+
+namespace AndroidX.AppCompat.Widget
+{
+    public class AppCompatTextView : Android.Widget.TextView
+    {
+        public AppCompatTextView(Context context) : base(context) { }
     }
 }

@@ -17,7 +17,7 @@ namespace AndroidX.Core.Content
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
         public static Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
         public static ColorStateList GetColorStateList(Context context, int id) => new ColorStateList(new[] { new int[0] }, new[] { GetColor(context, id) });
-        public static int CheckSelfPermission(Context context, string permission) => (int)context.CheckSelfPermission(permission);
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
         public static IExecutor GetMainExecutor(Context context) => MainExecutor.Instance;
 
         sealed class MainExecutor : Java.Lang.Object, IExecutor

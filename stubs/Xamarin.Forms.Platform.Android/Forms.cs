@@ -41,6 +41,13 @@ namespace Xamarin.Forms.Platform.Android
             FormsApplication = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
         }
+
+        /// <summary>Sets the toolbar (ToolbarResource) as the support action bar, as the activity does before a page shows.</summary>
+        protected override void OnCreate(global::Android.OS.Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            if (ToolbarResource != 0) SetSupportActionBar(new AndroidX.AppCompat.Widget.Toolbar(this));
+        }
     }
 
     public class FormsApplicationActivity : FormsAppCompatActivity

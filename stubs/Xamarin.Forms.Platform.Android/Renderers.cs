@@ -59,6 +59,17 @@ namespace Xamarin.Forms.Platform.Android
             if (disposing && Element != null) Element.PropertyChanged -= OnElementPropertyChangedHandler;
             base.Dispose(disposing);
         }
+
+        public global::Android.Views.ViewGroup ViewGroup => this;
+
+        protected bool AutoPackage { get; set; } = true;
+
+        /// <summary>The size the native view measures at under the given measure specs.</summary>
+        public virtual SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint)
+        {
+            Measure(widthConstraint, heightConstraint);
+            return new SizeRequest(new Size(MeasuredWidth, MeasuredHeight), new Size(MinimumWidth, MinimumHeight));
+        }
     }
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : Xamarin.Forms.View where TNativeView : global::Android.Views.View
@@ -75,6 +86,8 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         protected virtual TNativeView CreateNativeControl() => null;
+
+        protected ViewRenderer() : base(Xamarin.Forms.Forms.Context) { }
     }
 
     public class ViewRenderer : ViewRenderer<Xamarin.Forms.View, global::Android.Views.View>
@@ -157,6 +170,8 @@ namespace Xamarin.Forms.Platform.Android
     {
         public FormsWebViewClient(WebViewRenderer renderer) { Renderer = renderer; }
         protected WebViewRenderer Renderer { get; }
+
+        protected FormsWebViewClient(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class FormsWebChromeClient : global::Android.Webkit.WebChromeClient
@@ -186,11 +201,58 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
     public class NavigationPageRenderer : VisualElementRenderer<NavigationPage>
     {
         public NavigationPageRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<NavigationPage> e)
+        {
+            base.OnElementChanged(e);
+            if (e.OldElement is INavigationPageController old)
+            {
+                old.PushRequested -= OnPushRequested;
+                old.PopRequested -= OnPopRequested;
+            }
+            if (e.NewElement is INavigationPageController controller)
+            {
+                controller.PushRequested += OnPushRequested;
+                controller.PopRequested += OnPopRequested;
+            }
+        }
+
+        void OnPushRequested(object sender, Xamarin.Forms.Internals.NavigationRequestedEventArgs e) => e.Task = OnPushAsync(e.Page, e.Animated);
+
+        void OnPopRequested(object sender, Xamarin.Forms.Internals.NavigationRequestedEventArgs e) => e.Task = OnPopViewAsync(e.Page, e.Animated);
+
+        /// <summary>Shows the pushed page: a fragment transaction takes the page's transition.</summary>
+        protected virtual System.Threading.Tasks.Task<bool> OnPushAsync(Page view, bool animated)
+        {
+            SetupPageTransition(new AndroidX.Fragment.App.FragmentTransaction(), true);
+            return System.Threading.Tasks.Task.FromResult(true);
+        }
+
+        protected virtual System.Threading.Tasks.Task<bool> OnPopViewAsync(Page page, bool animated)
+        {
+            SetupPageTransition(new AndroidX.Fragment.App.FragmentTransaction(), false);
+            return System.Threading.Tasks.Task.FromResult(true);
+        }
+
+        protected virtual void SetupPageTransition(AndroidX.Fragment.App.FragmentTransaction transaction, bool isPush) { }
     }
 
     public class MasterDetailPageRenderer : VisualElementRenderer<MasterDetailPage>
     {
         public MasterDetailPageRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<MasterDetailPage> e)
+        {
+            base.OnElementChanged(e);
+            OnElementChanged(e.OldElement, e.NewElement);
+        }
+
+        protected virtual void OnElementChanged(VisualElement oldElement, VisualElement newElement) { }
+
+        /// <summary>The drawer's lock mode (the DrawerLayout lock-mode constants); a locked drawer cannot be swiped.</summary>
+        public int DrawerLockMode { get; private set; }
+
+        public void SetDrawerLockMode(int lockMode) => DrawerLockMode = lockMode;
     }
 
     public class CarouselPageRenderer : VisualElementRenderer<CarouselPage>

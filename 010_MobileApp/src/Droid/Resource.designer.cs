@@ -5,7 +5,9 @@ namespace MobileApp.Droid {
 	/// <summary>
 	/// Style class.
 	/// </summary>
+#if false // the attribute stands on the other slice of Resource (Resource.cs) too
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
+#endif
 	public partial class Resource {
 		
 		public partial class Style {

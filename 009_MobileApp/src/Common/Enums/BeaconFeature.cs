@@ -18,6 +18,16 @@ namespace MobileApp.Common.Enums
         /// <summary>
         /// Allows ranging with background activated
         /// </summary>
-        WithBackground = 2
+        WithBackground = 2,
+
+        /// <summary>
+        /// The Android head's name for ForegroundOnly: ranged beacons, restarted each time the app resumes
+        /// </summary>
+        RangedBeacons = ForegroundOnly,
+
+        /// <summary>
+        /// The Android head's name for WithBackground: region entries and exits, also in the background
+        /// </summary>
+        Regions = WithBackground
     }
 }

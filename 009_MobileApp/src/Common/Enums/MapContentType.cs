@@ -8,6 +8,11 @@ namespace MobileApp.Common.Enums
         Normal = 0,
         Circle = 1,
         Region = 2,
-        Route = 3
+        Route = 3,
+
+        // The Android head's names: the circle, polygon and route overlays it draws.
+        AreaMap = Circle,
+        ProvincePolygon = Region,
+        RoutePath = Route
     }
 }

@@ -7,6 +7,10 @@ namespace MobileApp.Common.Enums
     {
         NotLicensed = 0,
         Licensed = 1,
-        CheckError = 2
+        CheckError = 2,
+
+        // The Android head's names for a state the check could not settle (failed, or not answered in time).
+        Error = CheckError,
+        UPDATE_TIMEOUT = CheckError
     }
 }

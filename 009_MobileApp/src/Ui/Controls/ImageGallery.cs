@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.ObjectModel;
 using Xamarin.Forms;
 
+using MobileApp.Common;
 using MobileApp.Common.Helper;
 
 namespace MobileApp.Ui.Controls {
@@ -11,7 +13,7 @@ namespace MobileApp.Ui.Controls {
 	/// </summary>
 	public class ImageGallery : View {
 
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ImageGallery), null, BindingMode.OneWay);
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(ObservableCollection<ImageContainer>), typeof(ImageGallery), null, BindingMode.OneWay);
 
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(ImageGallery), null, BindingMode.OneWay);
 
@@ -19,8 +21,8 @@ namespace MobileApp.Ui.Controls {
 
         public ImageGallery() { }
 
-        public IEnumerable ItemsSource {
-            get => (IEnumerable)GetValue(ItemsSourceProperty);
+        public ObservableCollection<ImageContainer> ItemsSource {
+            get => (ObservableCollection<ImageContainer>)GetValue(ItemsSourceProperty);
             set => SetValue(ItemsSourceProperty, value);
         }
 

@@ -385,7 +385,7 @@ namespace MobileApp.Droid.Control
                 // position.
                 AndroidView.View viewToAdd = this.galleryRenderer.GetView(this.galleryRenderer.Element.ItemsSource.Cast<ImageContainer>().ToArray()[position], null, container, position);
 
-                ((container as ViewPager).AddView(viewToAdd));
+                (container as ViewPager).AddView(viewToAdd);
                 return viewToAdd;
             }
 

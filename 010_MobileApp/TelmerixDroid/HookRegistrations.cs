@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+// The head's platform hooks, each registered for the hook interface the engine asks DependencyService for
+// (App.RegisterPlatformHooks registers the portable ones only where the platform registered none).
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.DeviceHook))]
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.ARHook))]
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.DeviceLocationHook))]
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.DeviceMediaPickerHook))]
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.DeviceEmailSendingHook))]
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.NotificationHook))]
+[assembly: Dependency(typeof(MobileApp.Droid.Hook.BeaconHook))]
