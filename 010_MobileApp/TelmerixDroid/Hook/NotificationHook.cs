@@ -28,11 +28,6 @@ namespace MobileApp.Droid.Hook
         private const int AndroidDeviceType = 2;
 
         /// <summary>
-        /// Last constructed hook; the static callbacks route messages through it.
-        /// </summary>
-        private static NotificationHook instance;
-
-        /// <summary>
         /// The last token Firebase gave; handed again to each InitializeNotifications.
         /// </summary>
         private static string registrationToken;
@@ -40,11 +35,6 @@ namespace MobileApp.Droid.Hook
         private static int nextNotificationId = 1000;
 
         private bool areEventsSet;
-
-        public NotificationHook()
-        {
-            instance = this;
-        }
 
         /// <summary>
         /// A message that arrived before the app listened, held until AreEventsSet is set to true.
@@ -75,17 +65,25 @@ namespace MobileApp.Droid.Hook
             }
         }
 
+        /// <summary>
+        /// The hook the app holds (its DependencyService instance), once Xamarin.Forms runs; the static
+        /// callbacks route through it.
+        /// </summary>
+        private static NotificationHook Current => Xamarin.Forms.Forms.IsInitialized ? Xamarin.Forms.DependencyService.Get<INotificationHook>() as NotificationHook : null;
+
         public static void OnRegistered(string registrationId)
         {
             registrationToken = registrationId;
-            instance?.Registered?.Invoke(instance, new RegisterEventArgs(AndroidDeviceType, DeviceNameForNotificationRegistration(), registrationId));
+            var hook = Current;
+            hook?.Registered?.Invoke(hook, new RegisterEventArgs(AndroidDeviceType, DeviceNameForNotificationRegistration(), registrationId));
         }
 
         public static void OnMessageReceived(string message, string newsId, string options)
         {
-            if (instance != null && instance.AreEventsSet && instance.MessageReceived != null)
+            var hook = Current;
+            if (hook != null && hook.AreEventsSet && hook.MessageReceived != null)
             {
-                instance.MessageReceived(instance, new MessageEventArgs(message, newsId, options));
+                hook.MessageReceived(hook, new MessageEventArgs(message, newsId, options));
             }
             else
             {
