@@ -50,6 +50,8 @@ namespace Android.App
         public bool UsesCleartextTraffic { get; set; }
         public bool LargeHeap { get; set; }
         public string Name { get; set; }
+
+        public bool ResizeableActivity { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -224,6 +226,7 @@ namespace Android.App
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public virtual FragmentManager FragmentManager { get; } = new FragmentManager();
         public void RequestWindowFeature(WindowFeatures featureId) { }
+        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
     }
 
     public class Service : ContextWrapper
@@ -241,6 +244,8 @@ namespace Android.App
         public void StopForeground(StopForegroundFlags flags) => StopForeground(flags == StopForegroundFlags.Remove);
         public void StopSelf() => Application.Device.StopService(new Intent(this, GetType()));
         public Notification ForegroundNotification { get; private set; }
+
+        public Application Application => Android.App.Application.Context as Application;
     }
 
     public enum StartCommandResult { NotSticky = 2, RedeliverIntent = 3, Sticky = 1, StickyCompatibility = 0 }

@@ -30,10 +30,9 @@ namespace Android.Media
 
 namespace Android.Widget
 {
-    public class VideoView : Android.Views.View
+    public class VideoView : Android.Views.SurfaceView
     {
         public VideoView(Context context) : base(context) { }
-        public VideoView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
         public Android.Net.Uri VideoUri { get; private set; }
         public bool IsPlaying { get; private set; }
         public event EventHandler<Android.Media.MediaPlayer.ErrorEventArgs> Error;

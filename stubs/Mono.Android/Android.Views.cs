@@ -136,7 +136,7 @@ namespace Android.Views
         public IViewParent Parent { get; internal set; }
         public View RootView => Parent is View parent ? parent.RootView : this;
         public SystemUiFlags SystemUiFlags { get; set; }
-        public SystemUiFlags SystemUiVisibility { get => SystemUiFlags; set => SystemUiFlags = value; }
+        public StatusBarVisibility SystemUiVisibility { get => (StatusBarVisibility)SystemUiFlags; set => SystemUiFlags = (SystemUiFlags)value; }
         public Android.OS.IBinder WindowToken => null;
         public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver();
         public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.System;
@@ -236,7 +236,7 @@ namespace Android.Views
         protected virtual void OnVisibilityChanged(View changedView, [GeneratedEnum] ViewStates visibility) { }
         public virtual void OnWindowFocusChanged(bool hasWindowFocus) { }
 
-        public void Invalidate() { }
+        public virtual void Invalidate() { }
         public void PostInvalidate() { }
         public void RequestLayout() { }
         public void ForceLayout() { }
@@ -301,6 +301,8 @@ namespace Android.Views
         public bool ScrollbarFadingEnabled { get; set; }
         public ScrollbarStyles ScrollBarStyle { get; set; }
         public void ScrollTo(int x, int y) { }
+        public Android.Animation.StateListAnimator StateListAnimator { get; set; }
+        public bool HorizontalScrollBarEnabled { get; set; }
     }
 
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
@@ -348,6 +350,14 @@ namespace Android.Views
         public void DispatchOnGlobalLayout() { GlobalLayout?.Invoke(this, EventArgs.Empty); foreach (var l in listeners.ToArray()) l.OnGlobalLayout(); }
         public bool IsAlive => true;
         public interface IOnGlobalLayoutListener : IJavaObject { void OnGlobalLayout(); }
+
+        public event EventHandler<PreDrawEventArgs> PreDraw;
+
+        public class PreDrawEventArgs : EventArgs
+        {
+            public PreDrawEventArgs(bool handled) { Handled = handled; }
+            public bool Handled { get; set; }
+        }
     }
 
     public class ViewGroup : View, IViewParent
@@ -374,6 +384,7 @@ namespace Android.Views
             child.Parent = this;
             if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
             OnViewAdded(child);
+            ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
         }
         public virtual void AddView(View child, LayoutParams layoutParams) { child.LayoutParameters = layoutParams; AddView(child); }
         public virtual void AddView(View child, int index, LayoutParams layoutParams) { child.LayoutParameters = layoutParams; AddView(child, index); }
@@ -428,6 +439,15 @@ namespace Android.Views
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
             public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+        }
+
+        public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
+
+        public class ChildViewAddedEventArgs : EventArgs
+        {
+            public ChildViewAddedEventArgs(View parent, View child) { Parent = parent; Child = child; }
+            public View Parent { get; }
+            public View Child { get; }
         }
     }
 
