@@ -1,6 +1,7 @@
-// Stand-in for the Android part of Xamarin.FFImageLoading: ImageService loads an image from its address over HTTP
-// (file paths read from disk) and hands it to an ImageViewAsync as a bitmap drawable; success and error callbacks
-// and retries as asked. Nothing is cached beyond the process.
+// Stand-in for the Android part of Xamarin.FFImageLoading: ImageService keeps the configuration it is initialized
+// with and loads an image from its address over HTTP with the configuration's client (file paths read from disk),
+// handing it to an ImageViewAsync as a bitmap drawable; success and error callbacks and retries as asked. Nothing is
+// cached beyond the process.
 using System;
 using System.Collections.Concurrent;
 using System.Net.Http;
@@ -13,13 +14,27 @@ using FFImageLoading.Drawables;
 using FFImageLoading.Views;
 using FFImageLoading.Work;
 
+namespace FFImageLoading.Config
+{
+    public class Configuration
+    {
+        public HttpClient HttpClient { get; set; }
+    }
+}
+
 namespace FFImageLoading
 {
     public class ImageService
     {
         public static ImageService Instance { get; } = new ImageService();
-        internal static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+        static readonly HttpClient DefaultClient = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+        internal static HttpClient Client => Instance.Config.HttpClient ?? DefaultClient;
         internal static readonly ConcurrentDictionary<string, byte[]> Loaded = new ConcurrentDictionary<string, byte[]>();
+
+        public Config.Configuration Config { get; private set; } = new Config.Configuration();
+
+        public void Initialize(Config.Configuration configuration) => Config = configuration ?? new Config.Configuration();
+
         public TaskParameter LoadUrl(string url) => new TaskParameter(url);
     }
 }

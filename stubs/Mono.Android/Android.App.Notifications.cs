@@ -45,9 +45,8 @@ namespace Android.App
         }
     }
 
-
     [Flags]
-    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64 }
+    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64, OnlyAlertOnce = 8, Ongoing = OngoingEvent }
 
     public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
 
@@ -122,8 +121,8 @@ namespace Android.App
         public Context Context { get; }
         public bool IsShowing { get; private set; }
         public Android.Views.Window Window { get; } = new Android.Views.Window();
-        public virtual void Show() => IsShowing = true;
-        public virtual void Dismiss() => IsShowing = false;
+        public virtual void Show() { IsShowing = true; showListener?.OnShow(this); }
+        public virtual void Dismiss() { var was = IsShowing; IsShowing = false; if (was) { DismissEvent?.Invoke(this, EventArgs.Empty); dismissListener?.OnDismiss(this); } }
         public virtual void Cancel() => Dismiss();
         public void Hide() => IsShowing = false;
         public void SetCancelable(bool flag) => Cancelable = flag;
@@ -135,6 +134,12 @@ namespace Android.App
         public string Title { get; private set; }
         public Android.Views.View FindViewById(int id) => Window.FindViewById(id);
         public T FindViewById<T>(int id) where T : Android.Views.View => FindViewById(id) as T;
+
+        IDialogInterfaceOnDismissListener dismissListener;
+        IDialogInterfaceOnShowListener showListener;
+        public event EventHandler DismissEvent;
+        public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
+        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
     }
 
     public class AlertDialog : Dialog
@@ -165,31 +170,40 @@ namespace Android.App
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { dialog.SetSingleChoiceItems(items, checkedItem, handler); return this; }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
+
+            public Builder(Context context, int themeResId) : this(context) { }
+            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(dialog.Context.GetString(textId), handler);
+        }
+
+        public Android.Widget.ListView ListView { get; private set; }
+        readonly Dictionary<int, Android.Widget.Button> buttonViews = new Dictionary<int, Android.Widget.Button>();
+        /// <summary>The view of a button (DialogButtonType); it exists once the dialog is shown.</summary>
+        public Android.Widget.Button GetButton(int whichButton)
+        {
+            if (!IsShowing || !buttons.TryGetValue(whichButton, out var b)) return null;
+            if (!buttonViews.TryGetValue(whichButton, out var view)) buttonViews[whichButton] = view = new Android.Widget.Button(Context) { Text = b.text };
+            return view;
+        }
+        /// <summary>Chooses an item of a single-choice list as a user would: it is checked and its handler runs.</summary>
+        public void ChooseItem(int which) { if (ListView != null) ListView.CheckedItemPosition = which; itemHandler?.Invoke(this, new DialogClickEventArgs(which)); }
+        EventHandler<DialogClickEventArgs> itemHandler;
+        internal void SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
+        {
+            ListView = new Android.Widget.ListView(Context) { Items = items, CheckedItemPosition = checkedItem };
+            itemHandler = handler;
         }
 
         // The device's view of dialogs: those showing, their buttons and choice items.
         public static readonly List<AlertDialog> Showing = new List<AlertDialog>();
         public override void Show() { base.Show(); lock (Showing) { Showing.Remove(this); Showing.Add(this); } }
         public override void Dismiss() { base.Dismiss(); lock (Showing) Showing.Remove(this); }
-        readonly Dictionary<int, Android.Widget.Button> buttonViews = new Dictionary<int, Android.Widget.Button>();
         public IEnumerable<(int which, string text)> ButtonTexts { get { foreach (var b in buttons) yield return (b.Key, b.Value.text); } }
-        public Android.Widget.Button GetButton(int whichButton)
-        {
-            if (!buttons.ContainsKey(whichButton)) return null;
-            if (!buttonViews.TryGetValue(whichButton, out var view)) buttonViews[whichButton] = view = new Android.Widget.Button(Context) { Text = buttons[whichButton].text };
-            return view;
-        }
         /// <summary>Taps a button: its own click handlers where the app set some after Show, else the dialog's handler and close.</summary>
         public void Tap(int whichButton)
         {
             if (buttonViews.TryGetValue(whichButton, out var view) && view.HasClickHandlers) view.PerformClick();
             else Press((DialogButtonType)whichButton);
         }
-        public string[] Items { get; private set; }
-        public int CheckedItem { get; private set; } = -1;
-        EventHandler<DialogClickEventArgs> itemHandler;
-        public void SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { Items = items; CheckedItem = checkedItem; itemHandler = handler; }
-        public void ChooseItem(int index) { CheckedItem = index; itemHandler?.Invoke(this, new DialogClickEventArgs(index)); }
     }
 
     public enum Importance { Foreground = 100, Visible = 200, Service = 300, Cached = 400, Gone = 1000 }

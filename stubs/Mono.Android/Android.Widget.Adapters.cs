@@ -80,5 +80,10 @@ namespace Android.Widget
     {
         public ListView(Context context) : base(context) { }
         public ListView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
+        public Android.Graphics.Drawables.Drawable Divider { get; set; }
+        public int DividerHeight { get; set; }
+        // The choices of a dialog's single-choice list, and the one checked.
+        public string[] Items { get; set; }
+        public int CheckedItemPosition { get; set; } = -1;
     }
 }

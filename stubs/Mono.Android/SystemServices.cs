@@ -36,6 +36,10 @@ namespace Android.App
             Context.ShortcutService => new Android.Content.PM.ShortcutManager(),
             Context.ConnectivityService => new Android.Net.ConnectivityManager(),
             Context.LayoutInflaterService => Android.Views.LayoutInflater.From(Application.Context),
+            Context.LocationService => new Android.Locations.LocationManager(),
+            Context.SensorService => new Android.Hardware.SensorManager(),
+            Context.AccountService => new Android.Accounts.AccountManager(),
+            Context.WindowService => new Android.Views.WindowManagerImpl(),
             _ => null,
         };
     }
