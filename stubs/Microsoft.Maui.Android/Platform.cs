@@ -11,11 +11,11 @@ namespace Microsoft.Maui.ApplicationModel
 {
     static class Platform
     {
-        public static Context AppContext => Application.Context;
+        public static Context AppContext => global::Android.App.Application.Context;
 
         public static Activity CurrentActivity => AndroidDevice.Current.ForegroundActivity;
 
-        public static void Init(Application application)
+        public static void Init(global::Android.App.Application application)
         {
         }
 

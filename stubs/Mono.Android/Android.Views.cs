@@ -475,11 +475,15 @@ namespace Android.Views
         public void SetDimAmount(float amount) => DimAmount = amount;
         public GravityFlags Gravity { get; private set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+        public void SetNavigationBarColor(Color color) => NavigationBarColor = color;
+        public bool DecorFitsSystemWindows { get; private set; } = true;
+        public void SetDecorFitsSystemWindows(bool decorFitsSystemWindows) => DecorFitsSystemWindows = decorFitsSystemWindows;
 
         public interface ICallback : IJavaObject
         {
             bool DispatchTouchEvent(MotionEvent e);
             bool DispatchKeyEvent(KeyEvent e);
+            void OnWindowFocusChanged(bool hasFocus);
         }
     }
 

@@ -108,3 +108,23 @@ namespace AndroidX.Core.App
         protected ComponentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }
+
+namespace AndroidX.Core.View
+{
+    public static class WindowCompat
+    {
+        public static void SetDecorFitsSystemWindows(Android.Views.Window window, bool decorFitsSystemWindows) => window.SetDecorFitsSystemWindows(decorFitsSystemWindows);
+        public static WindowInsetsControllerCompat GetInsetsController(Android.Views.Window window, Android.Views.View view) => new WindowInsetsControllerCompat(window);
+    }
+
+    /// <summary>The bars' icon appearance, kept on the window's platform insets controller as on Android 11 and later.</summary>
+    public sealed class WindowInsetsControllerCompat : Java.Lang.Object
+    {
+        const int AppearanceLightStatusBarsFlag = 0x8;
+        const int AppearanceLightNavigationBarsFlag = 0x10;
+        readonly Android.Views.Window window;
+        internal WindowInsetsControllerCompat(Android.Views.Window window) { this.window = window; }
+        public bool AppearanceLightStatusBars { set => window.InsetsController.SetSystemBarsAppearance(value ? AppearanceLightStatusBarsFlag : 0, AppearanceLightStatusBarsFlag); }
+        public bool AppearanceLightNavigationBars { set => window.InsetsController.SetSystemBarsAppearance(value ? AppearanceLightNavigationBarsFlag : 0, AppearanceLightNavigationBarsFlag); }
+    }
+}
