@@ -2,7 +2,7 @@ using System;
 
 namespace MobileApps.Common
 {
-    /// <summary>The app's log: errors and push-registration lines go to standard error; debug and info lines too
+    /// <summary>The app's log: errors go to standard error; debug, info and push-registration lines too
     /// when LOYALTY_LOG is set.</summary>
     public static class Log
     {
@@ -20,7 +20,7 @@ namespace MobileApps.Common
 
         public static void PushNotification(string title, string message, SharedMobileHelper.AppLoggingLevel level)
         {
-            if (verbose || level == SharedMobileHelper.AppLoggingLevel.Lifecycle || level == SharedMobileHelper.AppLoggingLevel.Error)
+            if (verbose || level == SharedMobileHelper.AppLoggingLevel.Error)
                 Write("push", title, message);
         }
     }

@@ -136,6 +136,9 @@ namespace Android.App
             void OnActivityStarted(Activity activity);
             void OnActivityStopped(Activity activity);
         }
+
+        // An activity started from the application context (a new task) goes to the activity manager too.
+        public override void StartActivity(Intent intent) { base.StartActivity(intent); ActivityStack.Start(this, intent, -1); }
     }
 
     public sealed class SynchronizationContextHandler
@@ -206,15 +209,15 @@ namespace Android.App
 
         void Raise(Action<Application.IActivityLifecycleCallbacks> call) => (Application.Context as Application)?.Raise(call);
 
-        public virtual void Finish() { IsFinishing = true; }
+        public virtual void Finish() { IsFinishing = true; ActivityStack.Finished(this); }
         public virtual void FinishAffinity() => Finish();
         public virtual void FinishAndRemoveTask() => Finish();
         public virtual bool MoveTaskToBack(bool nonRoot) => true;
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => StartActivity(intent);
+        public virtual void StartActivityForResult(Intent intent, int requestCode) { base.StartActivity(intent); ActivityStack.Start(this, intent, requestCode); }
         public virtual void StartActivityForResult(Type type, int requestCode) => StartActivity(new Intent(this, type));
         public void SetResult(Result resultCode) => ResultCode = resultCode;
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
-        public void RunOnUiThread(Action action) => action();
+        public void RunOnUiThread(Action action) { if (Looper.MainLooper.IsCurrentThread || !Looper.MainLooper.Post(action)) action(); }
         public void RunOnUiThread(Java.Lang.IRunnable action) => action.Run();
         public virtual void RequestPermissions(string[] permissions, int requestCode)
             => OnRequestPermissionsResult(requestCode, permissions, Array.ConvertAll(permissions, p => CheckSelfPermission(p)));
@@ -224,6 +227,18 @@ namespace Android.App
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public virtual FragmentManager FragmentManager { get; } = new FragmentManager();
         public void RequestWindowFeature(WindowFeatures featureId) { }
+
+        // The activity manager starts activities and runs their lifecycle (ActivityStack.cs).
+        public override void StartActivity(Intent intent) { base.StartActivity(intent); ActivityStack.Start(this, intent, -1); }
+        internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        internal void PerformStart() => OnStart();
+        internal void PerformRestart() => OnRestart();
+        internal void PerformResume() => OnResume();
+        internal void PerformPause() => OnPause();
+        internal void PerformStop() => OnStop();
+        internal void PerformDestroy() => OnDestroy();
+        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
     }
 
     public class Service : ContextWrapper

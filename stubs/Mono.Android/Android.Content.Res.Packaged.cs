@@ -154,7 +154,7 @@ namespace Android.Content.Res
                 foreach (var child in element.Elements())
                 {
                     var c = Build(context, child);
-                    if (c != null) group.AddView(c);
+                    if (c != null) { c.LayoutParameters ??= LayoutParamsIn(group, child); group.AddView(c); }
                 }
             return view;
         }
@@ -173,6 +173,21 @@ namespace Android.Content.Res
                 if (Attr(item, "visible") == "false") menuItem.SetVisible(false);
                 menu.Items.Add(menuItem);
             }
+        }
+
+        /// <summary>A child's layout parameters as its parent's kind makes them from layout_width and layout_height.</summary>
+        static ViewGroup.LayoutParams LayoutParamsIn(ViewGroup parent, XElement child)
+        {
+            int Size(string value) => value == "match_parent" || value == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+                : int.TryParse(new string((value ?? "").TakeWhile(char.IsDigit).ToArray()), out var n) ? n : ViewGroup.LayoutParams.WrapContent;
+            int width = Size(Attr(child, "layout_width")), height = Size(Attr(child, "layout_height"));
+            return parent switch
+            {
+                Android.Widget.RelativeLayout _ => new Android.Widget.RelativeLayout.LayoutParams(width, height),
+                Android.Widget.LinearLayout _ => new Android.Widget.LinearLayout.LayoutParams(width, height),
+                Android.Widget.FrameLayout _ => new Android.Widget.FrameLayout.LayoutParams(width, height),
+                _ => new ViewGroup.MarginLayoutParams(width, height),
+            };
         }
     }
 }

@@ -25,7 +25,8 @@ namespace Android.App
         public string Permission { get; set; }
     }
 
-    /// <summary>Keeps each enqueued download as a row; the stand-in device's network does not fetch it.</summary>
+    /// <summary>Keeps each enqueued download as a row and fetches it in the background into its destination (the
+    /// request's headers sent); when done, its status is set and the download-complete broadcast is sent.</summary>
     public class DownloadManager : Java.Lang.Object
     {
         public const string ActionDownloadComplete = "android.intent.action.DOWNLOAD_COMPLETE";
@@ -37,7 +38,13 @@ namespace Android.App
 
         public enum DownloadStatus { Pending = 1, Running = 2, Paused = 4, Successful = 8, Failed = 16 }
 
-        public long Enqueue(Request request) { lock (requests) { requests.Add(request); return requests.Count; } }
+        public long Enqueue(Request request)
+        {
+            long id;
+            lock (requests) { requests.Add(request); id = requests.Count; }
+            Fetch(id, request);
+            return id;
+        }
         public Android.Net.Uri GetUriForDownloadedFile(long id) { lock (requests) return id >= 1 && id <= requests.Count && requests[(int)id - 1].Destination != null ? Android.Net.Uri.Parse("file://" + requests[(int)id - 1].Destination) : null; }
 
         public Android.Database.ICursor InvokeQuery(Query query)
@@ -48,7 +55,7 @@ namespace Android.App
                 for (var i = 0; i < requests.Count; i++)
                 {
                     if (query.Ids != null && Array.IndexOf(query.Ids, (long)(i + 1)) < 0) continue;
-                    rows.Add(new Dictionary<string, object> { [ColumnStatus] = (int)DownloadStatus.Pending, [ColumnTitle] = requests[i].Uri.LastPathSegment, [ColumnLocalUri] = requests[i].Destination });
+                    rows.Add(new Dictionary<string, object> { [ColumnStatus] = (int)Status(i + 1), [ColumnTitle] = requests[i].Uri.LastPathSegment, [ColumnLocalUri] = requests[i].Destination });
                 }
             }
             return new Android.Database.ListCursor(rows);
@@ -79,6 +86,38 @@ namespace Android.App
         {
             internal long[] Ids;
             public Query SetFilterById(params long[] ids) { Ids = ids; return this; }
+        }
+
+        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+        readonly Dictionary<long, DownloadStatus> statuses = new Dictionary<long, DownloadStatus>();
+
+        DownloadStatus Status(long id) { lock (statuses) return statuses.TryGetValue(id, out var status) ? status : DownloadStatus.Pending; }
+
+        async void Fetch(long id, Request request)
+        {
+            lock (statuses) statuses[id] = DownloadStatus.Running;
+            var status = DownloadStatus.Failed;
+            try
+            {
+                var message = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, request.Uri.ToString());
+                foreach (var header in request.Headers) message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                using (var response = await client.SendAsync(message).ConfigureAwait(false))
+                {
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                        var path = request.Destination ?? System.IO.Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath, request.Uri.LastPathSegment ?? id.ToString());
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                        System.IO.File.WriteAllBytes(path, bytes);
+                        status = DownloadStatus.Successful;
+                    }
+                }
+            }
+            catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is System.Threading.Tasks.TaskCanceledException || e is IOException || e is UriFormatException) { }
+            lock (statuses) statuses[id] = status;
+            var complete = new Android.Content.Intent(ActionDownloadComplete).PutExtra(ExtraDownloadId, id);
+            Action send = () => Application.Context.SendBroadcast(complete);
+            if (!Android.OS.Looper.MainLooper.Post(send)) send();
         }
     }
 }

@@ -64,6 +64,43 @@ namespace Android.OS
         static readonly Looper main = new Looper();
         public static Looper MainLooper => main;
         public static Looper MyLooper() => main;
+
+        // The device's main thread: a device stand-in hands over its queue (a synchronization context) and how to
+        // tell its thread; until then posted work runs at once, as before.
+        System.Threading.SynchronizationContext queue;
+        Func<bool> onQueueThread;
+
+        /// <summary>Makes the queue the main looper's: posted work and activities' lifecycles run on it.</summary>
+        public static void PrepareMainLooper(System.Threading.SynchronizationContext queue, Func<bool> onQueueThread)
+        {
+            main.queue = queue;
+            main.onQueueThread = onQueueThread;
+        }
+
+        public bool IsCurrentThread => onQueueThread == null || onQueueThread();
+        public bool IsPrepared => queue != null;
+
+        /// <summary>Queues the action on the main thread; false when no device prepared the looper.</summary>
+        public bool Post(Action action)
+        {
+            if (queue == null) return false;
+            queue.Post(_ => action(), null);
+            return true;
+        }
+
+        /// <summary>Queues the action after the delay; the queue counts it as work under way until it has run.</summary>
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            var target = queue;
+            if (target == null) return false;
+            target.OperationStarted();
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => target.Post(__ =>
+            {
+                try { action(); }
+                finally { target.OperationCompleted(); }
+            }, null));
+            return true;
+        }
     }
 
     /// <summary>Runs posted work at once, or after its delay on the thread pool.</summary>
@@ -71,10 +108,11 @@ namespace Android.OS
     {
         public Handler() { }
         public Handler(Looper looper) { }
-        public bool Post(Action action) { action(); return true; }
+        public bool Post(Action action) { if (!Looper.MainLooper.Post(action)) action(); return true; }
         public bool Post(Java.Lang.IRunnable runnable) { runnable.Run(); return true; }
         public bool PostDelayed(Action action, long delayMillis)
         {
+            if (Looper.MainLooper.PostDelayed(action, delayMillis)) return true;
             System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => action());
             return true;
         }

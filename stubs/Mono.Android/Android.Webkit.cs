@@ -73,7 +73,9 @@ namespace Android.Webkit
 
         public virtual void LoadUrl(string url)
         {
+            if (url != null && url.StartsWith("javascript:")) { ScriptEngine?.Invoke(this, url.Substring(11)); return; }
             if (WebViewClient.ShouldOverrideUrlLoading(this, url)) return;
+            Data = null;
             Navigate(url);
         }
         public virtual void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
@@ -82,6 +84,7 @@ namespace Android.Webkit
         void Navigate(string url)
         {
             Url = url;
+            Document = null;
             history.Add(url);
             WebViewClient.OnPageStarted(this, url, null);
             WebViewClient.OnPageFinished(this, url);
@@ -126,6 +129,15 @@ namespace Android.Webkit
         {
             public WebView WebView { get; set; }
         }
+
+        // The device's browser engine (a device stand-in sets it) runs a script (a javascript: address) in the page
+        // and reads the page into Document; without one scripts are ignored.
+        public static Action<WebView, string> ScriptEngine;
+        /// <summary>The page as the device's engine read it; null until it has (a new page clears it).</summary>
+        public object Document { get; set; }
+        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces => interfaces;
+        /// <summary>The user follows a link of the page: the client may take it over, else the view goes there.</summary>
+        public void FollowLink(string url) { if (!WebViewClient.ShouldOverrideUrlLoading(this, url)) { Data = null; Navigate(url); } }
     }
 
     public interface IValueCallback : IJavaObject

@@ -14,7 +14,7 @@ namespace MobileApp.Android.Activities
     /// and opens the container's home, or the app named by the intent (a shortcut's or notification's applicationKey)
     /// with its log-in screen.
     /// </summary>
-    [Activity(Label = "@string/app_name", MainLauncher = true, NoHistory = true)]
+    [Activity(Label = "@string/app_name", NoHistory = true)]
     public class SplashActivity : BaseActivity
     {
         protected override void OnCreate(Bundle savedInstanceState)
