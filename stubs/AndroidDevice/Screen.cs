@@ -180,7 +180,7 @@ namespace AndroidDevice
                     var (id, notification) = (posted.Key, posted.Value);
                     if (Opened.Contains(notification))
                         continue;
-                    lines.Add(new Line($"(notification) {notification.Title}: {notification.Text}", notification.Title + ": " + notification.Text, 0)
+                    lines.Add(new Line($"(notification) {notification.Title}: {notification.Text}", $"notification {notification.Title}: {notification.Text}", 0)
                     {
                         Tap = () =>
                         {
@@ -205,6 +205,8 @@ namespace AndroidDevice
             if (dialog != null)
             {
                 walker.Walk(dialog.Window.DecorView, 0);
+                if (dialog is DatePickerDialog picker)
+                    lines.Add(new Line($"[date] = {picker.Date:yyyy-MM-dd}", "date", 0) { Type = text => picker.SetDate(DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)) });
                 if (!string.IsNullOrEmpty(dialog.Message))
                     lines.Add(new Line(dialog.Message, dialog.Message, 0));
                 for (var i = 0; dialog.Items != null && i < dialog.Items.Length; i++)
@@ -247,7 +249,7 @@ namespace AndroidDevice
             {
                 output.WriteLine($"== {title} =={marks}");
                 for (var i = 0; i < lines.Count; i++)
-                    output.WriteLine($"{i + 1,3}. {new string(' ', lines[i].Depth * 2)}{lines[i].Text}");
+                    output.WriteLine($"{i + 1,3}. {new string(' ', lines[i].Depth * 2)}{System.Text.RegularExpressions.Regex.Replace(lines[i].Text, @"\s*\n\s*", " ")}");
                 var question = Questions.FirstOrDefault() ?? camera;
                 if (question != null)
                 {

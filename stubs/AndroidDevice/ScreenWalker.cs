@@ -1,7 +1,7 @@
 // How the screen reads a window's views: one line per visible view a user sees or acts on, in layout order.
 //   text view           its text (a clickable one: (text), tappable)
 //   edit text           [hint] = text (a password as dots); `type` enters text, `tap` clicks it
-//   button              (text); a check box or switch [x] text, `tap` toggles it
+//   button              (text); a check box, switch or radio button [x] text, `tap` toggles (checks) it
 //   spinner             text ▾ (choices); `pick` chooses one
 //   clickable layout    (the texts inside it), tappable, e.g. a list item or a tile; clickable views inside it follow
 //   image               only when clickable: (image: its id)
@@ -70,7 +70,7 @@ namespace AndroidDevice
                     Add(new Line($"[{(check.Checked ? "x" : " ")}] {Name(check)}", Name(check), depth)
                     {
                         View = check,
-                        Tap = () => { check.Checked = !check.Checked; check.PerformClick(); },
+                        Tap = () => { check.Checked = check is RadioButton || !check.Checked; check.PerformClick(); },
                     });
                     return;
                 case Button button:

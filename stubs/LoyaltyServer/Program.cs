@@ -33,6 +33,9 @@ app.Lifetime.ApplicationStarted.Register(() =>
             Console.WriteLine($"[codes] {merchant.Title} / {program.Tile.Reward}: {string.Join(", ", program.Codes.Keys)}");
 });
 
+// The server's own address as the caller reached it (for the addresses of its images).
+var origin = "";
+
 // A call of the API: the request's JSON, the caller's session (null without a valid token); the answer as JSON.
 void Api<TRequest>(string path, Func<TRequest, Session, ApiResponse> handle) => app.MapPost("/api/" + path, async (HttpContext http) =>
 {
@@ -41,6 +44,7 @@ void Api<TRequest>(string path, Func<TRequest, Session, ApiResponse> handle) => 
     ApiResponse response;
     lock (store.Gate)
     {
+        origin = $"{http.Request.Scheme}://{http.Request.Host}";
         store.Sessions.TryGetValue(header.StartsWith("Bearer ") ? header.Substring(7) : "", out var session);
         response = handle(request, session);
     }
@@ -97,7 +101,7 @@ Api<LoginAppApiRequest>("account/login", (request, _) =>
     return new LoginAppApiResponse
     {
         Success = true, AccessToken = session.Token, ApplicationKey = merchant.Key, AppTitle = merchant.Title, VendorName = merchant.Vendor,
-        AppShareUrl = "https://norvinor.example/app/" + merchant.Key, PromptLoginOnStartup = merchant.PromptLogin, PromptLoginOnStartupAllowSkip = merchant.AllowSkip,
+        AppShareUrl = "https://norvinor.example/app/" + merchant.Key, VendorLogoImageUrl = merchant.Key == Store.ContainerKey ? null : $"{origin}/img/logo.png", PromptLoginOnStartup = merchant.PromptLogin, PromptLoginOnStartupAllowSkip = merchant.AllowSkip,
         BackgroundColor = merchant.Color, BackgroundColorSecondary = merchant.Color2, ButtonColor = merchant.Color2,
         PrimarySystemTopicArn = "arn:aws:sns:eu-west-1:000000000000:norvinor-system", ContainerTopicArn = container.TopicArn,
         StandaloneTopicArn = merchant.TopicArn, AdminTopicArn = "arn:aws:sns:eu-west-1:000000000000:norvinor-admin",
@@ -335,6 +339,29 @@ app.MapGet("/wca/messages", (string at) =>
 
 app.MapGet("/files/{name}", (string name) =>
     store.Documents.TryGetValue(name, out var bytes) ? Results.File(bytes, name.EndsWith(".pdf") ? "application/pdf" : "application/octet-stream", name) : Results.NotFound());
+
+// A blank image (the merchants' logos).
+app.MapGet("/img/{name}", (string name) => Results.File(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="), "image/png"));
+
+// Stand-in for the Google Directions API (GOOGLE_DIRECTIONS_URL points the app here): a route that is the straight
+// line from origin to destination, as an encoded polyline.
+app.MapGet("/maps/api/directions/json", (string origin, string destination) =>
+{
+    var points = new[] { origin, destination }.Select(p => p.Split(',').Select(v => (int)Math.Round(double.Parse(v, System.Globalization.CultureInfo.InvariantCulture) * 1e5)).ToArray()).ToArray();
+    var line = new StringBuilder();
+    int lastLat = 0, lastLng = 0;
+    foreach (var point in points)
+    {
+        foreach (var delta in new[] { point[0] - lastLat, point[1] - lastLng })
+            for (var value = delta < 0 ? ~(delta << 1) : delta << 1; ; value >>= 5)
+            {
+                line.Append((char)((value >= 0x20 ? 0x20 | (value & 0x1f) : value) + 63));
+                if (value < 0x20) break;
+            }
+        (lastLat, lastLng) = (point[0], point[1]);
+    }
+    return Results.Json(new { status = "OK", routes = new[] { new { overview_polyline = new { points = line.ToString() } } } });
+});
 
 // Amazon SNS (query protocol): a platform endpoint for a device's push token, a topic subscription for it.
 app.MapPost("/sns", async (HttpContext http) =>

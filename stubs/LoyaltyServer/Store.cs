@@ -133,6 +133,7 @@ namespace LoyaltyServer
                     },
                 },
                 new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000003"), Code = "loyalty", PageTypeCode = GetPageTypeCodeString(PageTypeCode.LOYALTY), Title = "Loyalty card" },
+                new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000008"), Code = "redeem", PageTypeCode = GetPageTypeCodeString(PageTypeCode.REDEEM), Title = "Your beans", OfferUniqueID = beans.Tile.UniqueID },
                 new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000004"), Code = "offer", PageTypeCode = GetPageTypeCodeString(PageTypeCode.OFFER), Title = "Buy our beans", OfferUniqueID = beans.Tile.UniqueID },
                 new AppApiPage
                 {

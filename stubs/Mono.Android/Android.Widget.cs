@@ -258,6 +258,16 @@ namespace Android.Widget
             public CheckedChangeEventArgs(int checkedId) { CheckedId = checkedId; }
             public int CheckedId { get; }
         }
+
+        // As on Android, a radio button added without an id gets one, and checking a button checks it in the group.
+        static int generatedId = 0x00F00000;
+        public override void OnViewAdded(View child)
+        {
+            base.OnViewAdded(child);
+            if (!(child is RadioButton button)) return;
+            if (button.Id == 0) button.Id = System.Threading.Interlocked.Increment(ref generatedId);
+            button.CheckedChange += (s, e) => { if (e.IsChecked) Check(button.Id); };
+        }
     }
 
     public class ImageView : View

@@ -42,7 +42,7 @@ namespace MobileApp.Android.Services
 				{
 					string url = SharedMobileHelper.ParseUrl(gotoPage.LinkUrl);
 
-					var uri = global::Android.Net.Uri.Parse(gotoPage.LinkUrl);
+					var uri = global::Android.Net.Uri.Parse(url);
 
 					// The .pdf suffix is matched case-insensitively, so a URL with a query after
 					// ".pdf" does not match. PDFs go to whichever app handles ACTION_VIEW, and
