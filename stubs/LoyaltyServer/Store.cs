@@ -132,6 +132,15 @@ namespace LoyaltyServer
                         new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000022"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Flat white", Body = "<p>Espresso with steamed milk: 3.10</p>" },
                     },
                 },
+                new AppApiPage
+                {
+                    UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000009"), Code = "cakes", PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Cakes", IsContainer = true,
+                    ChildPages =
+                    {
+                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000091"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Carrot cake", Body = "<p>With walnuts: 3.40</p>" },
+                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000092"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Brownie", Body = "<p>Dark chocolate: 2.90</p>" },
+                    },
+                },
                 new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000003"), Code = "loyalty", PageTypeCode = GetPageTypeCodeString(PageTypeCode.LOYALTY), Title = "Loyalty card" },
                 new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000008"), Code = "redeem", PageTypeCode = GetPageTypeCodeString(PageTypeCode.REDEEM), Title = "Your beans", OfferUniqueID = beans.Tile.UniqueID },
                 new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000004"), Code = "offer", PageTypeCode = GetPageTypeCodeString(PageTypeCode.OFFER), Title = "Buy our beans", OfferUniqueID = beans.Tile.UniqueID },

@@ -59,9 +59,10 @@ namespace Loyalty.Tests
         [Fact]
         public void AND_13_BrowseTheMerchantsPagesMapAndContact()
         {
-            var screen = RunApp(EmailLogIn + "tap OUR MENU\ntap ESPRESSO\nback\nback\ntap FIND US\nback\ntap CONTACT US\n");
+            var screen = RunApp(EmailLogIn + "tap OUR MENU\ntap ESPRESSO\nback\nback\ntap CAKES\ntap Brownie\nback\ntap FIND US\nback\ntap CONTACT US\n");
             Assert.Contains("(FLAT WHITE)", After(screen, "tap OUR MENU"));
             Assert.Contains("A double shot of our house blend: 2.20", After(screen, "tap ESPRESSO"));
+            Assert.Contains("Dark chocolate: 2.90", After(screen, "tap Brownie"));
             var map = After(screen, "tap FIND US");
             Assert.Contains("[marker] Bean There Café (53.7949,-1.5475)", map);
             Assert.Contains("12 Station Road, Leeds LS1 4DY", map);
