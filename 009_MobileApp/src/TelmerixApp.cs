@@ -5,8 +5,7 @@ using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
 using MobileApp.Helpers;
 using MobileApp.Logic;
-using MobileApp.Logic.Platform.Hook;
-using MobileApp.Logic.Platform.Portable;
+using MobileApp.Resources;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
 using MobileApp.Ui.Navigation;
@@ -52,45 +51,7 @@ namespace MobileApp
 
         public App()
         {
-            RegisterPlatformHooks();
             MainPage = new InitialPage();
-        }
-
-        /// <summary>
-        /// Registers the portable implementation of each platform hook the platform has not
-        /// registered itself (the Android head registers its own with [assembly: Dependency]).
-        /// </summary>
-        public static void RegisterPlatformHooks()
-        {
-            RegisterIfMissing<IDeviceHook, DeviceHook>();
-            RegisterIfMissing<IFileSystemHook, FileSystemHook>();
-            RegisterIfMissing<IProgressDialogHook, ProgressDialogHook>();
-            RegisterIfMissing<INotificationHook, NotificationHook>();
-            RegisterIfMissing<IImageHook, ImageHook>();
-            RegisterIfMissing<ILocalizerHook, LocalizerHook>();
-            RegisterIfMissing<ISettingsAccessHook, SettingsAccessHook>();
-            RegisterIfMissing<ITrackerHook, TrackerHook>();
-            RegisterIfMissing<IPageHook, PageHook>();
-            RegisterIfMissing<IKeyboardHook, KeyboardHook>();
-            RegisterIfMissing<IDeviceOrientationHook, DeviceOrientationHook>();
-            RegisterIfMissing<ICookieStoreHook, CookieStoreHook>();
-            RegisterIfMissing<ISpeechTextHook, SpeechTextHook>();
-            RegisterIfMissing<IAudioHook, AudioHook>();
-            RegisterIfMissing<IBeaconHook, BeaconHook>();
-            RegisterIfMissing<IARHook, ARHook>();
-            RegisterIfMissing<IDeviceLocationHook, DeviceLocationHook>();
-            RegisterIfMissing<IDeviceMediaPickerHook, DeviceMediaPickerHook>();
-            RegisterIfMissing<IDeviceEmailSendingHook, DeviceEmailSendingHook>();
-        }
-
-        private static void RegisterIfMissing<THook, TImplementation>()
-            where THook : class
-            where TImplementation : class, THook
-        {
-            if (DependencyService.Get<THook>() == null)
-            {
-                DependencyService.Register<THook, TImplementation>();
-            }
         }
 
         /// <summary>
@@ -126,6 +87,7 @@ namespace MobileApp
                 return;
             }
 
+            bool firstOpening = !AppAlreadyLaunched;
             AppAlreadyLaunched = true;
             NavigationState.MenuSelection.MenuItems = BuildMenuItems();
             startPageShown = openParentPage && MainStartDataContentPageElement != null;
@@ -145,11 +107,36 @@ namespace MobileApp
                 MainPage = new NavigationMenu();
             }
 
+            if (firstOpening)
+            {
+                AskForRatingAndUpdate();
+            }
+
             var notificationCategoriesPage = LogicState.CurrentDataContent.FilteredPages.FirstOrDefault(p => p.PageType == PageType.NotificationCategories);
             if (ShowNotificationParameters && notificationCategoriesPage != null)
             {
                 ShowNotificationParameters = false;
                 await NavigationHelper.FindAndPushMatchingPage(-notificationCategoriesPage.Id, PageAnimationType.Default);
+            }
+        }
+
+        /// <summary>
+        /// Once a run, when the main page first opens: the store rating prompt on the launch the content asks for
+        /// (RateHandler), then, when the content asks for it, the store's version check (VersionCheckHandler).
+        /// </summary>
+        private async void AskForRatingAndUpdate()
+        {
+            if (RateHandler.ShouldAskRating() && await MainPage.DisplayAlert(GlobalResources.AppRating, GlobalResources.AskForAppRating, GlobalResources.Yes, GlobalResources.No)
+                && RateHandler.GetRateLink() is string rateLink)
+            {
+                Device.OpenUri(new System.Uri(rateLink));
+            }
+
+            if (VersionCheckHandler.ShouldCheckVersion() && await VersionCheckHandler.IsAnUpdateAvailable()
+                && await MainPage.DisplayAlert(GlobalResources.VersionUpdate, GlobalResources.AskForVersionUpdate, GlobalResources.Yes, GlobalResources.No)
+                && VersionCheckHandler.GetStoreLink() is string storeLink)
+            {
+                Device.OpenUri(new System.Uri(storeLink));
             }
         }
 

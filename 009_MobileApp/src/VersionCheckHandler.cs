@@ -13,7 +13,7 @@ namespace MobileApp
     /// </summary>
     public static class VersionCheckHandler
     {
-        private const string VersionOnStoreUrl = "https://mobile-api.example/api/v2/fr/Helper/ApplicationVersionOnStore";
+        private static string VersionOnStoreUrl => (Environment.GetEnvironmentVariable("TELMERIX_STORE_ROOT") ?? "https://mobile-api.example") + "/api/v2/fr/Helper/ApplicationVersionOnStore";
 
         /// <summary>
         /// Reads the flag from the current data content, so it must be loaded before this is

@@ -403,7 +403,8 @@ namespace FormsDevice
                 foreach (var page in come)
                 {
                     Attach(page);
-                    if (page.Parent is Application || page.Parent == null)
+                    // A page inside another is laid out by that page's renderer on a phone: here it gets the screen too.
+                    if (page.Parent is Application || page.Parent == null || page.Width <= 0)
                         LayOut(page);
                     page.SendAppearing();
                 }

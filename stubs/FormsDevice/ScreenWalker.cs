@@ -137,8 +137,7 @@ namespace FormsDevice
                 case ProgressBar progress:
                     Add(progress, $"[progress {progress.Progress.ToString("P0", CultureInfo.InvariantCulture)}]", "progress", depth);
                     return;
-                case WebView web:
-                    var source = web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? "html: " + html.Html : "";
+                case View web when WebText(web) is string source:
                     Add(web, $"<web: {source}>", source, depth);
                     return;
                 case ListView list:
@@ -175,6 +174,19 @@ namespace FormsDevice
                     return;
             }
             WalkChildren(element, depth, absorbed);
+        }
+
+        // What a web view shows (a WebView, or an app's own web view with a WebViewSource Source, which its
+        // platform renderer would draw): the address, or the page's text without its head and tags.
+        static string WebText(Element element)
+        {
+            var source = element is WebView web ? web.Source : element.GetType().GetProperty("Source")?.GetValue(element) as WebViewSource;
+            if (source == null)
+                return element is WebView ? element.GetType().GetProperty("Uri")?.GetValue(element) as string ?? "" : null;
+            if (source is UrlWebViewSource url)
+                return url.Url;
+            var html = System.Text.RegularExpressions.Regex.Replace(((HtmlWebViewSource)source).Html ?? "", "(?s)<(head|script|style)[^>]*>.*?</\\1>", " ");
+            return System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(html, "<[^>]*>", " ")), "\\s+", " ").Trim();
         }
 
         internal static string ImageName(ImageSource source) => source switch
@@ -398,6 +410,8 @@ namespace FormsDevice
                     return;
                 if (e is Label label && TextOf(label).Length > 0)
                     texts.Add(TextOf(label).Replace("\n", " / "));
+                else if (WebText(e) is { Length: > 0 } webText)
+                    texts.Add(webText);
                 else if (e is ItemsView || e is ListView)
                     return;
                 else if (e.GetType().Assembly != typeof(View).Assembly && Children(e).Count == 0 && CustomText(e) is string text)

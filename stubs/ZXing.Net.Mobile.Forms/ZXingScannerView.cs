@@ -1,5 +1,10 @@
 // Stand-in for the ZXing.Net.Mobile.Forms package: the camera scanner view, with the bindable properties its callers
-// set. The console device has no camera, so no frame is scanned and OnScanResult is not raised.
+// set. Its frames come from the device's camera (Xamarin.Essentials MediaPicker: on the console device, an image
+// file): each time scanning starts the camera is asked for a picture, which ZXing.Net decodes in the formats of the
+// options; a code found raises OnScanResult.
+using System.Linq;
+using SkiaSharp;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using ZXing.Mobile;
 
@@ -10,7 +15,8 @@ namespace ZXing.Net.Mobile.Forms
         public delegate void ScanResultDelegate(Result result);
 
         public static readonly BindableProperty IsScanningProperty =
-            BindableProperty.Create(nameof(IsScanning), typeof(bool), typeof(ZXingScannerView), false);
+            BindableProperty.Create(nameof(IsScanning), typeof(bool), typeof(ZXingScannerView), false,
+                propertyChanged: (view, wasScanning, scanning) => { if ((bool)scanning) Device.BeginInvokeOnMainThread(((ZXingScannerView)view).ScanFrame); });
 
         public static readonly BindableProperty IsAnalyzingProperty =
             BindableProperty.Create(nameof(IsAnalyzing), typeof(bool), typeof(ZXingScannerView), true);
@@ -45,6 +51,25 @@ namespace ZXing.Net.Mobile.Forms
         {
             get { return (MobileBarcodeScanningOptions)GetValue(OptionsProperty); }
             set { SetValue(OptionsProperty, value); }
+        }
+
+        // One frame from the camera, decoded while the view scans and analyses.
+        async void ScanFrame()
+        {
+            var photo = await MediaPicker.CapturePhotoAsync();
+            if (photo == null || !IsScanning || !IsAnalyzing)
+                return;
+            using (var stream = await photo.OpenReadAsync())
+            using (var bitmap = SKBitmap.Decode(stream))
+            {
+                var pixels = bitmap?.Pixels.SelectMany(p => new[] { p.Red, p.Green, p.Blue }).ToArray();
+                var reader = new BarcodeReaderGeneric { AutoRotate = Options?.AutoRotate ?? false };
+                if (Options?.PossibleFormats?.Count > 0)
+                    reader.Options.PossibleFormats = Options.PossibleFormats;
+                var result = pixels == null ? null : reader.Decode(new RGBLuminanceSource(pixels, bitmap.Width, bitmap.Height, RGBLuminanceSource.BitmapFormat.RGB24));
+                if (result != null)
+                    OnScanResult?.Invoke(result);
+            }
         }
     }
 }

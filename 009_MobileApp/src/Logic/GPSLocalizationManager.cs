@@ -66,9 +66,11 @@ namespace MobileApp.Logic
             {
                 Vibrate = element.Tags?.Contains("gpsmanager.vibrate") == true;
                 PlaySound = element.Tags?.Contains("gpsmanager.sound") == true;
-                if (detectPoi && element.Childs != null)
+                // A quiz's POIs are its questions (QuizManager.ParentQuestionsElement), other elements' their children.
+                var children = element.ElementType == ElementType.Quiz ? element.Childs?.ElementAtOrDefault(1)?.Childs : element.Childs;
+                if (detectPoi && children != null)
                 {
-                    foreach (var child in element.Childs.Where(c => c != null && (c.Latitude != 0 || c.Longitude != 0)))
+                    foreach (var child in children.Where(c => c != null && (c.Latitude != 0 || c.Longitude != 0)))
                     {
                         poiList.Add(new POI(new GPSCoordinate(child.Latitude, child.Longitude), child.DetectionRadius ?? DefaultDetectionRadius,
                             child.Id, child.ElementType == ElementType.QuizQuestion));

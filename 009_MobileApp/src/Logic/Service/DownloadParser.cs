@@ -199,6 +199,9 @@ namespace MobileApp.Logic.Service
                 case CallKind.ObvaDexIsDateToday:
                     obj = JsonConvert.DeserializeObject<IsDateTodayResponse>(content);
                     break;
+                case CallKind.PrinoVexScanId:
+                    obj = JsonConvert.DeserializeObject<ScanIdResponse>(content);
+                    break;
             }
 
             // Logged even when no case matched, so this line alone does not prove a typed object

@@ -324,6 +324,10 @@ namespace MobileApp.Logic.Service
                 case CallKind.ObvaDexIsDateToday:
                     return string.Format(CultureInfo.InvariantCulture, LogicConstants.ObvaDexSpecificUri(language), "Helper/IsDateToday");
 
+                case CallKind.PrinoVexScanId:
+                    // The identity scan goes to the customer's own API, as the work-time calls do.
+                    return string.Format(CultureInfo.InvariantCulture, LogicConstants.ObvaDexSpecificUri(language), "Helper/ScanId");
+
                 default:
                     // Kinds not listed here produce an empty string instead of an exception, so
                     // callers must treat empty as "no URL".
@@ -748,6 +752,18 @@ namespace MobileApp.Logic.Service
                     {
                         FillCommonPropertiesInRequest(request26);
                         return JsonConvert.SerializeObject(request26);
+                    }
+                    else
+                    {
+                        return string.Empty;
+                    }
+
+                case CallKind.PrinoVexScanId:
+                    var request27 = parameters[0] as ScanIdRequest;
+                    if (request27 != null)
+                    {
+                        FillCommonPropertiesInRequest(request27);
+                        return JsonConvert.SerializeObject(request27);
                     }
                     else
                     {

@@ -16,7 +16,7 @@ namespace MobileApp.Logic.Service
 {
     public class PushApiClient : IDisposable
     {
-        private const string PushApiBaseUrl = "https://push.example/api/Push/";
+        private static string PushApiBaseUrl => (Environment.GetEnvironmentVariable("TELMERIX_PUSH_ROOT") ?? "https://push.example") + "/api/Push/";
         private const string DateFormat = "d.M.yyyy H:m";
         private const string SecretKey = "YOUR_SECRET_KEY";
         private const string SecretEncryptionKey = "YOUR_ENCRYPTION_KEY";

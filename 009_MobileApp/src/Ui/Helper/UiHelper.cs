@@ -700,7 +700,7 @@ namespace MobileApp.Ui.Helper
                 return null;
             // A path without an http scheme is treated as relative to the media host.
             if (!picturePath.StartsWith("http"))
-                picturePath = "https://media.contenthost.example/" + picturePath;
+                picturePath = (Environment.GetEnvironmentVariable("TELMERIX_MEDIA_ROOT") is string mediaRoot ? mediaRoot + "/" : "https://media.contenthost.example/") + picturePath;
 
             try
             {

@@ -246,7 +246,8 @@ namespace MobileApp.Ui.Pages
 		{
 			var navigationPage = NavigationState.NavigationPage;
 
-			if (navigationPage == null)
+			// The base constructor asks for the toolbar before this page has its element; InitLayout adds it then.
+			if (navigationPage == null || contentElement == null)
 			{
 				return;
 			}

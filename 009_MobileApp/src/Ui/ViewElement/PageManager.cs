@@ -188,6 +188,19 @@ namespace MobileApp.Ui.ViewElement
 					);
 				}
 			}
+			// The other customers' modules, chosen like ObvaDex's: MitaLix by its tags, PrinoVex's identity scan by its
+			// tag (the booking it opens is "prinovex.newbooking").
+			else if (element != null && LogicHelper.CurrentApplication == SpecificApplication.MitaLix
+				&& element.Tags != null && element.Tags.Any(t => t.StartsWith("mitalix.")))
+			{
+				page = element.Tags.Contains("mitalix.tracks")
+					? new Specific.Ui.MitaLix.TrackSelectionMitaLix(element, isModal, pageAnimation)
+					: (Page)new Specific.Ui.MitaLix.MainMitaLix(element, isModal, pageAnimation);
+			}
+			else if (element != null && element.Tags != null && element.Tags.Contains("prinovex.scanid"))
+			{
+				page = new Specific.Ui.PrinoVex.ScanId(element, isModal, pageAnimation);
+			}
 			else
 			{
 				if (element != null && (element.ElementType == ElementType.Container || element.ElementType == ElementType.Complex))

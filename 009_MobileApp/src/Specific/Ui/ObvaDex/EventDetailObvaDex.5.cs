@@ -23,6 +23,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
     public partial class EventDetailObvaDex : ContentPageExtended, IApiCallerDone
     {
 
+        enum EventKind { WorkTime, Absence };
 
         private void RefreshInfoCommentForTasks()
         {

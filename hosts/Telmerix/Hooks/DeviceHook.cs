@@ -5,13 +5,15 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading.Tasks;
+using MobileApp;
 using MobileApp.Common;
 using MobileApp.Common.Enums;
+using MobileApp.Logic;
 using MobileApp.Logic.Platform.Hook;
 using MobileApp.Specific.Common;
 using Xamarin.Forms;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// IDeviceHook on a machine (the Android head's is 010 Droid/Hook/DeviceHook.cs): the screen is

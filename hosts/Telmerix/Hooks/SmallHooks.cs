@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
 using System.Threading.Tasks;
+using MobileApp.Logic;
 using MobileApp.Logic.Platform.Hook;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// ILocalizerHook: the culture of the machine.
@@ -20,13 +21,13 @@ namespace MobileApp.Logic.Platform.Portable
     /// </summary>
     public class SettingsAccessHook : ISettingsAccessHook
     {
-        public void OpenGeneralSettings() => Console.WriteLine("[settings] general");
+        public void OpenGeneralSettings() => FormsDevice.Screen.Print("[settings] general");
 
-        public void OpenNfcSettings() => Console.WriteLine("[settings] nfc");
+        public void OpenNfcSettings() => FormsDevice.Screen.Print("[settings] nfc");
 
-        public void OpenBluetoothSettings() => Console.WriteLine("[settings] bluetooth");
+        public void OpenBluetoothSettings() => FormsDevice.Screen.Print("[settings] bluetooth");
 
-        public void OpenGpsSettings() => Console.WriteLine("[settings] gps");
+        public void OpenGpsSettings() => FormsDevice.Screen.Print("[settings] gps");
     }
 
     /// <summary>

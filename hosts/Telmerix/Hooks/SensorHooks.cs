@@ -5,10 +5,12 @@ using System.Threading.Tasks;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
 using MobileApp.Common.Helper;
+using MobileApp.Logic;
+using MobileApp;
 using MobileApp.Logic.Platform.Hook;
 using Xamarin.Essentials;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// IDeviceLocationHook through Xamarin.Essentials Geolocation (the device's): while at least one

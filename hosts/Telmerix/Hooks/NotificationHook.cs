@@ -1,7 +1,7 @@
 using System;
 using MobileApp.Logic.Platform.Hook;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// INotificationHook on a machine: there is no push service; local notifications and toasts are
@@ -21,12 +21,12 @@ namespace MobileApp.Logic.Platform.Portable
 
         public void SendLocalNotification(string notificationTitle, string notificationMessage, string alertDialogMessage, int? linkedPageId)
         {
-            Console.WriteLine($"[notification] {notificationTitle}: {notificationMessage}");
+            FormsDevice.Screen.Print($"[notification] {notificationTitle}: {notificationMessage}");
         }
 
         public void SendToast(string message)
         {
-            Console.WriteLine($"[toast] {message}");
+            FormsDevice.Screen.Print($"[toast] {message}");
         }
 
         public void RemovePendingNotifications()

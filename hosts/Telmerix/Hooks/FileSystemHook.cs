@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using MobileApp.Logic;
 using MobileApp.Logic.Platform.Hook;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// IFileSystemHook on a machine: paths are relative to the app's data folder (PortableStorage),

@@ -2,7 +2,7 @@ using System;
 using MobileApp.Logic.Platform.Hook;
 using SkiaSharp;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// IImageHook with SkiaSharp: rotate, crop, resize (a size of -1 or 0 follows the other side's

@@ -1,7 +1,7 @@
 using System;
 using MobileApp.Logic.Platform.Hook;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// IProgressDialogHook on a machine: the dialog is written to the console (no platform dialog);
@@ -31,7 +31,7 @@ namespace MobileApp.Logic.Platform.Portable
         {
             Title = title;
             Message = message;
-            Console.WriteLine($"[progress] {title} {message}");
+            FormsDevice.Screen.Print($"[progress] {title} {message}");
         }
 
         public void Hide()

@@ -5,10 +5,13 @@ using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using MobileApp.Common.ApiContainer;
+using MobileApp.Logic;
+using MobileApp;
 using MobileApp.Logic.Platform.Hook;
+using MobileApp.PlatformsHooks;
 using Xamarin.Essentials;
 
-namespace MobileApp.Logic.Platform.Portable
+namespace Telmerix.Hooks
 {
     /// <summary>
     /// IDeviceMediaPickerHook through Xamarin.Essentials MediaPicker (the device's): the picture is
