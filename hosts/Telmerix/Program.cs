@@ -13,9 +13,17 @@ namespace Telmerix
         public static void Main()
         {
             FormsDevice.Device.Init("Telmerix");
-            RegisterPlatformHooks();
+            Prepare();
+            FormsDevice.Screen.Run(new App(), Console.In, Console.Out);
+        }
 
-            // Another customer's module: the engine's demo mode with that customer's app, as its demo page picks it.
+        /// <summary>
+        /// The phone's part before the App starts: the platform hooks, and another customer's module when
+        /// TELMERIX_DEMO_APP names its app: the engine's demo mode with that app, as its demo page picks it.
+        /// </summary>
+        public static void Prepare()
+        {
+            RegisterPlatformHooks();
             if (int.TryParse(Environment.GetEnvironmentVariable("TELMERIX_DEMO_APP"), out int demoApplicationId))
             {
                 Settings.IsDemo = true;
@@ -23,7 +31,6 @@ namespace Telmerix
                 Settings.DemoApplicationId = demoApplicationId;
                 Settings.DataContentVersion = null;
             }
-            FormsDevice.Screen.Run(new App(), Console.In, Console.Out);
         }
 
         /// <summary>
@@ -31,7 +38,7 @@ namespace Telmerix
         /// of each platform hook on this device. The device's address list for the map geocoder is the one beside
         /// the program unless FORMSDEVICE_ADDRESSES names another.
         /// </summary>
-        public static void RegisterPlatformHooks()
+        static void RegisterPlatformHooks()
         {
             if (Environment.GetEnvironmentVariable("FORMSDEVICE_ADDRESSES") == null)
             {

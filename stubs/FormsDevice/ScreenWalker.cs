@@ -166,6 +166,8 @@ namespace FormsDevice
                     var line = Add(custom, setter.CanWrite ? $"[{custom.GetType().GetProperty("Placeholder")?.GetValue(custom)}] = {customLabel}" : customLabel, customLabel, depth);
                     if (setter.CanWrite)
                         line.Type = value => Focused(custom, () => setter.SetValue(custom, value));
+                    if (HasTap(custom))
+                        line.Tap = () => Tap(custom);
                     return;
                 case View tappable when HasTap(tappable):
                     var labels = LabelsOf(tappable);

@@ -299,7 +299,14 @@ public class CustomerApps
 
         // The ObvaDex work-time module, for the customer's staff (EventDetail opens through "obvadex.event_detail").
         AddPage(app, 20, "Work time", El<ElementContainer>(11, "Work time", null, "obvadex.year_list"), role: EmployeeRole);
-        AddPage(app, 21, "Today", El<ElementContainer>(11, "Today", null, "obvadex.today"), role: EmployeeRole);
+        // A day's page holds the scanner that reads the time clocks' codes.
+        ElementBarcodeReader ClockScanner()
+        {
+            var reader = El<ElementBarcodeReader>(30, "Scan the time clock");
+            reader.BarcodePossibleFormats = "2048";
+            return reader;
+        }
+        AddPage(app, 21, "Today", With(El<ElementContainer>(11, "Today", null, "obvadex.today"), ClockScanner()), role: EmployeeRole);
         AddPage(app, 22, "Projects", El<ElementContainer>(11, "Projects", null, "obvadex.places"), role: EmployeeRole);
         AddPage(app, 23, "Validation", El<ElementContainer>(11, "Validation", null, "obvadex.validationsuperior"), role: SupervisorRole);
         AddPage(app, 24, "Project validation", El<ElementContainer>(11, "Project validation", null, "obvadex.validationprojectmanager"), role: ProjectManagerRole);
@@ -323,7 +330,8 @@ public class CustomerApps
             ("Employees", "obvadex.validation_employee_list"), ("Days to validate", "obvadex.validation_day_list"), ("Projects to validate", "obvadex.validation_project_list"),
             ("Project map", "obvadex.map"), ("Photos", "obvadex.photo_grid"), ("Project furniture", "obvadex.furnituresbyproject"), ("New furniture", "obvadex.furnituresnew"),
             ("New project", "obvadex.createnewproject") })
-            app.Pages.Add((new Page { Id = linkable++, Title = title, Position = 100 + linkable, Type = 4, Element = El<ElementContainer>(11, title, null, tag) }, EmployeeRole));
+            app.Pages.Add((new Page { Id = linkable++, Title = title, Position = 100 + linkable, Type = 4,
+                Element = tag == "obvadex.day_detail" ? With(El<ElementContainer>(11, title, null, tag), ClockScanner()) : El<ElementContainer>(11, title, null, tag) }, EmployeeRole));
         app.Pages.Add((new Page { Id = linkable, Title = "Project time clock", Position = 100 + linkable, Type = 4,
             Element = With(El<ElementContainer>(11, "Project time clock", null, "obvadex.timeclockprojectmanager"), Text("Scan", "Scan this code to clock in on the project")) }, ProjectManagerRole));
         // The module's icons, by index (state pictograms, timer, travel, delete …).

@@ -85,9 +85,14 @@ Content("v1", "App/HashDemo", (http, lang) => Task.FromResult(Locked(() => Json(
 Content("v2", "App/Get", async (http, lang) =>
 {
     var request = await Read<GetAppRequest>(http);
-    return Locked(() => request == null || !apps.Apps.TryGetValue(request.Id, out var customerApp)
-        ? Json(Errors("Unknown application"))
-        : Results.Content(apps.Content(customerApp, lang, accounts.RolesOf(request.Token), Root(http), Root(http) + "/media", out _), "application/json"));
+    return Locked(() =>
+    {
+        if (request == null || !apps.Apps.TryGetValue(request.Id, out var customerApp))
+            return Json(Errors("Unknown application"));
+        string content = apps.Content(customerApp, lang, accounts.RolesOf(request.Token), Root(http), Root(http) + "/media", out string hash);
+        Console.WriteLine($"[content] app {customerApp.Id} ({lang}) sent, hash {hash[..8]}");
+        return Results.Content(content, "application/json");
+    });
 });
 
 Content("v2", "App/GetDemo", async (http, lang) =>
@@ -101,11 +106,17 @@ Content("v2", "App/GetDemo", async (http, lang) =>
         // No such demo: an app of id 0, which the engine refuses.
         return demo == null
             ? Json(new { id = 0, errs = new[] { new { ErrorCode = 1, ErrorMessage = "Unknown demo application, user or password" } } })
-            : Results.Content(apps.Content(demo, lang, accounts.RolesOf(request.Token), Root(http), Root(http) + "/media", out _), "application/json");
+            : Sent(demo, apps.Content(demo, lang, accounts.RolesOf(request.Token), Root(http), Root(http) + "/media", out _), lang);
     });
 });
 
 // The engine reads these apps under their full names (Common/ApiContainer MobileAppIdentifier), not the wire class's short ones.
+static IResult Sent(CustomerApp demo, string content, string lang)
+{
+    Console.WriteLine($"[content] demo app {demo.Id} ({lang}) sent");
+    return Results.Content(content, "application/json");
+}
+
 IResult AppList(bool demos) => Locked(() => Json(new
 {
     Apps = apps.Apps.Values.Where(a => a.IsDemo == demos && a.DemoUser == null)

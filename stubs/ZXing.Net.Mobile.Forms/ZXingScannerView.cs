@@ -1,7 +1,7 @@
 // Stand-in for the ZXing.Net.Mobile.Forms package: the camera scanner view, with the bindable properties its callers
 // set. Its frames come from the device's camera (Xamarin.Essentials MediaPicker: on the console device, an image
 // file): each time scanning starts the camera is asked for a picture, which ZXing.Net decodes in the formats of the
-// options; a code found raises OnScanResult.
+// options; a code found raises OnScanResult. A view whose page is not on screen asks for no picture.
 using System.Linq;
 using SkiaSharp;
 using Xamarin.Essentials;
@@ -53,9 +53,11 @@ namespace ZXing.Net.Mobile.Forms
             set { SetValue(OptionsProperty, value); }
         }
 
-        // One frame from the camera, decoded while the view scans and analyses.
+        // One frame from the camera, decoded while the view scans and analyses on the screen.
         async void ScanFrame()
         {
+            if (!OnScreen())
+                return;
             var photo = await MediaPicker.CapturePhotoAsync();
             if (photo == null || !IsScanning || !IsAnalyzing)
                 return;
@@ -70,6 +72,21 @@ namespace ZXing.Net.Mobile.Forms
                 if (result != null)
                     OnScanResult?.Invoke(result);
             }
+        }
+
+        // The camera shows the view only while its page is on screen: the current page of every page holding it,
+        // up to the app's main or top modal page.
+        bool OnScreen()
+        {
+            Element child = this;
+            for (var parent = Parent; parent != null; child = parent, parent = parent.Parent)
+            {
+                if (parent is Application app)
+                    return app == Application.Current && (app.MainPage == child || app.MainPage?.Navigation.ModalStack.LastOrDefault() == child);
+                if (parent is Page && parent.GetType().GetProperty("CurrentPage")?.GetValue(parent) is Page current && current != child)
+                    return false;
+            }
+            return false;
         }
     }
 }

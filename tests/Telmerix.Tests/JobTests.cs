@@ -1,0 +1,259 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using WelvaVan.DataObjects.Business;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Telmerix.Tests
+{
+    /// <summary>
+    /// Each job TEL-1 … TEL-22 as a user does it from the app's first page on the phone, against the stand-in servers.
+    /// </summary>
+    public class JobTests
+    {
+        static int Count(string part) => Phone.Lines.Count(l => l.Contains(part));
+
+        [Fact]
+        public void TEL_1_StartLoadsTheContentAndAfterwardsOnlyChecksItsHash()
+        {
+            int sent = Count("[content] app 75 (fr) sent");
+
+            var first = Phone.Use("show");
+            var second = Phone.Use("show", sameDevice: true);
+
+            Assert.Contains("Sion city guide", first);
+            Assert.Contains("- Discover", first);
+            Assert.Contains("- Discover", second);
+            // The second start found the same hash and took the content it had saved.
+            Assert.Equal(sent + 1, Count("[content] app 75 (fr) sent"));
+        }
+
+        [Fact]
+        public void TEL_2_ListPagesAndTheirElementsOpen()
+        {
+            var screen = Phone.Use("tap Discover\nwait 2000\ntap Museum\nwait 1500\nback\ntap Highlights\nwait 1500");
+
+            Assert.Contains("- Tourbillon castle", screen);
+            Assert.Contains("Paintings of the Valais", screen);
+            Assert.Contains("(Vineyards)", screen);
+        }
+
+        [Fact]
+        public void TEL_3_MapShowsItsPointsAndFindsTheAddressOfOne()
+        {
+            var screen = Phone.Use("tap Map\nwait 2000\nanswer Allow\nwait 1500");
+
+            Assert.Contains("map: Place de la Planta (46.2331, 7.3597)", screen);
+            // The tourist office has an address only: the device's address list places it.
+            Assert.Contains("Tourist office (46.2276, 7.3591)", screen);
+        }
+
+        [Fact]
+        public void TEL_4_QuizQuestionOpensWhenTheDeviceReachesItsPlace()
+        {
+            var screen = Phone.Use("locate 46.2000 7.3000\ntap Games\nwait 2000\ntap City quiz\nwait 3000\nanswer Yes\nwait 2000\nanswer Allow\nwait 1000\nlocate 46.2353 7.3625\nwait 7000");
+
+            Assert.Contains("== How many hills does Sion have?", screen);
+        }
+
+        [Fact]
+        public void TEL_5_AugmentedRealityViewOpensFromTheGuides()
+        {
+            var screen = Phone.Use("tap Guides\nwait 2000\ntap Augmented\nwait 2000");
+
+            Assert.Contains("== Around you", screen);
+        }
+
+        [Fact]
+        public void TEL_6_AudioGuidePlaysTheDownloadedSound()
+        {
+            var screen = Phone.Use("tap Audio guide\nwait 2000\ntap play\nwait 2500");
+
+            Assert.Contains("(pause)", screen.Substring(screen.LastIndexOf("> wait 2500", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_7_ContactFormReachesTheReceiverChosen()
+        {
+            Phone.Use("tap Contact us\nwait 1500\npick 2 Roadworks\ntype 4 The lamp on Rue du Rhône is broken\ntype 5 Muller\ntype 6 Ana\ntype 8 ana@example.org\ntap Send\nwait 2000");
+
+            Assert.Contains("Ana Muller <ana@example.org>: The lamp on Rue du Rhône is broken", Phone.WaitForLine("[mail] To roads@sion.example"));
+        }
+
+        [Fact]
+        public void TEL_8_ScannedTicketOpensTheTicketCheck()
+        {
+            var screen = Phone.Use($"tap Scanner\nwait 2000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000");
+
+            Assert.Contains("/web/ticket?code=SION-2024-0001", screen);
+        }
+
+        [Fact]
+        public void TEL_9_SigningInBringsTheStaffPages()
+        {
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret));
+            var refused = Phone.Use(Phone.SignIn(Phone.Ana, "wrong"));
+
+            Assert.Contains("- Work time", screen);
+            Assert.Contains("Wrong e-mail address or password", refused);
+            Assert.DoesNotContain("- Work time", refused);
+        }
+
+        [Fact]
+        public void TEL_10_AdministratorsNotificationReachesTheRegisteredDevices()
+        {
+            Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + "tap Send a notification\nwait 3000\ntype 7 Concert moved to Valère\ntap Send\nwait 2000");
+
+            Assert.Contains("Concert moved to Valère", Phone.WaitForLine("[push] To", "Concert moved"));
+        }
+
+        [Fact]
+        public void TEL_11_FavoriteAddedOnAPageIsListedAmongTheFavorites()
+        {
+            var screen = Phone.Use("tap Discover\nwait 2000\ntap Museum\nwait 1000\ntap Favorite\nwait 500\nback\nwait 500\ntap 1\ntap Favorites\nwait 2000");
+
+            Assert.Contains("- Museum of Art", screen.Substring(screen.LastIndexOf("== Favorites", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_12_LanguageChosenReloadsTheContentInIt()
+        {
+            int sent = Count("[content] app 75 (en) sent");
+
+            Phone.Use("tap Parameters\nwait 2000\ntap English\nwait 4000");
+
+            Assert.Equal(sent + 1, Count("[content] app 75 (en) sent"));
+        }
+
+        [Fact]
+        public void TEL_13_DemoPagePicksAnotherCustomersApp()
+        {
+            var screen = Phone.Use("answer Deny\ntap Demo\nwait 2000\ntap 8\nwait 4000", demoApp: 2);
+
+            Assert.Contains("Obdavio fleet", screen);
+            Assert.Contains("MitaLix audio trails", screen.Substring(screen.LastIndexOf("> tap 8", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_14_PdfGuideOpensInTheApp()
+        {
+            var screen = Phone.Use("tap Guides\nwait 2000\ntap Visitor guide\nwait 2000");
+
+            Assert.Contains($"<web: {Phone.Root}/media/data/files/visitor-guide.pdf>", screen);
+        }
+
+        [Fact]
+        public void TEL_15_ChangedWorkTimeChangesTheDayTotal()
+        {
+            // From today's page back, day by day, to the last working day (the server's entries end yesterday).
+            var back = "";
+            var day = DateTime.Today;
+            do
+            {
+                day = day.AddDays(-1);
+                back += $"tap {day:dd.MM}\nwait 2000\n";
+            }
+            while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
+
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000");
+
+            var after = screen.Substring(screen.LastIndexOf("> tap save", StringComparison.Ordinal));
+            Assert.Contains("10:30 - 12:00", after);
+            Assert.Contains("5:30", after);
+        }
+
+        [Fact]
+        public void TEL_16_TimeClockCodeScannedByAnEmployeeStartsTheTimer()
+        {
+            // The time clock's page shows its signed code (kept as a picture); the employee's phone scans it on today's page.
+            var code = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            var clock = Phone.Use(Phone.SignIn("clock@sion.example", "Clock#2024") + "tap Time clock\nwait 3000", then: app =>
+            {
+                var picture = Descendants(app.MainPage).OfType<Image>().Select(i => i.Source).OfType<StreamImageSource>().Last();
+                FormsDevice.Device.Run(async () =>
+                {
+                    using var stream = await ((IStreamImageSource)picture).GetStreamAsync();
+                    using var file = File.Create(code);
+                    await stream.CopyToAsync(file);
+                });
+            });
+
+            Phone.Use(Phone.SignIn("marc.rey@sion.example", Phone.Secret) + $"tap Today\nwait 3000\ntap icon40.png\nwait 1000\nanswer Allow\nwait 2000\nanswer {code}\nwait 4000");
+
+            Assert.Contains("Entrance Time Clock", clock);
+            Assert.Contains("marc.rey@sion.example started", Phone.WaitForLine("[timeclock]", "marc.rey"));
+        }
+
+        [Fact]
+        public void TEL_17_SupervisorValidatesAnEmployeesDay()
+        {
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Validation\nwait 3000\ntap Marc\nwait 3000\ntap 3\nwait 3000\ntap validate\nwait 3000");
+
+            var day = screen.Substring(screen.IndexOf("> tap 3", StringComparison.Ordinal)).Split('\n').First(l => l.StartsWith("== ") && char.IsLetter(l[3]) && l.Any(char.IsDigit));
+            var date = DateTime.Parse(string.Join(" ", day.Trim('=', ' ').Split(' ').Skip(1)), new System.Globalization.CultureInfo("fr-CH"));
+            var byDay = JObject.Parse(Post("WorkTime/ByDay", new { EmployeeUser = Phone.Ana, date.Year, date.Month, date.Day, ValidationForSup = true, ValidationEmployeeId = 3 }));
+            Assert.Equal(1, (int)byDay["ValidationState"]);
+        }
+
+        [Fact]
+        public void TEL_18_NewProjectIsPlacedAtTheDevicesPosition()
+        {
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret)
+                + "tap Projects\nwait 3000\ntap New project\nwait 3000\ntype 2 Library works\ntype 3 Planta\nlocate 46.2331 7.3597\ntap 4\nwait 1000\nanswer Allow\nwait 7000\ntap Create my account\nwait 3000");
+
+            Assert.Contains("[City] = Sion", screen);
+            Assert.Contains("The project Library works is saved", screen);
+        }
+
+        [Fact]
+        public void TEL_19_FurnitureRemovedFromAProject()
+        {
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Furniture\nwait 3000\ntap Town hall\nwait 3000\ntap icon1.png\nwait 1000\nanswer Yes\nwait 3000");
+
+            Assert.Contains("Desk | 4 | pce", screen);
+            Assert.DoesNotContain("Desk | 4", screen.Substring(screen.LastIndexOf("> answer Yes", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_20_MitaLixStartPageOpensTheTrailPicker()
+        {
+            var screen = Phone.Use("tap 4\nwait 3000\nanswer Allow\nwait 3000", demoApp: 51);
+
+            Assert.Contains("(Choose a trail)", screen);
+            Assert.Contains("Vineyard trail", screen.Substring(screen.LastIndexOf("> answer Allow", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_21_AccidentReportNamesTheNearestAddress()
+        {
+            var screen = Phone.Use("locate 46.2331 7.3597\nanswer Allow\nwait 1000\ntap Accident\nwait 6000", demoApp: 2);
+
+            Assert.Contains("Place de la Planta, 1950 Sion / Latitude: 46.2331 / Longitude: 7.3597", screen);
+        }
+
+        [Fact]
+        public void TEL_22_PrinoVexIdentityScanOpensTheBooking()
+        {
+            Phone.Use("answer Deny\ntap Demo\nwait 2000\ntype 3 prinovex\ntype 4 demo\ntap 5\nwait 4000\ntap My account\nwait 2000\ntype 3 marc.rey@sion.example\ntype 4 Secret#2024\ntap Login\nwait 4000"
+                + $"\ntap Check in\nwait 3000\ntap Prendre\nwait 1000\nanswer Allow\nwait 1000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000", demoApp: 2);
+
+            Assert.Contains("for marc.rey@sion.example", Phone.WaitForLine("[checkin] booking"));
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants))
+                .Concat(element is Page page && page.Navigation.ModalStack.Count > 0 ? Descendants(page.Navigation.ModalStack.Last()) : Enumerable.Empty<Element>());
+
+        static string Post(string path, object request)
+        {
+            using var http = new HttpClient();
+            var reply = http.PostAsync($"{Phone.Root}/fr/api/v1/{path}", new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json")).Result;
+            return reply.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+        }
+    }
+}
