@@ -88,8 +88,8 @@ namespace MatchReport.Tests
 
             var screens = TestApp.Screen("tap Rovers v United", "tap Open this report on the reporting site", "back", "tap Pitch rating guide (PDF)");
 
-            Assert.Contains("<web: html: <html><head><title>Rovers v United</title>", screens[2]);
-            Assert.Contains("Match Observation: Incomplete &amp; Overdue", screens[2]);
+            Assert.Contains("<web: Rovers v United", screens[2]);
+            Assert.Contains("Match Observation: Incomplete & Overdue", screens[2]);
             Assert.Matches(@"\[pdf\] .*/PDF/pitch-rating-guide.pdf: 1 page\(s\)", screens[4]);
         }
 
