@@ -199,6 +199,9 @@ namespace FormsDevice
                 return element is WebView ? element.GetType().GetProperty("Uri")?.GetValue(element) as string ?? "" : null;
             if (source is UrlWebViewSource url)
                 return url.Url;
+            // A page holding a form to post is shown as written, its fields with it; any other page as its text.
+            if (((HtmlWebViewSource)source).Html?.Contains("<form", StringComparison.OrdinalIgnoreCase) == true)
+                return "html: " + ((HtmlWebViewSource)source).Html;
             var html = System.Text.RegularExpressions.Regex.Replace(((HtmlWebViewSource)source).Html ?? "", "(?s)<(head|script|style)[^>]*>.*?</\\1>", " ");
             return System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(html, "<[^>]*>", " ")), "\\s+", " ").Trim();
         }

@@ -87,7 +87,7 @@ namespace Cyveto.Tests
             {
                 var home = After(Run(SignIn(Alice, AlicePassword)), "tap Log in");
 
-                Assert.Contains("<body>Planned work on Sunday night</body>", home);
+                Assert.Contains("<web: Planned work on Sunday night>", home);
                 Assert.Contains("3 River View, Northbrook Park, Northbrook, NB1 2AB", home);
                 Assert.Matches("Your balance\\s+\\d+\\. £84\\.50", home);
                 Assert.Contains("(My meter)", home);
@@ -226,7 +226,7 @@ namespace Cyveto.Tests
         {
             var incidents = After(Run("tap Incidents"), "tap Incidents");
 
-            Assert.Contains("- Burst main in Northbrook Park | + Show more", incidents);
+            Assert.Contains("- Burst main in Northbrook Park | Our engineers are repairing a burst main", incidents);
             Assert.Contains("Our engineers are repairing a burst main on River View.", incidents);
             Assert.Contains("- Discoloured water in Upper Brook", incidents);
         }
@@ -270,7 +270,7 @@ namespace Cyveto.Tests
             {
                 var login = Run();
 
-                Assert.Contains("<body>My Account is closed for maintenance</body>", login);
+                Assert.Contains("<web: My Account is closed for maintenance>", login);
                 Assert.DoesNotContain("(Log in)", login);
             }
             finally

@@ -40,8 +40,6 @@ namespace TelmerixDroid.Tests
         static HeadJobTests()
         {
             var folder = Path.Combine(Path.GetTempPath(), "telmerix-droid-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_FILE", Path.Combine(folder, "settings.json"));
-            Environment.SetEnvironmentVariable("TELMERIX_DATA_DIR", Path.Combine(folder, "data"));
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Path.Combine(folder, "device"));
             // No content server: the engine's start-up calls fail at once.
             Environment.SetEnvironmentVariable("TELMERIX_API_ROOT", "http://127.0.0.1:9");
