@@ -54,6 +54,8 @@ namespace School.Tests
                 Environment.SetEnvironmentVariable(name, BaseUrl + "/api/");
             Environment.SetEnvironmentVariable("SCHOOL_FAQ_URL", BaseUrl + "/faq");
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("school-tests").FullName);
+            // A loaded machine (the other test projects run beside these) may keep the app busy past the device's 10 s.
+            Environment.SetEnvironmentVariable("FORMSDEVICE_WAIT_MS", "30000");
             Console.SetOut(Printed);
             // On a thread of its own: outside FormsDevice.Device.Run no test thread is the device's main thread.
             var init = new Thread(Program.Start);
