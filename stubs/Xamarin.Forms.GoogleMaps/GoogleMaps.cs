@@ -42,32 +42,15 @@ namespace Xamarin.Forms.GoogleMaps
     }
 
     /// <summary>
-    /// A region: its center and its height and width in degrees.
+    /// A region (the console screen has no region to show).
     /// </summary>
     public sealed class MapSpan
     {
-        // Mean length of one degree of latitude on the earth's surface.
-        private const double MetersPerDegree = 111320.0;
-
         public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
         {
-            Center = center;
-            LatitudeDegrees = Math.Min(Math.Max(latitudeDegrees, 8.3e-6), 90.0);
-            LongitudeDegrees = Math.Min(Math.Max(longitudeDegrees, 8.3e-6), 180.0);
         }
 
-        public Position Center { get; }
-
-        public double LatitudeDegrees { get; }
-
-        public double LongitudeDegrees { get; }
-
-        public static MapSpan FromCenterAndRadius(Position center, Distance radius)
-        {
-            double latitudeDegrees = 2 * radius.Meters / MetersPerDegree;
-            double cos = Math.Max(Math.Cos(center.Latitude * Math.PI / 180.0), 1e-6);
-            return new MapSpan(center, latitudeDegrees, latitudeDegrees / cos);
-        }
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(center, 0, 0);
     }
 
     /// <summary>A marker image (drawn by the platform; the console screen shows the pin's label and address).</summary>
@@ -176,12 +159,10 @@ namespace Xamarin.Forms.GoogleMaps
 
         public IList<Pin> Pins { get; } = new ObservableCollection<Pin>();
 
-        public MapSpan VisibleRegion { get; private set; }
-
         public void MoveToRegion(MapSpan mapSpan, bool animate = true)
         {
-            VisibleRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
-            OnPropertyChanged(nameof(VisibleRegion));
+            if (mapSpan == null)
+                throw new ArgumentNullException(nameof(mapSpan));
         }
 
         private void MakePins()
