@@ -1,10 +1,14 @@
 using MobileApp.Logic;
 using MobileApp.PlatformControls;
+#if ANDROID
 using MobileApp.PlatformHandlers;
 using MobileApp.Platforms.Android;
+#endif
 using MobileApp.Specific.Common;
 using MobileApp.Ui.Customs;
+#if ANDROID
 using MobileApp.Extensions;
+#endif
 using Sentry;
 using Mopups.Hosting;
 using ZXing.Net.Maui;

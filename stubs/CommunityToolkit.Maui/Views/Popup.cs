@@ -1,4 +1,7 @@
 // Stands in for the CommunityToolkit.Maui package: Popup, a view shown above the current page that hands a result back when closed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
@@ -17,7 +20,24 @@ namespace CommunityToolkit.Maui.Views
         public static readonly BindableProperty SizeProperty =
             BindableProperty.Create(nameof(Size), typeof(Size), typeof(Popup), default(Size));
 
+        public static readonly BindableProperty CanBeDismissedByTappingOutsideOfPopupProperty =
+            BindableProperty.Create(nameof(CanBeDismissedByTappingOutsideOfPopup), typeof(bool), typeof(Popup), true);
+
         private TaskCompletionSource<object> _result = new TaskCompletionSource<object>();
+
+        /// <summary>
+        /// Raised once the popup has been closed.
+        /// </summary>
+        public event EventHandler<EventArgs> Closed;
+
+        /// <summary>
+        /// A tap outside the content (the back button on the console device) closes the popup.
+        /// </summary>
+        public bool CanBeDismissedByTappingOutsideOfPopup
+        {
+            get => (bool)GetValue(CanBeDismissedByTappingOutsideOfPopupProperty);
+            set => SetValue(CanBeDismissedByTappingOutsideOfPopupProperty, value);
+        }
 
         /// <summary>
         /// Colour of the area behind the content.
@@ -46,12 +66,16 @@ namespace CommunityToolkit.Maui.Views
         /// </summary>
         public void Close(object result = null)
         {
-            _result.TrySetResult(result);
+            if (_result.TrySetResult(result))
+                Closed?.Invoke(this, EventArgs.Empty);
         }
     }
 
     public static class PopupExtensions
     {
+        // The popups on screen, the last shown last.
+        internal static readonly List<Popup> Shown = new List<Popup>();
+
         /// <summary>
         /// Shows the popup on a modal page above the given page and waits until it is closed.
         /// </summary>
@@ -59,11 +83,14 @@ namespace CommunityToolkit.Maui.Views
         {
             popup.Reset();
             var host = new PopupHost(popup) { Content = popup, BackgroundColor = popup.Color };
+            Shown.Add(popup);
             await page.Navigation.PushModalAsync(host, false);
 
             var result = await popup.Result;
+            Shown.Remove(popup);
             host.Content = null;
-            await page.Navigation.PopModalAsync(false);
+            if (page.Navigation.ModalStack.Contains(host))
+                await page.Navigation.PopModalAsync(false);
             return result;
         }
 
@@ -74,9 +101,25 @@ namespace CommunityToolkit.Maui.Views
         {
             protected override bool OnBackButtonPressed()
             {
-                popup.Close();
+                if (popup.CanBeDismissedByTappingOutsideOfPopup)
+                    popup.Close();
                 return true;
             }
+        }
+    }
+}
+
+namespace CommunityToolkit.Maui.Extensions
+{
+    public static class PopupExtensions
+    {
+        /// <summary>
+        /// Closes the popup shown last (over this page or another); nothing happens when none is shown.
+        /// </summary>
+        public static Task ClosePopupAsync(this Page page, object result = null)
+        {
+            Views.PopupExtensions.Shown.LastOrDefault()?.Close(result);
+            return Task.CompletedTask;
         }
     }
 }

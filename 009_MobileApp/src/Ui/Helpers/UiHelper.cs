@@ -13,8 +13,10 @@ using MobileApp.Ui.Defaults;
 using MobileApp.Ui.Navigation;
 using MobileApp.Ui.Navigation.Events;
 using MobileApp.Ui.Pages;
+#if ANDROID
 using MobileApp.Platforms.Android;
 using MobileApp.Platforms.Android.Helpers;
+#endif
 using MobileApp.Specific.Ui;
 using MobileApp.Translations;
 using Microsoft.Extensions.Http;
@@ -372,7 +374,9 @@ namespace MobileApp.Ui.Helpers
             System.Globalization.CultureInfo.CurrentUICulture = cultureInfo;
             System.Globalization.CultureInfo.CurrentCulture = cultureInfo;
 
+#if ANDROID
             MainActivity.RefreshLocale(null);
+#endif
 
             // This is set on every call, before the check below, and is replaced by
             // GlobalResources.ResourceManager only when the culture actually changes.

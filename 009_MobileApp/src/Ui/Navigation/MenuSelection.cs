@@ -18,7 +18,9 @@ using MobileApp.Ui.Elements;
 using MobileApp.Ui.Helpers;
 using MobileApp.Ui.Navigation.Events;
 using MobileApp.Ui.Pages;
+#if false // an alias nothing uses, of a type MAUI does not have
 using Permission = Microsoft.Maui.ApplicationModel.Permission;
+#endif
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
