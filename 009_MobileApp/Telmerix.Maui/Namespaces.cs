@@ -33,7 +33,6 @@ namespace MobileApp.Ui.Definitions { }
 namespace MobileApp.Ui.Deserializer { }
 namespace MobileApp.Ui.Dialogs { }
 namespace MobileApp.Ui.Extensions { }
-namespace MobileApp.Ui.Navigation.Events { }
 namespace MobileApp.Ui.Navigation.EventViewModels { }
 namespace MobileApp.Ui.PageElements { }
 namespace MobileApp.Ui.Pages.Extended { }
@@ -45,4 +44,4 @@ namespace MobileApp.Ui.TemplateSelectors { }
 namespace MobileApp.Ui.ViewModels { }
 namespace MobileApp.Ui.Views { }
 namespace MobileApp.Ui.Defaults { }
-namespace MobileApp.Specific.Logic.ObvaDex { }
+

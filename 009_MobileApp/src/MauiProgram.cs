@@ -33,6 +33,7 @@ namespace MobileApp
         {
             // Performance and profiling are sampled at 1.0, meaning every transaction is traced.
             var builder = MauiApp.CreateBuilder()
+                .UseMauiApp<App>()
                 .UseSentry(options =>
                 {
                     // --- 1. DSN AUS CODE/CONST ---
@@ -112,6 +113,7 @@ namespace MobileApp
                 });
             builder.ConfigureLifecycleEvents(lifecycleBuilder =>
             {
+#if ANDROID
                 lifecycleBuilder.AddAndroid(a =>
                 {
                     // Runs on each activity creation, so the bar colours and the bottom inset are
@@ -127,6 +129,7 @@ namespace MobileApp
                         LogicHelper.SafeAreaInsetsBottom = (int)activity.GetSafeAreaInsetsBottom();
                     });
                 });
+#endif
             })
             .ConfigureFonts(fonts =>
             {
@@ -147,6 +150,7 @@ namespace MobileApp
                 handlers.AddHandler(typeof(CameraBarcodeReaderView), typeof(CameraBarcodeReaderViewHandler));
                 handlers.AddHandler(typeof(CameraView), typeof(CameraViewHandler));
                 handlers.AddHandler(typeof(BarcodeGeneratorView), typeof(BarcodeGeneratorViewHandler));
+#if ANDROID
                 handlers.AddHandler(typeof(ExtendedMap), typeof(ExtendedMapHandler));
                 handlers.AddHandler(typeof(PlatformWebView), typeof(PlatformWebViewHandler));
                 handlers.AddHandler(typeof(PdfWebView), typeof(PdfWebViewHandler));
@@ -154,11 +158,13 @@ namespace MobileApp
                 handlers.AddHandler(typeof(ExtendedDatePicker), typeof(ExtendedDatePickerHandler));
                 handlers.AddHandler(typeof(CustomDatePickerNullable), typeof(Platforms.Android.Handlers.CustomDatePickerNullableHandler));
                 handlers.AddHandler(typeof(CustomWebView), typeof(Platforms.Android.Handlers.CustomWebViewHandler));
+#endif
             })
             .ConfigureLifecycleEvents(events =>
             {
             });
 
+#if ANDROID
             // Fixing TextZoom at 100 keeps web content at the same size regardless of the system
             // font scale.
             Microsoft.Maui.Handlers.WebViewHandler.Mapper.AppendToMapping("CustomZoom", (h, v) =>
@@ -188,6 +194,7 @@ namespace MobileApp
                     platformView.SetTextColor(AndroidX.Core.Content.ContextCompat.GetColorStateList(MainActivity.Instance, resId.Value));
                 }
             });
+#endif
 
 
             // Mopups must be configured before Build so popup services are registered with the

@@ -182,6 +182,11 @@ namespace Microsoft.Maui.Controls.Maps
             OnPropertyChanged(nameof(VisibleRegion));
         }
 
+        /// <summary>
+        /// The map as the console screen shows it (a line of its own): its pins and their places.
+        /// </summary>
+        public virtual string Text => "map: " + string.Join("; ", Pins.Select(p => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} ({1:0.0000}, {2:0.0000})", p.Label, p.Location?.Latitude, p.Location?.Longitude)));
+
         // The user taps the map at a place.
         public void SendMapClicked(Location location) => MapClicked?.Invoke(this, new MapClickedEventArgs(location));
     }

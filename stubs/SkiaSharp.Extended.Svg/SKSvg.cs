@@ -11,6 +11,9 @@ namespace SkiaSharp.Extended.Svg
 
         public SKPicture Picture => svg.Picture;
 
+        // The drawing's box (the picture's bounds).
+        public SKRect ViewBox => svg.Picture?.CullRect ?? SKRect.Empty;
+
         public SKPicture Load(Stream stream) => svg.Load(stream);
     }
 }

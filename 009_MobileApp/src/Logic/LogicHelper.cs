@@ -35,6 +35,20 @@ namespace MobileApp.Logic
         /// </summary>
         public static SpecificApplication CurrentApplication => (SpecificApplication)SpecificCommonConstants.CurrentApplicationId;
 
+        public static bool IsCurrentPlatformAndroid => Device.RuntimePlatform == Device.Android;
+
+        public static bool IsCurrentPlatformiOS => Device.RuntimePlatform == Device.iOS;
+
+        /// <summary>
+        /// Height of the system bar below the app (the platform sets it when its window is made); 0 without one.
+        /// </summary>
+        public static int SafeAreaInsetsBottom { get; set; }
+
+        /// <summary>
+        /// The address a web page of the content had when it opened another page of the content (WebElement).
+        /// </summary>
+        public static string OpenTelmerixPageElementOriginalUrl { get; set; }
+
         /// <summary>
         /// A client on the handler shared by all calls; give it back with DisposeDefaultHttpClient.
         /// baseAddress, when given, becomes the client's base address; timeout is in seconds.
@@ -65,6 +79,21 @@ namespace MobileApp.Logic
         public static void DisposeDefaultHttpClient(HttpClient client, string baseAddress = null, int timeout = ApiCaller.CallTimeoutInSeconds)
         {
             client?.Dispose();
+        }
+
+        /// <summary>
+        /// Drops the shared handler and its connections (after a network error); the next client gets a new one.
+        /// </summary>
+        public static void ForceDisposeDefaultHttpClient()
+        {
+            HttpMessageHandler handler;
+            lock (HandlerLocker)
+            {
+                handler = sharedHandler;
+                sharedHandler = null;
+            }
+
+            handler?.Dispose();
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ namespace MobileApp.Logic
         public static DataContent CurrentDataContent { get; set; }
 
         /// <summary>
+        /// The content in use, or an empty one (the default design) while none is loaded.
+        /// </summary>
+        public static DataContent CurrentDataContentNeverNull => CurrentDataContent ?? new DataContent();
+
+        /// <summary>
         /// Upcoming dated elements keyed "yyyyMMddHHmm.id", rebuilt by InitialPage before the main page opens.
         /// </summary>
         public static Dictionary<string, DataContentPageElement> NextEvents { get; set; } = new Dictionary<string, DataContentPageElement>();

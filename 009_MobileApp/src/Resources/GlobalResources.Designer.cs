@@ -84,6 +84,33 @@ namespace MobileApp.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Share the events.
+        /// </summary>
+        public static string CalendarEventsShare {
+            get {
+                return ResourceManager.GetString("CalendarEventsShare", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The app may not use the camera..
+        /// </summary>
+        public static string CameraPermissionMissing {
+            get {
+                return ResourceManager.GetString("CameraPermissionMissing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your text.
+        /// </summary>
+        public static string EditorTextPlaceHolder {
+            get {
+                return ResourceManager.GetString("EditorTextPlaceHolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Event added to your agenda..
         /// </summary>
         public static string AddedEventCalendar {

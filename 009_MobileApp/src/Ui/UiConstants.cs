@@ -85,5 +85,11 @@ namespace MobileApp.Ui
         public const int EstimatedTitleInBarSigns = 25;
 
         public const double LiminosityLimitForNightMode = 0.600;
+
+        /// <summary>
+        /// Room to leave below the content for the system's bar (LogicHelper.SafeAreaInsetsBottom), none when
+        /// the caller ignores it.
+        /// </summary>
+        public static int SafeBottomArea(bool ignoreSafeArea) => ignoreSafeArea ? 0 : MobileApp.Logic.LogicHelper.SafeAreaInsetsBottom;
     }
 }

@@ -112,6 +112,16 @@ namespace MobileApp.Common.ApiContainer
         public string EncryptionKey { get; set; }
         [JsonProperty("roles")]             
         public List<string> Roles { get; set; }
+
+        /// <summary>
+        /// The error reporting's settings (Sentry, read by MauiProgram): the comma-separated monitor groups
+        /// reported ("$group$"), "1" to drop unhandled errors, and "/"-separated message fragments not
+        /// reported on Android and on iOS.
+        /// </summary>
+        public string IncludeSentriesMonitor { get; set; }
+        public string IgnoredSentriesUnhandled { get; set; }
+        public string IgnoredSentriesAndroid { get; set; }
+        public string IgnoredSentriesIos { get; set; }
         /// <summary>
         /// Falls back to the shared default style when the server sent no "ds" object, so callers
         /// never get null.

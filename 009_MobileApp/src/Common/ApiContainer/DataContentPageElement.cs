@@ -31,7 +31,7 @@ namespace MobileApp.Common.ApiContainer
             {
                 // The result of this lookup is discarded; only the font-scale height feeds the
                 // value.
-                Xamarin.Forms.DependencyService.Get<IDeviceHook>();
+                DependencyService.Get<IDeviceHook>();
                 return (int)(Math.Round(18f + UiHelper.TextAdditionalHeightForFontScale()));
             }
         }

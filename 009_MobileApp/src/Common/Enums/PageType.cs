@@ -1,7 +1,7 @@
 namespace MobileApp.Common.Enums
 {
     /// <summary>
-    /// Value 9 is unused and CreateNotification is 10, so the values are not contiguous.
+    /// The values are the server's page type codes; Payment (9) opens no page in the app.
     /// </summary>
     public enum PageType
     {
@@ -14,6 +14,7 @@ namespace MobileApp.Common.Enums
         AR_camera = 6,
         AR_web = 7,
         Pdf = 8,
+        Payment = 9,
         CreateNotification = 10,
         NotificationCategories = 11
     }

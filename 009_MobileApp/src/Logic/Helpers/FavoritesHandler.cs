@@ -45,8 +45,8 @@ public static class FavoritesHandler
                            new DataContentPageElement
                            {
                                LinkedPageId = bindPageOrElement.Element.Id,
-                               Type = (int)ElementType.Pointer,
-                               Subtype = (int)PointerSubType.Default,
+                               Type = (int)ElementType.InternalLink,
+                               Subtype = (int)ElementSubType.None,
                                Title = !string.IsNullOrEmpty(entry.Title) ? entry.Title : bindPageOrElement.Element.Title,
                                Subtitle = !string.IsNullOrEmpty(entry.Subtitle) ? entry.Subtitle : bindPageOrElement.Element.Subtitle,
                                OptionalInfo = bindPageOrElement.Element.OptionalInfo,
@@ -96,7 +96,7 @@ public static class FavoritesHandler
         SaveFavoritesIdList();
     }
 
-    public static void RemoveFromFavorites(int idToRemove, string sort, string subTitle)
+    public static void RemoveFromFavorites(int idToRemove, string sort = null, string subTitle = null)
     {
         InitFavoriteIdList();
         FavoriteEntry? entry = favoritesIdList.Where(x => x.ElementId == idToRemove && x.Sort == sort && x.Subtitle == subTitle)

@@ -84,7 +84,7 @@ public static class PictureHelper
             using var stream = new MemoryStream();
             using var wStream = new SKManagedWStream(stream);
 
-            newBitmap.Encode(wStream, pictureFormat == PictureFormat.Jpg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, quality);
+            newBitmap.Encode(wStream, pictureFormat == PictureFormat.Jpeg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, quality);
             adaptedData = stream.ToArray();
 
             // A maxKb of -1 means a single encode at quality 100. Other values of zero or less

@@ -337,7 +337,7 @@ public static class TelmerixHelper
             Id = elementId,
             Title = UiHelper.FormatBarTitle(title),
             Type = (int)ElementType.File,
-            Subtype = (int)PDFSubType.Default,
+            Subtype = (int)ElementSubType.None,
             Url = url
         };
 

@@ -25,7 +25,7 @@ namespace MobileApp.Logic.Helpers
             var deviceType = LogicHelper.IsCurrentPlatformiOS ? "1" : "2";
             var versionCheck = DependencyService.Get<IDeviceHook>().InstalledApplicationVersion();
 
-            var requestUri = $"https://app.example/api/v2/fr/Helper/ApplicationVersionOnStore?deviceType={deviceType}&packageName={packageName}&versionCheck={versionCheck}";
+            var requestUri = $"{Environment.GetEnvironmentVariable("TELMERIX_STORE_ROOT") ?? "https://app.example"}/api/v2/fr/Helper/ApplicationVersionOnStore?deviceType={deviceType}&packageName={packageName}&versionCheck={versionCheck}";
 
             try
             {

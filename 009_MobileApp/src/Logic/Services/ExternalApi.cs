@@ -54,7 +54,7 @@ public static class ExternalApi
 		// crop or density scaling.
 		if (pictureRelativePath != null && pictureRelativePath.ToUpperInvariant().EndsWith(".SVG", StringComparison.OrdinalIgnoreCase))
 		{
-			pictureAddress = "https://media.example/" + pictureRelativePath;
+			pictureAddress = LogicConstants.ApiRootForMedia + "/" + pictureRelativePath;
 		}
 		else
 		{
@@ -143,11 +143,11 @@ public static class ExternalApi
 				// Roles are joined with ";" and left out of the query when there are none.
 				var roles = Settings.Account == null || Settings.Account.Roles == null ? null : string.Join(";", Settings.Account?.Roles);
 
-				// The app id 23 and data version 44 are fixed here and must match those sent in
-				// the request bodies below.
+				// The app id and data version are those of the build (LogicConstants), as in the
+				// request bodies below.
 				var url = "App/Hash?" +
-					$"id={23.ToString(CultureInfo.InvariantCulture)}&" +
-					$"version={44.ToString(CultureInfo.InvariantCulture)}&" +
+					$"id={LogicConstants.MobileApplicationId.ToString(CultureInfo.InvariantCulture)}&" +
+					$"version={LogicConstants.VersionDecimal.ToString(CultureInfo.InvariantCulture)}&" +
 					$"deviceType={deviceType}" +
 					(Settings.Account?.Token == null ? string.Empty : $"&token={Settings.Account?.Token}") +
 					(string.IsNullOrEmpty(roles) ? string.Empty : $"&roles={roles}") +
@@ -175,7 +175,7 @@ public static class ExternalApi
 			case CallKind.DownloadSound:
 				// Sounds, like SVGs, come straight from the media host without going through the
 				// server helper.
-				return $"https://media.example/{parameters[0]}";
+				return $"{LogicConstants.ApiRootForMedia}/{parameters[0]}";
 
 			case CallKind.DownloadVideo:
 				return string.Format(CultureInfo.InvariantCulture, LogicConstants.BaseUri(Language.French), string.Format(CultureInfo.InvariantCulture, "Helper/Video/" +
@@ -197,7 +197,7 @@ public static class ExternalApi
 			case CallKind.GetAvailableLinkablePages:
 				return string.Format(CultureInfo.InvariantCulture, LogicConstants.BaseUriV2(language), "Helper/GetAvailableLinkablePages" +
 					$"?mobileApplicationId={SpecificCommonConstants.CurrentApplicationId.ToString(CultureInfo.InvariantCulture)}" +
-					$"&version={44.ToString(CultureInfo.InvariantCulture)}");
+					$"&version={LogicConstants.VersionDecimal.ToString(CultureInfo.InvariantCulture)}");
 		}
 
 		// Unknown call kinds give an empty address.
@@ -220,7 +220,7 @@ public static class ExternalApi
 				return JsonConvert.SerializeObject(new MobileAppDemoRequest()
 				{
 					ApplicationId = Settings.DemoApplicationId,
-					ApplicationVersion = 44,
+					ApplicationVersion = LogicConstants.VersionDecimal,
 					UserName = Settings.DemoUserName,
 					Password = Settings.DemoUserPassword,
 					DeviceId = Uri.EscapeDataString(parameters[0].ToString()), // This will (hope so) neutralize a script injection
@@ -235,14 +235,14 @@ public static class ExternalApi
 				var request = parameters[0] as CreateNotificationRequest;
 				if (request == null) return string.Empty;
 				request.MobileApplicationId = SpecificCommonConstants.CurrentApplicationId;
-				request.Version = 44;
+				request.Version = LogicConstants.VersionDecimal;
 				return JsonConvert.SerializeObject(request);
 
 			case CallKind.SendForm:
 				var requestSendForm = parameters[0] as SendFormRequest;
 				if (requestSendForm == null) return string.Empty;
 				requestSendForm.ApplicationId = SpecificCommonConstants.CurrentApplicationId;
-				requestSendForm.ApplicationVersion = 44;
+				requestSendForm.ApplicationVersion = LogicConstants.VersionDecimal;
 				requestSendForm.DeviceName = UiHelper.DeviceName;
 				requestSendForm.DeviceType = Convert.ToInt32(deviceType, CultureInfo.InvariantCulture);
 				requestSendForm.DeviceKind = Convert.ToInt32(deviceType, CultureInfo.InvariantCulture).ToString() + " - " + UiHelper.DeviceSubtype;
@@ -253,7 +253,7 @@ public static class ExternalApi
 				var getDemoApp = new  MobileApp.DataObjects.App.GetDemoAppRequest()
 				{
 					ApplicationId = Settings.DemoApplicationId,
-					ApplicationVersion = 44,
+					ApplicationVersion = LogicConstants.VersionDecimal,
 					UserName = Settings.DemoUserName,
 					Password = Settings.DemoUserPassword,
 					DeviceType = Convert.ToInt32(deviceType, CultureInfo.InvariantCulture),
@@ -267,8 +267,8 @@ public static class ExternalApi
 			case CallKind.GetApp:
 				var getApp = new MobileApp.DataObjects.App.GetAppRequest()
 				{
-					Id = 23,
-					Version = 44,
+					Id = LogicConstants.MobileApplicationId,
+					Version = LogicConstants.VersionDecimal,
 					DeviceType = Convert.ToInt32(deviceType, CultureInfo.InvariantCulture),
 					Token = Settings.Account?.Token,
 					Roles = Settings.Account?.Roles,

@@ -55,7 +55,7 @@ namespace MobileApp.Logic.Services
         IFileSystemHook fileSystemHook = DependencyService.Get<IFileSystemHook>();
         private PageBase pageBase;
 
-        public MediaDownloader(PageBase pageBase)
+        public MediaDownloader(PageBase pageBase = null)
         {
             this.pageBase = pageBase;
         }

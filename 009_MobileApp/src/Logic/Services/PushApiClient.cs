@@ -16,7 +16,7 @@ using Application = Microsoft.Maui.Controls.Application;
 namespace MobileApp.Logic.Services;
 public class PushApiClient : IDisposable
 {
-    private const string PushApiBaseUrl = "https://pushapi.example/api/Push/";
+    private static string PushApiBaseUrl => (Environment.GetEnvironmentVariable("TELMERIX_PUSH_ROOT") ?? "https://pushapi.example") + "/api/Push/";
     private const string DateFormat = "d.M.yyyy H:m";
     private const string SecretKey = "YOUR_SECRET_KEY";
     private const string SecretEncryptionKey = "YOUR_ENCRYPTION_KEY";
@@ -41,7 +41,7 @@ public class PushApiClient : IDisposable
     public async Task Initialize()
     {
         while (LogicState.CurrentDataContent == null) await Task.Delay(100);
-        iTheatreApplicationId = MigrateApplicationId(LogicState.CurrentDataContent.ITheatreApplicationId);
+        iTheatreApplicationId = MigrateApplicationId(LogicState.CurrentDataContent.MilaTixApplicationId);
 
         var languages = new Languages();
         deviceId = Settings.PhoneId;

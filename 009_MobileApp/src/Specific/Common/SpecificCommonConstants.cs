@@ -54,6 +54,11 @@ namespace MobileApp.Specific.Common
 
         public const int ApplicationId = 75;
         public const int ApplicationVersion = 36;
+
+        /// <summary>
+        /// The customer's own font files (registered under their names without extension); none for this customer.
+        /// </summary>
+        public static IEnumerable<string> SpecificFonts => System.Array.Empty<string>();
         public const bool HasSpecificHomePage = false;
 
         public static List<string> AllowedDomainsNonHttps

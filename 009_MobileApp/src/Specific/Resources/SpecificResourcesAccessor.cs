@@ -54,8 +54,7 @@ namespace MobileApp.Specific.Resources
                     text = SpecificResourcesObvaDex.ResourceManager.GetString(name, Languages.CultureForLanguage(Settings.CurrentLanguage));
                     break;
                 case SpecificApplication.WELVOVEX:
-                    // Same lookup as the other cases, written with fully qualified names.
-                    text = SpecificResourcesWelvovex.ResourceManager.GetString(name, MobileApp.Ui.Container.Languages.CultureForLanguage(MobileApp.Helpers.Settings.CurrentLanguage));
+                    text = SpecificResourcesWelvovex.ResourceManager.GetString(name, Languages.CultureForLanguage(Settings.CurrentLanguage));
                     break;
                 case SpecificApplication.ZENVORIA:
                     text = SpecificResourcesZENVORIA.ResourceManager.GetString(name, Languages.CultureForLanguage(Settings.CurrentLanguage));

@@ -9,7 +9,9 @@ using System.Globalization;
 using Microsoft.Maui.Graphics;
 using MobileApp.PlatformControls;
 using Diacritics.Extensions;
+#if ANDROID
 using Android.Content;
+#endif
 using MobileApp.Ui.Defaults;
 
 namespace MobileApp.Ui.Controls;
@@ -317,8 +319,10 @@ public class DatePickerCommonControl : ContentView, IDisposable
             datePicker.WasCancelled = false;
 
             //Performing a click on the hidden native view opens the picker dialog
+#if ANDROID
             if (datePicker.Handler?.PlatformView is AndroidX.AppCompat.Widget.AppCompatEditText nativeEditText)
                 nativeEditText.PerformClick();
+#endif
         }
 
         // Only hides the keyboard when focus event args were passed.

@@ -625,7 +625,7 @@ namespace MobileApp.Ui.Controls
 							deviceMediaPickerHook = DependencyService.Get<IDeviceMediaPickerHook>(DependencyFetchTarget.GlobalInstance);
 							deviceMediaPickerHook.PictureResult += DeviceMediaPickerHook_PictureResult;
 						}
-						deviceMediaPickerHook.TakeOrSelectPicture(false, false, false, AttachmentTypeEnum.Picture);
+						deviceMediaPickerHook.TakeOrSelectPicture(false, false, false, (int)AttachmentTypeEnum.Picture);
 					}
 				});
 			};
@@ -1211,7 +1211,7 @@ namespace MobileApp.Ui.Controls
 		{
 			if (mediaElementInEdition.FullPath.ToLower().EndsWith(".pdf"))
 			{
-				var element = new DataContentPageElement { Type = (int)PageTypeElement.Document, Subtype = 0, Title = mediaElementInEdition.FileName };
+				var element = new DataContentPageElement { Type = (int)ElementType.File, Subtype = 0, Title = mediaElementInEdition.FileName };
 				if (mediaElementInEdition.FullPath.StartsWith("/"))
 				{
 					element.Url = "file:/" + mediaElementInEdition.FullPath;
@@ -1287,7 +1287,7 @@ namespace MobileApp.Ui.Controls
 
 		private async Task DisplayPicture(MediaElement mediaElementInEdition, ImageSource imageSource)
 		{
-			var element = new DataContentPageElement { Type = (int)PageTypeElement.Picture };
+			var element = new DataContentPageElement { Type = (int)ElementType.Image };
 			var page = MediaImageViewer.PrepareMediaImageViewer(this.navigationLocal, element, true, imageSource, this.formImage.Rotation);
 
 			await this.navigationLocal.PushAsync(page, false);

@@ -195,7 +195,7 @@ public partial class BarecodeReaderElement : ContentView, IElementParentPageEven
                         else if (linkedPageOrDataContent.Page != null)
                         {
                             // Only device page, non TXT
-                            await NavigationHelper.PrepareAndPushPage(this.navigation, linkedPageOrDataContent.Page, isModal: true);
+                            await NavigationHelper.PrepareAndPushPage(this.navigation, linkedPageOrDataContent.Page, null, null, isModal: true);
                         }
                     }
                 }
@@ -405,6 +405,11 @@ public partial class BarecodeReaderElement : ContentView, IElementParentPageEven
             scanner.IsDetecting = true;
         }
     }
+
+    /// <summary>
+    /// Releases the camera that the scanner's platform view holds: its handler is disconnected.
+    /// </summary>
+    static void ReleaseBarcodeView(CameraBarcodeReaderView view) => view?.Handler?.DisconnectHandler();
 
     public void PageDestroyed()
     {

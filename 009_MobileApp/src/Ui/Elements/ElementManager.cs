@@ -34,7 +34,7 @@ namespace MobileApp.Ui.Elements;
 public static class ElementManager
 {
     public static async Task<View> CreateViewElement(INavigation navigation, IViewElementParent parent, ElementType? elementType,
-        ElementSubType? elementSubtype, DataContentPageElement element, DataContentPageElement[] news, ContentPageExtended page = null, CheckRequest checkRequest = null)
+        ElementSubType? elementSubtype, DataContentPageElement element, DataContentPageElement[] news = null, ContentPageExtended page = null, CheckRequest checkRequest = null)
 
     {
         // A missing type yields an empty view, so callers always get a non-null View back.

@@ -35,6 +35,91 @@ public class ListElement : RefreshCollectionViewDefault, IViewElementChild, IEle
     private double headerHeight;
     private Microsoft.Maui.Controls.INavigation navigation;
 
+    /// <summary>
+    /// A list of the content: its children (or the news given, forNews) as rows in the list style of the
+    /// element's design, news rows for news, wide thumbnails when the element asks, and for the favourites the
+    /// stored favourites, refreshed on a pull. A tapped row opens its page.
+    /// </summary>
+    public ListElement(Microsoft.Maui.Controls.INavigation navigation, DataContentPageElement? element, IViewElementParent parent, DataContentPageElement[] childs, bool forNews)
+        : base(element != null ? element.DesignStylePageSafe() : LogicState.CurrentDataContent.DesignStyleSafe().PageDefault)
+    {
+        ArgumentNullException.ThrowIfNull(childs, nameof(childs));
+        this.navigation = navigation;
+        currentElementInstance = element;
+        var designStylePage = element != null ? element.DesignStylePageSafe() : LogicState.CurrentDataContent.DesignStyleSafe().PageDefault;
+        currentDesignStylePage = designStylePage;
+        this.childs = childs;
+        foreach (var child in childs)
+        {
+            child.TitleListColorDefault = DesignStyleHelper.ConvertFromHex(designStylePage.List.ItemTitleTextColor);
+            child.SubtitleListColorDefault = DesignStyleHelper.ConvertFromHex(designStylePage.List.ItemSubtitleTextColor);
+            child.OptionalInfoListColorDefault = DesignStyleHelper.ConvertFromHex(designStylePage.List.ItemOptionalTextColor);
+            child.ItemThumbnailWidthRatioParentList = designStylePage.List.ItemThumbnailWidthRatio;
+            child.ItemThumbnailFitParentList = designStylePage.List.ItemThumbnailFit;
+        }
+
+        VerticalOptions = LayoutOptions.Fill;
+        HorizontalOptions = LayoutOptions.Fill;
+        // Normal rows add the item's top and bottom padding, which BuildCellView places around the row's content.
+        rowHeight = designStylePage.List.RowHeightPlatform;
+        if (element == null || !element.WideThumbnails)
+        {
+            rowHeight += (int)Math.Round(designStylePage.List.ItemPaddingPlatform.Top + designStylePage.List.ItemPaddingPlatform.Bottom);
+        }
+
+        bool allItemsWithThumbnail = childs.All(c => !string.IsNullOrEmpty(c.ThumbImage));
+        bool allItemsWithoutThumbnail = childs.All(c => string.IsNullOrEmpty(c.ThumbImage));
+        var list = CollectionViewDefault;
+        if (forNews)
+        {
+            if (designStylePage.News != null && designStylePage.News.NewTemplate == MobileApp.DataObjects.Enums.DesignStyleNewTemplateType.IconLeftImageRight)
+                list.ItemTemplate = new DataTemplate(() => new ListCellForNewsIconLeftImageRight(designStylePage, childs, rowHeight));
+            else
+                list.ItemTemplate = new DataTemplate(() => new ListCellForNews(designStylePage, rowHeight, allItemsWithThumbnail, allItemsWithoutThumbnail));
+
+            if (designStylePage.News != null && !string.IsNullOrEmpty(designStylePage.News.BannerPath))
+            {
+                list.Header = BuildBannerPathHeader(designStylePage.News);
+                headerHeight = designStylePage.News.BannerHeight;
+            }
+            else if (childs.Length == 0)
+            {
+                headerHeight = rowHeight;
+                list.Header = BuildFavoriteEmptyHeader(GlobalResources.NoNews, headerHeight);
+            }
+        }
+        else if (element != null && element.WideThumbnails)
+        {
+            list.ItemTemplate = new DataTemplate(() => new ListCellWideThumbnail(designStylePage, rowHeight, allItemsWithThumbnail, allItemsWithoutThumbnail));
+        }
+        else if (element != null && element.Subtype == (int)ElementSubType.Favorite)
+        {
+            // The favourites are read again on each refresh (a pull, or a favourite removed from its row).
+            IsEnabled = true;
+            Command = new Command(() =>
+            {
+                this.childs = FavoritesHandler.BuildPageElementFavoriteArray(designStylePage);
+                list.ItemsSource = this.childs;
+                headerHeight = this.childs.Length == 0 ? rowHeight : 0;
+                list.Header = this.childs.Length == 0 ? BuildFavoriteEmptyHeader(GlobalResources.FavoriteInfo, headerHeight) : null;
+                IsRefreshing = false;
+            });
+            list.ItemTemplate = new DataTemplate(() => new ListCellFavorite(designStylePage, rowHeight, ListViewItemCurrentSelectionChanged, Command));
+            if (childs.Length == 0)
+            {
+                headerHeight = rowHeight;
+                list.Header = BuildFavoriteEmptyHeader(GlobalResources.FavoriteInfo, headerHeight);
+            }
+        }
+        else
+        {
+            list.ItemTemplate = new DataTemplate(() => new ListCell(designStylePage, rowHeight, allItemsWithThumbnail, allItemsWithoutThumbnail));
+        }
+
+        list.SelectionChanged += ListViewItemSelectionChanged;
+        list.ItemsSource = this.childs;
+    }
+
     private Grid BuildFavoriteEmptyHeader(string information, double headerHeight)
     {
         var designStylePage = currentDesignStylePage!;
@@ -875,7 +960,7 @@ public class ListElement : RefreshCollectionViewDefault, IViewElementChild, IEle
     {
         // Favourites can change while another page is shown, so the favourites list reloads when
         // its page becomes active again.
-        if (currentElementInstance is { Subtype: (int)LogicEnums.ListElementSubType.Favorite })
+        if (currentElementInstance is { Subtype: (int)ElementSubType.Favorite })
         {
             Command.Execute(null);
         }
@@ -883,7 +968,7 @@ public class ListElement : RefreshCollectionViewDefault, IViewElementChild, IEle
 
     public void PageActivatedAfterChildPop()
     {
-        if (currentElementInstance is { Subtype: (int)LogicEnums.ListElementSubType.Favorite })
+        if (currentElementInstance is { Subtype: (int)ElementSubType.Favorite })
         {
             Command.Execute(null);
         }
@@ -931,7 +1016,7 @@ public class ListElement : RefreshCollectionViewDefault, IViewElementChild, IEle
         public void PreparerViewContainer()
         {
             Children.Clear();
-            Add(View, 0, 0);
+            this.Add(View, 0, 0);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace MobileApp.Ui.Elements
         /// Throws when parent or element is null. Navigation is not checked, yet the
         /// forgot-password, registration, PDF and pop actions all use it.
         /// </summary>
-        public LoginElement(INavigation navigation, IViewElementParent parent, DataContentPageElement element, bool noReloadOfContent)
+        public LoginElement(INavigation navigation, IViewElementParent parent, DataContentPageElement element, bool noReloadOfContent = false)
         {
             this.parent = parent ?? throw new ArgumentNullException(nameof(parent));
             this.element = element ?? throw new ArgumentNullException(nameof(element));
@@ -463,7 +463,7 @@ namespace MobileApp.Ui.Elements
                 // Push registration runs after the account is stored, so it happens in the
                 // signed-in state. Stored notification categories are passed on, and an empty
                 // string stands in when none are stored.
-                var push = await pushApiClient.Register(currentPage: null, specificCategories: null, Settings.NotificationCategories ?? string.Empty, deviceId: null, notificationToken: null);
+                var push = await pushApiClient.Register(options: Settings.NotificationCategories ?? string.Empty);
 
                 // The stored categories are cleared only on a successful registration, so a failed
                 // attempt keeps them for a later one.

@@ -87,7 +87,7 @@ namespace MobileApp.Ui.Elements
                 {
                     // A linked child is resolved to its target. Children whose id is 0 or whose
                     // target is not found are dropped without a tile.
-                    if (c.Type == DataContentPageElementType.LinkedPage) // imbrication
+                    if (c.Type == (int)ElementType.InternalLink) // imbrication
                     {
                         if (c.LinkedPageId != 0)
                         {
@@ -543,7 +543,7 @@ namespace MobileApp.Ui.Elements
         {
             // Returns the first page in sorted order whose element matches, or null if there is
             // none.
-            foreach (DataContentPage p in LogicState.CurrentDataContent.FilterPagesSorted())
+            foreach (DataContentPage p in LogicState.CurrentDataContent.PagesSorted())
             {
                 if (p.Element != null && p.Element.Id == id)
                 {

@@ -113,7 +113,7 @@ namespace MobileApp.Ui.Elements
                         if (sourceUrl.Contains("TELMERIX_ADD_FAVORITE"))
                         {
                             int elementId = this.element.Id;
-                            if (this.parent != null && this.parent.ParentElementType() == (int)ElementType.Favorites)
+                            if (this.parent != null && this.parent.ParentElementType() == (int)ElementType.Container)
                             {
                                 elementId = this.parent.ParentElementId();
                             }
@@ -562,7 +562,7 @@ namespace MobileApp.Ui.Elements
                     if (sourceUrlInjected.Contains("TELMERIX_ADD_FAVORITE"))
                     {
                         int elementId = element.Id;
-                        if (parent != null && parent.ParentElementType() == (int)ElementType.Favorites)
+                        if (parent != null && parent.ParentElementType() == (int)ElementType.Container)
                         {
                             elementId = parent.ParentElementId();
                         }
@@ -717,7 +717,7 @@ namespace MobileApp.Ui.Elements
             if (!element.HideBackForwardNavigation)
             {
                 var fontSize = 15;
-                var font = Font.SystemFontOfSize(fontSize);
+                var font = Microsoft.Maui.Font.SystemFontOfSize(fontSize);
 
                 var btnPrevious = new Button
                 {

@@ -482,7 +482,7 @@ namespace MobileApp.Ui.Helpers
             }
         }
 
-        public static IList<string> AllOfflineVideos => DataContent.AllVideos;
+        public static IList<string> AllOfflineVideos => LogicState.CurrentDataContent.AllVideos;
 
         public static IList<string> AllOfflineSounds => LogicState.CurrentDataContent.AllSounds;
 
@@ -490,7 +490,7 @@ namespace MobileApp.Ui.Helpers
         /// Null or empty titles are returned unchanged. A page's own bar style takes precedence
         /// over the content default, and the trailing space is always appended to other titles.
         /// </summary>
-        internal static string FormatBarTitle(string title, DesignStylePage designStyle)
+        internal static string FormatBarTitle(string title, DesignStylePage designStyle = null)
         {
             if (string.IsNullOrEmpty(title))
             {
@@ -815,7 +815,7 @@ namespace MobileApp.Ui.Helpers
                 // including "https", is used as is.
                 if (!picturePath.StartsWith("http"))
                 {
-                    picturePath = "https://media.example/" + picturePath;
+                    picturePath = LogicConstants.ApiRootForMedia + "/" + picturePath;
                 }
 
                 try
@@ -845,7 +845,9 @@ namespace MobileApp.Ui.Helpers
 
                 StatusBar.SetColor(statusBarBackgroundColor);
 
+#if ANDROID
                 WindowInsetsListener.StatusColor = statusBarBackgroundColor;
+#endif
 
                 // Light backgrounds, with a luminosity above 0.6, get dark status icons.
                 var darkStatusIcons = statusBarBackgroundColor.GetLuminosity() > 0.6;

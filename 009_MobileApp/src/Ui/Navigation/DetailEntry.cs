@@ -81,15 +81,15 @@ namespace MobileApp.Ui.Navigation
 
                         // Returns empty when the selected position is outside the filtered, sorted
                         // pages, for example position 5 with 3 pages.
-                        if (menuChild != null && menuChild.Position > -1 && menuChild.Position < LogicState.CurrentDataContent.FilterPagesSorted().Count)
+                        if (menuChild != null && menuChild.Position > -1 && menuChild.Position < LogicState.CurrentDataContent.PagesSorted().Count)
                         {
-                            var dataContentPage = LogicState.CurrentDataContent.FilterPagesSorted().ElementAt(menuChild.Position);
+                            var dataContentPage = LogicState.CurrentDataContent.PagesSorted().ElementAt(menuChild.Position);
 
                             // A child title is used only when position is a valid child index;
                             // otherwise the page title is used.
                             if (position > -1 && dataContentPage.Element != null && dataContentPage.Element.Childs != null && dataContentPage.Element.Childs.Length > position)
                             {
-                                return LogicState.CurrentDataContent.FilterPagesSorted().ElementAt(menuChild.Position).Element.Childs.ElementAt(position).Title;
+                                return LogicState.CurrentDataContent.PagesSorted().ElementAt(menuChild.Position).Element.Childs.ElementAt(position).Title;
                             }
 
                             return dataContentPage.Title;

@@ -40,5 +40,10 @@ namespace MobileApp.Ui.Navigation
         /// Optional payload that goes with an event.
         /// </summary>
         public object Parameter { get; set; }
+
+        /// <summary>
+        /// The event's name: one of the names above, or another the sender and its receivers agree on.
+        /// </summary>
+        public string Message { get; set; }
     }
 }

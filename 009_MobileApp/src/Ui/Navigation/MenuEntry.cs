@@ -111,7 +111,7 @@ public class MenuEntry : FlyoutItem
 		if (menuKind == MenuEntryKind.Demo)
 			return GlobalResources.MenuEntryDemo;
 
-		var pages = LogicState.CurrentDataContent.FilterPagesSorted();
+		var pages = LogicState.CurrentDataContent.PagesSorted();
 		// An out-of-range position, including the virtual ones, gives an empty label instead of
 		// throwing.
 		if (pages.Count > position)
@@ -132,7 +132,7 @@ public class MenuEntry : FlyoutItem
 		}
 		else
 		{
-			var pages = LogicState.CurrentDataContent.FilterPagesSorted();
+			var pages = LogicState.CurrentDataContent.PagesSorted();
 			if (pages.Count > position)
 			{
 				icon = pages.ElementAt(position).TabIcon;
@@ -145,7 +145,7 @@ public class MenuEntry : FlyoutItem
 	public static int IntendedMarginAtPosition(int position)
 	{
 		var margin = 0;
-		var pages = LogicState.CurrentDataContent.FilterPagesSorted();
+		var pages = LogicState.CurrentDataContent.PagesSorted();
 		// The tag test and First below both look for "menu.indented", and First would throw if no
 		// tag matched; the margin is the number TagsConst parses from that tag.
 		if (pages.Count > position && DataContentSearchHelper.HasPageElementThisTag(pages.ElementAt(position).Element, "menu.indented", false))
@@ -160,7 +160,7 @@ public class MenuEntry : FlyoutItem
 	public static string BackgroundImageAtPosition(int position)
 	{
 		var backgroundImage = string.Empty;
-		var pages = LogicState.CurrentDataContent.FilterPagesSorted();
+		var pages = LogicState.CurrentDataContent.PagesSorted();
 		if (pages.Count > position)
 		{
 			var item = pages.ElementAt(position).Element;

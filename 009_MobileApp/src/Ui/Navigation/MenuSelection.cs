@@ -437,7 +437,8 @@ public class MenuSelection : INotifyPropertyChanged
                 dataContentPageElement.ElementType != ElementType.QuizQuestion &&
                 dataContentPageElement.ElementType != ElementType.QuizAnswer)
             {
-                var hierarchyDepth = DataContentSearchHelper.GetHierarchyDepthFromId(LogicState.CurrentDataContent, dataContentPageElement.Id);
+                var hierarchyDepth = (DataContentSearchHelper.GetHierarchyDepthFromId(LogicState.CurrentDataContent, dataContentPageElement.Id),
+                    LogicState.CurrentDataContent.FilteredLinkablePages?.Any(p => p.Element?.Id == dataContentPageElement.Id) == true ? PageOriginKind.FilteredLinkablePages : PageOriginKind.Normal);
                 // The star appears when the first tuple item is above zero, or when the element
                 // was found among the filtered linkable pages.
                 if (hierarchyDepth.Item1 > 0 || hierarchyDepth.Item2 == PageOriginKind.FilteredLinkablePages)

@@ -406,7 +406,7 @@ public static class NavigationHelper
         }
     }
 
-    public static async Task PrepareAndPushPage(INavigation navigation, DataContentPage pageToOpen, TrackedPage? tag, bool? checkMenuTopEntry)
+    public static async Task PrepareAndPushPage(INavigation navigation, DataContentPage pageToOpen, TrackedPage? tag, bool? checkMenuTopEntry, bool isModal = false)
     {
         // A page without its own PageType opens as PageType.Normal.
         var page = PageManager.CreatePageElement(navigation, pageToOpen, pageToOpen.PageType ?? PageType.Normal, pageToOpen.Element, pageToOpen.News);
@@ -424,7 +424,10 @@ public static class NavigationHelper
                 page.Title = pageToOpen.Title;
             }
 
-            await navigation.PushAsync(page);
+            if (isModal)
+                await navigation.PushModalAsync(page);
+            else
+                await navigation.PushAsync(page);
             
             if (!string.IsNullOrEmpty(tag?.AnalyticsCategory) && !string.IsNullOrEmpty(tag?.AnalyticsEventName))
             {

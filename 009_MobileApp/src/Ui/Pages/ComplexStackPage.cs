@@ -266,7 +266,7 @@ public class ComplexStackPage : ContentPageExtended, IViewElementParent
         // A stack deeper than one means a child page is on top, so no reload happens on
         // reactivation.
         bool isInComplexStackPageElement = navigation.NavigationStack.Count > 1;
-        if (LogicState.CurrentDataContent.NavigationType == ContentPageNavigation.Normal && !isInComplexStackPageElement)
+        if (LogicState.CurrentDataContent.NavigationType == NavigationType.NavigateToRoot && !isInComplexStackPageElement)
         {
             UiHelper.BeginInvokeOnMainThreadSafe(async delegate
             {

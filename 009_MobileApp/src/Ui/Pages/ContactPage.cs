@@ -236,7 +236,7 @@ public class ContactPage : ContentPageExtended, IViewElementParent
         // is shown as a hybrid map with zoom and a type switch enabled.
         var elem = new DataContentPageElement
         {
-            Type = (int)ContentPageElementType.Map,
+            Type = (int)ElementType.Map,
             MapType = MapType.Hybrid,
             MapZoomEnabled = true,
             MapShowTypeSwitch = true,
@@ -244,7 +244,7 @@ public class ContactPage : ContentPageExtended, IViewElementParent
             {
                 new()
                 {
-                    Type = (int)ContentPageElementType.Pin,
+                    Type = (int)ElementType.MapMarker,
                     Subtype = 2,
                     Title = contentPageElement.Address,
                     Subtitle = contentPageElement.City,

@@ -498,7 +498,7 @@ public class DemoPage : ContentPageExtended, IApiCallerDone
                     TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
                     // itemIndex is declared inside the loop, so each tap handler keeps its own
                     // index. appsList is read when the tap happens, not when the grid is built.
-                    tapGestureRecognizer.Tapped += (sender, e) => DemoApps_ItemTapped(this, new ItemTappedEventArgs(null, appsList.Apps[itemIndex]));
+                    tapGestureRecognizer.Tapped += (sender, e) => DemoApps_ItemTapped(this, new ItemTappedEventArgs(null, appsList.Apps[itemIndex], itemIndex));
                     image.GestureRecognizers.Add(tapGestureRecognizer);
 
                     // Grid.Add takes the column before the row, so rowIndex picks the column here

@@ -27,7 +27,7 @@ namespace MobileApp.Ui.Pages
         /// With forcePage true a page is always returned, falling back to EmptyPage. With it false
         /// the result is null for link, share link, payment and empty tab elements.
         /// </summary>
-        public static Page CreatePageElement(INavigation navigation, DataContentPage contentPage, PageType pageType, DataContentPageElement element, DataContentPageElement[] news,
+        public static Page CreatePageElement(INavigation navigation, DataContentPage contentPage, PageType pageType, DataContentPageElement element, DataContentPageElement[] news = null,
                                                     bool forcePage = true)
         {
             // Used only as an analytics fallback when the element has no title. It is never
@@ -126,7 +126,7 @@ namespace MobileApp.Ui.Pages
                         // Posted to the main thread so that the page is returned before the link
                         // opens. An invalid url, such as one that makes the Uri constructor throw,
                         // is shown as an alert instead of crashing.
-                        _ = UiHelper.BeginInvokeOnMainThreadSafe(async () =>
+                        UiHelper.BeginInvokeOnMainThreadSafe(async () =>
                             {
                                 try
                                 {
@@ -160,7 +160,7 @@ namespace MobileApp.Ui.Pages
                 // A LinkedPageId of 0 means there is no target, so nothing is pushed.
                 if (element.LinkedPageId != 0)
                 {
-                    _ = UiHelper.BeginInvokeOnMainThreadSafe(async () =>
+                    UiHelper.BeginInvokeOnMainThreadSafe(async () =>
                         {
                             try
                             {

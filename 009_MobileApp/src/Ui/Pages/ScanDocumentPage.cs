@@ -52,7 +52,7 @@ namespace MobileApp.Ui.Pages
             this.contentElement = contentElement;
 
             // Must be called after the constructor to have the header well initializer on IOS (call ShellItem.SetValue(NavigationBar.IsVisibleProperty, visibleProperty);)
-            UiHelper.RefreshNavigationAndStatusBar(contentElement, labelStatusBar: null);
+            UiHelper.RefreshNavigationAndStatusBar(contentElement.DesignStylePageSafe(), barTextLabel: null);
 
             // PageBase must exist before BuildLayout and PreparePanel are called, since they rely
             // on it.
@@ -168,7 +168,7 @@ namespace MobileApp.Ui.Pages
             DesignStylePage? element = contentElement.DesignStylePageSafe();
 
             DesignStylePage? designStylePage = contentElement!.DesignStylePageSafe();
-            DesignStylePageFilling designStylePageFilling = currentDesignStyleContainer!.PaddingPlatform;
+            Thickness designStylePageFilling = currentDesignStyleContainer!.PaddingPlatform;
 
             Grid grid =new Grid()
             {
@@ -221,7 +221,7 @@ namespace MobileApp.Ui.Pages
             if (callerWaiting == null)
                 throw new ArgumentNullException("callerWaiting");
 
-            _=UiHelper.BeginInvokeOnMainThreadSafe(async () =>
+            UiHelper.BeginInvokeOnMainThreadSafe(async () =>
             {
                 await NavigationState.NavigationPage!.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
             });
@@ -250,7 +250,7 @@ namespace MobileApp.Ui.Pages
 
             if (!string.IsNullOrEmpty(errorsOrWarnings))
             {
-                _=UiHelper.BeginInvokeOnMainThreadSafe(async () =>
+                UiHelper.BeginInvokeOnMainThreadSafe(async () =>
                 {
                     await NavigationState.NavigationPage!.DisplayAlert(GlobalResources.GeneralInformation, errorsOrWarnings, GlobalResources.Ok);
                 });

@@ -35,7 +35,7 @@ namespace MobileApp.Ui.Pages
         private bool isFullScreen;
         public EventHandler<EventArgs> ProgressDialogCancelled { get; set; }
 
-        public SimpleStackPage(INavigation navigation, DataContentPageElement contentElement, bool isConvertComplexToSimple, DataContentPageElement complexElement)
+        public SimpleStackPage(INavigation navigation, DataContentPageElement contentElement, bool isConvertComplexToSimple = false, DataContentPageElement complexElement = null)
             : base(navigation, contentElement)
         {
             this.navigation = navigation;
