@@ -28,6 +28,9 @@ namespace Telmerix.Hooks
         public void OpenBluetoothSettings() => FormsDevice.Screen.Print("[settings] bluetooth");
 
         public void OpenGpsSettings() => FormsDevice.Screen.Print("[settings] gps");
+
+        // The device's location is on (FORMSDEVICE_LOCATION or `locate` give it a place).
+        public bool IsLocationActivatedOnDevice() => true;
     }
 
     /// <summary>
@@ -49,20 +52,6 @@ namespace Telmerix.Hooks
     }
 
     /// <summary>
-    /// IPageHook: nothing platform-side happens when a page shows or hides.
-    /// </summary>
-    public class PageHook : IPageHook
-    {
-        public void OnAppearing(bool isModal)
-        {
-        }
-
-        public void OnDisappearing()
-        {
-        }
-    }
-
-    /// <summary>
     /// IKeyboardHook: a console has no on-screen keyboard, so the events are never raised.
     /// </summary>
     public class KeyboardHook : IKeyboardHook
@@ -70,14 +59,10 @@ namespace Telmerix.Hooks
         public event EventHandler KeyboardIsShown;
 
         public event EventHandler KeyboardIsHidden;
-    }
 
-    /// <summary>
-    /// IDeviceOrientationHook: the orientation follows the screen size of the device hook.
-    /// </summary>
-    public class DeviceOrientationHook : IDeviceOrientationHook
-    {
-        public DeviceOrientations GetOrientation() => new DeviceHook().IsLandscape() ? DeviceOrientations.Landscape : DeviceOrientations.Portrait;
+        public void ReleaseKeyboardHook()
+        {
+        }
     }
 
     /// <summary>

@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+
+namespace Telmerix.Hooks
+{
+    /// <summary>
+    /// Folders of the app on this device (as the Xamarin.Forms host's, for the hooks both share): its data (the
+    /// device's app data folder, under FORMSDEVICE_HOME) and its bundled assets (TELMERIX_ASSETS_DIR, else "Assets"
+    /// beside the program).
+    /// </summary>
+    internal static class PortableStorage
+    {
+        public static string DataDirectory => Microsoft.Maui.Storage.FileSystem.AppDataDirectory;
+
+        public static string AssetsDirectory =>
+            Environment.GetEnvironmentVariable("TELMERIX_ASSETS_DIR") ?? Path.Combine(AppContext.BaseDirectory, "Assets");
+    }
+}

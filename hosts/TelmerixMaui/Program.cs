@@ -1,0 +1,39 @@
+using System;
+using MobileApp;
+using MobileApp.PlatformsHooks;
+using Microsoft.Maui.Controls;
+using TelmerixMaui.Hooks;
+
+namespace TelmerixMaui
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            MauiDevice.Device.Init("TelmerixMaui");
+            RegisterPlatformHooks();
+            MauiDevice.Screen.Run(MauiProgram.CreateMauiApp(), Console.In, Console.Out);
+        }
+
+        /// <summary>
+        /// What the Android head (Platforms/Android/Hooks) gives the app before it starts: one implementation of each
+        /// platform hook the pages call, on this device.
+        /// </summary>
+        public static void RegisterPlatformHooks()
+        {
+            DependencyService.Register<IDeviceHook, DeviceHook>();
+            DependencyService.Register<IFileSystemHook, Telmerix.Hooks.FileSystemHook>();
+            DependencyService.Register<IImageHook, Telmerix.Hooks.ImageHook>();
+            DependencyService.Register<INotificationHook, Telmerix.Hooks.NotificationHook>();
+            DependencyService.Register<IAudioHook, Telmerix.Hooks.AudioHook>();
+            DependencyService.Register<IDeviceMediaPickerHook, Telmerix.Hooks.DeviceMediaPickerHook>();
+            DependencyService.Register<IDeviceEmailSendingHook, Telmerix.Hooks.DeviceEmailSendingHook>();
+            DependencyService.Register<ILocalizerHook, Telmerix.Hooks.LocalizerHook>();
+            DependencyService.Register<ISettingsAccessHook, Telmerix.Hooks.SettingsAccessHook>();
+            DependencyService.Register<ITrackerHook, Telmerix.Hooks.TrackerHook>();
+            DependencyService.Register<IKeyboardHook, Telmerix.Hooks.KeyboardHook>();
+            DependencyService.Register<ICookieStoreHook, Telmerix.Hooks.CookieStoreHook>();
+            DependencyService.Register<ISpeechTextHook, Telmerix.Hooks.SpeechTextHook>();
+        }
+    }
+}
