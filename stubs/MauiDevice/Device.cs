@@ -78,6 +78,7 @@ namespace MauiDevice
             Platform(typeof(Launcher), "SetDefault", otherApps);
             Platform(typeof(Browser), "SetDefault", otherApps);
             Platform(typeof(Share), "SetDefault", otherApps);
+            DependencyService.RegisterSingleton<IFontNamedSizeService>(new DeviceFontNamedSizes());
         }
 
         // What the platform does with a built app: makes the application from its services, then its window (with
@@ -157,7 +158,7 @@ namespace MauiDevice
         internal static void Attach(Page page)
         {
             if (page != null && page.Handler == null && Context != null)
-                page.Handler = new DevicePageHandler(Context);
+                page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
         }
 
         // MAUI's own hooks for a platform's Essentials (internal setters of the static classes).
@@ -183,6 +184,25 @@ namespace MauiDevice
         }
     }
 
+    // The named font sizes of the device's platform (Android's, in device-independent units), as
+    // Device.GetNamedSize reads them.
+    internal sealed class DeviceFontNamedSizes : IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10,
+            NamedSize.Small => 14,
+            NamedSize.Medium => 17,
+            NamedSize.Large => 22,
+            NamedSize.Body => 16,
+            NamedSize.Caption => 12,
+            NamedSize.Header => 96,
+            NamedSize.Subtitle => 16,
+            NamedSize.Title => 24,
+            _ => 14,
+        };
+    }
+
     // The platform's handlers of the window and of a page: no platform view to keep in step, only the app's context.
     internal sealed class DeviceWindowHandler : ElementHandler<IWindow, object>
     {
@@ -194,6 +214,20 @@ namespace MauiDevice
     internal sealed class DevicePageHandler : ViewHandler<IView, object>
     {
         internal DevicePageHandler(IMauiContext context) : base(new PropertyMapper<IView, DevicePageHandler>()) => SetMauiContext(context);
+
+        protected override object CreatePlatformView() => new object();
+    }
+
+    // The platform's handler of a navigation page: its pages follow the stack asked for at once, as a platform's
+    // navigation finishes (a push or pop waits for that).
+    internal sealed class DeviceStackNavigationHandler : ViewHandler<IStackNavigationView, object>
+    {
+        static readonly CommandMapper<IStackNavigationView, DeviceStackNavigationHandler> Commands = new CommandMapper<IStackNavigationView, DeviceStackNavigationHandler>
+        {
+            [nameof(IStackNavigation.RequestNavigation)] = (handler, view, request) => view.NavigationFinished(((NavigationRequest)request).NavigationStack),
+        };
+
+        internal DeviceStackNavigationHandler(IMauiContext context) : base(new PropertyMapper<IStackNavigationView, DeviceStackNavigationHandler>(), Commands) => SetMauiContext(context);
 
         protected override object CreatePlatformView() => new object();
     }

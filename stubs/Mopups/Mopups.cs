@@ -14,6 +14,7 @@ namespace Mopups.Pages
     /// </summary>
     public class PopupPage : ContentPage
     {
+
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
 
         public bool HasSystemPadding { get; set; } = true;

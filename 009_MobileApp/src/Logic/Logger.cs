@@ -7,6 +7,7 @@ namespace MobileApp.Logic
     {
         public static void LogDebug(string content)
         {
+            Console.Error.WriteLine("DBG " + content);
         }
 
         public static void LogInfo(string content)
@@ -15,6 +16,7 @@ namespace MobileApp.Logic
 
         public static void LogError(Exception except)
         {
+            Console.Error.WriteLine("ERR " + except);
         }
 
         static string FormatLogEntry(string level, string content)

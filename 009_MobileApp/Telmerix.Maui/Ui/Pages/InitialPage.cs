@@ -164,9 +164,13 @@ namespace MobileApp.Ui.Pages
             pageBase.OnAppearing();
         }
 
-        protected override void OnDisappearing()
+        /// <summary>
+        /// The calls stop once the page is gone; its progress popup only covers it (MAUI sends it Disappearing
+        /// then), so the downloads go on below it.
+        /// </summary>
+        protected override void PageDestroyedHook()
         {
-            base.OnDisappearing();
+            base.PageDestroyedHook();
             pageBase.OnDisappearing();
         }
 

@@ -95,7 +95,7 @@ public class ProgressDialog : Popup
             UiHelper.BeginInvokeOnMainThreadSafeForceBeginDelay(50,
                 new Action(async () => 
                 {
-                    await Shell.Current.ShowPopupAsync(this);
+                    await targetPage.ShowPopupAsync(this);
                 }));
 
         }
@@ -107,7 +107,7 @@ public class ProgressDialog : Popup
             UiHelper.BeginInvokeOnMainThreadSafeForceBeginDelay(50,
                 new Action(async () => 
                 {
-                    await Shell.Current.ClosePopupAsync();
+                    await targetPage.ClosePopupAsync();
                 }));
            
         }
