@@ -154,7 +154,7 @@ namespace MauiDevice
                 case TableView table:
                     WalkTable(table, depth);
                     return;
-                case RefreshView refresh:
+                case RefreshView refresh when refresh.IsRefreshEnabled:
                     Add(refresh, refresh.IsRefreshing ? "~ refreshing ~" : "(refresh)", "refresh", depth).Tap = () => Set(refresh, RefreshView.IsRefreshingProperty, true);
                     break;
                 case Image picture when HasTap(picture):

@@ -33,7 +33,7 @@ namespace MobileApp.Ui.Defaults
         public RefreshCollectionViewDefault(DesignStylePage designStylePage)
         {
             CollectionViewDefault = new CollectionViewDefault(designStylePage);
-            IsEnabled = false;
+            IsRefreshEnabled = false;
             Content = CollectionViewDefault;
         }
 

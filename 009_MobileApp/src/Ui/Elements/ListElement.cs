@@ -95,7 +95,7 @@ public class ListElement : RefreshCollectionViewDefault, IViewElementChild, IEle
         else if (element != null && element.Subtype == (int)ElementSubType.Favorite)
         {
             // The favourites are read again on each refresh (a pull, or a favourite removed from its row).
-            IsEnabled = true;
+            IsRefreshEnabled = true;
             Command = new Command(() =>
             {
                 this.childs = FavoritesHandler.BuildPageElementFavoriteArray(designStylePage);
