@@ -17,10 +17,16 @@ namespace TelmerixMaui
 
         /// <summary>
         /// What the Android head (Platforms/Android/Hooks) gives the app before it starts: one implementation of each
-        /// platform hook the pages call, on this device.
+        /// platform hook the pages call, on this device. The device's address list for the map geocoder is the
+        /// Xamarin.Forms host's, beside the program, unless FORMSDEVICE_ADDRESSES names another.
         /// </summary>
         public static void RegisterPlatformHooks()
         {
+            if (Environment.GetEnvironmentVariable("FORMSDEVICE_ADDRESSES") == null)
+            {
+                Environment.SetEnvironmentVariable("FORMSDEVICE_ADDRESSES", System.IO.Path.Combine(AppContext.BaseDirectory, "addresses.txt"));
+            }
+
             DependencyService.Register<IDeviceHook, DeviceHook>();
             DependencyService.Register<IFileSystemHook, Telmerix.Hooks.FileSystemHook>();
             DependencyService.Register<IImageHook, Telmerix.Hooks.ImageHook>();

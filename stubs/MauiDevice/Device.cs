@@ -19,6 +19,7 @@ using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Hosting;
@@ -78,6 +79,7 @@ namespace MauiDevice
             Platform(typeof(Launcher), "SetDefault", otherApps);
             Platform(typeof(Browser), "SetDefault", otherApps);
             Platform(typeof(Share), "SetDefault", otherApps);
+            Platform(typeof(Geocoding), "SetCurrent", new DeviceGeocoding());
             DependencyService.RegisterSingleton<IFontNamedSizeService>(new DeviceFontNamedSizes());
         }
 

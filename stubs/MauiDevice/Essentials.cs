@@ -1,7 +1,8 @@
 // The console device's part of MAUI Essentials (what the package's net10.0 build leaves to a platform and throws
 // for): preferences and secure storage as JSON files in the device's folder for the app, the app's folders beside
 // them, the network state (the `network` command switches it), this device's and the app's info, and the other
-// apps the phone would open (browser, launcher, share sheet), printed on the screen.
+// apps the phone would open (browser, launcher, share sheet), printed on the screen; addresses from the device's
+// address list (geocoding).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,6 +14,7 @@ using System.Threading.Tasks;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 
@@ -234,6 +236,45 @@ namespace MauiDevice
         {
             Screen.Print($"[{app}] {what}");
             return Task.FromResult(true);
+        }
+    }
+
+    // Address lookups against the small address list this device holds: the file FORMSDEVICE_ADDRESSES names, one
+    // address a line as "latitude;longitude;address" (lines starting with # are skipped). An address is found by
+    // its text (whole text first, then the addresses holding the text asked for), a position gives the address
+    // nearest to it. No list, no match.
+    internal sealed class DeviceGeocoding : IGeocoding
+    {
+        public Task<IEnumerable<Location>> GetLocationsAsync(string address)
+        {
+            var wanted = (address ?? string.Empty).Trim();
+            return Task.FromResult<IEnumerable<Location>>(Addresses()
+                .Where(a => wanted.Length > 0 && a.Address.Contains(wanted, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(a => string.Equals(a.Address, wanted, StringComparison.OrdinalIgnoreCase) ? 0 : 1)
+                .Select(a => a.Location).ToList());
+        }
+
+        public Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
+        {
+            var position = new Location(latitude, longitude);
+            return Task.FromResult<IEnumerable<Placemark>>(Addresses()
+                .OrderBy(a => Location.CalculateDistance(a.Location, position, DistanceUnits.Kilometers)).Take(1)
+                .Select(a => new Placemark { Location = a.Location, FeatureName = a.Address }).ToList());
+        }
+
+        static IEnumerable<(Location Location, string Address)> Addresses()
+        {
+            var file = Environment.GetEnvironmentVariable("FORMSDEVICE_ADDRESSES");
+            if (string.IsNullOrEmpty(file) || !File.Exists(file))
+                yield break;
+            foreach (var line in File.ReadAllLines(file))
+            {
+                var parts = line.Split(';', 3);
+                if (!line.StartsWith('#') && parts.Length == 3
+                    && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
+                    && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
+                    yield return (new Location(latitude, longitude), parts[2].Trim());
+            }
         }
     }
 }
