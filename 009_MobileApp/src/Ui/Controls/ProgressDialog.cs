@@ -91,11 +91,15 @@ public class ProgressDialog : Popup
             //Fix a bug where the progress bar was not visible after navigation
             BuildLayout(localDesignStylePage);
             
-            // Opening and closing run on the main thread after a 50 ms delay.
+            // Opening and closing run on the main thread after a 50 ms delay; the two delays may end in either
+            // order, so the opening is dropped when a hide came meanwhile.
             UiHelper.BeginInvokeOnMainThreadSafeForceBeginDelay(50,
                 new Action(async () => 
                 {
-                    await targetPage.ShowPopupAsync(this);
+                    if (progressDialogShown)
+                    {
+                        await targetPage.ShowPopupAsync(this);
+                    }
                 }));
 
         }
