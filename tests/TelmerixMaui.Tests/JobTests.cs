@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace TelmerixMaui.Tests
+{
+    /// <summary>
+    /// Each TEL job that the MAUI generation's pages offer, as a user does it from the app's first page on the phone,
+    /// against the stand-in servers.
+    /// </summary>
+    public class JobTests
+    {
+        static int Count(string part) => Phone.Lines.Count(l => l.Contains(part));
+
+        [Fact]
+        public void TEL_1_StartLoadsTheContentAndAfterwardsOnlyChecksItsHash()
+        {
+            int sent = Count("[content] app 75 (fr) sent");
+
+            var first = Phone.Use("tap 1");
+            var second = Phone.Use("tap 1", sameDevice: true);
+
+            Assert.Contains("- Wine festival on the Planta", first);
+            Assert.Contains("- Discover", first);
+            Assert.Contains("- Discover", second);
+            // The second start found the same hash and took the content it had saved.
+            Assert.Equal(sent + 1, Count("[content] app 75 (fr) sent"));
+        }
+
+        [Fact]
+        public void TEL_2_ListPagesAndTheirElementsOpen()
+        {
+            var screen = Phone.Use(Phone.Open("Discover") + "tap Museum\nwait 1500\nback\ntap Highlights\nwait 1500");
+
+            Assert.Contains("- Tourbillon castle", screen);
+            Assert.Contains("Paintings of the Valais", screen);
+            Assert.Contains("(Vineyards)", screen);
+        }
+
+        [Fact]
+        public void TEL_3_MapShowsItsPointsAndFindsTheAddressOfOne()
+        {
+            var screen = Phone.Use(Phone.Open("Map"));
+
+            // The tourist office has an address only: the device's address list places it.
+            Assert.Contains("map: Place de la Planta (46.2331, 7.3597); Château de Valère (46.2353, 7.3625); Tourist office (46.2276, 7.3591)", screen);
+        }
+
+        [Fact]
+        public void TEL_6_AudioGuidePlaysTheDownloadedSound()
+        {
+            var screen = Phone.Use(Phone.Open("Audio guide") + "tap play\nwait 2500");
+
+            Assert.Contains("(pause)", screen.Substring(screen.LastIndexOf("> wait 2500", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_7_ContactFormReachesTheReceiverChosen()
+        {
+            Phone.Use(Phone.Open("Contact us") + "pick 2 Roadworks\ntype 4 The lamp on Rue du Rhône is broken\ntype 6 Muller\ntype 7 Ana\ntype 9 ana@example.org\ntap Send\nwait 2000");
+
+            Assert.Contains("Ana Muller <ana@example.org>: The lamp on Rue du Rhône is broken", Phone.WaitForLine("[mail] To roads@sion.example"));
+        }
+
+        [Fact]
+        public void TEL_9_SigningInBringsTheStaffPages()
+        {
+            var screen = Phone.Use(Phone.SignIn("ana.muller@sion.example", "Secret#2024") + "tap 1");
+            var refused = Phone.Use(Phone.SignIn("ana.muller@sion.example", "wrong") + "tap 1");
+
+            Assert.Contains("- Work time", screen);
+            Assert.Contains("Wrong e-mail address or password", refused);
+            Assert.DoesNotContain("- Work time", refused);
+        }
+
+        [Fact]
+        public void TEL_10_AdministratorsNotificationReachesTheRegisteredDevices()
+        {
+            Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + Phone.Open("Send a notification") + "type 13 Concert moved to Valère\ntap Send\nwait 2000");
+
+            Assert.Contains("Concert moved to Valère", Phone.WaitForLine("[push] To", "Concert moved to Valère"));
+        }
+
+        [Fact]
+        public void TEL_11_FavoriteAddedOnAPageIsListedAmongTheFavorites()
+        {
+            var screen = Phone.Use(Phone.Open("Discover") + "tap Museum\nwait 1000\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500\n" + Phone.Open("Favorites"));
+
+            Assert.Contains("- Museum of Art", screen.Substring(screen.LastIndexOf("== Favorites", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_12_LanguageChosenReloadsTheContentInIt()
+        {
+            int sent = Count("[content] app 75 (de) sent");
+
+            Phone.Use(Phone.Open("Parameters") + "tap German\nwait 3000");
+
+            Assert.Equal(sent + 1, Count("[content] app 75 (de) sent"));
+        }
+
+        [Fact]
+        public void TEL_14_PdfGuideOpensInTheApp()
+        {
+            var screen = Phone.Use(Phone.Open("Guides") + "tap Visitor guide\nwait 2000");
+
+            Assert.Contains("/media/data/files/visitor-guide.pdf>", screen);
+        }
+    }
+}
