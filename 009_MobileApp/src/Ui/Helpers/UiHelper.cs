@@ -13,8 +13,10 @@ using MobileApp.Ui.Defaults;
 using MobileApp.Ui.Navigation;
 using MobileApp.Ui.Navigation.Events;
 using MobileApp.Ui.Pages;
+#if ANDROID
 using MobileApp.Platforms.Android;
 using MobileApp.Platforms.Android.Helpers;
+#endif
 using MobileApp.Specific.Ui;
 using MobileApp.Translations;
 using Microsoft.Extensions.Http;
@@ -372,7 +374,9 @@ namespace MobileApp.Ui.Helpers
             System.Globalization.CultureInfo.CurrentUICulture = cultureInfo;
             System.Globalization.CultureInfo.CurrentCulture = cultureInfo;
 
+#if ANDROID
             MainActivity.RefreshLocale(null);
+#endif
 
             // This is set on every call, before the check below, and is replaced by
             // GlobalResources.ResourceManager only when the culture actually changes.
@@ -478,7 +482,7 @@ namespace MobileApp.Ui.Helpers
             }
         }
 
-        public static IList<string> AllOfflineVideos => DataContent.AllVideos;
+        public static IList<string> AllOfflineVideos => LogicState.CurrentDataContent.AllVideos;
 
         public static IList<string> AllOfflineSounds => LogicState.CurrentDataContent.AllSounds;
 
@@ -486,7 +490,7 @@ namespace MobileApp.Ui.Helpers
         /// Null or empty titles are returned unchanged. A page's own bar style takes precedence
         /// over the content default, and the trailing space is always appended to other titles.
         /// </summary>
-        internal static string FormatBarTitle(string title, DesignStylePage designStyle)
+        internal static string FormatBarTitle(string title, DesignStylePage designStyle = null)
         {
             if (string.IsNullOrEmpty(title))
             {
@@ -811,7 +815,7 @@ namespace MobileApp.Ui.Helpers
                 // including "https", is used as is.
                 if (!picturePath.StartsWith("http"))
                 {
-                    picturePath = "https://media.example/" + picturePath;
+                    picturePath = LogicConstants.ApiRootForMedia + "/" + picturePath;
                 }
 
                 try
@@ -841,7 +845,9 @@ namespace MobileApp.Ui.Helpers
 
                 StatusBar.SetColor(statusBarBackgroundColor);
 
+#if ANDROID
                 WindowInsetsListener.StatusColor = statusBarBackgroundColor;
+#endif
 
                 // Light backgrounds, with a luminosity above 0.6, get dark status icons.
                 var darkStatusIcons = statusBarBackgroundColor.GetLuminosity() > 0.6;

@@ -18,7 +18,9 @@ using MobileApp.Ui.Elements;
 using MobileApp.Ui.Helpers;
 using MobileApp.Ui.Navigation.Events;
 using MobileApp.Ui.Pages;
+#if false // an alias nothing uses, of a type MAUI does not have
 using Permission = Microsoft.Maui.ApplicationModel.Permission;
+#endif
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
@@ -435,7 +437,8 @@ public class MenuSelection : INotifyPropertyChanged
                 dataContentPageElement.ElementType != ElementType.QuizQuestion &&
                 dataContentPageElement.ElementType != ElementType.QuizAnswer)
             {
-                var hierarchyDepth = DataContentSearchHelper.GetHierarchyDepthFromId(LogicState.CurrentDataContent, dataContentPageElement.Id);
+                var hierarchyDepth = (DataContentSearchHelper.GetHierarchyDepthFromId(LogicState.CurrentDataContent, dataContentPageElement.Id),
+                    LogicState.CurrentDataContent.FilteredLinkablePages?.Any(p => p.Element?.Id == dataContentPageElement.Id) == true ? PageOriginKind.FilteredLinkablePages : PageOriginKind.Normal);
                 // The star appears when the first tuple item is above zero, or when the element
                 // was found among the filtered linkable pages.
                 if (hierarchyDepth.Item1 > 0 || hierarchyDepth.Item2 == PageOriginKind.FilteredLinkablePages)
