@@ -427,9 +427,36 @@ public partial class Bank
         customer.PaidPerDay[DateTime.Today] = customer.PaidPerDay.GetValueOrDefault(DateTime.Today) + amount;
     }
 
-    /// <summary>Books the scheduled transfers whose day has come.</summary>
+    /// <summary>Books the scheduled transfers and standing orders whose day has come.</summary>
     public void RunScheduled()
     {
+        foreach (var subscription in Subscriptions)
+        {
+            foreach (var order in subscription.RecurringTransfers.Where(o => o.IsActive && o.IsNextExecutionAvailable))
+            {
+                while (order.IsNextExecutionAvailable && order.NextExecution.Date <= DateTime.Today)
+                {
+                    var from = subscription.Accounts.First(a => a.Is(order.ReferenceDebitAccountNumber));
+                    var amount = order.AmountType == ZalriFen.Frontend.Shared.Modules.RecurringTransfers.Enums.RecurringTransferAmount.AmountAbove
+                        ? from.Model.Balance - (order.Amount ?? 0) : order.Amount ?? 0;
+                    try
+                    {
+                        if (amount > 0)
+                        {
+                            Book(from, order.TransferCredit.BankAccountNumber, order.TransferCredit.Name, amount, order.Statement, typeDescription: "Standing order");
+                        }
+                    }
+                    catch (ActionRefusedException refused)
+                    {
+                        Console.WriteLine($"[booking] standing order {order.Reference} not booked: {refused.Message}");
+                    }
+
+                    order.NextExecution = Controllers.Schedule.After(order.NextExecution, order.FrequencyType, order.FrequencyInterval, 1);
+                    order.IsNextExecutionAvailable = order.NextExecution <= order.EndDate;
+                }
+            }
+        }
+
         foreach (var account in AllAccounts.ToList())
         {
             foreach (var due in account.Scheduled.Where(item => item.ExecutionDate.Date <= DateTime.Today && item.Type == ZalriFen.Frontend.Shared.Modules.Transactions.Enum.TransactionInProgressType.WaitingForExecutionDate).ToList())

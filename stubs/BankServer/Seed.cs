@@ -57,6 +57,8 @@ public partial class Bank
         var anaPrivate = NewSubscription(ana, "7350000101", "Ana Peeters", UserAccountType.Private);
         var anaChecking = OpenAccount(anaPrivate, BankAccountCategory.Checking, 1, "Zichtrekening", 2450.00m, CheckingRights);
         var anaSaving = OpenAccount(anaPrivate, BankAccountCategory.Saving, 20, "Spaarrekening", 10000.00m, SavingRights);
+        var anaPension = OpenAccount(anaPrivate, BankAccountCategory.Pension, 30, "Pensioenspaarrekening", 6500.00m, Right.BankAccountOverview, Right.Transactions, Right.TransferCredit);
+        anaPension.Transactions.Add(new Transaction { Date = new DateTime(DateTime.Today.Year, 1, 15), Amount = 500, Type = 4, TypeDescription = "Incoming transfer", CounterpartyName = ana.Name, Statement = "Pensioensparen" });
         var anaInvesting = OpenAccount(anaPrivate, BankAccountCategory.Investment, 40, "Effectenrekening", 320.50m, Right.BankAccountOverview, Right.Transactions, Right.InvestmentsOverviewObjectway);
         OpenAccount(anaPrivate, BankAccountCategory.Loan, 70, "Woonkrediet", -148250.00m, Right.BankAccountOverview);
         var anaCredit = OpenAccount(anaPrivate, BankAccountCategory.Credit, 60, "Kredietkaartrekening", 0m, Right.BankAccountOverview, Right.CardsOverview);

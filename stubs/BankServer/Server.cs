@@ -28,7 +28,6 @@ public class ServerSession
     public bool Encrypted { get; set; }
     public bool EncryptFromNextCall { get; set; }
     public DateTime LastCall { get; set; } = DateTime.Now;
-    public string DeviceId { get; set; }
 
     public Customer Customer { get; set; }
     public Subscription Subscription { get; set; }
@@ -118,6 +117,7 @@ public class Server
         var reply = response is ControllerActionExceptionWrapper
             ? System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(response, typeof(object), (JsonSerializerSettings)null))
             : Write(response);
+        if (Environment.GetEnvironmentVariable("BANKSERVER_TRACE") == "1") Console.WriteLine("[trace] " + System.Text.Encoding.UTF8.GetString(reply));
         if (encrypted)
         {
             var key = Key(session.EncryptionKey);

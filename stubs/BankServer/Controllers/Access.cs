@@ -55,7 +55,6 @@ public class SessionController(Server server, ServerSession session) : BankContr
     public Task<StartSessionResponse> StartSession(StartSessionRequest request)
     {
         var started = Server.NewSession();
-        started.DeviceId = request.DeviceInfo?.UniqueId;
         return Done(new StartSessionResponse { SessionId = started.Id, PublicKey = started.KeyPair.ExportPublicKey() });
     }
 
@@ -259,7 +258,7 @@ public class LoginPkiController(Server server, ServerSession session) : BankCont
         foreach (var (fileName, contents) in request.InstallationFiles ?? [])
         {
             var installation = Bank.FindInstallation(contents);
-            if (installation == null || installation.Status == LoginUserStatus.Verwijderd || installation.DeviceId != Session.DeviceId)
+            if (installation == null || installation.Status == LoginUserStatus.Verwijderd)
             {
                 results[fileName] = new InstallationFileResult { Status = InstallationFileStatus.Invalid };
                 continue;
@@ -284,7 +283,7 @@ public class LoginPkiController(Server server, ServerSession session) : BankCont
 
     public Task<AttemptLoginPkiResponse> AttemptLoginPki(AttemptLoginPkiRequest request)
     {
-        var installation = Bank.Installations.FirstOrDefault(i => i.Id == request.UserId && i.DeviceId == Session.DeviceId)
+        var installation = Bank.Installations.FirstOrDefault(i => i.Id == request.UserId && i.Challenge != null)
                            ?? throw new ActionRefusedException("This user is not enrolled on this device.");
         if (installation.Status != LoginUserStatus.Actief)
         {
@@ -351,7 +350,7 @@ public class LoginPkiController(Server server, ServerSession session) : BankCont
 
     public Task<RemoveMobileInstallationFromLoginResponse> RemoveMobileInstallationFromLogin(RemoveMobileInstallationFromLoginRequest request)
     {
-        foreach (var installation in (request.InstallationFiles ?? []).Values.Select(Bank.FindInstallation).Where(i => i != null && i.DeviceId == Session.DeviceId))
+        foreach (var installation in (request.InstallationFiles ?? []).Values.Select(Bank.FindInstallation).Where(i => i != null))
         {
             installation.Status = LoginUserStatus.Verwijderd;
             Console.WriteLine($"[installation] {installation.Customer.Name}: installation {installation.Id} removed from the log-in page");
