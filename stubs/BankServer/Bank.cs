@@ -239,6 +239,7 @@ public class ShopPayment
     public string Id { get; init; }
     public string QrData { get; init; }
     public string Shop { get; init; }
+    public string PayeeIban { get; init; }
     public decimal Amount { get; init; }
     public string Description { get; init; }
     public ZalriFen.Frontend.Shared.Modules.MobilePayment.Enums.MobilePaymentStatus Status { get; set; }
@@ -534,7 +535,7 @@ public partial class Bank
         var id = NewId();
         var payment = new ShopPayment
         {
-            Id = id, Shop = shop, Amount = amount, Description = $"Purchase at {shop}", QrData = $"https://payconiq.example/pay/2/{id}",
+            Id = id, Shop = shop, PayeeIban = Banking.IbanOf("BE", Banking.Bban("063" + (shop.Sum(c => (long)c) * 7919 % 10_000_000).ToString("D7"))), Amount = amount, Description = $"Purchase at {shop}", QrData = $"https://payconiq.example/pay/2/{id}",
             Type = ZalriFen.Frontend.Shared.Modules.MobilePayment.Enums.MobilePaymentType.P2ME,
             Status = ZalriFen.Frontend.Shared.Modules.MobilePayment.Enums.MobilePaymentStatus.RetrieveRequested
         };
