@@ -44,6 +44,8 @@ public class Customer
     public decimal DailyLimit { get; set; } = 2500;
     public decimal InstantPaymentLimit { get; set; } = 1000;
     public bool OnlineTransactionsBlocked { get; set; }
+    /// <summary>The customer answered the questions about income and activities (needed to open an account).</summary>
+    public bool KycDone { get; set; }
     public List<ZalriFen.Frontend.Shared.Modules.Settings.Models.AnswerModel> CommunicationAnswers { get; set; } = [];
     public List<Subscription> Subscriptions { get; } = [];
     public bool PortfolioInPercentage { get; set; } = true;
@@ -544,6 +546,23 @@ public partial class Bank
         return payment.QrData;
     }
 
+    /// <summary>The prospect becomes a customer: a private subscription with a checking account and a debit card; the letter with the activation codes goes out.</summary>
+    public Subscription MakeCustomer(Prospect prospect)
+    {
+        var identity = prospect.Identity;
+        var street = identity.Address?.StreetAddress ?? "";
+        var customer = NewCustomer("c-" + NewId()[..8], identity.GivenName, identity.FamilyName, identity.NationalNumber, identity.BirthDate, prospect.Email,
+            string.Join(' ', street.Split(' ').SkipLast(1)), street.Split(' ').LastOrDefault(), identity.Address?.PostalCode, identity.Address?.City, prospect.OfficeId);
+        customer.Cellphone = prospect.Gsm;
+        customer.CommunicationAnswers = prospect.Answers;
+        var subscription = NewSubscription(customer, "7350000" + (Subscriptions.Count + 1).ToString("D2") + "1", customer.Name, UserAccountType.Private);
+        var checking = OpenAccount(subscription, BankAccountCategory.Checking, 1, "Zichtrekening", 0, CheckingRights);
+        NewDebitCard(subscription, checking, "6703" + Banking.BankCode + checking.Model.BankAccountNumberBban[3..10] + "0", "Bankkaart " + customer.FirstName);
+        Console.WriteLine($"[onboarding] {customer.Name} is a customer now: {Banking.Format(checking.Iban)}");
+        SendLetter(subscription);
+        return subscription;
+    }
+
     /// <summary>A third party provider asks consent: account information (ais) or a payment (pis) of the subscription's checking account.</summary>
     public string NewConsentRequest(string subscriptionNumber, string provider, string type)
     {
@@ -579,6 +598,7 @@ public class Prospect
     public string Email { get; init; }
     public string Gsm { get; init; }
     public string OfficeId { get; init; }
+    public List<ZalriFen.Frontend.Shared.Modules.Settings.Models.AnswerModel> Answers { get; init; } = [];
     public int Polls { get; set; }
     public Subscription Subscription { get; set; }
 }

@@ -315,7 +315,7 @@ public class LoginPkiController(Server server, ServerSession session) : BankCont
         return Done(new AttemptLoginPkiResponse
         {
             ResultCode = subscriptions.Count == 1 ? AttemptLoginResult.Success : AttemptLoginResult.SuccessSelectAbo, PreferredUserLanguage = installation.Customer.Language,
-            AvailableUserAccounts = subscriptions.Select(UserAccounts.Selection).ToList(), ServerStatus = ServerStatus.Available
+            AvailableUserAccounts = subscriptions.Select(UserAccountController.Selection).ToList(), ServerStatus = ServerStatus.Available
         });
     }
 
@@ -343,7 +343,7 @@ public class LoginPkiController(Server server, ServerSession session) : BankCont
             Landen = Countries.Select(country => new LandShared { Iso = country.Iso, Naam = country.Name }).ToList(),
             MuntLanden = Countries.Select(country => new MuntLandShared { Land = new LandShared { Iso = country.Iso, Naam = country.Name }, MuntIso = "EUR", SepaOverschrijving = true, EuropeseOverschrijving = true, LengteIban = country.IbanLength }).ToList(),
             UserActivityCheckerParameters = new UserActivityCheckerParameters(60, 240, 60),
-            FeatureFlags = UserAccounts.Features(Subscription), WebsiteUrls = UserAccounts.Urls, ProfileModel = new ProfileModel { CanEditIsVerificationOfPayeeOptOut = true },
+            FeatureFlags = UserAccountController.Features(Subscription), WebsiteUrls = UserAccountController.Urls, ProfileModel = new ProfileModel { CanEditIsVerificationOfPayeeOptOut = true },
             IsOnlineTransactionsBlocked = Customer.OnlineTransactionsBlocked, IsPaymentFilesEnabled = Subscription.Type == UserAccountType.Professional, IsBankSwitchEnabled = true, IsScaItsmeEnabled = true
         };
     }
@@ -363,7 +363,7 @@ public class LoginPkiController(Server server, ServerSession session) : BankCont
         [("BE", "België", 16), ("NL", "Nederland", 18), ("LU", "Luxemburg", 20), ("FR", "Frankrijk", 27), ("DE", "Duitsland", 22), ("ES", "Spanje", 24), ("IT", "Italië", 27), ("PT", "Portugal", 25), ("GB", "Verenigd Koninkrijk", 22), ("US", "Verenigde Staten", 0)];
 }
 
-public class UserAccounts(Server server, ServerSession session) : BankController(server, session), IUserAccountController
+public class UserAccountController(Server server, ServerSession session) : BankController(server, session), IUserAccountController
 {
     public static readonly ZalriFen.Frontend.Shared.Modules.LoginPKI.Models.WebsiteUrlsModel Urls = new()
     {

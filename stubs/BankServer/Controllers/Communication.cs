@@ -180,7 +180,7 @@ public class ContactController(Server server, ServerSession session) : BankContr
     };
 
     public Task<GetSelvezoUrlsResponse> GetSelvezoUrls(GetSelvezoUrlsRequest request) =>
-        Done(new GetSelvezoUrlsResponse { UrlFaq = UserAccounts.Urls.UrlFaq, UrlAppointment = UserAccounts.Urls.UrlAppointment, UrlFindOffice = UserAccounts.Urls.UrlFindOffice });
+        Done(new GetSelvezoUrlsResponse { UrlFaq = UserAccountController.Urls.UrlFaq, UrlAppointment = UserAccountController.Urls.UrlAppointment, UrlFindOffice = UserAccountController.Urls.UrlFindOffice });
 
     public Task<GetAllOfficesResponse> GetAllOffices(GetAllOfficesRequest request) =>
         Done(new GetAllOfficesResponse { Offices = Bank.Offices, CustomerCareCenter = CustomerCareCenter });

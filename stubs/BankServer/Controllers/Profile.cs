@@ -106,7 +106,7 @@ public class SettingsController(Server server, ServerSession session) : BankCont
     public Task<GetProfileResponse> GetProfile(GetProfileRequest request) => Done(new GetProfileResponse
     {
         ProfilePicture = Customer.ProfilePicture, HasProfilePicture = Customer.ProfilePicture != null, IsBiometricAuthEnabled = Session.Installation?.BiometricsEnabled == true,
-        CanUserManageInstantPayment = true, IsInstantPaymentEnabled = Customer.InstantPaymentEnabled, UrlInstantPaymentInfo = UserAccounts.Urls.UrlInstantPaymentInfo
+        CanUserManageInstantPayment = true, IsInstantPaymentEnabled = Customer.InstantPaymentEnabled, UrlInstantPaymentInfo = UserAccountController.Urls.UrlInstantPaymentInfo
     });
 
     /// <summary>The avatars to choose from: small images of the bank's colours.</summary>
@@ -178,7 +178,7 @@ public class SettingsController(Server server, ServerSession session) : BankCont
     }
 
     public Task<GetCommunicationPreferencesResponse> GetCommunicationPreferences(GetCommunicationPreferencesRequest request) =>
-        Done(new GetCommunicationPreferencesResponse { Questions = QuestionModels(Customer.CommunicationAnswers) });
+        Done(new GetCommunicationPreferencesResponse { Questions = QuestionModels(Session.Customer?.CommunicationAnswers ?? []) });
 
     public Task<UpdateCommunicationPreferencesResponse> UpdateCommunicationPreferences(UpdateCommunicationPreferencesRequest request)
     {
