@@ -45,7 +45,7 @@ public partial class LoginManager(ILoginService loginService, IXS2AService xs2aS
     public partial ILoginUser LoginUser { get; set; }
 
     [ObservableProperty]
-    public partial string LoginActionTitle { get; set; }
+    public partial string LoginActionTitle { get; set; } = AppResources.login_action_title;
 
     [ObservableProperty]
     public partial ObservableCollection<AnnouncementModel> Announcements { get; set; } = [];

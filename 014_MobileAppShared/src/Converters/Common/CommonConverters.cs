@@ -46,13 +46,13 @@ public class HasNoValueConverter : IValueConverter
 }
 
 /// <summary>
-/// True for null (Invert: for a value).
+/// True for a value (Invert: for null).
 /// </summary>
 public class NullToBoolConverter : IValueConverter
 {
     public bool Invert { get; set; }
 
-    public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => (value == null) != Invert;
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => (value != null) != Invert;
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
 }
