@@ -11,7 +11,7 @@ namespace MobileApp.Shared.Views.Phone.Transfer;
 public partial class TransferOverviewPage : BaseContentPage
 {
     /// <summary>
-    /// OneWayToSource pushes the page's value to the view model, but UpdateBindings rebinds both
+    /// The view model's interaction reaches the page (one way); UpdateBindings rebinds both
     /// properties; the changed callbacks rewire Requested handlers whenever the bound interaction
     /// object changes.
     /// </summary>
@@ -20,7 +20,7 @@ public partial class TransferOverviewPage : BaseContentPage
         typeof(IInteraction),
         typeof(TransferOverviewPage),
         null,
-        BindingMode.OneWayToSource,
+        BindingMode.OneWay,
         propertyChanged: OnUnfocusAmountControlInteractionPropertyChanged);
 
     public static readonly BindableProperty OpenBeneficiaryVerificationWarningInteractionProperty = BindableProperty.Create(
@@ -28,7 +28,7 @@ public partial class TransferOverviewPage : BaseContentPage
         typeof(IInteraction),
         typeof(TransferOverviewPage),
         null,
-        BindingMode.OneWayToSource,
+        BindingMode.OneWay,
         propertyChanged: OnOpenBeneficiaryVerificationWarningInteractionPropertyChanged);
 
     protected override bool UseSafeArea => false;
