@@ -92,6 +92,7 @@ public partial class Bank
         ]);
         anaPrivate.Investments.Add(Portfolio(anaInvesting, "Portefeuille Ana",
             ("Galvelio Duurzaam Fonds", "BE0001234567", 42.5, 118.40m), ("Euro Stoxx 50 Tracker", "IE00B53L3W79", 30, 49.10m)));
+        anaPrivate.Investments.Add(Portfolio(anaPension, "Pensioensparen"));
         anaPrivate.FavoriteAccounts.Add(anaChecking.Iban);
 
         var bart = NewCustomer("c-bart", "Bart", "Claes", "78021554321", new DateTime(1978, 2, 15), "bart.claes@example.org", "Meir", "101", "2000", "Antwerpen", "antwerp");

@@ -167,6 +167,9 @@ public class InvestmentsViewModel(IInvestmentManager investmentManager) : Produc
                 return "InvestmentAccountDetailPage";
             case SelectableListItem<PortfolioInfoModel> portfolio:
                 InvestmentManager.SelectedPortfolio = portfolio.Item;
+                // The holdings page shows the holdings of the portfolio's investment account.
+                InvestmentManager.SelectedInvestmentAccount = InvestmentManager.Investments.OfType<SelectableListItem<InvestmentBankAccountInfoModel>>()
+                    .Select(account => account.Item).FirstOrDefault(account => account.InvestmentHashedId == portfolio.Item.HashedId);
                 return "InvestmentAccountHoldingsPage";
             default:
                 return null;
