@@ -37,6 +37,7 @@ public static class Bank
         {
             if (e.Data == null) { started.TrySetException(new InvalidOperationException("BankServer ended")); return; }
             lines.Enqueue(e.Data);
+            if (Environment.GetEnvironmentVariable("ECHO") == "1") File.AppendAllText("/tmp/testserver.log", e.Data + "\n");
             if (e.Data.StartsWith("BankServer listening on ")) started.TrySetResult(e.Data[24..].Split(',')[0].Trim());
         };
         server.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
@@ -169,6 +170,12 @@ public static class Bank
     public static async Task<T> Shown<T>()
     {
         await Ui.Appear();
+        for (var waited = 0; waited < 5_000 && Ui.Current?.BindingContext is not T; waited += 50)
+        {
+            await Task.Delay(50);
+        }
+
+        await Ui.Settle();
         return Assert.IsAssignableFrom<T>(Ui.Current.BindingContext);
     }
 

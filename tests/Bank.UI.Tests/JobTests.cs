@@ -1,4 +1,17 @@
+using MobileApp.Shared.Localization;
+using MobileApp.Shared.Managers;
+using MobileApp.Shared.Mvvm;
+using MobileApp.Shared.Services;
+using MobileApp.Shared.ViewModels.Accounts.Details.Actions;
+using MobileApp.Shared.ViewModels.Authentication;
 using MobileApp.Shared.ViewModels.Login;
+using MobileApp.Shared.ViewModels.Main;
+using MobileApp.Shared.ViewModels.ScaSigning;
+using MobileApp.Shared.ViewModels.Transfer;
+using MobileApp.Shared.ViewModels.Transfer.StoredTransfer;
+using MobileApp.Shared.Views.Phone.Common;
+using ZalriFen.Frontend.Shared.Modules.BankAccount.Enums;
+using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
 using Xunit;
 
 /// <summary>
@@ -26,4 +39,120 @@ public class JobTests
 
     [Fact]
     public void BANK_3_ThePinOfTheEnrolmentLogsIn() => Device.Run(() => Bank.LogIn());
+
+    [Fact]
+    public void BANK_4_TheProductsTabShowsWhatTheCustomerHas() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var services = Assert.IsType<ServicesViewModel>(Ui.Current.BindingContext);
+        await Until(() => services.ProductsInitialized);
+
+        Assert.Equal((AppResources.services_accounts_count, AppResources.services_loans_one), (services.AccountsDescription, services.LoansDescription));
+        var accounts = await Bank.Next<AccountsListViewModel>(services.ToAccountsCommand);
+        await Until(() => accounts.Items.Count() > 1);
+        Assert.Equal(6, accounts.Items.Count());
+    });
+
+    [Fact]
+    public void BANK_5_AnAccountShowsItsDetailsAndKeepsTheNameGivenToIt() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var details = await OpenAccount("Zichtrekening");
+
+        Assert.Equal("Ana Peeters", details.AccountDetailManager.AccountDetails.BankAccount.NameHolder);
+        await details.ModifyUserDescription("Dagelijks");
+        await Bank.Get<IAccountDetailManager>().InitAccountDetails();
+        Assert.Equal("Dagelijks", details.AccountDetailManager.AccountDetails.BankAccount.UserDescription);
+    });
+
+    [Fact]
+    public void BANK_6_ATransferEnteredCheckedAndSignedIsBooked() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var before = await Balance("Zichtrekening");
+        var transfer = await Bank.Next<TransferOverviewViewModel>(Bank.Get<PaymentsViewModel>().GoToTransferCommand);
+        transfer.TransferManager.Amount = 25;
+        transfer.TransferManager.ToBeneficiary = transfer.TransferManager.Beneficiaries.SelectMany(group => group).Single(b => b.Name == "Jan Janssens");
+        transfer.TransferManager.Statement = "Concert";
+
+        await transfer.ToSummaryCommand.ExecuteAsync(null);
+        await ConfirmPayeeWarning();
+        var summary = await Bank.Shown<TransferSummaryViewModel>();
+        await summary.StartSignCommand.ExecuteAsync(null);
+        await SignWithPin();
+
+        Assert.IsType<ConfirmationPage>(Ui.Current);
+        Assert.Equal(before - 25, await Balance("Zichtrekening"));
+    });
+
+    [Fact]
+    public void BANK_7_AStoredTransferIsSignedWithTheCardReader() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var before = await Balance("Zichtrekening");
+        var list = await Bank.Next<TransfersToSignViewModel>(Bank.Get<PaymentsViewModel>().GoToTransfersCommand);
+        var stored = list.Items.Single(item => item.Item.BankAccountCredit.Name == "Jan Janssens");
+        Assert.Equal([stored], list.SelectedItems);
+
+        await list.ConfirmCommand.ExecuteAsync(null);
+        var methods = await Bank.Shown<SignMethodSelectionViewModel>();
+        await methods.SignUcrCommand.ExecuteAsync(null);
+        var cards = await Bank.Shown<UcrSelectionViewModel>();
+        cards.SelectedCard = cards.Cards.First();
+        var mark = Bank.Mark;
+        await cards.SelectCardCommand.ExecuteAsync(null);
+        var reader = await Bank.Shown<UcrSignViewModel>();
+        foreach (var digit in await Bank.Last(mark, "[card reader]"))
+        {
+            reader.HitKeyCommand.Execute(digit.ToString());
+        }
+
+        await reader.ConfirmResponseCommand.ExecuteAsync(null);
+        await Ui.Settle();
+        Assert.IsType<ConfirmationPage>(Ui.Current);
+        Assert.Equal(before - stored.Item.Amount, await Balance("Zichtrekening"));
+    });
+
+    /// <summary>Waits (without holding up the device) until the condition holds.</summary>
+    private static async Task Until(Func<bool> condition)
+    {
+        for (var waited = 0; waited < 5_000 && !condition(); waited += 50)
+        {
+            await Task.Delay(50);
+        }
+
+        Assert.True(condition());
+    }
+
+    /// <summary>The account of that type in the products tab's account list, opened.</summary>
+    private static async Task<AccountDetailActionBankAccountDetailsViewModel> OpenAccount(string type)
+    {
+        var accounts = await Bank.Next<AccountsListViewModel>(Bank.Get<ServicesViewModel>().ToAccountsCommand);
+        await Until(() => accounts.Items.Any());
+        var account = accounts.Items.OfType<MobileApp.Shared.Models.Common.SelectableListItem<BankAccountModel>>().First(item => item.Item.TypeDescription == type);
+        await accounts.SelectCommand.ExecuteAsync(account);
+        var details = await Bank.Shown<AccountDetailActionBankAccountDetailsViewModel>();
+        await Until(() => details.AccountDetailManager.AccountDetails != null);
+        return details;
+    }
+
+    /// <summary>The balance the bank gives for the account of that type.</summary>
+    private static async Task<decimal> Balance(string type) => (await Bank.Get<IBankAccountService>().GetAccounts()).First(a => a.TypeDescription == type).Balance;
+
+    /// <summary>Goes on despite the payee's name not being verified, as the warning's button does.</summary>
+    private static async Task ConfirmPayeeWarning()
+    {
+        await Ui.Settle();
+        ((Bank.Get<IBeneficiaryManager>().OpenBeneficiaryVerificationWarningInteraction as Interaction)?.Parameter as Action)?.Invoke();
+        await Ui.Settle();
+    }
+
+    /// <summary>Chooses the PIN among the ways to sign and types it.</summary>
+    private static async Task SignWithPin()
+    {
+        var methods = await Bank.Shown<SignMethodSelectionViewModel>();
+        await methods.SignPkiCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+        await Ui.Settle();
+    }
 }

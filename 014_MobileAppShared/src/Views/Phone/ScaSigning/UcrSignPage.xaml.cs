@@ -14,10 +14,7 @@ using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 
 namespace MobileApp.Shared.Views.Phone.ScaSigning;
 
-[QueryProperty(nameof(SignType), "signType")]
-[QueryProperty(nameof(Card), "card")]
-[QueryProperty(nameof(Display), "display")]
-public partial class UcrSignPage : BaseContentPage
+public partial class UcrSignPage : BaseContentPage, IQueryAttributable
 {
     public UcrSignPage()
     {
@@ -27,12 +24,25 @@ public partial class UcrSignPage : BaseContentPage
 
     private UcrSignViewModel Model => BindingContext as UcrSignViewModel;
 
-    // The navigation parameters, handed to the view model.
-    public ScaSignType SignType { set => Model?.SignType = value; }
+    // The navigation parameters, handed to the view model (the card is of a derived type, which query properties
+    // cannot take).
+    public void ApplyQueryAttributes(IDictionary<string, object> query)
+    {
+        if (query.TryGetValue("signType", out var signType))
+        {
+            Model?.SignType = (ScaSignType)signType;
+        }
 
-    public CardInfoModel Card { set => Model?.SignCard = value; }
+        if (query.TryGetValue("card", out var card))
+        {
+            Model?.SignCard = card as CardInfoModel;
+        }
 
-    public MobileUcrTicketDisplayModel Display { set => Model?.Challenges = value?.Challenges; }
+        if (query.TryGetValue("display", out var display))
+        {
+            Model?.Challenges = (display as MobileUcrTicketDisplayModel)?.Challenges;
+        }
+    }
 
     private ScrollView ScrScrollableContent;
     private Border EcvM2;
