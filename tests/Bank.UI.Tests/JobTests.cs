@@ -3,6 +3,8 @@ using MobileApp.Shared.Managers;
 using MobileApp.Shared.Mvvm;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions;
+using MobileApp.Shared.ViewModels.Accounts.Details.Actions.DirectDebit;
+using MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
 using MobileApp.Shared.ViewModels.Authentication;
 using MobileApp.Shared.ViewModels.Login;
 using MobileApp.Shared.ViewModels.Main;
@@ -12,6 +14,9 @@ using MobileApp.Shared.ViewModels.Transfer.StoredTransfer;
 using MobileApp.Shared.Views.Phone.Common;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Enums;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
+using ZalriFen.Frontend.Shared.Modules.DirectDebits.Enums;
+using ZalriFen.Frontend.Shared.Modules.DirectDebits.Models;
+using ZalriFen.Frontend.Shared.Modules.RecurringTransfers.Models;
 using Xunit;
 
 /// <summary>
@@ -111,6 +116,41 @@ public class JobTests
         await Ui.Settle();
         Assert.IsType<ConfirmationPage>(Ui.Current);
         Assert.Equal(before - stored.Item.Amount, await Balance("Zichtrekening"));
+    });
+
+    [Fact]
+    public void BANK_8_AStandingOrderIsStoppedOnceSigned() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var list = await Bank.Next<AccountDetailActionRecurringTransferListViewModel>(Bank.Get<PaymentsViewModel>().GoToRecurringTransfersCommand);
+        await Until(() => list.Items?.OfType<RecurringTransferModel>().Any() == true);
+        list.SelectedItem = list.Items.OfType<RecurringTransferModel>().Single(order => order.TransferCredit.Name == "Immo Kouter NV");
+
+        var detail = await Bank.Next<AccountDetailActionRecurringTransferDetailViewModel>(list.SelectionChangedCommand);
+        var summary = await Bank.Next<AccountDetailActionRecurringTransferSummaryViewModel>(detail.DeleteCommand);
+        await summary.StartSignCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        var orders = await Bank.Get<IRecurringTransferService>().GetRecurringTransfers((await Bank.Get<IBankAccountService>().GetAccounts()).Select(a => a.BankAccountNumberIban).ToList());
+        Assert.Empty(orders.Response.RecurringTransfers);
+    });
+
+    [Fact]
+    public void BANK_9_ADirectDebitIsRefusedForGoodOnceSigned() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var list = await Bank.Next<AccountDetailActionDirectDebitListViewModel>(Bank.Get<PaymentsViewModel>().GoToDirectDebitsCommand);
+        await Until(() => list.Items?.OfType<DirectDebitModel>().Any() == true);
+        list.SelectedItem = list.Items.OfType<DirectDebitModel>().Single(debit => debit.Creditor.Name == "Luminus Energie");
+
+        var detail = await Bank.Next<AccountDetailActionDirectDebitDetailViewModel>(list.SelectionChangedCommand);
+        var refuse = await Bank.Next<AccountDetailActionDirectDebitRefuseViewModel>(detail.StartSignCommand);
+        var overview = await Bank.Next<AccountDetailActionDirectDebitOverviewViewModel, DirectDebitRefusalStatus>(refuse.GoToSummaryCommand, DirectDebitRefusalStatus.RefuseAll);
+        await overview.StartSignCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        var debits = await Bank.Get<IDirectDebitService>().GetDirectDebits((await Bank.Get<IBankAccountService>().GetAccounts()).First(a => a.TypeDescription == "Zichtrekening").BankAccountNumberIban);
+        Assert.Equal(DirectDebitRefusalStatus.RefuseAll, debits.Single(debit => debit.Creditor.Name == "Luminus Energie").RefusalStatus);
     });
 
     /// <summary>Waits (without holding up the device) until the condition holds.</summary>
