@@ -5,7 +5,14 @@ using MobileApp.Shared.Services;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions.DirectDebit;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
+using MobileApp.Shared.Signers;
 using MobileApp.Shared.ViewModels.Authentication;
+using MobileApp.Shared.ViewModels.Cards.Details;
+using MobileApp.Shared.ViewModels.Cards.Details.Actions;
+using MobileApp.Shared.ViewModels.Communication.Documents;
+using MobileApp.Shared.ViewModels.Communication.Messages;
+using MobileApp.Shared.ViewModels.Communication.Office;
+using MobileApp.Shared.ViewModels.Profile.Beneficiaries;
 using MobileApp.Shared.ViewModels.Login;
 using MobileApp.Shared.ViewModels.Main;
 using MobileApp.Shared.ViewModels.ScaSigning;
@@ -14,6 +21,12 @@ using MobileApp.Shared.ViewModels.Transfer.StoredTransfer;
 using MobileApp.Shared.Views.Phone.Common;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Enums;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
+using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
+using ZalriFen.Frontend.Shared.Modules.Cards.Models;
+using ZalriFen.Frontend.Shared.Modules.Communication.Enums;
+using ZalriFen.Frontend.Shared.Modules.Communication.Models;
+using ZalriFen.Frontend.Shared.Modules.Documents.Enums;
+using ZalriFen.Frontend.Shared.Modules.Documents.Models;
 using ZalriFen.Frontend.Shared.Modules.DirectDebits.Enums;
 using ZalriFen.Frontend.Shared.Modules.DirectDebits.Models;
 using ZalriFen.Frontend.Shared.Modules.RecurringTransfers.Models;
@@ -151,6 +164,104 @@ public class JobTests
 
         var debits = await Bank.Get<IDirectDebitService>().GetDirectDebits((await Bank.Get<IBankAccountService>().GetAccounts()).First(a => a.TypeDescription == "Zichtrekening").BankAccountNumberIban);
         Assert.Equal(DirectDebitRefusalStatus.RefuseAll, debits.Single(debit => debit.Creditor.Name == "Luminus Energie").RefusalStatus);
+    });
+
+    [Fact]
+    public void BANK_10_AScheduledPaymentIsCancelledOnceSigned() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var details = await OpenAccount("Zichtrekening");
+        await details.AccountDetailManager.InitTransactionsInProgress();
+        var scheduled = Assert.Single(details.AccountDetailManager.ScheduledTransactions);
+
+        var signer = Bank.Get<IScheduledTransactionCancelSigner>();
+        signer.Prepare(scheduled);
+        await signer.StartSigning();
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        await details.AccountDetailManager.InitTransactionsInProgress();
+        Assert.Empty(details.AccountDetailManager.ScheduledTransactions);
+    });
+
+    [Fact]
+    public void BANK_11_ACardGetsTheLimitsChosenOnceSigned() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var cards = await Bank.Next<CardsListViewModel>(Bank.Get<ServicesViewModel>().ToCardsCommand);
+        await Until(() => cards.Items.Any());
+        await cards.SelectCommand.ExecuteAsync(cards.Items.OfType<DebitCardInfoModel>().First());
+        var detail = await Bank.Shown<CardDetailViewModel>();
+
+        var limits = await Bank.Next<CardLimitsViewModel>(detail.LimitsCommand);
+        await Until(() => limits.PaymentLimits.Count == 3);
+        limits.SelectedItem = limits.PaymentLimits.Single(limit => limit.Text.StartsWith("Plus"));
+        await limits.SelectPaymentLimitCommand.ExecuteAsync(null);
+        limits.Confirmation.ConfirmCommand.Execute(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        Bank.Get<ICardService>().ClearCache();
+        Assert.Equal(5000, ((DebitCardInfoModel)(await Bank.Get<ICardService>().GetCards()).First(card => card is DebitCardInfoModel)).WeeklyLimitPos);
+    });
+
+    [Fact]
+    public void BANK_12_ANewPayeeIsCheckedBeforeItIsKept() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var list = await Bank.Next<ProfileBeneficiaryListViewModel>(Bank.Get<ProfileViewModel>().ToBeneficiariesCommand);
+        var edit = await Bank.Next<ProfileBeneficiaryEditViewModel>(list.AddCommand);
+        edit.NameQuery = "Bart Claes";
+        edit.MaskedAccountQuery = "BE71 0961 2345 6767";
+        await edit.ConfirmCommand.ExecuteAsync(null);
+        Assert.Equal(0, (await Bank.Get<IBeneficiaryService>().GetSepaBeneficiaries()).Beneficiaries.Count(b => b.Name == "Bart Claes"));
+
+        edit.MaskedAccountQuery = "DE89 3704 0044 0532 0130 00";
+        await edit.ConfirmCommand.ExecuteAsync(null);
+        Assert.Equal("DE89370400440532013000", (await Bank.Get<IBeneficiaryService>().GetSepaBeneficiaries()).Beneficiaries.Single(b => b.Name == "Bart Claes").BankAccountNumber);
+    });
+
+    [Fact]
+    public void BANK_13_ADocumentToSignIsSignedAndMovesToTheArchive() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var list = await Bank.Next<DocumentListViewModel>(Bank.Get<CommunicationViewModel>().ViewDocumentsCommand);
+        await Until(() => list.SignDocumentsList.Count == 1);
+        list.SelectedItem = list.SignDocumentsList.Single();
+
+        var detail = await Bank.Next<DocumentDetailViewModel>(list.SelectionChangedCommand);
+        Assert.Equal("Kredietaanbod renovatie", detail.Title);
+        await detail.SignCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        var archive = (await Bank.Get<IDocumentService>().GetDocumentsHistory()).Response.Documents;
+        Assert.Equal(SignDocumentRequestStatus.FullySigned, archive.Single(d => d.Name == "Kredietaanbod renovatie").SignDocumentRequestStatus);
+    });
+
+    [Fact]
+    public void BANK_14_AnOpenedMessageShowsItsTextAndIsReadThen() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var list = await Bank.Next<MessageListViewModel>(Bank.Get<CommunicationViewModel>().ViewMessagesCommand);
+        await Until(() => list.Messages.Count == 2);
+        list.MessageManager.SelectedMessage = list.Messages.Single(m => m.Status == CommunicationMessageStatus.Unread);
+
+        var detail = await Bank.Next<MessageDetailViewModel>(list.SelectionChangedCommand);
+        Assert.Contains("Your new bank card is on its way", detail.HtmlContent);
+
+        Assert.Equal(0, await Bank.Get<ICommunicationService>().CountMessages(CommunicationMessageStatus.Unread));
+    });
+
+    [Fact]
+    public void BANK_15_TheCustomersOfficeIsShown_ASearchFindsOthers() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var offices = await Bank.Next<OfficeListViewModel>(Bank.Get<CommunicationViewModel>().ViewMyOfficesCommand);
+        await Until(() => offices.MyOffices.Any());
+        Assert.Equal("Gent Kouter", offices.MyOffices.Single().Name);
+
+        var search = await Bank.Next<OfficeSearchViewModel>(offices.SearchCommand);
+        search.SearchTerm = "3000";
+        await search.SearchCommand.ExecuteAsync(null);
+        Assert.Equal("Leuven Ladeuze", search.Offices.Single().Name);
     });
 
     /// <summary>Waits (without holding up the device) until the condition holds.</summary>
