@@ -7,6 +7,9 @@ using MobileApp.Shared.ViewModels.Accounts.Details.Actions.DirectDebit;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
 using MobileApp.Shared.Signers;
 using MobileApp.Shared.ViewModels.Authentication;
+using MobileApp.Shared.ViewModels.Investments;
+using MobileApp.Shared.ViewModels.Loans;
+using MobileApp.Shared.Models.Accounts.Creation;
 using MobileApp.Shared.ViewModels.Cards.Details;
 using MobileApp.Shared.ViewModels.Cards.Details.Actions;
 using MobileApp.Shared.ViewModels.Communication.Documents;
@@ -21,6 +24,9 @@ using MobileApp.Shared.ViewModels.Transfer.StoredTransfer;
 using MobileApp.Shared.Views.Phone.Common;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Enums;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
+using ZalriFen.Frontend.Shared.Modules.BankSwitch.Enums;
+using ZalriFen.Frontend.Shared.Modules.BankSwitch.Models;
+using ZalriFen.Frontend.Shared.Modules.Investments.Models;
 using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
 using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 using ZalriFen.Frontend.Shared.Modules.Communication.Enums;
@@ -262,6 +268,86 @@ public class JobTests
         search.SearchTerm = "3000";
         await search.SearchCommand.ExecuteAsync(null);
         Assert.Equal("Leuven Ladeuze", search.Offices.Single().Name);
+    });
+
+    [Fact]
+    public void BANK_16_ThePensionSavingsCeilingIsRaisedOnceSigned() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var investments = await Bank.Next<InvestmentsViewModel>(Bank.Get<ServicesViewModel>().ToInvestmentsCommand);
+        await Until(() => investments.Items.Any());
+        var pension = investments.Items.OfType<MobileApp.Shared.Models.Common.SelectableListItem<InvestmentBankAccountInfoModel>>().Single(item => item.Item.BankAccountCategory == BankAccountCategory.Pension);
+        await investments.SelectCommand.ExecuteAsync(pension);
+        var account = await Bank.Shown<InvestmentAccountDetailViewModel>();
+        await Until(() => account.FiscalInfo != null);
+
+        var ceiling = await Bank.Next<InvestmentFiscalCeilingViewModel>(account.ToFiscalCeilingCommand);
+        await Until(() => ceiling.FiscalInfo != null);
+        ceiling.SelectElevationCommand.Execute(null);
+        await ceiling.ConfirmCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        var info = await Bank.Get<IBankAccountService>().GetFiscalCeilingInfo(pension.Item.BankAccountNumber);
+        Assert.False(info.CanEditFiscalCeiling);
+        Assert.Equal(info.RaisedCeiling - 500, info.MaximumAmountToBeDeposited);
+    });
+
+    [Fact]
+    public void BANK_17_TheLoansAreListedWithTheirBalance() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var loans = await Bank.Next<LoansListViewModel>(Bank.Get<ServicesViewModel>().ToLoansCommand);
+        await Until(() => loans.Loans.Any());
+
+        var loan = Assert.Single(loans.Loans.OfType<MobileApp.Shared.Models.Common.SelectableListItem<BankAccountModel>>());
+        Assert.Equal((BankAccountCategory.Loan, -148250m), (loan.Item.Category, loan.Item.Balance));
+    });
+
+    [Fact]
+    public void BANK_18_ANewAccountIsOpenedAfterTheIncomeQuestionsAndASignature() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var creation = Bank.Get<IAccountCreationManager>();
+        await creation.InitAccountTypes();
+        Assert.True(creation.IsKycRequired);
+
+        var onboarding = Bank.Get<IOnboardingService>();
+        var kyc = new KYC
+        {
+            Occupation = (await onboarding.GetOccupations()).First(), Sector = (await onboarding.GetSectors()).First(),
+            IncomeSources = [(await onboarding.GetIncomeSources()).First()], IncomeScope = (await onboarding.GetIncomeScopes()).First(), ExpectedActivities = [(await onboarding.GetExpectedActivities()).First()]
+        };
+        Assert.False((await onboarding.SaveKyc(kyc)).HasError);
+
+        var signer = Bank.Get<IAccountCreationSigner>();
+        signer.Prepare(creation.AccountTypes.Single(type => type.Name == "E-spaarrekening"));
+        await signer.StartSigning();
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        Assert.Contains(await Bank.Get<IBankAccountService>().GetAccounts(), account => account.TypeDescription == "E-spaarrekening" && account.BankAccountNumberIban == creation.AccountNumber);
+    });
+
+    [Fact]
+    public void BANK_19_ABankSwitchIsCheckedSignedAndSubmitted() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var switches = Bank.Get<IBankSwitchService>();
+        var day = (await switches.GetBankSwitchConfiguration()).Response.PreferredBankSwitchDateEnabledDates.First();
+        var application = new BankSwitchApplicationModel
+        {
+            BankSwitchAccountType = BankSwitchAccountType.Checking, SelvezoBankAccountNumber = (await switches.GetEligibleAccounts()).First(a => a.Category == BankAccountCategory.Checking).BankAccountNumberIban,
+            OtherBankAccountNumber = "BE71096123456769", OtherBankAccountHolderFirstName = "Ana", OtherBankAccountHolderLastName = "Peeters", TakeOverPaymentOrders = true, PreferredTransferDate = day
+        };
+        var validated = await switches.ValidateBankSwitchApplication(application);
+        Assert.False(validated.HasError);
+
+        var signer = Bank.Get<IBankSwitchSigner>();
+        signer.Prepare(application, validated.Response.ValidationId);
+        await signer.StartSigning();
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        var pending = Assert.Single(await switches.GetPendingBankSwitches());
+        Assert.Equal(("BE71096123456769", BankSwitchStatus.Submitted), (pending.OtherBankAccountNumber, pending.BankSwitchStatus));
     });
 
     /// <summary>Waits (without holding up the device) until the condition holds.</summary>
