@@ -7,6 +7,16 @@ using MobileApp.Shared.ViewModels.Accounts.Details.Actions.DirectDebit;
 using MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
 using MobileApp.Shared.Signers;
 using MobileApp.Shared.ViewModels.Authentication;
+using MobileApp.Shared.ViewModels.Bancontact;
+using MobileApp.Shared.ViewModels.PSD2;
+using MobileApp.Shared.Models.Startup;
+using MobileApp.Shared.Processors;
+using MobileApp.Shared.Models.Authentication;
+using MobileApp.Shared.Configuration;
+using DrameLix;
+using DrameLix.Error;
+using DrameLix.Util;
+using ZalriFen.Frontend.Shared.Modules.LoginPKI.Enums;
 using MobileApp.Shared.ViewModels.Investments;
 using MobileApp.Shared.ViewModels.Loans;
 using MobileApp.Shared.Models.Accounts.Creation;
@@ -348,6 +358,162 @@ public class JobTests
 
         var pending = Assert.Single(await switches.GetPendingBankSwitches());
         Assert.Equal(("BE71096123456769", BankSwitchStatus.Submitted), (pending.OtherBankAccountNumber, pending.BankSwitchStatus));
+    });
+
+    [Fact]
+    public void BANK_20_SomeoneIdentifiedByItsmeBecomesACustomer() => Device.Run(async () =>
+    {
+        await Bank.StartApp();
+        var itsme = await Bank.Get<IItsmeService>().CreateOnboardingSession();
+        await Bank.Post($"itsme/confirm?reference={itsme.Response.ReferenceId}&nationalNumber=99120312388");
+        var onboarding = Bank.Get<IOnboardingManager>();
+        onboarding.ItsmeIntentData = new ItsMeIntentDataModel { ReferenceId = itsme.Response.ReferenceId };
+        Assert.False((await onboarding.GetItsmeData()).HasError);
+        Assert.Equal("Lotte Maes", onboarding.ItsmeData.Name);
+
+        onboarding.Personal = new() { Email = "lotte.maes@example.org", Phone = "+32470991203", CountryOfBirth = "België" };
+        onboarding.Office = (await Bank.Get<IOfficeService>().SearchOffices("Gent")).First();
+        var mark = Bank.Mark;
+        await Shell.Current.GoToAsync("OnboardingCreationPage");
+
+        Assert.Contains("Lotte Maes is a customer now", await Bank.Line(mark, "[onboarding]"));
+        await Until(() => Ui.Current.GetType().Name == "OnboardingCompletedPage");
+    });
+
+    [Fact]
+    public void BANK_21_ThePinIsChangedAndTheNewOneLogsIn() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        await Bank.Get<ProfileViewModel>().ToChangePasswordCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+        await Until(() => Ui.Current.BindingContext is AuthenticationViewModel { Type: AuthenticationPageType.SetNewPin });
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), "13579");
+        await Until(() => Ui.Current.BindingContext is AuthenticationViewModel { Type: AuthenticationPageType.RepeatNewPin });
+        var mark = Bank.Mark;
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), "13579");
+        await Bank.Line(mark, "[installation]", "PIN changed");
+        await Ui.Settle();
+
+        // The app started anew logs in with the new PIN.
+        var login = await Bank.StartApp();
+        await login.LoginCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), "13579");
+        await Until(() => Ui.Current is MobileApp.Shared.Views.Phone.Main.ServicesPage);
+    });
+
+    [Fact]
+    public void BANK_22_AShopsBancontactCodeIsPaidWithTheCardChosen() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var before = await Balance("Zichtrekening");
+        var code = await Bank.Post("shop/payment?amount=12.50&shop=Bakkerij%20Claes");
+
+        // The scanner takes payment codes (the console device has no camera permission to ask: that part throws).
+        await Assert.ThrowsAnyAsync<NotImplementedException>(() =>
+            Bank.Get<IScanQrManager>().StartScanning(null, MobileApp.Shared.Models.Scanning.ScanType.Payment, null));
+        await Bank.Get<IScanQrManager>().HandleScanResult(new BarcodeScanning.BarcodeResult { RawValue = code });
+        var card = await Bank.Shown<BancontactCardSelectionViewModel>();
+        Assert.Equal((12.50m, "Bakkerij Claes"), (card.BancontactManager.RequestedAmount, card.BancontactManager.RecipientName));
+        card.SelectedItem = card.BancontactManager.PaymentManager.Cards.First();
+        await card.SelectItemCommand.ExecuteAsync(null);
+        await SignWithPin();
+
+        await Until(() => Ui.Current is ConfirmationPage);
+        Assert.Equal(before - 12.50m, await Balance("Zichtrekening"));
+    });
+
+    [Fact]
+    public void BANK_23_ACompanysPaymentFileIsSignedAndExecuted() => Device.Run(async () =>
+    {
+        await Bank.LogIn(Bank.BakerySubscription);
+        var files = Bank.Get<IPaymentFileManager>();
+        await files.Init();
+        var salaries = files.PaymentFilesFullyToSign.Single(file => file.Item.Name.StartsWith("Lonen"));
+
+        var signer = Bank.Get<IPaymentFileSigner>();
+        signer.Prepare([salaries.Item]);
+        await signer.StartSigning();
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+        await files.Init();
+        var toExecute = Assert.Single(files.PaymentFilesToExecute);
+        Assert.False((await files.ExecutePaymentFile([toExecute.Item])).HasError);
+
+        await files.Init();
+        Assert.Empty(files.PaymentFilesToExecute);
+        Assert.Equal(18450m - 2850m - 1975m, await Balance("Zichtrekening Pro"));
+    });
+
+    [Fact]
+    public void BANK_24_AThirdPartysAccountRequestIsConsentedWithThePin() => Device.Run(async () =>
+    {
+        var login = await Bank.Enrol();
+        var identifier = await Bank.Post($"tpp/consent?subscription={Bank.AnaSubscription}&provider=BudgetApp&type=ais");
+        PreferencesUtils.Set(AppConstants.MEM_KEY_XS2A_DATA, new Xs2aIntentDataModel { ScaSessionToken = identifier });
+        Bank.Get<ILoginManager>().StartupMode = StartupModus.Xs2a;
+        await login.LoginCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        var request = await Bank.Shown<Psd2AccountViewModel>();
+        await Until(() => request.IsValid);
+        Assert.Equal(2, request.PSD2Manager.Accounts.Count);
+        var mark = Bank.Mark;
+        await request.ConfirmCommand.ExecuteAsync(null);
+        await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
+
+        Assert.Contains("BudgetApp", await Bank.Line(mark, "[tpp]", "consent granted"));
+    });
+
+    [Fact]
+    public void BANK_25_LoggingOutEndsTheSessionOnTheServer() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var mark = Bank.Mark;
+        await Bank.Get<ILogoutProcessor>().Logout();
+
+        await Bank.Line(mark, "[logout] Ana Peeters");
+        await Until(() => MauiDevice.Device.Window.Page is MobileApp.Shared.Views.Phone.Logout.LogoutLandingPage);
+    });
+
+    [Fact]
+    public void BANK_26_AnErrorOfTheAppIsReportedToTheBank() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var mark = Bank.Mark;
+        Bank.Get<IErrorProcessor>().HandleException(new InvalidOperationException("nothing to show"));
+
+        Assert.Contains("handled: nothing to show", await Bank.Line(mark, "[app error]"));
+    });
+
+    [Fact]
+    public void BANK_27_ANewAccountBecomesAFavourite() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var saving = (await Bank.Get<IBankAccountService>().GetAccounts()).First(a => a.TypeDescription == "Spaarrekening");
+        var favorites = Bank.Get<IFavoritesService>();
+        Assert.DoesNotContain((await favorites.GetFavorites()).BankAccounts, a => a.BankAccountNumberIban == saving.BankAccountNumberIban);
+
+        Bank.Get<IAccountCreationManager>().AccountNumber = saving.BankAccountNumberIban;
+        var completed = await Bank.Open<MobileApp.Shared.ViewModels.Accounts.Creation.AccountCreationCompletedViewModel>("AccountCreationCompletedPage");
+        completed.ToggleFavoriteCommand.Execute(null);
+        await completed.CompleteAccountCreationCommand.ExecuteAsync(null);
+
+        Assert.Contains((await favorites.GetFavorites()).BankAccounts, a => a.BankAccountNumberIban == saving.BankAccountNumberIban);
+    });
+
+    [Fact]
+    public void BANK_28_AnInactiveCustomerIsLoggedOutWhenTheWarningRunsOut() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var checker = (DrameLix.UserActivity.UserActivityChecker)Bank.Get<IPlatform>().UserActivityManager;
+        Assert.Equal(240, checker.UserInactiveTimeSpan);
+        var mark = Bank.Mark;
+        // A second of inactivity, then a second's warning (the checker takes new times when started again).
+        checker.UpdateParameters(1, 1, 60);
+        checker.StopUserActivityChecker();
+        checker.StartUserActivityChecker();
+
+        await Bank.Line(mark, "[logout] Ana Peeters (forced)");
+        await Until(() => MauiDevice.Device.Window.Page is MobileApp.Shared.Views.Phone.Logout.LogoutLandingPage);
     });
 
     /// <summary>Waits (without holding up the device) until the condition holds.</summary>

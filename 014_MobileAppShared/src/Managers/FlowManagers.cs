@@ -48,7 +48,12 @@ public partial class InactivityManager : ObservableObject, IInactivityManager
     /// <summary>
     /// Seconds the warning counts down from: the checker's alert time (60 without one).
     /// </summary>
-    public int WarningSeconds => (_platform?.UserActivityManager as AUserActivityChecker)?.AlertTimerStart ?? 60;
+    public int WarningSeconds => _platform?.UserActivityManager switch
+    {
+        AUserActivityChecker checker => checker.AlertTimerStart,
+        UserActivityChecker checker => checker.AlertTimerStart,
+        _ => 60,
+    };
 
     public async Task ShowInactivityWarning()
     {

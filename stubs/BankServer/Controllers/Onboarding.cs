@@ -379,6 +379,7 @@ public class XS2AController(Server server, ServerSession session) : BankControll
         return Done(StartSigning<AisSignStartResponse>(request.ClientCalculatedChallenge, request.InstallationFileInfo, $"{consent.Provider} may read {consent.Accounts.Count} accounts", response =>
         {
             consent.Granted = true;
+            Console.WriteLine($"[tpp] {consent.Provider}: account information consent granted by {Customer.Name}");
             ((AisSignFinishResponse)response).RedirectDbpFullRedirectUri = Redirect(consent, "granted");
         }));
     }
@@ -394,6 +395,7 @@ public class XS2AController(Server server, ServerSession session) : BankControll
             Bank.UseDailyLimit(Customer, payment.InstructedAmount);
             Bank.Book(OwnAccount(payment.DebtorBankAccountNumber), payment.CreditorBankAccountNumber, payment.CreditorName, payment.InstructedAmount, payment.Statement);
             consent.Granted = true;
+            Console.WriteLine($"[tpp] {consent.Provider}: payment consent granted by {Customer.Name}");
             ((PisSignFinishResponse)response).RedirectDbpFullRedirectUri = Redirect(consent, "paid");
         }));
     }

@@ -308,7 +308,8 @@ public class ChangePasswordController(Server server, ServerSession session) : Ba
         var installation = CheckInstallationFile(request.InstallationFileInfo);
         var challenge = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
         Session.Validated["pin-change"] = (challenge, (string)null);
-        return Done(new ChangePasswordStartResponse { Challenge = challenge, PinInfo = PinInfo(installation) });
+        // The app signs the change with the key of the installation the start answers with.
+        return Done(new ChangePasswordStartResponse { Challenge = challenge, PinInfo = PinInfo(installation), InstallationFileResult = FileResult(installation, withUpdate: false) });
     }
 
     public Task<ChangePasswordFinishResponse> ChangePasswordFinish(ChangePasswordFinishRequest request)
@@ -350,15 +351,18 @@ public class ChangePasswordController(Server server, ServerSession session) : Ba
         Console.WriteLine($"[installation] {Customer.Name}: PIN changed, installation file {installation.FileName}");
         return Done(new ChangePasswordConfirmResponse
         {
-            InstallationFileResult = new InstallationFileResult
-            {
-                FileName = installation.FileName, Status = InstallationFileStatus.Valid,
-                InstallationFileUpdate = new InstallationFileUpdate { FileName = installation.FileName, Contents = Convert.ToBase64String(installation.Contents) },
-                User = new InstallationUser { Id = installation.Id, FirstName = Customer.FirstName, LastName = Customer.LastName, EncryptedPrivateKey = installation.EncryptedPrivateKey, Status = InstallationUserStatus.Actief }
-            },
+            InstallationFileResult = FileResult(installation, withUpdate: true),
             Message = Info("Your PIN is changed.")
         });
     }
+
+    /// <summary>The installation's user and key; with the update, the file the app keeps in place of its own.</summary>
+    private InstallationFileResult FileResult(Installation installation, bool withUpdate) => new()
+    {
+        FileName = installation.FileName, Status = InstallationFileStatus.Valid,
+        InstallationFileUpdate = withUpdate ? new InstallationFileUpdate { FileName = installation.FileName, Contents = Convert.ToBase64String(installation.Contents) } : null,
+        User = new InstallationUser { Id = installation.Id, FirstName = Customer.FirstName, LastName = Customer.LastName, EncryptedPrivateKey = installation.EncryptedPrivateKey, Status = InstallationUserStatus.Actief }
+    };
 
     private T Wrong<T>(Installation installation) where T : new()
     {
