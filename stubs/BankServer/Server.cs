@@ -117,7 +117,6 @@ public class Server
         var reply = response is ControllerActionExceptionWrapper
             ? System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(response, typeof(object), (JsonSerializerSettings)null))
             : Write(response);
-        if (Environment.GetEnvironmentVariable("BANKSERVER_TRACE") == "1") Console.WriteLine("[trace] " + System.Text.Encoding.UTF8.GetString(reply));
         if (encrypted)
         {
             var key = Key(session.EncryptionKey);

@@ -27,12 +27,13 @@ public class RuleTests
 {
     private readonly TransferToProcessor _transferTo = new();
 
+    // The check digits are DrameLix's (UtilFormattingTests); here the length a SEPA country gives its IBANs and the
+    // notation shown.
     [Theory]
     [InlineData("be68 5390 0754 7034", true, "BE68 5390 0754 7034")]
-    [InlineData("BE68539007547035", false, "BE68539007547035")]
     [InlineData("NL91ABNA041716430", false, "NL91ABNA041716430")]
     [InlineData("TR330006100519786457841326", true, "TR33 0006 1005 1978 6457 8413 26")]
-    public void BANK_6_IbansAreCheckedAndFormatted(string iban, bool isValid, string formatted)
+    public void IbansAreCheckedForTheirCountrysLengthAndFormatted(string iban, bool isValid, string formatted)
     {
         Assert.Equal((isValid, formatted), _transferTo.ValidateIban(iban));
     }
@@ -170,6 +171,11 @@ public class RuleTests
         var result = new PasswordProcessor().ValidatePassword(code, oldCode);
 
         Assert.Equal((isValid, error), (result.IsValid, result.ErrorMessage));
+    }
+
+    [Fact]
+    public void ARepeatedSecurityCodeMustBeTheSame()
+    {
         Assert.Equal("password_validation_error_different_repetition", new PasswordProcessor().ValidatePasswordWithRepetition("24680", "24681").ErrorMessage);
     }
 

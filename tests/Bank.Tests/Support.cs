@@ -84,13 +84,6 @@ public class FakeController : DispatchProxy
     }
 }
 
-public class CollectingErrorProcessor : IErrorProcessor
-{
-    public IList<Exception> Exceptions { get; } = [];
-    public void HandleException(Exception exception) => Exceptions.Add(exception);
-    public void HandleUncaughtException(Exception exception) => Exceptions.Add(exception);
-}
-
 /// <summary>
 /// A user enrolled on this device: an RSA key pair whose private key is stored the way the server
 /// hands it back ("key#salt#iv", encrypted with a key made from the PIN), and the encrypted

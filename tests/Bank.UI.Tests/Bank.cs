@@ -37,7 +37,6 @@ public static class Bank
         {
             if (e.Data == null) { started.TrySetException(new InvalidOperationException("BankServer ended")); return; }
             lines.Enqueue(e.Data);
-            if (Environment.GetEnvironmentVariable("ECHO") == "1") File.AppendAllText("/tmp/testserver.log", e.Data + "\n");
             if (e.Data.StartsWith("BankServer listening on ")) started.TrySetResult(e.Data[24..].Split(',')[0].Trim());
         };
         server.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Enqueue(e.Data); };

@@ -115,7 +115,7 @@ public class JobTests
         await summary.StartSignCommand.ExecuteAsync(null);
         await SignWithPin();
 
-        Assert.IsType<ConfirmationPage>(Ui.Current);
+        await Until(() => Ui.Current is ConfirmationPage);
         Assert.Equal(before - 25, await Balance("Zichtrekening"));
     });
 
@@ -142,8 +142,7 @@ public class JobTests
         }
 
         await reader.ConfirmResponseCommand.ExecuteAsync(null);
-        await Ui.Settle();
-        Assert.IsType<ConfirmationPage>(Ui.Current);
+        await Until(() => Ui.Current is ConfirmationPage);
         Assert.Equal(before - stored.Item.Amount, await Balance("Zichtrekening"));
     });
 

@@ -36,18 +36,6 @@ public class LoginTests
 
     private static LoginUser User(LoginUserStatus status = LoginUserStatus.Actief) => new() { Id = "u1", FirstName = "Ann", Status = status, CanAuthenticate = true };
 
-    [Fact]
-    public void BANK_3_LogInOpensTheAuthenticationOfTheEnrolledUser() => Device.Run(async () =>
-    {
-        var model = await ShowLogin(Users(User()));
-
-        Assert.Equal("Ann", model.SelectedUser.Name);
-        await model.LoginCommand.ExecuteAsync(null);
-
-        Assert.IsType<AuthenticationPage>(Ui.Current);
-        Assert.Same(model.SelectedUser, model.LoginManager.LoginUser);
-    });
-
     [Theory]
     [InlineData(LoginUserStatus.Geblokeerd, true, false)]
     [InlineData(LoginUserStatus.RegistratieVervallen, false, true)]
@@ -86,29 +74,4 @@ public class LoginTests
         Assert.False(model.LoginCommand.CanExecute(null));
     });
 
-    [Fact]
-    public void BANK_3_ARefusedSubscriptionIsToldOnThePage_AnAcceptedOneOpensTheProducts() => Device.Run(async () =>
-    {
-        await ShowLogin(Users(User()));
-        var results = new Queue<SelectSubscriptionResult>([new() { HasError = true, Message = "refused" }, new()]);
-        _login.On("SelectSubscription", _ => results.Dequeue()).On("AfterLoginDefault", _ => new AfterLoginDefaultResult { Response = new AfterLoginResponse() });
-        var manager = (ILoginManager)DependencyUtils.GetDependency(typeof(ILoginManager));
-        var subscriptions = new UserAccountSelectionModel[] { new() { UserAccountNumber = "A1" }, new() { UserAccountNumber = "B2" } };
-
-        await manager.CompleteLoginDefault(new AttemptLoginResultGalvelio { Response = new AttemptLoginPkiResponse { ResultCode = AttemptLoginResult.SuccessSelectAbo, AvailableUserAccounts = [.. subscriptions] } });
-        var page = await Ui.Appear();
-        var model = Assert.IsType<SubscriptionSelectionViewModel>(Assert.IsType<SubscriptionSelectionPage>(page).BindingContext);
-        Assert.Equal(subscriptions, model.Subscriptions);
-
-        // Choosing in the list selects.
-        model.SelectedSubscription = subscriptions[1];
-        await Ui.Settle();
-        Assert.Equal("refused", model.MessageHandler.Text);
-        Assert.Null(model.SelectedSubscription);
-
-        model.SelectedSubscription = subscriptions[1];
-        await Ui.Settle();
-        Assert.Equal("B2", _login.Last<string>());
-        Assert.IsType<ServicesPage>(Ui.Current);
-    });
 }

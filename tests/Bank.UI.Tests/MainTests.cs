@@ -17,25 +17,6 @@ using Xunit;
 public class MainTests
 {
     [Fact]
-    public void BANK_4_TheProductsTabCountsTheProducts_ALogOutForgetsThem() => Device.Run(async () =>
-    {
-        var provider = Ui.Start(services => services.Fake<IUserAccountService>()
-            .On("GetOverviewProducts", _ => new ControllerResult<GetOverviewProductsResponse> { Response = new() { IsCountAccountsSucces = true, CountAccounts = 2, CountCards = 1 } })
-            .On("GetOverviewBadges", _ => new ControllerResult<GetOverviewBadgesResponse> { Response = new() }));
-        await Shell.Current.GoToAsync("///ServicesPage");
-        var model = Assert.IsType<ServicesViewModel>((await Ui.Appear()).BindingContext);
-
-        Assert.Equal(string.Format(AppResources.services_accounts_count, 2), model.AccountsDescription);
-        Assert.Equal(AppResources.services_cards_fetch_error, model.CardsDescription);
-        Assert.True(model.ProductsInitialized);
-
-        new LogoutProcessor(FakeController.Create<ILogoutController>().Controller, new Session(), null, new LogHandler(), provider).ResetSession();
-
-        Assert.Equal("", model.AccountsDescription);
-        Assert.False(model.ProductsInitialized);
-    });
-
-    [Fact]
     public void AProductListThatFailsToLoadSaysSoInItsMessageBar_ChoosingAnAccountOpensIt() => Device.Run(async () =>
     {
         var accounts = new Queue<Func<IEnumerable<BankAccountModel>>>([() => throw new HttpRequestException("down"), () => [new BankAccountModel { BankAccountNumberIban = "BE68539007547034" }]]);

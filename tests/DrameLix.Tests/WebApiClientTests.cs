@@ -1,18 +1,17 @@
 using System;
-using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Http;
-using System.Reflection;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using DrameLix.Communication;
+using DrameLix.Platforms.Android.Communication;
 using DrameLix.Communication.Http;
 using DrameLix.Controller;
 using DrameLix.Logging;
 using DrameLix.Session;
-using Microsoft.Maui.Networking;
 using Newtonsoft.Json;
 using NorroTor;
 using NorroTor.Extensions;
@@ -28,22 +27,95 @@ using Xunit;
 
 // One class: JsonSerializationProvider sets the process-wide JsonConvert.DefaultSettings, and the
 // network state below is process-wide too.
-public class WebApiClientTests
+/// <summary>
+/// The app's web client over the project's own transport (AndroidHttpClient, as hosts/BankApp uses it) to a bank
+/// answering over HTTP on this machine (a listener on a free port, each test saying how it answers), on the console
+/// device's network (stubs/MauiDevice).
+/// </summary>
+public class WebApiClientTests : IDisposable
 {
     private readonly ISecurityApi _securityApi = new SecurityApi(new SecurityApiConfig(true));
     private readonly JsonSerializationProvider _serializer = new JsonSerializationProvider(true, new KnowTypesBinder());
     private readonly Session _session = new Session();
     private readonly MobileHttpConfig _config;
-    private Func<byte[], CancellationToken, Task<MobileHttpClientResponse>> _server;
+    private readonly HttpListener _listener = new HttpListener();
+    /// <summary>How the bank answers a posted body: a reply, or null to break the connection off.</summary>
+    private Func<byte[], Task<Reply>> _server;
+
+    private record Reply(int Status, byte[] Body, string ReasonPhrase = null);
+
+    static WebApiClientTests()
+    {
+        // The console device gives MAUI its platform services (its network among them); made on a thread of its own,
+        // which it takes as its main thread.
+        var init = new Thread(() => MauiDevice.Device.Init("DrameLix.Tests"));
+        init.Start();
+        init.Join();
+    }
 
     public WebApiClientTests()
     {
-        Network.Access = NetworkAccess.Internet;
-        _config = new MobileHttpConfig { Url = new Uri("https://bank.test/"), Timeout = 5000, RequireHttps = true, SerializationProvider = _serializer };
+        MauiDevice.Device.SetOnline(true);
+        var port = FreePort();
+        _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        _listener.Start();
+        _ = Answer();
+        _config = new MobileHttpConfig
+        {
+            Url = new Uri($"http://127.0.0.1:{port}/"), Timeout = 5000, RequireHttps = false, SerializationProvider = _serializer, CultureInfo = new CultureInfo("nl-BE")
+        };
         _session.SetSessionId("s-1");
     }
 
-    private SessionClient Client() => new SessionClient(new WebApiClient(new ServerStub(this), _config, _securityApi, _session, new LogHandler()));
+    public void Dispose() => _listener.Close();
+
+    private static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private async Task Answer()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await _listener.GetContextAsync();
+            }
+            catch (Exception exception) when (exception is HttpListenerException or ObjectDisposedException)
+            {
+                return;
+            }
+
+            using var body = new MemoryStream();
+            await context.Request.InputStream.CopyToAsync(body);
+            var reply = await _server(body.ToArray());
+            if (reply == null)
+            {
+                // The connection breaks off in the middle of the answer.
+                context.Response.ContentLength64 = 100;
+                await context.Response.OutputStream.WriteAsync(new byte[10]);
+                context.Response.Abort();
+                continue;
+            }
+
+            context.Response.StatusCode = reply.Status;
+            if (reply.ReasonPhrase != null)
+            {
+                context.Response.Headers.Add("mobile-reason-phrase", reply.ReasonPhrase);
+            }
+
+            await context.Response.OutputStream.WriteAsync(reply.Body ?? []);
+            context.Response.Close();
+        }
+    }
+
+    private SessionClient Client() => new SessionClient(new WebApiClient(new AndroidHttpClient(), _config, _securityApi, _session, new LogHandler()));
 
     private byte[] NewKey() => _securityApi.ExportSymmetricKey(new SymmetricKeyWithIv(_securityApi.GenerateRandomBytes(32), _securityApi.GenerateRandomBytes(16)));
 
@@ -63,13 +135,13 @@ public class WebApiClientTests
 
     private T Deserialize<T>(byte[] bytes) => (T)_serializer.Deserialize(new MemoryStream(bytes), typeof(T));
 
-    private static MobileHttpClientResponse Ok(byte[] body) => new MobileHttpClientResponse { IsSuccessStatusCode = true, StatusCode = 200, ContentStream = new MemoryStream(body) };
+    private static Task<Reply> Ok(byte[] body) => Task.FromResult(new Reply(200, body));
 
     private Task<CheckSupportedResponse> CallCheckSupported() =>
         Client().CheckSupported(new CheckSupportedRequest { DeviceInfo = new DeviceInfo { DeviceName = "phone" }, AppInfo = new AppInfo { AppName = "bank" } });
 
     [Fact]
-    public async Task BANK_1_CallTravelsEncryptedInItsEnvelopeAndTheAnswerComesBack()
+    public async Task ACallTravelsEncryptedInItsEnvelopeAndTheAnswerComesBack()
     {
         var key = NewKey();
         var endpointKey = NewKey();
@@ -80,7 +152,7 @@ public class WebApiClientTests
         _session.SetEndpointMode(true);
         string controller = null, action = null, deviceName = null;
 
-        _server = (body, _) =>
+        _server = body =>
         {
             var outer = Deserialize<SessionRequestWrapper>(body);
             Assert.Equal("s-1", outer.SessionId);
@@ -89,7 +161,7 @@ public class WebApiClientTests
             controller = Encoding.UTF8.GetString(Aes(Convert.FromBase64String(inner.ControllerId), endpointKey, false));
             action = Encoding.UTF8.GetString(Aes(Convert.FromBase64String(inner.ActionId), endpointKey, false));
             deviceName = Deserialize<CheckSupportedRequest>(inner.Content).DeviceInfo.DeviceName;
-            return Task.FromResult(Ok(Aes(Serialize(new CheckSupportedResponse { AllowAccess = true, AppStoreUrl = "store" }), key, true)));
+            return Ok(Aes(Serialize(new CheckSupportedResponse { AllowAccess = true, AppStoreUrl = "store" }), key, true));
         };
 
         var response = await CallCheckSupported();
@@ -103,11 +175,11 @@ public class WebApiClientTests
     [Fact]
     public async Task PlainSession_SendsReadableNames()
     {
-        _server = (body, _) =>
+        _server = body =>
         {
             var inner = Deserialize<ControllerActionRequestWrapper>(Deserialize<SessionRequestWrapper>(body).Content);
             Assert.Equal(("Session", "CheckSupported"), (inner.ControllerId, inner.ActionId));
-            return Task.FromResult(Ok(Serialize(new CheckSupportedResponse { AllowAccess = true })));
+            return Ok(Serialize(new CheckSupportedResponse { AllowAccess = true }));
         };
 
         Assert.True((await CallCheckSupported()).AllowAccess);
@@ -119,7 +191,7 @@ public class WebApiClientTests
         var key = NewKey();
         _session.SetEncryptionKey(key);
         _session.SetIncomingEncryptionMode(true);
-        _server = (_, _) => Task.FromResult(Ok(Aes(Serialize(new CheckSupportedResponse { AllowAccess = true }), NewKey(), true)));
+        _server = _ => Ok(Aes(Serialize(new CheckSupportedResponse { AllowAccess = true }), NewKey(), true));
 
         var error = await Assert.ThrowsAsync<WebApiClientException>(CallCheckSupported);
         Assert.Equal(WebExceptionStatus.UnknownError, error.ExceptionType);
@@ -134,7 +206,7 @@ public class WebApiClientTests
             ErrorCode = (int)GeneralResultCode.Error,
             Message = "refused"
         };
-        _server = (_, _) => Task.FromResult(Ok(Serialize(wrapper)));
+        _server = _ => Ok(Serialize(wrapper));
 
         var error = await Assert.ThrowsAsync<ControllerActionException<GeneralResultCode>>(CallCheckSupported);
         Assert.Equal((GeneralResultCode.Error, "refused"), (error.ErrorCode, error.Message));
@@ -148,22 +220,15 @@ public class WebApiClientTests
     public async Task FailedTransport_MapsToWebApiClientException(string failure, int status, WebExceptionStatus type, string reason)
     {
         var sent = false;
-        _server = (_, _) =>
+        _server = _ =>
         {
             sent = true;
-            if (failure == "transport")
-            {
-                return Task.FromException<MobileHttpClientResponse>(new HttpRequestException("reset"));
-            }
-
-            var http = new HttpResponseMessage(HttpStatusCode.ServiceUnavailable);
-            http.Headers.Add("mobile-reason-phrase", "maintenance");
-            return Task.FromResult(new MobileHttpClientResponse { StatusCode = 503, Content = http });
+            return Task.FromResult(failure == "transport" ? null : new Reply(503, null, "maintenance"));
         };
-        Network.Access = failure == "offline" ? NetworkAccess.None : NetworkAccess.Internet;
+        MauiDevice.Device.SetOnline(failure != "offline");
         if (failure == "plainHttp")
         {
-            _config.Url = new Uri("http://bank.test/");
+            _config.RequireHttps = true;
         }
 
         var error = await Assert.ThrowsAsync<WebApiClientException>(CallCheckSupported);
@@ -176,9 +241,9 @@ public class WebApiClientTests
     public async Task TimedOutCall_GivesAnEmptyAnswer()
     {
         _config.Timeout = 100;
-        _server = async (_, token) =>
+        _server = async _ =>
         {
-            await Task.Delay(Timeout.Infinite, token);
+            await Task.Delay(1000);
             return null;
         };
 
@@ -191,11 +256,11 @@ public class WebApiClientTests
     [Fact]
     public async Task SessionRenewedDuringTheCall_RaisesSessionReset()
     {
-        _server = (_, _) =>
+        _server = _ =>
         {
             _session.Reset();
             _session.SetSessionId("s-2");
-            return Task.FromException<MobileHttpClientResponse>(new HttpRequestException("reset"));
+            return Task.FromResult<Reply>(null);
         };
 
         await Assert.ThrowsAsync<SessionResetException>(CallCheckSupported);
@@ -205,43 +270,5 @@ public class WebApiClientTests
     {
         public Task<CheckSupportedResponse> CheckSupported(CheckSupportedRequest request) =>
             PostAsync<CheckSupportedRequest, CheckSupportedResponse>(x => x.CheckSupported, request);
-    }
-
-    private class ServerStub(WebApiClientTests test) : IMobileHttpClient
-    {
-        public void SetConfig(MobileHttpConfig httpConfig, bool resetHttpClientHandler = false)
-        {
-        }
-
-        public Task<MobileHttpClientResponse> GetAsync(string requestUri, CancellationToken cancellationToken) => throw new NotSupportedException();
-
-        public Task<MobileHttpClientResponse> PostAsync(string requestUri, Stream contentStream, CancellationToken cancellationToken)
-        {
-            using var body = new MemoryStream();
-            contentStream.CopyTo(body);
-            return test._server(body.ToArray(), cancellationToken);
-        }
-    }
-
-    /// <summary>
-    /// MAUI's Connectivity throws without a platform; the platform sets its implementation through
-    /// the internal Connectivity.SetCurrent, and so does this test.
-    /// </summary>
-    private class Network : IConnectivity
-    {
-        private static readonly Network Instance = new Network();
-
-        static Network()
-        {
-            typeof(Connectivity).GetMethod("SetCurrent", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, new object[] { Instance });
-        }
-
-        public static NetworkAccess Access { get; set; }
-
-        NetworkAccess IConnectivity.NetworkAccess => Access;
-
-        public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-
-        public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
     }
 }
