@@ -117,6 +117,7 @@ public partial class Bank
         ]);
 
         Announcements.AddRange([
+            new AnnouncementModel { HashedId = NewId(), Title = "A savings account", Teaser = "Opened in the app in a few minutes.", Target = new AnnouncementTargetPage { Page = "AccountTypeSelectionPage" } },
             new AnnouncementModel { HashedId = NewId(), Title = "Instant payments", Teaser = "Your transfers arrive in seconds.", FullContent = "Switch on instant payments in your profile.", Target = new AnnouncementTargetPage { Page = "ProfileInstantPaymentPage" }, IsRemovable = true },
             new AnnouncementModel { HashedId = NewId(), Title = "Office hours", Teaser = "Our offices close earlier on Fridays.", FullContent = "From next month our offices close at 16:00 on Fridays.", IsRemovable = true }
         ]);

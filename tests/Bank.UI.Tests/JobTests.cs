@@ -316,8 +316,16 @@ public class JobTests
     public void BANK_18_ANewAccountIsOpenedAfterTheIncomeQuestionsAndASignature() => Device.Run(async () =>
     {
         await Bank.LogIn();
-        var creation = Bank.Get<IAccountCreationManager>();
-        await creation.InitAccountTypes();
+        var services = Bank.Get<ServicesViewModel>();
+        await Until(() => services.Announcements?.Any(a => a.Title == "A savings account") == true);
+        await services.SelectAnnouncementCommand.ExecuteAsync(services.Announcements.First(a => a.Title == "A savings account"));
+        var types = await Bank.Shown<MobileApp.Shared.ViewModels.Accounts.Creation.AccountTypeSelectionViewModel>();
+        await Until(() => types.AccountCreationManager.AccountTypes?.Count > 1);
+        types.NextCommand.Execute(null);
+        await types.SelectAccountTypeCommand.ExecuteAsync(null);
+        await Bank.Shown<MobileApp.Shared.ViewModels.Accounts.Creation.AccountTypeInfoViewModel>();
+        var creation = types.AccountCreationManager;
+        Assert.Equal("E-spaarrekening", creation.AccountType.Name);
         Assert.True(creation.IsKycRequired);
 
         var onboarding = Bank.Get<IOnboardingService>();
@@ -329,7 +337,7 @@ public class JobTests
         Assert.False((await onboarding.SaveKyc(kyc)).HasError);
 
         var signer = Bank.Get<IAccountCreationSigner>();
-        signer.Prepare(creation.AccountTypes.Single(type => type.Name == "E-spaarrekening"));
+        signer.Prepare(creation.AccountType);
         await signer.StartSigning();
         await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
 

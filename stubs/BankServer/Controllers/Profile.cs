@@ -447,11 +447,12 @@ public class FavoritesController(Server server, ServerSession session) : BankCon
         return Done(new DeleteFavoritePaymentCardResponse());
     }
 
-    private static T Add<T>(List<string> favorites, string value) where T : new()
+    private T Add<T>(List<string> favorites, string value) where T : new()
     {
         if (!favorites.Contains(value))
         {
             favorites.Add(value);
+            Console.WriteLine($"[favourite] {Subscription.Name}: {value} added");
         }
 
         return new T();
