@@ -84,7 +84,8 @@ public class JobTests
         Assert.Equal((AppResources.services_accounts_count, AppResources.services_loans_one), (services.AccountsDescription, services.LoansDescription));
         var accounts = await Bank.Next<AccountsListViewModel>(services.ToAccountsCommand);
         await Until(() => accounts.Items.Count() > 1);
-        Assert.Equal(6, accounts.Items.Count());
+        var types = accounts.Items.OfType<MobileApp.Shared.Models.Common.SelectableListItem<BankAccountModel>>().Select(item => item.Item.TypeDescription);
+        Assert.Superset(new HashSet<string> { "Zichtrekening", "Spaarrekening", "Effectenrekening", "Kredietkaartrekening", "Pensioenspaarrekening", "Woonkrediet" }, types.ToHashSet());
     });
 
     [Fact]
