@@ -140,11 +140,10 @@ namespace FormsDevice
                 case ProgressBar progress:
                     Add(progress, $"[progress {progress.Progress.ToString("P0", CultureInfo.InvariantCulture)}]", "progress", depth);
                     return;
-                case WebView web:
-                    var source = web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? "html: " + html.Html : "";
+                case View web when WebText(web) is string source:
                     var page = Add(web, $"<web: {source}>", source, depth);
-                    if (web.Source is UrlWebViewSource)
-                        page.Tap = () => Browser.Load(web, source);
+                    if (web is WebView { Source: UrlWebViewSource } webView)
+                        page.Tap = () => Browser.Load(webView, source);
                     return;
                 case ListView list:
                     WalkList(list, depth);
@@ -179,6 +178,8 @@ namespace FormsDevice
                     var line = Add(custom, setter.CanWrite ? $"[{custom.GetType().GetProperty("Placeholder")?.GetValue(custom)}] = {customLabel}" : customLabel, customLabel, depth);
                     if (setter.CanWrite)
                         line.Type = value => Focused(custom, () => setter.SetValue(custom, value));
+                    if (HasTap(custom))
+                        line.Tap = () => Tap(custom);
                     return;
                 case View tappable when HasTap(tappable):
                     var labels = LabelsOf(tappable);
@@ -187,6 +188,22 @@ namespace FormsDevice
                     return;
             }
             WalkChildren(element, depth, absorbed);
+        }
+
+        // What a web view shows (a WebView, or an app's own web view with a WebViewSource Source, which its
+        // platform renderer would draw): the address, or the page's text without its head and tags.
+        static string WebText(Element element)
+        {
+            var source = element is WebView web ? web.Source : element.GetType().GetProperty("Source")?.GetValue(element) as WebViewSource;
+            if (source == null)
+                return element is WebView ? element.GetType().GetProperty("Uri")?.GetValue(element) as string ?? "" : null;
+            if (source is UrlWebViewSource url)
+                return url.Url;
+            // A page holding a form to post is shown as written, its fields with it; any other page as its text.
+            if (((HtmlWebViewSource)source).Html?.Contains("<form", StringComparison.OrdinalIgnoreCase) == true)
+                return "html: " + ((HtmlWebViewSource)source).Html;
+            var html = System.Text.RegularExpressions.Regex.Replace(((HtmlWebViewSource)source).Html ?? "", "(?s)<(head|script|style)[^>]*>.*?</\\1>", " ");
+            return System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(html, "<[^>]*>", " ")), "\\s+", " ").Trim();
         }
 
         internal static string ImageName(ImageSource source) => source switch
@@ -237,6 +254,9 @@ namespace FormsDevice
                     var group = cells.GetGroup(g);
                     if (group.HeaderContent != null)
                         Add(group.HeaderContent, $"# {CellText(group.HeaderContent)}", CellText(group.HeaderContent), depth);
+                    // A header whose view has a tap gesture (a group that opens and closes) is tapped as on a phone.
+                    if (group.HeaderContent is ViewCell { View: { } headerView } && HasTap(headerView))
+                        lines[^1].Tap = () => Tap(headerView);
                     for (var i = 0; i < group.Count && count++ < MaxItems; i++)
                     {
                         int groupIndex = g, index = i;
@@ -418,6 +438,8 @@ namespace FormsDevice
                     return;
                 if (e is Label label && TextOf(label).Length > 0)
                     texts.Add(TextOf(label).Replace("\n", " / "));
+                else if (WebText(e) is { Length: > 0 } webText)
+                    texts.Add(webText);
                 else if (e is ItemsView || e is ListView)
                     return;
                 else if (e.GetType().Assembly != typeof(View).Assembly && Children(e).Count == 0 && CustomText(e) is string text)

@@ -13,15 +13,6 @@ namespace Android.Webkit
 {
     public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
 
-    public sealed class PluginState : Java.Lang.Object
-    {
-        PluginState(string name) { Name = name; }
-        public string Name { get; }
-        public static PluginState On { get; } = new PluginState("ON");
-        public static PluginState Off { get; } = new PluginState("OFF");
-        public static PluginState OnDemand { get; } = new PluginState("ON_DEMAND");
-    }
-
     public class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
@@ -37,16 +28,25 @@ namespace Android.Webkit
         public bool AllowUniversalAccessFromFileURLs { get; set; }
         public MixedContentHandling MixedContentMode { get; set; } = MixedContentHandling.NeverAllow;
         public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android) AppleWebKit/537.36 (KHTML, like Gecko) Mobile";
-        public PluginState PluginState { get; private set; } = PluginState.Off;
+        public PluginState CurrentPluginState { get; private set; } = PluginState.Off;
         public bool SupportMultipleWindows { get; private set; }
         public bool GeolocationEnabled { get; private set; }
-        public void SetPluginState(PluginState state) => PluginState = state;
+        public void SetPluginState(PluginState state) => CurrentPluginState = state;
         public void SetSupportMultipleWindows(bool support) => SupportMultipleWindows = support;
         public void SetGeolocationEnabled(bool flag) => GeolocationEnabled = flag;
         public void SetSupportZoom(bool support) { }
         public CacheModes CacheMode { get; set; }
         public void SetRenderPriority(RenderPriority priority) { }
         public enum RenderPriority { Normal = 0, High = 1, Low = 2 }
+
+        public sealed class PluginState : Java.Lang.Object
+        {
+            PluginState(string name) { Name = name; }
+            public string Name { get; }
+            public static PluginState On { get; } = new PluginState("ON");
+            public static PluginState Off { get; } = new PluginState("OFF");
+            public static PluginState OnDemand { get; } = new PluginState("ON_DEMAND");
+        }
     }
 
     public class WebView : ViewGroup
@@ -73,7 +73,9 @@ namespace Android.Webkit
 
         public virtual void LoadUrl(string url)
         {
+            if (url != null && url.StartsWith("javascript:")) { ScriptEngine?.Invoke(this, url.Substring(11)); return; }
             if (WebViewClient.ShouldOverrideUrlLoading(this, url)) return;
+            Data = null;
             Navigate(url);
         }
         public virtual void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
@@ -82,6 +84,7 @@ namespace Android.Webkit
         void Navigate(string url)
         {
             Url = url;
+            Document = null;
             history.Add(url);
             WebViewClient.OnPageStarted(this, url, null);
             WebViewClient.OnPageFinished(this, url);
@@ -126,6 +129,15 @@ namespace Android.Webkit
         {
             public WebView WebView { get; set; }
         }
+
+        // The device's browser engine (a device stand-in sets it) runs a script (a javascript: address) in the page
+        // and reads the page into Document; without one scripts are ignored.
+        public static Action<WebView, string> ScriptEngine;
+        /// <summary>The page as the device's engine read it; null until it has (a new page clears it).</summary>
+        public object Document { get; set; }
+        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces => interfaces;
+        /// <summary>The user follows a link of the page: the client may take it over, else the view goes there.</summary>
+        public void FollowLink(string url) { if (!WebViewClient.ShouldOverrideUrlLoading(this, url)) { Data = null; Navigate(url); } }
     }
 
     public interface IValueCallback : IJavaObject
@@ -193,6 +205,8 @@ namespace Android.Webkit
         {
             public abstract Intent CreateIntent();
         }
+
+        public virtual Android.Graphics.Bitmap DefaultVideoPoster => null;
     }
 
     public class PermissionRequest : Java.Lang.Object

@@ -87,7 +87,7 @@ namespace Cyveto.Tests
             {
                 var home = After(Run(SignIn(Alice, AlicePassword)), "tap Log in");
 
-                Assert.Contains("<body>Planned work on Sunday night</body>", home);
+                Assert.Contains("<web: Planned work on Sunday night>", home);
                 Assert.Contains("3 River View, Northbrook Park, Northbrook, NB1 2AB", home);
                 Assert.Matches("Your balance\\s+\\d+\\. £84\\.50", home);
                 Assert.Contains("(My meter)", home);
@@ -226,20 +226,27 @@ namespace Cyveto.Tests
         {
             var incidents = After(Run("tap Incidents"), "tap Incidents");
 
-            Assert.Contains("- Burst main in Northbrook Park | + Show more", incidents);
+            Assert.Contains("- Burst main in Northbrook Park | Our engineers are repairing a burst main", incidents);
             Assert.Contains("Our engineers are repairing a burst main on River View.", incidents);
             Assert.Contains("- Discoloured water in Upper Brook", incidents);
         }
 
         [Fact]
-        public void CYV_19_HelpAndAdvice() =>
-            Assert.Contains("<web: https://www.northbrook-water.example/help-and-advice>", After(Run("tap Help & advice"), "tap Help & advice"));
+        public void CYV_19_HelpAndAdvice()
+        {
+            var screen = Run("tap Help & advice", "tap Meters", "tap How do I read my meter?");
+
+            Assert.Matches("# Meters\\s+\\d+\\. - How do I read my meter\\?\\s+\\d+\\. # Leaks", After(screen, "tap Meters"));
+            Assert.Contains("== Advice ==", After(screen, "tap How do I read my meter?"));
+            Assert.Contains("Read the black numbers from left to right; ignore the red ones.", After(screen, "tap How do I read my meter?"));
+        }
 
         [Fact]
         public void CYV_20_ContactUs()
         {
-            var screen = Run("tap Contact us", "tap Call us", "tap Billing & account line", "tap Twitter");
+            var screen = Run("tap Contact us", "tap Chat", "tap Call us", "tap Billing & account line", "tap Twitter");
 
+            Assert.Contains($"[browser] {ApiUri}/chat?entryPointId=1", After(screen, "tap Chat"));
             Assert.Contains("- Emergencies (24 hours) | 0345 600 1003", After(screen, "tap Call us"));
             Assert.Contains("[dialer] 0345 600 1001", After(screen, "tap Billing & account line"));
             Assert.Contains("<web: https://microblog.example/northbrookwater>", After(screen, "tap Twitter"));
@@ -263,7 +270,7 @@ namespace Cyveto.Tests
             {
                 var login = Run();
 
-                Assert.Contains("<body>My Account is closed for maintenance</body>", login);
+                Assert.Contains("<web: My Account is closed for maintenance>", login);
                 Assert.DoesNotContain("(Log in)", login);
             }
             finally
