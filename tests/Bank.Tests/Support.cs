@@ -32,6 +32,7 @@ public static class Device
         var init = new Thread(() => MauiDevice.Device.Init("BankApp"));
         init.Start();
         init.Join();
+        MauiDevice.Device.SetOnline(true);
         try
         {
             PreferencesUtils.ClearAll();

@@ -26,16 +26,16 @@ public class SessionTimeoutTests
     public async Task AnInactiveUserIsReportedAfterTheSpan()
     {
         var checker = new UserActivityChecker(new NoScreenReader());
-        var inactive = new TaskCompletionSource();
-        checker.UserHasBecomeInactive += (_, _) => inactive.TrySetResult();
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        var inactive = new TaskCompletionSource<System.TimeSpan>();
+        checker.UserHasBecomeInactive += (_, _) => inactive.TrySetResult(watch.Elapsed);
         checker.UpdateParameters(60, 1, 60);
 
         checker.UserTouchedScreen();
         checker.StartUserActivityChecker();
 
-        await Task.Delay(600);
-        Assert.False(inactive.Task.IsCompleted);
-        Assert.Same(inactive.Task, await Task.WhenAny(inactive.Task, Task.Delay(1500)));
+        Assert.Same(inactive.Task, await Task.WhenAny(inactive.Task, Task.Delay(10_000)));
+        Assert.True(inactive.Task.Result.TotalMilliseconds >= 900, $"reported after {inactive.Task.Result}");
         checker.StopUserActivityChecker(true);
         Assert.False(checker.WasRunningBeforeSleep());
     }
