@@ -32,6 +32,7 @@ public static class Device
         var init = new Thread(() => MauiDevice.Device.Init("BankApp"));
         init.Start();
         init.Join();
+        MauiDevice.Device.SetOnline(true);
         try
         {
             PreferencesUtils.ClearAll();
@@ -82,13 +83,6 @@ public class FakeController : DispatchProxy
                 ? typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(method.ReturnType.GetGenericArguments()[0]).Invoke(null, [response])
                 : response;
     }
-}
-
-public class CollectingErrorProcessor : IErrorProcessor
-{
-    public IList<Exception> Exceptions { get; } = [];
-    public void HandleException(Exception exception) => Exceptions.Add(exception);
-    public void HandleUncaughtException(Exception exception) => Exceptions.Add(exception);
 }
 
 /// <summary>
