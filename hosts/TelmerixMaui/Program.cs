@@ -11,8 +11,24 @@ namespace TelmerixMaui
         public static void Main()
         {
             MauiDevice.Device.Init("TelmerixMaui");
-            RegisterPlatformHooks();
+            Prepare();
             MauiDevice.Screen.Run(MauiProgram.CreateMauiApp(), Console.In, Console.Out);
+        }
+
+        /// <summary>
+        /// The phone's part before the app starts: the platform hooks, and another customer's module when
+        /// TELMERIX_DEMO_APP names its app: the engine's demo mode with that app, as its demo page picks it.
+        /// </summary>
+        public static void Prepare()
+        {
+            RegisterPlatformHooks();
+            if (int.TryParse(Environment.GetEnvironmentVariable("TELMERIX_DEMO_APP"), out int demoApplicationId))
+            {
+                MobileApp.Logic.Settings.IsDemo = true;
+                MobileApp.Logic.Settings.IsAccountApp = false;
+                MobileApp.Logic.Settings.DemoApplicationId = demoApplicationId;
+                MobileApp.Logic.Settings.DataContentVersion = null;
+            }
         }
 
         /// <summary>

@@ -100,6 +100,15 @@ namespace TelmerixMaui.Tests
         }
 
         [Fact]
+        public void TEL_13_DemoPagePicksAnotherCustomersApp()
+        {
+            var screen = Phone.Use(Phone.Open("Demo") + "tap app51.png\nwait 4000", demoApp: 2);
+
+            Assert.Contains("== Accident report", screen);
+            Assert.Contains("the guide speaks when you reach each point", screen.Substring(screen.LastIndexOf("> tap app51.png", StringComparison.Ordinal)));
+        }
+
+        [Fact]
         public void TEL_14_PdfGuideOpensInTheApp()
         {
             var screen = Phone.Use(Phone.Open("Guides") + "tap Visitor guide\nwait 2000");

@@ -53,10 +53,10 @@ namespace TelmerixMaui.Tests
         }
 
         /// <summary>
-        /// Starts the app from its first page on a new device (or the device of the last use), runs the screen's
-        /// commands and gives back what the screen printed.
+        /// Starts the app from its first page on a new device (or the device of the last use), in demo mode with
+        /// the demo app given, runs the screen's commands and gives back what the screen printed.
         /// </summary>
-        public static string Use(string commands, bool sameDevice = false)
+        public static string Use(string commands, bool sameDevice = false, int? demoApp = null)
         {
             string printed = null;
             Exception error = null;
@@ -67,8 +67,9 @@ namespace TelmerixMaui.Tests
                 {
                     if (!sameDevice)
                         Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("telmerix-maui-tests").FullName);
+                    Environment.SetEnvironmentVariable("TELMERIX_DEMO_APP", demoApp?.ToString());
                     MauiDevice.Device.Init("TelmerixMaui");
-                    TelmerixMaui.Program.RegisterPlatformHooks();
+                    TelmerixMaui.Program.Prepare();
                     // A phone starts the app in a new process: the engine's navigation state starts anew.
                     MobileApp.Ui.Navigation.NavigationState.NavigationPage = null;
                     MobileApp.Ui.Navigation.NavigationState.NavigationMenu = null;
