@@ -238,16 +238,20 @@ public class WebApiClientTests : IDisposable
     }
 
     [Fact]
-    public async Task TimedOutCall_GivesAnEmptyAnswer()
+    public async Task CallCutOffByLosingTheNetwork_GivesAnEmptyAnswer()
     {
-        _config.Timeout = 100;
+        var received = new TaskCompletionSource();
         _server = async _ =>
         {
+            received.SetResult();
             await Task.Delay(1000);
             return null;
         };
 
-        var response = await CallCheckSupported();
+        var call = CallCheckSupported();
+        await received.Task;
+        MauiDevice.Device.SetOnline(false);
+        var response = await call;
 
         Assert.False(response.AllowAccess);
         Assert.Null(response.AppStoreUrl);
