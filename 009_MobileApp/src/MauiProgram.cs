@@ -1,6 +1,7 @@
 using MobileApp.Logic;
 using MobileApp.PlatformControls;
 #if ANDROID
+using Microsoft.Maui.Graphics;
 using MobileApp.PlatformHandlers;
 using MobileApp.Platforms.Android;
 #endif

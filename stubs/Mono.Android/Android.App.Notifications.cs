@@ -123,7 +123,7 @@ namespace Android.App
         public Android.Views.Window Window { get; } = new Android.Views.Window();
         public virtual void Show() { IsShowing = true; showListener?.OnShow(this); }
         public virtual void Dismiss() { var was = IsShowing; IsShowing = false; if (was) { DismissEvent?.Invoke(this, EventArgs.Empty); dismissListener?.OnDismiss(this); } }
-        public virtual void Cancel() => Dismiss();
+        public virtual void Cancel() { if (IsShowing) cancelListener?.OnCancel(this); Dismiss(); }
         public void Hide() => IsShowing = false;
         public void SetCancelable(bool flag) => Cancelable = flag;
         public bool Cancelable { get; private set; } = true;
@@ -137,7 +137,9 @@ namespace Android.App
 
         IDialogInterfaceOnDismissListener dismissListener;
         IDialogInterfaceOnShowListener showListener;
+        IDialogInterfaceOnCancelListener cancelListener;
         public event EventHandler DismissEvent;
+        public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => showListener = listener;
     }

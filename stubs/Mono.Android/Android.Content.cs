@@ -52,6 +52,7 @@ namespace Android.Content
         public const string KeyguardService = "keyguard";
         public const string AccessibilityService = "accessibility";
         public const string ShortcutService = "shortcut";
+        public const string BluetoothService = "bluetooth";
 
         static readonly Dictionary<string, SharedPreferences> preferences = new Dictionary<string, SharedPreferences>();
 
@@ -190,6 +191,7 @@ namespace Android.Content
         public Intent PutExtra(string name, double value) { Extra.PutDouble(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { Extra.Put(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { Extra.Put(name, value); return this; }
+        public Intent PutExtra(string name, Java.IO.ISerializable value) { Extra.Put(name, value); return this; }
         public Intent PutExtras(Bundle extras) { Extra.PutAll(extras); return this; }
         public Intent PutParcelableArrayListExtra(string name, IList<IParcelable> value) { Extra.Put(name, value); return this; }
 

@@ -57,6 +57,8 @@ namespace Android.OS
         public long GetLong(string key, long defaultValue = 0) => Get(key) is long v ? v : defaultValue;
         public bool GetBoolean(string key, bool defaultValue = false) => Get(key) is bool v ? v : defaultValue;
         public double GetDouble(string key, double defaultValue = 0) => Get(key) is double v ? v : defaultValue;
+        public void PutStringArrayList(string key, IList<string> value) => values[key] = value;
+        public IList<string> GetStringArrayList(string key) => Get(key) as IList<string>;
     }
 
     public class Looper : Java.Lang.Object

@@ -23,6 +23,11 @@ namespace Android.Content
         void OnDismiss(IDialogInterface dialog);
     }
 
+    public interface IDialogInterfaceOnCancelListener : IJavaObject
+    {
+        void OnCancel(IDialogInterface dialog);
+    }
+
     public interface IDialogInterfaceOnShowListener : IJavaObject
     {
         void OnShow(IDialogInterface dialog);

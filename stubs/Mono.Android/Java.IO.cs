@@ -6,6 +6,10 @@ using Android.Runtime;
 
 namespace Java.IO
 {
+    public interface ISerializable : IJavaObject
+    {
+    }
+
     public class File : Java.Lang.Object
     {
         public static readonly string Separator = "/";
@@ -91,7 +95,7 @@ namespace Java.IO
 
 namespace Java.Util
 {
-    public sealed class Locale : Java.Lang.Object
+    public sealed class Locale : Java.Lang.Object, Java.IO.ISerializable
     {
         static Locale current;
         public Locale(string language) : this(language, "") { }
@@ -105,8 +109,16 @@ namespace Java.Util
             set => current = value;
         }
         public static Locale English => new Locale("en");
+        public static Locale German => new Locale("de");
+        public static Locale French => new Locale("fr");
+        public static Locale Italian => new Locale("it");
         public static Locale Us => new Locale("en", "US");
         public override string ToString() => string.IsNullOrEmpty(Country) ? Language : Language + "_" + Country;
+
+        // The locale of one use: only the display locale is kept apart from the default.
+        public static Locale DisplayDefault { get; private set; }
+        public static void SetDefault(Category category, Locale locale) { if (category == Category.Display) DisplayDefault = locale; else Default = locale; }
+        public enum Category { Display, Format }
     }
 
     public sealed class UUID : Java.Lang.Object

@@ -40,6 +40,7 @@ namespace Android.App
             Context.SensorService => new Android.Hardware.SensorManager(),
             Context.AccountService => new Android.Accounts.AccountManager(),
             Context.WindowService => new Android.Views.WindowManagerImpl(),
+            Context.BluetoothService => new Android.Bluetooth.BluetoothManager(),
             _ => null,
         };
     }

@@ -44,3 +44,11 @@ namespace AndroidX.AppCompat.Widget
         public AppCompatTextView(Context context) : base(context) { }
     }
 }
+
+namespace AndroidX.AppCompat.Widget
+{
+    public class AppCompatEditText : Android.Widget.EditText
+    {
+        public AppCompatEditText(Context context) : base(context) { }
+    }
+}

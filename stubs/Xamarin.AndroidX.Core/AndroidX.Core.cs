@@ -28,6 +28,39 @@ namespace AndroidX.Core.Content
     }
 }
 
+namespace AndroidX.Core.Content
+{
+    /// <summary>Content addresses of the app's files: content://authority/ and the file's path.</summary>
+    public class FileProvider : Java.Lang.Object
+    {
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+            => Android.Net.Uri.Parse("content://" + authority + "/" + file.AbsolutePath.TrimStart('/'));
+    }
+}
+
+namespace AndroidX.Core.Graphics
+{
+    public sealed class Insets : Java.Lang.Object
+    {
+        Insets(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public int Left { get; }
+        public int Top { get; }
+        public int Right { get; }
+        public int Bottom { get; }
+        public static Insets Of(int left, int top, int right, int bottom) => new Insets(left, top, right, bottom);
+    }
+
+    public static class ColorUtils
+    {
+        /// <summary>The relative luminance of a colour (0 black, 1 white), as WCAG defines it.</summary>
+        public static double CalculateLuminance(int color)
+        {
+            static double Channel(int c) { var v = c / 255d; return v <= 0.03928 ? v / 12.92 : Math.Pow((v + 0.055) / 1.055, 2.4); }
+            return 0.2126 * Channel((color >> 16) & 0xFF) + 0.7152 * Channel((color >> 8) & 0xFF) + 0.0722 * Channel(color & 0xFF);
+        }
+    }
+}
+
 namespace AndroidX.Core.App
 {
     public static class ActivityCompat
@@ -115,6 +148,37 @@ namespace AndroidX.Core.View
     {
         public static void SetDecorFitsSystemWindows(Android.Views.Window window, bool decorFitsSystemWindows) => window.SetDecorFitsSystemWindows(decorFitsSystemWindows);
         public static WindowInsetsControllerCompat GetInsetsController(Android.Views.Window window, Android.Views.View view) => new WindowInsetsControllerCompat(window);
+    }
+
+    public interface IOnApplyWindowInsetsListener : Android.Runtime.IJavaObject
+    {
+        WindowInsetsCompat OnApplyWindowInsets(Android.Views.View v, WindowInsetsCompat insets);
+    }
+
+    public static class ViewCompat
+    {
+        /// <summary>The listener gets the view's insets at once: the device's system bars (its window's insets).</summary>
+        public static void SetOnApplyWindowInsetsListener(Android.Views.View view, IOnApplyWindowInsetsListener listener)
+            => listener?.OnApplyWindowInsets(view, new WindowInsetsCompat(new Android.Views.WindowInsets()));
+    }
+
+    /// <summary>The insets of the system bars (status bar on top, navigation bar at the bottom); no display cutout.</summary>
+    public sealed class WindowInsetsCompat : Java.Lang.Object
+    {
+        readonly Android.Views.WindowInsets insets;
+        public WindowInsetsCompat(Android.Views.WindowInsets insets) { this.insets = insets; }
+        public static WindowInsetsCompat Consumed { get; } = new WindowInsetsCompat(new Android.Views.WindowInsets());
+
+        public AndroidX.Core.Graphics.Insets GetInsets(int typeMask)
+            => AndroidX.Core.Graphics.Insets.Of(0, (typeMask & Type.StatusBars()) != 0 ? insets.SystemWindowInsetTop : 0, 0, (typeMask & Type.NavigationBars()) != 0 ? insets.SystemWindowInsetBottom : 0);
+
+        public static class Type
+        {
+            public static int StatusBars() => 1;
+            public static int NavigationBars() => 2;
+            public static int SystemBars() => StatusBars() | NavigationBars();
+            public static int DisplayCutout() => 128;
+        }
     }
 
     /// <summary>The bars' icon appearance, kept on the window's platform insets controller as on Android 11 and later.</summary>

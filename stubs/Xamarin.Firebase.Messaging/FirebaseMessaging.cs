@@ -1,4 +1,5 @@
-// Stand-in for the Xamarin.Firebase.Messaging binding: FirebaseMessagingService and RemoteMessage.
+// Stand-in for the Xamarin.Firebase.Messaging binding: FirebaseMessagingService, RemoteMessage and the device's
+// registration token.
 using System.Collections.Generic;
 using Android.App;
 
@@ -9,6 +10,16 @@ namespace Firebase.Messaging
         public virtual void OnMessageReceived(RemoteMessage message) { }
         public virtual void OnNewToken(string token) { }
         public virtual void OnDeletedMessages() { }
+    }
+
+    public sealed class FirebaseMessaging : Java.Lang.Object
+    {
+        public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
+
+        // The device's registration token, made once (FCM is not reached).
+        readonly Java.Lang.String token = new Java.Lang.String("fcm-" + System.Guid.NewGuid().ToString("N"));
+
+        public Android.Gms.Tasks.Task GetToken() => Android.Gms.Tasks.Task.FromResult(token);
     }
 
     public sealed class RemoteMessage : Java.Lang.Object

@@ -55,6 +55,7 @@ namespace Android.Gms.Maps
 
         public event EventHandler<InfoWindowClickEventArgs> InfoWindowClick;
         public event EventHandler<MyLocationChangeEventArgs> MyLocationChange;
+        public event EventHandler<MarkerClickEventArgs> MarkerClick;
 
         public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) => infoWindowAdapter = adapter;
         public void MoveCamera(CameraUpdate update) => CameraTarget = update.Target;
@@ -84,6 +85,14 @@ namespace Android.Gms.Maps
         /// <summary>Taps a marker's info window, as a user would.</summary>
         public void ClickInfoWindow(Marker marker) => InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(marker));
 
+        /// <summary>Taps a marker, as a user would: unless a handler takes the click, its info window shows.</summary>
+        public View ClickMarker(Marker marker)
+        {
+            var args = new MarkerClickEventArgs(marker);
+            MarkerClick?.Invoke(this, args);
+            return args.Handled ? null : ShowInfoWindow(marker);
+        }
+
         /// <summary>The device's position moved, as the my-location layer reports it.</summary>
         public void ChangeMyLocation(Android.Locations.Location location) { if (MyLocationEnabled) MyLocationChange?.Invoke(this, new MyLocationChangeEventArgs(location)); }
 
@@ -97,6 +106,13 @@ namespace Android.Gms.Maps
         {
             public InfoWindowClickEventArgs(Marker marker) { Marker = marker; }
             public Marker Marker { get; }
+        }
+
+        public class MarkerClickEventArgs : EventArgs
+        {
+            public MarkerClickEventArgs(Marker marker) { Marker = marker; }
+            public Marker Marker { get; }
+            public bool Handled { get; set; }
         }
 
         public class MyLocationChangeEventArgs : EventArgs

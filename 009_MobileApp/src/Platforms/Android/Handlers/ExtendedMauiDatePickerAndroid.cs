@@ -93,7 +93,7 @@ namespace MobileApp.Platforms.Android.Handlers
             {
                 mauiDatePickerReference.SetTextColor(originalTextColor);
 
-                mauiDatePickerReference.Text = extendedDatePicker.Date.ToString(extendedDatePicker.Format);
+                mauiDatePickerReference.Text = extendedDatePicker.Date?.ToString(extendedDatePicker.Format);
                 mauiDatePickerReference.Invalidate();
             }
             else
@@ -149,9 +149,9 @@ namespace MobileApp.Platforms.Android.Handlers
         private void ShowDatePicker()
         {
             CreateDatePickerDialog(
-                extendedDatePicker.Date.Year,
-                extendedDatePicker.Date.Month - 1,
-                extendedDatePicker.Date.Day);
+                extendedDatePicker.Date?.Year ?? DateTime.Today.Year,
+                (extendedDatePicker.Date?.Month ?? DateTime.Today.Month) - 1,
+                extendedDatePicker.Date?.Day ?? DateTime.Today.Day);
 
             dialog.Show();
         }

@@ -1,0 +1,49 @@
+using MobileApp.Logic;
+using MobileApp.Logic.Services;
+using MobileApp.Platforms.Android;
+using MobileApp.PlatformsHooks.Events;
+
+namespace MobileApp
+{
+    /// <summary>
+    /// The members of the engine's App that the Android head calls (MainActivity, NotificationHook,
+    /// WindowInsetsListener) and the MAUI App does not hold.
+    /// </summary>
+    public static class AppAndroidMembers
+    {
+        extension(App)
+        {
+            /// <summary>
+            /// The theme the device's system asks for (light or dark).
+            /// </summary>
+            public static AppTheme DeviceSystemTheme => Microsoft.Maui.Controls.Application.Current?.PlatformAppTheme ?? AppTheme.Unspecified;
+
+            /// <summary>
+            /// The second back press on the root page: the activity finishes, which ends the app.
+            /// </summary>
+            public static void CloseApp() => MainActivity.Instance?.Finish();
+
+            /// <summary>
+            /// Firebase gave the device its token: it is kept and the device registered with the push server
+            /// for the chosen categories.
+            /// </summary>
+            public static async void OnNotificationRegistered(object sender, RegisterEventArgs args)
+            {
+                Settings.NotificationPushToken = args.RegistrationId;
+                using var pushApiClient = new PushApiClient();
+                await pushApiClient.Register(args.RegistrationId, args.DeviceName, Settings.NotificationCategories ?? string.Empty);
+            }
+        }
+    }
+}
+
+namespace MobileApp.PlatformsHooks.Events
+{
+    /// <summary>
+    /// The device types of a push registration (RegisterEventArgs.DeviceType), as the push server numbers them.
+    /// </summary>
+    public static class RegisterType
+    {
+        public const int Firebase = 2;
+    }
+}
