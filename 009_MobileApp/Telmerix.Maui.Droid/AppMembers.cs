@@ -16,7 +16,7 @@ namespace MobileApp
             /// <summary>
             /// The theme the device's system asks for (light or dark).
             /// </summary>
-            public static AppTheme DeviceSystemTheme => Microsoft.Maui.Controls.Application.Current?.PlatformAppTheme ?? AppTheme.Unspecified;
+            public static Microsoft.Maui.ApplicationModel.AppTheme DeviceSystemTheme => Microsoft.Maui.Controls.Application.Current?.PlatformAppTheme ?? Microsoft.Maui.ApplicationModel.AppTheme.Unspecified;
 
             /// <summary>
             /// The second back press on the root page: the activity finishes, which ends the app.

@@ -151,6 +151,8 @@ namespace Android.App
         public string Message { get; private set; }
         public void SetMessage(string message) => Message = message;
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
+        public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Positive, text, handler);
+        public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => SetButton((int)DialogButtonType.Negative, text, handler);
         /// <summary>Presses a button as a user would: its handler runs and the dialog closes.</summary>
         public void Press(DialogButtonType which)
         {

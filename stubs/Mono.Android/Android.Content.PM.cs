@@ -28,7 +28,7 @@ namespace Android.Content.PM
     public enum ForegroundService { TypeNone = 0, TypeDataSync = 1, TypeLocation = 8 }
 
     [Flags]
-    public enum PackageInfoFlags { MetaData = 128, Activities = 1 }
+    public enum PackageInfoFlags { MetaData = 128, Activities = 1, MatchDefaultOnly = 65536 }
 
     public class PackageItemInfo : Java.Lang.Object
     {
@@ -42,6 +42,7 @@ namespace Android.Content.PM
         public Java.Lang.ICharSequence NonLocalizedLabel { get; set; }
         public string DataDir { get; set; }
         public string LoadLabel(PackageManager pm) => NonLocalizedLabel?.ToString() ?? PackageName;
+        public int Uid { get; set; } = 10000;
     }
 
     public class PackageInfo : Java.Lang.Object
@@ -52,6 +53,10 @@ namespace Android.Content.PM
         public long LongVersionCode { get; set; }
     }
 
+    public class ResolveInfo : Java.Lang.Object
+    {
+    }
+
     public class PackageManager : Java.Lang.Object
     {
         public const string FeatureCamera = "android.hardware.camera";
@@ -60,6 +65,10 @@ namespace Android.Content.PM
         public const string FeatureCameraAny = "android.hardware.camera.any";
 
         public virtual bool HasSystemFeature(string name) => false;
+
+        /// <summary>The activities of the app that the intent names (the device holds no other apps).</summary>
+        public virtual IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
+            => intent.ComponentType != null ? new List<ResolveInfo> { new ResolveInfo() } : new List<ResolveInfo>();
 
         public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
@@ -112,6 +121,10 @@ namespace Android.Content.Res
         public int ScreenWidthDp { get; set; } = 360;
         public int ScreenHeightDp { get; set; } = 640;
         public void SetLocale(Java.Util.Locale locale) => Locale = locale;
+        public Android.Views.LayoutDirection LayoutDirection { get; private set; }
+        /// <summary>Right to left for the languages written so (Arabic, Hebrew, Persian, Urdu).</summary>
+        public void SetLayoutDirection(Java.Util.Locale locale)
+            => LayoutDirection = locale != null && Array.IndexOf(new[] { "ar", "he", "iw", "fa", "ur" }, locale.Language) >= 0 ? Android.Views.LayoutDirection.Rtl : Android.Views.LayoutDirection.Ltr;
     }
 
     /// <summary>The app's resources: the values a head's designer numbers, as the stand-in device holds them.</summary>

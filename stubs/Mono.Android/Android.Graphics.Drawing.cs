@@ -330,6 +330,8 @@ namespace Android.Graphics.Drawables
         public override int IntrinsicHeight => Bitmap?.Height ?? -1;
     }
 
+    public enum GradientType { LinearGradient = 0, RadialGradient = 1, SweepGradient = 2 }
+
     public class GradientDrawable : Drawable
     {
         public GradientDrawable() { }
@@ -343,6 +345,8 @@ namespace Android.Graphics.Drawables
         public Color FillColor { get; private set; }
         public ShapeType Shape { get; private set; }
         public void SetColor(int argb) => FillColor = new Color(argb);
+        public GradientType GradientType { get; private set; }
+        public void SetGradientType(GradientType gradientType) => GradientType = gradientType;
         public void SetColor(Color color) => FillColor = color;
         public void SetColors(int[] colors) => Colors = colors;
         public void SetCornerRadius(float radius) => CornerRadius = radius;

@@ -192,6 +192,7 @@ namespace Android.Provider
             public static class Media
             {
                 public static Android.Net.Uri ExternalContentUri => Android.Net.Uri.Parse("content://media/external/images/media");
+                public static Android.Net.Uri InternalContentUri => Android.Net.Uri.Parse("content://media/internal/images/media");
             }
         }
     }

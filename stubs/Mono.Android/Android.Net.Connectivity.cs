@@ -4,6 +4,11 @@ namespace Android.Net
     public class ConnectivityManager : Java.Lang.Object
     {
         public NetworkInfo ActiveNetworkInfo => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new NetworkInfo() : null;
+        public Network ActiveNetwork => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? new Network() : null;
+    }
+
+    public class Network : Java.Lang.Object
+    {
     }
 
     public class NetworkInfo : Java.Lang.Object

@@ -21,6 +21,13 @@ namespace Android.Provider
             public static float GetFloat(ContentResolver resolver, string name, float def) => def;
         }
 
+        public const string ActionSettings = "android.settings.SETTINGS";
+        public const string ActionNfcSettings = "android.settings.NFC_SETTINGS";
+        public const string ActionBluetoothSettings = "android.settings.BLUETOOTH_SETTINGS";
+        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+        public const string ActionAppNotificationSettings = "android.settings.APP_NOTIFICATION_SETTINGS";
+        public const string ExtraAppPackage = "android.provider.extra.APP_PACKAGE";
+        public const string ExtraChannelId = "android.provider.extra.CHANNEL_ID";
         public const string ActionIgnoreBatteryOptimizationSettings = "android.settings.IGNORE_BATTERY_OPTIMIZATION_SETTINGS";
         public const string ActionRequestIgnoreBatteryOptimizations = "android.settings.REQUEST_IGNORE_BATTERY_OPTIMIZATIONS";
     }

@@ -65,10 +65,11 @@ namespace Android.App
         public DatePickerDialog(Context context, System.EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : base(context)
         {
             this.callBack = callBack;
-            Date = new System.DateTime(year, monthOfYear + 1, dayOfMonth);
+            DatePicker = new Android.Widget.DatePicker(context) { DateTime = new System.DateTime(year, monthOfYear + 1, dayOfMonth) };
         }
-        public System.DateTime Date { get; private set; }
-        public void SetDate(System.DateTime date) { Date = date; callBack?.Invoke(this, new DateSetEventArgs(date)); Dismiss(); }
+        public Android.Widget.DatePicker DatePicker { get; }
+        public System.DateTime Date => DatePicker.DateTime;
+        public void SetDate(System.DateTime date) { DatePicker.DateTime = date; callBack?.Invoke(this, new DateSetEventArgs(date)); Dismiss(); }
 
         public class DateSetEventArgs : System.EventArgs
         {

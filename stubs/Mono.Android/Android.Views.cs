@@ -370,6 +370,16 @@ namespace Android.Views
         protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int ChildCount => children.Count;
+
+        /// <summary>The child that has the focus or holds the view that has it.</summary>
+        public View FocusedChild
+        {
+            get
+            {
+                foreach (var child in children) if (child.HasFocus || (child as ViewGroup)?.FocusedChild != null) return child;
+                return null;
+            }
+        }
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         public int IndexOfChild(View child) => children.IndexOf(child);
         public bool ClipChildren { get; set; } = true;

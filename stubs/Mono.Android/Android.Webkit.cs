@@ -18,6 +18,7 @@ namespace Android.Webkit
         public bool JavaScriptEnabled { get; set; }
         public bool DomStorageEnabled { get; set; }
         public bool UseWideViewPort { get; set; }
+        public int TextZoom { get; set; } = 100;
         public bool LoadWithOverviewMode { get; set; }
         public bool BuiltInZoomControls { get; set; }
         public bool DisplayZoomControls { get; set; } = true;

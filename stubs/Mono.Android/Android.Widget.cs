@@ -186,6 +186,13 @@ namespace Android.Widget
 
     public enum AutoSizeTextType { None = 0, Uniform = 1 }
 
+    /// <summary>The date a date dialog shows.</summary>
+    public class DatePicker : FrameLayout
+    {
+        public DatePicker(Context context) : base(context) { }
+        public DateTime DateTime { get; set; }
+    }
+
     public class EditText : TextView
     {
         public EditText(Context context) : base(context) { }

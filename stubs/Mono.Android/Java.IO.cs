@@ -10,6 +10,22 @@ namespace Java.IO
     {
     }
 
+    public class FileReader : Java.Lang.Object
+    {
+        public FileReader(File file) { Reader = new System.IO.StreamReader(file.Path); }
+        internal System.IO.TextReader Reader { get; }
+        protected override void Dispose(bool disposing) { if (disposing) Reader.Dispose(); base.Dispose(disposing); }
+    }
+
+    public class BufferedReader : Java.Lang.Object
+    {
+        readonly FileReader reader;
+        public BufferedReader(FileReader reader) { this.reader = reader; }
+        public string ReadLine() => reader.Reader.ReadLine();
+        public System.Threading.Tasks.Task<string> ReadLineAsync() => reader.Reader.ReadLineAsync();
+        public void Close() => reader.Dispose();
+    }
+
     public class File : Java.Lang.Object
     {
         public static readonly string Separator = "/";
@@ -87,6 +103,7 @@ namespace Java.IO
         public void Write(byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
         public void Write(byte[] buffer, int offset, int count) => stream.Write(buffer, offset, count);
         public System.Threading.Tasks.Task WriteAsync(byte[] buffer) => stream.WriteAsync(buffer, 0, buffer.Length);
+        public System.Threading.Tasks.Task WriteAsync(byte[] buffer, int offset, int count) => stream.WriteAsync(buffer, offset, count);
         public void Flush() => stream.Flush();
         public void Close() => stream.Dispose();
         protected override void Dispose(bool disposing) { if (disposing) stream.Dispose(); }

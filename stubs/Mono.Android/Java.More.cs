@@ -48,6 +48,7 @@ namespace Java.IO
     public abstract class InputStream : Java.Lang.Object
     {
         public abstract int Read(byte[] buffer, int offset, int length);
+        public System.Threading.Tasks.Task<int> ReadAsync(byte[] buffer, int offset, int length) => System.Threading.Tasks.Task.FromResult(Read(buffer, offset, length));
         public virtual void Reset() => throw new IOException("mark/reset not supported");
         public virtual void Close() { }
         protected override void Dispose(bool disposing) { if (disposing) Close(); base.Dispose(disposing); }

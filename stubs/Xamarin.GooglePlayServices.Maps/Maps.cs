@@ -188,10 +188,13 @@ namespace Android.Gms.Maps.Model
 
     public sealed class Marker : Java.Lang.Object
     {
+        public string Id { get; }
         readonly Maps.GoogleMap map;
+        static int count;
         internal Marker(Maps.GoogleMap map, MarkerOptions options)
         {
             this.map = map;
+            Id = "m" + System.Threading.Interlocked.Increment(ref count);
             Position = options.Position;
             Title = options.Title;
             Snippet = options.Snippet;

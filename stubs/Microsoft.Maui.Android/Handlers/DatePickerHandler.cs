@@ -54,7 +54,7 @@ namespace Microsoft.Maui.Handlers
         protected override MauiDatePicker CreatePlatformView() => new MauiDatePicker(this.Context) { ShowPicker = ShowPickerDialog, HidePicker = () => dialog?.Dismiss() };
 
         protected virtual DatePickerDialog CreateDatePickerDialog(int year, int month, int day)
-            => new DatePickerDialog(Context, (o, e) => VirtualView.Date = e.Date, year, month, day);
+            => new DatePickerDialog(this.Context, (o, e) => VirtualView.Date = e.Date, year, month, day);
 
         void ShowPickerDialog()
         {
