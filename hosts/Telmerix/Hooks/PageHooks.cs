@@ -21,6 +21,6 @@ namespace Telmerix.Hooks
     /// </summary>
     public class DeviceOrientationHook : IDeviceOrientationHook
     {
-        public DeviceOrientations GetOrientation() => new DeviceHook().IsLandscape() ? DeviceOrientations.Landscape : DeviceOrientations.Portrait;
+        public DeviceOrientations GetOrientation() => Xamarin.Forms.DependencyService.Get<IDeviceHook>().IsLandscape() ? DeviceOrientations.Landscape : DeviceOrientations.Portrait;
     }
 }
