@@ -97,6 +97,7 @@ namespace Android.App
             if (!activity.IsFinishing)
             {
                 activity.PerformStart();
+                activity.PerformPostCreate(null);
                 added.Resumed = true;
                 activity.PerformResume();
                 added.OptionsMenu = new Menu();

@@ -235,6 +235,7 @@ namespace Android.App
         public override void StartActivity(Intent intent) { base.StartActivity(intent); ActivityStack.Start(this, intent, -1); }
         internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
         internal void PerformStart() => OnStart();
+        internal void PerformPostCreate(Bundle savedInstanceState) => OnPostCreate(savedInstanceState);
         internal void PerformRestart() => OnRestart();
         internal void PerformResume() => OnResume();
         internal void PerformPause() => OnPause();
