@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: Android.Runtime.ResourceDesigner("_Microsoft.Android.Resource.Designer.ResourceConstant", IsApplication = true)]
 
 namespace _Microsoft.Android.Resource.Designer {
 

@@ -1,23 +1,44 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
+using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Devices.Sensors;
+using MobileApp.Logic;
+using MobileApp.PlatformControls;
+using MobileApp.Common.Enums;
+using Microsoft.Maui.Platform;
+using MobileApp.PlatformHandlers;
 using MobileApp.Platforms.Android;
+using MobileApp.Platforms.Android.Activities;
+using MobileApp.Platforms.Android.Hooks;
+using MobileApp.PlatformsHooks;
+using MobileApp.PlatformsHooks.Events;
+using MobileApp.Ui.Navigation;
 using Xunit;
+using Application = Android.App.Application;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TelmerixMauiDroid.Tests
 {
+    /// <summary>
+    /// Jobs AND-6 … AND-9: the head on the Android stand-in as the phone starts it (the application, then the
+    /// launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer (a child
+    /// process), its hooks, handlers and picture activities.
+    /// </summary>
     public class HeadJobTests
     {
-        static MainApplication App;
+        static readonly MainApplication App;
 
         static HeadJobTests()
         {
@@ -35,6 +56,9 @@ namespace TelmerixMauiDroid.Tests
             foreach (var setting in new[] { "TELMERIX_API_ROOT", "TELMERIX_PUSH_ROOT", "TELMERIX_STORE_ROOT" })
                 Environment.SetEnvironmentVariable(setting, root);
             Environment.SetEnvironmentVariable("TELMERIX_MEDIA_ROOT", root + "/media");
+            _ = Task.Run(() => server.StandardOutput.ReadToEnd());
+
+            // The device's main thread runs MAUI's dispatcher and Android's main looper alike.
             var init = new Thread(() =>
             {
                 MauiDevice.Device.Init("TelmerixMauiDroid");
@@ -42,24 +66,88 @@ namespace TelmerixMauiDroid.Tests
             });
             init.Start();
             init.Join();
-            MauiDevice.Device.Run(async () =>
+            // The system creates the application, then the launcher starts the activity that is MainLauncher.
+            App = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            // On Android, .NET's documents folder is the app's files folder.
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(App.FilesDir.Path).FullName);
+            Run(async () =>
             {
-                App = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-                // On Android, .NET's documents folder is the app's files folder.
-                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(App.FilesDir.Path).FullName);
                 App.OnCreate();
-                Application.Context.StartActivity(new Intent(Application.Context, typeof(MainActivity)).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
-                await Task.Delay(3000);
+                var launcher = typeof(MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                Application.Context.StartActivity(new Intent(Application.Context, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
+                for (var waited = 0; NavigationState.NavigationPage == null && waited < 20_000; waited += 100)
+                    await Task.Delay(100);
+            });
+        }
+
+        static void Run(Func<Task> work) => MauiDevice.Device.Run(work);
+
+        static void Call(object target, string method, params object[] arguments)
+            => target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+
+        [Fact]
+        public void AND_6_LauncherStartsTheEngineOnItsContentsFirstPage()
+        {
+            Assert.Same(MainActivity.Instance, ActivityStack.Top);
+            Assert.True(MainActivity.Instance.IsActivityCreated);
+            Assert.Same(NavigationState.NavigationPage, Microsoft.Maui.Controls.Application.Current.Windows.Single().Page);
+            Assert.Equal("News", NavigationState.NavigationMenu.CurrentItem.CurrentItem.Title);
+            var metrics = App.Resources.DisplayMetrics;
+            Assert.Equal(Convert.ToInt32(metrics.WidthPixels / metrics.Density), DependencyService.Get<IDeviceHook>().ScreenWidth());
+        }
+
+        [Fact]
+        public void AND_7_EngineKeepsItsContentInTheAppsFilesThroughTheHeadsHook()
+        {
+            Assert.IsType<FileSystemHook>(DependencyService.Get<IFileSystemHook>());
+            Assert.True(File.Exists(Path.Combine(App.FilesDir.Path, "datacontent.json")));
+            Assert.True(Directory.Exists(Path.Combine(App.FilesDir.Path, "medias", "pictures")));
+        }
+
+        [Fact]
+        public void AND_8_AreaMapDrawsItsCircleThroughTheRegisteredHandler()
+        {
+            Run(() =>
+            {
+                var map = new ExtendedMap { ContentType = MapContentType.Circle, CircleRadius = 300, OverlayPoints = new List<Location> { new Location(46.2, 6.15) } };
+                var handler = Assert.IsType<ExtendedMapHandler>(map.ToHandler(new MauiContext(App.Services)));
+                map.MapElementsReady();
+
+                var circle = Assert.Single(((Microsoft.Maui.Maps.Handlers.IMapHandler)handler).Map.Circles);
+                Assert.Equal((46.2, 6.15, 300d), (circle.Center.Latitude, circle.Center.Longitude, circle.Radius));
+                return Task.CompletedTask;
             });
         }
 
         [Fact]
-        public void AND_6_Start()
+        public void AND_9_PictureChosenInTheGalleryReachesTheEngineReduced()
         {
-            Assert.NotNull(MainActivity.Instance);
-            var window = Microsoft.Maui.Controls.Application.Current.Windows.Single();
-            Console.WriteLine(window.Page);
-            Console.WriteLine(MobileApp.Ui.Navigation.NavigationState.NavigationPage?.CurrentPage?.Title);
+            var picture = Path.Combine(App.FilesDir.Path, "gallery.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(2000, 1000))
+            using (var file = File.Create(picture))
+                bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 100);
+            var results = new List<MediaPickerEventArgs>();
+            Run(() =>
+            {
+                var hook = DependencyService.Get<IDeviceMediaPickerHook>();
+                hook.PictureResult += (s, e) => results.Add(e);
+                hook.TakeOrSelectPicture();
+                var dialog = (Dialog)hook.GetType().GetField("pictureSelection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hook);
+                dialog.FindViewById(MobileApp.Resource.Id.SelectPicture).PerformClick();
+                return Task.CompletedTask;
+            });
+            var picker = Assert.IsType<PicturePickerActivity>(ActivityStack.Top);
+            // The gallery hands back the picture chosen.
+            Run(() =>
+            {
+                Call(picker, "OnActivityResult", 1, Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(picture))));
+                return Task.CompletedTask;
+            });
+
+            var result = Assert.Single(results);
+            using var received = SkiaSharp.SKBitmap.Decode(result.PictureBytes);
+            Assert.Equal((1600, 800), (received.Width, received.Height));
+            Assert.Same(MainActivity.Instance, ActivityStack.Top);
         }
     }
 }
