@@ -13,7 +13,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
-using MobileApp.Logic;
 using MobileApp.PlatformControls;
 using MobileApp.Common.Enums;
 using Microsoft.Maui.Platform;
