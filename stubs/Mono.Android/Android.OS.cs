@@ -8,7 +8,7 @@ namespace Android.OS
     public enum BuildVersionCodes
     {
         Base = 1, Kitkat = 19, Lollipop = 21, LollipopMr1 = 22, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27,
-        P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34,
+        P = 28, Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34, VanillaIceCream = 35,
     }
 
     public static class Build
@@ -57,6 +57,8 @@ namespace Android.OS
         public long GetLong(string key, long defaultValue = 0) => Get(key) is long v ? v : defaultValue;
         public bool GetBoolean(string key, bool defaultValue = false) => Get(key) is bool v ? v : defaultValue;
         public double GetDouble(string key, double defaultValue = 0) => Get(key) is double v ? v : defaultValue;
+        public void PutStringArrayList(string key, IList<string> value) => values[key] = value;
+        public IList<string> GetStringArrayList(string key) => Get(key) as IList<string>;
     }
 
     public class Looper : Java.Lang.Object

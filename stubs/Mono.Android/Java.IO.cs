@@ -6,6 +6,26 @@ using Android.Runtime;
 
 namespace Java.IO
 {
+    public interface ISerializable : IJavaObject
+    {
+    }
+
+    public class FileReader : Java.Lang.Object
+    {
+        public FileReader(File file) { Reader = new System.IO.StreamReader(file.Path); }
+        internal System.IO.TextReader Reader { get; }
+        protected override void Dispose(bool disposing) { if (disposing) Reader.Dispose(); base.Dispose(disposing); }
+    }
+
+    public class BufferedReader : Java.Lang.Object
+    {
+        readonly FileReader reader;
+        public BufferedReader(FileReader reader) { this.reader = reader; }
+        public string ReadLine() => reader.Reader.ReadLine();
+        public System.Threading.Tasks.Task<string> ReadLineAsync() => reader.Reader.ReadLineAsync();
+        public void Close() => reader.Dispose();
+    }
+
     public class File : Java.Lang.Object
     {
         public static readonly string Separator = "/";
@@ -83,6 +103,7 @@ namespace Java.IO
         public void Write(byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
         public void Write(byte[] buffer, int offset, int count) => stream.Write(buffer, offset, count);
         public System.Threading.Tasks.Task WriteAsync(byte[] buffer) => stream.WriteAsync(buffer, 0, buffer.Length);
+        public System.Threading.Tasks.Task WriteAsync(byte[] buffer, int offset, int count) => stream.WriteAsync(buffer, offset, count);
         public void Flush() => stream.Flush();
         public void Close() => stream.Dispose();
         protected override void Dispose(bool disposing) { if (disposing) stream.Dispose(); }
@@ -91,7 +112,7 @@ namespace Java.IO
 
 namespace Java.Util
 {
-    public sealed class Locale : Java.Lang.Object
+    public sealed class Locale : Java.Lang.Object, Java.IO.ISerializable
     {
         static Locale current;
         public Locale(string language) : this(language, "") { }
@@ -105,8 +126,16 @@ namespace Java.Util
             set => current = value;
         }
         public static Locale English => new Locale("en");
+        public static Locale German => new Locale("de");
+        public static Locale French => new Locale("fr");
+        public static Locale Italian => new Locale("it");
         public static Locale Us => new Locale("en", "US");
         public override string ToString() => string.IsNullOrEmpty(Country) ? Language : Language + "_" + Country;
+
+        // The locale of one use: only the display locale is kept apart from the default.
+        public static Locale DisplayDefault { get; private set; }
+        public static void SetDefault(Category category, Locale locale) { if (category == Category.Display) DisplayDefault = locale; else Default = locale; }
+        public enum Category { Display, Format }
     }
 
     public sealed class UUID : Java.Lang.Object
