@@ -50,7 +50,8 @@ namespace FormsDevice
             }
         }
 
-        internal bool Busy => Volatile.Read(ref operations) > 0 || Volatile.Read(ref pendingTimers) > 0 || Volatile.Read(ref httpRequests) > 0;
+        // Work the app queued for worker threads (Task.Run) and no thread has started yet counts too.
+        internal bool Busy => Volatile.Read(ref operations) > 0 || Volatile.Read(ref pendingTimers) > 0 || Volatile.Read(ref httpRequests) > 0 || ThreadPool.PendingWorkItemCount > 0;
 
         // Runs after every item (the screen follows the pages shown) and gets what an item threw.
         internal Action AfterEach;

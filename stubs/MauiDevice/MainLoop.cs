@@ -51,8 +51,8 @@ namespace MauiDevice
 
         internal bool Busy => Volatile.Read(ref operations) > 0 || Working;
 
-        // Timers yet to fire or HTTP requests under way (async work that may only be waiting for the user aside).
-        internal bool Working => Volatile.Read(ref pendingTimers) > 0 || Volatile.Read(ref httpRequests) > 0;
+        // Timers yet to fire, HTTP requests under way or work queued for worker threads (async work that may only be waiting for the user aside).
+        internal bool Working => Volatile.Read(ref pendingTimers) > 0 || Volatile.Read(ref httpRequests) > 0 || ThreadPool.PendingWorkItemCount > 0;
 
         // Runs after every item (the screen follows the pages shown) and gets what an item threw.
         internal Action AfterEach;

@@ -54,8 +54,6 @@ namespace Panel.Tests
             Port = new Uri(started.Task.Result).Port;
 
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("panel-tests").FullName);
-            // The app's pages start their loads on worker threads (Task.Run), which a loaded machine may start late.
-            Environment.SetEnvironmentVariable("FORMSDEVICE_QUIET_MS", "500");
             FormsDevice.Device.Init("Panel");
             SecureStorage.SetAsync(AppConstants.ServerIP, "127.0.0.1").Wait();
             SecureStorage.SetAsync(AppConstants.ServerPort, Port.ToString()).Wait();
