@@ -23,6 +23,7 @@ using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Hosting;
+using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 
@@ -80,6 +81,8 @@ namespace MauiDevice
             Platform(typeof(Browser), "SetDefault", otherApps);
             Platform(typeof(Share), "SetDefault", otherApps);
             Platform(typeof(Geocoding), "SetCurrent", new DeviceGeocoding());
+            Platform(typeof(MediaPicker), "SetDefault", new DeviceCamera());
+            DevicePermissions.Install();
             DependencyService.RegisterSingleton<IFontNamedSizeService>(new DeviceFontNamedSizes());
         }
 

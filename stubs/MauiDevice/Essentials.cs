@@ -2,7 +2,7 @@
 // for): preferences and secure storage as JSON files in the device's folder for the app, the app's folders beside
 // them, the network state (the `network` command switches it), this device's and the app's info, and the other
 // apps the phone would open (browser, launcher, share sheet), printed on the screen; addresses from the device's
-// address list (geocoding).
+// address list (geocoding); the camera and gallery (an image file whose path is typed).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +15,7 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
+using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 
@@ -275,6 +276,47 @@ namespace MauiDevice
                     && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
                     yield return (new Location(latitude, longitude), parts[2].Trim());
             }
+        }
+    }
+
+    // The camera and the gallery of the console device: a photo is an image file whose path is typed in a dialog
+    // (nothing typed: cancelled), as on the Xamarin.Forms device. MAUI's FileResult has no platform part to read
+    // it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this machine.
+    internal sealed class DeviceCamera : IMediaPicker
+    {
+        internal DeviceCamera() => new HarmonyLib.Harmony("MauiDevice.Files").Patch(HarmonyLib.AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),
+            new HarmonyLib.HarmonyMethod(typeof(DeviceCamera), nameof(OpenRead)));
+
+        static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+        {
+            __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+            return false;
+        }
+
+        public bool IsCaptureSupported => true;
+
+        public Task<FileResult> PickPhotoAsync(MediaPickerOptions options = null) => Ask("Pick a photo");
+
+        public async Task<List<FileResult>> PickPhotosAsync(MediaPickerOptions options = null) =>
+            await PickPhotoAsync(options) is FileResult photo ? new List<FileResult> { photo } : new List<FileResult>();
+
+        public Task<FileResult> CapturePhotoAsync(MediaPickerOptions options = null) => Ask("Take a photo (the path of an image file)");
+
+        public Task<FileResult> PickVideoAsync(MediaPickerOptions options = null) => Ask("Pick a video");
+
+        public async Task<List<FileResult>> PickVideosAsync(MediaPickerOptions options = null) =>
+            await PickVideoAsync(options) is FileResult video ? new List<FileResult> { video } : new List<FileResult>();
+
+        public Task<FileResult> CaptureVideoAsync(MediaPickerOptions options = null) => Ask("Record a video (the path of a video file)");
+
+        static async Task<FileResult> Ask(string title)
+        {
+            var path = (await Screen.Ask(title, "Type the path of the file"))?.Trim();
+            if (string.IsNullOrEmpty(path))
+                return null;
+            if (!File.Exists(path))
+                throw new FileNotFoundException("The picked file does not exist.", path);
+            return new FileResult(Path.GetFullPath(path));
         }
     }
 }

@@ -101,7 +101,7 @@ namespace ZXing.Net.Maui.Controls
             Element element = this;
             while (element != null && element is not Page)
                 element = element.Parent;
-            return element is Page page && page.Handler != null && Window != null;
+            return element is Page page && page.Handler != null && page.Window != null;
         }
     }
 
