@@ -63,6 +63,15 @@ namespace TelmerixMaui.Tests
         }
 
         [Fact]
+        public void TEL_8_ScannerReadsATicketOnceTheCameraIsAllowed()
+        {
+            var screen = Phone.Use(Phone.Open("Scanner") + $"answer Allow\nwait 500\nanswer {System.IO.Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000");
+
+            Assert.Contains("Allow TelmerixMaui to use Camera?", screen);
+            Assert.Contains("/web/ticket?code=SION-2024-0001", screen);
+        }
+
+        [Fact]
         public void TEL_9_SigningInBringsTheStaffPages()
         {
             var screen = Phone.Use(Phone.SignIn("ana.muller@sion.example", "Secret#2024") + "tap 1");
