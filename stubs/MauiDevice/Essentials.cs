@@ -284,7 +284,7 @@ namespace MauiDevice
     // it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this machine.
     internal sealed class DeviceCamera : IMediaPicker
     {
-        internal DeviceCamera() => new HarmonyLib.Harmony("MauiDevice.Files").Patch(HarmonyLib.AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),
+        static DeviceCamera() => new HarmonyLib.Harmony("MauiDevice.Files").Patch(HarmonyLib.AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),
             new HarmonyLib.HarmonyMethod(typeof(DeviceCamera), nameof(OpenRead)));
 
         static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
