@@ -416,7 +416,7 @@ public class JobTests
         var before = await Balance("Zichtrekening");
         var code = await Bank.Post("shop/payment?amount=12.50&shop=Bakkerij%20Claes");
 
-        // The scanner takes payment codes (the console device has no camera permission to ask: that part throws).
+        // The scanner takes payment codes (the camera permission is not granted on the console device: the app asks through its permission interaction and does not scan).
         await Record.ExceptionAsync(() => Bank.Get<IScanQrManager>().StartScanning(null, MobileApp.Shared.Models.Scanning.ScanType.Payment, null));
         await Bank.Get<IScanQrManager>().HandleScanResult(new BarcodeScanning.BarcodeResult { RawValue = code });
         var card = await Bank.Shown<BancontactCardSelectionViewModel>();
