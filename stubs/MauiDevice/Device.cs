@@ -33,6 +33,7 @@ namespace MauiDevice
     {
         static readonly Dictionary<string, string> Identity = new Dictionary<string, string>();
         static readonly DeviceConnectivity Network = new DeviceConnectivity();
+        static DeviceGeolocation gps;
         static string dataDirectory;
 
         internal static MainLoop Loop { get; private set; }
@@ -81,6 +82,7 @@ namespace MauiDevice
             Platform(typeof(Browser), "SetDefault", otherApps);
             Platform(typeof(Share), "SetDefault", otherApps);
             Platform(typeof(Geocoding), "SetCurrent", new DeviceGeocoding());
+            Platform(typeof(Geolocation), "SetDefault", gps = new DeviceGeolocation());
             Platform(typeof(MediaPicker), "SetDefault", new DeviceCamera());
             DevicePermissions.Install();
             DependencyService.RegisterSingleton<IFontNamedSizeService>(new DeviceFontNamedSizes());
@@ -157,6 +159,9 @@ namespace MauiDevice
 
         // Switches the device's network on or off; Connectivity.ConnectivityChanged tells the app.
         public static void SetOnline(bool online) => Network.Change(online ? NetworkAccess.Internet : NetworkAccess.None);
+
+        // The GPS fix the device reports through Geolocation.
+        public static void SetLocation(double latitude, double longitude) => gps.Set(new Location(latitude, longitude));
 
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
         // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them).

@@ -2,7 +2,8 @@
 // for): preferences and secure storage as JSON files in the device's folder for the app, the app's folders beside
 // them, the network state (the `network` command switches it), this device's and the app's info, and the other
 // apps the phone would open (browser, launcher, share sheet), printed on the screen; addresses from the device's
-// address list (geocoding); the camera and gallery (an image file whose path is typed).
+// address list (geocoding); the GPS fix the `locate` command sets (geolocation); the camera and gallery (an image
+// file whose path is typed).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -282,6 +283,39 @@ namespace MauiDevice
     // The camera and the gallery of the console device: a photo is an image file whose path is typed in a dialog
     // (nothing typed: cancelled), as on the Xamarin.Forms device. MAUI's FileResult has no platform part to read
     // it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this machine.
+    // The GPS fix: none until the `locate` command sets one; each new fix reaches the listener while it listens.
+    internal sealed class DeviceGeolocation : IGeolocation
+    {
+        Location location;
+
+        public bool IsListeningForeground { get; private set; }
+
+        public bool IsEnabled => true;
+
+        public event EventHandler<GeolocationLocationChangedEventArgs> LocationChanged;
+
+        public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed;
+
+        internal void Set(Location fix)
+        {
+            location = fix;
+            if (IsListeningForeground)
+                LocationChanged?.Invoke(this, new GeolocationLocationChangedEventArgs(fix));
+        }
+
+        public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(location);
+
+        public Task<Location> GetLocationAsync(GeolocationRequest request, System.Threading.CancellationToken cancelToken) => Task.FromResult(location);
+
+        public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request)
+        {
+            IsListeningForeground = true;
+            return Task.FromResult(true);
+        }
+
+        public void StopListeningForeground() => IsListeningForeground = false;
+    }
+
     internal sealed class DeviceCamera : IMediaPicker
     {
         static DeviceCamera() => new HarmonyLib.Harmony("MauiDevice.Files").Patch(HarmonyLib.AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),

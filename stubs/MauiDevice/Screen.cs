@@ -14,6 +14,7 @@
 //   show                  prints the screen again
 //   wait [ms]             lets the app run for a while (default 1000 ms)
 //   network on|off        switches the network (Connectivity)
+//   locate <lat> <lon>    sets the GPS fix (Geolocation)
 //   quit
 // The pages' DisplayAlert, DisplayActionSheet and DisplayPrompt reach the screen through the dialog services MAUI
 // asks a platform for; other apps' lines (the browser …) and a host's own come through Screen.Print and Screen.Ask.
@@ -22,6 +23,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -264,11 +266,19 @@ namespace MauiDevice
                 case "network":
                     Device.SetOnline(rest.Equals("on", StringComparison.OrdinalIgnoreCase));
                     break;
+                case "locate":
+                    var position = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (position.Length == 2 && double.TryParse(position[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
+                        && double.TryParse(position[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
+                        Device.SetLocation(latitude, longitude);
+                    else
+                        Print("!! locate <latitude> <longitude>");
+                    break;
                 case "quit":
                     quitting = true;
                     break;
                 default:
-                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, quit");
+                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, locate lat lon, quit");
                     break;
             }
         }

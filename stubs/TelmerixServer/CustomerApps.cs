@@ -343,6 +343,19 @@ public class CustomerApps
             icons.Childs.Add(icon);
         }
         app.Pages.Add((new Page { Id = 28, Title = "Icons", Position = 100, Type = 4, Element = icons }, EmployeeRole));
+
+        // The old-town walk follows the device's position (tag "gpsmanager"): coming within a place's radius opens its page.
+        ElementContainer Place(string title, string content, float latitude, float longitude)
+        {
+            var place = With(El<ElementContainer>(11, title), Text(title, content));
+            place.Latitude = latitude;
+            place.Longitude = longitude;
+            place.DetectionRadius = 40;
+            return place;
+        }
+        AddPage(app, 19, "Old town walk", With(El<ElementContainer>(11, "Old town walk", null, "gpsmanager"), Text("Old town walk", "<p>Each place opens when you reach it.</p>"),
+            Place("Place de la Planta", "<p>The town's main square, under its plane trees.</p>", 46.2331f, 7.3597f),
+            Place("Château de Valère", "<p>The basilica on the hill of Valère.</p>", 46.2353f, 7.3625f)));
         return app;
     }
 

@@ -47,6 +47,17 @@ namespace TelmerixMaui.Tests
         }
 
         [Fact]
+        public void TEL_4_WalkOpensThePlaceTheDeviceComesNear()
+        {
+            var screen = Phone.Use(Phone.Open("Old town walk") + "answer Allow\nlocate 46.2000 7.3000\nwait 4000\nlocate 46.2353 7.3625\nwait 7000");
+            var near = screen.IndexOf("> locate 46.2353", StringComparison.Ordinal);
+
+            Assert.Contains("Allow TelmerixMaui to use LocationWhenInUse?", screen);
+            Assert.DoesNotContain("== Château de Valère", screen.Substring(0, near));
+            Assert.Contains("The basilica on the hill of Valère.", screen.Substring(near));
+        }
+
+        [Fact]
         public void TEL_6_AudioGuidePlaysTheDownloadedSound()
         {
             var screen = Phone.Use(Phone.Open("Audio guide") + "tap play\nwait 2500");
