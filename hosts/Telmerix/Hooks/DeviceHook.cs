@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Text;
 using System.Threading.Tasks;
 using MobileApp;
 using MobileApp.Common;
@@ -98,19 +97,9 @@ namespace Telmerix.Hooks
                 return false;
             }
 
-            var folder = Path.Combine(PortableStorage.DataDirectory, "calendar");
-            Directory.CreateDirectory(folder);
             foreach (var calendarEvent in calendarEventList)
             {
-                var ics = new StringBuilder()
-                    .AppendLine("BEGIN:VCALENDAR").AppendLine("VERSION:2.0").AppendLine("BEGIN:VEVENT")
-                    .AppendLine("UID:" + Guid.NewGuid())
-                    .AppendLine("DTSTART:" + calendarEvent.Date.ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'"))
-                    .AppendLine("DTEND:" + calendarEvent.DateEnd.ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'"))
-                    .AppendLine("SUMMARY:" + calendarEvent.Title)
-                    .AppendLine("DESCRIPTION:" + (calendarEvent.Description ?? string.Empty).Replace("\n", "\\n"))
-                    .AppendLine("END:VEVENT").AppendLine("END:VCALENDAR");
-                File.WriteAllText(Path.Combine(folder, Guid.NewGuid().ToString("N") + ".ics"), ics.ToString());
+                CalendarFile.Write(PortableStorage.DataDirectory, calendarEvent.Title, calendarEvent.Description, calendarEvent.Date, calendarEvent.DateEnd);
             }
 
             return true;
@@ -126,7 +115,7 @@ namespace Telmerix.Hooks
         }
 
         /// <summary>
-        /// No font file is bundled on a machine: the default font is used.
+        /// A font the app bundles: a file of its assets.
         /// </summary>
         public bool CheckFont(string font) => File.Exists(Path.Combine(PortableStorage.AssetsDirectory, font ?? string.Empty));
 

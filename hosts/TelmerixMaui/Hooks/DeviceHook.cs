@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
@@ -88,19 +87,9 @@ namespace TelmerixMaui.Hooks
                 return false;
             }
 
-            var folder = Path.Combine(PortableStorage.DataDirectory, "calendar");
-            Directory.CreateDirectory(folder);
             foreach (var calendarEvent in calendarEventList)
             {
-                var ics = new StringBuilder()
-                    .AppendLine("BEGIN:VCALENDAR").AppendLine("VERSION:2.0").AppendLine("BEGIN:VEVENT")
-                    .AppendLine("UID:" + Guid.NewGuid())
-                    .AppendLine("DTSTART:" + calendarEvent.Date.ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'"))
-                    .AppendLine("DTEND:" + calendarEvent.DateEnd.ToUniversalTime().ToString("yyyyMMdd'T'HHmmss'Z'"))
-                    .AppendLine("SUMMARY:" + calendarEvent.Title)
-                    .AppendLine("DESCRIPTION:" + (calendarEvent.Description ?? string.Empty).Replace("\n", "\\n"))
-                    .AppendLine("END:VEVENT").AppendLine("END:VCALENDAR");
-                File.WriteAllText(Path.Combine(folder, Guid.NewGuid().ToString("N") + ".ics"), ics.ToString());
+                CalendarFile.Write(PortableStorage.DataDirectory, calendarEvent.Title, calendarEvent.Description, calendarEvent.Date, calendarEvent.DateEnd);
             }
 
             return true;
