@@ -294,7 +294,8 @@ namespace MauiDevice
 
         public event EventHandler<GeolocationLocationChangedEventArgs> LocationChanged;
 
-        public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed;
+        // Listening never fails on this device.
+        public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed { add { } remove { } }
 
         internal void Set(Location fix)
         {

@@ -16,7 +16,7 @@ namespace Telmerix.Tests
     /// </summary>
     public class JobTests
     {
-        static int Count(string part) => Phone.Lines.Count(l => l.Contains(part));
+        static int Count(string part) => ContentServer.Lines.Count(l => l.Contains(part));
 
         [Fact]
         public void TEL_1_StartLoadsTheContentAndAfterwardsOnlyChecksItsHash()
@@ -82,7 +82,7 @@ namespace Telmerix.Tests
         {
             Phone.Use("tap Contact us\nwait 1500\npick 2 Roadworks\ntype 4 The lamp on Rue du Rhône is broken\ntype 5 Muller\ntype 6 Ana\ntype 8 ana@example.org\ntap Send\nwait 2000");
 
-            Assert.Contains("Ana Muller <ana@example.org>: The lamp on Rue du Rhône is broken", Phone.WaitForLine("[mail] To roads@sion.example"));
+            Assert.Contains("Ana Muller <ana@example.org>: The lamp on Rue du Rhône is broken", ContentServer.WaitForLine("[mail] To roads@sion.example"));
         }
 
         [Fact]
@@ -109,7 +109,7 @@ namespace Telmerix.Tests
         {
             Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + "tap Send a notification\nwait 3000\ntype 7 Concert moved to Valère\ntap Send\nwait 2000");
 
-            Assert.Contains("Concert moved to Valère", Phone.WaitForLine("[push] To", "Concert moved"));
+            Assert.Contains("Concert moved to Valère", ContentServer.WaitForLine("[push] To", "Concert moved"));
         }
 
         [Fact]
@@ -144,7 +144,7 @@ namespace Telmerix.Tests
         {
             var screen = Phone.Use("tap Guides\nwait 2000\ntap Visitor guide\nwait 2000");
 
-            Assert.Contains($"<web: {Phone.Root}/media/data/files/visitor-guide.pdf>", screen);
+            Assert.Contains($"<web: {ContentServer.Root}/media/data/files/visitor-guide.pdf>", screen);
         }
 
         [Fact]
@@ -186,7 +186,7 @@ namespace Telmerix.Tests
             Phone.Use(Phone.SignIn("marc.rey@sion.example", Phone.Secret) + $"tap Today\nwait 3000\ntap icon40.png\nwait 1000\nanswer Allow\nwait 2000\nanswer {code}\nwait 4000");
 
             Assert.Contains("Entrance Time Clock", clock);
-            Assert.Contains("marc.rey@sion.example started", Phone.WaitForLine("[timeclock]", "marc.rey"));
+            Assert.Contains("marc.rey@sion.example started", ContentServer.WaitForLine("[timeclock]", "marc.rey"));
         }
 
         [Fact]
@@ -242,7 +242,7 @@ namespace Telmerix.Tests
             Phone.Use("answer Deny\ntap Demo\nwait 2000\ntype 3 prinovex\ntype 4 demo\ntap 5\nwait 4000\ntap My account\nwait 2000\ntype 3 marc.rey@sion.example\ntype 4 Secret#2024\ntap Login\nwait 4000"
                 + $"\ntap Check in\nwait 3000\ntap Prendre\nwait 1000\nanswer Allow\nwait 1000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000", demoApp: 2);
 
-            Assert.Contains("for marc.rey@sion.example", Phone.WaitForLine("[checkin] booking"));
+            Assert.Contains("for marc.rey@sion.example", ContentServer.WaitForLine("[checkin] booking"));
         }
 
         static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
@@ -252,7 +252,7 @@ namespace Telmerix.Tests
         static string Post(string path, object request)
         {
             using var http = new HttpClient();
-            var reply = http.PostAsync($"{Phone.Root}/fr/api/v1/{path}", new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json")).Result;
+            var reply = http.PostAsync($"{ContentServer.Root}/fr/api/v1/{path}", new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json")).Result;
             return reply.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
         }
     }

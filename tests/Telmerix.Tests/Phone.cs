@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
-using System.Threading.Tasks;
 using MobileApp;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -14,43 +9,14 @@ using MobileApp;
 namespace Telmerix.Tests
 {
     /// <summary>
-    /// The stand-in servers (stubs/TelmerixServer, a child process on a free port, its console lines kept) for the
-    /// test run, the app's settings pointed at it, and the phone as the host makes it (stubs/FormsDevice, the host's
-    /// Prepare, the real App on the console screen) driven by the screen's own commands.
+    /// The stand-in servers (ContentServer) for the test run, and the phone as the host makes it (stubs/FormsDevice,
+    /// the host's Prepare, the real App on the console screen) driven by the screen's own commands.
     /// </summary>
     internal static class Phone
     {
-        static readonly Process Server;
-        static readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
-
-        public static string Root { get; }
-
         static Phone()
         {
-            var dll = Path.Combine(AppContext.BaseDirectory, "TelmerixServer.dll");
-            Server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:0")
-            {
-                RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
-            });
-            var server = Server;
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => { try { server.Kill(true); } catch (InvalidOperationException) { } };
-            var lines = ServerLines;
-            var started = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
-            Server.OutputDataReceived += (_, e) =>
-            {
-                if (e.Data == null) { started.TrySetException(new InvalidOperationException("TelmerixServer ended")); return; }
-                lines.Enqueue(e.Data);
-                if (e.Data.StartsWith("TelmerixServer listening on ")) started.TrySetResult(e.Data.Substring(28).Split(',')[0].Trim());
-            };
-            Server.BeginOutputReadLine();
-            Server.ErrorDataReceived += (_, e) => { if (e.Data != null) lines.Enqueue(e.Data); };
-            Server.BeginErrorReadLine();
-            if (!started.Task.Wait(TimeSpan.FromSeconds(60)))
-                throw new TimeoutException("TelmerixServer did not start: " + string.Join("\n", ServerLines));
-            Root = started.Task.Result.TrimEnd('/');
-            foreach (var setting in new[] { "TELMERIX_API_ROOT", "TELMERIX_PUSH_ROOT", "TELMERIX_STORE_ROOT" })
-                Environment.SetEnvironmentVariable(setting, Root);
-            Environment.SetEnvironmentVariable("TELMERIX_MEDIA_ROOT", Root + "/media");
+            _ = ContentServer.Root;
             Environment.SetEnvironmentVariable("FORMSDEVICE_QUIET_MS", "300");
         }
 
@@ -100,21 +66,5 @@ namespace Telmerix.Tests
             $"tap My account\nwait 2000\ntype 2 {email}\ntype 3 {password}\ntap 6\ntap Login\nwait 3000\n";
 
         public const string Ana = "ana.muller@sion.example", Secret = "Secret#2024";
-
-        /// <summary>The server's console lines so far.</summary>
-        public static IReadOnlyList<string> Lines => ServerLines.ToList();
-
-        /// <summary>Waits for a server line holding every part given.</summary>
-        public static string WaitForLine(params string[] parts)
-        {
-            for (var waited = 0; waited < 10_000; waited += 50)
-            {
-                var line = ServerLines.LastOrDefault(l => parts.All(p => l.Contains(p, StringComparison.OrdinalIgnoreCase)));
-                if (line != null)
-                    return line;
-                Thread.Sleep(50);
-            }
-            throw new TimeoutException("No server line with " + string.Join(", ", parts));
-        }
     }
 }

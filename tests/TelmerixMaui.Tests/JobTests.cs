@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Telmerix.Tests;
 using Xunit;
 
 namespace TelmerixMaui.Tests
@@ -10,7 +11,7 @@ namespace TelmerixMaui.Tests
     /// </summary>
     public class JobTests
     {
-        static int Count(string part) => Phone.Lines.Count(l => l.Contains(part));
+        static int Count(string part) => ContentServer.Lines.Count(l => l.Contains(part));
 
         [Fact]
         public void TEL_1_StartLoadsTheContentAndAfterwardsOnlyChecksItsHash()
@@ -70,7 +71,7 @@ namespace TelmerixMaui.Tests
         {
             Phone.Use(Phone.Open("Contact us") + "pick 2 Roadworks\ntype 4 The lamp on Rue du Rhône is broken\ntype 6 Muller\ntype 7 Ana\ntype 9 ana@example.org\ntap Send\nwait 2000");
 
-            Assert.Contains("Ana Muller <ana@example.org>: The lamp on Rue du Rhône is broken", Phone.WaitForLine("[mail] To roads@sion.example"));
+            Assert.Contains("Ana Muller <ana@example.org>: The lamp on Rue du Rhône is broken", ContentServer.WaitForLine("[mail] To roads@sion.example"));
         }
 
         [Fact]
@@ -98,7 +99,7 @@ namespace TelmerixMaui.Tests
         {
             Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + Phone.Open("Send a notification") + "type 13 Concert moved to Valère\ntap Send\nwait 2000");
 
-            Assert.Contains("Concert moved to Valère", Phone.WaitForLine("[push] To", "Concert moved to Valère"));
+            Assert.Contains("Concert moved to Valère", ContentServer.WaitForLine("[push] To", "Concert moved to Valère"));
         }
 
         [Fact]

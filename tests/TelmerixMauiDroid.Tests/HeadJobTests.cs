@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -33,7 +32,7 @@ namespace TelmerixMauiDroid.Tests
     /// <summary>
     /// Jobs AND-6 … AND-9: the head on the Android stand-in as the phone starts it (the application, then the
     /// launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer (a child
-    /// process), its hooks, handlers and picture activities.
+    /// process, ContentServer), its hooks, handlers and picture activities.
     /// </summary>
     public class HeadJobTests
     {
@@ -44,18 +43,7 @@ namespace TelmerixMauiDroid.Tests
             var folder = Path.Combine(Path.GetTempPath(), "telmerix-maui-droid-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Path.Combine(folder, "device"));
             Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
-            var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "TelmerixServer.dll")}\" --urls http://127.0.0.1:0")
-            {
-                RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
-            });
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => server.Kill(true);
-            string line;
-            while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("TelmerixServer listening on ")) { }
-            var root = line.Substring(28).Split(',')[0].Trim();
-            foreach (var setting in new[] { "TELMERIX_API_ROOT", "TELMERIX_PUSH_ROOT", "TELMERIX_STORE_ROOT" })
-                Environment.SetEnvironmentVariable(setting, root);
-            Environment.SetEnvironmentVariable("TELMERIX_MEDIA_ROOT", root + "/media");
-            _ = Task.Run(() => server.StandardOutput.ReadToEnd());
+            _ = Telmerix.Tests.ContentServer.Root;
 
             // The device's main thread runs MAUI's dispatcher and Android's main looper alike.
             var init = new Thread(() =>
