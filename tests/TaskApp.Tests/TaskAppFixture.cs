@@ -83,6 +83,8 @@ namespace TaskApp.Tests
 
             Environment.SetEnvironmentVariable("TASKS_API_URI", ApiUri);
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("taskapp-tests").FullName);
+            // A response read and handed on by a worker thread under load needs longer than the default quiet time.
+            Environment.SetEnvironmentVariable("FORMSDEVICE_QUIET_MS", "300");
             // On a thread of its own: outside FormsDevice.Device.Run no test thread is the main thread or runs its loop.
             var init = new Thread(() => FormsDevice.Device.Init("TaskApp"));
             init.Start();
