@@ -280,9 +280,6 @@ namespace MauiDevice
         }
     }
 
-    // The camera and the gallery of the console device: a photo is an image file whose path is typed in a dialog
-    // (nothing typed: cancelled), as on the Xamarin.Forms device. MAUI's FileResult has no platform part to read
-    // it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this machine.
     // The GPS fix: none until the `locate` command sets one; each new fix reaches the listener while it listens.
     internal sealed class DeviceGeolocation : IGeolocation
     {
@@ -317,6 +314,9 @@ namespace MauiDevice
         public void StopListeningForeground() => IsListeningForeground = false;
     }
 
+    // The camera and the gallery of the console device: a photo is an image file whose path is typed in a dialog
+    // (nothing typed: cancelled), as on the Xamarin.Forms device. MAUI's FileResult has no platform part to read
+    // it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this machine.
     internal sealed class DeviceCamera : IMediaPicker
     {
         static DeviceCamera() => new HarmonyLib.Harmony("MauiDevice.Files").Patch(HarmonyLib.AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),
