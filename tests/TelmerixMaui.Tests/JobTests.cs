@@ -103,11 +103,15 @@ namespace TelmerixMaui.Tests
         }
 
         [Fact]
-        public void TEL_11_FavoriteAddedOnAPageIsListedAmongTheFavorites()
+        public void TEL_11_FavoriteAddedOnAPageIsListedAmongTheFavoritesUntilRemovedThere()
         {
-            var screen = Phone.Use(Phone.Open("Discover") + "tap Museum\nwait 1000\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500\n" + Phone.Open("Favorites"));
+            var toggle = Phone.Open("Discover") + "tap Museum\nwait 1000\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500\n" + Phone.Open("Favorites");
+            var screen = Phone.Use(toggle + toggle);
+            var added = screen.IndexOf("> tap Favorites", StringComparison.Ordinal);
+            var removed = screen.LastIndexOf("> tap Favorites", StringComparison.Ordinal);
 
-            Assert.Contains("- Museum of Art", screen.Substring(screen.LastIndexOf("== Favorites", StringComparison.Ordinal)));
+            Assert.Contains("- Museum of Art", screen.Substring(added, screen.IndexOf("> tap Discover", added, StringComparison.Ordinal) - added));
+            Assert.DoesNotContain("- Museum of Art", screen.Substring(removed));
         }
 
         [Fact]

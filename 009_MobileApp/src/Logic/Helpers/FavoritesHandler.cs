@@ -96,7 +96,7 @@ public static class FavoritesHandler
         SaveFavoritesIdList();
     }
 
-    public static void RemoveFromFavorites(int idToRemove, string sort = null, string subTitle = null)
+    public static void RemoveFromFavorites(int idToRemove, string sort = "", string subTitle = "")
     {
         InitFavoriteIdList();
         FavoriteEntry? entry = favoritesIdList.Where(x => x.ElementId == idToRemove && x.Sort == sort && x.Subtitle == subTitle)
