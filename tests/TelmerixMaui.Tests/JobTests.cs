@@ -97,8 +97,10 @@ namespace TelmerixMaui.Tests
         [Fact]
         public void TEL_10_AdministratorsNotificationReachesTheRegisteredDevices()
         {
-            Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + Phone.Open("Send a notification") + "type 13 Concert moved to Valère\ntap Send\nwait 2000");
+            var screen = Phone.Use(Phone.Open("Notifications") + Phone.SignIn("admin@sion.example", "Admin#2024") + Phone.Open("Send a notification") + "type 13 Concert moved to Valère\ntap Send\nwait 2000");
 
+            // An anonymous device's private category is off until chosen.
+            Assert.Matches(@"Staff\s+\d+\. \[ \] switch", screen.Substring(0, screen.IndexOf("> tap My account", StringComparison.Ordinal)));
             Assert.Contains("Concert moved to Valère", ContentServer.WaitForLine("[push] To", "Concert moved to Valère"));
         }
 

@@ -23,7 +23,7 @@ namespace MobileApp.Ui.Pages
             var stack = new VerticalStackLayout { Spacing = 5, Padding = style.PaddingPlatform };
             foreach (var category in LogicState.CurrentDataContent.NotificationCategories ?? Array.Empty<DataContentNotificationCategory>())
             {
-                var toggle = new Switch { IsToggled = Settings.NotificationCategories == null || enabled.Contains(category.Id.ToString(CultureInfo.InvariantCulture)) };
+                var toggle = new Switch { IsToggled = (!category.IsPrivateCategory && string.IsNullOrEmpty(Settings.NotificationCategories)) || enabled.Contains(category.Id.ToString(CultureInfo.InvariantCulture)) };
                 categories[category.Id] = toggle;
                 var row = new Grid { ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto) } };
                 row.Add(new LabelDefault(style) { Text = category.Name, VerticalOptions = LayoutOptions.Center }, 0, 0);
