@@ -56,6 +56,18 @@ namespace TelmerixMaui
             DependencyService.Register<IKeyboardHook, Telmerix.Hooks.KeyboardHook>();
             DependencyService.Register<ICookieStoreHook, Telmerix.Hooks.CookieStoreHook>();
             DependencyService.Register<ISpeechTextHook, Telmerix.Hooks.SpeechTextHook>();
+
+            // A push reaching the device goes to the notification hook as the head's Firebase messaging service hands
+            // it on: the notification's text (else the data's "message"), the linked item ("itemId") and "options".
+            MauiDevice.Device.PushReceived += data =>
+            {
+                data.TryGetValue("itemId", out var itemId);
+                data.TryGetValue("options", out var options);
+                if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
+                {
+                    (DependencyService.Get<INotificationHook>() as Telmerix.Hooks.NotificationHook)?.OnMessageReceived(message, itemId, options);
+                }
+            };
         }
     }
 }

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text.Json;
@@ -52,6 +53,9 @@ namespace MauiDevice
         // The app's window, once Start has made it.
         public static Window Window { get; private set; }
 
+        // A push notification reaching the device (the `push` command, or Push from a host), raised on the main thread.
+        public static event Action<IDictionary<string, string>> PushReceived;
+
         // Makes the calling thread the device's main thread and gives MAUI what a platform gives it.
         public static void Init(string appName)
         {
@@ -61,6 +65,7 @@ namespace MauiDevice
             dataDirectory = null;
             Identity.Clear();
             Window = null;
+            PushReceived = null;
 
             // A phone always has a language: this machine's, English (US) where it has none.
             if (string.IsNullOrEmpty(CultureInfo.CurrentUICulture.Name))
@@ -162,6 +167,12 @@ namespace MauiDevice
 
         // The GPS fix the device reports through Geolocation.
         public static void SetLocation(double latitude, double longitude) => gps.Set(new Location(latitude, longitude));
+
+        public static void Push(IDictionary<string, string> data)
+        {
+            Screen.Print($"[push] {string.Join(", ", data.Select(p => $"{p.Key}={p.Value}"))}");
+            Loop.Post(_ => PushReceived?.Invoke(data), null);
+        }
 
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
         // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them).

@@ -13,6 +13,7 @@
 //   answer <text>         answers the dialog shown: one of its buttons, or the text typed into a prompt
 //   show                  prints the screen again
 //   wait [ms]             lets the app run for a while (default 1000 ms)
+//   push <text|json>      a push notification reaches the device (Device.PushReceived)
 //   network on|off        switches the network (Connectivity)
 //   locate <lat> <lon>    sets the GPS fix (Geolocation)
 //   quit
@@ -26,6 +27,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Maui;
@@ -263,6 +265,18 @@ namespace MauiDevice
                     while (loop.Now < until && !quitting)
                         loop.RunOne(until - loop.Now);
                     break;
+                case "push":
+                    try
+                    {
+                        Device.Push(rest.StartsWith("{", StringComparison.Ordinal)
+                            ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(rest).ToDictionary(p => p.Key, p => p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText())
+                            : new Dictionary<string, string> { ["body"] = rest });
+                    }
+                    catch (JsonException)
+                    {
+                        Print("!! push takes a text or a JSON object");
+                    }
+                    break;
                 case "network":
                     Device.SetOnline(rest.Equals("on", StringComparison.OrdinalIgnoreCase));
                     break;
@@ -278,7 +292,7 @@ namespace MauiDevice
                     quitting = true;
                     break;
                 default:
-                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, locate lat lon, quit");
+                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], push text, network on|off, locate lat lon, quit");
                     break;
             }
         }

@@ -15,6 +15,12 @@ namespace Telmerix.Hooks
 
         public bool AreEventsSet { get; set; }
 
+        /// <summary>
+        /// A push message reaching the device, as the platform's messaging service hands it on: to the app's
+        /// handlers of MessageReceived.
+        /// </summary>
+        public void OnMessageReceived(string message, string newsId, string options) => MessageReceived?.Invoke(this, new MessageEventArgs(message, newsId, options));
+
         public void InitializeNotifications(string code)
         {
         }
