@@ -16,7 +16,7 @@ namespace TelmerixMaui.Tests
         [Fact]
         public void TEL_1_StartLoadsTheContentAndAfterwardsOnlyChecksItsHash()
         {
-            int sent = Count("[content] app 75 (fr) sent");
+            int sent = Count("[content] app 75 (");
 
             var first = Phone.Use("tap 1");
             var second = Phone.Use("tap 1", sameDevice: true);
@@ -24,8 +24,8 @@ namespace TelmerixMaui.Tests
             Assert.Contains("- Wine festival on the Planta", first);
             Assert.Contains("- Discover", first);
             Assert.Contains("- Discover", second);
-            // The second start found the same hash and took the content it had saved.
-            Assert.Equal(sent + 1, Count("[content] app 75 (fr) sent"));
+            // The second start found the same hash and took the content it had saved (in the language it was loaded in).
+            Assert.Equal(sent + 1, Count("[content] app 75 ("));
         }
 
         [Fact]

@@ -184,6 +184,8 @@ namespace MobileApp.Ui.Pages
                 return;
             }
 
+            // The device's language first, so the content is asked for in the language it is then shown in.
+            UiHelper.DefineCurrentLanguage();
             await pageBase.EnqueueCaller(new CallerWaiting(CallKind.DataVersion, UiHelper.LanguageForApiCall, true, UiHelper.DeviceId, UiHelper.DeviceName));
         }
 
@@ -225,14 +227,15 @@ namespace MobileApp.Ui.Pages
             }
             else
             {
-                // No content at all: the start stops here; its steps are kept for the next start.
+                // No content at all: its steps are kept, and the start is tried again when the user asks.
                 pageBase.HideWaiting();
                 lock (LoadingSteps)
                 {
                     Settings.InitialPageLastLoadingError = string.Join("\n", LoadingSteps);
                 }
 
-                await DisplayAlert(GlobalResources.GeneralError, GlobalResources.NetworkError, GlobalResources.Ok);
+                await DisplayAlert(GlobalResources.GeneralError, GlobalResources.NetworkError, GlobalResources.Retry);
+                CheckDataContentVersion();
             }
         }
 
