@@ -31,6 +31,9 @@ app.Lifetime.ApplicationStarted.Register(() =>
     foreach (var merchant in store.Apps)
         foreach (var program in merchant.Programs)
             Console.WriteLine($"[codes] {merchant.Title} / {program.Tile.Reward}: {string.Join(", ", program.Codes.Keys)}");
+    foreach (var merchant in store.Apps)
+        foreach (var offer in merchant.Offers)
+            Console.WriteLine($"[codes] {merchant.Title} / {offer.Tile.Title}: {string.Join(", ", offer.Codes)}");
 });
 
 // The server's own address as the caller reached it (for the addresses of its images).
@@ -263,6 +266,22 @@ Api<PurchaseOfferApiRequest>("app/offer-purchase", (request, session) =>
     offer.Bought[member.Id] = (offer.Bought.TryGetValue(member.Id, out var had) ? had : 0) + request.Quantity;
     Console.WriteLine($"[purchase] {member.Email}: {request.Quantity} x {offer.Tile.Title}");
     return new PurchaseOfferApiResponse { Success = true, PurchaseSuccessText = $"Thank you {member.FirstName}! You bought {request.Quantity} x {offer.Tile.Title} for {offer.Tile.Cost * request.Quantity:0.00}." };
+});
+
+// A bought offer collected at the counter: the code its counter shows, one of the member's purchases used.
+Api<RedeemOfferApiRequest>("app/offer-redeem", (request, session) =>
+{
+    var offer = OfferOf(session, request.OfferUniqueID);
+    if (offer == null || session.MemberId == null)
+        return Refused<RedeemOfferApiResponse>(offer == null ? ErrorCode.NotFound : ErrorCode.Unauthorised);
+    var remaining = offer.Bought.TryGetValue(session.MemberId.Value, out var bought) ? bought : 0;
+    if (!offer.Codes.Contains(WebUtility.UrlDecode(request.Code ?? "").Trim()))
+        return new RedeemOfferApiResponse { Success = false, Errors = { ErrorCode.Invalid }, RedemptionsRemaining = remaining };
+    if (remaining <= 0)
+        return new RedeemOfferApiResponse { Success = false, Errors = { ErrorCode.NoRedemptionsRemaining } };
+    offer.Bought[session.MemberId.Value] = --remaining;
+    Console.WriteLine($"[redeem] member {session.MemberId} {offer.Tile.Title}: {remaining} left");
+    return new RedeemOfferApiResponse { Success = true, RedemptionsRemaining = remaining };
 });
 
 Api<MarkMessageAsReadApiRequest>("app/message-read", (request, session) =>

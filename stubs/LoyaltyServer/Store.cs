@@ -1,5 +1,5 @@
 // The stand-in server's data, in memory: the merchant apps (the container app among them) with their pages, loyalty
-// programs with the codes their counters show, offers and messages; the members, their log-in sessions, loyalty
+// programs and offers with the codes their counters show, and messages; the members, their log-in sessions, loyalty
 // cards and purchases; the push registrations. Seeded at start with two merchants and one member (README).
 using System.Security.Cryptography;
 using System.Text;
@@ -56,6 +56,7 @@ namespace LoyaltyServer
     {
         public AppApiOffer Tile;
         public Dictionary<int, int> Bought = new Dictionary<int, int>();
+        public HashSet<string> Codes = new HashSet<string>();
     }
 
     public sealed class Message
@@ -118,7 +119,7 @@ namespace LoyaltyServer
                 Codes = { ["BEAN-COUNTER-1"] = 1, ["BEAN-COUNTER-2"] = 1, ["BEAN-DOUBLE-DAY"] = 2 },
             };
             cafe.Programs.Add(stamps);
-            var beans = new Offer { Tile = new AppApiOffer { UniqueID = Guid.Parse("b7e0a1d3-2222-4c1f-9e2a-00000000b0b1"), Title = "House beans 250 g", Description = "<p>Our house blend, roasted this week.</p>", Cost = 6.50m } };
+            var beans = new Offer { Tile = new AppApiOffer { UniqueID = Guid.Parse("b7e0a1d3-2222-4c1f-9e2a-00000000b0b1"), Title = "House beans 250 g", Description = "<p>Our house blend, roasted this week.</p>", Cost = 6.50m }, Codes = { "BEAN-COLLECT" } };
             cafe.Offers.Add(beans);
             cafe.Pages.AddRange(new[]
             {

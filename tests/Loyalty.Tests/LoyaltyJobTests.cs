@@ -75,12 +75,14 @@ namespace Loyalty.Tests
             var user = NewFacebookUser("Pia");
             var screen = RunApp(FacebookLogIn + "tap LOYALTY CARD\ntap FREE\ntap scanButton\nanswer Allow\nscan BEAN-DOUBLE-DAY\nanswer OK\n"
                 + "tap scanButton\nscan BEAN-DOUBLE-DAY\nanswer OK\ntap scanButton\nscan BEAN-COUNTER-1\ntap OK\ntap Redeem now\ntap Staff\nanswer Yes\nanswer OK\n"
-                + "back\nback\ntap BUY OUR\ntap Mr\ntype 18 07700 900123\ntap button_next\nanswer Buy Now\n", user);
+                + "back\nback\ntap BUY OUR\ntap Mr\ntype 18 07700 900123\ntap button_next\nanswer Buy Now\ntap OK\nback\ntap YOUR BEANS\ntap ScanBtn\nscan BEAN-COLLECT\n", user);
             Assert.Contains("2 points has been added to your card.", After(screen, "scan BEAN-DOUBLE-DAY"));
             Assert.Contains("Congratulations!", After(screen, "scan BEAN-COUNTER-1"));
             Assert.Contains("Reward cleared and card has been reset.", After(screen, "answer Yes"));
             WaitForLine("[redeem]", "Free coffee: 0 left");
             Assert.Contains("Thank you Pia! You bought 1 x House beans 250 g for 6.50.", After(screen, "answer Buy Now"));
+            Assert.Contains("0 redemptions remaining", After(screen, "scan BEAN-COLLECT"));
+            WaitForLine("[redeem]", "House beans 250 g: 0 left");
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -9,6 +10,7 @@ using MobileApp.Android.Helpers;
 using MobileApp.Android.Services;
 using MobileApps.Common;
 using MobileApps.Common.Models;
+using MobileApps.Common.Models.Request;
 using Newtonsoft.Json;
 using static MobileApps.Common.SharedMobileHelper;
 
@@ -85,16 +87,23 @@ namespace MobileApp.Android.Activities
         }
     }
 
-    /// <summary>The offer redemption's scan: the code read is handed back to the offer's page.</summary>
+    /// <summary>The offer redemption's scan: the code read redeems the offer at the server, whose count of the
+    /// redemptions remaining the offer (the one the offer's page shows) then holds.</summary>
     [Activity(Label = "QR Scan")]
     public class OfferQRScanActivity : BaseActivity
     {
         protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            var offer = MobileAppHelper.GetOfferFromStore(Guid.Parse(Intent.GetStringExtra("offerUniqueID")));
             var result = await new ZXing.Mobile.MobileBarcodeScanner().Scan();
+            var response = result == null ? null : await ApiHelper.AppApiService.RedeemOffer(new RedeemOfferApiRequest(WebUtility.UrlEncode(result.Text), offer.UniqueID, App.Current.CurrentLatLng));
+            if (response != null && response.Success)
+                offer.RedemptionsRemaining = response.RedemptionsRemaining;
+            else if (response != null)
+                MobileAppHelper.ShowToast(this, response.Errors.Contains(ErrorCode.NoRedemptionsRemaining) ? "No redemptions remaining." : "You have scanned an incorrect or expired QR code.");
             var data = new Intent();
-            data.PutExtra("responseReceived", result != null);
+            data.PutExtra("responseReceived", response != null && response.Success);
             SetResult(result != null ? Result.Ok : Result.Canceled, data);
             Finish();
         }

@@ -266,6 +266,8 @@ namespace MobileApps.Common.Models.Ecommerce
 
 
     public class PurchaseOfferApiResponse : ApiResponse { public string PurchaseSuccessText { get; set; } }
+
+    public class RedeemOfferApiResponse : ApiResponse { public int RedemptionsRemaining { get; set; } }
 }
 
 namespace MobileApps.Common.Models.Request
@@ -275,6 +277,15 @@ namespace MobileApps.Common.Models.Request
         public GetOfferApiRequest() { }
         public GetOfferApiRequest(Guid offerUniqueID) { OfferUniqueID = offerUniqueID; }
         public Guid OfferUniqueID { get; set; }
+    }
+
+    public class RedeemOfferApiRequest
+    {
+        public RedeemOfferApiRequest() { }
+        public RedeemOfferApiRequest(string code, Guid offerUniqueID, string latLng) { Code = code; OfferUniqueID = offerUniqueID; LatLng = latLng; }
+        public string Code { get; set; }
+        public Guid OfferUniqueID { get; set; }
+        public string LatLng { get; set; }
     }
 
     public class PurchaseOfferApiRequest

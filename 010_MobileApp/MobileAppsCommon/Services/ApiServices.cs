@@ -97,6 +97,8 @@ namespace MobileApps.Common.Services
 
         public Task<PurchaseOfferApiResponse> PurchaseOffer(PurchaseOfferApiRequest request) => TryPost<PurchaseOfferApiResponse>("app/offer-purchase", request);
 
+        public Task<RedeemOfferApiResponse> RedeemOffer(RedeemOfferApiRequest request) => TryPost<RedeemOfferApiResponse>("app/offer-redeem", request);
+
         public Task<MarkMessageAsReadApiResponse> MarkMessageAsRead(MarkMessageAsReadApiRequest request) => TryPost<MarkMessageAsReadApiResponse>("app/message-read", request);
 
         public Task<RegisterStatisticActionApiResponse> RegisterStatisticAction(RegisterStatisticActionApiRequest request) => TryPost<RegisterStatisticActionApiResponse>("app/statistic", request);

@@ -143,6 +143,7 @@ namespace MobileApp.Android.Fragments
             scanBtn.Click += (sender, args) =>
             {
                 Intent newActivity = new Intent(this.Activity, typeof(MobileApp.Android.Activities.OfferQRScanActivity));
+                newActivity.PutExtra("offerUniqueID", offer.UniqueID.ToString());
                 StartActivityForResult(newActivity, 0);
             };
 
@@ -222,8 +223,8 @@ namespace MobileApp.Android.Fragments
         {
             base.OnActivityResult(requestCode, resultCode, data);
             // data is dereferenced without a check, so this runs only when the scan activity
-            // returned an Intent; the count shown comes from the offer captured at construction,
-            // not from the scan result.
+            // returned an Intent; the count shown is the offer's, which the scan activity set from
+            // the server's answer.
             bool responseReceived = data.GetBooleanExtra("responseReceived", false);
             if (responseReceived)
                 setQtyRedemptionsRemaining(offer.RedemptionsRemaining);
