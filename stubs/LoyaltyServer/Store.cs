@@ -123,7 +123,7 @@ namespace LoyaltyServer
             cafe.Offers.Add(beans);
             cafe.Pages.AddRange(new[]
             {
-                new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000001"), Code = "welcome", PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Welcome", SubTitle = "Coffee roasted on site", Body = "<h1>Welcome to Bean There</h1><p>Fresh coffee and cakes every day from 7 am.</p>", AllowLikes = true, AllowComments = true },
+                new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000001"), Code = "welcome", PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Welcome", SubTitle = "Coffee roasted on site", Body = "<h1>Welcome to Bean There</h1><p>Fresh coffee and cakes every day from 7 am.</p>", AllowLikes = true, LikeCountDisplayThreshold = 1, AllowComments = true },
                 new AppApiPage
                 {
                     UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000002"), Code = "menu", PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Our menu", IsContainer = true,

@@ -59,7 +59,8 @@ namespace Loyalty.Tests
         [Fact]
         public void AND_13_BrowseTheMerchantsPagesMapAndContact()
         {
-            var screen = RunApp(EmailLogIn + "tap OUR MENU\ntap ESPRESSO\nback\nback\ntap CAKES\ntap Brownie\nback\ntap FIND US\nback\ntap CONTACT US\n");
+            var screen = RunApp(EmailLogIn + "tap WELCOME\ntap Like\nback\ntap OUR MENU\ntap ESPRESSO\nback\nback\ntap CAKES\ntap Brownie\nback\ntap FIND US\nback\ntap CONTACT US\n");
+            Assert.Contains("(Like (1))", After(screen, "tap Like"));
             Assert.Contains("(FLAT WHITE)", After(screen, "tap OUR MENU"));
             Assert.Contains("A double shot of our house blend: 2.20", After(screen, "tap ESPRESSO"));
             Assert.Contains("Dark chocolate: 2.90", After(screen, "tap Brownie"));

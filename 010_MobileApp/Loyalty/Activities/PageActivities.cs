@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Webkit;
+using Android.Widget;
 using MobileApp.Android.Fragments;
 using MobileApp.Android.Helpers;
 using MobileApp.Android.Services;
@@ -37,8 +39,44 @@ namespace MobileApp.Android.Activities
                 Finish();
                 return;
             }
-            MobileAppHelper.SetupPageActionsBar(this, page, () => { }, OpenComment);
+            MobileAppHelper.SetupPageActionsBar(this, page, LikePage, OpenComment);
+            UpdateLikeButton();
             FetchData();
+        }
+
+        /// <summary>Likes the page as the page slider does: signed out, the log-in prompt; signed in, the like and its
+        /// count in the page and the app's page data, and the statistic.</summary>
+        void LikePage()
+        {
+            if (page.HasLiked)
+                return;
+            if (!SharedMobileHelper.APP_SETTINGS.IsLoggedIn)
+            {
+                Intent loginIntent = new Intent(this, typeof(LoginActivity));
+                loginIntent.PutExtra("asPopup", true);
+                loginIntent.PutExtra("promptMessage", "You must be logged in to perform this action.");
+                loginIntent.PutExtra("fromLike", true);
+                StartActivityForResult(loginIntent, 0);
+                return;
+            }
+            page.HasLiked = true;
+            page.LikeCount++;
+            var pageUpdate = SharedMobileHelper.API_PAGE_DATA.SingleOrDefault(x => x.UniqueID == page.UniqueID);
+            if (pageUpdate != null)
+            {
+                pageUpdate.HasLiked = page.HasLiked;
+                pageUpdate.LikeCount = page.LikeCount;
+            }
+            MobileAppHelper.RegisterStatisticAction(SharedMobileHelper.StatisticActionType.PageLike, page.UniqueID);
+            UpdateLikeButton();
+        }
+
+        /// <summary>The like button as the page slider shows it: the count once it meets the page's threshold, off once liked.</summary>
+        void UpdateLikeButton()
+        {
+            var likeButton = FindViewById<Button>(Resource.Id.page_like_btn);
+            likeButton.Text = page.LikeCount > 0 && page.LikeCountDisplayThreshold != null && page.LikeCount >= page.LikeCountDisplayThreshold ? "Like (" + page.LikeCount.ToString("N0") + ")" : "Like";
+            likeButton.Enabled = !page.HasLiked;
         }
 
         public void FetchData()
