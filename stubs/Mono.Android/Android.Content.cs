@@ -1,7 +1,10 @@
 // Stand-in for Mono.Android's Android.Content namespace: contexts, intents, receivers and shared preferences
-// as plain objects. Shared preferences are kept in memory per name for the life of the process.
+// as plain objects. Shared preferences are kept per name in the app's data folder, as the device keeps them
+// (shared_prefs/<name>.xml under ANDROID_DATA).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -78,11 +81,12 @@ namespace Android.Content
 
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
+            var path = System.IO.Path.Combine(Java.IO.File.InAppData("shared_prefs").Path, (name ?? "") + ".xml");
             lock (preferences)
             {
-                if (!preferences.TryGetValue(name ?? "", out var store))
+                if (!preferences.TryGetValue(path, out var store))
                 {
-                    preferences[name ?? ""] = store = new SharedPreferences();
+                    preferences[path] = store = new SharedPreferences(path);
                 }
                 return store;
             }
@@ -284,10 +288,25 @@ namespace Android.Content
         void Apply();
     }
 
-    /// <summary>A preference file held in memory; an editor's changes land on Commit or Apply.</summary>
+    /// <summary>A preference file (the device's XML of typed values); an editor's changes land in it on Commit or Apply.</summary>
     sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        readonly string path;
+
+        public SharedPreferences(string path)
+        {
+            this.path = path;
+            if (System.IO.File.Exists(path))
+                foreach (var value in XElement.Load(path).Elements())
+                    values[(string)value.Attribute("name")] = value.Name.LocalName switch
+                    {
+                        "string" => value.Value,
+                        "boolean" => (bool)value.Attribute("value"),
+                        "int" => (int)value.Attribute("value"),
+                        _ => (object)(long)value.Attribute("value"),
+                    };
+        }
 
         public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
         T Get<T>(string key, T defValue) { lock (values) return values.TryGetValue(key, out var v) && v is T t ? t : defValue; }
@@ -322,6 +341,9 @@ namespace Android.Content
                         if (change.Value == null) owner.values.Remove(change.Key);
                         else owner.values[change.Key] = change.Value;
                     }
+                    new XElement("map", owner.values.Select(value => value.Value is string text
+                        ? new XElement("string", new XAttribute("name", value.Key), text)
+                        : new XElement(value.Value is bool ? "boolean" : value.Value is int ? "int" : "long", new XAttribute("name", value.Key), new XAttribute("value", value.Value)))).Save(owner.path);
                 }
                 changes.Clear();
                 clear = false;

@@ -51,17 +51,17 @@ namespace Loyalty.Tests
         }
 
         /// <summary>
-        /// Starts the app as `dotnet run --project hosts/LoyaltyApp` does, on a fresh device pointed at the server,
-        /// types the commands (then quit) and gives what the screen printed.
+        /// Starts the app as `dotnet run --project hosts/LoyaltyApp` does, on a fresh device (or the data folder given)
+        /// pointed at the server, types the commands (then quit) and gives what the screen printed.
         /// </summary>
-        public static string RunApp(string commands, string facebookUser = "Tess Tester <tess@example.org>")
+        public static string RunApp(string commands, string facebookUser = "Tess Tester <tess@example.org>", string device = null)
         {
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "LoyaltyApp.dll")}\"")
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
                 WorkingDirectory = AppContext.BaseDirectory,
             };
-            start.Environment["ANDROID_DATA"] = Directory.CreateTempSubdirectory("loyalty-device").FullName;
+            start.Environment["ANDROID_DATA"] = device ?? Directory.CreateTempSubdirectory("loyalty-device").FullName;
             start.Environment["LOYALTY_API_URL"] = ServerUrl;
             start.Environment["AMAZON_SNS_URL"] = ServerUrl + "/sns";
             start.Environment["GOOGLE_DIRECTIONS_URL"] = ServerUrl + "/maps/api/directions/json";

@@ -29,11 +29,14 @@ namespace Loyalty.Tests
         [Fact]
         public void AND_12_LogInWithEmail()
         {
-            var screen = RunApp(EmailLogIn);
+            var device = Directory.CreateTempSubdirectory("loyalty-device").FullName;
+            var screen = RunApp(EmailLogIn, device: device);
             Assert.Contains("== Admin ==", After(screen, "answer Allow"));
             var home = After(screen, "tap Log in");
             Assert.Contains("== Bean There Café ==", home);
             Assert.Contains("(LOYALTY CARD)", home);
+            // The next start on the device keeps the log-in.
+            Assert.Contains("LOGGED IN AS: ANA", After(RunApp("tap Bean\ntap YOUR BEANS\n", device: device), "tap YOUR BEANS"));
         }
 
         [Fact]

@@ -41,6 +41,7 @@ namespace TelmerixDroid.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), "telmerix-droid-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Path.Combine(folder, "device"));
+            Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
             // No content server: the engine's start-up calls fail at once.
             Environment.SetEnvironmentVariable("TELMERIX_API_ROOT", "http://127.0.0.1:9");
             var init = new Thread(() => FormsDevice.Device.Init("Telmerix"));
