@@ -1,8 +1,10 @@
 // Stand-in for the Xamarin.GooglePlayServices.Maps binding (Android.Gms.Maps, Android.Gms.Maps.Model): a map
 // that keeps what is added to it and its camera, and raises its events; the map of a map view is ready at once, a
-// map fragment hands over a map whose view lists the markers (a tap on one raises InfoWindowClick). Nothing is drawn.
+// map fragment hands over a map whose view lists the markers (a tap on one raises InfoWindowClick) and the polylines
+// (start, end, length). Nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Gms.Maps.Model;
 using Android.OS;
@@ -43,7 +45,7 @@ namespace Android.Gms.Maps
     {
         public const int MapTypeNormal = 1;
         IInfoWindowAdapter infoWindowAdapter;
-        // The view a map fragment shows the map in: a line per marker.
+        // The view a map fragment shows the map in: a line per marker and per polyline.
         internal Android.Widget.LinearLayout view;
 
         public List<Marker> Markers { get; } = new List<Marker>();
@@ -76,7 +78,13 @@ namespace Android.Gms.Maps
 
         public Circle AddCircle(CircleOptions options) { Circles.Add(options); return new Circle(); }
         public Polygon AddPolygon(PolygonOptions options) { Polygons.Add(options); return new Polygon(); }
-        public Polyline AddPolyline(PolylineOptions options) { Polylines.Add(options); return new Polyline(); }
+        public Polyline AddPolyline(PolylineOptions options)
+        {
+            Polylines.Add(options);
+            if (view != null && options.Points.Count > 0)
+                view.AddView(new Android.Widget.TextView(view.Context) { Text = FormattableString.Invariant($"[route] {options.Points[0]} to {options.Points[^1]}, {options.Length / 1000:0.00} km") });
+            return new Polyline();
+        }
         public void Clear() { Markers.Clear(); Circles.Clear(); Polygons.Clear(); Polylines.Clear(); view?.RemoveAllViews(); }
 
         /// <summary>Shows a marker's info window: the adapter's contents when it gives any.</summary>
@@ -244,6 +252,9 @@ namespace Android.Gms.Maps.Model
         public PolylineOptions Add(params LatLng[] points) { Points.AddRange(points); return this; }
         public PolylineOptions InvokeColor(int color) { Color = color; return this; }
         public PolylineOptions Geodesic(bool geodesic) => this;
+        /// <summary>The line's length in metres over the earth's surface (haversine, between each two points).</summary>
+        internal double Length => Points.Zip(Points.Skip(1), (a, b) => 2 * 6371000 * Math.Asin(Math.Sqrt(Math.Pow(Math.Sin((b.Latitude - a.Latitude) * Math.PI / 360), 2)
+            + Math.Cos(a.Latitude * Math.PI / 180) * Math.Cos(b.Latitude * Math.PI / 180) * Math.Pow(Math.Sin((b.Longitude - a.Longitude) * Math.PI / 360), 2)))).Sum();
     }
 
     public sealed class Circle : Java.Lang.Object { }

@@ -69,6 +69,7 @@ namespace Loyalty.Tests
             Assert.Contains("Dark chocolate: 2.90", After(screen, "tap Brownie"));
             var map = After(screen, "tap FIND US");
             Assert.Contains("[marker] Bean There Café (53.7949,-1.5475)", map);
+            Assert.Contains("[route] 53.79,-1.54 to 53.7949,-1.5475, 0.73 km", map);
             Assert.Contains("12 Station Road, Leeds LS1 4DY", map);
             Assert.Contains("(0113 496 0000)", After(screen, "tap CONTACT US"));
         }
