@@ -29,11 +29,14 @@ namespace Loyalty.Tests
         [Fact]
         public void AND_12_LogInWithEmail()
         {
-            var screen = RunApp(EmailLogIn);
+            var device = Directory.CreateTempSubdirectory("loyalty-device").FullName;
+            var screen = RunApp(EmailLogIn, device: device);
             Assert.Contains("== Admin ==", After(screen, "answer Allow"));
             var home = After(screen, "tap Log in");
             Assert.Contains("== Bean There Café ==", home);
             Assert.Contains("(LOYALTY CARD)", home);
+            // The next start on the device keeps the log-in.
+            Assert.Contains("LOGGED IN AS: ANA", After(RunApp("tap Bean\ntap YOUR BEANS\n", device: device), "tap YOUR BEANS"));
         }
 
         [Fact]
@@ -59,12 +62,14 @@ namespace Loyalty.Tests
         [Fact]
         public void AND_13_BrowseTheMerchantsPagesMapAndContact()
         {
-            var screen = RunApp(EmailLogIn + "tap OUR MENU\ntap ESPRESSO\nback\nback\ntap CAKES\ntap Brownie\nback\ntap FIND US\nback\ntap CONTACT US\n");
+            var screen = RunApp(EmailLogIn + "tap WELCOME\ntap Like\nback\ntap OUR MENU\ntap ESPRESSO\nback\nback\ntap CAKES\ntap Brownie\nback\ntap FIND US\nback\ntap CONTACT US\n");
+            Assert.Contains("(Like (1))", After(screen, "tap Like"));
             Assert.Contains("(FLAT WHITE)", After(screen, "tap OUR MENU"));
             Assert.Contains("A double shot of our house blend: 2.20", After(screen, "tap ESPRESSO"));
             Assert.Contains("Dark chocolate: 2.90", After(screen, "tap Brownie"));
             var map = After(screen, "tap FIND US");
             Assert.Contains("[marker] Bean There Café (53.7949,-1.5475)", map);
+            Assert.Contains("[route] 53.79,-1.54 to 53.7949,-1.5475, 0.73 km", map);
             Assert.Contains("12 Station Road, Leeds LS1 4DY", map);
             Assert.Contains("(0113 496 0000)", After(screen, "tap CONTACT US"));
         }
@@ -75,12 +80,14 @@ namespace Loyalty.Tests
             var user = NewFacebookUser("Pia");
             var screen = RunApp(FacebookLogIn + "tap LOYALTY CARD\ntap FREE\ntap scanButton\nanswer Allow\nscan BEAN-DOUBLE-DAY\nanswer OK\n"
                 + "tap scanButton\nscan BEAN-DOUBLE-DAY\nanswer OK\ntap scanButton\nscan BEAN-COUNTER-1\ntap OK\ntap Redeem now\ntap Staff\nanswer Yes\nanswer OK\n"
-                + "back\nback\ntap BUY OUR\ntap Mr\ntype 18 07700 900123\ntap button_next\nanswer Buy Now\n", user);
+                + "back\nback\ntap BUY OUR\ntap Mr\ntype 18 07700 900123\ntap button_next\nanswer Buy Now\ntap OK\nback\ntap YOUR BEANS\ntap ScanBtn\nscan BEAN-COLLECT\n", user);
             Assert.Contains("2 points has been added to your card.", After(screen, "scan BEAN-DOUBLE-DAY"));
             Assert.Contains("Congratulations!", After(screen, "scan BEAN-COUNTER-1"));
             Assert.Contains("Reward cleared and card has been reset.", After(screen, "answer Yes"));
             WaitForLine("[redeem]", "Free coffee: 0 left");
             Assert.Contains("Thank you Pia! You bought 1 x House beans 250 g for 6.50.", After(screen, "answer Buy Now"));
+            Assert.Contains("0 redemptions remaining", After(screen, "scan BEAN-COLLECT"));
+            WaitForLine("[redeem]", "House beans 250 g: 0 left");
         }
 
         [Fact]
