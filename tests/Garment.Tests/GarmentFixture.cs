@@ -92,9 +92,9 @@ public static class GarmentFixture
 
     /// <summary>
     /// A new account (password <see cref="Password"/>), with the terms accepted unless told otherwise, and with an address
-    /// in Cape Town and a validated card when asked.
+    /// in Cape Town and a validated card when asked (or the card only).
     /// </summary>
-    public static (long Id, string Email) NewUser(bool termsAccepted = true, bool addressAndCard = false)
+    public static (long Id, string Email) NewUser(bool termsAccepted = true, bool addressAndCard = false, bool card = false)
     {
         var email = $"user{Interlocked.Increment(ref users)}.{Guid.NewGuid():N}@example.org";
         var id = Call(api => api.Register(new User { Name = "Thandi", LastName = "Mokoena", Email = email, Password = Password })).UserId;
@@ -106,6 +106,9 @@ public static class GarmentFixture
                 UserID = id, IsActive = true, Political = "Cape Town", Town = "Cape Town City Bowl", Place = "CPT01",
                 FormattedAddress = "{\"Address\":\"8 Long Street\\nGardens\\nCape Town\",\"Country\":\"South Africa\",\"PostalCode\":\"8001\"}"
             }));
+        }
+        if (addressAndCard || card)
+        {
             Call(api => api.CardValidate(new CardValidationInput { UserId = id, CardNo = "4242424242424242", Expiry = "122030", Cvv = "321" }));
             (user.CardNumber, user.Expiry, user.CVV) = ("4242424242424242", "122030", "321");
         }

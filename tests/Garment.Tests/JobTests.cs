@@ -121,6 +121,8 @@ public class JobTests
     public void GAR_6_ListAnItem_WithAFrontPhoto_AndPublishIt()
     {
         var seller = NewUser(addressAndCard: true);
+        // Without an address nothing is listed.
+        var refused = Run(SignIn(NewUser(card: true).Email).Concat(new[] { "tap menu", "tap My Products", "tap 2" }));
 
         Run(SignIn(seller.Email).Concat(new[]
         {
@@ -132,6 +134,7 @@ public class JobTests
         var item = Call(api => api.GetMyItems(seller.Id)).Single();
         Assert.Equal(("Green cocktail dress", "Dresses - Cocktail", true), (item.Description, item.Detail, item.IsPublished));
         Assert.Equal(File.ReadAllBytes(photo), Image(item.FrontImg));
+        Assert.Contains("!! Address : Not Found", After(refused, "tap 2"));
     }
 
     [Fact]

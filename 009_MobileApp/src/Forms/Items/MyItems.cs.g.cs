@@ -37,7 +37,7 @@ namespace MobileApp.Forms.Items
                         await DisplayAlert("Error", "Card Details : Not Found", "Ok");
                         return;
                     }
-                    if (Status.AddressDetails == "Address : Not Found" || string.IsNullOrWhiteSpace(Status.AddressDetails))
+                    if (Status.AddressDetails == "Address : Not  Found" || string.IsNullOrWhiteSpace(Status.AddressDetails))
                     {
                         await DisplayAlert("Error", "Address : Not Found", "Ok");
                         return;
