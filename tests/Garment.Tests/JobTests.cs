@@ -128,7 +128,7 @@ public class JobTests
         {
             "tap menu", "tap My Products", "tap 2", "pick 2 Female", "pick 3 Dresses", "pick 4 Cocktail", "pick 5 Like new", "pick 6 I want to sell",
             "type 7 Green cocktail dress", "type 9 800", "pick 10 Small", "pick 11 28", "type 13 1", "tap Create Item",
-            "tap Green cocktail", "tap http://www.shop.example/", "answer Gallery", "answer " + photo, "answer Ok", "answer Yes", "answer Ok"
+            "tap Green cocktail", $"tap {Url}/", "answer Gallery", "answer " + photo, "answer Ok", "answer Yes", "answer Ok"
         }));
 
         var item = Call(api => api.GetMyItems(seller.Id)).Single();

@@ -27,6 +27,16 @@ namespace MobileApp.BLL
         {
         }
 
+        /// <summary>
+        /// The host a photo's relative path is joined to: the one given, or the root of the server GARMENT_API_URL
+        /// names when it is set.
+        /// </summary>
+        public static string PhotoHost(string host)
+        {
+            var url = Environment.GetEnvironmentVariable("GARMENT_API_URL");
+            return url == null ? host : new Uri(new Uri(url), "/").ToString();
+        }
+
         public Task<LoginResult> Login(LoginModel model)
         {
             // The caller's name "Login" becomes the endpoint, so this must stay a direct call from

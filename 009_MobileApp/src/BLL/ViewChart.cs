@@ -67,19 +67,19 @@ namespace MobileApp.BLL
         public ImageSource Front
         {
             // Each getter builds a new image source on every read from the stored relative path.
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{FrontImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{FrontImg}")); }
         }
         public ImageSource Side
         {
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{SideImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{SideImg}")); }
         }
         public ImageSource Back
         {
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{BackImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{BackImg}")); }
         }
         public ImageSource Thumbnail
         {
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{FrontImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{FrontImg}")); }
         }
 
         public string WasteSizeDisplay

@@ -72,24 +72,24 @@ namespace MobileApp.BLL
 
         public ImageSource Front
         {
-            // The image fields are relative paths joined to the shop host; a path that is not
+            // The image fields are relative paths joined to the photo host; a path that is not
             // valid in a URI makes the Uri constructor throw.
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{FrontImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{FrontImg}")); }
         }
         public ImageSource Side
         {
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{SideImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{SideImg}")); }
         }
         public ImageSource Back
         {
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{BackImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{BackImg}")); }
         }
         /// <summary>
         /// Thumbnail uses the front photo, the same path as Front.
         /// </summary>
         public ImageSource Thumbnail
         {
-            get { return ImageHelper.FromUri(new System.Uri($"http://www.shop.example/{FrontImg}")); }
+            get { return ImageHelper.FromUri(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{FrontImg}")); }
         }
     }
 }

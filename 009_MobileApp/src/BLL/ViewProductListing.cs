@@ -64,7 +64,7 @@ namespace MobileApp.BLL
         {
             // Uses the no-cache loader, so a refresh fetches the photo again instead of reusing a
             // stored copy.
-            get { return ImageHelper.FromUriNoCache(new System.Uri($"http://www.shop.example/{FrontImg}")); }
+            get { return ImageHelper.FromUriNoCache(new System.Uri($"{GarmentApi.PhotoHost("http://www.shop.example/")}{FrontImg}")); }
         }
 
         public Color StateColor

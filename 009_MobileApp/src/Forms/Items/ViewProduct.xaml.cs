@@ -187,7 +187,7 @@ namespace MobileApp.Forms.Items
                                 });
                                 if (uploaded.IsSuccessFull)
                                 {
-                                    image.Source = $"http://www.garmentstore.example/{uploaded.Url}"; 
+                                    image.Source = $"{GarmentApi.PhotoHost("http://www.garmentstore.example/")}{uploaded.Url}";
                                     await DisplayAlert("Alert!", "Image Uploaded Successfully", "Ok");
                                 }
                                 else
