@@ -315,8 +315,9 @@ namespace MauiDevice
     }
 
     // The camera and the gallery of the console device: a photo is an image file whose path is typed in a dialog
-    // (nothing typed: cancelled), as on the Xamarin.Forms device. MAUI's FileResult has no platform part to read
-    // it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this machine.
+    // (nothing typed, or a path that names no file: cancelled), as on the Xamarin.Forms device. MAUI's FileResult has
+    // no platform part to read it on plain net10.0: the device patches it in (Lib.Harmony) to read the file from this
+    // machine.
     internal sealed class DeviceCamera : IMediaPicker
     {
         static DeviceCamera() => new HarmonyLib.Harmony("MauiDevice.Files").Patch(HarmonyLib.AccessTools.Method(typeof(FileBase), "PlatformOpenReadAsync"),
@@ -347,10 +348,8 @@ namespace MauiDevice
         static async Task<FileResult> Ask(string title)
         {
             var path = (await Screen.Ask(title, "Type the path of the file"))?.Trim();
-            if (string.IsNullOrEmpty(path))
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return null;
-            if (!File.Exists(path))
-                throw new FileNotFoundException("The picked file does not exist.", path);
             return new FileResult(Path.GetFullPath(path));
         }
     }

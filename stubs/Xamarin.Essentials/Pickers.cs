@@ -55,7 +55,8 @@ namespace Xamarin.Essentials
 
         public static Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options = null) => Pick(options, true);
 
-        // The answer is a path, or paths separated by ';' when several may be picked; nothing picked: null.
+        // The answer is a path, or paths separated by ';' when several may be picked; nothing picked, or a path that
+        // names no file: null, as a cancelled pick.
         static async Task<IEnumerable<FileResult>> Pick(PickOptions options, bool multiple)
         {
             var types = string.Join(", ", options?.FileTypes?.Value ?? Enumerable.Empty<string>());
@@ -63,10 +64,8 @@ namespace Xamarin.Essentials
                 (multiple ? "Type the paths of the files, separated by ';'" : "Type the path of the file") + (types.Length > 0 ? $" ({types})" : ""),
                 Array.Empty<string>());
             var paths = (answer ?? "").Split(';').Select(p => p.Trim()).Where(p => p.Length > 0).ToList();
-            if (paths.Count == 0)
+            if (paths.Count == 0 || paths.Any(p => !File.Exists(p)))
                 return null;
-            foreach (var path in paths.Where(p => !File.Exists(p)))
-                throw new FileNotFoundException("The picked file does not exist.", path);
             return paths.Select(p => new FileResult(Path.GetFullPath(p))).ToList();
         }
     }
