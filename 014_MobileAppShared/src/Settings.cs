@@ -241,10 +241,13 @@ namespace MobileApp.Shared
             _common.Api.ClientSecret                = CompanySpecific.Api.ClientSecret;
 
             // Common
-            // A host can point the app's web pages (payment, pay now, sign-out) at another site.
-            _common.Common.Website                  = Environment.GetEnvironmentVariable("CYVETO_WEBSITE_URI") ?? CompanySpecific.Common.Website;
-            _common.Common.BroucherWebsite          = CompanySpecific.Common.BroucherWebsite;
-            _common.Common.ReportALeakUri           = CompanySpecific.Common.ReportALeakUri;
+            // A host can point the app's web pages (payment, pay now, sign-out, My Account, the privacy policy, the terms,
+            // report a leak) at another site.
+            var website = Environment.GetEnvironmentVariable("CYVETO_WEBSITE_URI");
+            _common.Common.Website                  = website ?? CompanySpecific.Common.Website;
+            _common.Common.BroucherWebsite          = website ?? CompanySpecific.Common.BroucherWebsite;
+            _common.Common.ReportALeakUri           = website == null ? CompanySpecific.Common.ReportALeakUri
+                : CompanySpecific.Common.ReportALeakUri.Replace(CompanySpecific.Common.BroucherWebsite, website);
             _common.Common.PayNowPath               = CompanySpecific.Common.PayNowPath;
             _common.Common.HelpAandAdvicePath       = CompanySpecific.Common.HelpAandAdvicePath;
             _common.Common.MakePaymentUri           = CompanySpecific.Common.MakePaymentUri;

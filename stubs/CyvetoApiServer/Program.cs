@@ -3,7 +3,8 @@
 // <token>" from api/v1/Auth/Token, which takes a form text sent as JSON content; errors as ApiHttpError bodies
 // ({"error", "error_description"} or {"Message", "MessageDetail"}); string answers as JSON string literals.
 // Mails are printed ("[mail] …"). Also plain pages for what the app opens in a browser: the card payment page
-// (POST /my-account/make-a-payment), /pay-now, /my-account/sign-out and the web chat (/chat); and for the operator,
+// (POST /my-account/make-a-payment), /pay-now, /my-account/sign-out, My Account (/, where the password is changed),
+// /privacy-cookie-policy, /terms-and-conditions, /report-a-leak and the web chat (/chat); and for the operator,
 // POST /operator/outages?company=<Company> (a ServiceOutage) and DELETE /operator/outages to publish outages.
 // Start: dotnet run --project stubs/CyvetoApiServer -- --urls http://127.0.0.1:5100
 using System.ComponentModel.DataAnnotations;
@@ -352,6 +353,10 @@ Route("POST", "/my-account/make-a-payment", c =>
 });
 Get("/pay-now", c => Page("Pay now", "<p>Enter your customer reference and card details to pay your bill. Card payments are not taken by this stand-in.</p>"));
 Get("/my-account/sign-out", c => Page("Signed out", "<p>You have signed out of My Account.</p>"));
+Get("/", c => Page("My Account", "<p>Sign in to My Account to change your password and manage your account online.</p>"));
+Get("/privacy-cookie-policy", c => Page("Privacy and cookie policy", "<p>How we use the personal details we hold about you, and the cookies this site sets.</p>"));
+Get("/terms-and-conditions", c => Page("Terms and conditions", "<p>The terms of our water and sewerage services and of the use of this site.</p>"));
+Get("/report-a-leak", c => Page("Report a leak", "<p>Tell us where you have seen water leaking; no report is taken by this stand-in.</p>"));
 Get("/chat", c => Page("Web chat", $"<p>Chat entry point {WebUtility.HtmlEncode(c.Q("entryPointId"))}: an adviser would answer here. No chat is held by this stand-in.</p>"));
 
 Route("POST", "/operator/outages", c =>

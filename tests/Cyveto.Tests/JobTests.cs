@@ -219,7 +219,7 @@ namespace Cyveto.Tests
 
         [Fact]
         public void CYV_17_ReportALeak() =>
-            Assert.Contains("[browser] https://www.northbrook-water.example/report-a-leak", After(Run("tap Report a leak"), "tap Report a leak"));
+            Assert.Contains($"[browser] {ApiUri}/report-a-leak", After(Run("tap Report a leak"), "tap Report a leak"));
 
         [Fact]
         public void CYV_18_Incidents()
@@ -291,11 +291,15 @@ namespace Cyveto.Tests
         [Fact]
         public void CYV_24_About()
         {
-            var about = After(Run("tap menu", "tap Version", "tap Version", "tap Version", "tap Version", "tap About"), "tap About");
+            var screen = Run("tap menu", "tap Privacy policy", "tap menu", "tap Terms and conditions", "tap menu",
+                "tap Version", "tap Version", "tap Version", "tap Version", "tap About");
+            var about = After(screen, "tap About");
 
             var built = DateTime.ParseExact(Regex.Match(about, @"Build Date:\s+\d+\. (.+)").Groups[1].Value.Trim(), "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
             Assert.Contains($"Version:\r\n  3. 1.0.{(built.Date - new DateTime(2019, 1, 1)).TotalDays:0000}".Replace("\r\n", Environment.NewLine), about);
             Assert.Contains($"({ApiUri}/)", about);
+            Assert.Contains($"<web: {ApiUri}/privacy-cookie-policy#mainContent>", After(screen, "tap Privacy policy"));
+            Assert.Contains($"<web: {ApiUri}/terms-and-conditions#mainContent>", After(screen, "tap Terms and conditions"));
         }
 
         static string Token(string reference, string password) => JsonDocument.Parse(Http.PostAsync(ApiUri + "/api/v1/Auth/Token", new StringContent(
