@@ -90,7 +90,7 @@ namespace NV.Xamarin.Forms.Controls
 
     /// <summary>
     /// A row of buttons, one per segment; tapping one makes it the SelectedSegment (an index, -1
-    /// for none), which is shown bold and ticked.
+    /// for none), which is shown bold and ticked. The buttons are enabled as the control is.
     /// </summary>
     public class SegmentedButtons : ContentView
     {
@@ -130,6 +130,7 @@ namespace NV.Xamarin.Forms.Controls
             {
                 var segmentIndex = index++;
                 var button = new Button { Text = segment.Label, HorizontalOptions = LayoutOptions.FillAndExpand };
+                button.SetBinding(IsEnabledProperty, new Binding(nameof(IsEnabled), source: this));
                 button.Clicked += (sender, e) => SelectedSegment = segmentIndex;
                 _row.Children.Add(button);
             }
