@@ -121,17 +121,20 @@ public class JobTests
     public void GAR_6_ListAnItem_WithAFrontPhoto_AndPublishIt()
     {
         var seller = NewUser(addressAndCard: true);
+        // Without an address nothing is listed.
+        var refused = Run(SignIn(NewUser(card: true).Email).Concat(new[] { "tap menu", "tap My Products", "tap 2" }));
 
         Run(SignIn(seller.Email).Concat(new[]
         {
             "tap menu", "tap My Products", "tap 2", "pick 2 Female", "pick 3 Dresses", "pick 4 Cocktail", "pick 5 Like new", "pick 6 I want to sell",
             "type 7 Green cocktail dress", "type 9 800", "pick 10 Small", "pick 11 28", "type 13 1", "tap Create Item",
-            "tap Green cocktail", "tap http://www.shop.example/", "answer Gallery", "answer " + photo, "answer Ok", "answer Yes", "answer Ok"
+            "tap Green cocktail", $"tap {Url}/", "answer Gallery", "answer " + photo, "answer Ok", "answer Yes", "answer Ok"
         }));
 
         var item = Call(api => api.GetMyItems(seller.Id)).Single();
         Assert.Equal(("Green cocktail dress", "Dresses - Cocktail", true), (item.Description, item.Detail, item.IsPublished));
         Assert.Equal(File.ReadAllBytes(photo), Image(item.FrontImg));
+        Assert.Contains("!! Address : Not Found", After(refused, "tap 2"));
     }
 
     [Fact]
