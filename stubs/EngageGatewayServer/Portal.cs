@@ -604,7 +604,9 @@ namespace EngageGatewayServer
         {
             "SERVREQ" => Items(("BILL", "Billing"), ("METER", "Meter"), ("SUPPLY", "Supply interruption"), ("OTHER", "Other")),
             "MOBSTATE" => Items(("MUSCAT", "Muscat"), ("DHOFAR", "Dhofar"), ("BATINAH", "Al Batinah")),
-            "PREFLANG" or "MOBILELANG" => Items(("en", "English"), ("ar", "Arabic")),
+            "PREFLANG" => Items(("en", "English"), ("ar", "Arabic")),
+            // The languages the app offers, as the specific cultures its settings page takes a region of.
+            "MOBILELANG" => Items(("en-GB", "English"), ("ar-AE", "Arabic")),
             _ => new List<LookupListItem>()
         };
 

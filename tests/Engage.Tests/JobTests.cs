@@ -215,8 +215,9 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_17_Menu_LogOutEndsTheSession()
     {
-        var screen = Run(Steps(Home, "tap menu", "tap LogoutText"));
+        var screen = Run(Steps(Home, "tap 3", "tap ChooseLanguageText", "answer CancelText", "tap menu", "tap LogoutText"));
 
+        Assert.Contains("!! answer: English (en-GB) | Arabic (ar-AE) | CancelText", screen);
         Assert.Contains("== LoginPage ==", screen.Substring(screen.LastIndexOf("> tap LogoutText")));
         Assert.Null(new Engage.CredentialsService().AuthToken);
     }
