@@ -85,7 +85,7 @@ namespace EngageGatewayServer
                         var party = store.Find(Get(p, "PartyId"));
                         var mobile = Get(p, "MobileNo");
                         // A code goes only to the mobile the customer is known by, or to a new one while signing up.
-                        if (party == null || string.IsNullOrEmpty(Get(p, "OTP")) || (party.Registered || party.Mobile != null) && party.Mobile != mobile && !Get(p, "OTPRequestSource").EndsWith("SignUp", StringComparison.OrdinalIgnoreCase))
+                        if (party == null || string.IsNullOrEmpty(Get(p, "OTP")) || (party.Registered || party.Mobile != null) && party.MobileSTD + party.Mobile != mobile && !Get(p, "OTPRequestSource").EndsWith("SignUp", StringComparison.OrdinalIgnoreCase))
                         {
                             payload = Result("ERROR", "The mobile number is not the one of this customer.");
                             break;
@@ -121,7 +121,7 @@ namespace EngageGatewayServer
                             payload = Result("ERROR", party?.Registered == true ? "This customer is already registered." : "The mobile number was not verified.");
                             break;
                         }
-                        party.Mobile = Get(p, "MobileNo");
+                        (party.MobileSTD, party.Mobile) = Parts(Get(p, "MobileNo"));
                         party.Email = string.IsNullOrEmpty(Get(p, "Email")) ? party.Email : Get(p, "Email");
                         payload = Result("SUCCESS", NewResetToken(party));
                         break;
@@ -151,7 +151,7 @@ namespace EngageGatewayServer
                         payload = party == null ? Result("ERROR", "Unknown customer.") : new RegistrationStatus
                         {
                             ResultCode = "SUCCESS", SeqPartyId = party.Id, PartyCode = party.Code, CompanyCode = party.Company,
-                            OssSignUpMobileNo = party.Registered ? party.Mobile : null, EmailAddress = party.Registered ? party.Email : null, OssSignUpEmail = party.Email,
+                            OssSignUpMobileNo = party.Registered ? party.MobileSTD + party.Mobile : null, EmailAddress = party.Registered ? party.Email : null, OssSignUpEmail = party.Email,
                             IsOssRegisterd = party.Registered ? "Y" : "N"
                         };
                         break;
@@ -224,9 +224,10 @@ namespace EngageGatewayServer
                         if (string.IsNullOrWhiteSpace(Get(p, "EmailAddr")) || !Get(p, "EmailAddr").Contains('@'))
                             return Result("ERROR", "An e-mail address is needed.");
                         party.Email = Get(p, "EmailAddr");
-                        party.Mobile = Get(p, "MobileNo") ?? party.Mobile;
+                        if (Get(p, "MobileNo") != null)
+                            (party.MobileSTD, party.Mobile) = Parts(Get(p, "MobileNo"));
                         party.Language = Get(p, "PreferredLang") ?? party.Language;
-                        account.Phone = Get(p, "PhoneNo");
+                        (account.PhoneSTD, account.Phone) = Parts(Get(p, "PhoneNo"));
                         account.PostalAddress = Get(p, "PostalAddr");
                         account.Suburb = Get(p, "Suburb");
                         account.PostCode = Get(p, "PostCode");
@@ -553,7 +554,7 @@ namespace EngageGatewayServer
         {
             AccountId = account.Id, AccountNo = account.No, AccountName = account.Name, CustomerName = party.Name,
             CustomerBalance = party.Ledger.Where(e => e.AccountId == account.Id).Sum(e => e.Amount), Email = party.Email,
-            MobileNo = party.Mobile, PhoneNo = account.Phone, PostalAddress = account.PostalAddress, Address = account.PostalAddress, Suburb = account.Suburb,
+            MobileSTD = party.MobileSTD, MobileNo = party.Mobile, PhoneSTD = account.PhoneSTD, PhoneNo = account.Phone, PostalAddress = account.PostalAddress, Address = account.PostalAddress, Suburb = account.Suburb,
             State = account.State, PostCode = account.PostCode, PreferredLanguageCode = party.Language,
             PreferredLanguage = Constants("PREFLANG").FirstOrDefault(l => l.Code == party.Language)?.Display,
             SitesList = account.Sites.Select(Site).ToList(),
@@ -615,6 +616,9 @@ namespace EngageGatewayServer
         static Lookup Lookup(List<LookupListItem> items) => new Lookup { lookupItemValues = items };
 
         static BaseModel Result(string code, string message) => new BaseModel { ResultCode = code, ResultMessage = message };
+
+        /// <summary>A number as My account shows and sends it, "STD number", in its two parts; one without a space is all number.</summary>
+        static (string Std, string No) Parts(string number) => number?.Split(' ', 2) is [var std, var no] ? (std, no) : (null, number);
 
         static string Get(Dictionary<string, string> p, string key) => p.TryGetValue(key, out var value) ? value : null;
 

@@ -11,7 +11,8 @@ namespace EngageGatewayServer
         public int Id;
         public string Code;
         public string Company = "CALSAREN";
-        public string FirstName, LastName, Email, Mobile, Language = "en";
+        // The mobile number in two parts: My account shows them apart ("{MobileSTD} {Mobile}"), other pages send them joined.
+        public string FirstName, LastName, Email, MobileSTD, Mobile, Language = "en";
         public byte[] Salt, PasswordHash;
         public bool MustChangePassword;
         public List<Account> Accounts = new();
@@ -30,7 +31,7 @@ namespace EngageGatewayServer
     public class Account
     {
         public long Id;
-        public string No, Name, PostalAddress, Suburb, State, PostCode, Phone;
+        public string No, Name, PostalAddress, Suburb, State, PostCode, PhoneSTD, Phone;
         public List<Site> Sites = new();
     }
 
@@ -107,14 +108,14 @@ namespace EngageGatewayServer
         public Store()
         {
             var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-            var ana = new Party { Id = 4101, Code = "4101P", FirstName = "Ana", LastName = "Lima", Email = "ana@example.org", Mobile = "0091234567", CardNumber = "4111111111111111", CardExpiry = "08/29", CardType = "VISA" };
+            var ana = new Party { Id = 4101, Code = "4101P", FirstName = "Ana", LastName = "Lima", Email = "ana@example.org", MobileSTD = "00", Mobile = "91234567", CardNumber = "4111111111111111", CardExpiry = "08/29", CardType = "VISA" };
             SetPassword(ana, "Secret#2024");
             ana.Accounts.Add(NewAccount(ana, "41010001", "Ana Lima - Home", "12 Harbour Road", "Qurum", "MUSCAT", "112", new[] { ("HOME-1", "12 Harbour Road, Qurum"), ("HOME-2", "12A Harbour Road, Qurum (annex)") }, month, 1.0m));
             ana.Accounts.Add(NewAccount(ana, "41010002", "Ana Lima - Shop", "4 Souq Street", "Mutrah", "MUSCAT", "114", new[] { ("SHOP-1", "4 Souq Street, Mutrah") }, month, 1.6m));
             ana.Notes.Add(new Note { Id = 1, Date = month.AddDays(-20), Type = "INFO", Title = "Planned works", Text = "The supply in Qurum is interrupted on Sunday from 09:00 to 11:00 for network works." });
             Parties.Add(ana);
 
-            var omar = new Party { Id = 5202, Code = "5202P", FirstName = "Omar", LastName = "Said", Mobile = "0099887766" };
+            var omar = new Party { Id = 5202, Code = "5202P", FirstName = "Omar", LastName = "Said", MobileSTD = "00", Mobile = "99887766" };
             omar.Accounts.Add(NewAccount(omar, "52020001", "Omar Said", "7 Palm Street", "Seeb", "MUSCAT", "121", new[] { ("SEEB-1", "7 Palm Street, Seeb") }, month, 0.8m));
             Parties.Add(omar);
 
@@ -126,7 +127,7 @@ namespace EngageGatewayServer
 
         Account NewAccount(Party party, string no, string name, string address, string suburb, string state, string postCode, (string Code, string Address)[] sites, DateTime month, decimal scale)
         {
-            var account = new Account { Id = NextId(), No = no, Name = name, PostalAddress = address, Suburb = suburb, State = state, PostCode = postCode, Phone = "0096824000000" };
+            var account = new Account { Id = NextId(), No = no, Name = name, PostalAddress = address, Suburb = suburb, State = state, PostCode = postCode, PhoneSTD = "00968", Phone = "24000000" };
             foreach (var (code, siteAddress) in sites)
             {
                 var site = new Site { Id = (int)NextId(), AccountId = account.Id, Code = code, Address = siteAddress };

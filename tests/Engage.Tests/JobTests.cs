@@ -172,6 +172,7 @@ public class JobTests : IDisposable
         Assert.Contains("[] = 12 Harbour Road", screen.Substring(screen.LastIndexOf("> tap AccountDetailsText")));
         Assert.Contains("[toast Success] SUCCESSTEXT: Your details were updated.", screen);
         Assert.Contains("ana.lima@example.org", screen.Substring(screen.LastIndexOf("== MyAccountText ==")));
+        Assert.Contains(". 00 91234567" + Environment.NewLine, screen.Substring(screen.LastIndexOf("== MyAccountText ==")));
     }
 
     [Fact]
