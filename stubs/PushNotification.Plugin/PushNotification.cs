@@ -1,6 +1,7 @@
 // Stand-in for the Xam.Plugin.PushNotification package: registration with a push service and the
 // listener it calls back, written from their callers. A machine has no push service, so
-// registering hands out a token of its own and tells the listener at once.
+// registering hands out a token of its own and tells the listener at once; the console device's
+// pushes (stubs/FormsDevice) are handed to the listener as messages.
 using System;
 using Newtonsoft.Json.Linq;
 using PushNotification.Plugin.Abstractions;
@@ -43,12 +44,15 @@ namespace PushNotification.Plugin
 
         public static void Initialize<T>(T pushListener, params string[] senderIds) where T : IPushNotificationListener
         {
+            // The device's pushes (its `push` command) reach the listener last initialized.
+            if (listener == null)
+                FormsDevice.Device.PushReceived += data => listener.OnMessage(JObject.FromObject(data), MachinePushNotification.Platform);
             listener = pushListener;
         }
 
         private class MachinePushNotification : IPushNotification
         {
-            static DeviceType Platform => OperatingSystem.IsIOS() ? DeviceType.iOS : OperatingSystem.IsWindows() ? DeviceType.Windows : DeviceType.Android;
+            internal static DeviceType Platform => OperatingSystem.IsIOS() ? DeviceType.iOS : OperatingSystem.IsWindows() ? DeviceType.Windows : DeviceType.Android;
 
             private string token;
 

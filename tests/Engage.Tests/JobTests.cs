@@ -205,7 +205,7 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_16_Notifications_ReadOneAfterTheDeviceRegistered()
     {
-        Run(Home);
+        Assert.Contains("[badge] 3", Run(Steps(Home, "push {\"badge\":\"3\"}")));
         Assert.Contains("Register", gateway.Line("[push] 4101P"));
 
         var screen = RunAgain(() => new NavigationPage(new NotificationsListPage()), "tap Planned works", "back", "show");
