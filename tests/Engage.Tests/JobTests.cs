@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using MobileApp;
@@ -226,9 +225,9 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_18_AnErrorIsLogged()
     {
-        var trace = new StringWriter();
-        var listener = new TextWriterTraceListener(trace);
-        Trace.Listeners.Add(listener);
+        var errors = new StringWriter();
+        var standardError = Console.Error;
+        Console.SetError(errors);
         gateway.Dispose();
         try
         {
@@ -236,10 +235,10 @@ public class JobTests : IDisposable
         }
         finally
         {
-            Trace.Listeners.Remove(listener);
+            Console.SetError(standardError);
         }
 
-        Assert.Contains("MethodName=LoginPage", trace.ToString());
+        Assert.Contains("MethodName=LoginPage", errors.ToString());
     }
 
     [Fact]
