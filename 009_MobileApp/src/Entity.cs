@@ -613,15 +613,15 @@ namespace MobileApp
                                             List<APISync> results2 = response3.result;
                                             if (results2 != null)
                                             {
-                                                // Counts the fetched messages of type "Readed" and
-                                                // reports them as unread.
-                                                int newUnread = results2.Select(x => x as CMessage).Where(x => x.Type == "Readed").Count();
+                                                // Counts the fetched messages not read yet ("Unread",
+                                                // as the chats page counts them).
+                                                int newUnread = results2.Select(x => x as CMessage).Where(x => x.Type == "Unread").Count();
                                                 switch (newUnread)
                                                 {
                                                     case 0:
                                                         break;
                                                     case 1:
-                                                        var newMessage = results2.Select(x => x as CMessage).FirstOrDefault(x => x.Type == "Readed");
+                                                        var newMessage = results2.Select(x => x as CMessage).FirstOrDefault(x => x.Type == "Unread");
                                                         // Throws when no chat has this sender as peer. That
                                                         // exception ends the whole push loop.
                                                         string s1 = AppSetting.Get.dbClass.Table<Chat>().FirstOrDefault(x => x.PeerId == newMessage.SenderId).PeerFIO;

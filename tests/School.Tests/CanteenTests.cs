@@ -49,16 +49,18 @@ namespace School.Tests
         [Theory]
         [InlineData(true, 1)]
         [InlineData(false, 0)]
-        public async Task SCH_9_PushFetchesTheNewMarkAndNotifiesWhenTheChildsSettingAllows(bool markNotify, int shown)
+        public async Task SCH_9_PushFetchesTheNewMarkAndMessageAndNotifiesWhenTheChildsSettingsAllow(bool notify, int shown)
         {
             await LogIn();
-            await Store(new NotifySettings { Id = 0, UserId = 1, MarkValueNotify = markNotify, SkudNotify = true }, new NotifySettings { Id = 1, UserId = 2, MarkValueNotify = true });
+            await Store(new NotifySettings { Id = 0, UserId = 1, MarkValueNotify = notify, MessageNotify = notify, SkudNotify = true }, new NotifySettings { Id = 1, UserId = 2, MarkValueNotify = true });
             SchoolFixture.Office("mark?userId=1&value=5&disciplineId=1");
+            SchoolFixture.Office("message?userId=1&text=Hello");
 
             // What the host's background receiver does when a push reaches the device.
             SchoolFixture.Run(School.Program.ReceivePush);
 
             Assert.Equal(shown, Regex.Matches(SchoolFixture.Printed.ToString(), @"\[notification\] Иванов Пётр Сергеевич: \[\d\d\.\d\d\.\d{4}\] Оценка: 5 по предмету ""Математика""").Count);
+            Assert.Equal(shown, Regex.Matches(SchoolFixture.Printed.ToString(), @"\[notification\] Иванов Пётр Сергеевич: .*сообщени").Count);
         }
 
         [Fact]
