@@ -169,8 +169,8 @@ namespace MobileApp
         /// </summary>
         async Task<Logins> StoreLogin(string result, string login, string password)
         {
-            var rows = (await new Logins().InserOrUpdateJSON(new Logins(), result)).result?.Cast<Logins>().ToList();
-            var logins = rows?.FirstOrDefault();
+            // Written once, with the password: a start-up call reading the logins meanwhile finds a whole row.
+            var logins = string.IsNullOrEmpty(result) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<List<Logins>>(result)?.FirstOrDefault();
             if (logins == null)
                 return null;
             logins.Login = login;
