@@ -87,9 +87,10 @@ namespace FormsDevice
         {
             var loop = Loop ?? throw new InvalidOperationException("FormsDevice.Device.Init must be called first.");
             var context = SynchronizationContext.Current;
-            var (thread, onError) = (loop.Thread, loop.OnError);
+            var (thread, onError, mark) = (loop.Thread, loop.OnError, MainLoop.AppWork.Value);
             var errors = new List<Exception>();
             loop.Thread = Thread.CurrentThread;
+            MainLoop.AppWork.Value = loop;
             loop.OnError = errors.Add;
             SynchronizationContext.SetSynchronizationContext(loop);
             try
@@ -105,7 +106,7 @@ namespace FormsDevice
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(context);
-                (loop.Thread, loop.OnError) = (thread, onError);
+                (loop.Thread, loop.OnError, MainLoop.AppWork.Value) = (thread, onError, mark);
             }
         }
 

@@ -31,6 +31,7 @@ namespace FormsDevice
         internal MainLoop()
         {
             Thread = Thread.CurrentThread;
+            AppWork.Value = this;
             WatchHttp();
         }
 
@@ -50,8 +51,20 @@ namespace FormsDevice
             }
         }
 
-        // Work the app queued for worker threads (Task.Run) and no thread has started yet counts too.
-        internal bool Busy => Volatile.Read(ref operations) > 0 || Volatile.Read(ref pendingTimers) > 0 || Volatile.Read(ref httpRequests) > 0 || ThreadPool.PendingWorkItemCount > 0;
+        // Work the app queued for worker threads (Task.Run) and no thread has started yet counts too, and so does
+        // what a worker thread runs of it (a thread other than this one in a context marked AppWork).
+        internal bool Busy => Volatile.Read(ref operations) > 0 || Volatile.Read(ref pendingTimers) > 0 || Volatile.Read(ref httpRequests) > 0 || ThreadPool.PendingWorkItemCount > 0
+            || Volatile.Read(ref workers) > (runningAppWork ? 1 : 0);
+
+        // Marks the main thread's execution context, which flows into the work it starts (Task.Run, the awaits in
+        // it, timers, threads); a thread that enters such a context counts as a worker until it leaves it.
+        internal static readonly AsyncLocal<MainLoop> AppWork = new AsyncLocal<MainLoop>(change =>
+        {
+            if (change.ThreadContextChanged && (change.CurrentValue != null) != runningAppWork)
+                Interlocked.Add(ref workers, (runningAppWork = !runningAppWork) ? 1 : -1);
+        });
+        [ThreadStatic] static bool runningAppWork;
+        static int workers;
 
         // Runs after every item (the screen follows the pages shown) and gets what an item threw.
         internal Action AfterEach;

@@ -19,9 +19,9 @@
 // Xamarin.Forms' DisplayAlert, DisplayActionSheet and DisplayPromptAsync reach the screen through the
 // MessagingCenter messages Forms sends to the platform; the Xamarin.Essentials stand-in's dialogs and lines, and
 // a host's own, come through Screen.Ask and Screen.Print.
-// The screen waits after a command until the app is idle: no queued work, no async handler, timer or HTTP
-// request under way, for FORMSDEVICE_QUIET_MS (150 ms), at most FORMSDEVICE_WAIT_MS (10 s), or until a
-// dialog waits for an answer.
+// The screen waits after a command until the app is idle: no queued work, no async handler, timer, HTTP
+// request or work on a worker thread under way, for FORMSDEVICE_QUIET_MS (150 ms), at most FORMSDEVICE_WAIT_MS
+// (10 s), or until a dialog waits for an answer.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -88,7 +88,8 @@ namespace FormsDevice
             {
                 Guard(app.SendStart);
                 Guard(FollowPages);
-                reader.Start();
+                // Without the app's context: the device's input is no work of the app.
+                reader.UnsafeStart();
                 while (true)
                 {
                     Settle(loop);
