@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using MobileApp;
@@ -172,6 +171,7 @@ public class JobTests : IDisposable
         Assert.Contains("[] = 12 Harbour Road", screen.Substring(screen.LastIndexOf("> tap AccountDetailsText")));
         Assert.Contains("[toast Success] SUCCESSTEXT: Your details were updated.", screen);
         Assert.Contains("ana.lima@example.org", screen.Substring(screen.LastIndexOf("== MyAccountText ==")));
+        Assert.Contains(". 00 91234567" + Environment.NewLine, screen.Substring(screen.LastIndexOf("== MyAccountText ==")));
     }
 
     [Fact]
@@ -204,7 +204,7 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_16_Notifications_ReadOneAfterTheDeviceRegistered()
     {
-        Run(Home);
+        Assert.Contains("[badge] 3", Run(Steps(Home, "push {\"badge\":\"3\"}")));
         Assert.Contains("Register", gateway.Line("[push] 4101P"));
 
         var screen = RunAgain(() => new NavigationPage(new NotificationsListPage()), "tap Planned works", "back", "show");
@@ -215,8 +215,9 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_17_Menu_LogOutEndsTheSession()
     {
-        var screen = Run(Steps(Home, "tap menu", "tap LogoutText"));
+        var screen = Run(Steps(Home, "tap 3", "tap ChooseLanguageText", "answer CancelText", "tap menu", "tap LogoutText"));
 
+        Assert.Contains("!! answer: English (en-GB) | Arabic (ar-AE) | CancelText", screen);
         Assert.Contains("== LoginPage ==", screen.Substring(screen.LastIndexOf("> tap LogoutText")));
         Assert.Null(new Engage.CredentialsService().AuthToken);
     }
@@ -224,9 +225,9 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_18_AnErrorIsLogged()
     {
-        var trace = new StringWriter();
-        var listener = new TextWriterTraceListener(trace);
-        Trace.Listeners.Add(listener);
+        var errors = new StringWriter();
+        var standardError = Console.Error;
+        Console.SetError(errors);
         gateway.Dispose();
         try
         {
@@ -234,10 +235,10 @@ public class JobTests : IDisposable
         }
         finally
         {
-            Trace.Listeners.Remove(listener);
+            Console.SetError(standardError);
         }
 
-        Assert.Contains("MethodName=LoginPage", trace.ToString());
+        Assert.Contains("MethodName=LoginPage", errors.ToString());
     }
 
     [Fact]
