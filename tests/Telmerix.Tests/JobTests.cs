@@ -64,9 +64,11 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_5_AugmentedRealityViewOpensFromTheGuides()
         {
-            var screen = Phone.Use("tap Guides\nwait 2000\ntap Augmented\nwait 2000");
+            var screen = Phone.Use("locate 46.2331 7.3597\ntap Guides\nwait 2000\ntap Augmented\nwait 2000\nanswer Allow\nanswer Allow\nwait 1000\ntap Calibrate\nwait 3000");
 
             Assert.Contains("== Around you", screen);
+            // Calibrated at the device's position, the view places what is around it.
+            Assert.Contains("Château de Valère", screen.Substring(screen.LastIndexOf("> tap Calibrate", StringComparison.Ordinal)));
         }
 
         [Fact]

@@ -172,19 +172,28 @@ namespace Telmerix.Hooks
     }
 
     /// <summary>
-    /// IARHook: a machine has no motion sensors nor GPS fix for augmented reality.
+    /// IARHook: a machine has no motion sensors; the GPS fix is the device's position, read as the location hook
+    /// reads it while heading and location updates run.
     /// </summary>
     public class ARHook : IARHook
     {
+        private readonly DeviceLocationHook location = new DeviceLocationHook();
+        private int locationInstance;
+
+        public ARHook()
+        {
+            location.LocationUpdated += (sender, e) => (Latitude, Longitude, GpsReady) = (e.Latitude, e.Longitude, true);
+        }
+
         public double[] Rotation { get; } = new double[9];
 
-        public bool GpsAvailable => false;
+        public bool GpsAvailable => location.IsLocationActivatedOnDevice(false);
 
-        public bool GpsReady => false;
+        public bool GpsReady { get; private set; }
 
-        public double Latitude => 0;
+        public double Latitude { get; private set; }
 
-        public double Longitude => 0;
+        public double Longitude { get; private set; }
 
         public double Altitude => 0;
 
@@ -202,10 +211,14 @@ namespace Telmerix.Hooks
 
         public void StartHeadingAndLocationUpdate()
         {
+            GpsReady = false;
+            location.DefinePrecision(0, 1000);
+            locationInstance = location.StartUpdatingLocation();
         }
 
         public void StopHeadingAndLocationUpdate()
         {
+            location.StopUpdatingLocation(locationInstance);
         }
 
         public double DeviceHeight() => new DeviceHook().ScreenHeight();
