@@ -57,9 +57,12 @@ namespace TelmerixMaui.Hooks
 
         public string AppName() => SpecificCommonConstants.ApplicationName;
 
-        public string AppIdentifier() => typeof(App).Assembly.GetName().Name;
+        /// <summary>
+        /// The package the customer's app is installed under, as its store knows it (ch.telrevio.app and its id).
+        /// </summary>
+        public string AppIdentifier() => "ch.telrevio.app" + SpecificCommonConstants.ApplicationId;
 
-        public string PackageName() => typeof(App).Assembly.GetName().Name;
+        public string PackageName() => AppIdentifier();
 
         public string InstalledApplicationBuild() => typeof(App).Assembly.GetName().Version.Revision.ToString();
 
