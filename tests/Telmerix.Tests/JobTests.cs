@@ -100,10 +100,12 @@ namespace Telmerix.Tests
         {
             var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret));
             var refused = Phone.Use(Phone.SignIn(Phone.Ana, "wrong"));
+            Phone.Use("tap My account\nwait 2000\ntap 6\ntap No account\nwait 2000\ntype 2 zoe@example.org\ntype 3 Sunflower#2024\ntype 4 Sunflower#2024\ntap Create my account\nwait 3000");
 
             Assert.Contains("- Work time", screen);
             Assert.Contains("Wrong e-mail address or password", refused);
             Assert.DoesNotContain("- Work time", refused);
+            Assert.Contains("your account is ready", ContentServer.WaitForLine("[mail] To zoe@example.org"));
         }
 
         [Fact]

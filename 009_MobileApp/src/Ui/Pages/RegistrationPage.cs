@@ -712,10 +712,11 @@ namespace MobileApp.Ui.Pages
 				};
 				ExternalApi.FillCommonPropertiesInRequest(request);
 				// Password fields are sent only for a new user or an active password change, so a
-				// plain profile save leaves them null.
+				// plain profile save leaves them null. A new user has no current password: the
+				// password chosen is the one its entry holds.
 				if (isNewUser || (!isNewUser && viewModel.ChangePasswordActive))
 				{
-					request.Password = userPassword.Entry.Text;
+					request.Password = (isNewUser ? userNewPasswordEntry.Text : userPassword.Entry.Text);
 					request.NewPassword = userNewPasswordEntry.Text;
 				}
 				if (element != null)
