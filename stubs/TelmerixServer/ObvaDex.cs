@@ -446,7 +446,8 @@ public class ObvaDex
     void ChangeExpense(int employee, DateTime day, ExpenseModifyContainer change)
     {
         expenses.RemoveAll(x => x.EmployeeId == employee && x.Day == day.Date && (x.Id == change.ExpenseId || x.CatalogId == change.CatalogId) && x.State != 1);
-        if (change.IsChecked && ExpenseCatalog.Any(c => c.Id == change.CatalogId))
+        // A quantity expense is kept while it has a quantity (its cell has no switch); the others while checked.
+        if (ExpenseCatalog.Any(c => c.Id == change.CatalogId && (c.Quantity ? change.Quantity > 0 : change.IsChecked)))
             expenses.Add(new ExpenseEntry { Id = nextId++, EmployeeId = employee, Day = day.Date, CatalogId = change.CatalogId, Quantity = change.Quantity, Remark = change.Remark });
     }
 

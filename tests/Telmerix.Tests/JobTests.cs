@@ -164,11 +164,13 @@ namespace Telmerix.Tests
             }
             while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
 
-            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000");
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000\ntype 23 42\nwait 3000");
 
             var after = screen.Substring(screen.LastIndexOf("> tap save", StringComparison.Ordinal));
             Assert.Contains("10:30 - 12:00", after);
             Assert.Contains("5:30", after);
+            // 42 km by car at 0.70 a km.
+            Assert.Contains("CHF 29.40", screen.Substring(screen.LastIndexOf("> type 23 42", StringComparison.Ordinal)));
         }
 
         [Fact]
