@@ -237,9 +237,11 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_21_AccidentReportNamesTheNearestAddress()
         {
-            var screen = Phone.Use("locate 46.2331 7.3597\nanswer Allow\nwait 1000\ntap Accident\nwait 6000", demoApp: 2);
+            var screen = Phone.Use("locate 46.2331 7.3597\nanswer Allow\nwait 1000\ntap Accident\nwait 6000\ntap 3\nanswer Allow\nanswer Take picture\n"
+                + $"answer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 1000\ntap Email sent\nwait 2000", demoApp: 2);
 
             Assert.Contains("Place de la Planta, 1950 Sion / Latitude: 46.2331 / Longitude: 7.3597", screen);
+            Assert.Contains("[email] attachment:", screen);
         }
 
         [Fact]

@@ -325,7 +325,7 @@ namespace MobileApp.Specific.Ui
 
         private async Task<string> PickImageAction(object sender, EventArgs e)
         {
-            string decision = await DisplayActionSheet(string.Empty, GlobalResources.Cancel, null, GlobalResources.PictureTake, GlobalResources.PictureSelect, GlobalResources.PictureClear);
+            string decision = await NavigationState.NavigationPage.DisplayActionSheet(string.Empty, GlobalResources.Cancel, null, GlobalResources.PictureTake, GlobalResources.PictureSelect, GlobalResources.PictureClear);
             if (decision != GlobalResources.Cancel)
             {
                 if (decision == GlobalResources.PictureClear)
