@@ -373,21 +373,22 @@ public class CustomerApps
         var concept = With(El<ElementContainer>(11, "Concept"), Text("The concept", "<p>Walk the trail, the guide speaks when you reach each point.</p>"));
         AddPage(app, 512, "Concept", concept);
         // The trail picker: one link per trail page; a trail holds four themes (wine, nature, culture, description) of
-        // places to walk to, the nearest opening with its audio commentary, then its starting point.
+        // places to walk to, the nearest opening with its audio commentary, then its starting point. A place is the
+        // commentary itself, at its coordinates: the module opens it as a page of its own.
         var trails = El<ElementList>(8, "Trails", null, "mitalix.tracks");
         int trailPage = 514;
         foreach (var (trail, latitude, longitude) in new[] { ("Vineyard trail", 46.2370f, 7.3320f), ("Rhône trail", 46.2250f, 7.3650f) })
         {
-            ElementContainer Theme(string theme, float dLat)
+            ElementAudio Commentary(string title, string sound, float placeLatitude)
             {
-                var place = Poi($"{theme} stop", latitude + dLat, longitude);
-                var sound = El<ElementAudio>(20, $"{theme} commentary");
-                sound.Audio = $"data/sounds/{trail.Split(' ')[0].ToLowerInvariant()}-{theme.ToLowerInvariant()}.wav";
-                place.Childs.Add(sound);
-                return With(El<ElementContainer>(11, theme), place);
+                var commentary = El<ElementAudio>(20, title);
+                commentary.Audio = $"data/sounds/{trail.Split(' ')[0].ToLowerInvariant()}-{sound}.wav";
+                (commentary.Latitude, commentary.Longitude) = (placeLatitude, longitude);
+                return commentary;
             }
+            ElementContainer Theme(string theme, float dLat) => With(El<ElementContainer>(11, theme), Commentary($"{theme} stop", theme.ToLowerInvariant(), latitude + dLat));
             var page = With(El<ElementContainer>(11, trail), Theme("Wine", 0.001f), Theme("Nature", 0.002f), Theme("Culture", 0.003f), Theme("Description", 0.004f),
-                With(El<ElementContainer>(11, "Start"), Poi("Start of the " + trail, latitude, longitude)));
+                With(El<ElementContainer>(11, "Start"), Commentary("Start of the " + trail, "start", latitude)));
             app.Pages.Add((new Page { Id = trailPage, Title = trail, Position = 90 + trailPage, Type = 4, Element = page }, null));
             trails.Childs.Add(Internal(trail, trailPage++));
         }

@@ -228,10 +228,12 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_20_MitaLixStartPageOpensTheTrailPicker()
         {
-            var screen = Phone.Use("tap 4\nwait 3000\nanswer Allow\nwait 3000", demoApp: 51);
+            var screen = Phone.Use("tap 4\nwait 3000\nanswer Allow\nwait 3000\ntap Nature\nwait 3000", demoApp: 51);
 
             Assert.Contains("(Choose a trail)", screen);
             Assert.Contains("Vineyard trail", screen.Substring(screen.LastIndexOf("> answer Allow", StringComparison.Ordinal)));
+            // The nearest stop of the theme opens with its commentary.
+            Assert.Contains("(play)", screen.Substring(screen.LastIndexOf("> tap Nature", StringComparison.Ordinal)));
         }
 
         [Fact]
