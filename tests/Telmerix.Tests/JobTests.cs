@@ -6,7 +6,6 @@ using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WelvaVan.DataObjects.Business;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Telmerix.Tests
@@ -176,18 +175,10 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_16_TimeClockCodeScannedByAnEmployeeStartsTheTimer()
         {
-            // The time clock's page shows its signed code (kept as a picture); the employee's phone scans it on today's page.
-            var code = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            var clock = Phone.Use(Phone.SignIn("clock@sion.example", "Clock#2024") + "tap Time clock\nwait 3000", then: app =>
-            {
-                var picture = Descendants(app.MainPage).OfType<Image>().Select(i => i.Source).OfType<StreamImageSource>().Last();
-                FormsDevice.Device.Run(async () =>
-                {
-                    using var stream = await ((IStreamImageSource)picture).GetStreamAsync();
-                    using var file = File.Create(code);
-                    await stream.CopyToAsync(file);
-                });
-            });
+            // The time clock's page shows its signed code, kept as a picture file in the device's cache; the employee's
+            // phone scans it on today's page.
+            var clock = Phone.Use(Phone.SignIn("clock@sion.example", "Clock#2024") + "tap Time clock\nwait 3000");
+            var code = new DirectoryInfo(Path.Combine(Environment.GetEnvironmentVariable("FORMSDEVICE_HOME"), "Telmerix", "cache")).GetFiles().OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
 
             Phone.Use(Phone.SignIn("marc.rey@sion.example", Phone.Secret) + $"tap Today\nwait 3000\ntap icon40.png\nwait 1000\nanswer Allow\nwait 2000\nanswer {code}\nwait 4000");
 
@@ -254,10 +245,6 @@ namespace Telmerix.Tests
 
             Assert.Contains("for marc.rey@sion.example", ContentServer.WaitForLine("[checkin] booking"));
         }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants))
-                .Concat(element is Page page && page.Navigation.ModalStack.Count > 0 ? Descendants(page.Navigation.ModalStack.Last()) : Enumerable.Empty<Element>());
 
         static string Post(string path, object request)
         {

@@ -22,10 +22,9 @@ namespace Telmerix.Tests
 
         /// <summary>
         /// Starts the app from its first page on a new device (or the device of the last use), in demo mode with
-        /// the demo app given, runs the screen's commands and gives back what the screen printed; then, when given,
-        /// looks at the app on the device's main thread.
+        /// the demo app given, runs the screen's commands and gives back what the screen printed.
         /// </summary>
-        public static string Use(string commands, bool sameDevice = false, int? demoApp = null, Action<Xamarin.Forms.Application> then = null)
+        public static string Use(string commands, bool sameDevice = false, int? demoApp = null)
         {
             string printed = null;
             Exception error = null;
@@ -47,7 +46,6 @@ namespace Telmerix.Tests
                     var app = new App();
                     FormsDevice.Screen.Run(app, new StringReader("wait 1000\n" + commands + "\nquit\n"), screen);
                     printed = screen.ToString();
-                    then?.Invoke(app);
                 }
                 catch (Exception e)
                 {
