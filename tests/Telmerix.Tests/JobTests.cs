@@ -103,6 +103,7 @@ namespace Telmerix.Tests
 
             Assert.Contains("- Work time", screen);
             Assert.Contains("Wrong e-mail address or password", refused);
+            Assert.Contains("You don't have account yet ?", refused);
             Assert.DoesNotContain("- Work time", refused);
             Assert.Contains("your account is ready", ContentServer.WaitForLine("[mail] To zoe@example.org"));
         }
