@@ -6,7 +6,6 @@ using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WelvaVan.DataObjects.Business;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Telmerix.Tests
@@ -64,9 +63,11 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_5_AugmentedRealityViewOpensFromTheGuides()
         {
-            var screen = Phone.Use("tap Guides\nwait 2000\ntap Augmented\nwait 2000");
+            var screen = Phone.Use("locate 46.2331 7.3597\ntap Guides\nwait 2000\ntap Augmented\nwait 2000\nanswer Allow\nanswer Allow\nwait 1000\ntap Calibrate\nwait 3000");
 
             Assert.Contains("== Around you", screen);
+            // Calibrated at the device's position, the view places what is around it.
+            Assert.Contains("Château de Valère", screen.Substring(screen.LastIndexOf("> tap Calibrate", StringComparison.Ordinal)));
         }
 
         [Fact]
@@ -98,10 +99,13 @@ namespace Telmerix.Tests
         {
             var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret));
             var refused = Phone.Use(Phone.SignIn(Phone.Ana, "wrong"));
+            Phone.Use("tap My account\nwait 2000\ntap 6\ntap No account\nwait 2000\ntype 2 zoe@example.org\ntype 3 Sunflower#2024\ntype 4 Sunflower#2024\ntap Create my account\nwait 3000");
 
             Assert.Contains("- Work time", screen);
             Assert.Contains("Wrong e-mail address or password", refused);
+            Assert.Contains("You don't have account yet ?", refused);
             Assert.DoesNotContain("- Work time", refused);
+            Assert.Contains("your account is ready", ContentServer.WaitForLine("[mail] To zoe@example.org"));
         }
 
         [Fact]
@@ -160,28 +164,22 @@ namespace Telmerix.Tests
             }
             while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
 
-            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000");
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000\ntype 23 42\nwait 3000");
 
             var after = screen.Substring(screen.LastIndexOf("> tap save", StringComparison.Ordinal));
             Assert.Contains("10:30 - 12:00", after);
             Assert.Contains("5:30", after);
+            // 42 km by car at 0.70 a km.
+            Assert.Contains("CHF 29.40", screen.Substring(screen.LastIndexOf("> type 23 42", StringComparison.Ordinal)));
         }
 
         [Fact]
         public void TEL_16_TimeClockCodeScannedByAnEmployeeStartsTheTimer()
         {
-            // The time clock's page shows its signed code (kept as a picture); the employee's phone scans it on today's page.
-            var code = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            var clock = Phone.Use(Phone.SignIn("clock@sion.example", "Clock#2024") + "tap Time clock\nwait 3000", then: app =>
-            {
-                var picture = Descendants(app.MainPage).OfType<Image>().Select(i => i.Source).OfType<StreamImageSource>().Last();
-                FormsDevice.Device.Run(async () =>
-                {
-                    using var stream = await ((IStreamImageSource)picture).GetStreamAsync();
-                    using var file = File.Create(code);
-                    await stream.CopyToAsync(file);
-                });
-            });
+            // The time clock's page shows its signed code, kept as a picture file in the device's cache; the employee's
+            // phone scans it on today's page.
+            var clock = Phone.Use(Phone.SignIn("clock@sion.example", "Clock#2024") + "tap Time clock\nwait 3000");
+            var code = new DirectoryInfo(Path.Combine(Environment.GetEnvironmentVariable("FORMSDEVICE_HOME"), "Telmerix", "cache")).GetFiles().OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
 
             Phone.Use(Phone.SignIn("marc.rey@sion.example", Phone.Secret) + $"tap Today\nwait 3000\ntap icon40.png\nwait 1000\nanswer Allow\nwait 2000\nanswer {code}\nwait 4000");
 
@@ -222,18 +220,22 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_20_MitaLixStartPageOpensTheTrailPicker()
         {
-            var screen = Phone.Use("tap 4\nwait 3000\nanswer Allow\nwait 3000", demoApp: 51);
+            var screen = Phone.Use("tap 4\nwait 3000\nanswer Allow\nwait 3000\ntap Nature\nwait 3000", demoApp: 51);
 
             Assert.Contains("(Choose a trail)", screen);
             Assert.Contains("Vineyard trail", screen.Substring(screen.LastIndexOf("> answer Allow", StringComparison.Ordinal)));
+            // The nearest stop of the theme opens with its commentary.
+            Assert.Contains("(play)", screen.Substring(screen.LastIndexOf("> tap Nature", StringComparison.Ordinal)));
         }
 
         [Fact]
         public void TEL_21_AccidentReportNamesTheNearestAddress()
         {
-            var screen = Phone.Use("locate 46.2331 7.3597\nanswer Allow\nwait 1000\ntap Accident\nwait 6000", demoApp: 2);
+            var screen = Phone.Use("locate 46.2331 7.3597\nanswer Allow\nwait 1000\ntap Accident\nwait 6000\ntap 3\nanswer Allow\nanswer Take picture\n"
+                + $"answer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 1000\ntap Email sent\nwait 2000", demoApp: 2);
 
             Assert.Contains("Place de la Planta, 1950 Sion / Latitude: 46.2331 / Longitude: 7.3597", screen);
+            Assert.Contains("[email] attachment:", screen);
         }
 
         [Fact]
@@ -244,10 +246,6 @@ namespace Telmerix.Tests
 
             Assert.Contains("for marc.rey@sion.example", ContentServer.WaitForLine("[checkin] booking"));
         }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants))
-                .Concat(element is Page page && page.Navigation.ModalStack.Count > 0 ? Descendants(page.Navigation.ModalStack.Last()) : Enumerable.Empty<Element>());
 
         static string Post(string path, object request)
         {
