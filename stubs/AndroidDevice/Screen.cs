@@ -10,6 +10,7 @@
 //   answer <text>         answers the dialog shown: one of its buttons or items, a date (yyyy-MM-dd), a system dialog
 //   scan <text>           the camera, when open, reads a code with that text
 //   push <text|json>      a push message reaches the device (the app's messaging service)
+//   open <url>            a link opened on the phone: the app's activity whose intent filter takes it, else the browser
 //   show | wait [ms] | quit
 // The screen waits after a command until the app is idle: no queued work, no async handler, Handler post or HTTP
 // request under way and no progress dialog, for FORMSDEVICE_QUIET_MS (150 ms), at most FORMSDEVICE_WAIT_MS (10 s),
@@ -49,6 +50,7 @@ namespace AndroidDevice
             Screen.output = output ?? throw new ArgumentNullException(nameof(output));
             quitting = false;
             loop.OnError = e => Print($"!! {e.GetType().Name}: {e.Message}{Environment.NewLine}{e.StackTrace}");
+            Android.App.AndroidDevice.Current.SystemDialog = Ask;
             var commands = new ConcurrentQueue<string>();
             var reader = new Thread(() =>
             {
@@ -101,6 +103,33 @@ namespace AndroidDevice
             var question = new Question(title, message, buttons ?? Array.Empty<string>());
             Device.Loop.Post(_ => Questions.Add(question), null);
             return question.Answer.Task;
+        }
+
+        // A link opened on the phone (`open <url>`): as Android does, the app's activity whose intent filter takes the
+        // link's scheme and host gets it (as a new intent when it is on top and single-top), else the browser shows it.
+        public static void Open(string url)
+        {
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)).AddCategory(Intent.CategoryBrowsable).AddFlags(ActivityFlags.NewTask);
+            var activity = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types).FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t)
+                && t.GetCustomAttributes(typeof(IntentFilterAttribute), false).Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains(Intent.ActionView)
+                    && string.Equals(f.DataScheme, intent.Data.Scheme, StringComparison.OrdinalIgnoreCase)
+                    && (f.DataHost == null || string.Equals(f.DataHost, intent.Data.Host, StringComparison.OrdinalIgnoreCase))));
+            if (activity == null)
+                ShowOtherApp(intent);
+            else
+                Application.Context.StartActivity(intent.SetClass(Application.Context, activity));
+        }
+
+        static IEnumerable<Type> Types(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
         }
 
         // The camera, open until it reads a code (`scan`) or the user goes back (null).
@@ -341,11 +370,14 @@ namespace AndroidDevice
                         Print("!! push takes a text or a JSON object");
                     }
                     break;
+                case "open":
+                    Open(rest);
+                    break;
                 case "quit":
                     quitting = true;
                     break;
                 default:
-                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, scan code, push text|json, show, wait [ms], quit");
+                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, scan code, push text|json, open url, show, wait [ms], quit");
                     break;
             }
         }

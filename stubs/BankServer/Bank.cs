@@ -230,6 +230,7 @@ public class ItsmeRequest
 {
     public string Reference { get; init; }
     public string Url { get; init; }
+    public string BackToApp { get; init; }
     public string Purpose { get; init; }
     public bool Confirmed { get; set; }
     public bool Refused { get; set; }
@@ -507,10 +508,15 @@ public partial class Bank
         return true;
     }
 
-    public ItsmeRequest NewItsmeRequest(string purpose)
+    /// <summary>itsme asked to identify someone; it sends the user back to the app by the link of the app's way and action.</summary>
+    public ItsmeRequest NewItsmeRequest(string purpose, string way, string action)
     {
         var reference = NewId();
-        var request = new ItsmeRequest { Reference = reference, Purpose = purpose, Url = $"https://itsme.example/request/{reference}" };
+        var request = new ItsmeRequest
+        {
+            Reference = reference, Purpose = purpose, Url = $"https://itsme.example/request/{reference}",
+            BackToApp = $"https://sign.bank.example/mobileredirect/itsme/{way}/?referenceId={reference}&action={action}"
+        };
         Itsme[reference] = request;
         Console.WriteLine($"[itsme] request {reference}: {purpose}");
         return request;
@@ -528,6 +534,7 @@ public partial class Bank
         request.Confirmed = !refuse;
         request.NationalNumber = nationalNumber;
         Console.WriteLine($"[itsme] request {reference} {(refuse ? "refused" : "confirmed by " + nationalNumber)}");
+        Console.WriteLine($"[itsme] back to the app: {request.BackToApp}");
         return true;
     }
 
@@ -585,7 +592,7 @@ public partial class Bank
             } : null
         };
         subscription.Consents.Add(consent);
-        Console.WriteLine($"[tpp] {provider} asks {type} consent of {subscription.Number}: link https://tpp.api.bank.example/xs2a?id={consent.Identifier}");
+        Console.WriteLine($"[tpp] {provider} asks {type} consent of {subscription.Number}: link https://tpp.api.bank.example/mobileredirect/xs2a/?scaSessionToken={consent.Identifier}");
         return consent.Identifier;
     }
 }

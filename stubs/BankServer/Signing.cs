@@ -156,7 +156,7 @@ public abstract partial class BankController
                 };
                 break;
             case ItsmeSignStartRequestParameters:
-                var itsme = Bank.NewItsmeRequest($"sign: {what}");
+                var itsme = Bank.NewItsmeRequest($"sign: {what}", "sign", "SignWithItsme");
                 pending.ItsmeReference = itsme.Reference;
                 response.SignStartResponseParameters = new ItsmeSignStartResponseParameters { ReferenceId = itsme.Reference, Url = itsme.Url };
                 break;

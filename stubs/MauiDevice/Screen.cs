@@ -16,6 +16,7 @@
 //   network on|off        switches the network (Connectivity)
 //   locate <lat> <lon>    sets the GPS fix (Geolocation)
 //   quit
+//   (and the commands a host adds, HostCommands: the Android head's host adds `open <url>`)
 // The pages' DisplayAlert, DisplayActionSheet and DisplayPrompt reach the screen through the dialog services MAUI
 // asks a platform for; other apps' lines (the browser …) and a host's own come through Screen.Print and Screen.Ask.
 // The screen waits after a command until the app is idle: no queued work, no async handler, timer or HTTP request
@@ -38,6 +39,10 @@ namespace MauiDevice
     public static class Screen
     {
         static readonly object Subscriber = new object();
+
+        // Commands a host adds to the screen's, by their first word: what it does with the rest of the line (the
+        // Android head's host: `open <url>`, a link opened on the phone).
+        public static readonly Dictionary<string, Action<string>> HostCommands = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
         static readonly List<Dialog> Dialogs = new List<Dialog>();
         static readonly TimeSpan Quiet = Setting("FORMSDEVICE_QUIET_MS", 150);
         static readonly TimeSpan MaxWait = Setting("FORMSDEVICE_WAIT_MS", 10000);
@@ -48,7 +53,10 @@ namespace MauiDevice
 
         // Starts the app as the platform does (Device.Start) and shows it until quit or the end of the input. Call
         // on the thread that called Device.Init.
-        public static void Run(MauiApp app, TextReader input, TextWriter output)
+        public static void Run(MauiApp app, TextReader input, TextWriter output) => Run(() => Device.Start(app), input, output);
+
+        // The same for a head whose platform part opens the window (start makes it shown: Device.Start).
+        public static void Run(Func<Window> start, TextReader input, TextWriter output)
         {
             var loop = Device.Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called before the app is built.");
             Screen.output = output ?? throw new ArgumentNullException(nameof(output));
@@ -72,7 +80,7 @@ namespace MauiDevice
             }) { IsBackground = true, Name = "MauiDevice input" };
             try
             {
-                Guard(() => Device.Start(app));
+                Guard(() => start());
                 Guard(FollowPages);
                 reader.Start();
                 Page modal = null;
@@ -278,7 +286,11 @@ namespace MauiDevice
                     quitting = true;
                     break;
                 default:
-                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, locate lat lon, quit");
+                    if (HostCommands.TryGetValue(verb, out var command))
+                        command(rest);
+                    else
+                        Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, locate lat lon, quit"
+                            + string.Concat(HostCommands.Keys.Select(k => $", {k} …")));
                     break;
             }
         }

@@ -143,6 +143,7 @@ namespace Android.Content
         public const string ActionDial = "android.intent.action.DIAL";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
+        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
         public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraCc = "android.intent.extra.CC";

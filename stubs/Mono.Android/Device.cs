@@ -42,6 +42,11 @@ namespace Android.App
 
         public Permission CheckPermission(string permission) => Permission.Granted;
 
+        /// <summary>The system's own dialogs (the biometric prompt): the device's screen shows the title and message and
+        /// gives the button chosen, null when the user goes back; without a screen nobody answers.</summary>
+        public Func<string, string, string[], System.Threading.Tasks.Task<string>> SystemDialog { get; set; } =
+            (title, message, buttons) => System.Threading.Tasks.Task.FromResult<string>(null);
+
         /// <summary>The battery level, in percent: the stand-in device runs on a full battery.</summary>
         public int BatteryLevel { get; set; } = 100;
 

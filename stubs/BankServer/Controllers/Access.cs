@@ -209,7 +209,7 @@ public class RegistrationController(Server server, ServerSession session) : Bank
 
     public Task<CreateItsMeSessionRegistrationResponse> CreateItsMeSessionRegistration(CreateItsMeSessionRegistrationRequest request)
     {
-        var itsme = Bank.NewItsmeRequest("enrol a device");
+        var itsme = Bank.NewItsmeRequest("enrol a device", "registration", "RegistrationMobile");
         Session.Registration = new Registration { Type = RegistrationType.Itsme };
         return Done(new CreateItsMeSessionRegistrationResponse { Url = itsme.Url, ReferenceId = itsme.Reference, UrlRedirectSelvezo = "https://sign.bank.example/itsme" });
     }

@@ -56,7 +56,7 @@ public class OnBoardingController(Server server, ServerSession session) : BankCo
 
     public Task<CreateItsMeSessionResponse> CreateItsMeSession(CreateItsMeSessionRequest request)
     {
-        var itsme = Bank.NewItsmeRequest("become a customer");
+        var itsme = Bank.NewItsmeRequest("become a customer", "onboarding", "IdentificationMobile");
         return Done(new CreateItsMeSessionResponse { Url = itsme.Url, ReferenceId = itsme.Reference, UrlRedirectSelvezo = "https://connect.bank.example/itsme" });
     }
 

@@ -1,0 +1,34 @@
+using Android.Runtime;
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using MobileApp.App;
+
+namespace BankDroid;
+
+public static class Program
+{
+    public static void Main()
+    {
+        // The MAUI console device is the phone's screen and main thread; Android's main looper runs on it, and the
+        // system's own dialogs (the biometric prompt) are shown on its screen, as links opened on the phone are taken.
+        MauiDevice.Device.Init("BankDroid");
+        Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
+        Android.App.AndroidDevice.Current.SystemDialog = MauiDevice.Screen.Ask;
+        MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
+
+        Microsoft.Maui.Controls.Window window = null;
+        MauiDevice.Device.Run(async () =>
+        {
+            // Android creates the head's application, then the launcher starts the activity marked MainLauncher,
+            // which opens the app's window.
+            var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            application.OnCreate();
+            AndroidDevice.Device.Launch(typeof(MainActivity));
+            while ((window = ((Microsoft.Maui.Controls.Application)application.Application).Windows.FirstOrDefault()) == null)
+            {
+                await Task.Delay(10);
+            }
+        });
+        MauiDevice.Screen.Run(() => MauiDevice.Device.Start(IPlatformApplication.Current.Services, window), Console.In, Console.Out);
+    }
+}
