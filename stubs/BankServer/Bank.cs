@@ -93,6 +93,11 @@ public class Installation
     public string Id { get; init; }
     public Customer Customer { get; init; }
     public string FileName { get; set; }
+
+    /// <summary>The installation file's name: the id in padded Base64 ('/' as '-', a file name holds none), between
+    /// "inst_" and the version, the part the app's biometric store keys the PIN on.</summary>
+    public static string FileNameOf(string id, int version) => $"inst_{Convert.ToBase64String(Convert.FromHexString(id)).Replace('/', '-')}_v{version}";
+
     public byte[] Contents { get; set; }
     public string PublicKey { get; init; }
     public string EncryptedPrivateKey { get; set; }

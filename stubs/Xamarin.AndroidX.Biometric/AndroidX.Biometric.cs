@@ -1,5 +1,7 @@
-// Stand-in for the Xamarin.AndroidX.Biometric binding: the stand-in device has no biometric sensor, so
-// BiometricManager answers "no hardware" and a prompt reports that error to its callback.
+// Stand-in for the Xamarin.AndroidX.Biometric binding: the stand-in device has a fingerprint sensor with a finger
+// enrolled. A prompt is the system's dialog on the device's screen (AndroidDevice.SystemDialog): the finger enrolled
+// authenticates (the crypto object handed back), another finger is refused and the prompt stays, the negative button
+// or back ends it with that error.
 using System;
 using Android.Runtime;
 using AndroidX.Fragment.App;
@@ -16,7 +18,7 @@ namespace AndroidX.Biometric
 
         BiometricManager() { }
         public static BiometricManager From(Android.Content.Context context) => new BiometricManager();
-        public int CanAuthenticate(int authenticators) => BiometricErrorNoHardware;
+        public int CanAuthenticate(int authenticators) => BiometricSuccess;
 
         public static class Authenticators
         {
@@ -29,6 +31,9 @@ namespace AndroidX.Biometric
     public class BiometricPrompt : Java.Lang.Object
     {
         public const int ErrorHwNotPresent = 12;
+        public const int ErrorUserCanceled = 10;
+        public const int ErrorNegativeButton = 13;
+        const string EnrolledFinger = "Enrolled finger", OtherFinger = "Other finger";
         readonly IExecutor executor;
         readonly AuthenticationCallback callback;
 
@@ -38,8 +43,25 @@ namespace AndroidX.Biometric
             this.callback = callback;
         }
 
-        public void Authenticate(PromptInfo info, CryptoObject crypto)
-            => executor.Execute(new Java.Lang.Runnable(() => callback.OnAuthenticationError(ErrorHwNotPresent, new Java.Lang.String("No biometric hardware."))));
+        public async void Authenticate(PromptInfo info, CryptoObject crypto)
+        {
+            while (true)
+            {
+                var answer = await Android.App.AndroidDevice.Current.SystemDialog(info.Title ?? "Biometric prompt", info.Description, new[] { EnrolledFinger, OtherFinger, info.NegativeButtonText });
+                if (answer == EnrolledFinger)
+                    executor.Execute(new Java.Lang.Runnable(() => callback.OnAuthenticationSucceeded(new AuthenticationResult(crypto))));
+                else if (answer == OtherFinger)
+                {
+                    executor.Execute(new Java.Lang.Runnable(() => callback.OnAuthenticationFailed()));
+                    continue;
+                }
+                else if (answer != null)
+                    executor.Execute(new Java.Lang.Runnable(() => callback.OnAuthenticationError(ErrorNegativeButton, new Java.Lang.String(answer))));
+                else
+                    executor.Execute(new Java.Lang.Runnable(() => callback.OnAuthenticationError(ErrorUserCanceled, new Java.Lang.String("Cancelled."))));
+                return;
+            }
+        }
 
         public void CancelAuthentication() { }
 

@@ -190,7 +190,7 @@ public class RegistrationController(Server server, ServerSession session) : Bank
             var id = Bank.NewId();
             registration.Installation = new Installation
             {
-                Id = id, Customer = subscription.Holder, FileName = $"inst_{id}_v1", Contents = RandomNumberGenerator.GetBytes(48), PublicKey = registration.PublicKey,
+                Id = id, Customer = subscription.Holder, FileName = Installation.FileNameOf(id, 1), Contents = RandomNumberGenerator.GetBytes(48), PublicKey = registration.PublicKey,
                 EncryptedPrivateKey = registration.EncryptedPrivateKey, DeviceId = registration.DeviceId, DeviceModel = registration.DeviceModel,
                 BiometricsEnabled = request.IsFingerPrintEnabled, InstallationNumber = registration.InstallationNumber
             };

@@ -346,7 +346,7 @@ public class ChangePasswordController(Server server, ServerSession session) : Ba
         Session.Validated.Remove("pin-change");
         installation.EncryptedPrivateKey = $"{request.EncryptedPrivateKey}#{request.Salt}#{request.Iv}";
         var version = int.Parse(installation.FileName[(installation.FileName.LastIndexOf("_v", StringComparison.Ordinal) + 2)..]) + 1;
-        installation.FileName = $"inst_{installation.Id}_v{version}";
+        installation.FileName = Installation.FileNameOf(installation.Id, version);
         installation.Contents = RandomNumberGenerator.GetBytes(48);
         Console.WriteLine($"[installation] {Customer.Name}: PIN changed, installation file {installation.FileName}");
         return Done(new ChangePasswordConfirmResponse

@@ -1,4 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
+using DrameLix;
+using DrameLix.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using MobileApp.Shared.Localization;
 using MobileApp.Shared.Managers;
@@ -133,6 +135,26 @@ public class AuthenticationViewModel : BaseViewModel
     public IAsyncRelayCommand<string> HitKeyCommand { get; }
 
     public IAsyncRelayCommand PinForgottenCommand { get; }
+
+    /// <summary>
+    /// Where biometrics are preferred and this device keeps the PIN of the installation, the
+    /// device's biometric prompt opens; the PIN it gives back goes on as a typed one (the pad stays
+    /// for a refusal or a cancel).
+    /// </summary>
+    protected override Task OnAppearingAsync()
+    {
+        var biometrics = Get<IPlatform>().BiometricManager;
+        var installationFileName = (IsLogin ? User ?? Get<ILoginManager>().LoginUser as LoginUser : BaseService.GetCurrentUser())?.InstallationFileName;
+        if (AuthenticationMode == AuthenticationModus.PreferBiometric && biometrics is { HasBiometricSensor: true, IsUserEnrolled: true, IsAuthenticating: false }
+            && installationFileName != null && biometrics.HasPincode(installationFileName))
+        {
+            biometrics.StartAuthentication(AppResources.authentication_biometric_prompt, installationFileName, () => { },
+                pin => MainThread.BeginInvokeOnMainThread(() => _ = ExecuteBlockingAsync(() => Submit(pin, AuthenticationMethod.Biometric))),
+                (state, message) => LogHandler.Log(LogType.Info, $"Biometric authentication: {state} {message}"));
+        }
+
+        return Task.CompletedTask;
+    }
 
     /// <summary>
     /// Adds the digit (or erases the last); the last digit sends the PIN.
