@@ -15,6 +15,8 @@ public static class Program
         Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
         Android.App.AndroidDevice.Current.SystemDialog = MauiDevice.Screen.Ask;
         MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
+        // A crash on the main thread reaches the runtime's handlers, as on Android.
+        MauiDevice.Device.UnhandledException += exception => AndroidEnvironment.RaiseThrowable(exception);
 
         Microsoft.Maui.Controls.Window window = null;
         MauiDevice.Device.Run(async () =>

@@ -49,6 +49,12 @@ namespace MauiDevice
         // This device's id for the app, made on first use and kept in device.json.
         public static string DeviceId => IdentityValue("deviceId", () => Guid.NewGuid().ToString("N"));
 
+        // An exception the app's work on the main thread threw and nothing caught (the screen prints it as a crash
+        // report): handed to what a platform start registers for the runtime's unhandled exceptions.
+        public static event Action<Exception> UnhandledException;
+
+        internal static void Crashed(Exception exception) => UnhandledException?.Invoke(exception);
+
         // The app's window, once Start has made it.
         public static Window Window { get; private set; }
 

@@ -66,7 +66,11 @@ namespace MauiDevice
             Dialogs.Clear();
             var commands = new ConcurrentQueue<string>();
             loop.AfterEach = FollowPages;
-            loop.OnError = e => Print($"!! {e.GetType().Name}: {e.Message}{Environment.NewLine}{e.StackTrace}");
+            loop.OnError = e =>
+            {
+                Print($"!! {e.GetType().Name}: {e.Message}{Environment.NewLine}{e.StackTrace}");
+                Device.Crashed(e);
+            };
             var reader = new Thread(() =>
             {
                 string line;

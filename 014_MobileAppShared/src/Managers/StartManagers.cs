@@ -335,11 +335,10 @@ public partial class RegistrationManager(IRegistrationService registrationServic
                 PreferencesUtils.Set(AppConstants.MEM_KEY_ITSME_REFERENCE_ID, session.Response.ReferenceId ?? string.Empty);
                 await Launcher.Default.OpenAsync(session.Response.Url);
                 break;
-            case FlowSelectionType.Online:
-            case FlowSelectionType.Scan:
-                await NavigationUtils.Navigate("ScanQrInfoPage");
-                break;
             default:
+                // Online and Scan read the numbers from the code web banking or the office shows
+                // (ScanType.RegistrationOnline, RegistrationOffice); the sources hold no scanning
+                // page, so these too are typed on the numbers page.
                 await NavigationUtils.Navigate("RegistrationNumbersPage");
                 break;
         }

@@ -18,4 +18,14 @@ public class MainApplication : MauiApplication
     /// The platform is created here, once Android has set the application context it takes.
     /// </summary>
     protected override MauiApp CreateMauiApp() => MauiProgram.CreateMauiApp(new AndroidPlatform());
+
+    /// <summary>
+    /// The runtime's unhandled exceptions (the main thread's and the others') are reported by the app.
+    /// </summary>
+    public override void OnCreate()
+    {
+        AndroidEnvironment.UnhandledExceptionRaiser += (_, e) => AppGalvelio.HandleUncaughtException(e.Exception);
+        AppDomain.CurrentDomain.UnhandledException += (_, e) => AppGalvelio.HandleUncaughtException((Exception)e.ExceptionObject);
+        base.OnCreate();
+    }
 }

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 using CommunityToolkit.Mvvm.Input;
 using MobileApp.Shared.Extensions;
 using MobileApp.Shared.Localization;
@@ -15,8 +16,8 @@ using ZalriFen.Frontend.Shared.Modules.MobilePayment.Responses.Parameters.Retrie
 namespace MobileApp.Shared.ViewModels.Receiving;
 
 /// <summary>
-/// Receiving money (BANK-22), first step: the cards (Bancontact) and the accounts (transfer QR code)
-/// that may receive, as the receive manager started them; the balances behind them can be shown (signed) or hidden.
+/// Receiving money (BANK-22), first step: the amount and statement asked for, and the cards
+/// (Bancontact) and the accounts (transfer QR code) that may receive, as the receive manager started them; the balances behind them can be shown (signed) or hidden.
 /// </summary>
 public class ReceiveCardOrAccountSelectionViewModel : BaseViewModel
 {
@@ -40,6 +41,15 @@ public class ReceiveCardOrAccountSelectionViewModel : BaseViewModel
     }
 
     public IReceiveManager ReceiveManager { get; }
+
+    /// <summary>
+    /// The amount the payer is asked for, as typed (a comma or a point before the cents).
+    /// </summary>
+    public string Amount
+    {
+        get => ReceiveManager.Amount?.ToString(CultureInfo.InvariantCulture);
+        set => ReceiveManager.Amount = decimal.TryParse(value?.Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out var amount) ? amount : null;
+    }
 
     /// <summary>
     /// The cards then the accounts, each under its heading; null until the manager has them.

@@ -1,3 +1,4 @@
+using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
 using CommunityToolkit.Mvvm.Input;
 using DrameLix.Util;
 using MobileApp.Shared.Localization;
@@ -178,6 +179,7 @@ public class AccountDetailActionRecurringTransferDetailViewModel : BaseViewModel
         RecurringTransferManager.Amount = transfer.Amount ?? 0;
         RecurringTransferManager.AmountFixedSelected = transfer.AmountType == RecurringTransferAmount.Fixed;
         RecurringTransferManager.Statement = transfer.Statement;
+        RecurringTransferManager.ToUnknown = transfer.TransferCredit == null ? null : new BeneficiaryModel { Name = transfer.TransferCredit.Name, BankAccountNumber = transfer.TransferCredit.BankAccountNumber };
         RecurringTransferManager.StartDate = transfer.StartDate;
         RecurringTransferManager.EndDate = transfer.EndDate > DateTime.MinValue ? transfer.EndDate : null;
         RecurringTransferManager.Frequency = transfer.FrequencyType;
