@@ -9,12 +9,14 @@ public static class Program
 {
     public static void Main()
     {
-        // The MAUI console device is the phone's screen and main thread; Android's main looper runs on it, and the
-        // system's own dialogs (the biometric prompt) are shown on its screen, as links opened on the phone are taken.
+        // The MAUI console device is the phone's screen and main thread, and Android's main looper runs on it; the
+        // system's own dialogs (the biometric prompt) show on its screen, `open <url>` opens a link on the phone and
+        // other apps' intents are printed, as on the Android device.
         MauiDevice.Device.Init("BankDroid");
         Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
         Android.App.AndroidDevice.Current.SystemDialog = MauiDevice.Screen.Ask;
         MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
+        Android.App.ActivityStack.OtherApp += AndroidDevice.Screen.ShowOtherApp;
         // A crash on the main thread reaches the runtime's handlers, as on Android.
         MauiDevice.Device.UnhandledException += exception => AndroidEnvironment.RaiseThrowable(exception);
 

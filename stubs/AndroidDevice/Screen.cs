@@ -140,7 +140,8 @@ namespace AndroidDevice
             return question.Answer.Task;
         }
 
-        internal static void ShowOtherApp(Intent intent)
+        // What another app is asked to do (a browser, a viewer, a share sheet): printed.
+        public static void ShowOtherApp(Intent intent)
         {
             var target = intent.Chooser ?? intent;
             if (intent.Chooser != null)
