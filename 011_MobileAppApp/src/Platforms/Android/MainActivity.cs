@@ -30,6 +30,8 @@ public class MainActivity : MauiAppCompatActivity
     protected override void OnCreate(Bundle savedInstanceState)
     {
         base.OnCreate(savedInstanceState);
+        // Started from the launcher, the app is in its normal mode; a link it is opened with sets another.
+        PreferencesUtils.Set(AppConstants.MEM_KEY_STARTUP_MODUS, StartupModus.Normal);
         ReceiveLink(Intent?.Data, false);
     }
 
