@@ -156,6 +156,9 @@ public class JobTests
         list.SelectedItem = list.Items.OfType<RecurringTransferModel>().Single(order => order.TransferCredit.Name == "Immo Kouter NV");
 
         var detail = await Bank.Next<AccountDetailActionRecurringTransferDetailViewModel>(list.SelectionChangedCommand);
+        // Its form opens with its payee.
+        Assert.Equal("Immo Kouter NV", (await Bank.Next<AccountDetailActionRecurringTransferOverviewViewModel>(detail.EditCommand)).ToName);
+        await Shell.Current.GoToAsync("..");
         var summary = await Bank.Next<AccountDetailActionRecurringTransferSummaryViewModel>(detail.DeleteCommand);
         await summary.StartSignCommand.ExecuteAsync(null);
         await Bank.Type(await Bank.Shown<AuthenticationViewModel>(), Bank.Pin);
