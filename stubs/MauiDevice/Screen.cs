@@ -225,6 +225,11 @@ namespace MauiDevice
                 Print("!! a dialog is open: answer it or go back");
                 return;
             }
+            if (HostCommands.TryGetValue(verb, out var command))
+            {
+                command(rest);
+                return;
+            }
             switch (verb)
             {
                 case "show":
@@ -290,11 +295,7 @@ namespace MauiDevice
                     quitting = true;
                     break;
                 default:
-                    if (HostCommands.TryGetValue(verb, out var command))
-                        command(rest);
-                    else
-                        Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, locate lat lon, quit"
-                            + string.Concat(HostCommands.Keys.Select(k => $", {k} …")));
+                    Print("!! commands: tap N|text, type N text, pick N item, back, answer text, show, wait [ms], network on|off, locate lat lon, quit");
                     break;
             }
         }
