@@ -17,6 +17,7 @@
 //   network on|off        switches the network (Connectivity)
 //   locate <lat> <lon>    sets the GPS fix (Geolocation)
 //   quit
+//   (and the commands a host adds, HostCommands: the Android head's host adds `open <url>`)
 // The pages' DisplayAlert, DisplayActionSheet and DisplayPrompt reach the screen through the dialog services MAUI
 // asks a platform for; other apps' lines (the browser …) and a host's own come through Screen.Print and Screen.Ask.
 // The screen waits after a command until the app is idle: no queued work, no async handler, timer or HTTP request
@@ -40,6 +41,10 @@ namespace MauiDevice
     public static class Screen
     {
         static readonly object Subscriber = new object();
+
+        // Commands a host adds to the screen's, by their first word: what it does with the rest of the line (the
+        // Android head's host: `open <url>`, a link opened on the phone).
+        public static readonly Dictionary<string, Action<string>> HostCommands = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
         static readonly List<Dialog> Dialogs = new List<Dialog>();
         static readonly TimeSpan Quiet = Setting("FORMSDEVICE_QUIET_MS", 150);
         static readonly TimeSpan MaxWait = Setting("FORMSDEVICE_WAIT_MS", 10000);
@@ -50,7 +55,10 @@ namespace MauiDevice
 
         // Starts the app as the platform does (Device.Start) and shows it until quit or the end of the input. Call
         // on the thread that called Device.Init.
-        public static void Run(MauiApp app, TextReader input, TextWriter output)
+        public static void Run(MauiApp app, TextReader input, TextWriter output) => Run(() => Device.Start(app), input, output);
+
+        // The same for a head whose platform part opens the window (start makes it shown: Device.Start).
+        public static void Run(Func<Window> start, TextReader input, TextWriter output)
         {
             var loop = Device.Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called before the app is built.");
             Screen.output = output ?? throw new ArgumentNullException(nameof(output));
@@ -60,7 +68,11 @@ namespace MauiDevice
             Dialogs.Clear();
             var commands = new ConcurrentQueue<string>();
             loop.AfterEach = FollowPages;
-            loop.OnError = e => Print($"!! {e.GetType().Name}: {e.Message}{Environment.NewLine}{e.StackTrace}");
+            loop.OnError = e =>
+            {
+                Print($"!! {e.GetType().Name}: {e.Message}{Environment.NewLine}{e.StackTrace}");
+                Device.Crashed(e);
+            };
             var reader = new Thread(() =>
             {
                 string line;
@@ -74,7 +86,7 @@ namespace MauiDevice
             }) { IsBackground = true, Name = "MauiDevice input" };
             try
             {
-                Guard(() => Device.Start(app));
+                Guard(() => start());
                 Guard(FollowPages);
                 reader.Start();
                 Page modal = null;
@@ -213,6 +225,11 @@ namespace MauiDevice
             if (Dialogs.Count > 0 && (verb == "tap" || verb == "type" || verb == "pick"))
             {
                 Print("!! a dialog is open: answer it or go back");
+                return;
+            }
+            if (HostCommands.TryGetValue(verb, out var command))
+            {
+                command(rest);
                 return;
             }
             switch (verb)
