@@ -80,24 +80,30 @@ namespace AndroidDevice
         public static void Push(IDictionary<string, string> data)
         {
             Screen.Print($"[push] {string.Join(", ", data.Select(p => $"{p.Key}={p.Value}"))}");
-            var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types).FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t)
-                && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
-            if (type == null)
+            Deliver(data);
+        }
+
+        internal static void Deliver(IDictionary<string, string> data)
+        {
+            if (MessagingService() == null)
             {
                 Screen.Print("(no messaging service in the app: the push is dropped)");
                 return;
             }
-            Loop.Post(_ =>
+            Android.OS.Looper.MainLooper.Post(() =>
             {
-                var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
+                var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(MessagingService());
                 service.OnCreate();
                 service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(data) { From = "fcm" });
-            }, null);
+            });
         }
+
+        internal static Type MessagingService() => AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types).FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t)
+            && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
 
         // A phone loads all of the app's assemblies before its layouts are inflated (their view classes by name);
         // here they load on first use, so the app's references are loaded up front.
-        static void LoadReferencedAssemblies(Assembly root)
+        internal static void LoadReferencedAssemblies(Assembly root)
         {
             var seen = new HashSet<string>();
             var pending = new Stack<Assembly>(new[] { root }.Where(a => a != null));
@@ -116,7 +122,7 @@ namespace AndroidDevice
                 }
         }
 
-        static IEnumerable<Type> Types(Assembly assembly)
+        internal static IEnumerable<Type> Types(Assembly assembly)
         {
             try
             {

@@ -109,8 +109,15 @@ namespace FormsDevice
             }
         }
 
+        // A new GPS fix (for a platform joined to the device, as the Android heads' location manager).
+        public static event Action<double, double> LocationChanged;
+
         // The GPS fix the device reports through Geolocation.
-        public static void SetLocation(double latitude, double longitude) => StandIn.Location = new Location(latitude, longitude);
+        public static void SetLocation(double latitude, double longitude)
+        {
+            StandIn.Location = new Location(latitude, longitude);
+            LocationChanged?.Invoke(latitude, longitude);
+        }
 
         // Switches the device's network on or off; Connectivity.ConnectivityChanged tells the app.
         public static void SetOnline(bool online) => Connectivity.Change(online ? NetworkAccess.Internet : NetworkAccess.None);

@@ -19,6 +19,9 @@ namespace Microsoft.Maui
 
         public IServiceProvider Services { get; protected set; }
 
+        /// <summary>The app CreateMauiApp built, for a device stand-in to run.</summary>
+        public MauiApp MauiApp { get; private set; }
+
         public IApplication Application { get; protected set; }
 
         public override void OnCreate()
@@ -26,7 +29,8 @@ namespace Microsoft.Maui
             RegisterActivityLifecycleCallbacks(new ActivityLifecycleCallbacks());
 
             IPlatformApplication.Current = this;
-            Services = CreateMauiApp().Services;
+            MauiApp = CreateMauiApp();
+            Services = MauiApp.Services;
             Application = Services.GetRequiredService<IApplication>();
 
             base.OnCreate();

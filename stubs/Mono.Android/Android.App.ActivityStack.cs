@@ -5,7 +5,8 @@
 // options menu made, then the one below stopped (finished when it has NoHistory). A finished activity is paused,
 // stopped and destroyed, its dialogs with it; the one below restarts, gets the result it asked for and resumes.
 // Flags: ClearTop (with SingleTop: the instance found gets the intent), SingleTop and LaunchMode.SingleTop,
-// NewTask with ClearTask. An intent that names no activity of the app goes to another app (OtherApp).
+// NewTask with ClearTask. An intent that names no activity of the app goes to another app (OtherApp), whose result
+// a device hands back (Answer).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -28,6 +29,7 @@ namespace Android.App
         }
 
         static readonly List<Record> stack = new List<Record>();
+        static readonly List<(Intent intent, Activity caller, int requestCode)> askedOtherApps = new List<(Intent, Activity, int)>();
 
         /// <summary>The activities of the task, bottom first.</summary>
         public static IReadOnlyList<Activity> Activities => stack.ConvertAll(r => r.Activity);
@@ -41,12 +43,27 @@ namespace Android.App
         /// <summary>An intent for another app (a browser, a viewer, a share sheet, the dialer): the device shows it.</summary>
         public static event Action<Intent> OtherApp;
 
+        /// <summary>Whether another app of the device takes an intent that names no activity (a device stand-in's camera or
+        /// gallery); by default the device holds no other apps.</summary>
+        public static Func<Intent, bool> OtherAppTakes { get; set; } = intent => false;
+
         internal static void Start(Context from, Intent intent, int requestCode)
         {
             Looper.MainLooper.Post(() => Launch(from, intent, requestCode));
         }
 
         internal static void Finished(Activity activity) => Looper.MainLooper.Post(Sweep);
+
+        /// <summary>Another app's result for an intent started for one (the gallery's picture): the activity that asked
+        /// gets it. Call on the main thread.</summary>
+        public static void Answer(Intent intent, Result result, Intent data)
+        {
+            var found = askedOtherApps.FindIndex(a => a.intent == intent);
+            if (found < 0) return;
+            var (_, caller, requestCode) = askedOtherApps[found];
+            askedOtherApps.RemoveAt(found);
+            if (!caller.IsFinishing) caller.PerformActivityResult(requestCode, result, data);
+        }
 
         /// <summary>The device's back key: the activity on top handles it.</summary>
         public static void Back() => Top?.OnBackPressed();
@@ -56,6 +73,7 @@ namespace Android.App
             var type = intent.ComponentType;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
+                if (requestCode >= 0 && from is Activity caller) askedOtherApps.Add((intent, caller, requestCode));
                 OtherApp?.Invoke(intent);
                 return;
             }

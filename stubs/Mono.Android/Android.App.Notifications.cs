@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's notification, alarm, dialog and activity-manager types in Android.App: a
-// notification manager that keeps what was posted, alarms that are recorded, dialogs that hold their texts.
+// notification manager that keeps what was posted, alarms that are kept and go off once a device runs the main
+// looper, dialogs that hold their texts.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -46,7 +47,7 @@ namespace Android.App
     }
 
     [Flags]
-    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64, OnlyAlertOnce = 8, Ongoing = OngoingEvent }
+    public enum NotificationFlags { AutoCancel = 16, OngoingEvent = 2, NoClear = 32, ForegroundService = 64, OnlyAlertOnce = 8, GroupSummary = 512, Ongoing = OngoingEvent }
 
     public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
 
@@ -71,7 +72,7 @@ namespace Android.App
     {
         public readonly Dictionary<int, Notification> Posted = new Dictionary<int, Notification>();
         public readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
-        public void Notify(int id, Notification notification) { lock (Posted) Posted[id] = notification; }
+        public void Notify(int id, Notification notification) { lock (Posted) Posted[id] = notification; Application.Device.Show(notification); }
         public void Notify(string tag, int id, Notification notification) => Notify(id, notification);
         public void Cancel(int id) { lock (Posted) Posted.Remove(id); }
         public void DeleteNotificationChannel(string channelId) { lock (Channels) Channels.Remove(channelId ?? ""); }
@@ -94,6 +95,17 @@ namespace Android.App
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, requestCode, "broadcast");
         public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, requestCode, "service");
         public void Cancel() { }
+
+        /// <summary>Carries out the intent as the app that made it would: starts the activity or service, or delivers the
+        /// broadcast (to the receiver it names, else to the receivers registered for its action).</summary>
+        public void Send()
+        {
+            var context = Application.Context;
+            if (Kind == "activity") context.StartActivity(Intent.AddFlags(ActivityFlags.NewTask));
+            else if (Kind == "service") context.StartService(Intent);
+            else if (Intent.ComponentType != null && typeof(BroadcastReceiver).IsAssignableFrom(Intent.ComponentType)) ((BroadcastReceiver)Activator.CreateInstance(Intent.ComponentType)).OnReceive(context, Intent);
+            else context.SendBroadcast(Intent);
+        }
     }
 
     public enum AlarmType { Rtc = 1, RtcWakeup = 0, ElapsedRealtime = 3, ElapsedRealtimeWakeup = 2 }
@@ -105,14 +117,30 @@ namespace Android.App
         public const long IntervalHour = 3600000;
         public const long IntervalDay = 86400000;
         public readonly List<(AlarmType type, long at, long interval, PendingIntent operation)> Alarms = new List<(AlarmType, long, long, PendingIntent)>();
-        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation) => Alarms.Add((type, triggerAtMillis, 0, operation));
+        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation) => Add((type, triggerAtMillis, 0, operation));
         public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
         public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
         public void SetAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
-        public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Alarms.Add((type, triggerAtMillis, intervalMillis, operation));
+        public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Add((type, triggerAtMillis, intervalMillis, operation));
         public void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => SetRepeating(type, triggerAtMillis, intervalMillis, operation);
         public void SetWindow(AlarmType type, long windowStartMillis, long windowLengthMillis, PendingIntent operation) => Set(type, windowStartMillis, operation);
-        public void Cancel(PendingIntent operation) => Alarms.RemoveAll(a => a.operation == operation || (a.operation.Kind == operation.Kind && a.operation.RequestCode == operation.RequestCode && a.operation.Intent?.ComponentType == operation.Intent?.ComponentType));
+        public void Cancel(PendingIntent operation) { lock (Alarms) Alarms.RemoveAll(a => a.operation == operation || (a.operation.Kind == operation.Kind && a.operation.RequestCode == operation.RequestCode && a.operation.Intent?.ComponentType == operation.Intent?.ComponentType)); }
+
+        // Once a device has prepared the main looper, an alarm goes off at its time (RTC: wall-clock milliseconds;
+        // elapsed: since the device started) on the main thread, while it is still set, and a repeating one is set again.
+        void Add((AlarmType type, long at, long interval, PendingIntent operation) alarm)
+        {
+            lock (Alarms) Alarms.Add(alarm);
+            if (!Looper.MainLooper.IsPrepared) return;
+            var rtc = alarm.type == AlarmType.Rtc || alarm.type == AlarmType.RtcWakeup;
+            var delay = Math.Max(0, rtc ? alarm.at - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() : alarm.at - System.Environment.TickCount64);
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delay)).ContinueWith(_ => Looper.MainLooper.Post(() =>
+            {
+                lock (Alarms) if (!Alarms.Remove(alarm)) return;
+                if (alarm.interval > 0) Add((alarm.type, alarm.at + alarm.interval, alarm.interval, alarm.operation));
+                alarm.operation.Send();
+            }));
+        }
     }
 
     public class Dialog : Java.Lang.Object, IDialogInterface
@@ -121,7 +149,7 @@ namespace Android.App
         public Context Context { get; }
         public bool IsShowing { get; private set; }
         public Android.Views.Window Window { get; } = new Android.Views.Window();
-        public virtual void Show() { IsShowing = true; showListener?.OnShow(this); }
+        public virtual void Show() { IsShowing = true; showListener?.OnShow(this); Application.Device.Show(this); }
         public virtual void Dismiss() { var was = IsShowing; IsShowing = false; if (was) { DismissEvent?.Invoke(this, EventArgs.Empty); dismissListener?.OnDismiss(this); } }
         public virtual void Cancel() { if (IsShowing) cancelListener?.OnCancel(this); Dismiss(); }
         public void Hide() => IsShowing = false;

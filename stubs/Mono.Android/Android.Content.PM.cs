@@ -66,9 +66,9 @@ namespace Android.Content.PM
 
         public virtual bool HasSystemFeature(string name) => false;
 
-        /// <summary>The activities of the app that the intent names (the device holds no other apps).</summary>
+        /// <summary>The activity of the app that the intent names, else another app of the device that takes it.</summary>
         public virtual IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
-            => intent.ComponentType != null ? new List<ResolveInfo> { new ResolveInfo() } : new List<ResolveInfo>();
+            => intent.ComponentType != null || Android.App.ActivityStack.OtherAppTakes(intent) ? new List<ResolveInfo> { new ResolveInfo() } : new List<ResolveInfo>();
 
         public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {

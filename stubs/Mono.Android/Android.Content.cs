@@ -211,7 +211,7 @@ namespace Android.Content
 
         /// <summary>The activity that would handle the intent: on the stand-in device only this app's own
         /// activities (an explicit component) are installed.</summary>
-        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType != null ? Component : null;
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType != null ? Component : Android.App.ActivityStack.OtherAppTakes(this) ? new ComponentName("android", Action) : null;
 
         /// <summary>An intent from a URI: an "intent:" URI's action and data, else a view intent on the URI.</summary>
         public static Intent ParseUri(string uri, IntentUriType flags)

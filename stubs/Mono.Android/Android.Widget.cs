@@ -25,7 +25,7 @@ namespace Android.Widget
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
         public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context, context.GetString(resId), duration);
         public void SetText(string text) => Text = text;
-        public void Show() { IsShowing = true; lock (Shown) Shown.Add(Text); }
+        public void Show() { IsShowing = true; lock (Shown) Shown.Add(Text); Android.App.Application.Device.Show(this); }
         public void Cancel() => IsShowing = false;
     }
 

@@ -42,6 +42,12 @@ namespace Android.App
 
         public Permission CheckPermission(string permission) => Permission.Granted;
 
+        /// <summary>What the system puts before the user over the app's window: a toast, a notification posted, a
+        /// dialog shown (for a device whose screen draws the app's pages with another toolkit).</summary>
+        public event Action<Java.Lang.Object> Shown;
+
+        internal void Show(Java.Lang.Object shown) => Shown?.Invoke(shown);
+
         /// <summary>The battery level, in percent: the stand-in device runs on a full battery.</summary>
         public int BatteryLevel { get; set; } = 100;
 

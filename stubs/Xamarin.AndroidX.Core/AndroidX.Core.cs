@@ -111,7 +111,7 @@ namespace AndroidX.Core.App
             public Builder SetCategory(string category) => this;
             public Builder SetVisibility(int visibility) => this;
             public Builder SetGroup(string groupKey) => this;
-            public Builder SetGroupSummary(bool isGroupSummary) => this;
+            public Builder SetGroupSummary(bool isGroupSummary) { Flag(NotificationFlags.GroupSummary, isGroupSummary); return this; }
             public Builder SetNumber(int number) => this;
             public Builder SetWhen(long when) => this;
             public Builder SetShowWhen(bool show) => this;
