@@ -87,6 +87,7 @@ namespace TelmerixMauiDroid.Tests
         public void AND_7_EngineKeepsItsContentInTheAppsFilesThroughTheHeadsHook()
         {
             Assert.IsType<FileSystemHook>(DependencyService.Get<IFileSystemHook>());
+            Assert.IsType<AudioHook>(DependencyService.Get<IAudioHook>());
             Assert.True(File.Exists(Path.Combine(App.FilesDir.Path, "datacontent.json")));
             Assert.True(Directory.Exists(Path.Combine(App.FilesDir.Path, "medias", "pictures")));
         }

@@ -27,11 +27,12 @@ public class MainApplication : MauiApplication
     protected override MauiApp CreateMauiApp() => MauiProgram.CreateMauiApp();
 
     /// <summary>
-    /// The hooks of Platforms/Android/Hooks for the engine's DependencyService.Get calls.
+    /// The hooks of Platforms/Android/Hooks (and this folder's Hooks) for the engine's DependencyService.Get calls.
     /// </summary>
     public static void RegisterPlatformHooks()
     {
         Microsoft.Maui.Controls.DependencyService.Register<IDeviceHook, DeviceHook>();
+        Microsoft.Maui.Controls.DependencyService.Register<IAudioHook, AudioHook>();
         Microsoft.Maui.Controls.DependencyService.Register<ICookieStoreHook, CookieStoreHook>();
         Microsoft.Maui.Controls.DependencyService.Register<IDeviceMediaPickerHook, DeviceMediaPickerHook>();
         Microsoft.Maui.Controls.DependencyService.Register<IFileSystemHook, FileSystemHook>();

@@ -128,7 +128,7 @@ namespace MobileFramework.Droid.Main
             Type appType = GetType().Assembly.GetReferencedAssemblies()
                 .Select(Assembly.Load)
                 .SelectMany(assembly => assembly.GetExportedTypes())
-                .Single(type => typeof(Xamarin.Forms.Application).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null);
+                .Single(type => type.IsSubclassOf(typeof(Xamarin.Forms.Application)) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null);
             return (Xamarin.Forms.Application)Activator.CreateInstance(appType);
         }
 

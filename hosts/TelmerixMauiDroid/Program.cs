@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using MobileApp.Platforms.Android;
+
+namespace TelmerixMauiDroid
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            MauiDevice.Screen.Run(Start(args.FirstOrDefault()).MauiApp, Console.In, Console.Out);
+        }
+
+        /// <summary>
+        /// The phone: the MAUI device with its address list (the one beside the program unless FORMSDEVICE_ADDRESSES
+        /// names another), with Android joined to it, which makes the head's MainApplication (it builds the engine's
+        /// MAUI app) and starts its launcher activity, which opens the app's window.
+        /// </summary>
+        public static MauiApplication Start(string launcher)
+        {
+            if (Environment.GetEnvironmentVariable("FORMSDEVICE_ADDRESSES") == null)
+            {
+                Environment.SetEnvironmentVariable("FORMSDEVICE_ADDRESSES", Path.Combine(AppContext.BaseDirectory, "addresses.txt"));
+            }
+
+            MauiDevice.Device.Init("TelmerixMauiDroid");
+            var application = (MauiApplication)AndroidDevice.Joined.Init(typeof(MainApplication).Assembly, MauiDevice.Screen.Print, MauiDevice.Screen.Ask, () => MainThread.IsMainThread);
+            MauiDevice.Device.Run(() =>
+            {
+                AndroidDevice.Joined.Launch(launcher);
+                return Task.CompletedTask;
+            });
+            return application;
+        }
+    }
+}
