@@ -1,13 +1,14 @@
 // The Android device under a head whose pages another toolkit draws (Xamarin.Forms or .NET MAUI): that toolkit's
 // console device (stubs/FormsDevice, stubs/MauiDevice) holds the main thread and the screen, and Android joins it.
-// Init, on that device's main thread once it is set up, with the head's assembly, makes its loop Android's main looper and creates the app's
-// Application (its [Application] class, the first one made in the process) and tells the app's boot receivers that
-// the phone has started; Launch starts the activity its attributes mark MainLauncher, as a tap on the app's icon does. What Android shows over the pages reaches that
+// Init, on that device's main thread once it is set up, with the head's assembly: that device's loop becomes
+// Android's main looper, the app's Application (its [Application] class, the first one made in the process) is
+// created, its messaging service gets the FCM token and its boot receivers BOOT_COMPLETED; Launch starts the activity
+// its attributes mark MainLauncher, as a tap on the app's icon does. What Android shows over the pages reaches that
 // screen through its Print and Ask: toasts and other apps' intents as lines, a notification as it is posted (a
 // heads-up: `answer Open` opens it), the app's Android dialogs (answered with one of their buttons, back cancels),
-// the camera and gallery (answered with the path of an image file). Locate gives the device's GPS fix (FORMSDEVICE_LOCATION at
-// the start, then the screen's `locate`) to Android's location manager.
-// A push message that reached that device goes to the app's messaging service (Push).
+// the camera and gallery (answered with the path of an image file). Locate gives the device's GPS fix
+// (FORMSDEVICE_LOCATION at the start, then the screen's `locate`) to Android's location manager; Push hands a push
+// message that reached that device to the app's messaging service.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,7 +28,6 @@ namespace AndroidDevice
     {
         static Action<string> print;
         static Func<string, string, string[], Task<string>> ask;
-
         static Assembly head;
 
         // head: the head's assembly (its activities, receivers and services); isMainThread tells that device's main thread.
