@@ -47,6 +47,12 @@ namespace Android.App
         public Func<string, string, string[], System.Threading.Tasks.Task<string>> SystemDialog { get; set; } =
             (title, message, buttons) => System.Threading.Tasks.Task.FromResult<string>(null);
 
+        /// <summary>What the system puts before the user over the app's window: a toast, a notification posted, a
+        /// dialog shown (for a device whose screen draws the app's pages with another toolkit).</summary>
+        public event Action<Java.Lang.Object> Shown;
+
+        internal void Show(Java.Lang.Object shown) => Shown?.Invoke(shown);
+
         /// <summary>The battery level, in percent: the stand-in device runs on a full battery.</summary>
         public int BatteryLevel { get; set; } = 100;
 
