@@ -106,7 +106,7 @@ namespace FormsDevice
                     loop.LastActivity = loop.Now;
                 }
                 quitting = false;
-                Guard(app.SendSleep);
+                Guard(Screen.app.SendSleep);
                 Settle(loop);
             }
             finally
@@ -114,7 +114,7 @@ namespace FormsDevice
                 MessagingCenter.Unsubscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName);
                 MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName);
                 MessagingCenter.Unsubscribe<Page, PromptArguments>(Subscriber, Page.PromptSignalName);
-                app.PropertyChanged -= ReplaceScreen;
+                Screen.app.PropertyChanged -= ReplaceScreen;
                 loop.AfterEach = null;
                 output.Flush();
                 Screen.output = null;
@@ -418,6 +418,15 @@ namespace FormsDevice
         // each top page the screen's size.
         static void FollowPages()
         {
+            // An activity that loads another App (a notification opening the app anew) puts it on the screen, started
+            // as its activity starts it.
+            if (Application.Current != null && Application.Current != app)
+            {
+                app.PropertyChanged -= ReplaceScreen;
+                app = Application.Current;
+                app.PropertyChanged += ReplaceScreen;
+                app.SendStart();
+            }
             for (var round = 0; round < 10; round++)
             {
                 var now = Chain(false);
