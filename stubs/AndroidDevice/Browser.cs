@@ -43,7 +43,7 @@ namespace AndroidDevice
             var document = new Document();
             view.Document = document;
             string html;
-            if (view.Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || view.Url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            if (view.Data == null && (view.Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || view.Url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
             {
                 try
                 {

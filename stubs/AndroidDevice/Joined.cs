@@ -8,7 +8,8 @@
 // heads-up: `answer Open` opens it), the app's Android dialogs (answered with one of their buttons, back cancels),
 // the camera and gallery (answered with the path of an image file). Locate gives the device's GPS fix
 // (FORMSDEVICE_LOCATION at the start, then the screen's `locate`) to Android's location manager; Push hands a push
-// message that reached that device to the app's messaging service.
+// message that reached that device to the app's messaging service; Lines reads what a native view draws (a renderer's,
+// for that device's screen).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -75,6 +76,15 @@ namespace AndroidDevice
         public static void Push(IDictionary<string, string> data) => Device.Deliver(data);
 
         static IEnumerable<Type> AppTypes() => Device.Types(head);
+
+        // The lines of what a view draws (a renderer's native view, for a toolkit screen showing it), read as the
+        // device's own screen reads a window.
+        public static IEnumerable<(string Text, Action Tap, Action<string> Type, Action<string> Pick)> Lines(Android.Views.View view)
+        {
+            var lines = new List<Line>();
+            new ScreenWalker(lines).Walk(view, 0);
+            return lines.Select(l => (l.Text, l.Tap, l.Type, l.Pick));
+        }
 
         // The device's GPS fix (the toolkit screen's `locate`), as Android's location manager's.
         public static void Locate(double latitude, double longitude)

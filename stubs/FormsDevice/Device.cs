@@ -110,6 +110,15 @@ namespace FormsDevice
             }
         }
 
+        // For a platform joined to the device (the Android heads' Xamarin.Forms platform): an element comes on a page the
+        // screen shows for the first time (the platform makes its renderer); RendererLines gives the lines of what the
+        // renderer of a custom view draws, which the screen shows for it (ScreenWalker).
+        public static event Action<VisualElement> ElementShown;
+
+        public static Func<VisualElement, IEnumerable<(string Text, Action Tap, Action<string> Type, Action<string> Pick)>> RendererLines { get; set; }
+
+        internal static void OnElementShown(VisualElement element) => ElementShown?.Invoke(element);
+
         // A new GPS fix (for a platform joined to the device, as the Android heads' location manager).
         public static event Action<double, double> LocationChanged;
 

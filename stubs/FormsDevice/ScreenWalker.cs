@@ -14,6 +14,8 @@
 // takes `type` when Text can be set.
 // A map whose pins can be tapped (a custom view with Pins, each pin with SendTap()) shows a "(pin: label | address)" line
 // per pin.
+// A custom view (other than a label, button, input or picker) that a platform joined to the device draws with a
+// renderer shows as that renderer draws it (Device.RendererLines), while the renderer draws anything.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -139,6 +141,13 @@ namespace FormsDevice
                     return;
                 case ProgressBar progress:
                     Add(progress, $"[progress {progress.Progress.ToString("P0", CultureInfo.InvariantCulture)}]", "progress", depth);
+                    return;
+                case View rendered when rendered.GetType().Assembly != typeof(View).Assembly && Device.RendererLines?.Invoke(rendered)?.ToList() is { Count: > 0 } drawn:
+                    foreach (var (drawnText, tap, type, pick) in drawn)
+                    {
+                        var drawnLine = Add(rendered, drawnText, drawnText, depth);
+                        (drawnLine.Tap, drawnLine.Type, drawnLine.Pick) = (tap, type, pick);
+                    }
                     return;
                 case View web when WebText(web) is string source:
                     var page = Add(web, $"<web: {source}>", source, depth);
@@ -460,7 +469,10 @@ namespace FormsDevice
             if (element is VisualElement visual)
             {
                 if (!visual.IsPlatformEnabled)
+                {
                     NativeViews.Attach(visual);
+                    Device.OnElementShown(visual);
+                }
                 visual.IsPlatformEnabled = true;
             }
             foreach (var child in Children(element))

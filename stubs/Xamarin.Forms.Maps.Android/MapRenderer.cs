@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms.Maps' Android platform: FormsMaps.Init and the map renderer. The renderer hosts a
-// map view; once its map is ready it adds a marker for each of the element's pins (CreateMarker) and shows the
-// user's position when the element asks for it.
+// map view; once its map is ready it adds a marker for each of the element's pins (CreateMarker), and for each pin
+// added later, and shows the user's position when the element asks for it.
+using System.Collections.Specialized;
 using System.ComponentModel;
 using Android.App;
 using Android.Content;
@@ -30,7 +31,15 @@ namespace Xamarin.Forms.Maps.Android
         protected override void OnElementChanged(ElementChangedEventArgs<Map> e)
         {
             base.OnElementChanged(e);
+            if (e.OldElement != null) ((INotifyCollectionChanged)e.OldElement.Pins).CollectionChanged -= OnPinsChanged;
+            if (e.NewElement != null) ((INotifyCollectionChanged)e.NewElement.Pins).CollectionChanged += OnPinsChanged;
             if (e.NewElement != null && Control == null) SetNativeControl(new MapView(Context));
+        }
+
+        void OnPinsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (NativeMap != null && e.Action == NotifyCollectionChangedAction.Add)
+                foreach (Pin pin in e.NewItems) NativeMap.AddMarker(CreateMarker(pin));
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)

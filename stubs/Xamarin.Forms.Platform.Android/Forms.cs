@@ -1,10 +1,14 @@
-// Stand-in for Xamarin.Forms.Platform.Android's start-up side: Forms.Init, the activity that loads a Forms
-// application, the platform's renderer registry, effects and the colour and size conversions.
+// Stand-in for Xamarin.Forms.Platform.Android's start-up side: Forms.Init (which registers the renderers the app's
+// assemblies export), the activity that loads a Forms application, the platform's renderer registry and the making
+// of a registered renderer for an element, effects and the colour and size conversions.
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
+using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
 {
@@ -17,6 +21,8 @@ namespace Xamarin.Forms
         {
             Context = activity;
             IsInitialized = true;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(Forms).Assembly.GetName().Name)))
+                Registrar.RegisterRenderers(assembly.GetCustomAttributes<ExportRendererAttribute>().ToArray());
         }
 
         public static void SetFlags(params string[] flags) { }
@@ -64,6 +70,15 @@ namespace Xamarin.Forms.Platform.Android
         {
             renderers.Remove(element);
             renderers.Add(element, renderer);
+        }
+
+        /// <summary>The renderer registered for the element's type (ExportRenderer), given the element; null where none is
+        /// (the stock renderers are not registered: they draw nothing here).</summary>
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context);
+            renderer?.SetElement(element);
+            return renderer;
         }
     }
 

@@ -16,7 +16,7 @@ namespace Xamarin.Forms.Platform.Android
         public TElement NewElement { get; }
     }
 
-    public interface IVisualElementRenderer : IDisposable
+    public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
         VisualElement Element { get; }
         global::Android.Views.View View { get; }
@@ -237,11 +237,11 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
         protected virtual void SetupPageTransition(AndroidX.Fragment.App.FragmentTransaction transaction, bool isPush) { }
     }
 
-    public class MasterDetailPageRenderer : VisualElementRenderer<MasterDetailPage>
+    public class MasterDetailPageRenderer : VisualElementRenderer<FlyoutPage>
     {
         public MasterDetailPageRenderer(Context context) : base(context) { }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<MasterDetailPage> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<FlyoutPage> e)
         {
             base.OnElementChanged(e);
             OnElementChanged(e.OldElement, e.NewElement);

@@ -131,8 +131,8 @@ namespace TelmerixDroid.Tests
             FormsDevice.Device.Run(() =>
             {
                 var map = new MapExtended { ContentType = MapContentType.Circle, CircleRadius = 300, OverlayPoints = new List<Position> { new Position(46.2, 6.15) } };
-                var renderer = new MapExtendedRenderer(MainActivity.Instance);
-                renderer.SetElement(map);
+                // The renderer the head exports for maps, as the platform makes it for the map shown.
+                var renderer = Assert.IsType<MapExtendedRenderer>(Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(map, MainActivity.Instance));
                 map.MapElementsReady = true;
 
                 var googleMap = (GoogleMap)typeof(Xamarin.Forms.Maps.Android.MapRenderer).GetProperty("NativeMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(renderer);
