@@ -1,5 +1,4 @@
 using Android.Runtime;
-using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using MobileApp.App;
 
@@ -9,30 +8,28 @@ public static class Program
 {
     public static void Main()
     {
-        // The MAUI console device is the phone's screen and main thread, and Android's main looper runs on it; the
-        // system's own dialogs (the biometric prompt) show on its screen, `open <url>` opens a link on the phone and
-        // other apps' intents are printed, as on the Android device.
-        MauiDevice.Device.Init("BankDroid");
-        Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
-        Android.App.AndroidDevice.Current.SystemDialog = MauiDevice.Screen.Ask;
-        MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
-        Android.App.ActivityStack.OtherApp += AndroidDevice.Screen.ShowOtherApp;
-        // A crash on the main thread reaches the runtime's handlers, as on Android.
-        MauiDevice.Device.UnhandledException += exception => AndroidEnvironment.RaiseThrowable(exception);
+        MauiDevice.Screen.Run(Start().MauiApp, Console.In, Console.Out);
+    }
 
-        Microsoft.Maui.Controls.Window window = null;
-        MauiDevice.Device.Run(async () =>
+    /// <summary>
+    /// The phone: the MAUI console device with Android joined to it (stubs/AndroidDevice, Joined), which makes the
+    /// head's MainApplication (it builds the app on DrameLix's AndroidPlatform) and starts its launcher activity,
+    /// which opens the app's window; the system's dialogs (the biometric prompt) show on the screen, `open <url>`
+    /// opens a link on the phone, a push goes to the app's messaging service and a crash on the main thread reaches
+    /// the runtime's handlers, as on Android.
+    /// </summary>
+    public static MainApplication Start()
+    {
+        MauiDevice.Device.Init("BankDroid");
+        var application = (MainApplication)AndroidDevice.Joined.Init(typeof(MainApplication).Assembly, MauiDevice.Screen.Print, MauiDevice.Screen.Ask, () => MainThread.IsMainThread);
+        MauiDevice.Device.PushReceived += AndroidDevice.Joined.Push;
+        MauiDevice.Device.UnhandledException += exception => AndroidEnvironment.RaiseThrowable(exception);
+        MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
+        MauiDevice.Device.Run(() =>
         {
-            // Android creates the head's application, then the launcher starts the activity marked MainLauncher,
-            // which opens the app's window.
-            var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            application.OnCreate();
-            AndroidDevice.Device.Launch(typeof(MainActivity));
-            while ((window = ((Microsoft.Maui.Controls.Application)application.Application).Windows.FirstOrDefault()) == null)
-            {
-                await Task.Delay(10);
-            }
+            AndroidDevice.Joined.Launch();
+            return Task.CompletedTask;
         });
-        MauiDevice.Screen.Run(() => MauiDevice.Device.Start(IPlatformApplication.Current.Services, window), Console.In, Console.Out);
+        return application;
     }
 }

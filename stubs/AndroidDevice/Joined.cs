@@ -43,6 +43,8 @@ namespace AndroidDevice
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(Application.Context.FilesDir.Path).FullName);
             Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, isMainThread);
             Android.Webkit.WebView.ScriptEngine = Browser.Run;
+            // The system's own dialogs (the biometric prompt) are asked on that screen too.
+            Android.App.AndroidDevice.Current.SystemDialog = ask;
             ActivityStack.OtherApp += OtherApp;
             ActivityStack.OtherAppTakes = intent => intent.Action == Intent.ActionPick || intent.Action == Intent.ActionGetContent || intent.Action == Android.Provider.MediaStore.ActionImageCapture;
             Android.App.AndroidDevice.Current.Shown += shown => Android.OS.Looper.MainLooper.Post(() => Show(shown));

@@ -101,19 +101,16 @@ namespace MauiDevice
 
         // What the platform does with a built app: makes the application from its services, then its window (with
         // the platform's handler, so the window's pages can show dialogs), created and activated, which starts the
-        // app (OnStart).
-        public static Window Start(MauiApp app) => Start(app.Services, null);
-
-        // The same with the window a head's activity opened (a MAUI Android head: its MauiAppCompatActivity makes the
-        // window from the application's services); without one the application makes it here.
-        public static Window Start(IServiceProvider services, Window opened)
+        // app (OnStart). A window the app has already opened (a MAUI Android head's MauiAppCompatActivity makes it
+        // from the application's services) is the one shown.
+        public static Window Start(MauiApp app)
         {
             _ = Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called first.");
-            Context = new MauiContext(new DeviceServices(services));
-            var application = services.GetRequiredService<IApplication>();
+            Context = new MauiContext(new DeviceServices(app.Services));
+            var application = app.Services.GetRequiredService<IApplication>();
             if (application is Application controls)
                 Application.Current = controls;
-            var window = opened ?? (Window)application.CreateWindow(new ActivationState(Context));
+            var window = (Window)(application.Windows.FirstOrDefault() ?? application.CreateWindow(new ActivationState(Context)));
             window.Handler = new DeviceWindowHandler(Context);
             Window = window;
             Attach(window.Page);

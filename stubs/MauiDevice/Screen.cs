@@ -55,10 +55,7 @@ namespace MauiDevice
 
         // Starts the app as the platform does (Device.Start) and shows it until quit or the end of the input. Call
         // on the thread that called Device.Init.
-        public static void Run(MauiApp app, TextReader input, TextWriter output) => Run(() => Device.Start(app), input, output);
-
-        // The same for a head whose platform part opens the window (start makes it shown: Device.Start).
-        public static void Run(Func<Window> start, TextReader input, TextWriter output)
+        public static void Run(MauiApp app, TextReader input, TextWriter output)
         {
             var loop = Device.Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called before the app is built.");
             Screen.output = output ?? throw new ArgumentNullException(nameof(output));
@@ -86,7 +83,7 @@ namespace MauiDevice
             }) { IsBackground = true, Name = "MauiDevice input" };
             try
             {
-                Guard(() => start());
+                Guard(() => Device.Start(app));
                 Guard(FollowPages);
                 reader.Start();
                 Page modal = null;

@@ -1,11 +1,7 @@
 using System.Diagnostics;
-using Android.Runtime;
 using DrameLix;
 using DrameLix.Platforms.Android;
 using DrameLix.Util;
-using Microsoft.Maui;
-using Microsoft.Maui.ApplicationModel;
-using MobileApp.App;
 using MobileApp.Shared.Configuration;
 using MobileApp.Shared.Managers;
 using MobileApp.Shared.Models.Startup;
@@ -25,21 +21,11 @@ public class HeadJobTests
         Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Path.Combine(folder, "device"));
         Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
         var server = StartServer();
-        MauiDevice.Device.Init("BankDroid");
-        Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
+        var application = BankDroid.Program.Start();
 
         MauiDevice.Device.Run(async () =>
         {
-            var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            application.OnCreate();
-            AndroidDevice.Device.Launch(typeof(MainActivity));
-            Microsoft.Maui.Controls.Window window;
-            while ((window = ((Microsoft.Maui.Controls.Application)application.Application).Windows.FirstOrDefault()) == null)
-            {
-                await Task.Delay(10);
-            }
-
-            MauiDevice.Device.Start(IPlatformApplication.Current.Services, window);
+            MauiDevice.Device.Start(application.MauiApp);
             Assert.IsType<AndroidPlatform>(DependencyUtils.GetDependency<IPlatform>());
             await Until(() => (Microsoft.Maui.Controls.Shell.Current?.CurrentItem?.CurrentItem?.CurrentItem as Microsoft.Maui.Controls.IShellContentController)?.GetOrCreateContent()
                 is MobileApp.Shared.Views.Phone.Login.LoginPageGalvelio);

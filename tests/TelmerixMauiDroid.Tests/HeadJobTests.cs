@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
-using Android.Runtime;
 using Microsoft.Maui;
-using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 using MobileApp.PlatformControls;
@@ -17,13 +13,11 @@ using MobileApp.Common.Enums;
 using Microsoft.Maui.Platform;
 using MobileApp.PlatformHandlers;
 using MobileApp.Platforms.Android;
-using MobileApp.Platforms.Android.Activities;
 using MobileApp.Platforms.Android.Hooks;
 using MobileApp.PlatformsHooks;
 using MobileApp.PlatformsHooks.Events;
 using MobileApp.Ui.Navigation;
 using Xunit;
-using Application = Android.App.Application;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -45,32 +39,21 @@ namespace TelmerixMauiDroid.Tests
             Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
             _ = Telmerix.Tests.ContentServer.Root;
 
-            // The device's main thread runs MAUI's dispatcher and Android's main looper alike.
-            var init = new Thread(() =>
-            {
-                MauiDevice.Device.Init("TelmerixMauiDroid");
-                Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
-            });
-            init.Start();
-            init.Join();
-            // The system creates the application, then the launcher starts the activity that is MainLauncher.
-            App = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            // On Android, .NET's documents folder is the app's files folder.
-            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(App.FilesDir.Path).FullName);
+            // The phone as hosts/TelmerixMauiDroid starts it (the application, then the launcher's activity), on a
+            // thread of its own: the device's main thread runs MAUI's dispatcher and Android's main looper alike.
+            MainApplication application = null;
+            var start = new Thread(() => application = (MainApplication)TelmerixMauiDroid.Program.Start(null));
+            start.Start();
+            start.Join();
+            App = application;
             Run(async () =>
             {
-                App.OnCreate();
-                var launcher = typeof(MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-                Application.Context.StartActivity(new Intent(Application.Context, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
                 for (var waited = 0; NavigationState.NavigationPage == null && waited < 20_000; waited += 100)
                     await Task.Delay(100);
             });
         }
 
         static void Run(Func<Task> work) => MauiDevice.Device.Run(work);
-
-        static void Call(object target, string method, params object[] arguments)
-            => target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
 
         [Fact]
         public void AND_6_LauncherStartsTheEngineOnItsContentsFirstPage()
@@ -119,16 +102,9 @@ namespace TelmerixMauiDroid.Tests
             {
                 var hook = DependencyService.Get<IDeviceMediaPickerHook>();
                 hook.PictureResult += (s, e) => results.Add(e);
+                // The picture dialog as the engine opens it: its button and the gallery are answered on the screen.
                 hook.TakeOrSelectPicture();
-                var dialog = (Dialog)hook.GetType().GetField("pictureSelection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hook);
-                dialog.FindViewById(MobileApp.Resource.Id.SelectPicture).PerformClick();
-                return Task.CompletedTask;
-            });
-            var picker = Assert.IsType<PicturePickerActivity>(ActivityStack.Top);
-            // The gallery hands back the picture chosen.
-            Run(() =>
-            {
-                Call(picker, "OnActivityResult", 1, Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(picture))));
+                MauiDevice.Screen.Run(App.MauiApp, new StringReader($"answer Select picture\nanswer {picture}\nquit\n"), TextWriter.Null);
                 return Task.CompletedTask;
             });
 
