@@ -19,8 +19,8 @@ namespace TelmerixMauiDroid
         /// The phone: the MAUI device with its address list (the one beside the program unless FORMSDEVICE_ADDRESSES
         /// names another), with Android joined to it, which makes the head's MainApplication (it builds the engine's
         /// MAUI app) and starts its launcher activity, which opens the app's window; the system's dialogs show on the
-        /// screen, `open <url>` opens a link on the phone and a crash on the main thread reaches the runtime's
-        /// handlers, as on Android.
+        /// screen, `open <url>` opens a link on the phone, a push goes to the head's messaging service and a crash on
+        /// the main thread reaches the runtime's handlers, as on Android.
         /// </summary>
         public static MauiApplication Start(string launcher)
         {
@@ -31,6 +31,7 @@ namespace TelmerixMauiDroid
 
             MauiDevice.Device.Init("TelmerixMauiDroid");
             var application = (MauiApplication)AndroidDevice.Joined.Init(typeof(MainApplication).Assembly, MauiDevice.Screen.Print, MauiDevice.Screen.Ask, () => MainThread.IsMainThread);
+            MauiDevice.Device.PushReceived += AndroidDevice.Joined.Push;
             MauiDevice.Device.UnhandledException += exception => Android.Runtime.AndroidEnvironment.RaiseThrowable(exception);
             MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
             MauiDevice.Device.Run(() =>

@@ -24,7 +24,7 @@ using Xunit;
 namespace TelmerixMauiDroid.Tests
 {
     /// <summary>
-    /// Jobs AND-6 … AND-9: the head on the Android stand-in as the phone starts it (the application, then the
+    /// Jobs AND-5 (its MAUI half) … AND-9: the head on the Android stand-in as the phone starts it (the application, then the
     /// launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer (a child
     /// process, ContentServer), its hooks, handlers and picture activities.
     /// </summary>
@@ -54,6 +54,19 @@ namespace TelmerixMauiDroid.Tests
         }
 
         static void Run(Func<Task> work) => MauiDevice.Device.Run(work);
+
+        [Fact]
+        public void AND_5_PushMessageReachesTheHeadsMessagingService()
+        {
+            // The device's push goes to the head's Firebase service, whose hook holds it while the engine does not listen.
+            Run(() =>
+            {
+                MauiDevice.Device.Push(new Dictionary<string, string> { ["message"] = "Concert tonight", ["itemId"] = "3" });
+                return Task.CompletedTask;
+            });
+
+            Assert.Equal(("Concert tonight", "3"), (NotificationHook.LaunchOptionsToProcess["message"], NotificationHook.LaunchOptionsToProcess["newsId"]));
+        }
 
         [Fact]
         public void AND_6_LauncherStartsTheEngineOnItsContentsFirstPage()
