@@ -25,6 +25,7 @@ public static class Program
         MauiDevice.Device.PushReceived += AndroidDevice.Joined.Push;
         MauiDevice.Device.UnhandledException += exception => AndroidEnvironment.RaiseThrowable(exception);
         MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
+        MauiDevice.Screen.PlatformLines = AndroidDevice.Joined.Lines;
         MauiDevice.Device.Run(() =>
         {
             AndroidDevice.Joined.Launch();

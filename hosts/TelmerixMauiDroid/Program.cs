@@ -34,6 +34,7 @@ namespace TelmerixMauiDroid
             MauiDevice.Device.PushReceived += AndroidDevice.Joined.Push;
             MauiDevice.Device.UnhandledException += exception => Android.Runtime.AndroidEnvironment.RaiseThrowable(exception);
             MauiDevice.Screen.HostCommands["open"] = AndroidDevice.Screen.Open;
+            MauiDevice.Screen.PlatformLines = AndroidDevice.Joined.Lines;
             MauiDevice.Device.Run(() =>
             {
                 AndroidDevice.Joined.Launch(launcher);

@@ -1,5 +1,5 @@
 // The device's browser engine for web views (Android.Webkit.WebView; no browser is rebuilt): it reads the page a
-// view shows (a GET of its http(s) address, or the HTML it was given as data) into a document of text lines and
+// view shows (the HTML it was given as data, else a GET of its http(s) address) into a document of text lines and
 // links (<a>, <button>), runs the body's onload, and runs script as far as the page calls the app: calls of the
 // interfaces the app added (AddJavascriptInterface), written `Name.Method('text', 2, …)`, in an onclick, a
 // javascript: link or a javascript: address the app loads. Other script (the page's own functions) is not run.
@@ -43,12 +43,14 @@ namespace AndroidDevice
             var document = new Document();
             view.Document = document;
             string html;
-            if (view.Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || view.Url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            if (view.Data == null && (view.Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || view.Url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
             {
                 try
                 {
                     using var response = Client.GetAsync(view.Url).GetAwaiter().GetResult();
-                    html = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    // A file that is not text (a PDF …) the view downloads rather than shows.
+                    var type = response.Content.Headers.ContentType?.MediaType ?? "text/html";
+                    html = type.StartsWith("text/") || type.Contains("xml") || type.Contains("json") ? response.Content.ReadAsStringAsync().GetAwaiter().GetResult() : "";
                     if (!response.IsSuccessStatusCode)
                         html = $"<p>HTTP {(int)response.StatusCode}</p>" + html;
                 }

@@ -78,6 +78,17 @@ namespace AndroidDevice
 
         static IEnumerable<Type> AppTypes() => Device.Types(head);
 
+        // What an Android view shows (the platform view of a MAUI head's handler on the MAUI device's screen): its
+        // lines, with their taps; null for another toolkit's view.
+        public static IEnumerable<(string Text, Action Tap)> Lines(object view)
+        {
+            if (view is not Android.Views.View android)
+                return null;
+            var lines = new List<Line>();
+            new ScreenWalker(lines).Walk(android, 0);
+            return lines.Select(line => (line.Text, line.Tap));
+        }
+
         // The device's GPS fix (the toolkit screen's `locate`), as Android's location manager's.
         public static void Locate(double latitude, double longitude)
         {

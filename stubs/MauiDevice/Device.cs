@@ -26,6 +26,7 @@ using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
+using Microsoft.Maui.Platform;
 using Microsoft.Maui.Storage;
 
 namespace MauiDevice
@@ -111,6 +112,8 @@ namespace MauiDevice
             if (application is Application controls)
                 Application.Current = controls;
             var window = (Window)(application.Windows.FirstOrDefault() ?? application.CreateWindow(new ActivationState(Context)));
+            // The window this device started before (the screen run again on the app) comes back, as the app does.
+            var back = window == Window;
             window.Handler = new DeviceWindowHandler(Context);
             Window = window;
             Attach(window.Page);
@@ -121,7 +124,10 @@ namespace MauiDevice
             };
             try
             {
-                ((IWindow)window).Created();
+                if (back)
+                    ((IWindow)window).Resumed();
+                else
+                    ((IWindow)window).Created();
             }
             finally
             {
@@ -182,11 +188,32 @@ namespace MauiDevice
         }
 
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
-        // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them).
+        // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them). With a platform joined
+        // (Screen.PlatformLines), its views whose registered handler has a platform view get that handler, as the
+        // platform makes them for the page's content, now and as they are added.
         internal static void Attach(Page page)
         {
-            if (page != null && page.Handler == null && Context != null)
-                page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
+            if (page == null || page.Handler != null || Context == null)
+                return;
+            page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
+            if (Screen.PlatformLines == null)
+                return;
+            foreach (var element in page.GetVisualTreeDescendants().OfType<Element>())
+                MakePlatformView(element);
+            page.DescendantAdded += (sender, e) => MakePlatformView(e.Element);
+        }
+
+        static void MakePlatformView(Element element)
+        {
+            if (element is not View { Handler: null } view)
+                return;
+            for (var handler = Context.Handlers.GetHandlerType(view.GetType()); handler != null; handler = handler.BaseType)
+                if (handler.IsGenericType && handler.GetGenericTypeDefinition() == typeof(ViewHandler<,>))
+                {
+                    if (handler.GetGenericArguments()[1] != typeof(object))
+                        view.ToHandler(Context);
+                    return;
+                }
         }
 
         // MAUI's own hooks for a platform's Essentials (internal setters of the static classes).

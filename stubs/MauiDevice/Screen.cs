@@ -45,6 +45,12 @@ namespace MauiDevice
         // Commands a host adds to the screen's, by their first word: what it does with the rest of the line (the
         // Android head's host: `open <url>`, a link opened on the phone).
         public static readonly Dictionary<string, Action<string>> HostCommands = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
+
+        // A platform joined to the device (the Android head's host: the Android device's views): the lines a platform
+        // view shows, with their taps, printed below the view's own; while it is set, the views whose registered
+        // handler has a platform view get it (Device.Attach).
+        public static Func<object, IEnumerable<(string Text, Action Tap)>> PlatformLines { get; set; }
+
         static readonly List<Dialog> Dialogs = new List<Dialog>();
         static readonly TimeSpan Quiet = Setting("FORMSDEVICE_QUIET_MS", 150);
         static readonly TimeSpan MaxWait = Setting("FORMSDEVICE_WAIT_MS", 10000);

@@ -66,6 +66,15 @@ namespace MauiDevice
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
+            WalkElement(element, depth, absorbed);
+            // What the platform view of a view's handler shows (a joined platform's, Screen.PlatformLines).
+            if (element is View { Handler.PlatformView: { } platformView } && Screen.PlatformLines?.Invoke(platformView) is { } platformLines)
+                foreach (var (text, tap) in platformLines)
+                    Add(element, text, text, depth + 1).Tap = tap;
+        }
+
+        void WalkElement(Element element, int depth, bool absorbed)
+        {
             switch (element)
             {
                 case Label label:

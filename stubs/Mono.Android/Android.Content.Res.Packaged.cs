@@ -2,7 +2,7 @@
 // [assembly: ResourceDesigner] names) gives each resource's name and id, and the resource files are read from the
 // Resources/ folder beside the app's assemblies: values/strings.xml, layout/*.xml (inflated into views: each element
 // the view class of that name, android:id, text, hint and visibility applied, the other attributes kept on the view),
-// menu/*.xml (items with id and title, action layouts).
+// menu/*.xml (items with id and title, action layouts), drawable/*.png (decoded by BitmapFactory.DecodeResource).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +68,9 @@ namespace Android.Content.Res
         public static string NameOf(int id) { Load(); return byId.TryGetValue(id, out var key) ? key.name : null; }
 
         public static int IdOf(string kind, string name) { Load(); return byName.TryGetValue((kind, name), out var id) ? id : 0; }
+
+        /// <summary>The picture file of a drawable the app packs (Resources/drawable/name.png), else null.</summary>
+        public static string DrawableFile(int id) { Load(); return byId.TryGetValue(id, out var key) && key.kind == "drawable" ? Path.Combine(Folder, "drawable", key.name + ".png") : null; }
 
         public static string GetString(int id)
         {

@@ -244,8 +244,8 @@ namespace Android.Graphics
         public static Bitmap DecodeFile(string pathName, Options opts) => File.Exists(pathName) ? Decode(() => SkiaSharp.SKBitmap.Decode(pathName), opts) : null;
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => Bitmap.FromSkia(SkiaSharp.SKBitmap.Decode(new ReadOnlySpan<byte>(data, offset, length)));
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts) => Decode(() => SkiaSharp.SKBitmap.Decode(new ReadOnlySpan<byte>(data, offset, length)), opts);
-        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => null;
-        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id, Options opts) => null;
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => DecodeFile(Android.Content.Res.PackagedResources.DrawableFile(id));
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id, Options opts) => DecodeFile(Android.Content.Res.PackagedResources.DrawableFile(id), opts);
 
         static Bitmap Decode(Func<SkiaSharp.SKBitmap> decode, Options opts)
         {

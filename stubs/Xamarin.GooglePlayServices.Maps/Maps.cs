@@ -1,7 +1,7 @@
 // Stand-in for the Xamarin.GooglePlayServices.Maps binding (Android.Gms.Maps, Android.Gms.Maps.Model): a map
-// that keeps what is added to it and its camera, and raises its events; the map of a map view is ready at once, a
-// map fragment hands over a map whose view lists the markers (a tap on one raises InfoWindowClick) and the polylines
-// (start, end, length). Nothing is drawn.
+// that keeps what is added to it and its camera, and raises its events; the map of a map view is ready at once; a
+// map view, and a map fragment, shows a view that lists the map's markers (a tap on one raises InfoWindowClick),
+// circles (centre, radius) and polylines (start, end, length). Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace Android.Gms.Maps
     public class MapView : Android.Widget.FrameLayout
     {
         readonly GoogleMap map = new GoogleMap();
-        public MapView(Context context) : base(context) { }
+        public MapView(Context context) : base(context) => AddView(map.view = new Android.Widget.LinearLayout(context));
         public void GetMapAsync(IOnMapReadyCallback callback) => callback.OnMapReady(map);
     }
 
@@ -76,7 +76,12 @@ namespace Android.Gms.Maps
             return marker;
         }
 
-        public Circle AddCircle(CircleOptions options) { Circles.Add(options); return new Circle(); }
+        public Circle AddCircle(CircleOptions options)
+        {
+            Circles.Add(options);
+            view?.AddView(new Android.Widget.TextView(view.Context) { Text = FormattableString.Invariant($"[circle] {options.Center}, {options.Radius:0} m") });
+            return new Circle();
+        }
         public Polygon AddPolygon(PolygonOptions options) { Polygons.Add(options); return new Polygon(); }
         public Polyline AddPolyline(PolylineOptions options)
         {

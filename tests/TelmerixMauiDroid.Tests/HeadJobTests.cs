@@ -5,13 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
-using Microsoft.Maui;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Devices.Sensors;
-using MobileApp.PlatformControls;
-using MobileApp.Common.Enums;
-using Microsoft.Maui.Platform;
-using MobileApp.PlatformHandlers;
 using MobileApp.Platforms.Android;
 using MobileApp.Platforms.Android.Hooks;
 using MobileApp.PlatformsHooks;
@@ -24,9 +18,9 @@ using Xunit;
 namespace TelmerixMauiDroid.Tests
 {
     /// <summary>
-    /// Jobs AND-5 (its MAUI half) … AND-9: the head on the Android stand-in as the phone starts it (the application, then the
-    /// launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer (a child
-    /// process, ContentServer), its hooks, handlers and picture activities.
+    /// Jobs AND-5 (its MAUI half) … AND-9: the head on the Android stand-in as the phone starts it (the application,
+    /// then the launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer
+    /// (a child process, ContentServer), its hooks, handlers and picture activities, on the device's screen.
     /// </summary>
     public class HeadJobTests
     {
@@ -54,6 +48,19 @@ namespace TelmerixMauiDroid.Tests
         }
 
         static void Run(Func<Task> work) => MauiDevice.Device.Run(work);
+
+        // The device's screen on the app, as the host runs it (after what is done first): what it printed.
+        static string Screen(string commands, Action first = null)
+        {
+            var screen = new StringWriter();
+            Run(() =>
+            {
+                first?.Invoke();
+                MauiDevice.Screen.Run(App.MauiApp, new StringReader(commands + "\nquit\n"), screen);
+                return Task.CompletedTask;
+            });
+            return screen.ToString();
+        }
 
         [Fact]
         public void AND_5_PushMessageReachesTheHeadsMessagingService()
@@ -89,18 +96,12 @@ namespace TelmerixMauiDroid.Tests
         }
 
         [Fact]
-        public void AND_8_AreaMapDrawsItsCircleThroughTheRegisteredHandler()
+        public void AND_8_ContentsMapShowsItsRouteAndMarkersThroughTheRegisteredHandler()
         {
-            Run(() =>
-            {
-                var map = new ExtendedMap { ContentType = MapContentType.Circle, CircleRadius = 300, OverlayPoints = new List<Location> { new Location(46.2, 6.15) } };
-                var handler = Assert.IsType<ExtendedMapHandler>(map.ToHandler(new MauiContext(App.Services)));
-                map.MapElementsReady();
+            var screen = Screen("tap 1\ntap Map\nwait 2000");
 
-                var circle = Assert.Single(((Microsoft.Maui.Maps.Handlers.IMapHandler)handler).Map.Circles);
-                Assert.Equal((46.2, 6.15, 300d), (circle.Center.Latitude, circle.Center.Longitude, circle.Radius));
-                return Task.CompletedTask;
-            });
+            Assert.Contains("[route] 46.2276,7.3591 to 46.2353,7.3625, 0.94 km", screen);
+            Assert.Contains("([marker] Tourist office (46.2276,7.3591))", screen);
         }
 
         [Fact]
@@ -111,14 +112,12 @@ namespace TelmerixMauiDroid.Tests
             using (var file = File.Create(picture))
                 bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 100);
             var results = new List<MediaPickerEventArgs>();
-            Run(() =>
+            // The picture dialog as the engine opens it: its button and the gallery are answered on the screen.
+            Screen($"answer Select picture\nanswer {picture}", () =>
             {
                 var hook = DependencyService.Get<IDeviceMediaPickerHook>();
                 hook.PictureResult += (s, e) => results.Add(e);
-                // The picture dialog as the engine opens it: its button and the gallery are answered on the screen.
                 hook.TakeOrSelectPicture();
-                MauiDevice.Screen.Run(App.MauiApp, new StringReader($"answer Select picture\nanswer {picture}\nquit\n"), TextWriter.Null);
-                return Task.CompletedTask;
             });
 
             var result = Assert.Single(results);
