@@ -44,6 +44,8 @@ namespace AndroidDevice
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(Application.Context.FilesDir.Path).FullName);
             Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, isMainThread);
             Android.Webkit.WebView.ScriptEngine = Browser.Run;
+            // The system's own dialogs (the biometric prompt) are asked on that screen too.
+            Android.App.AndroidDevice.Current.SystemDialog = ask;
             ActivityStack.OtherApp += OtherApp;
             ActivityStack.OtherAppTakes = intent => intent.Action == Intent.ActionPick || intent.Action == Intent.ActionGetContent || intent.Action == Android.Provider.MediaStore.ActionImageCapture;
             Android.App.AndroidDevice.Current.Shown += shown => Android.OS.Looper.MainLooper.Post(() => Show(shown));
@@ -77,12 +79,14 @@ namespace AndroidDevice
 
         static IEnumerable<Type> AppTypes() => Device.Types(head);
 
-        // The lines of what a view draws (a renderer's native view, for a toolkit screen showing it), read as the
-        // device's own screen reads a window.
-        public static IEnumerable<(string Text, Action Tap, Action<string> Type, Action<string> Pick)> Lines(Android.Views.View view)
+        // The lines of what an Android view draws (a renderer's native view or a handler's platform view, for a toolkit
+        // screen showing it), read as the device's own screen reads a window; null for another toolkit's view.
+        public static IEnumerable<(string Text, Action Tap, Action<string> Type, Action<string> Pick)> Lines(object view)
         {
+            if (view is not Android.Views.View android)
+                return null;
             var lines = new List<Line>();
-            new ScreenWalker(lines).Walk(view, 0);
+            new ScreenWalker(lines).Walk(android, 0);
             return lines.Select(l => (l.Text, l.Tap, l.Type, l.Pick));
         }
 

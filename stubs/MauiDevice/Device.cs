@@ -26,6 +26,7 @@ using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
+using Microsoft.Maui.Platform;
 using Microsoft.Maui.Storage;
 
 namespace MauiDevice
@@ -101,19 +102,18 @@ namespace MauiDevice
 
         // What the platform does with a built app: makes the application from its services, then its window (with
         // the platform's handler, so the window's pages can show dialogs), created and activated, which starts the
-        // app (OnStart).
-        public static Window Start(MauiApp app) => Start(app.Services, null);
-
-        // The same with the window a head's activity opened (a MAUI Android head: its MauiAppCompatActivity makes the
-        // window from the application's services); without one the application makes it here.
-        public static Window Start(IServiceProvider services, Window opened)
+        // app (OnStart). A window the app has already opened (a MAUI Android head's MauiAppCompatActivity makes it
+        // from the application's services) is the one shown.
+        public static Window Start(MauiApp app)
         {
             _ = Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called first.");
-            Context = new MauiContext(new DeviceServices(services));
-            var application = services.GetRequiredService<IApplication>();
+            Context = new MauiContext(new DeviceServices(app.Services));
+            var application = app.Services.GetRequiredService<IApplication>();
             if (application is Application controls)
                 Application.Current = controls;
-            var window = opened ?? (Window)application.CreateWindow(new ActivationState(Context));
+            var window = (Window)(application.Windows.FirstOrDefault() ?? application.CreateWindow(new ActivationState(Context)));
+            // The window this device started before (the screen run again on the app) comes back, as the app does.
+            var back = window == Window;
             window.Handler = new DeviceWindowHandler(Context);
             Window = window;
             Attach(window.Page);
@@ -124,7 +124,10 @@ namespace MauiDevice
             };
             try
             {
-                ((IWindow)window).Created();
+                if (back)
+                    ((IWindow)window).Resumed();
+                else
+                    ((IWindow)window).Created();
             }
             finally
             {
@@ -185,11 +188,32 @@ namespace MauiDevice
         }
 
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
-        // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them).
+        // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them). With a platform joined
+        // (Screen.PlatformLines), its views whose registered handler has a platform view get that handler, as the
+        // platform makes them for the page's content, now and as they are added.
         internal static void Attach(Page page)
         {
-            if (page != null && page.Handler == null && Context != null)
-                page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
+            if (page == null || page.Handler != null || Context == null)
+                return;
+            page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
+            if (Screen.PlatformLines == null)
+                return;
+            foreach (var element in page.GetVisualTreeDescendants().OfType<Element>())
+                MakePlatformView(element);
+            page.DescendantAdded += (sender, e) => MakePlatformView(e.Element);
+        }
+
+        static void MakePlatformView(Element element)
+        {
+            if (element is not View { Handler: null } view)
+                return;
+            for (var handler = Context.Handlers.GetHandlerType(view.GetType()); handler != null; handler = handler.BaseType)
+                if (handler.IsGenericType && handler.GetGenericTypeDefinition() == typeof(ViewHandler<,>))
+                {
+                    if (handler.GetGenericArguments()[1] != typeof(object))
+                        view.ToHandler(Context);
+                    return;
+                }
         }
 
         // MAUI's own hooks for a platform's Essentials (internal setters of the static classes).

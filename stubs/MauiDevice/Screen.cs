@@ -45,6 +45,12 @@ namespace MauiDevice
         // Commands a host adds to the screen's, by their first word: what it does with the rest of the line (the
         // Android head's host: `open <url>`, a link opened on the phone).
         public static readonly Dictionary<string, Action<string>> HostCommands = new Dictionary<string, Action<string>>(StringComparer.OrdinalIgnoreCase);
+
+        // A platform joined to the device (the Android head's host: the Android device's views): the lines a platform
+        // view shows, with their taps, printed below the view's own; while it is set, the views whose registered
+        // handler has a platform view get it (Device.Attach).
+        public static Func<object, IEnumerable<(string Text, Action Tap, Action<string> Type, Action<string> Pick)>> PlatformLines { get; set; }
+
         static readonly List<Dialog> Dialogs = new List<Dialog>();
         static readonly TimeSpan Quiet = Setting("FORMSDEVICE_QUIET_MS", 150);
         static readonly TimeSpan MaxWait = Setting("FORMSDEVICE_WAIT_MS", 10000);
@@ -55,10 +61,7 @@ namespace MauiDevice
 
         // Starts the app as the platform does (Device.Start) and shows it until quit or the end of the input. Call
         // on the thread that called Device.Init.
-        public static void Run(MauiApp app, TextReader input, TextWriter output) => Run(() => Device.Start(app), input, output);
-
-        // The same for a head whose platform part opens the window (start makes it shown: Device.Start).
-        public static void Run(Func<Window> start, TextReader input, TextWriter output)
+        public static void Run(MauiApp app, TextReader input, TextWriter output)
         {
             var loop = Device.Loop ?? throw new InvalidOperationException("MauiDevice.Device.Init must be called before the app is built.");
             Screen.output = output ?? throw new ArgumentNullException(nameof(output));
@@ -86,7 +89,7 @@ namespace MauiDevice
             }) { IsBackground = true, Name = "MauiDevice input" };
             try
             {
-                Guard(() => start());
+                Guard(() => Device.Start(app));
                 Guard(FollowPages);
                 reader.Start();
                 Page modal = null;

@@ -2,37 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
-using Android.Runtime;
-using Microsoft.Maui;
-using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Devices.Sensors;
-using MobileApp.PlatformControls;
-using MobileApp.Common.Enums;
-using Microsoft.Maui.Platform;
-using MobileApp.PlatformHandlers;
 using MobileApp.Platforms.Android;
-using MobileApp.Platforms.Android.Activities;
 using MobileApp.Platforms.Android.Hooks;
 using MobileApp.PlatformsHooks;
 using MobileApp.PlatformsHooks.Events;
 using MobileApp.Ui.Navigation;
 using Xunit;
-using Application = Android.App.Application;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TelmerixMauiDroid.Tests
 {
     /// <summary>
-    /// Jobs AND-6 … AND-9: the head on the Android stand-in as the phone starts it (the application, then the
-    /// launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer (a child
-    /// process, ContentServer), its hooks, handlers and picture activities.
+    /// Jobs AND-5 (its MAUI half) … AND-9: the head on the Android stand-in as the phone starts it (the application,
+    /// then the launcher's activity), with the engine's MAUI app on the console device against stubs/TelmerixServer
+    /// (a child process, ContentServer), its hooks, handlers and picture activities, on the device's screen.
     /// </summary>
     public class HeadJobTests
     {
@@ -45,23 +33,15 @@ namespace TelmerixMauiDroid.Tests
             Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
             _ = Telmerix.Tests.ContentServer.Root;
 
-            // The device's main thread runs MAUI's dispatcher and Android's main looper alike.
-            var init = new Thread(() =>
-            {
-                MauiDevice.Device.Init("TelmerixMauiDroid");
-                Android.OS.Looper.PrepareMainLooper(SynchronizationContext.Current, () => MainThread.IsMainThread);
-            });
-            init.Start();
-            init.Join();
-            // The system creates the application, then the launcher starts the activity that is MainLauncher.
-            App = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            // On Android, .NET's documents folder is the app's files folder.
-            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(App.FilesDir.Path).FullName);
+            // The phone as hosts/TelmerixMauiDroid starts it (the application, then the launcher's activity), on a
+            // thread of its own: the device's main thread runs MAUI's dispatcher and Android's main looper alike.
+            MainApplication application = null;
+            var start = new Thread(() => application = (MainApplication)TelmerixMauiDroid.Program.Start(null));
+            start.Start();
+            start.Join();
+            App = application;
             Run(async () =>
             {
-                App.OnCreate();
-                var launcher = typeof(MainActivity).Assembly.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-                Application.Context.StartActivity(new Intent(Application.Context, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask));
                 for (var waited = 0; NavigationState.NavigationPage == null && waited < 20_000; waited += 100)
                     await Task.Delay(100);
             });
@@ -69,8 +49,31 @@ namespace TelmerixMauiDroid.Tests
 
         static void Run(Func<Task> work) => MauiDevice.Device.Run(work);
 
-        static void Call(object target, string method, params object[] arguments)
-            => target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+        // The device's screen on the app, as the host runs it (after what is done first): what it printed.
+        static string Screen(string commands, Action first = null)
+        {
+            var screen = new StringWriter();
+            Run(() =>
+            {
+                first?.Invoke();
+                MauiDevice.Screen.Run(App.MauiApp, new StringReader(commands + "\nquit\n"), screen);
+                return Task.CompletedTask;
+            });
+            return screen.ToString();
+        }
+
+        [Fact]
+        public void AND_5_PushMessageReachesTheHeadsMessagingService()
+        {
+            // The device's push goes to the head's Firebase service, whose hook holds it while the engine does not listen.
+            Run(() =>
+            {
+                MauiDevice.Device.Push(new Dictionary<string, string> { ["message"] = "Concert tonight", ["itemId"] = "3" });
+                return Task.CompletedTask;
+            });
+
+            Assert.Equal(("Concert tonight", "3"), (NotificationHook.LaunchOptionsToProcess["message"], NotificationHook.LaunchOptionsToProcess["newsId"]));
+        }
 
         [Fact]
         public void AND_6_LauncherStartsTheEngineOnItsContentsFirstPage()
@@ -93,18 +96,12 @@ namespace TelmerixMauiDroid.Tests
         }
 
         [Fact]
-        public void AND_8_AreaMapDrawsItsCircleThroughTheRegisteredHandler()
+        public void AND_8_ContentsMapShowsItsRouteAndMarkersThroughTheRegisteredHandler()
         {
-            Run(() =>
-            {
-                var map = new ExtendedMap { ContentType = MapContentType.Circle, CircleRadius = 300, OverlayPoints = new List<Location> { new Location(46.2, 6.15) } };
-                var handler = Assert.IsType<ExtendedMapHandler>(map.ToHandler(new MauiContext(App.Services)));
-                map.MapElementsReady();
+            var screen = Screen("tap 1\ntap Map\nwait 2000");
 
-                var circle = Assert.Single(((Microsoft.Maui.Maps.Handlers.IMapHandler)handler).Map.Circles);
-                Assert.Equal((46.2, 6.15, 300d), (circle.Center.Latitude, circle.Center.Longitude, circle.Radius));
-                return Task.CompletedTask;
-            });
+            Assert.Contains("[route] 46.2276,7.3591 to 46.2353,7.3625, 0.94 km", screen);
+            Assert.Contains("([marker] Tourist office (46.2276,7.3591))", screen);
         }
 
         [Fact]
@@ -115,21 +112,12 @@ namespace TelmerixMauiDroid.Tests
             using (var file = File.Create(picture))
                 bitmap.Encode(file, SkiaSharp.SKEncodedImageFormat.Png, 100);
             var results = new List<MediaPickerEventArgs>();
-            Run(() =>
+            // The picture dialog as the engine opens it: its button and the gallery are answered on the screen.
+            Screen($"answer Select picture\nanswer {picture}", () =>
             {
                 var hook = DependencyService.Get<IDeviceMediaPickerHook>();
                 hook.PictureResult += (s, e) => results.Add(e);
                 hook.TakeOrSelectPicture();
-                var dialog = (Dialog)hook.GetType().GetField("pictureSelection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hook);
-                dialog.FindViewById(MobileApp.Resource.Id.SelectPicture).PerformClick();
-                return Task.CompletedTask;
-            });
-            var picker = Assert.IsType<PicturePickerActivity>(ActivityStack.Top);
-            // The gallery hands back the picture chosen.
-            Run(() =>
-            {
-                Call(picker, "OnActivityResult", 1, Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(picture))));
-                return Task.CompletedTask;
             });
 
             var result = Assert.Single(results);
