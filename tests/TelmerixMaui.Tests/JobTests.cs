@@ -107,13 +107,17 @@ namespace TelmerixMaui.Tests
         [Fact]
         public void TEL_11_FavoriteAddedOnAPageIsListedAmongTheFavoritesUntilRemovedThere()
         {
-            var toggle = Phone.Open("Discover") + "tap Museum\nwait 1000\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500\n" + Phone.Open("Favorites");
-            var screen = Phone.Use(toggle + toggle);
+            var screen = Phone.Use(Phone.Open("Discover") + "tap Museum\nwait 1000\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500\n" + Phone.Open("Favorites")
+                + "tap Museum of Art\nwait 1500\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500");
             var added = screen.IndexOf("> tap Favorites", StringComparison.Ordinal);
-            var removed = screen.LastIndexOf("> tap Favorites", StringComparison.Ordinal);
+            var opened = screen.IndexOf("> tap Museum of Art", StringComparison.Ordinal);
+            var removed = screen.LastIndexOf("> tap FavoriteToolBarItem", StringComparison.Ordinal);
 
-            Assert.Contains("- Museum of Art", screen.Substring(added, screen.IndexOf("> tap Discover", added, StringComparison.Ordinal) - added));
-            Assert.DoesNotContain("- Museum of Art", screen.Substring(removed));
+            Assert.Contains("- Museum of Art", screen.Substring(added, opened - added));
+            // The favourite opens its page as the list it was added from does: its text and its star.
+            Assert.Contains("Paintings of the Valais", screen.Substring(opened, removed - opened));
+            Assert.Contains("(FavoriteToolBarItem) toolbar", screen.Substring(opened, removed - opened));
+            Assert.DoesNotContain("- Museum of Art", screen.Substring(screen.LastIndexOf("> back", StringComparison.Ordinal)));
         }
 
         [Fact]

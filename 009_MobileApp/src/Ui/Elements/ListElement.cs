@@ -909,7 +909,7 @@ public class ListElement : RefreshCollectionViewDefault, IViewElementChild, IEle
             {
                 selectedPageElementChild.AddInCalendarEnabled = true;
             }
-            var childPage = PageManager.CreatePageElement(navigation!, null, PageType.Normal, selectedPageElementChild);
+            var childPage = PageManager.CreatePageElement(navigation!, null, PageType.Normal, selectedPageElementChild, null, false);
             if (childPage != null)
             {
                 childPage.Title = UiHelper.FormatBarTitle(selectedPageElementChild.Title, selectedPageElementChild.DesignStylePageSafe());
