@@ -9,6 +9,7 @@ using MobileApp.Shared.Signers;
 using MobileApp.Shared.ViewModels.Authentication;
 using MobileApp.Shared.ViewModels.Bancontact;
 using MobileApp.Shared.ViewModels.PSD2;
+using MobileApp.Shared.ViewModels.Receiving;
 using MobileApp.Shared.Models.Startup;
 using MobileApp.Shared.Processors;
 using MobileApp.Shared.Models.Authentication;
@@ -430,6 +431,25 @@ public class JobTests
 
         await Until(() => Ui.Current is ConfirmationPage);
         Assert.Equal(before - 12.50m, await Balance("Zichtrekening"));
+    });
+
+    [Fact]
+    public void BANK_22_AnAmountRefusedForReceivingByCardIsChangedOnTheFirstPage() => Device.Run(async () =>
+    {
+        await Bank.LogIn();
+        var receive = await Bank.Next<ReceiveCardOrAccountSelectionViewModel>(Bank.Get<PaymentsViewModel>().GoToReceiveCommand);
+        var card = receive.ReceiveManager.PaymentManager.Cards.First();
+        receive.Amount = "5000";
+        receive.SelectedItem = card;   // the list's selection opens the QR code page
+        await receive.SelectItemCommand.ExecutionTask!;
+
+        // Refused: back on the first page, where the amount is changed and the card chosen again.
+        Assert.Same(receive, await Bank.Shown<ReceiveCardOrAccountSelectionViewModel>());
+        receive.Amount = "12,50";
+        receive.SelectedItem = card;
+        await receive.SelectItemCommand.ExecutionTask!;
+        var qr = await Bank.Shown<ReceiveQrViewModel>();
+        await Until(() => qr.ReceiveManager.QrCode != null);
     });
 
     [Fact]

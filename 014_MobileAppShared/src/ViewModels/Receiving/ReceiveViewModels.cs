@@ -197,6 +197,7 @@ public class ReceiveQrViewModel : BaseViewModel
         if (initiated.HasError)
         {
             await initiated.ShowControllerResultMessage();
+            await Shell.Current.GoToAsync("..");
             return;
         }
 
