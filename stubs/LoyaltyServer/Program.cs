@@ -155,9 +155,21 @@ Api<GetDashboardAppApiRequest>("app/home", (request, session) =>
         return Refused<GetDashboardAppApiResponse>(ErrorCode.Unauthorised);
     var messages = merchant.Messages.Where(m => m.MemberId == null || m.MemberId == session.MemberId)
         .Select(m => new AppApiMessage { UniqueID = m.Data.UniqueID, Title = m.Data.Title, Body = m.Data.Body, IsAnnouncement = m.Data.IsAnnouncement, HasRead = session.MemberId is int id && m.ReadBy.Contains(id) }).ToList();
+    // The pages as the member sees them (a copy): each with its count of likes, the member's own marked.
+    var pages = JsonSerializer.Deserialize<List<AppApiPage>>(JsonSerializer.Serialize(merchant.Pages));
+    void Liked(List<AppApiPage> list)
+    {
+        foreach (var page in list)
+        {
+            var likes = store.Likes.TryGetValue(page.UniqueID, out var by) ? by : new HashSet<int>();
+            (page.HasLiked, page.LikeCount) = (session.MemberId is int id && likes.Contains(id), likes.Count);
+            Liked(page.ChildPages);
+        }
+    }
+    Liked(pages);
     return new GetDashboardAppApiResponse
     {
-        Success = true, Pages = merchant.Pages, LoyaltyPrograms = merchant.Programs.Select(p => p.Tile).ToList(), Offers = merchant.Offers.Select(o => o.Tile).ToList(),
+        Success = true, Pages = pages, LoyaltyPrograms = merchant.Programs.Select(p => p.Tile).ToList(), Offers = merchant.Offers.Select(o => o.Tile).ToList(),
         Messages = messages, UsesMessaging = merchant.UsesMessaging,
         Menus = merchant.UsesMessaging ? new List<AppApiMenu> { new AppApiMenu { Key = "title-bar", MenuItems = { new AppApiMenuItem { Key = "chat", Name = "Chat" } } } } : new List<AppApiMenu>(),
     };
@@ -298,6 +310,9 @@ Api<RegisterStatisticActionApiRequest>("app/statistic", (request, session) =>
     if (session == null)
         return Refused<RegisterStatisticActionApiResponse>(ErrorCode.Unauthorised);
     Console.WriteLine($"[statistic] {request.ActionType} {request.PageUniqueID} at {request.LatLng ?? "-"} in {store.App(session.AppKey).Title}");
+    // A like is kept on the page it names, once per member however often it is sent.
+    if (request.ActionType == StatisticActionType.PageLike && request.PageUniqueID is Guid page && session.MemberId is int member)
+        (store.Likes.TryGetValue(page, out var likes) ? likes : store.Likes[page] = new HashSet<int>()).Add(member);
     return new RegisterStatisticActionApiResponse { Success = true };
 });
 

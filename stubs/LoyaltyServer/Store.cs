@@ -1,6 +1,7 @@
 // The stand-in server's data, in memory: the merchant apps (the container app among them) with their pages, loyalty
 // programs and offers with the codes their counters show, and messages; the members, their log-in sessions, loyalty
-// cards and purchases; the push registrations. Seeded at start with two merchants and one member (README).
+// cards, purchases and the pages they liked; the push registrations. Seeded at start with two merchants and one member
+// (README).
 using System.Security.Cryptography;
 using System.Text;
 using MobileApps.Common.Models;
@@ -74,6 +75,7 @@ namespace LoyaltyServer
         public readonly List<Member> Members = new List<Member>();
         public readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
         public readonly List<Card> Cards = new List<Card>();
+        public readonly Dictionary<Guid, HashSet<int>> Likes = new Dictionary<Guid, HashSet<int>>();
         public readonly Dictionary<string, string> Endpoints = new Dictionary<string, string>();
         public readonly Dictionary<string, byte[]> Documents = new Dictionary<string, byte[]>();
 
@@ -129,7 +131,7 @@ namespace LoyaltyServer
                     UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000002"), Code = "menu", PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Our menu", IsContainer = true,
                     ChildPages =
                     {
-                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000021"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Espresso", Body = "<p>A double shot of our house blend: 2.20</p>" },
+                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000021"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Espresso", Body = "<p>A double shot of our house blend: 2.20</p>", AllowLikes = true, LikeCountDisplayThreshold = 1 },
                         new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000022"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Standard), Title = "Flat white", Body = "<p>Espresso with steamed milk: 3.10</p>" },
                     },
                 },
@@ -138,8 +140,8 @@ namespace LoyaltyServer
                     UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000009"), Code = "cakes", PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Cakes", IsContainer = true,
                     ChildPages =
                     {
-                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000091"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Carrot cake", Body = "<p>With walnuts: 3.40</p>" },
-                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000092"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Brownie", Body = "<p>Dark chocolate: 2.90</p>" },
+                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000091"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Carrot cake", Body = "<p>With walnuts: 3.40</p>", AllowLikes = true, LikeCountDisplayThreshold = 1 },
+                        new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000092"), PageTypeCode = GetPageTypeCodeString(PageTypeCode.Catalog), Title = "Brownie", Body = "<p>Dark chocolate: 2.90</p>", AllowLikes = true, LikeCountDisplayThreshold = 1 },
                     },
                 },
                 new AppApiPage { UniqueID = Guid.Parse("c1000000-0000-4000-8000-000000000003"), Code = "loyalty", PageTypeCode = GetPageTypeCodeString(PageTypeCode.LOYALTY), Title = "Loyalty card" },

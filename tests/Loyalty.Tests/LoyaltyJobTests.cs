@@ -75,6 +75,18 @@ namespace Loyalty.Tests
         }
 
         [Fact]
+        public void AND_13_LikesComeBackFromTheServerOnTheNextStart()
+        {
+            var (device, user) = (Directory.CreateTempSubdirectory("loyalty-device").FullName, NewFacebookUser("Lea"));
+            // The likes reach the server a few seconds after the tap (the statistic waits for a location).
+            RunApp(FacebookLogIn + "tap OUR MENU\ntap ESPRESSO\ntap Like\nback\nback\ntap CAKES\ntap Like\nwait 7000\n", user, device);
+            var screen = RunApp("tap Bean\ntap OUR MENU\ntap ESPRESSO\ntap Like\nback\nback\ntap CAKES\ntap Like\ntap Brownie\ntap Like\n", user, device);
+            Assert.Equal(2, screen.Split("!! Like (1) is disabled").Length - 1);
+            Assert.Contains("(Like)", After(screen, "tap Brownie"));
+            Assert.Contains("(Like (1))", After(screen, "tap Like"));
+        }
+
+        [Fact]
         public void AND_14_CollectPointsRedeemTheRewardAndBuyAnOffer()
         {
             var user = NewFacebookUser("Pia");
