@@ -235,7 +235,8 @@ namespace MobileApp
         }
 
         /// <summary>
-        /// Drops the stored news and loads every pupil's news again.
+        /// Loads every pupil's news again, then drops the stored news the server no longer sends:
+        /// the home page, reading the news meanwhile (each start), never finds them gone.
         /// </summary>
         public async Task FullUpdateNews()
         {
@@ -245,10 +246,11 @@ namespace MobileApp
             try
             {
                 var users = await User.GetAllUser();
-                if (users.Count > 0)
-                    await dbClassAsync.DeleteAllAsync<News>();
+                var loaded = new List<int>();
                 foreach (var user in users.Where(x => x.Login?.Token != null))
-                    await UpdateTable(new News(), new Dictionary<string, string> { { "childId", user.Id.ToString() }, { "token", user.Login.Token } }, user.Id, true);
+                    loaded.AddRange((await UpdateTable(new News(), new Dictionary<string, string> { { "childId", user.Id.ToString() }, { "token", user.Login.Token } }, user.Id, true)).result?.Select(x => ((News)x).Id) ?? new int[0]);
+                if (users.Count > 0)
+                    await dbClassAsync.ExecuteAsync("DELETE FROM News WHERE Id NOT IN (" + string.Join(",", loaded) + ")");
             }
             finally
             {

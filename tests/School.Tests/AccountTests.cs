@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using MobileApp;
 using MobileApp.ViewModels;
@@ -55,6 +56,22 @@ namespace School.Tests
             Assert.Equal(("ИП", "5 А", bills.Single(x => x.BillType == "Buffet").Balance, bills.Single(x => x.BillType == "Diningroom").Balance),
                 (profile.ShortName, profile.DepartmentTitle, profile.BuffetMoney, profile.DiningroomMoney));
             Assert.Equal(news, string.Join(",", vm.allNews.Select(x => x.Title).OrderBy(x => x)));
+        }
+
+        [Fact]
+        public async Task SCH_6_EachStartOfATwoLoginDeviceShowsThePupilsNews()
+        {
+            await LogIn();
+            await LogIn("petr", "petr2015");
+
+            // The start reloads the news while the home page reads them: the pupil's rows are never gone meanwhile.
+            var (least, started) = (int.MaxValue, new CancellationTokenSource());
+            var watch = Task.Run(() => { while (!started.IsCancellationRequested) least = Math.Min(least, AppSetting.Get.dbClass.Table<News>().Count(x => x.UserId == 1)); });
+            var screen = SchoolFixture.Screen("show");
+            started.Cancel();
+            await watch;
+            Assert.Contains("Итоги первой четверти", screen);
+            Assert.Equal(3, least);
         }
 
         [Fact]
