@@ -250,7 +250,7 @@ namespace MobileApp
                 foreach (var user in users.Where(x => x.Login?.Token != null))
                     loaded.AddRange((await UpdateTable(new News(), new Dictionary<string, string> { { "childId", user.Id.ToString() }, { "token", user.Login.Token } }, user.Id, true)).result?.Select(x => ((News)x).Id) ?? new int[0]);
                 if (users.Count > 0)
-                    await dbClassAsync.ExecuteAsync("DELETE FROM News WHERE Id NOT IN (" + string.Join(",", loaded) + ")");
+                    await dbClassAsync.Table<News>().DeleteAsync(x => !loaded.Contains(x.Id));
             }
             finally
             {
