@@ -1,10 +1,13 @@
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using MobileApp.Common;
 using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
 using MobileApp.Helpers;
 using MobileApp.Logic;
+using MobileApp.Logic.Platform.Hook;
+using MobileApp.Logic.Service;
 using MobileApp.Resources;
 using MobileApp.Ui.Container;
 using MobileApp.Ui.Extension;
@@ -118,6 +121,7 @@ namespace MobileApp
             if (firstOpening)
             {
                 AskForRatingAndUpdate();
+                ListenToNotifications();
             }
 
             var notificationCategoriesPage = LogicState.CurrentDataContent.FilteredPages.FirstOrDefault(p => p.PageType == PageType.NotificationCategories);
@@ -146,6 +150,44 @@ namespace MobileApp
             {
                 Device.OpenUri(new System.Uri(storeLink));
             }
+        }
+
+        /// <summary>
+        /// Once a run, when the main page first opens and the platform registered a notification hook: the token it
+        /// hands registers the device with the push server for the chosen categories; a message opens the page or
+        /// element its NewsId names, as a scanned code opens its linked page, else its text shows. A message held until
+        /// now is handed on when AreEventsSet is set; then the notifications start for the customer's app.
+        /// </summary>
+        private void ListenToNotifications()
+        {
+            var notificationHook = DependencyService.Get<INotificationHook>();
+            if (notificationHook == null)
+            {
+                return;
+            }
+
+            notificationHook.Registered += async (sender, args) =>
+            {
+                Settings.NotificationPushToken = args.RegistrationId;
+                using (var pushApiClient = new PushApiClient())
+                {
+                    await pushApiClient.Initialize();
+                    await pushApiClient.Register(args.RegistrationId, args.DeviceName, Settings.NotificationCategories ?? string.Empty);
+                }
+            };
+            notificationHook.MessageReceived += async (sender, args) =>
+            {
+                if (int.TryParse(args.NewsId, out int linkedPageId) && DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent, linkedPageId)?.PageOrElementFound == true)
+                {
+                    await NavigationHelper.FindAndPushMatchingPage(linkedPageId, PageAnimationType.Default);
+                }
+                else
+                {
+                    await MainPage.DisplayAlert(GlobalResources.GeneralInformation, args.Message, GlobalResources.Ok);
+                }
+            };
+            notificationHook.AreEventsSet = true;
+            notificationHook.InitializeNotifications(LogicConstants.MobileApplicationId.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using MobileApp;
 using MobileApp.Helpers;
@@ -64,6 +65,22 @@ namespace Telmerix
             DependencyService.Register<MobileApp.IDeviceLocationHook, DeviceLocationHook>();
             DependencyService.Register<MobileApp.IDeviceMediaPickerHook, DeviceMediaPickerHook>();
             DependencyService.Register<MobileApp.IDeviceEmailSendingHook, DeviceEmailSendingHook>();
+            FormsDevice.Device.PushReceived -= Push;
+            FormsDevice.Device.PushReceived += Push;
+        }
+
+        /// <summary>
+        /// A push reaching the device goes to the notification hook as the head's Firebase messaging service hands it
+        /// on: the notification's text (else the data's "message"), the linked item ("itemId") and "options".
+        /// </summary>
+        static void Push(IDictionary<string, string> data)
+        {
+            data.TryGetValue("itemId", out var itemId);
+            data.TryGetValue("options", out var options);
+            if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
+            {
+                ((NotificationHook)DependencyService.Get<INotificationHook>()).OnMessageReceived(message, itemId, options);
+            }
         }
     }
 }

@@ -42,9 +42,11 @@ public class Accounts
     readonly List<Account> accounts = new();
     readonly Dictionary<string, Account> sessions = new();
     readonly Dictionary<string, PushRegistration> registrations = new();
+    readonly CustomerApps apps;
 
-    public Accounts()
+    public Accounts(CustomerApps apps)
     {
+        this.apps = apps;
         Seed("admin@sion.example", "Admin#2024", "Alice", "Admin", CustomerApps.AdminRole, CustomerApps.EmployeeRole, CustomerApps.SupervisorRole, CustomerApps.ProjectManagerRole);
         Seed("ana.muller@sion.example", "Secret#2024", "Ana", "Muller", CustomerApps.EmployeeRole, CustomerApps.SupervisorRole, CustomerApps.ProjectManagerRole);
         Seed("marc.rey@sion.example", "Secret#2024", "Marc", "Rey", CustomerApps.EmployeeRole);
@@ -227,25 +229,30 @@ public class Accounts
     public void Register(PushRegistration registration)
     {
         registrations[registration.DeviceId] = registration;
-        Console.WriteLine($"[push] registered device {registration.DeviceId} of app {registration.AppId}" + (string.IsNullOrEmpty(registration.UserId) ? "" : " for " + registration.UserId)
+        Console.WriteLine($"[push] registered device {registration.DeviceId} of app {registration.AppId}" + (string.IsNullOrEmpty(registration.DeviceToken) ? "" : ", token " + registration.DeviceToken)
+            + (string.IsNullOrEmpty(registration.UserId) ? "" : " for " + registration.UserId)
             + $", categories {registration.PushOptions ?? "all"}");
     }
 
-    static bool Accepts(string options, IEnumerable<int> categories) =>
-        string.IsNullOrEmpty(options) || options == "all" || categories == null || !categories.Any()
-        || options.Split(';', ',').Select(o => o.Trim()).Intersect(categories.Select(c => c.ToString())).Any();
+    /// <summary>Whether a device of the app with these options takes a message of these categories: "all" (or none chosen) takes
+    /// every category but the app's private ones, which reach only the devices that chose them.</summary>
+    bool Accepts(int appId, string options, IEnumerable<int> categories) =>
+        categories == null || !categories.Any()
+        || (string.IsNullOrEmpty(options) || options == "all"
+            ? categories.Any(c => apps.Apps.GetValueOrDefault(appId)?.Categories.Any(p => p.Id == c && p.IsPrivateCategory) != true)
+            : options.Split(';', ',').Select(o => o.Trim()).Intersect(categories.Select(c => c.ToString())).Any());
 
     /// <summary>A notification of the content server to the devices of the app that take one of its categories.</summary>
     public int Notify(int appId, List<int> categories, Dictionary<string, string> message, Dictionary<string, string> body, bool sms, int? linkedPageId)
     {
         int sent = 0;
-        foreach (var device in registrations.Values.Where(r => r.AppId == appId && Accepts(r.PushOptions, categories)))
+        foreach (var device in registrations.Values.Where(r => r.AppId == appId && Accepts(appId, r.PushOptions, categories)))
         {
             string text = message.TryGetValue(device.Language ?? "fr", out var inLanguage) && !string.IsNullOrEmpty(inLanguage) ? inLanguage : message.Values.First(v => !string.IsNullOrEmpty(v));
             Console.WriteLine($"[push] To {device.DeviceId}: {text}" + (linkedPageId > 0 ? $" (page {linkedPageId})" : ""));
-            if (body != null && Accepts(device.EmailOptions, categories) && !string.IsNullOrEmpty(device.UserId))
+            if (body != null && Accepts(appId, device.EmailOptions, categories) && !string.IsNullOrEmpty(device.UserId))
                 Console.WriteLine($"[mail] To {device.UserId}: {body.Values.FirstOrDefault(v => !string.IsNullOrEmpty(v))}");
-            if (sms && Accepts(device.SmsOptions, categories) && !string.IsNullOrEmpty(device.Phone))
+            if (sms && Accepts(appId, device.SmsOptions, categories) && !string.IsNullOrEmpty(device.Phone))
                 Console.WriteLine($"[sms] To {device.Phone}: {text}");
             sent++;
         }
@@ -259,7 +266,7 @@ public class Accounts
             && (string.IsNullOrEmpty(language) || r.Language == language)
             && (string.IsNullOrEmpty(deviceId) || r.DeviceId == deviceId)
             && (string.IsNullOrEmpty(userId) || string.Equals(r.UserId, userId, StringComparison.OrdinalIgnoreCase))
-            && (string.IsNullOrEmpty(option) || Accepts(kind == "mail" ? r.EmailOptions : kind == "sms" ? r.SmsOptions : r.PushOptions, option.Split(';', ',').Select(o => int.TryParse(o, out int c) ? c : -1))))
+            && (string.IsNullOrEmpty(option) || Accepts(appId, kind == "mail" ? r.EmailOptions : kind == "sms" ? r.SmsOptions : r.PushOptions, option.Split(';', ',').Select(o => int.TryParse(o, out int c) ? c : -1))))
             .ToList();
         foreach (var target in targets)
             Console.WriteLine($"[{kind}] To {(kind == "mail" ? target.UserId : kind == "sms" ? target.Phone : target.DeviceId)}: {text}");

@@ -20,7 +20,7 @@ var apps = new CustomerApps();
 // The build the stores hold (--StoreVersion 1.1.0 makes the apps of version 1.0.0 ask for an update).
 foreach (var customerApp in apps.Apps.Values)
     customerApp.StoreVersion = builder.Configuration["StoreVersion"] ?? customerApp.StoreVersion;
-var accounts = new Accounts();
+var accounts = new Accounts(apps);
 var obvadex = new ObvaDex(accounts);
 var forms = new List<string>();
 app.Lifetime.ApplicationStarted.Register(() =>

@@ -111,9 +111,23 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_10_AdministratorsNotificationReachesTheRegisteredDevices()
         {
-            Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + "tap Send a notification\nwait 3000\ntype 7 Concert moved to Valère\ntap Send\nwait 2000");
+            Phone.Use(Phone.SignIn("admin@sion.example", "Admin#2024") + "tap Send a notification\nwait 3000\ntype 7 Concert moved to Valère\ntap Send\nwait 2000"
+                + "\nanswer Ok\ntype 7 Staff meeting at eight\ntap 18\ntap Send\nwait 2000");
 
             Assert.Contains("Concert moved to Valère", ContentServer.WaitForLine("[push] To", "Concert moved"));
+            // The private Staff category reaches only the devices that chose it: none here.
+            Assert.Contains("to 0 device(s)", ContentServer.WaitForLine("[notification] Staff meeting at eight"));
+        }
+
+        [Fact]
+        public void TEL_10_PushShowsOnceTheAppListensAndOpensThePageItNames()
+        {
+            var screen = Phone.Use("answer Ok\npush {\"message\":\"New in the audio guide\",\"itemId\":\"-4\"}\nwait 1500", pushAtStart: "Concert moved to Valère");
+
+            // Reaching the device as the app started, the message shows once the main page listens.
+            Assert.Contains("!! Concert moved to Valère", screen.Substring(0, screen.IndexOf("> answer Ok", StringComparison.Ordinal)));
+            Assert.Contains("Twelve minutes through the old town", screen.Substring(screen.IndexOf("> push", StringComparison.Ordinal)));
+            Assert.Contains("registered device", ContentServer.WaitForLine("token device-" + FormsDevice.Device.DeviceId));
         }
 
         [Fact]

@@ -22,9 +22,10 @@ namespace Telmerix.Tests
 
         /// <summary>
         /// Starts the app from its first page on a new device (or the device of the last use), in demo mode with
-        /// the demo app given, runs the screen's commands and gives back what the screen printed.
+        /// the demo app given (and a push message reaching the device as the app starts), runs the screen's commands
+        /// and gives back what the screen printed.
         /// </summary>
-        public static string Use(string commands, bool sameDevice = false, int? demoApp = null)
+        public static string Use(string commands, bool sameDevice = false, int? demoApp = null, string pushAtStart = null)
         {
             string printed = null;
             Exception error = null;
@@ -44,6 +45,8 @@ namespace Telmerix.Tests
                     MobileApp.Ui.Container.NavigationState.NavigationPage = null;
                     MobileApp.Ui.Container.NavigationState.DetailPage = null;
                     var app = new App();
+                    if (pushAtStart != null)
+                        FormsDevice.Device.Push(new System.Collections.Generic.Dictionary<string, string> { ["message"] = pushAtStart });
                     FormsDevice.Screen.Run(app, new StringReader("wait 1000\n" + commands + "\nquit\n"), screen);
                     printed = screen.ToString();
                 }
