@@ -16,10 +16,8 @@ namespace Firebase.Messaging
     {
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
 
-        // The device's registration token, made once (FCM is not reached).
-        readonly Java.Lang.String token = new Java.Lang.String("fcm-" + System.Guid.NewGuid().ToString("N"));
-
-        public Android.Gms.Tasks.Task GetToken() => Android.Gms.Tasks.Task.FromResult(token);
+        // The device's registration token, its instance id's (FCM is not reached).
+        public Android.Gms.Tasks.Task GetToken() => Android.Gms.Tasks.Task.FromResult(new Java.Lang.String(Firebase.Iid.FirebaseInstanceId.Instance.Token));
     }
 
     public sealed class RemoteMessage : Java.Lang.Object
