@@ -1,13 +1,10 @@
-using MobileApp.Logic;
-using MobileApp.Logic.Services;
 using MobileApp.Platforms.Android;
-using MobileApp.PlatformsHooks.Events;
 
 namespace MobileApp
 {
     /// <summary>
-    /// The members of the engine's App that the Android head calls (MainActivity, NotificationHook,
-    /// WindowInsetsListener) and the MAUI App does not hold.
+    /// The members of the engine's App that the Android head calls (MainActivity, WindowInsetsListener) and the
+    /// MAUI App does not hold.
     /// </summary>
     public static class AppAndroidMembers
     {
@@ -22,17 +19,6 @@ namespace MobileApp
             /// The second back press on the root page: the activity finishes, which ends the app.
             /// </summary>
             public static void CloseApp() => MainActivity.Instance?.Finish();
-
-            /// <summary>
-            /// Firebase gave the device its token: it is kept and the device registered with the push server
-            /// for the chosen categories.
-            /// </summary>
-            public static async void OnNotificationRegistered(object sender, RegisterEventArgs args)
-            {
-                Settings.NotificationPushToken = args.RegistrationId;
-                using var pushApiClient = new PushApiClient();
-                await pushApiClient.Register(args.RegistrationId, args.DeviceName, Settings.NotificationCategories ?? string.Empty);
-            }
         }
     }
 }

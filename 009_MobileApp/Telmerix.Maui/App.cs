@@ -1,5 +1,6 @@
 using MobileApp.Common;
 using MobileApp.Common.ApiContainer;
+using MobileApp.PlatformsHooks.Events;
 using MobileApp.Ui.Navigation;
 using MobileApp.Ui.Pages;
 
@@ -114,12 +115,33 @@ namespace MobileApp
                 AskForRatingAndUpdate();
             }
 
+            // Once a run, where the platform has notifications: the app listens to them (a message held until then comes
+            // now), then the platform registers the device for the customer's pushes (OnNotificationRegistered).
+            if (DependencyService.Get<INotificationHook>() is { AreEventsSet: false } notificationHook)
+            {
+                notificationHook.MessageReceived += OnNotificationMessageReceived;
+                notificationHook.AreEventsSet = true;
+                notificationHook.InitializeNotifications(LogicConstants.MobileApplicationId.ToString(CultureInfo.InvariantCulture));
+            }
+
             var notificationCategoriesPage = LogicState.CurrentDataContent.FilteredPages.FirstOrDefault(p => p.PageType == PageType.NotificationCategories);
             if (ShowNotificationParameters && notificationCategoriesPage != null)
             {
                 ShowNotificationParameters = false;
                 await NavigationHelper.FindAndPushMatchingPage(UiHelper.SafeNavigation(), -notificationCategoriesPage.Id);
             }
+        }
+
+        /// <summary>
+        /// The platform gave the device its push token: it is kept and the device registered with the push server for
+        /// the chosen categories.
+        /// </summary>
+        public static async void OnNotificationRegistered(object sender, RegisterEventArgs args)
+        {
+            Settings.NotificationPushToken = args.RegistrationId;
+            using var pushApiClient = new PushApiClient();
+            await pushApiClient.Initialize();
+            await pushApiClient.Register(args.RegistrationId, args.DeviceName, Settings.NotificationCategories ?? string.Empty);
         }
 
         /// <summary>
@@ -188,6 +210,20 @@ namespace MobileApp
                 && VersionCheckHandler.GetStoreLink() is string storeLink)
             {
                 await Launcher.Default.OpenAsync(new Uri(storeLink));
+            }
+        }
+
+        // A push or a notification opened: the page or element its NewsId names opens, as a scanned code opens its
+        // linked page; else its text shows.
+        private async void OnNotificationMessageReceived(object sender, MessageEventArgs e)
+        {
+            if (int.TryParse(e.NewsId, out int linkedPageId) && DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent, linkedPageId)?.PageOrElementFound == true)
+            {
+                await NavigationHelper.FindAndPushMatchingPage(UiHelper.SafeNavigation(), linkedPageId, true);
+            }
+            else
+            {
+                await AppMainPage.DisplayAlert(LogicState.CurrentDataContent.Name, e.Message, GlobalResources.Ok);
             }
         }
 

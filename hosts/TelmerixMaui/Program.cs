@@ -46,7 +46,7 @@ namespace TelmerixMaui
             DependencyService.Register<IDeviceHook, DeviceHook>();
             DependencyService.Register<IFileSystemHook, Telmerix.Hooks.FileSystemHook>();
             DependencyService.Register<IImageHook, Telmerix.Hooks.ImageHook>();
-            DependencyService.Register<INotificationHook, Telmerix.Hooks.NotificationHook>();
+            DependencyService.Register<INotificationHook, NotificationHook>();
             DependencyService.Register<IAudioHook, Telmerix.Hooks.AudioHook>();
             DependencyService.Register<IDeviceMediaPickerHook, Telmerix.Hooks.DeviceMediaPickerHook>();
             DependencyService.Register<IDeviceEmailSendingHook, Telmerix.Hooks.DeviceEmailSendingHook>();
@@ -65,7 +65,7 @@ namespace TelmerixMaui
                 data.TryGetValue("options", out var options);
                 if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
                 {
-                    (DependencyService.Get<INotificationHook>() as Telmerix.Hooks.NotificationHook)?.OnMessageReceived(message, itemId, options);
+                    (DependencyService.Get<INotificationHook>() as NotificationHook)?.OnMessageReceived(message, itemId, options);
                 }
             };
         }

@@ -105,6 +105,19 @@ namespace TelmerixMaui.Tests
         }
 
         [Fact]
+        public void TEL_10_PushShowsOnceTheAppListensAndOpensThePageItNames()
+        {
+            var screen = Phone.Use("answer Ok\npush {\"message\":\"Museum reopens\",\"itemId\":\"-2\"}\nwait 2000",
+                before: () => MauiDevice.Device.Push(new System.Collections.Generic.Dictionary<string, string> { ["message"] = "Concert moved to Valère" }));
+
+            // The push that came before the app listened shows once it does; the next opens the page it names.
+            Assert.Contains("!! Concert moved to Valère", screen);
+            Assert.Contains("- Museum of Art", screen.Substring(screen.LastIndexOf("> push", StringComparison.Ordinal)));
+            // The device registered its token with the push server.
+            ContentServer.WaitForLine("[push] registered device " + MobileApp.Logic.Settings.PhoneId);
+        }
+
+        [Fact]
         public void TEL_11_FavoriteAddedOnAPageIsListedAmongTheFavoritesUntilRemovedThere()
         {
             var screen = Phone.Use(Phone.Open("Discover") + "tap Museum\nwait 1000\ntap FavoriteToolBarItem\nwait 500\nback\nwait 500\n" + Phone.Open("Favorites")

@@ -24,9 +24,10 @@ namespace TelmerixMaui.Tests
 
         /// <summary>
         /// Starts the app from its first page on a new device (or the device of the last use), in demo mode with
-        /// the demo app given, runs the screen's commands and gives back what the screen printed.
+        /// the demo app given, runs the screen's commands (after what is done before the app starts) and gives back what
+        /// the screen printed.
         /// </summary>
-        public static string Use(string commands, bool sameDevice = false, int? demoApp = null)
+        public static string Use(string commands, bool sameDevice = false, int? demoApp = null, Action before = null)
         {
             string printed = null;
             Exception error = null;
@@ -40,6 +41,7 @@ namespace TelmerixMaui.Tests
                     Environment.SetEnvironmentVariable("TELMERIX_DEMO_APP", demoApp?.ToString());
                     MauiDevice.Device.Init("TelmerixMaui");
                     TelmerixMaui.Program.Prepare();
+                    before?.Invoke();
                     // A phone starts the app in a new process: the engine's navigation state starts anew.
                     MobileApp.Ui.Navigation.NavigationState.NavigationPage = null;
                     MobileApp.Ui.Navigation.NavigationState.NavigationMenu = null;

@@ -65,14 +65,12 @@ namespace TelmerixMauiDroid.Tests
         [Fact]
         public void AND_5_PushMessageReachesTheHeadsMessagingService()
         {
-            // The device's push goes to the head's Firebase service, whose hook holds it while the engine does not listen.
-            Run(() =>
-            {
-                MauiDevice.Device.Push(new Dictionary<string, string> { ["message"] = "Concert tonight", ["itemId"] = "3" });
-                return Task.CompletedTask;
-            });
+            // The device's push goes to the head's Firebase service, whose hook hands it to the engine's App: its text shows.
+            var screen = Screen("push {\"message\":\"Concert tonight\",\"itemId\":\"3\"}\nanswer Ok");
 
-            Assert.Equal(("Concert tonight", "3"), (NotificationHook.LaunchOptionsToProcess["message"], NotificationHook.LaunchOptionsToProcess["newsId"]));
+            Assert.Contains("!! Concert tonight", screen);
+            // Firebase's token reached the App, which registered the device with the push server.
+            Telmerix.Tests.ContentServer.WaitForLine("[push] registered device " + MobileApp.Logic.Settings.PhoneId);
         }
 
         [Fact]
