@@ -121,7 +121,7 @@ namespace MobileApp
             {
                 notificationHook.MessageReceived += OnNotificationMessageReceived;
                 notificationHook.AreEventsSet = true;
-                notificationHook.InitializeNotifications(LogicConstants.MobileApplicationId.ToString(CultureInfo.InvariantCulture));
+                notificationHook.InitializeNotifications(LogicState.CurrentDataContent.AndroidNotificationsCode);
             }
 
             var notificationCategoriesPage = LogicState.CurrentDataContent.FilteredPages.FirstOrDefault(p => p.PageType == PageType.NotificationCategories);

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Linq;
 using MobileApp.Common;
 using MobileApp.Common.ApiContainer;
@@ -156,7 +155,8 @@ namespace MobileApp
         /// Once a run, when the main page first opens and the platform registered a notification hook: the token it
         /// hands registers the device with the push server for the chosen categories; a message opens the page or
         /// element its NewsId names, as a scanned code opens its linked page, else its text shows. A message held until
-        /// now is handed on when AreEventsSet is set; then the notifications start for the customer's app.
+        /// now is handed on when AreEventsSet is set; then the notifications start with the content's Android
+        /// notifications code (none: no pushes).
         /// </summary>
         private void ListenToNotifications()
         {
@@ -187,7 +187,7 @@ namespace MobileApp
                 }
             };
             notificationHook.AreEventsSet = true;
-            notificationHook.InitializeNotifications(LogicConstants.MobileApplicationId.ToString(CultureInfo.InvariantCulture));
+            notificationHook.InitializeNotifications(LogicState.CurrentDataContent.AndroidNotificationsCode);
         }
 
         /// <summary>

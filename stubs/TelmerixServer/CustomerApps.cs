@@ -62,7 +62,7 @@ public class CustomerApps
         roles ??= Array.Empty<string>();
         var content = new AppContent
         {
-            Id = app.Id, Name = app.Name, CustomApiLink = apiRoot, ITheatreApplicationId = app.Id, PackageName = "ch.telrevio.app" + app.Id,
+            Id = app.Id, Name = app.Name, CustomApiLink = apiRoot, ITheatreApplicationId = app.Id, PackageName = "ch.telrevio.app" + app.Id, AndroidNotificationsCode = "push-" + app.Id,
             PushNotificationsActivated = true, NotificationByEmailEnabled = true, NotificationBySmsEnabled = true,
             FavoriteEnabled = true, CheckStoreForLatestVersion = true, RatingAlertFrequency = 5, NavigationType = 0, ShareLink = apiRoot, ShareText = app.Name,
             Languages = new List<string> { "fr-ch", "en-US", "de-ch" }, Roles = roles.ToList(), NotificationCategories = app.Categories, DesignStyle = Design()
