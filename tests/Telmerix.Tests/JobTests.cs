@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WelvaVan.DataObjects.Business;
@@ -76,6 +77,15 @@ namespace Telmerix.Tests
             var screen = Phone.Use("tap Audio guide\nwait 2000\ntap play\nwait 2500");
 
             Assert.Contains("(pause)", screen.Substring(screen.LastIndexOf("> wait 2500", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void TEL_6_PausedGuideGoesOnFromWhereItPaused()
+        {
+            var screen = Phone.Use("tap Audio guide\nwait 2000\ntap play\nwait 2500\ntap pause\nwait 1000\ntap play");
+            int Progress(string after) => int.Parse(Regex.Match(screen.Substring(screen.LastIndexOf(after, StringComparison.Ordinal)), @"\[progress (\d+) %\]").Groups[1].Value);
+
+            Assert.True(Progress("> tap play") >= Progress("> tap pause"));
         }
 
         [Fact]

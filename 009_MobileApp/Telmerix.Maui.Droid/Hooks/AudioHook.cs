@@ -32,7 +32,12 @@ public class AudioHook : IAudioHook
 
     public async Task<AudioItem> PlayAsync(string filename, string extension = null, bool loop = false)
     {
-        await SetMediaAsync(filename);
+        // The file already loaded and paused goes on from where it paused.
+        if (CurrentItem?.Filename != filename || player.IsPlaying || player.CurrentPosition == 0)
+        {
+            await SetMediaAsync(filename);
+        }
+
         player.Looping = loop;
         Play();
         return CurrentItem;

@@ -181,8 +181,13 @@ namespace Telmerix.Hooks
 
         public async Task<AudioItem> PlayAsync(string filename, string extension = null, bool loop = false)
         {
-            await SetMediaAsync(filename);
-            await GoToAsync(0);
+            // The file already loaded and paused goes on from where it paused.
+            if (CurrentItem?.Filename != filename || IsPlaying || pausedAt == 0)
+            {
+                await SetMediaAsync(filename);
+                await GoToAsync(0);
+            }
+
             Play();
             return CurrentItem;
         }
