@@ -190,14 +190,12 @@ namespace MauiDevice
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
         // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them). With a platform joined
         // (Screen.PlatformLines), its views whose registered handler has a platform view get that handler, as the
-        // platform makes them for the page's content, now and as they are added.
+        // platform makes them for the page's content, now and as they are added. Its web views load their pages.
         internal static void Attach(Page page)
         {
             if (page == null || page.Handler != null || Context == null)
                 return;
             page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
-            if (Screen.PlatformLines == null)
-                return;
             foreach (var element in page.GetVisualTreeDescendants().OfType<Element>())
                 MakePlatformView(element);
             page.DescendantAdded += (sender, e) => MakePlatformView(e.Element);
@@ -205,7 +203,8 @@ namespace MauiDevice
 
         static void MakePlatformView(Element element)
         {
-            if (element is not View { Handler: null } view)
+            WebViews.Attach(element);
+            if (Screen.PlatformLines == null || element is not View { Handler: null } view)
                 return;
             for (var handler = Context.Handlers.GetHandlerType(view.GetType()); handler != null; handler = handler.BaseType)
                 if (handler.IsGenericType && handler.GetGenericTypeDefinition() == typeof(ViewHandler<,>))

@@ -1,6 +1,6 @@
-// Stand-in for Xamarin.Forms.Platform.Android's start-up side: Forms.Init (which registers the renderers the app's
-// assemblies export), the activity that loads a Forms application, the platform's renderer registry and the making
-// of a registered renderer for an element, effects and the colour and size conversions.
+// Stand-in for Xamarin.Forms.Platform.Android's start-up side: Forms.Init (which registers the web view's renderer and
+// the renderers the app's assemblies export), the activity that loads a Forms application, the platform's renderer
+// registry and the making of a registered renderer for an element, effects and the colour and size conversions.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -21,6 +21,7 @@ namespace Xamarin.Forms
         {
             Context = activity;
             IsInitialized = true;
+            Registrar.Registered.Register(typeof(WebView), typeof(Platform.Android.WebViewRenderer));
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(Forms).Assembly.GetName().Name)))
                 Registrar.RegisterRenderers(assembly.GetCustomAttributes<ExportRendererAttribute>().ToArray());
         }
@@ -73,7 +74,7 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>The renderer registered for the element's type (ExportRenderer), given the element; null where none is
-        /// (the stock renderers are not registered: they draw nothing here).</summary>
+        /// (of the stock renderers only the web view's is registered: the others draw nothing here).</summary>
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
             var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context);

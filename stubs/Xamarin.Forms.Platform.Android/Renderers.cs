@@ -158,6 +158,19 @@ namespace Xamarin.Forms.Platform.Android
     {
         public WebViewRenderer(Context context) : base(context) { }
         protected override AWebView CreateNativeControl() => new AWebView(Context);
+
+        // The page of an address source is loaded, now and whenever the source changes.
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement?.Source is UrlWebViewSource source) Control.LoadUrl(source.Url);
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Xamarin.Forms.WebView.SourceProperty.PropertyName && Element.Source is UrlWebViewSource source) Control.LoadUrl(source.Url);
+        }
     }
 
     public class PickerRenderer : StockRenderer<Picker, EditText>
