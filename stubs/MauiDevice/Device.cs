@@ -187,6 +187,9 @@ namespace MauiDevice
             Loop.Post(_ => PushReceived?.Invoke(data), null);
         }
 
+        static readonly MethodInfo FlushPendingActions = typeof(Page).GetMethod("FlushPendingActions", BindingFlags.NonPublic | BindingFlags.Instance)
+            ?? throw new MissingMethodException(nameof(Page), "FlushPendingActions");
+
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
         // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them). With a platform joined
         // (Screen.PlatformLines), its views whose registered handler has a platform view get that handler, as the
@@ -196,6 +199,9 @@ namespace MauiDevice
             if (page == null || page.Handler != null || Context == null)
                 return;
             page.Handler = page is IStackNavigationView ? new DeviceStackNavigationHandler(Context) : new DevicePageHandler(Context);
+            // What the page asked of the platform before it had a handler (a dialog of a window the head opened before
+            // the screen showed it) is sent now, as MAUI sends it once such a page is navigated to.
+            FlushPendingActions.Invoke(page, new object[] { page, EventArgs.Empty });
             foreach (var element in page.GetVisualTreeDescendants().OfType<Element>())
                 MakePlatformView(element);
             page.DescendantAdded += (sender, e) => MakePlatformView(e.Element);

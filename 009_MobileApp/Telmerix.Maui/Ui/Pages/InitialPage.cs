@@ -221,7 +221,8 @@ namespace MobileApp.Ui.Pages
             {
                 await pageBase.EnqueueCaller(new CallerWaiting(CallKind.GetApp, UiHelper.LanguageForApiCall, false));
             }
-            else if (Decode(await fileSystemHook.ReadAssetsTextAsync(string.Empty, DataContentFile)) is DataContent assetDataContent)
+            // A bundled file that is missing (Android's asset manager throws for it) is no content.
+            else if (Decode(await fileSystemHook.ReadAssetsTextAsync(string.Empty, DataContentFile).ContinueWith(read => read.IsFaulted ? null : read.Result)) is DataContent assetDataContent)
             {
                 LoadDataContent(assetDataContent);
             }
