@@ -6,6 +6,10 @@ using MobileApp.Common.ApiContainer;
 using MobileApp.Common.Enums;
 using MobileApp.Helpers;
 using MobileApp.Logic.Platform.Hook;
+using MobileApp.Ui.Container;
+using MobileApp.Ui.Extension;
+using MobileApp.Ui.Helper;
+using MobileApp.Ui.ViewElement;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -13,8 +17,9 @@ namespace MobileApp.Logic
 {
     /// <summary>
     /// Follows the device position for a page (IDeviceLocationHook): every update is passed on through
-    /// LocationChangedDelegate and, when POIs are detected, entering the radius of one of the
-    /// element's children raises DetectedPOIDelegate once (the same logic as MitaLixManager). While
+    /// LocationChangedDelegate and entering the radius of one of the
+    /// element's children raises DetectedPOIDelegate once (the same logic as MitaLixManager); where no
+    /// page took DetectPOI, that child's page opens (with a toast when asked), as the MAUI twin does. While
     /// a POI's page is open nothing is detected. The element's tags "gpsmanager.vibrate" and
     /// "gpsmanager.sound" ask the page to vibrate or play a sound on a detection.
     /// </summary>
@@ -23,8 +28,9 @@ namespace MobileApp.Logic
         private const int DefaultDetectionRadius = 20;
         private const double EarthRadius = 6378137;
 
-        private readonly bool detectPoi;
+        private readonly bool displayToast;
         private readonly List<POI> poiList = new List<POI>();
+        private readonly Dictionary<int, DataContentPageElement> poiElements = new Dictionary<int, DataContentPageElement>();
         private IDeviceLocationHook deviceLocationHook;
         private int deviceLocationInstance = -1;
         private int currentOpenedPoi = -1;
@@ -35,9 +41,9 @@ namespace MobileApp.Logic
 
         public event OnLocationUpdatedDelegate LocationChangedDelegate;
 
-        public GPSLocalizationManager(bool detectPoi = true)
+        public GPSLocalizationManager(bool displayToast = false)
         {
-            this.detectPoi = detectPoi;
+            this.displayToast = displayToast;
         }
 
         public bool Vibrate { get; set; }
@@ -61,6 +67,7 @@ namespace MobileApp.Logic
         public async Task Initiate(DataContentPageElement element = null)
         {
             poiList.Clear();
+            poiElements.Clear();
             currentOpenedPoi = -1;
             if (element != null)
             {
@@ -68,12 +75,13 @@ namespace MobileApp.Logic
                 PlaySound = element.Tags?.Contains("gpsmanager.sound") == true;
                 // A quiz's POIs are its questions (QuizManager.ParentQuestionsElement), other elements' their children.
                 var children = element.ElementType == ElementType.Quiz ? element.Childs?.ElementAtOrDefault(1)?.Childs : element.Childs;
-                if (detectPoi && children != null)
+                if (children != null)
                 {
                     foreach (var child in children.Where(c => c != null && (c.Latitude != 0 || c.Longitude != 0)))
                     {
                         poiList.Add(new POI(new GPSCoordinate(child.Latitude, child.Longitude), child.DetectionRadius ?? DefaultDetectionRadius,
                             child.Id, child.ElementType == ElementType.QuizQuestion));
+                        poiElements[child.Id] = child;
                     }
                 }
             }
@@ -144,10 +152,37 @@ namespace MobileApp.Logic
                 if (i != currentOpenedPoi && DistanceBetweenTwoCoordinates(poiList[i].GpsCoordinate, position) < poiList[i].DetectionRadius)
                 {
                     currentOpenedPoi = i;
-                    DetectedPOIDelegate?.Invoke(this, new DetectedPOIArgs(poiList[i]));
+                    if (DetectedPOIDelegate != null)
+                    {
+                        DetectedPOIDelegate.Invoke(this, new DetectedPOIArgs(poiList[i]));
+                    }
+                    else
+                    {
+                        OpenPoi(poiElements[poiList[i].ID]);
+                    }
+
                     break;
                 }
             }
+        }
+
+        private void OpenPoi(DataContentPageElement element)
+        {
+            GPSPageOpenningPOI();
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                if (displayToast)
+                {
+                    DependencyService.Get<INotificationHook>()?.SendToast(element.Title);
+                }
+
+                var page = PageManager.CreatePageElement(null, PageType.Normal, element, null, true, false, PageAnimationType.SlideFromRight);
+                if (page != null)
+                {
+                    page.Title = UiHelper.FormatBarTitle(element.Title, element.DesignStylePageSafe());
+                    await NavigationState.NavigationPage.Navigation.PushAsync(page);
+                }
+            });
         }
 
         /// <summary>
