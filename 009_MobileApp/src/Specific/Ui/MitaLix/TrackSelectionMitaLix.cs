@@ -417,7 +417,7 @@ namespace MobileApp.Specific.Ui.MitaLix
 
                 for (int i = 0; i < contentElement.Childs.Length; ++i)
                 {
-                    DataContentPageElement firstTrackSubElement = DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent, contentElement.Childs[i].LinkedPageId).Element.Childs[4].Childs[0];
+                    DataContentPageElement firstTrackSubElement = DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent, contentElement.Childs[i].LinkedPageId).Page.Element.Childs[4].Childs[0];
 
                     trackDistance = mitaLixManager.GetDistanceFromElement(firstTrackSubElement);
 
