@@ -145,7 +145,7 @@ namespace AndroidDevice
         {
             var target = intent.Chooser ?? intent;
             if (intent.Chooser != null)
-                Print($"[share] {target.GetStringExtra(Intent.ExtraText)}");
+                Print($"[share] {(target.GetStringExtra(Intent.ExtraSubject) is string subject ? subject + ": " : "")}{target.GetStringExtra(Intent.ExtraText)}");
             else if (intent.Action == Intent.ActionView && intent.Data?.Scheme == "file")
                 Print($"[viewer] {intent.Data.Path} ({intent.Type})");
             else if (intent.Action == Intent.ActionView)

@@ -414,6 +414,8 @@ public class CustomerApps
         var app = new CustomerApp { Id = 2, Name = "Obdavio fleet", IsDemo = true };
         var accident = El<ElementForm>(4, "Accident report", null, "accident");
         accident.Email = "claims@obdavio.example";
+        accident.EmailSubject = "Accident report";
+        accident.ThanksMessage = "Thank you, your accident report was sent.";
         AddPage(app, 21, "Accident", accident);
         return app;
     }
