@@ -61,6 +61,14 @@ namespace Telmerix.Tests
         }
 
         [Fact]
+        public void TEL_4_OldTownWalkOpensThePlaceReached()
+        {
+            var screen = Phone.Use("locate 46.2353 7.3625\ntap Old town walk\nwait 1500\nanswer Allow\nwait 2000");
+
+            Assert.Contains("== Château de Valère", screen);
+        }
+
+        [Fact]
         public void TEL_5_AugmentedRealityViewOpensFromTheGuides()
         {
             var screen = Phone.Use("locate 46.2331 7.3597\ntap Guides\nwait 2000\ntap Augmented\nwait 2000\nanswer Allow\nanswer Allow\nwait 1000\ntap Calibrate\nwait 3000");
@@ -220,10 +228,11 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_20_MitaLixStartPageOpensTheTrailPicker()
         {
-            var screen = Phone.Use("tap 4\nwait 3000\nanswer Allow\nwait 3000\ntap Nature\nwait 3000", demoApp: 51);
+            // Opened again once the fix (on the Rhône trail) is known, Trails opens on the nearest trail.
+            var screen = Phone.Use("locate 46.2250 7.3650\ntap 4\nwait 3000\nanswer Allow\nwait 2000\ntap 1\ntap Trails\nwait 3000\ntap Nature\nwait 3000", demoApp: 51);
 
             Assert.Contains("(Choose a trail)", screen);
-            Assert.Contains("Vineyard trail", screen.Substring(screen.LastIndexOf("> answer Allow", StringComparison.Ordinal)));
+            Assert.Contains("Rhône trail", screen.Substring(screen.LastIndexOf("> tap Trails", StringComparison.Ordinal)));
             // The nearest stop of the theme opens with its commentary.
             Assert.Contains("(play)", screen.Substring(screen.LastIndexOf("> tap Nature", StringComparison.Ordinal)));
         }
@@ -236,6 +245,7 @@ namespace Telmerix.Tests
 
             Assert.Contains("Place de la Planta, 1950 Sion / Latitude: 46.2331 / Longitude: 7.3597", screen);
             Assert.Contains("[email] attachment:", screen);
+            Assert.Matches(@"\[email\] subject: Accident report[\s\S]*Thank you, your accident report was sent\.", screen);
         }
 
         [Fact]
