@@ -46,7 +46,7 @@ namespace TelmerixMaui
             DependencyService.Register<IDeviceHook, DeviceHook>();
             DependencyService.Register<IFileSystemHook, Telmerix.Hooks.FileSystemHook>();
             DependencyService.Register<IImageHook, Telmerix.Hooks.ImageHook>();
-            DependencyService.Register<INotificationHook, NotificationHook>();
+            DependencyService.Register<INotificationHook, Telmerix.Hooks.NotificationHook>();
             DependencyService.Register<IAudioHook, Telmerix.Hooks.AudioHook>();
             DependencyService.Register<IDeviceMediaPickerHook, Telmerix.Hooks.DeviceMediaPickerHook>();
             DependencyService.Register<IDeviceEmailSendingHook, Telmerix.Hooks.DeviceEmailSendingHook>();
@@ -57,6 +57,11 @@ namespace TelmerixMaui
             DependencyService.Register<ICookieStoreHook, Telmerix.Hooks.CookieStoreHook>();
             DependencyService.Register<ISpeechTextHook, Telmerix.Hooks.SpeechTextHook>();
 
+            // The device's push token goes to the app, as the Android head's hook hands it Firebase's.
+            var notificationHook = (Telmerix.Hooks.NotificationHook)DependencyService.Get<INotificationHook>();
+            notificationHook.Registered -= App.OnNotificationRegistered;
+            notificationHook.Registered += App.OnNotificationRegistered;
+
             // A push reaching the device goes to the notification hook as the head's Firebase messaging service hands
             // it on: the notification's text (else the data's "message"), the linked item ("itemId") and "options".
             MauiDevice.Device.PushReceived += data =>
@@ -65,7 +70,7 @@ namespace TelmerixMaui
                 data.TryGetValue("options", out var options);
                 if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
                 {
-                    (DependencyService.Get<INotificationHook>() as NotificationHook)?.OnMessageReceived(message, itemId, options);
+                    (DependencyService.Get<INotificationHook>() as Telmerix.Hooks.NotificationHook)?.OnMessageReceived(message, itemId, options);
                 }
             };
         }
