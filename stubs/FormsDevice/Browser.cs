@@ -1,8 +1,11 @@
-// The console device's browser behind a WebView: `tap` on a <web: …> line loads its address as a web view does,
-// GET with the redirects followed; each address raises Navigating (a cancel stops there), the last one Navigated
-// with the outcome, and the page's text is printed as "[web] <address>: <text>".
+// The console device's browser behind a WebView: it loads an address as a web view does (NativeViews: when shown and
+// whenever its source changes), GET with the redirects followed; each address raises Navigating (a cancel stops
+// there), the last one Navigated with the outcome. `tap` on a <web: …> line prints the page's text as it was loaded,
+// as "[web] <address>: <text>".
 using System;
 using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace FormsDevice
@@ -10,12 +13,14 @@ namespace FormsDevice
     internal static class Browser
     {
         static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+        static readonly ConditionalWeakTable<WebView, string> Loaded = new ConditionalWeakTable<WebView, string>();
 
-        internal static async void Load(WebView web, string url)
+        internal static async void Load(WebView web, UrlWebViewSource source)
         {
+            var url = source.Url;
             for (var hops = 0; hops < 10; hops++)
             {
-                var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
+                var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, hops == 0 ? source : new UrlWebViewSource { Url = url }, url);
                 web.SendNavigating(navigating);
                 if (navigating.Cancel)
                     return;
@@ -28,16 +33,23 @@ namespace FormsDevice
                         url = new Uri(new Uri(url), response.Headers.Location).AbsoluteUri;
                         continue;
                     }
-                    Screen.Print($"[web] {url}: {await response.Content.ReadAsStringAsync()}");
+                    Loaded.AddOrUpdate(web, $"[web] {url}: {await response.Content.ReadAsStringAsync()}");
                     result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
                 }
-                catch (HttpRequestException e)
+                catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is NotSupportedException)
                 {
-                    Screen.Print($"[web] {url}: {e.Message}");
+                    Loaded.AddOrUpdate(web, $"[web] {url}: {e.Message}");
                 }
-                web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
+                if (web.Source == source)
+                    web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, result));
                 return;
             }
+        }
+
+        internal static void Show(WebView web)
+        {
+            if (Loaded.TryGetValue(web, out var page))
+                Screen.Print(page);
         }
     }
 }

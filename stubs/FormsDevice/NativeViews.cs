@@ -1,13 +1,12 @@
 // What the platform's own views do on the console device, beside what the screen prints of them:
-// - a web view loads its page when it is shown and whenever its source changes (Navigating, then, unless the app
-//   cancels it, Navigated with the page's HTTP outcome); the device has no script engine, so
-//   EvaluateJavaScriptAsync answers null;
+// - a web view loads its page when it is shown and whenever its source changes (Browser), unless a platform joined
+//   to the device (Device.RendererLines: the Android heads') shows it, whose web view loads it; the device has no
+//   script engine, so EvaluateJavaScriptAsync answers null;
 // - a scroll view scrolls where it is asked: nothing is drawn, so ScrollToAsync ends there at once (ScrollFinished);
 // - a date picker that the app focuses from code (one kept hidden, as the platform's date dialog) opens a date
 //   dialog on the screen: the date answered is set, back cancels; the picker is focused until the dialog closes.
 using System;
 using System.Globalization;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -16,8 +15,6 @@ namespace FormsDevice
 {
     internal static class NativeViews
     {
-        static readonly HttpClient Http = new HttpClient();
-
         // Called once per element, when it first comes on a page the screen shows.
         internal static void Attach(VisualElement element)
         {
@@ -25,6 +22,8 @@ namespace FormsDevice
             {
                 case WebView web:
                     ((IWebViewController)web).EvaluateJavaScriptRequested += script => Task.FromResult<string>(null);
+                    if (Device.RendererLines != null)
+                        break;
                     web.PropertyChanged += (sender, e) =>
                     {
                         if (e.PropertyName == WebView.SourceProperty.PropertyName)
@@ -54,27 +53,10 @@ namespace FormsDevice
             }
         }
 
-        static async void Load(WebView web)
+        static void Load(WebView web)
         {
-            if (!(web.Source is UrlWebViewSource source) || string.IsNullOrEmpty(source.Url))
-                return;
-            var url = source.Url;
-            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url);
-            ((IWebViewController)web).SendNavigating(navigating);
-            if (navigating.Cancel)
-                return;
-            WebNavigationResult result;
-            try
-            {
-                using var response = await Http.GetAsync(url);
-                result = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;
-            }
-            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is NotSupportedException)
-            {
-                result = WebNavigationResult.Failure;
-            }
-            if (web.Source == source)
-                ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, result));
+            if (web.Source is UrlWebViewSource source && !string.IsNullOrEmpty(source.Url))
+                Browser.Load(web, source);
         }
 
         static async void AskDate(DatePicker date)

@@ -8,7 +8,7 @@
 //   - item, * item           an item of a list or collection (* selected), its labels joined by " | ";
 //                            buttons and other controls inside an item follow it, indented
 //   # header                 a group or table section header
-//   <web: address>           a web view; tapped, it loads its page (see Browser)
+//   <web: address>           a web view; tapped, it shows the page it loaded (see Browser)
 // A custom view (outside Xamarin.Forms, e.g. a stand-in control) is tappable when it has a public ICommand
 // Command or a public SendClicked()/SendTapped(); a leaf custom view with a public string Text shows it and
 // takes `type` when Text can be set.
@@ -152,7 +152,7 @@ namespace FormsDevice
                 case View web when WebText(web) is string source:
                     var page = Add(web, $"<web: {source}>", source, depth);
                     if (web is WebView { Source: UrlWebViewSource } webView)
-                        page.Tap = () => Browser.Load(webView, source);
+                        page.Tap = () => Browser.Show(webView);
                     return;
                 case ListView list:
                     WalkList(list, depth);

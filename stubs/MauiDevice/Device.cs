@@ -193,7 +193,8 @@ namespace MauiDevice
         // A page on the screen gets the platform's handler, as a platform makes one for each page it shows: from then
         // on MAUI treats it as shown (its dialogs are sent, its window subscribes to them). With a platform joined
         // (Screen.PlatformLines), its views whose registered handler has a platform view get that handler, as the
-        // platform makes them for the page's content, now and as they are added. Its web views load their pages.
+        // platform makes them for the page's content, now and as they are added. Its web views with no platform view
+        // load their pages.
         internal static void Attach(Page page)
         {
             if (page == null || page.Handler != null || Context == null)
@@ -209,16 +210,15 @@ namespace MauiDevice
 
         static void MakePlatformView(Element element)
         {
+            if (Screen.PlatformLines != null && element is View { Handler: null } view)
+                for (var handler = Context.Handlers.GetHandlerType(view.GetType()); handler != null; handler = handler.BaseType)
+                    if (handler.IsGenericType && handler.GetGenericTypeDefinition() == typeof(ViewHandler<,>))
+                    {
+                        if (handler.GetGenericArguments()[1] != typeof(object))
+                            view.ToHandler(Context);
+                        break;
+                    }
             WebViews.Attach(element);
-            if (Screen.PlatformLines == null || element is not View { Handler: null } view)
-                return;
-            for (var handler = Context.Handlers.GetHandlerType(view.GetType()); handler != null; handler = handler.BaseType)
-                if (handler.IsGenericType && handler.GetGenericTypeDefinition() == typeof(ViewHandler<,>))
-                {
-                    if (handler.GetGenericArguments()[1] != typeof(object))
-                        view.ToHandler(Context);
-                    return;
-                }
         }
 
         // MAUI's own hooks for a platform's Essentials (internal setters of the static classes).

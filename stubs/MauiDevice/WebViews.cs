@@ -1,6 +1,7 @@
-// What the platform's web view does on the console device, as stubs/FormsDevice's NativeViews does for Xamarin.Forms:
-// it loads its page when it is shown and whenever its source changes (Navigating, then, unless the app cancels it,
-// Navigated with the page's HTTP outcome).
+// What the platform's web view does on the console device, as stubs/FormsDevice's NativeViews does for Xamarin.Forms,
+// for a web view with no platform view (a joined platform's web view loads its own page): it loads its page when it
+// is shown and whenever its source changes (Navigating, then, unless the app cancels it, Navigated with the page's
+// HTTP outcome).
 using System;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
@@ -18,7 +19,7 @@ namespace MauiDevice
         // Called for each element of a page shown, once it is there.
         internal static void Attach(Element element)
         {
-            if (element is not WebView web || !Attached.TryAdd(web, null))
+            if (element is not WebView { Handler: null } web || !Attached.TryAdd(web, null))
                 return;
             web.PropertyChanged += (sender, e) =>
             {

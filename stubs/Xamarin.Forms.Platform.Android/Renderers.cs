@@ -157,19 +157,36 @@ namespace Xamarin.Forms.Platform.Android
     public class WebViewRenderer : StockRenderer<Xamarin.Forms.WebView, AWebView>
     {
         public WebViewRenderer(Context context) : base(context) { }
-        protected override AWebView CreateNativeControl() => new AWebView(Context);
+        protected override AWebView CreateNativeControl()
+        {
+            var webView = new AWebView(Context);
+            webView.SetWebViewClient(new FormsWebViewClient(this));
+            return webView;
+        }
 
-        // The page of an address source is loaded, now and whenever the source changes.
+        // The page of an address source is loaded, now and whenever the source changes: Navigating first (a cancel
+        // keeps it from loading), then the view's client raises Navigated.
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
         {
             base.OnElementChanged(e);
-            if (e.NewElement?.Source is UrlWebViewSource source) Control.LoadUrl(source.Url);
+            if (e.NewElement?.Source is UrlWebViewSource source && !SendNavigatingCanceled(source.Url)) Control.LoadUrl(source.Url);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Xamarin.Forms.WebView.SourceProperty.PropertyName && Element.Source is UrlWebViewSource source) Control.LoadUrl(source.Url);
+            if (e.PropertyName == Xamarin.Forms.WebView.SourceProperty.PropertyName && Element.Source is UrlWebViewSource source && !SendNavigatingCanceled(source.Url)) Control.LoadUrl(source.Url);
+        }
+
+        // The address last let through Navigating, which the client does not ask again as its page starts.
+        internal string UrlCanceled { get; set; }
+
+        internal bool SendNavigatingCanceled(string url)
+        {
+            var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
+            ((IWebViewController)Element).SendNavigating(args);
+            UrlCanceled = args.Cancel ? null : url;
+            return args.Cancel;
         }
     }
 
@@ -179,10 +196,24 @@ namespace Xamarin.Forms.Platform.Android
         protected override EditText CreateNativeControl() => new EditText(Context) { Text = Element?.SelectedItem?.ToString() };
     }
 
+    // The renderer's client: a page it did not ask for (a link followed) raises Navigating as it starts (a cancel
+    // stops it), each page Navigated once it is finished.
     public class FormsWebViewClient : global::Android.Webkit.WebViewClient
     {
         public FormsWebViewClient(WebViewRenderer renderer) { Renderer = renderer; }
         protected WebViewRenderer Renderer { get; }
+        WebNavigationResult navigationResult;
+
+        public override void OnPageStarted(AWebView view, string url, global::Android.Graphics.Bitmap favicon)
+        {
+            var cancel = url != Renderer.UrlCanceled && Renderer.SendNavigatingCanceled(url);
+            Renderer.UrlCanceled = null;
+            navigationResult = cancel ? WebNavigationResult.Cancel : WebNavigationResult.Success;
+            if (cancel) view.StopLoading();
+        }
+
+        public override void OnPageFinished(AWebView view, string url) =>
+            ((IWebViewController)Renderer.Element).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, navigationResult));
 
         protected FormsWebViewClient(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }

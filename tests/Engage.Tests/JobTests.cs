@@ -136,9 +136,8 @@ public class JobTests : IDisposable
     [Fact]
     public void ENG_10_PayNow_TheSignedGatewayPageDeclines()
     {
-        var screen = Run(Steps(Home, "tap PayNowText", "tap PaymentProviderCyberSourceText", "tap 2", "show"));
+        var screen = Run(Steps(Home, "tap PayNowText", "tap PaymentProviderCyberSourceText"));
 
-        Assert.Contains("<web: " + gateway.Url + "/pay?refPaymentInfo=PartyId%3D4101%26Amount%3D293.32", screen);
         Assert.Contains("[toast Error] ERRORTEXT: The card payment was declined.", screen);
         Assert.Contains("declined", gateway.Line("[pay] 4101P 293.32 EUR"));
     }

@@ -99,9 +99,10 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_8_ScannedTicketOpensTheTicketCheck()
         {
-            var screen = Phone.Use($"tap Scanner\nwait 2000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000");
+            var screen = Phone.Use($"tap Scanner\nwait 2000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000\ntap 3");
 
             Assert.Contains("/web/ticket?code=SION-2024-0001", screen);
+            Assert.Contains("valid, welcome", screen);
         }
 
         [Fact]

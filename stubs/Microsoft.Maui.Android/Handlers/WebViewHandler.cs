@@ -1,7 +1,9 @@
 // Stand-in for MAUI's Android web view handler (Core's net10.0-android build): an Android web view with script and
-// storage on, loading the source of the MAUI web view (an address or HTML with its base address), and its reload and
-// back/forward commands. Compiled into the Android projects that set MauiAndroidHandlers, where it and its interface
-// take the place of the served net10.0 ones (their platform view is an object there).
+// storage on and MAUI's client, loading the source of the MAUI web view (an address once Navigating lets it through,
+// or HTML with its base address), and its reload and back/forward commands; the client raises Navigating for a page
+// the handler did not ask for (a cancel stops it) and Navigated for each page finished. Compiled into the Android
+// projects that set MauiAndroidHandlers, where it and its interface take the place of the served net10.0 ones (their
+// platform view is an object there).
 using AWebView = Android.Webkit.WebView;
 
 namespace Microsoft.Maui.Handlers
@@ -17,6 +19,7 @@ namespace Microsoft.Maui.Handlers
     {
         public static IPropertyMapper<IWebView, IWebViewHandler> Mapper = new PropertyMapper<IWebView, IWebViewHandler>(ViewMapper)
         {
+            ["WebViewClient"] = MapWebViewClient,
             [nameof(IWebView.Source)] = MapSource,
         };
 
@@ -46,17 +49,55 @@ namespace Microsoft.Maui.Handlers
             return webView;
         }
 
-        public static void MapSource(IWebViewHandler handler, IWebView webView) => webView.Source?.Load(new WebViewDelegate(handler.PlatformView));
+        public static void MapSource(IWebViewHandler handler, IWebView webView) => webView.Source?.Load(new WebViewDelegate((WebViewHandler)handler));
+
+        public static void MapWebViewClient(IWebViewHandler handler, IWebView webView) => handler.PlatformView.SetWebViewClient(new Platform.MauiWebViewClient((WebViewHandler)handler));
+
+        // The address last let through Navigating, which the client does not ask again as its page starts.
+        internal string UrlCanceled { get; set; }
+
+        internal bool NavigatingCanceled(string url)
+        {
+            var cancel = VirtualView.Navigating(WebNavigationEvent.NewPage, url);
+            UrlCanceled = cancel ? null : url;
+            return cancel;
+        }
 
         sealed class WebViewDelegate : IWebViewDelegate
         {
-            readonly AWebView webView;
+            readonly WebViewHandler handler;
 
-            public WebViewDelegate(AWebView webView) { this.webView = webView; }
+            public WebViewDelegate(WebViewHandler handler) { this.handler = handler; }
 
-            public void LoadHtml(string html, string baseUrl) => webView.LoadDataWithBaseURL(baseUrl, html, "text/html", "UTF-8", null);
+            public void LoadHtml(string html, string baseUrl) => handler.PlatformView.LoadDataWithBaseURL(baseUrl, html, "text/html", "UTF-8", null);
 
-            public void LoadUrl(string url) => webView.LoadUrl(url);
+            public void LoadUrl(string url)
+            {
+                if (!handler.NavigatingCanceled(url))
+                    handler.PlatformView.LoadUrl(url);
+            }
         }
+    }
+}
+
+namespace Microsoft.Maui.Platform
+{
+    public class MauiWebViewClient : Android.Webkit.WebViewClient
+    {
+        readonly Handlers.WebViewHandler handler;
+        WebNavigationResult navigationResult;
+
+        public MauiWebViewClient(Handlers.WebViewHandler handler) { this.handler = handler; }
+
+        public override void OnPageStarted(AWebView view, string url, Android.Graphics.Bitmap favicon)
+        {
+            var cancel = url != handler.UrlCanceled && handler.NavigatingCanceled(url);
+            handler.UrlCanceled = null;
+            navigationResult = cancel ? WebNavigationResult.Cancel : WebNavigationResult.Success;
+            if (cancel)
+                view.StopLoading();
+        }
+
+        public override void OnPageFinished(AWebView view, string url) => handler.VirtualView.Navigated(WebNavigationEvent.NewPage, url, navigationResult);
     }
 }
