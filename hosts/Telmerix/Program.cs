@@ -70,17 +70,8 @@ namespace Telmerix
         }
 
         /// <summary>
-        /// A push reaching the device goes to the notification hook as the head's Firebase messaging service hands it
-        /// on: the notification's text (else the data's "message"), the linked item ("itemId") and "options".
+        /// A push reaching the device goes to the notification hook as the head's Firebase messaging service hands it on.
         /// </summary>
-        static void Push(IDictionary<string, string> data)
-        {
-            data.TryGetValue("itemId", out var itemId);
-            data.TryGetValue("options", out var options);
-            if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
-            {
-                ((NotificationHook)DependencyService.Get<INotificationHook>()).OnMessageReceived(message, itemId, options);
-            }
-        }
+        static void Push(IDictionary<string, string> data) => ((NotificationHook)DependencyService.Get<INotificationHook>()).OnPush(data);
     }
 }

@@ -62,17 +62,8 @@ namespace TelmerixMaui
             notificationHook.Registered -= App.OnNotificationRegistered;
             notificationHook.Registered += App.OnNotificationRegistered;
 
-            // A push reaching the device goes to the notification hook as the head's Firebase messaging service hands
-            // it on: the notification's text (else the data's "message"), the linked item ("itemId") and "options".
-            MauiDevice.Device.PushReceived += data =>
-            {
-                data.TryGetValue("itemId", out var itemId);
-                data.TryGetValue("options", out var options);
-                if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
-                {
-                    (DependencyService.Get<INotificationHook>() as Telmerix.Hooks.NotificationHook)?.OnMessageReceived(message, itemId, options);
-                }
-            };
+            // A push reaching the device goes to the notification hook as the head's Firebase messaging service hands it on.
+            MauiDevice.Device.PushReceived += data => (DependencyService.Get<INotificationHook>() as Telmerix.Hooks.NotificationHook)?.OnPush(data);
         }
     }
 }

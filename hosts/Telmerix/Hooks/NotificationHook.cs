@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MobileApp.Logic.Platform.Hook;
 
 namespace Telmerix.Hooks
@@ -33,6 +34,20 @@ namespace Telmerix.Hooks
                     held = null;
                     OnMessageReceived(message.Message, message.NewsId, message.Options);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A push reaching the device, read as the head's Firebase messaging service reads it: the notification's text
+        /// (else the data's "message"), the linked item ("itemId") and "options".
+        /// </summary>
+        public void OnPush(IDictionary<string, string> data)
+        {
+            data.TryGetValue("itemId", out var itemId);
+            data.TryGetValue("options", out var options);
+            if ((data.TryGetValue("body", out var message) || data.TryGetValue("message", out message)) && !string.IsNullOrEmpty(message))
+            {
+                OnMessageReceived(message, itemId, options);
             }
         }
 
