@@ -247,10 +247,17 @@ namespace MobileApp
             {
                 var users = await User.GetAllUser();
                 var loaded = new List<int>();
+                var unanswered = new List<int?>();
                 foreach (var user in users.Where(x => x.Login?.Token != null))
-                    loaded.AddRange((await UpdateTable(new News(), new Dictionary<string, string> { { "childId", user.Id.ToString() }, { "token", user.Login.Token } }, user.Id, true)).result?.Select(x => ((News)x).Id) ?? new int[0]);
+                {
+                    var result = (await UpdateTable(new News(), new Dictionary<string, string> { { "childId", user.Id.ToString() }, { "token", user.Login.Token } }, user.Id, true)).result;
+                    if (result == null)
+                        unanswered.Add(user.Id);
+                    loaded.AddRange(result?.Select(x => ((News)x).Id) ?? new int[0]);
+                }
+                // A pupil whose fetch brought no answer keeps the news stored for it.
                 if (users.Count > 0)
-                    await dbClassAsync.Table<News>().DeleteAsync(x => !loaded.Contains(x.Id));
+                    await dbClassAsync.Table<News>().DeleteAsync(x => !loaded.Contains(x.Id) && !unanswered.Contains(x.UserId));
             }
             finally
             {

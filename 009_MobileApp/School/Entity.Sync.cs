@@ -36,7 +36,9 @@ namespace MobileApp
             /// <summary>
             /// Reads the reply's rows as this table's class and writes them to the local table (a row
             /// with a stored Id replaces it). The result holds every row of the reply; first marks a
-            /// full reload and changes nothing in how rows are written.
+            /// full reload and changes nothing in how rows are written. The rows are written without a
+            /// transaction of their own: the one FullMutex connection takes no lock for writes, and
+            /// two flows' savepoints nesting on it would lose a reply.
             /// </summary>
             public virtual async Task<UpdateTableResponse> InserOrUpdateJSON(APISync obj, string str, bool first = false)
             {
@@ -47,7 +49,7 @@ namespace MobileApp
                 {
                     var db = AppSetting.Get.dbClassAsync;
                     await db.CreateTableAsync(obj.GetType());
-                    await db.InsertAllAsync(result, "OR REPLACE");
+                    await db.InsertAllAsync(result, "OR REPLACE", false);
                 }
                 return new UpdateTableResponse { result = result };
             }

@@ -75,6 +75,17 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task NewsUpdateKeepsTheNewsOfAPupilWhoseFetchBroughtNoAnswer()
+        {
+            await Pupil();   // token "t1", which the server refuses
+            await Store(new News { Id = 7, NewsId = 7, UserId = 1, Title = "Stored" });
+
+            await AppSetting.Get.FullUpdateNews();
+
+            Assert.Equal(new[] { 7 }, (await AppSetting.Get.dbClassAsync.Table<News>().ToListAsync()).Select(x => x.Id));
+        }
+
+        [Fact]
         public async Task SCH_8_SchoolCardAndClassListOfThePupilsSchool()
         {
             await LogIn();
