@@ -107,10 +107,11 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_8_ScannedTicketOpensTheTicketCheck()
         {
-            var screen = Phone.Use($"tap Scanner\nwait 2000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000\ntap 3");
+            var screen = Phone.Use($"tap Scanner\nwait 2000\nanswer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 3000\ntap 3\ntap 2");
 
             Assert.Contains("/web/ticket?code=SION-2024-0001", screen);
             Assert.Contains("valid, welcome", screen);
+            Assert.Contains("[browser] " + ContentServer.Root + "/web/ticket?code=SION-2024-0001&user=", screen);
         }
 
         [Fact]
@@ -266,11 +267,14 @@ namespace Telmerix.Tests
         public void TEL_21_AccidentReportNamesTheNearestAddress()
         {
             var screen = Phone.Use("locate 46.2331 7.3597\nanswer Allow\nwait 1000\ntap Accident\nwait 6000\ntap 3\nanswer Allow\nanswer Take picture\n"
-                + $"answer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 1000\ntap Email sent\nwait 2000", demoApp: 2);
+                + $"answer {Path.Combine(AppContext.BaseDirectory, "ticket.png")}\nwait 1000\ntap Email sent\nwait 2000\nanswer Ok\ntap Email sent\nanswer Ok"
+                + "\nback\ntap Accident\nwait 3000\ntap Email sent\nanswer Ok", demoApp: 2);
 
             Assert.Contains("Place de la Planta, 1950 Sion / Latitude: 46.2331 / Longitude: 7.3597", screen);
             Assert.Contains("[email] attachment:", screen);
             Assert.Matches(@"\[email\] subject: Accident report[\s\S]*Thank you, your accident report was sent\.", screen);
+            // Each send shows one thanks, also once the page was left and opened again: none is left when it is answered.
+            Assert.All(screen.Split("> answer Ok").Skip(1), after => Assert.DoesNotContain("Thank you", after.Split("\n> ")[0]));
         }
 
         [Fact]

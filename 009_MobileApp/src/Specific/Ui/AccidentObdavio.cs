@@ -185,6 +185,12 @@ namespace MobileApp.Specific.Ui
             {
                 deviceMediaPickerHook.PictureResult -= PictureResult;
             }
+            if (deviceEmailSendedHook != null)
+            {
+                deviceEmailSendedHook.EmailSent -= EmailSent;
+                deviceEmailSendedHook.EmailFailed -= EmailFailed;
+                deviceEmailSendedHook.EmailCancelled -= EmailCanceled;
+            }
         }
 
         private async void CheckPermissionAndStartGeoLocation()
@@ -519,10 +525,14 @@ namespace MobileApp.Specific.Ui
             htmlBodyBuilder.Append(locationLabel.Label.Text.Replace("\r\n", "<br />"));
             string subject = contentPageElement.EmailSubject;
 
-            deviceEmailSendedHook = DependencyService.Get<IDeviceEmailSendingHook>();
-            deviceEmailSendedHook.EmailSent += EmailSent;
-            deviceEmailSendedHook.EmailFailed += EmailFailed;
-            deviceEmailSendedHook.EmailCancelled += EmailCanceled;
+            // Subscribed once per page. PageDestroyedHook removes the subscription.
+            if (deviceEmailSendedHook == null)
+            {
+                deviceEmailSendedHook = DependencyService.Get<IDeviceEmailSendingHook>();
+                deviceEmailSendedHook.EmailSent += EmailSent;
+                deviceEmailSendedHook.EmailFailed += EmailFailed;
+                deviceEmailSendedHook.EmailCancelled += EmailCanceled;
+            }
 
             // Slots without a photo are passed as null.
             deviceEmailSendedHook.SendEmailAccidentObdavio( // send email in native code

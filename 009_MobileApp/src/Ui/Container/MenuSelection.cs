@@ -511,11 +511,11 @@ namespace MobileApp.Ui.Container
                                                            ),
                                                            () =>
                                                            {
-                                                               UiHelper.TrackAnalyticsEvent(AnalyticsEvent.Category.NavigationBarAction, AnalyticsEvent.EventName.NavigationBarAction.OpenBrowser, "Url: " + dataContentPageElement.Url);
+                                                               UiHelper.TrackAnalyticsEvent(AnalyticsEvent.Category.NavigationBarAction, AnalyticsEvent.EventName.NavigationBarAction.OpenBrowser, "Url: " + dataContentPageElement.UrlFormatted);
 
                                                                try
                                                                {
-                                                                   TelmerixHelper.OpenUri(new Uri(dataContentPageElement.Url));
+                                                                   TelmerixHelper.OpenUri(new Uri(dataContentPageElement.UrlFormatted));
                                                                }
                                                                catch (Exception)
                                                                {
