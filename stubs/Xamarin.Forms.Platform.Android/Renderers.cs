@@ -179,13 +179,13 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // The address last let through Navigating, which the client does not ask again as its page starts.
-        internal string UrlCanceled { get; set; }
+        internal string UrlLetThrough { get; set; }
 
         internal bool SendNavigatingCanceled(string url)
         {
             var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
             ((IWebViewController)Element).SendNavigating(args);
-            UrlCanceled = args.Cancel ? null : url;
+            UrlLetThrough = args.Cancel ? null : url;
             return args.Cancel;
         }
     }
@@ -206,8 +206,8 @@ namespace Xamarin.Forms.Platform.Android
 
         public override void OnPageStarted(AWebView view, string url, global::Android.Graphics.Bitmap favicon)
         {
-            var cancel = url != Renderer.UrlCanceled && Renderer.SendNavigatingCanceled(url);
-            Renderer.UrlCanceled = null;
+            var cancel = url != Renderer.UrlLetThrough && Renderer.SendNavigatingCanceled(url);
+            Renderer.UrlLetThrough = null;
             navigationResult = cancel ? WebNavigationResult.Cancel : WebNavigationResult.Success;
             if (cancel) view.StopLoading();
         }

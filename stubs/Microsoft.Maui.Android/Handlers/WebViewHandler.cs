@@ -54,12 +54,12 @@ namespace Microsoft.Maui.Handlers
         public static void MapWebViewClient(IWebViewHandler handler, IWebView webView) => handler.PlatformView.SetWebViewClient(new Platform.MauiWebViewClient((WebViewHandler)handler));
 
         // The address last let through Navigating, which the client does not ask again as its page starts.
-        internal string UrlCanceled { get; set; }
+        internal string UrlLetThrough { get; set; }
 
         internal bool NavigatingCanceled(string url)
         {
             var cancel = VirtualView.Navigating(WebNavigationEvent.NewPage, url);
-            UrlCanceled = cancel ? null : url;
+            UrlLetThrough = cancel ? null : url;
             return cancel;
         }
 
@@ -91,8 +91,8 @@ namespace Microsoft.Maui.Platform
 
         public override void OnPageStarted(AWebView view, string url, Android.Graphics.Bitmap favicon)
         {
-            var cancel = url != handler.UrlCanceled && handler.NavigatingCanceled(url);
-            handler.UrlCanceled = null;
+            var cancel = url != handler.UrlLetThrough && handler.NavigatingCanceled(url);
+            handler.UrlLetThrough = null;
             navigationResult = cancel ? WebNavigationResult.Cancel : WebNavigationResult.Success;
             if (cancel)
                 view.StopLoading();
