@@ -19,9 +19,9 @@ namespace Infrastructure.MobileApp.Repositories
         public Repository(ISQLiteDB db)
         {
             _connection = db.GetConnection();
-            // Not awaited: the table may not exist yet when the first query runs, and any failure
-            // here goes unobserved.
-            _connection.CreateTableAsync<T>();
+            // Waits for the table so it exists before the first query runs; any failure surfaces
+            // here.
+            _connection.CreateTableAsync<T>().GetAwaiter().GetResult();
         }
 
         public async Task<int> AddAllAsync(IEnumerable<T> entities) => await _connection.InsertAllAsync(entities);
