@@ -1,6 +1,7 @@
 using Application.Shared.Helpers;
 using Application.Shared.Wrappers;
 using Domain.Enums;
+using System;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -17,8 +18,8 @@ namespace Infrastructure.Platform.Repositories
         #region Public Members
 
         /// <summary>
-        /// The Authorization header on this client is overwritten by each call that has a token, so
-        /// concurrent callers sharing this instance can send each other's token.
+        /// Each call puts its token on its own request, so the Authorization header on this client's
+        /// default headers is not changed by calls.
         /// </summary>
         public HttpClient HttpClient;
 
@@ -37,7 +38,8 @@ namespace Infrastructure.Platform.Repositories
 
         /// <summary>
         /// Result mapping: a failed transport gives InternalError, HTTP 404 gives NotFound, and
-        /// anything else takes its code and data from the wrapper in the body.
+        /// anything else takes its code and data from the wrapper in the body (InternalError when
+        /// the body is not a wrapper).
         /// </summary>
         public async Task<(APIResponseCodeType ResponseCode, object Data)> PostAsync(string requestUri, object content, string token)
         {
@@ -52,9 +54,21 @@ namespace Infrastructure.Platform.Repositories
             {
                 return (APIResponseCodeType.NotFound, null);
             }
-            // Other non-success statuses still reach here, so their body has to deserialize as a
-            // wrapper.
-            var response = DeserializationHelpers.DeserializeData<APIResponseWrapper>(await responseMessage.Content.ReadAsStringAsync().ConfigureAwait(false));
+            // Other non-success statuses still reach here; a body that is not a wrapper gives
+            // InternalError.
+            APIResponseWrapper response;
+            try
+            {
+                response = DeserializationHelpers.DeserializeData<APIResponseWrapper>(await responseMessage.Content.ReadAsStringAsync().ConfigureAwait(false));
+            }
+            catch
+            {
+                return (APIResponseCodeType.InternalError, null);
+            }
+            if (response == null)
+            {
+                return (APIResponseCodeType.InternalError, null);
+            }
             return (response.ResponseCode, response.Data);
         }              
 
@@ -64,18 +78,20 @@ namespace Infrastructure.Platform.Repositories
 
         private async Task<HttpResponseMessage> BasePostAsync(string requestUri, object content, string token)
         {            
-            // A null or empty token leaves any earlier Authorization header in place rather than
-            // clearing it.
+            // A null or empty token sends the request without an Authorization header of its own.
+            var request = new HttpRequestMessage { Method = HttpMethod.Post };
             if (!string.IsNullOrEmpty(token))
             {
-                HttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
             }            
             try
             {
                 var stringContent = CommonHelpers.GenerateHttpContent(content);
                 // Every failure to send, including timeouts and cancellations, becomes null, which
                 // the caller reports as InternalError.
-                return await HttpClient.PostAsync(requestUri, stringContent).ConfigureAwait(false);
+                request.RequestUri = new Uri(requestUri, UriKind.RelativeOrAbsolute);
+                request.Content = stringContent;
+                return await HttpClient.SendAsync(request).ConfigureAwait(false);
             }
             catch
             {
