@@ -249,6 +249,7 @@ namespace Application.MobileApp.DTOs
                     // IsFinished is computed, so it must be raised by hand whenever the finish
                     // date changes.
                     RaisePropertyChanged(nameof(IsFinished));
+                    RaisePropertyChanged(nameof(FinishCheckBoxColor));
                 }
             }
         }
