@@ -169,6 +169,7 @@ namespace Application.MobileApp.DTOs
                 {
                     _finishDate = value;
                     RaisePropertyChanged(nameof(FinishDate));
+                    RaisePropertyChanged(nameof(FinishCheckBoxColor));
                 }
             }
         }
