@@ -94,7 +94,8 @@ namespace MobileApp.BLL
 
                 if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 {
-                    throw new WebApiException(JsonConvert.DeserializeObject<ApiExceptionMessage>(content));
+                    throw new WebApiException(JsonConvert.DeserializeObject<ApiExceptionMessage>(content)
+                        ?? new ApiExceptionMessage { Reason = content });
                 }
                 // This overload accepts both 200 and 204, because no body needs to be parsed.
                 if (response.StatusCode != System.Net.HttpStatusCode.OK
@@ -133,7 +134,8 @@ namespace MobileApp.BLL
 
                 if (response.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 {
-                    throw new WebApiException(JsonConvert.DeserializeObject<ApiExceptionMessage>(content));
+                    throw new WebApiException(JsonConvert.DeserializeObject<ApiExceptionMessage>(content)
+                        ?? new ApiExceptionMessage { Reason = content });
                 }
                 if (response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
                 {
@@ -168,6 +170,10 @@ namespace MobileApp.BLL
             {
                 throw new ConnectionException(ex, "Operation timedout");
             }
+            catch (TaskCanceledException ex)
+            {
+                throw new ConnectionException(ex, "Operation timedout");
+            }
             catch (WebException ex)
             {
                 // Name resolution and connect failures each get their own message; any other
@@ -197,6 +203,10 @@ namespace MobileApp.BLL
                 return await Client.PostAsync(url, content);
             }
             catch (TimeoutException ex)
+            {
+                throw new ConnectionException(ex, "Operation timedout");
+            }
+            catch (TaskCanceledException ex)
             {
                 throw new ConnectionException(ex, "Operation timedout");
             }
