@@ -6,6 +6,7 @@ using Plugin.Permissions.Abstractions;
 using Plugin.Toasts;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -233,7 +234,7 @@ namespace MobileApp
                 lookupListItems.Add(defaultItem);
             }
 
-            foreach (LookupListItem item in result.lookupItemValues)
+            foreach (LookupListItem item in result?.lookupItemValues ?? Enumerable.Empty<LookupListItem>())
             {
                 LookupListItem lookupListItem = AddLookupListItem(item);
 
