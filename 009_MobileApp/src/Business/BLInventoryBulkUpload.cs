@@ -309,6 +309,7 @@ namespace MobileApp.Business
                         catch
                         {
                             transaction.Rollback();
+                            throw;
                         }
                     }
                 }
@@ -382,6 +383,7 @@ namespace MobileApp.Business
                         catch (Exception)
                         {
                             transaction.Rollback();
+                            throw;
                         }
                     }
                 }
@@ -446,6 +448,7 @@ namespace MobileApp.Business
                         catch
                         {
                             transaction.Rollback();
+                            throw;
                         }
                     }
                 }
@@ -504,6 +507,7 @@ namespace MobileApp.Business
                         catch
                         {
                             transaction.Rollback();
+                            throw;
                         }
                     }
                 }
@@ -637,6 +641,11 @@ namespace MobileApp.Business
                             }
                             else
                             {
+                                if (lstmobileInventoryDetails.Count > 0)
+                                {
+                                    modGroupID = lstmobileInventoryDetails[lstmobileInventoryDetails.Count - 1].ModifierGroupID;
+                                    txRatesID = lstmobileInventoryDetails[lstmobileInventoryDetails.Count - 1].TaxRates;
+                                }
                                 ModifierGroup = row.Cell(11).GetString().Trim();
                                 if (!String.IsNullOrWhiteSpace(ModifierGroup))
                                 {
@@ -661,14 +670,14 @@ namespace MobileApp.Business
                                     {
                                         if (dbTaxes.Where(x => x.IsDefault == true).Count() > 0)
                                         {
-                                            txRatesID += "," + TaxRate;
+                                            txRatesID += (String.IsNullOrWhiteSpace(txRatesID) ? "" : ",") + TaxRate;
                                         }
                                     }
                                     else
                                     {
                                         if (dbTaxes.Where(x => x.TaxName == TaxRate).Count() > 0)
                                         {
-                                            txRatesID += "," + TaxRate;
+                                            txRatesID += (String.IsNullOrWhiteSpace(txRatesID) ? "" : ",") + TaxRate;
                                         }
                                     }
                                 }
@@ -742,6 +751,10 @@ namespace MobileApp.Business
                                                         taxName = splitedtaxes[i];
                                                         if (!string.IsNullOrEmpty(taxName))
                                                         {
+                                                            if (taxName.ToUpper().Equals("DEFAULT"))
+                                                            {
+                                                                mobileItemTaxes.AddRange(dbTaxes.Where(x => x.IsDefault == true).Select(x => new DAL.MobileItemTax { TaxId = x.TaxId, TaxName = x.TaxName, TaxValue = x.Percentage, ItemId = item.ItemId, IsActive = true }).ToList());
+                                                            }
                                                             var tax = dbTaxes.Where(x => x.TaxName == taxName && x.IsDefault == false).FirstOrDefault();
                                                             if (tax != null)
                                                             {
@@ -776,6 +789,7 @@ namespace MobileApp.Business
                         catch (System.Exception)
                         {
                             transaction.Rollback();
+                            throw;
                         }
                     }
                 }
