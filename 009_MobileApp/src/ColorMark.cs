@@ -9,7 +9,7 @@ namespace MobileApp
         /// </summary>
         public static Color GetColor(int? mark)
         {
-            if (mark == null) return Color.FromRgba(0, 0, 0, 1);
+            if (mark == null) return Color.FromRgba(0, 0, 0, 255);
             return GetMarkColor((int) mark);
         }
 
