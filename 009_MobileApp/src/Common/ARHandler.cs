@@ -468,12 +468,12 @@ namespace MobileApp.Common
             }
             else
             {
-                // In live mode the timer repeats for as long as it returns true. After Stop,
-                // Render keeps running but takes the disabled branch.
+                // In live mode the timer repeats for as long as it returns true. It ends once
+                // Stop sets stopWebTimer.
                 Device.StartTimer(TimeSpan.FromMilliseconds(MotionFPS), () =>
                 {
                     Render();
-                    return true;
+                    return !stopWebTimer;
                 });
             }
         }
@@ -704,11 +704,11 @@ namespace MobileApp.Common
             double heading = 0;
 
             // When the new reading jumps by more than π from the previous one, it has crossed the
-            // 0/2π seam. It is shifted down by 2π so that the average does not land halfway around
-            // the circle.
+            // 0/2π seam. It is shifted by 2π toward the previous reading so that the average does
+            // not land halfway around the circle.
             if (Math.Abs(h - headingHistoryList[HeadingHistorySize - 1]) > Math.PI)
             {
-                h = h - 2 * Math.PI;
+                h = h > headingHistoryList[HeadingHistorySize - 1] ? h - 2 * Math.PI : h + 2 * Math.PI;
             }
 
             headingHistoryList.RemoveAt(0);
@@ -1233,11 +1233,11 @@ namespace MobileApp.Common
             // This is a standard perspective matrix stored column-major, matching MultiplyMatrix
             // and MultiplyVector. Indices 11 and 14 carry the depth terms.
             projectionMatrix[10] = -(far + near) / (far - near);
-            projectionMatrix[11] = -(2 * far * near) / (far - near);
+            projectionMatrix[11] = -1;
 
             projectionMatrix[12] = 0;
             projectionMatrix[13] = 0;
-            projectionMatrix[14] = -1;
+            projectionMatrix[14] = -(2 * far * near) / (far - near);
             projectionMatrix[15] = 0;
         }
 
