@@ -162,15 +162,14 @@ namespace MobileApp.Common.ApiContainer
         {
             if (ObvaDexManager.IsTimeClockMode)
             {
-                // The guard checks this instance's Pages, but the search below walks
-                // LogicState.CurrentDataContent.Pages, so the two must be non-null together or the
-                // loop throws.
+                // The guard checks this instance's Pages, which the search below walks for the
+                // time-clock element.
                 if (Pages != null && pages != null)
                 {
                     DataContentPageElement timeClockElement = null;
 
                     // find timeclock element and its configuration
-                    foreach (DataContentPage page in LogicState.CurrentDataContent.Pages)
+                    foreach (DataContentPage page in Pages)
                     {
                         if (page.Element != null)
                         {
@@ -281,35 +280,35 @@ namespace MobileApp.Common.ApiContainer
             }
 
             // add menu banner and icons 
-            if (LogicState.CurrentDataContent.DesignStyle != null)
+            if (DesignStyle != null)
             {
                 // Assumes MenuBanner and MenuCommon are present whenever DesignStyle is; a null
                 // there throws.
-                var bannerPath = LogicState.CurrentDataContent.DesignStyle.MenuBanner.BannerPath;
+                var bannerPath = DesignStyle.MenuBanner.BannerPath;
                 if (!string.IsNullOrEmpty(bannerPath))
                 {
                     allPictures.Add(new ImageDownloadRequest { FileName = bannerPath, Height = -1, Width = -1 });
                 }
 
-                var paramsIconPath = LogicState.CurrentDataContent.DesignStyle.MenuCommon.ParametersIconPath;
+                var paramsIconPath = DesignStyle.MenuCommon.ParametersIconPath;
                 if (!string.IsNullOrEmpty(paramsIconPath))
                 {
                     allPictures.Add(new ImageDownloadRequest { FileName = paramsIconPath, Height = -1, Width = -1 });
                 }
 
-                var accountIconPath = LogicState.CurrentDataContent.DesignStyle.MenuCommon.AccountIconPath;
+                var accountIconPath = DesignStyle.MenuCommon.AccountIconPath;
                 if (!string.IsNullOrEmpty(accountIconPath))
                 {
                     allPictures.Add(new ImageDownloadRequest { FileName = accountIconPath, Height = -1, Width = -1 });
                 }
 
-                var favoritesIconPath = LogicState.CurrentDataContent.DesignStyle.MenuCommon.FavoritesIconPath;
+                var favoritesIconPath = DesignStyle.MenuCommon.FavoritesIconPath;
                 if (!string.IsNullOrEmpty(favoritesIconPath))
                 {
                     allPictures.Add(new ImageDownloadRequest { FileName = favoritesIconPath, Height = -1, Width = -1 });
                 }
 
-                var notificationIconPath = LogicState.CurrentDataContent.DesignStyle.MenuCommon.NotificationIconPath;
+                var notificationIconPath = DesignStyle.MenuCommon.NotificationIconPath;
                 if (!string.IsNullOrEmpty(notificationIconPath))
                 {
                     allPictures.Add(new ImageDownloadRequest { FileName = notificationIconPath, Height = -1, Width = -1 });
