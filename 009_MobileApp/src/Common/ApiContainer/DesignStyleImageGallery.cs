@@ -72,9 +72,9 @@ namespace MobileApp.Common.ApiContainer
         public DesignStylePadding ThumbnailBorder { get; set; }
 
         /// <summary>
-        /// Throws when "tb" is absent; the default page style does not set it.
+        /// Zero when "tb" is absent; the default page style does not set it.
         /// </summary>
         [JsonIgnore]
-        public Thickness ThumbnailBorderPlatform => new Thickness(ThumbnailBorder.Left, ThumbnailBorder.Top, ThumbnailBorder.Right, ThumbnailBorder.Bottom);
+        public Thickness ThumbnailBorderPlatform => ThumbnailBorder == null ? new Thickness(0) : new Thickness(ThumbnailBorder.Left, ThumbnailBorder.Top, ThumbnailBorder.Right, ThumbnailBorder.Bottom);
     }
 }
