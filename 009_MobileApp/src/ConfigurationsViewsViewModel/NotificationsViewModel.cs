@@ -545,11 +545,12 @@ namespace MobileApp.ConfigurationsViewsViewModel
             }
             else
             {
-                // On failure the checkbox is left disabled and the local checked state stays as
+                // On failure the checkbox is enabled again and the local checked state stays as
                 // the user set it; nothing here reverts it.
                 ToastMessage = "Por el momento no es posible marcar en la lista de notificaciones";
                 ShowDangerToast();
                 _isLoading = false;
+                IsEnableCheckbox = !_isLoading;
                 return;
             }
             _isLoading = false;
@@ -558,12 +559,14 @@ namespace MobileApp.ConfigurationsViewsViewModel
         private async Task DeleteUserNotificationAsync(string id)
         {
             // Deletion needs the server record id, which is found by notification id in the cached
-            // list filled by LoadDataAsync or CreateUserNotificactionAsync.
+            // list filled by LoadDataAsync or CreateUserNotificactionAsync. Nothing is sent if no
+            // record with this notification id is cached, for example when an earlier create for
+            // it failed.
+            var userNotification = _getUserNotificationResponses.FirstOrDefault(e => e.NotificationId.Equals(id));
+            if (userNotification is null)
+                return;
             _isLoading = true;
             IsEnableCheckbox = !_isLoading;
-            // First throws if no record with this notification id is cached, for example when an
-            // earlier create for it failed.
-            var userNotification = _getUserNotificationResponses.First(e => e.NotificationId.Equals(id));
             var token = await GetToken();
             var deleteTaskByIdRequest = new DeleteUserNotificationByIdRequest(userNotification.Id);
             var task = await UnitOfWork.UserNotificationRepository.DeleteUserNotificationAsync(request: deleteTaskByIdRequest, token: token);
@@ -578,6 +581,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 ToastMessage = "Por el momento no es posible desmarcar en la lista de notificaciones";
                 ShowDangerToast();
                 _isLoading = false;
+                IsEnableCheckbox = !_isLoading;
                 return;
             }
             _isLoading = false;
@@ -798,15 +802,17 @@ namespace MobileApp.ConfigurationsViewsViewModel
         }
         /// <summary>
         /// Sends both current hours, with null for an unset one, to the record cached for the
-        /// pending-task notification; First throws if that record is not in the cached list.
+        /// pending-task notification; nothing is sent if that record is not in the cached list.
         /// </summary>
         private async Task UpdateUserNotificactionAsync(string id)
         {
             var firstHour = SelectedFirstHour?.Hour;
             var secondHour = SelectedSecondHour?.Hour;
+            var userNotification = _getUserNotificationResponses.FirstOrDefault(e => e.NotificationId.Equals(id));
+            if (userNotification is null)
+                return;
             _isLoading = true;
             IsEnableCheckbox = !_isLoading;
-            var userNotification = _getUserNotificationResponses.First(e => e.NotificationId.Equals(id));
             var token = await GetToken();
             var updateDailyRemindersOfUserNotificationRequest = new UpdateDailyRemindersOfUserNotificationRequest(firstDailyReminder: firstHour, secondDailyReminder: secondHour, id: userNotification.Id);
             var task = await UnitOfWork.UserNotificationRepository.UpdateDailyRemindersOfUserNotificationAsync(request: updateDailyRemindersOfUserNotificationRequest, token: token);
@@ -815,6 +821,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 ToastMessage = "Por el momento no es posible actulizar en la hora de notificaciones";
                 ShowDangerToast();
                 _isLoading = false;
+                IsEnableCheckbox = !_isLoading;
                 return;
             }
             _isLoading = false;
