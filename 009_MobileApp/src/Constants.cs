@@ -32,7 +32,7 @@ namespace MobileApp
         /// <summary>
         /// Port number kept separately from BaseUrl, which is itself an https address.
         /// </summary>
-        public static int BaseUrlPort = 80;
+        public static int BaseUrlPort = 443;
 
         //Simple regex check for enough to match almost everything.  Better to regex properly after a succesful match 
         public static string EmailRegex = @"^(?:[_a-zA-Z0-9-]+(\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*(\.[a-zA-Z]{2,4}))$";
