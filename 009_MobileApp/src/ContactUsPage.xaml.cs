@@ -84,6 +84,10 @@ namespace MobileApp
         {
             base.OnLoaded();
 
+            // Add event handlers for buttons
+            btnSubmit.Clicked -= OnSubmitClicked;
+            btnSubmit.Clicked += OnSubmitClicked;
+
             await App.ExecuteIfConnected(async () =>
             {
                 bool showAlert = false;
@@ -112,9 +116,6 @@ namespace MobileApp
                     // become the default.
                     Selected = valuesTuple.Item2;
                     RequestTypeValues = new ObservableCollection<LookupListItem>(valuesTuple.Item1);
-
-                    // Add event handlers for buttons
-                    btnSubmit.Clicked += OnSubmitClicked;
                 }
                 catch (Exception ex)
                 {
@@ -251,12 +252,13 @@ namespace MobileApp
             {
                 bool showAlert = false;
 
+                if (ViewModel.IsBusy) return;
+                ViewModel.IsBusy = true;
+
                 try
                 {
                     if (!string.IsNullOrEmpty(editorDescription.Text))
                     {
-                        if (ViewModel.IsBusy) return;
-                        ViewModel.IsBusy = true;
 
                         BaseModel log = await App.CallMobileApiAuthenticatedAsync(App.MobileApi.BeginAddServiceReq, App.MobileApi.EndAddServiceReq, new Dictionary<string, string>
                             {
