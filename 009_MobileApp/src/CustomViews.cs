@@ -282,12 +282,12 @@ public class TemplatePopUpActivity : PopupPage
     }
 
     /// <summary>
-    /// Returning false here keeps the overlay from being closed by back or an outside tap.
+    /// Returning true for back and false for an outside tap keeps the overlay from being closed.
     /// </summary>
     protected override bool OnBackButtonPressed()
     {
         //Prevent hardware back button
-        return false;
+        return true;
     }
 
     protected override bool OnBackgroundClicked()
