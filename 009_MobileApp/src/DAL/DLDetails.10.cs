@@ -90,7 +90,6 @@ namespace MobileApp.DAL
                         {
                             transaction.IsIVULotoIDGenerate = false;
                         }
-                        transaction.IsIVULotoIDGenerate = true;
                         transaction.ApprovedOrDeclinedMessage = res.ApprovedOrDeclinedMessage;
                     }
                 }
