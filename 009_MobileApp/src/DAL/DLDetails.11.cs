@@ -47,8 +47,6 @@ namespace MobileApp.DAL
                         responseModel.IsIVULotoIDGenerate = false;
                     }
 
-                    responseModel.IsIVULotoIDGenerate = true;
-
                     responseModel.ApprovedOrDeclinedMessage = transactionDetail.ApprovedOrDeclinedMessage;
                     if (responseModel.ApprovedOrDeclinedMessage.Contains("Approved"))
                     {
@@ -60,9 +58,10 @@ namespace MobileApp.DAL
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                responseModel.ResponseCode = MobileAppStaticValue.statusCodeFailed;
+                ErrorLogging.LogError(ex);
             }
             return responseModel;
         }
@@ -215,10 +214,15 @@ namespace MobileApp.DAL
                     {
                         using (MobileApp_Entities entities = new MobileApp_Entities())
                         {
-                            responseData.CustomerMobileNumber = CustomerPhoneNumber;
-                            responseData.CustomerEmailId = CustomerEmail;
-                            responseData.SendVia = SendVia;
-                            entities.SaveChanges();
+                            var invoiceId = responseData.Id;
+                            InvoiceDetails storedInvoice = entities.InvoiceDetails.Where(x => x.Id == invoiceId).FirstOrDefault();
+                            if (storedInvoice != null)
+                            {
+                                storedInvoice.CustomerMobileNumber = CustomerPhoneNumber;
+                                storedInvoice.CustomerEmailId = CustomerEmail;
+                                storedInvoice.SendVia = SendVia;
+                                entities.SaveChanges();
+                            }
                         }
                     }
 
@@ -233,6 +237,8 @@ namespace MobileApp.DAL
             }
             catch (Exception ex)
             {
+                response.Status = MessageLog.Failed.ToString();
+                response.StatusCode = MobileAppStaticValue.statusCodeFailed;
                 ErrorLogging.LogError(ex);
             }
             return response;
@@ -329,7 +335,8 @@ namespace MobileApp.DAL
                     }
 
                     var result = entities.InvoiceDetails.Where(x => x.InvoiceNumber == invoiceNumber && x.PaymentStatus != MessageLog.Success.ToString().ToLower()).FirstOrDefault();
-                    if (!Object.Equals(result, null))
+                    if (!Object.Equals(result, null) && !Object.Equals(userResult, null)
+                        && IsInvoiceOwner(result.UserId, result.IsSubUser, result.Parent_UserID, userResult.UserId, userResult.IsSubUser, userResult.Parent_UserId))
                     {
                         result.IsDeleted = true;
                         entities.SaveChanges();
@@ -375,7 +382,8 @@ namespace MobileApp.DAL
                     }
                     invoiceResponseEx = GetInvoiceDetail(invoiceNumber, string.Empty, userLanguage);
 
-                    if (invoiceResponseEx != null)
+                    if (invoiceResponseEx != null && (invoiceResponseEx.ResponseData == null
+                        || (!Object.Equals(userResult, null) && IsInvoiceOwner(invoiceResponseEx.ResponseData.UserId, invoiceResponseEx.ResponseData.IsSubUser, invoiceResponseEx.ResponseData.Parent_UserId, userResult.UserId, userResult.IsSubUser, userResult.Parent_UserId))))
                     {
                         if (invoiceResponseEx.ResponseData != null)
                         {
@@ -540,6 +548,15 @@ namespace MobileApp.DAL
             }
             #endregion
             return invoiceResponse;
+        }
+
+        private static bool IsInvoiceOwner(object invoiceUserId, object invoiceIsSubUser, object invoiceParentUserId, object userId, object userIsSubUser, object userParentUserId)
+        {
+            // Invoices belong to the merchant account: a sub-user's invoice and a sub-user's
+            // request both count for the parent merchant.
+            int invoiceOwnerId = Convert.ToBoolean(invoiceIsSubUser) ? Convert.ToInt32(invoiceParentUserId) : Convert.ToInt32(invoiceUserId);
+            int userOwnerId = Convert.ToBoolean(userIsSubUser) ? Convert.ToInt32(userParentUserId) : Convert.ToInt32(userId);
+            return userOwnerId > 0 && invoiceOwnerId == userOwnerId;
         }
 
         #endregion EndEndPointInvoiceManagement
