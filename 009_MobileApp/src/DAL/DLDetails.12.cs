@@ -22,7 +22,7 @@ namespace MobileApp.DAL
                 {
                     var mims = databaseEntities.MobileItemModifier.Where(x => x.ItemId == ItemId && x.InvoiceId == invoiceId).ToList();
                     // This is an inner join on modifier group. A null ModifierGroupID is compared
-                    // as 0, and rows with no matching group ID are dropped from the result.
+                    // as 0, and rows with no matching group ID are added below without a group name.
                     itemModifiers = (from MIM in databaseEntities.MobileItemModifier
                                      join MMG in databaseEntities.MobileModifierGroup on (MIM.ModifierGroupID ?? 0)
                                                                                        equals MMG.ID
@@ -39,12 +39,14 @@ namespace MobileApp.DAL
                                          ID = MIM.ID,
                                          ModifierGroupName = MMG.ModifierGroup
                                      }).ToList();
-                    if (itemModifiers == null)
+                    if (itemModifiers.Count < mims.Count)
                     {
                         if (mims != null)
                         {
                             foreach (var item in mims)
                             {
+                                if (itemModifiers.Any(x => x.ID == item.ID))
+                                    continue;
                                 itemModifiers.Add(new ItemModifier()
                                 {
                                     ModifierID = item.ModifierID,
@@ -230,7 +232,7 @@ namespace MobileApp.DAL
                         if (stateredtax != null)
                         {
                             itemTaxes.Remove(stateredtax);
-                            itemTaxes.Insert(1, stateredtax);
+                            itemTaxes.Insert(Math.Min(1, itemTaxes.Count), stateredtax);
                         }
 
                         var municipaltax = itemTaxes.Where(x => x.TaxName.ToLower().StartsWith("municipal tax")).FirstOrDefault();
@@ -238,14 +240,14 @@ namespace MobileApp.DAL
                         {
                             itemTaxes.Remove(municipaltax);
 
-                            // Municipal tax goes after both state taxes. If exactly one other line
-                            // remains, it goes to index 1 (the end); otherwise it goes to index 2.
+                            // Municipal tax goes after both state taxes. If one or no other line
+                            // remains, it goes to the end; otherwise it goes to index 2.
                             // For example, with [State, Reduced, City], municipal lands between
                             // Reduced and City.
                             int m = 0;
-                            if (itemTaxes.Count == 1)
+                            if (itemTaxes.Count <= 1)
                             {
-                                m = 1;
+                                m = itemTaxes.Count;
                             }
                             else
                             {
@@ -259,7 +261,7 @@ namespace MobileApp.DAL
             }
             catch (Exception)
             {
-
+                throw;
             }
             return itemTaxes;
         }
