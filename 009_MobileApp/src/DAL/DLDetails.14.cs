@@ -104,7 +104,7 @@ namespace MobileApp.DAL
 
                                         TotalOrderPaidTax = TotalOrderPaidTax + paidODTax;
                                         TotalOrderPaidDiscount = TotalOrderPaidDiscount + paidODDiscount;
-                                        TotalItemSplitAmount = paidAmount;
+                                        TotalItemSplitAmount = TotalItemSplitAmount + paidAmount;
 
                                         List.Add(new Items
                                         {
@@ -183,8 +183,8 @@ namespace MobileApp.DAL
                                             LeftQuantityAfterSplit = item.Quantity == null ? 0 : (item.Quantity) ?? 0,
                                             IsSplitItemPayment = item.IsSplitItemPayment,
                                         });
-                                        TotalOrderPaidTax = TotalOrderPaidTax + Convert.ToDouble(List.Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemTaxAmount));
-                                        TotalOrderPaidDiscount = TotalOrderPaidDiscount + Convert.ToDouble(List.Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemODAmount));
+                                        TotalOrderPaidTax = TotalOrderPaidTax + Convert.ToDouble(List.Skip(List.Count - 1).Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemTaxAmount));
+                                        TotalOrderPaidDiscount = TotalOrderPaidDiscount + Convert.ToDouble(List.Skip(List.Count - 1).Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemODAmount));
                                     }
                                 }
                                 else
@@ -213,8 +213,8 @@ namespace MobileApp.DAL
                                         LeftQuantityAfterSplit = item.Quantity == null ? 0 : (item.Quantity) ?? 0,
                                         IsSplitItemPayment = item.IsSplitItemPayment,
                                     });
-                                    TotalOrderPaidTax = Convert.ToDouble(List.Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemTaxAmount));
-                                    TotalOrderPaidDiscount = Convert.ToDouble(List.Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemODAmount));
+                                    TotalOrderPaidTax = TotalOrderPaidTax + Convert.ToDouble(List.Skip(List.Count - 1).Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemTaxAmount));
+                                    TotalOrderPaidDiscount = TotalOrderPaidDiscount + Convert.ToDouble(List.Skip(List.Count - 1).Where(x => !x.IsRefunded && !x.IsSplitItemPayment).Sum(x => x.ItemODAmount));
                                 }
                             }
                             TotalTax = totalActualODTax - TotalOrderPaidTax ?? 0;
@@ -733,7 +733,7 @@ namespace MobileApp.DAL
                                             var lOrderDiscounts = objMobileEntities.MobileSplitOrderDiscount.Where(x=> x.SplitID == splID).ToList();
                                             if (lOrderDiscounts != null && lOrderDiscounts.Count > 0)
                                             {
-                                                paymentDetails.SplitOrderDiscounts = lOrderDiscounts.Select(x => new SplitOrderDiscount
+                                                paymentDetails.SplitOrderDiscounts = (paymentDetails.SplitOrderDiscounts ?? new List<SplitOrderDiscount>()).Concat(lOrderDiscounts.Select(x => new SplitOrderDiscount
                                                 {
                                                     Discount = x.Discount,
                                                     Price = x.Price,
@@ -742,7 +742,7 @@ namespace MobileApp.DAL
                                                     DollarOrPercent = x.dollarOrPercent,
                                                     ItemId = (x.ItemID ?? 0),
                                                     SplitId = (x.SplitID ?? 0),
-                                                }).ToList();
+                                                })).ToList();
                                             }
                                         }
                                     }
