@@ -103,11 +103,11 @@ namespace MobileApp.DAL
                         var RowCount = IsDataLeft ? rowCount : sno;
                         var PacketCount = IsDataLeft ? (pageCount/rowCount) + 1 : 0;
 
-                        cashSaleListResponse.ResponseData = (from x in data
+                        cashSaleListResponse.ResponseData = (from x in data.Take(rowCount)
                                                              select new CashSaleResponse
                                                              {
                                                                  Amount = x.totalamount,
-                                                                 IssueDate = Convert.ToDateTime(x.IssueDate).ToShortDateString(),
+                                                                 IssueDate = GenericHandler.ConvertTimeZone(Convert.ToDateTime(x.IssueDate), objmerchantInfo.MerchantTimeZone).ToShortDateString(),
                                                                  IssueTime = GenericHandler.ConvertTimeZone(Convert.ToDateTime(x.IssueDate), objmerchantInfo.MerchantTimeZone).ToShortTimeString(),
                                                                  InvoiceNumber = x.invoicenumber,
                                                                  ReceiptNumber = x.recieptnumber,
@@ -303,7 +303,7 @@ namespace MobileApp.DAL
                                                               InvoiceNumber = x.InvoiceNumber,
                                                               CardNumber = string.IsNullOrEmpty(x.CardNumber) ? string.Empty : EncryptManager.Decrypt(x.CardNumber).ToString().ToString().Substring(EncryptManager.Decrypt(x.CardNumber).ToString().Length - 4, 4),
                                                               ExpiryDate = string.IsNullOrEmpty(x.ExpiryDate) ? string.Empty : EncryptManager.Decrypt(x.ExpiryDate),
-                                                              CVV = string.IsNullOrEmpty(x.CVV) ? string.Empty : EncryptManager.Decrypt(x.CVV),
+                                                              CVV = string.Empty,
                                                               Comments = x.Comments,
                                                               Frequency = x.Frequency,
                                                               FrequencyDays = x.FrequencyDays,
