@@ -138,7 +138,7 @@ namespace MobileApp.DAL
                         int rowCount = isDataLeft ? rowNumber : invCount;
                         int packetCount = isDataLeft ? toTalRecord / rowNumber + 1 : 0;
 
-                        objInvoiceResponseData.ResponseData = lstMobileInvoiceDetails.Select(
+                        objInvoiceResponseData.ResponseData = lstMobileInvoiceDetails.Take(rowNumber).Select(
                                                                                                                       x => new InvoiceDetailResponseData
                                                                                                                       {
                                                                                                                           TotalAmount = x.TotalAmount,
@@ -278,7 +278,7 @@ namespace MobileApp.DAL
                         int rowCount = isDataLeft ? rowNumber : invCount;
                         int packetCount = isDataLeft ? toTalRecord / rowNumber + 1 : 0;
 
-                        objInvoiceResponseData.ResponseData = lstInvoiceData.Select(
+                        objInvoiceResponseData.ResponseData = lstInvoiceData.Take(rowNumber).Select(
                                                                                      x => new InvoiceDetailResponseData
                                                                                      {
                                                                                          DueDate = Convert.ToString(x.DueDate),
@@ -298,7 +298,7 @@ namespace MobileApp.DAL
                                                                                          IsDraft = Convert.ToBoolean(x.IsDraft),
                                                                                          Name = x.UserFullName,
                                                                                          EndSeries = x.EndSeries == false ? true : false,
-                                                                                         PaymentStatus = x.IsDraft == true ? "InDraft" : x.PaymentStatus.ToUpper(),
+                                                                                         PaymentStatus = x.IsDraft == true ? "InDraft" : (x.PaymentStatus == null ? null : x.PaymentStatus.ToUpper()),
                                                                                      }).ToList();
 
                         if (objInvoiceResponseData.ResponseData != null && objInvoiceResponseData.ResponseData.Count > 0)
@@ -404,10 +404,10 @@ namespace MobileApp.DAL
                         isDataLeft = true;
                     }
 
-                    int rowCount = isDataLeft ? rowNumber : invCount;
+                    int rowCount = isDataLeft ? rowNumber : lstMobileInvoiceDetails.Count;
                     int packetCount = isDataLeft ? toTalRecord / rowNumber + 1 : 0;
 
-                    objInvoiceResponseData.ResponseData = lstMobileInvoiceDetails.Select(
+                    objInvoiceResponseData.ResponseData = lstMobileInvoiceDetails.Take(rowNumber).Select(
                                                                                                                   x => new InvoiceDetailResponseData
                                                                                                                   {
                                                                                                                       TotalAmount = x.TotalAmount,
