@@ -417,9 +417,8 @@ namespace MobileApp.DAL
             }
             else
             {
-                // The long URL here holds only the receipt encoding, not the invoice number.
-                // Without paymentDetail it is the bare base URL.
-                shortedreceiptUrl = mobileReceiptURL + receiptNumberEncode;
+                // The long URL here is the receipt URL built above for the response.
+                shortedreceiptUrl = responseData.ReceiptURL;
                 Task<UrlRebrandly> task1 = Task.Run(async () =>
                 {
                     return await GenericHandler.GetRebrandlyUrlAsync(shortedreceiptUrl);
@@ -452,11 +451,11 @@ namespace MobileApp.DAL
                         {
                             if (!string.IsNullOrEmpty(customerName))
                             {
-                                strTextMessage = "Hello " + customerName + " ! Please click here " + mobileReceiptURL + receiptNumberEncode + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
+                                strTextMessage = "Hello " + customerName + " ! Please click here " + responseData.ReceiptURL + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
                             }
                             else
                             {
-                                strTextMessage = "Hello ! Please click here " + mobileReceiptURL + receiptNumberEncode + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
+                                strTextMessage = "Hello ! Please click here " + responseData.ReceiptURL + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
                             }
 
                         }
@@ -464,11 +463,11 @@ namespace MobileApp.DAL
                         {
                             if (!string.IsNullOrEmpty(customerName))
                             {
-                                strTextMessage = "Hola " + customerName + " ! Haga clic aquí " + mobileReceiptURL + receiptNumberEncode + " para ver y pagar una factura de " + merchantName + "  ¡Gracias por su negocio!";
+                                strTextMessage = "Hola " + customerName + " ! Haga clic aquí " + responseData.ReceiptURL + " para ver y pagar una factura de " + merchantName + "  ¡Gracias por su negocio!";
                             }
                             else
                             {
-                                strTextMessage = "Hola ! Haga clic aquí " + mobileReceiptURL + receiptNumberEncode + " para ver y pagar una factura de " + merchantName + "  ¡Gracias por su negocio!";
+                                strTextMessage = "Hola ! Haga clic aquí " + responseData.ReceiptURL + " para ver y pagar una factura de " + merchantName + "  ¡Gracias por su negocio!";
                             }
                         }
                     }
@@ -476,11 +475,11 @@ namespace MobileApp.DAL
                     {
                         if (!string.IsNullOrEmpty(customerName))
                         {
-                            strTextMessage = "Hello " + customerName + " ! Please click here " + mobileReceiptURL + receiptNumberEncode + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
+                            strTextMessage = "Hello " + customerName + " ! Please click here " + responseData.ReceiptURL + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
                         }
                         else
                         {
-                            strTextMessage = "Hello ! Please click here " + mobileReceiptURL + receiptNumberEncode + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
+                            strTextMessage = "Hello ! Please click here " + responseData.ReceiptURL + " to view and pay an invoice from " + merchantName + " Thanks for your business!";
                         }
                     }
                 }
@@ -699,7 +698,7 @@ namespace MobileApp.DAL
 
         /// <summary>
         /// Counts joined user/sub-user pairs in which either side has the role. Users with no
-        /// sub-users never match, and one user counts once per sub-user. Errors return 0.
+        /// sub-users match on their own role, and one user counts once per sub-user. Errors return 0.
         /// </summary>
         public int CheckRoleExits(int RoleId)
         {
@@ -709,7 +708,8 @@ namespace MobileApp.DAL
                 using (MobileApp_Entities entities = new MobileApp_Entities())
                 {
                     invoiceCount = (from p in entities.User 
-                                    join q in entities.MobileUserDetails on p.UserId equals q.Parent_UserId
+                                    join q in entities.MobileUserDetails on p.UserId equals q.Parent_UserId into qs
+                                    from q in qs.DefaultIfEmpty()
                                     select new {
                                         p,
                                         q
