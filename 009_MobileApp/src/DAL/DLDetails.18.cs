@@ -142,7 +142,7 @@ namespace MobileApp.DAL
                             {
                                 Stream stream = new MemoryStream(Convert.FromBase64String(inventoryItemsRequest.Picture.Replace("data:image/png;base64,", string.Empty).Replace("data:image/jpg;base64,", string.Empty).Replace("data:image/jpeg;base64,", string.Empty)));
                                 imageName = inventoryItemsRequest.ItemName + ".jpeg";
-                                string str = objUserDetails.MerchantId + "/" + objUserDetails.UserId + "/Items";
+                                string str = objUserDetails.MerchantId + "/" + parentId + "/Items";
                                 S3Bucket.sendMyFileToS3(stream, str, imageName);
                                 mInventoryDetails.ImagePath = imageName;
                             }
@@ -220,7 +220,12 @@ namespace MobileApp.DAL
                             mInventoryDetails.ItemName = inventoryItemsRequest.ItemName;
                             mInventoryDetails.Amount = Convert.ToDecimal(inventoryItemsRequest.Price > 0 ? inventoryItemsRequest.Price : 0);
                             mInventoryDetails.Discount = Convert.ToDecimal(objUserDetails.DiscountOnCash);
-                            mInventoryDetails.AmountAfterDiscount = Convert.ToDecimal(inventoryItemsRequest.Price);
+                            if (inventoryItemsRequest.Price > 0 && objUserDetails.DiscountOnCash != 0 && objUserDetails.IsDiscountApply == true && inventoryItemsRequest.CashDiscountEnable == true)
+                            {
+                                mInventoryDetails.AmountAfterDiscount = Math.Round(Convert.ToDecimal((inventoryItemsRequest.Price) + ((inventoryItemsRequest.Price * (.01)) * objUserDetails.DiscountOnCash)),2);
+                            }
+                            else
+                                mInventoryDetails.AmountAfterDiscount = Convert.ToDecimal(inventoryItemsRequest.Price);
                             mInventoryDetails.CashDiscountEnable = inventoryItemsRequest.CashDiscountEnable;
                             mInventoryDetails.IsTaxable = inventoryItemsRequest.IsTaxable;
                             mInventoryDetails.UPCCode = inventoryItemsRequest.ProductCode;
@@ -265,7 +270,7 @@ namespace MobileApp.DAL
                             {
                                 Stream stream = new MemoryStream(Convert.FromBase64String(inventoryItemsRequest.Picture.Replace("data:image/png;base64,", string.Empty).Replace("data:image/jpg;base64,", string.Empty).Replace("data:image/jpeg;base64,", string.Empty)));
                                 imageName = inventoryItemsRequest.ItemName + ".jpeg";
-                                string destination = objUserDetails.MerchantId + "/" + objUserDetails.UserId + "/Items";
+                                string destination = objUserDetails.MerchantId + "/" + parentId + "/Items";
                                 S3Bucket.sendMyFileToS3(stream, destination, imageName);
                                 mInventoryDetails.ImagePath = imageName;
                             }
@@ -280,7 +285,7 @@ namespace MobileApp.DAL
                                     var ObjItemTax = oDbContext.MobileItemTax.Where(x => x.ID == item.ID).FirstOrDefault();
                                     if (ObjItemTax != null)
                                     {
-                                        ObjItemTax.IsActive = false;
+                                        ObjItemTax.IsActive = inventoryItemsRequest.ItemTax != null && inventoryItemsRequest.ItemTax.Any(t => t.ID == ObjItemTax.ID);
                                         oDbContext.SaveChanges();
                                     }
 
