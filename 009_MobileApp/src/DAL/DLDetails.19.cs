@@ -356,7 +356,7 @@ namespace MobileApp.DAL
             {
 
 
-                var modifierr = db.MobileModifier.Find(ModifierGroupID);
+                foreach (var modifierr in db.MobileModifier.Where(x => x.ModifierGroupID == ModifierGroupID).ToList())
                 {
                     if (modifierr != null && modifierr.IsActive)
                         modifierlist.Add(
