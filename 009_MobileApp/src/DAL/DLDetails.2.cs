@@ -155,7 +155,7 @@ namespace MobileApp.DAL
                                                     objTransactionRequest.EMailId = "";
                                                 }
                                                 string formatedRequest = GenericHandler.GetFormattedTransactionRequest(objTransactionRequest);
-                                                ErrorLogging.LogInfo("Partial Payment Request for Card Transaction:" + (new JavaScriptSerializer()).Serialize(formatedRequest));
+                                                ErrorLogging.LogInfo("Partial Payment Request for Card Transaction:" + paymentRequest.InvoiceNumber);
                                                 transactionInfoId = GenericHandler.SendToServer(formatedRequest, MobileAppStaticValue.CreditCardC, paymentRequest.IsRetail);
                                                 ErrorLogging.LogInfo("Partial Payment Response of Card Transaction:" + (new JavaScriptSerializer()).Serialize(transactionInfoId));
                                             }
@@ -223,7 +223,7 @@ namespace MobileApp.DAL
                                                     objTransactionRequest.EMailId = "";
                                                 }
                                                 string formatedRequest = GenericHandler.GetFormattedTransactionRequest(objTransactionRequest);
-                                                ErrorLogging.LogInfo("Partial Payment Request for Card Transaction:" + (new JavaScriptSerializer()).Serialize(formatedRequest));
+                                                ErrorLogging.LogInfo("Partial Payment Request for Card Transaction:" + paymentRequest.InvoiceNumber);
                                                 transactionInfoId = GenericHandler.SendToServer(formatedRequest, MobileAppStaticValue.CreditCardC, paymentRequest.IsRetail);
                                                 ErrorLogging.LogInfo("Partial Payment Response of Card Transaction:" + (new JavaScriptSerializer()).Serialize(transactionInfoId));
                                             }
@@ -293,7 +293,7 @@ namespace MobileApp.DAL
                                                     objTransactionRequest.EMailId = "";
                                                 }
                                                 string formatedRequest = GenericHandler.GetFormattedTransactionRequest(objTransactionRequest);
-                                                ErrorLogging.LogInfo("Generate Invoice Request for Card Transaction:" + formatedRequest);
+                                                ErrorLogging.LogInfo("Generate Invoice Request for Card Transaction:" + paymentRequest.InvoiceNumber);
                                                 //call
                                                 transactionInfoId = GenericHandler.SendToServer(formatedRequest, MobileAppStaticValue.CreditCardC, paymentRequest.IsRetail);
                                                 ErrorLogging.LogInfo("Generate Invoice Response of Card Transaction:" + transactionInfoId);
@@ -353,6 +353,9 @@ namespace MobileApp.DAL
                                         result.StatusCode = MobileAppStaticValue.statusCodeFailed;
                                         result.Status = objTransInfo.Status;
                                         result.Message = objTransInfo.Status;
+                                        response.TransactionInfo = objTransInfo;
+                                        result.ResponseData = response;
+                                        return result;
                                     }
                                     else
                                     {
@@ -649,7 +652,7 @@ namespace MobileApp.DAL
                                                         foreach (Model.SplitItems splitInvoice in paymentRequest.SplitItems)
                                                         {
                                                             MobileItemSplitDetails split = dbContext.MobileItemSplitDetails.Where(x => x.ItemID == objitemdetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
-                                                            if (splitInvoice != null)
+                                                            if (splitInvoice != null && splitInvoice.ItemName == objitemdetails.ItemName)
                                                             {
                                                                 splitInvoice.ItemID = invoice.ItemId;
                                                                 splitInvoice.IsInventoryItem = splitInvoice.IsInventoryItem;
