@@ -43,7 +43,7 @@ namespace MobileApp.DAL
 
                 using (MobileApp_Entities dataBaseContext = new MobileApp_Entities())
                 {
-                    if (userLogin.Language.ToLower() == "mx")
+                    if (userLogin.Language != null && userLogin.Language.ToLower() == "mx")
                         userLogin.Language = "ES";
                     else
                         userLogin.Language = "EN";
@@ -102,7 +102,7 @@ namespace MobileApp.DAL
 
                     var dbuser = dataBaseContext.usp_MultipleMobileMerchantIdByEmailId(userLogin.UserName, userLogin.ParentUserId).FirstOrDefault();
 
-                    if (dbuser.UserId != null)
+                    if (dbuser != null && dbuser.UserId != null)
                     {
                         Model.MerchantInfo merchantInfoObj;
 
@@ -546,6 +546,7 @@ namespace MobileApp.DAL
                                             LastName = x.LastName == null ? string.Empty : x.LastName,
                                             MiddleName = x.MiddleName == null ? string.Empty : x.MiddleName,
                                             MerchantId = x.CreditMerchantID == null ? string.Empty : x.CreditMerchantID,
+                                            UserId = x.UserId == 0 ? 0 : x.UserId,
                                             IsAdmin = x.IsAdmin == true ? true : false,
                                             IsOwner = true,
                                             CountryCode = CountryCode,
