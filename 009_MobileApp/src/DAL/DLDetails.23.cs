@@ -37,7 +37,7 @@ namespace MobileApp.DAL
                     if (isSubUser)
                     {
                         MobileUserDetails userDetails = mobileAppEntities.MobileUserDetails.Where(x => x.EmailId == loggedInUserName &&
-                                  x.Password == userPassword && x.IsActive && !Convert.ToBoolean(x.IsDeleted)).FirstOrDefault();
+                                  x.Password == userPassword && x.IsActive && x.IsDeleted != true).FirstOrDefault();
 
                         if (!Equals(userDetails, null))
                         {
@@ -196,7 +196,7 @@ namespace MobileApp.DAL
                     emailConfiguration.FromPassword = mailPassword;
                     if (!string.IsNullOrEmpty(userLogin.SendVia) && userLogin.SendVia.ToLower().Equals("email"))
                     {
-                        SendEmail(emailConfiguration, "GenerateOTP", userLogin.AppName, objUserDetails.UserId, merchantId);
+                        SendEmail(emailConfiguration, "GenerateOTP", userLogin.AppName, objUserDetails != null ? objUserDetails.UserId : userLogin.ParentUserId, merchantId);
                     }
                     else if (!string.IsNullOrEmpty(userLogin.SendVia) && userLogin.SendVia.ToLower().Equals("sms"))
                     {
@@ -208,7 +208,7 @@ namespace MobileApp.DAL
                     }
                     else // Both Email and SMS
                     {
-                        SendEmail(emailConfiguration, "GenerateOTP", userLogin.AppName, objUserDetails.UserId, merchantId);
+                        SendEmail(emailConfiguration, "GenerateOTP", userLogin.AppName, objUserDetails != null ? objUserDetails.UserId : userLogin.ParentUserId, merchantId);
 
                         if (!string.IsNullOrEmpty(id))
                         {
