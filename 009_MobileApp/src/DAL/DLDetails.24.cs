@@ -86,6 +86,13 @@ namespace MobileApp.DAL
                             int UserCount = dbEntities.User.Where(x => (x.EmailId.ToLower().Equals(mobileUserDetailRequest.EmailId)) && x.IsActive && x.UserId != mobileUserDetailRequest.UserId).Count();
                             int MobileUserCount = dbEntities.MobileUserDetails.Where(x => (x.EmailId.ToLower().Equals(mobileUserDetailRequest.EmailId)) && x.IsDeleted == false && x.IsActive && x.SubUserId != mobileUserDetailRequest.UserId && x.Parent_UserId == userId).Count();
                             BusinessName = GetMerchantBusinessName(userId ?? 0, mobileUserDetailRequest.AppName);
+                            if (objUserDetails == null)
+                            {
+                                objResponse.Message = GenericHandler.GetResourceValue("DataNotSaved", userLanguage);
+                                objResponse.Status = GenericHandler.GetResourceValue("Failed", userLanguage);
+                                objResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
+                                return objResponse;
+                            }
                             if (objUserDetails.UserId > 0)
                             {
                                 if (objUserDetails.Parent_UserId > 0)
@@ -156,7 +163,7 @@ namespace MobileApp.DAL
                                 isAction = true;
                                 /*USER ADMIN TAX ADDED INTO USERS TAXES DETAILS*/
                                 var lstMobileTaxDetails = (dbEntities.MobileTaxDetails.Where(x => (x.UserId == userId && !x.IsSubUser))).ToList();
-                                var subUserId = dbEntities.MobileUserDetails.Where(x => x.MerchantID == merchantId && x.IsActive && x.IsDeleted == false && x.Parent_UserId == userId).FirstOrDefault().SubUserId;
+                                var subUserId = objMobileUserDetails.SubUserId;
                                 if (!object.Equals(lstMobileTaxDetails, null))
                                 {
                                     foreach (var TaxData in lstMobileTaxDetails)
