@@ -83,7 +83,7 @@ namespace MobileApp.DAL
 
                     if (!Object.Equals(objmerchantBasicInformation, null))
                     { 
-                        objBusinessDetail = context.BusinessDetail.Where(x => x.MerchantId == objmerchantBasicInformation.ID).FirstOrDefault();
+                        objBusinessDetail = context.BusinessDetail.Where(x => x.MerchantId == objmerchantBasicInformation.ID).FirstOrDefault() ?? new BusinessDetail();
                     }
  
 
