@@ -47,8 +47,8 @@ namespace MobileApp.DAL
                             if (result)
                             {
                                 businessResponse.Message = GenericHandler.GetResourceValue("DevicePINGenerated", strLanguage);
-                                businessResponse.Status = GenericHandler.GetResourceValue("falied", strLanguage);
-                                businessResponse.StatusCode = MobileAppStaticValue.statusCodeSuccess;
+                                businessResponse.Status = GenericHandler.GetResourceValue("Failed", strLanguage);
+                                businessResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                                 return businessResponse;
                             }
                         }
@@ -367,7 +367,8 @@ namespace MobileApp.DAL
                 businessResponse.Message = GenericHandler.GetResourceValue("userNotDeletedSuccesfully", strLanguage);
                 businessResponse.Status = GenericHandler.GetResourceValue("Failed", strLanguage);
                 businessResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
-                businessResponse.ResponseData.IsOTPValidated = false;
+                if (businessResponse.ResponseData != null)
+                    businessResponse.ResponseData.IsOTPValidated = false;
                 ErrorLogging.LogError(ex);
             }
             return businessResponse;
@@ -417,7 +418,8 @@ namespace MobileApp.DAL
                 businessResponse.Message = GenericHandler.GetResourceValue("userNotActivatSuccesfully", strLanguage);
                 businessResponse.Status = GenericHandler.GetResourceValue("Failed", strLanguage);
                 businessResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
-                businessResponse.ResponseData.IsOTPValidated = false;
+                if (businessResponse.ResponseData != null)
+                    businessResponse.ResponseData.IsOTPValidated = false;
                 ErrorLogging.LogError(ex);
             }
             return businessResponse;
@@ -465,7 +467,8 @@ namespace MobileApp.DAL
                 businessResponse.Message = GenericHandler.GetResourceValue("userNotSuspendedSucessfully", strLanguage);
                 businessResponse.Status = GenericHandler.GetResourceValue("Failed", strLanguage);
                 businessResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
-                businessResponse.ResponseData.IsOTPValidated = false;
+                if (businessResponse.ResponseData != null)
+                    businessResponse.ResponseData.IsOTPValidated = false;
                 ErrorLogging.LogError(ex);
             }
             return businessResponse;
