@@ -98,6 +98,7 @@ namespace MobileApp.DAL
             catch (Exception ex)
             {
                 ErrorLogging.LogError(ex);
+                throw;
             }
             return objGoogleApplepayDetail;
         }
