@@ -129,7 +129,7 @@ namespace MobileApp.DAL {
 
                 if (merchantInfo.IsLinesItemEnable && !object.Equals(item, null)) {
                     foreach (Model.Items items in item) {
-                        var itemname = items.ItemName.Split('\n').FirstOrDefault();
+                        var itemname = (items.ItemName ?? "").Split('\n').FirstOrDefault();
                         double modifierprice = 0.0;
                         if (!object.Equals(items.Modifiers, null)) {
                             foreach (ItemModifier modifier in items.Modifiers) {
@@ -219,7 +219,7 @@ namespace MobileApp.DAL {
                     if (invoiceDetail.TenderType.ToLower() == "refund") {
                         mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", discount) + "</strong></span></td></tr>");
                     } else if (orderDiscounts != null) {
-                        if (orderDiscounts.LastOrDefault().Discount.ToLower() == "cash discount") {
+                        if (orderDiscounts.LastOrDefault() != null && orderDiscounts.LastOrDefault().Discount.ToLower() == "cash discount") {
                             foreach (OrderDiscount orderDiscount in orderDiscounts) {
                                 if (orderDiscount.Discount.ToLower() == "cash discount") {
                                     cashdiscount += Convert.ToDouble(orderDiscount.Price);
@@ -228,7 +228,7 @@ namespace MobileApp.DAL {
                             double orderdiscountprice = 0.0;
                             orderdiscountprice = (Convert.ToDouble(invoiceDetail.Discount) - Math.Round(cashdiscount, 2));
                             if (orderdiscountprice != 0) {
-                                if (listPaymentDetail.LastOrDefault().TenderType.ToLower() == "refund") {
+                                if (listPaymentDetail != null && listPaymentDetail.LastOrDefault() != null && listPaymentDetail.LastOrDefault().TenderType.ToLower() == "refund") {
                                     mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", invoiceDetail.Discount) + "</strong></span></td></tr>");
                                 } else if (orderdiscountprice != 0) {
                                     mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Order Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", orderdiscountprice) + "</strong></span></td></tr>");
@@ -237,7 +237,7 @@ namespace MobileApp.DAL {
                         } else {
                             mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Order Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", discount) + "</strong></span></td></tr>");
                         }
-                    } else if (listPaymentDetail.LastOrDefault().TenderType == "refund") {
+                    } else if (listPaymentDetail != null && listPaymentDetail.LastOrDefault() != null && listPaymentDetail.LastOrDefault().TenderType.ToLower() == "refund") {
                         mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", discount) + "</strong></span></td></tr>");
                     } else if (discount != 0) {
                         mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Order Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", discount) + "</strong></span></td></tr>");
@@ -255,7 +255,7 @@ namespace MobileApp.DAL {
                     }
 
                     if (cashd != 0) {
-                        if (listPaymentDetail.LastOrDefault().TenderType.ToLower() != "refund") {
+                        if (listPaymentDetail == null || listPaymentDetail.LastOrDefault() == null || listPaymentDetail.LastOrDefault().TenderType.ToLower() != "refund") {
                             mailBody.Append("<tr><td style='width:60%;'><div class='receipt-date'><span><strong>Cash Discount</strong></span></div></td><td style='text-align:right'><span><strong>-$" + string.Format("{0:0.00}", cashd) + "</strong></span></td></tr>");
                         }
                     }
@@ -291,7 +291,7 @@ namespace MobileApp.DAL {
                     ItemTax reducedTax = itemTaxGroups.Where(x => x.TaxName.ToLower().StartsWith("reduced state tax")).FirstOrDefault();
                     if (reducedTax != null) {
                         itemTaxGroups.Remove(reducedTax);
-                        itemTaxGroups.Insert(1, reducedTax);
+                        itemTaxGroups.Insert(Math.Min(1, itemTaxGroups.Count), reducedTax);
                     }
                     ItemTax municipalTax = itemTaxGroups.Where(x => x.TaxName.ToLower().StartsWith("municipal tax")).FirstOrDefault();
                     if (municipalTax != null) {
@@ -300,7 +300,7 @@ namespace MobileApp.DAL {
                         if (itemTaxGroups.Count == 1) {
                             location = 1;
                         } else {
-                            location = 2;
+                            location = Math.Min(2, itemTaxGroups.Count);
                         }
 
                         itemTaxGroups.Insert(location, municipalTax);
