@@ -168,9 +168,8 @@ namespace MobileApp.DAL
                                 paymentModeDetail.SystemTrace = 0;
                             }
                             // In a refund, bank details are decrypted only when PaymentMode is
-                            // "ach". PaymentMode is lower-cased without a null check, so a refund
-                            // row with a null PaymentMode makes the whole call return null.
-                            if (ListpaymentDetail.PaymentMode.ToLower().Equals("ach"))
+                            // "ach". A null PaymentMode has already been mapped to empty above.
+                            if (paymentModeDetail.PaymentMode.ToLower().Equals("ach"))
                             {
                                 // In this branch the stored account and routing numbers are
                                 // replaced by their decrypted values. Every other tender type
@@ -207,7 +206,7 @@ namespace MobileApp.DAL
                             // the terminal card fields. Paysecure and gift card each have their
                             // own columns. A mode not listed here leaves only the common fields
                             // set.
-                            if (ListpaymentDetail.PaymentMode.ToLower().Equals("check") || ListpaymentDetail.PaymentMode.ToLower().Equals("ach"))
+                            if (paymentModeDetail.PaymentMode.ToLower().Equals("check") || paymentModeDetail.PaymentMode.ToLower().Equals("ach"))
                             {
                                 paymentModeDetail.AccNum = EncryptManager.Decrypt(ListpaymentDetail.ACHAccNum); //To decrypt the encrypted data
                                 paymentModeDetail.RoutingNumber = EncryptManager.Decrypt(ListpaymentDetail.ACHRoutingNumber); //To decrypt the encrypted data
@@ -216,7 +215,7 @@ namespace MobileApp.DAL
                                 paymentModeDetail.TransactionNumber = ListpaymentDetail.ACHTransactionNumber;
                                 paymentModeDetail.AchId = ListpaymentDetail.AchId == null ? 0 : (long)ListpaymentDetail.AchId;
                             }
-                            else if (ListpaymentDetail.PaymentMode.ToLower().Equals("debit") || ListpaymentDetail.PaymentMode.ToLower().Equals("credit") || ListpaymentDetail.PaymentMode.ToLower().Equals("creditcard") || ListpaymentDetail.PaymentMode.ToLower().Equals("debitcard") || ListpaymentDetail.PaymentMode.ToLower().Equals("applepay") || ListpaymentDetail.PaymentMode.ToLower().Equals("googlepay"))
+                            else if (paymentModeDetail.PaymentMode.ToLower().Equals("debit") || paymentModeDetail.PaymentMode.ToLower().Equals("credit") || paymentModeDetail.PaymentMode.ToLower().Equals("creditcard") || paymentModeDetail.PaymentMode.ToLower().Equals("debitcard") || paymentModeDetail.PaymentMode.ToLower().Equals("applepay") || paymentModeDetail.PaymentMode.ToLower().Equals("googlepay"))
                             {
                                 paymentModeDetail.CardNumber = ListpaymentDetail.TICardNumber == null ? string.Empty : ListpaymentDetail.TICardNumber;
                                 paymentModeDetail.SystemTrace = Convert.ToInt32(ListpaymentDetail.TISystemTrace);
@@ -227,7 +226,7 @@ namespace MobileApp.DAL
                                 paymentModeDetail.IsPinlessDebit = ListpaymentDetail.TI_IsPinlessDebit;
                                 paymentModeDetail.IsSignatureDebit = ListpaymentDetail.TI_IsSignatureDebit;
                             }
-                            else if (ListpaymentDetail.PaymentMode.ToLower().Equals("paysecure"))
+                            else if (paymentModeDetail.PaymentMode.ToLower().Equals("paysecure"))
                             {
                                 // Unlike the other card branches, this card number is not
                                 // defaulted to empty, so it can be null.
@@ -237,7 +236,7 @@ namespace MobileApp.DAL
                                 paymentModeDetail.CardIssuer = ListpaymentDetail.PSRCardIssuer;
                                 paymentModeDetail.IVULotoID = Convert.ToInt32(ListpaymentDetail.PSRIVULotoID);
                             }
-                            else if (ListpaymentDetail.PaymentMode.ToLower().Equals("giftcard"))
+                            else if (paymentModeDetail.PaymentMode.ToLower().Equals("giftcard"))
                             {
                                 paymentModeDetail.CardNumber = ListpaymentDetail.GCCardNumber == null ? string.Empty : ListpaymentDetail.GCCardNumber;
                                 paymentModeDetail.SystemTrace = Convert.ToInt32(ListpaymentDetail.GCSystemTrace);
