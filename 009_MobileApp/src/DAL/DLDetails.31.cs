@@ -121,7 +121,7 @@ namespace MobileApp.DAL
                         achrequest.DL_NUMBER = string.Empty;
                         ACHResponse objContRes = GenericHandler.SendACHServerGenerateInvoice(achrequest);
 
-                        if (objContRes != null && objContRes.Result != null)
+                        if (objContRes != null && objContRes.Result != null && objContRes.Result.ToLower() == MobileAppStaticValue.approval)
                         {
                             if (objContRes.Result.ToLower() == MobileAppStaticValue.approval)
                             {
@@ -302,12 +302,18 @@ namespace MobileApp.DAL
                                                 MobileItemSplitDetails objMobileItemSplitDetails = db.MobileItemSplitDetails.Where(x => x.ItemID == itemDetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
                                                 if (splitInvoice != null)
                                                 {
-                                                    splitInvoice.ItemID = objItem.ItemId;
+                                                    if (splitInvoice.ItemName == itemDetails.ItemName)
+                                                    {
+                                                        splitInvoice.ItemID = objItem.ItemId;
+                                                    }
                                                     splitInvoice.IsInventoryItem = splitInvoice.IsInventoryItem;
                                                     splitInvoice.Category = splitInvoice.Category == null ? string.Empty : splitInvoice.Category;
                                                     splitInvoice.ItemName = splitInvoice.ItemName == null ? string.Empty : splitInvoice.ItemName;
                                                     splitInvoice.Quantity = splitInvoice.Quantity == null ? 0 : splitInvoice.Quantity;
-                                                    splitInvoice.LeftQuantityAfterRefund = itemDetails.Quantity == null ? 0 : (int)itemDetails.Quantity;
+                                                    if (splitInvoice.ItemName == itemDetails.ItemName)
+                                                    {
+                                                        splitInvoice.LeftQuantityAfterRefund = itemDetails.Quantity == null ? 0 : (int)itemDetails.Quantity;
+                                                    }
                                                     splitInvoice.Amount = splitInvoice.Amount == null ? 0 : splitInvoice.Amount;
                                                     splitInvoice.FoodAmount = splitInvoice.FoodAmount == null ? 0 : splitInvoice.FoodAmount;
                                                     splitInvoice.ItemTaxAmount = splitInvoice.ItemTaxAmount == null ? 0 : splitInvoice.ItemTaxAmount;
