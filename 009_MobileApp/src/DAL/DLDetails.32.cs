@@ -293,7 +293,7 @@ namespace MobileApp.DAL
                                                         foreach (var splitInvoice in objGenrateInvoiceByACHRequest.InvoiceDetails.SplitItems)
                                                         {
                                                             var mobileItemSplitDetails = objMobileApp_Entities.MobileItemSplitDetails.Where(x => x.ItemID == objitemdetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
-                                                            if (splitInvoice != null)
+                                                            if (splitInvoice != null && splitInvoice.ItemName == objitemdetails.ItemName)
                                                             {
                                                                 splitInvoice.ItemID = objitemdetails.ItemId;
                                                                 splitInvoice.IsInventoryItem = splitInvoice.IsInventoryItem;
@@ -598,7 +598,7 @@ namespace MobileApp.DAL
                                         invoiceResponseData.PaidTaxAmount = objGenrateInvoiceByACHRequest.InvoiceDetails.PaidTaxAmount;
                                         invoiceResponseData.PaidItemAmount = invoiceResponseData.PaidSubtotalAmount + invoiceResponseData.PaidTaxAmount - invoiceResponseData.PaidODAmount;
                                         invoiceResponseData.RemainingSplitItemAmount = SubAmountSum - invoiceResponseData.PaidSubtotalAmount;
-                                        if (objGenrateInvoiceByACHRequest.InvoiceDetails.OrderDiscounts.Count > 0)
+                                        if (objGenrateInvoiceByACHRequest.InvoiceDetails.OrderDiscounts != null && objGenrateInvoiceByACHRequest.InvoiceDetails.OrderDiscounts.Count > 0)
                                         {
 
                                             string mailBodyOrd=PopulateMailerBody(invoiceLast, objMerchant, null, objGenrateInvoiceByACHRequest.InvoiceDetails.Items,
