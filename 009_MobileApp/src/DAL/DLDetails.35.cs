@@ -115,9 +115,9 @@ namespace MobileApp.DAL
                 objResponseData.PaidAmount = Convert.ToDouble(paymentDetail.Where(x => (x.PaymentStatus ?? "").ToLower().Contains("success") && x.OrderNumber == objResponseData.InvoiceNumber).Sum(x => x.PaidAmount));
             }
 
-            // Convert.ToString turns a null TenderType into an empty string, so ToLower is never
-            // called on null. A refund always reports nothing remaining, whatever was paid.
-            if (Convert.ToString(invoiceDetail.TenderType).ToLower().Equals("refund"))
+            // The response TenderType holds an empty string for a null TenderType, so ToLower is
+            // never called on null. A refund always reports nothing remaining, whatever was paid.
+            if (objResponseData.TenderType.ToLower().Equals("refund"))
             {
                 objResponseData.RemainingAmount = 0;
             }
@@ -229,6 +229,7 @@ namespace MobileApp.DAL
                                  " con la cantidad $" + HtmlText(mobileSubscriptionDetails.Amount) + ". La fecha de pago recurrente es"
                                     + HtmlText(mobileSubscriptionDetails.NextChargeDate) + "Para detener su pago recurrente por favor contacte al administrador. </p>" + "<br/><br/><br/><br/>Saludos<br/>AldaTix Support" + "</p></body></html>";
                     Subject = "Transacción de pago recurrente";
+                    MerchansmsText = "Hola " + objMerchantInfo.FirstName + ",\n Los detalles de la suscripción se guardaron y se programaron para pagos recurrentes con la cantidad $" + mobileSubscriptionDetails.Amount + ". La fecha de pago recurrente es " + mobileSubscriptionDetails.NextChargeDate;
                 }
                 else
                 {
@@ -241,6 +242,7 @@ namespace MobileApp.DAL
 
                     MerchantmailBody = "<html><body><br>" + "Hello " + HtmlText(objMerchantInfo.FirstName) + ", <br/>  Subscription details has been saved and it scheduled for recurring payment with Amount $" + HtmlText(mobileSubscriptionDetails.Amount) + ". Recurring payment date is " + HtmlText(mobileSubscriptionDetails.NextChargeDate) + " <br/><br/><br/><br/><br/>Regards<br/>AldaTix Support" + "</p></body></html>";
                     Subject = "Recurring Payment Transaction";
+                    MerchansmsText = "Hello " + objMerchantInfo.FirstName + ",\n Subscription details has been saved and it scheduled for recurring payment with Amount $" + mobileSubscriptionDetails.Amount + ". Recurring payment date is " + mobileSubscriptionDetails.NextChargeDate;
 
                 }
                 // SetEmailConfiguration returns a fresh request, so Body and Subject must be set
@@ -280,8 +282,7 @@ namespace MobileApp.DAL
                     SendEmail(mailObj, "GenerateResponseForRecurring for Merchant", AppName, mobileSubscriptionDetails.UserId ?? 0, ccEmailId);
                 }
 
-                // The merchant SMS text is never assigned in this method, so the message sent
-                // carries an empty body.
+                // The merchant SMS text is set with the language texts above.
                 if (!string.IsNullOrEmpty(objMerchantInfo.PhoneNumber))
                 {
                     objSendMessageDetail.SendTwilioMessage(objMerchantInfo.PhoneNumber, MerchansmsText);
@@ -319,6 +320,7 @@ namespace MobileApp.DAL
                 if (GetUserLanguage(Convert.ToInt32(objInvoiceDetails.UserId), Convert.ToBoolean(objInvoiceDetails.IsSubUser)).ToUpper().Equals("MX"))
                 {
                     CustsmsText = "Hola " + objInvoiceDetails.CustomerFirstName + " " + objInvoiceDetails.CustomerLastName + ",\n Su número de factura " + objInvoiceDetails.InvoiceNumber + " programado para el pago recurrente. pago reflejado en " + mobileSubscriptionDetails.NextChargeDate + "\n Saludos \n AldaTix Support";
+                    MerchansmsText = "Hola " + objMerchantInfo.FirstName + ",\n Pago recurrente de la factura " + objInvoiceDetails.InvoiceNumber + " programado para el pago recurrente. La fecha de pago recurrente es " + mobileSubscriptionDetails.NextChargeDate;
                     mailBody = "<html>Hola " + HtmlText(objInvoiceDetails.CustomerFirstName) + " " + HtmlText(objInvoiceDetails.CustomerLastName) + ",<br/><p>Su número de factura" + HtmlText(objInvoiceDetails.InvoiceNumber) + " programado para el pago recurrente. pago reflejado en " + HtmlText(mobileSubscriptionDetails.NextChargeDate) + "</p>" + "<br/><br/><br/><br/>Saludos<br/>AldaTix Support" + "</p></body></html>";
                     MerchantMailBody = "<html>Hola " + HtmlText(objMerchantInfo.FirstName) + ",<br/><p>Pago recurrente de la factura." + HtmlText(objInvoiceDetails.InvoiceNumber) + "programado para el pago recurrente. La fecha de pago recurrente es " + HtmlText(mobileSubscriptionDetails.NextChargeDate) + "</p>" + "<br/><br/><br/><br/>Saludos<br/>AldaTix Support" + "</p></body></html>";
 
@@ -326,6 +328,7 @@ namespace MobileApp.DAL
                 else
                 {
                     CustsmsText = " Hello " + objInvoiceDetails.CustomerFirstName + " " + objInvoiceDetails.CustomerLastName + ",\n Your Invoice number " + objInvoiceDetails.InvoiceNumber + " Scheduled for recurring payment. Payment reflect on " + mobileSubscriptionDetails.NextChargeDate;
+                    MerchansmsText = "Hello " + objMerchantInfo.FirstName + ",\n Recurring payment of invoice " + objInvoiceDetails.InvoiceNumber + " scheduled for recurring payment. Recurring payment date is " + mobileSubscriptionDetails.NextChargeDate;
                     mailBody = "<html>Hello " + HtmlText(objInvoiceDetails.CustomerFirstName) + " " + HtmlText(objInvoiceDetails.CustomerLastName) + ",<br/><p>Your Invoice number " + HtmlText(objInvoiceDetails.InvoiceNumber) +
                         " Scheduled for recurring payment. Recurring Payment date on " + HtmlText(mobileSubscriptionDetails.NextChargeDate)  + "</p>"
                        + " for stop you recurring payment please contact to administrator." + "<br/><br/><br/><br/><br/>Regards<br/>AldaTix Support" + "</p></body></html>";
