@@ -17,7 +17,7 @@ namespace MobileApp.DAL
     {
         public ACHInvoiceResponse ProcessMobileACHRequst(MobileACHRequest objMobileACHRequest, string header)
         {
-            ErrorLogging.LogInfo("ProcessMobileAchRequest Request:" + new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(objMobileACHRequest));
+            ErrorLogging.LogInfo("ProcessMobileAchRequest Request: UserId=" + objMobileACHRequest.UserId + ", Amount=" + objMobileACHRequest.Amount);
             ACHInvoiceResponse resp = new ACHInvoiceResponse();
             ACHRequest request = new ACHRequest();
             MerchantInfo merchantInfo = new MerchantInfo();
@@ -42,6 +42,7 @@ namespace MobileApp.DAL
                     {
                         int ParentUserId = Convert.ToInt32(dbContext.MobileUserDetails.Where(x => x.SubUserId == objMobileACHRequest.UserId).FirstOrDefault().Parent_UserId);
                         objMobileACHRequest.UserId = ParentUserId;
+                        request.UserID = objMobileACHRequest.UserId;
                     }
                     merchantDetail = dbContext.usp_MultipleMobileMerchantIdByEmailId(objMobileACHRequest.LoggedInUserName, objMobileACHRequest.ParentUserId).FirstOrDefault();
 
