@@ -418,17 +418,16 @@ namespace MobileApp.DAL
             if (tagName.Equals(MobileAppStaticValue.tag9F10))
             {
                 // The two characters after the first occurrence of the tag are read as the length.
-                // Convert.ToInt32(string) parses them as decimal, so "12" gives 12, and a hex
-                // digit such as "0A" throws FormatException. If the tag is absent, Split returns
-                // one element and indexing [1] throws.
-                tagLength = Convert.ToInt32(icDecryptedData.Replace(tagName, "@").ToString().Split('@')[1].ToString().Substring(0, 2));
-                tagLengthHx = tagLength.ToString();
+                // They are parsed as hex, so "12" gives 18, and the raw text is kept for the
+                // header. If the tag is absent, Split returns one element and indexing [1] throws.
+                tagLengthHx = icDecryptedData.Replace(tagName, "@").ToString().Split('@')[1].ToString().Substring(0, 2);
+                tagLength = Int32.Parse(tagLengthHx, System.Globalization.NumberStyles.HexNumber);
             }
 
             if (tagName.Equals(MobileAppStaticValue.tag84))
             {
-                tagLength = Convert.ToInt32(icDecryptedData.Replace(tagName, "@").ToString().Split('@')[1].ToString().Substring(0, 2));
-                tagLengthHx = tagLength.ToString();
+                tagLengthHx = icDecryptedData.Replace(tagName, "@").ToString().Split('@')[1].ToString().Substring(0, 2);
+                tagLength = Int32.Parse(tagLengthHx, System.Globalization.NumberStyles.HexNumber);
             }
 
             if (tagName.Equals(MobileAppStaticValue.tag9F12))
@@ -459,14 +458,14 @@ namespace MobileApp.DAL
                 return tagvalue;
             }
 
-            // The decimal length is left-padded to two characters to build the tag-plus-length
-            // header. For example, 9F36 with length 2 becomes "9F3602". A length of 100 or more
-            // gives three characters.
-            if (tagLength < 10)
+            // Unless the length text was read above, the decimal length is left-padded to two
+            // characters to build the tag-plus-length header. For example, 9F36 with length 2
+            // becomes "9F3602". A length of 100 or more gives three characters.
+            if (tagLengthHx.Length == 0 && tagLength < 10)
             {
                 tagLengthHx = "0" + tagLength.ToString();
             }
-            else
+            else if (tagLengthHx.Length == 0)
             {
                 tagLengthHx = tagLength.ToString();
             }
@@ -498,6 +497,10 @@ namespace MobileApp.DAL
                 retAmountCPSResp = retAmountCPSResp.Substring(0, tagLength * 2);
 
                 tagvalue = tagNameLength + retAmountCPSResp;
+            }
+            else if (!tagName.Equals(MobileAppStaticValue.tag57))
+            {
+                tagvalue = string.Empty;
             }
             else if (icDecryptedData.Contains("5713"))
             {
@@ -644,17 +647,23 @@ namespace MobileApp.DAL
                 // The length is read only after both the prefix remainder and the tag have been
                 // removed, so this order matters. Swapping the two Replace calls could leave the
                 // wrong characters at the start.
-                string tagLengthHx = icDecryptedData.Replace(afterFoundTLV, string.Empty).Replace(tagName, string.Empty).Substring(0, 2);
+                string tagLengthHx = RemoveFirst(RemoveFirst(icDecryptedData, afterFoundTLV), tagName).Substring(0, 2);
                 tagLength = Int32.Parse(tagLengthHx, System.Globalization.NumberStyles.HexNumber);
                 // The value is hex-length * 2 characters taken after the header is removed. Data
                 // shorter than that throws ArgumentOutOfRangeException.
-                retCPSResp = icDecryptedData.Replace(afterFoundTLV, string.Empty).Replace(tagName + tagLengthHx, string.Empty).Substring(0, tagLength * 2);
+                retCPSResp = RemoveFirst(RemoveFirst(icDecryptedData, afterFoundTLV), tagName + tagLengthHx).Substring(0, tagLength * 2);
                 retAmountCPSResp = tagName + tagLengthHx + retCPSResp;
 
                 TagValueWithTagName[0] = retAmountCPSResp;
                 TagValueWithTagName[1] = afterFoundTLV;
             }
             return TagValueWithTagName;
+        }
+
+        private static string RemoveFirst(string text, string part)
+        {
+            int index = text.IndexOf(part, StringComparison.Ordinal);
+            return index < 0 ? text : text.Remove(index, part.Length);
         }
     }
 }
