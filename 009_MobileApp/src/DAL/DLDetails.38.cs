@@ -51,15 +51,15 @@ namespace MobileApp.DAL
                     tagValue = tlvList.Where(x => x.HexTag.Equals(name)).FirstOrDefault().HexValue;
                     tags3Length = tlvList.Where(x => x.HexTag.Equals(name)).FirstOrDefault().Length;
 
-                    // The length is the decimal byte count padded to two digits, so 5 becomes "05"
-                    // and 12 stays "12". Lengths of 100 or more come out as three digits.
+                    // The length is the hex byte count padded to two digits, so 5 becomes "05"
+                    // and 12 becomes "0C". Lengths of 256 or more come out as three digits.
                     if (tags3Length < 10)
                     {
                         tagLength = "0" + tags3Length.ToString();
                     }
                     else
                     {
-                        tagLength = tags3Length.ToString();
+                        tagLength = tags3Length.ToString("X2");
                     }
                 }
                 else
@@ -78,7 +78,7 @@ namespace MobileApp.DAL
                         }
                         else
                         {
-                            tagLength = tags3Length.ToString();
+                            tagLength = tags3Length.ToString("X2");
                         }
                     }
                 }
@@ -88,7 +88,7 @@ namespace MobileApp.DAL
                 ErrorLogging.LogError(ex);
             }
 
-            // Result is tag hex + two-digit decimal length + value hex, for example tag 9F02 with
+            // Result is tag hex + two-digit hex length + value hex, for example tag 9F02 with
             // a 6-byte value gives "9F0206" followed by the 12 hex digits of the value. If parsing
             // fails or the tag is absent, the exception is logged and an empty string is returned.
             return tagName + tagLength + tagValue;
@@ -306,8 +306,8 @@ namespace MobileApp.DAL
                             {
                                 // HexLength is the hex form of the length, so a 5-byte value gives
                                 // "5", which is padded to "05", while 16 bytes gives "10". This
-                                // differs from GetTagNameLengthValueOnTagName, which pads the
-                                // decimal length.
+                                // matches GetTagNameLengthValueOnTagName, which also pads the
+                                // hex length.
                                 TagLength = "0" + TagLength;
                             }
 
