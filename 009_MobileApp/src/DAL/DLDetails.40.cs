@@ -293,6 +293,7 @@ namespace MobileApp.DAL
                     int UserId;
                     if (!object.Equals(objUserDetails, null))
                     {
+                        language = GetUserLanguage(Convert.ToInt32(objUserDetails.UserId), Convert.ToBoolean(objUserDetails.IsSubUser));
                         // Writes are stored under the merchant account. For a sub-user, CreatedBy
                         // and ModifiedBy hold the parent's UserId.
                         if (objUserDetails.IsSubUser == true)
