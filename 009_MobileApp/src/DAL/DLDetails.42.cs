@@ -301,7 +301,7 @@ namespace MobileApp.DAL
                             }
                             else
                             {
-                                var discounDetails = dbEntities.MobileDiscount.Where(x => x.DiscountID == discountRequest.DiscountID).FirstOrDefault();
+                                var discounDetails = dbEntities.MobileDiscount.Where(x => x.DiscountID == discountRequest.DiscountID && x.CreatedBy == userId).FirstOrDefault();
 
                                 if (discounDetails != null)
                                 {
