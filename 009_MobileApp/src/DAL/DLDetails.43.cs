@@ -232,6 +232,10 @@ namespace MobileApp.DAL
                             _updateSubuser.ModifiedOn = DateTime.Now;
 
                             db.SaveChanges();
+
+                            responseVM.Message = GenericHandler.GetResourceValue("PasswordReset", languageId);
+                            responseVM.Status = GenericHandler.GetResourceValue("Success", languageId);
+                            responseVM.StatusCode = MobileAppStaticValue.statusCodeSuccess;
                         }
 
                         else
@@ -272,7 +276,7 @@ namespace MobileApp.DAL
                                         //update tap password
                                         objTapMerchants = db.TapMerchantDetails.Where(x => x.UserID == Userid).FirstOrDefault();
 
-                                        objTapMerchants.Password = EncryptManager.GetEncryptedPassword(request.NewPassword);
+                                        objTapMerchants.Password = EncryptManager.GetEncryptedPassword(newpasswordnotencrypt);
 
                                         objTapMerchants.ModifiedDate = DateTime.UtcNow;
 
@@ -321,6 +325,12 @@ namespace MobileApp.DAL
                                         return responseVM;
                                     }
                                 }
+                                else
+                                {
+                                    responseVM.Message = GenericHandler.GetResourceValue("invalidUser", languageId);
+                                    responseVM.Status = GenericHandler.GetResourceValue("Failed", languageId);
+                                    responseVM.StatusCode = MobileAppStaticValue.statusCodeFailed;
+                                }
                             }
                             else
                             {
@@ -333,6 +343,12 @@ namespace MobileApp.DAL
 
                             #endregion "  Update Tap Password  Here on TL "
                         }
+                    }
+                    else
+                    {
+                        responseVM.Message = GenericHandler.GetResourceValue("invalidUser", languageId);
+                        responseVM.Status = GenericHandler.GetResourceValue("Failed", languageId);
+                        responseVM.StatusCode = MobileAppStaticValue.statusCodeFailed;
                     }
                 }
             }
@@ -499,7 +515,7 @@ namespace MobileApp.DAL
 
                 objmerchantUser = db.MerchantBasicInformation.Where(x => x.EmailAddress == Emailid).FirstOrDefault();
 
-                if (masterdata.IsSubUser == true)
+                if (masterdata != null && masterdata.IsSubUser == true)
                 {
                     objsubMerchant = db.MobileUserDetails.Where(x => x.EmailId == request.LoggedInUsername).FirstOrDefault();
 
