@@ -60,7 +60,7 @@ namespace MobileApp.DAL
                         }
                     }
                     // For modifier
-                    MobileItemModifier modifier = dbEntities.MobileItemModifier.Where(x => x.InvoiceId == InvoiceId && x.ItemId == itemdata.ItemId).FirstOrDefault();
+                    foreach (MobileItemModifier modifier in dbEntities.MobileItemModifier.Where(x => x.InvoiceId == InvoiceId && x.ItemId == itemdata.ItemId).ToList())
                     if (modifier != null)
                     {
                         //Check this item have modifier atatched, get modifier details
@@ -278,10 +278,14 @@ namespace MobileApp.DAL
                                     }
                                     // The balance comes from GiftCard.AssignedAmount, not from the
                                     // digital card row. The two tables are joined by the full card
-                                    // number.
-                                    GiftCard objGiftCard = dbEntities.GiftCard.Where(x => x.GiftCardNumber == objGiftCardDetailResponse.ResponseData.GiftCardNumber).FirstOrDefault();
-                                    objGiftCardDetailResponse.ResponseData.AvailableBalance = Convert.ToDecimal(objGiftCard.AssignedAmount);
-                                    objGiftCardDetailResponse.ResponseData.TransactionType = objGiftCard.TransactionType;
+                                    // number or its trailing 16 digits.
+                                    string giftCardTail = GiftCardNumber.Length > 16 ? GiftCardNumber.Substring(GiftCardNumber.Length - 16) : GiftCardNumber;
+                                    GiftCard objGiftCard = dbEntities.GiftCard.Where(x => x.GiftCardNumber == GiftCardNumber || x.GiftCardNumber == giftCardTail).FirstOrDefault();
+                                    if (objGiftCard != null)
+                                    {
+                                        objGiftCardDetailResponse.ResponseData.AvailableBalance = Convert.ToDecimal(objGiftCard.AssignedAmount);
+                                        objGiftCardDetailResponse.ResponseData.TransactionType = objGiftCard.TransactionType;
+                                    }
                                 }
                                 objGiftCardDetailResponse.Status = MessageLog.Success.ToString();
                                 objGiftCardDetailResponse.StatusCode = MobileAppStaticValue.statusCodeSuccess;
