@@ -47,6 +47,7 @@ namespace MobileApp.DAL
                     var objResult = context.usp_MultipleMobileMerchantIdByEmailId(modifierGroupRequest.LoggedInUserName, modifierGroupRequest.ParentUserId).FirstOrDefault();
                     if (!object.Equals(objResult, null))
                     {
+                        resourceKey = GetUserLanguage(Convert.ToInt32(objResult.UserId), Convert.ToBoolean(objResult.IsSubUser));
                         // Sub-users act under their parent's ID, so groups and modifiers are owned
                         // by and shared with the parent account. The same rule is used when
                         // building the password-change mail.
@@ -92,15 +93,14 @@ namespace MobileApp.DAL
                         {
                             // Update ModifierGroupName in MobileModifierGroup table.
                             /*31-01-2019 add GenericHandler message*/
-                            var checkModifierGroupExist = context.MobileModifierGroup.Where(x => x.ModifierGroup.Trim().ToLower() == modifierGroupRequest.ModifierGroupName.Trim().ToLower() && x.IsActive == true && x.CreatedBy == userID).Any();
+                            var checkModifierGroupExist = context.MobileModifierGroup.Where(x => x.ModifierGroup.Trim().ToLower() == modifierGroupRequest.ModifierGroupName.Trim().ToLower() && x.IsActive == true && x.CreatedBy == userID && x.ID != modifierGroupRequest.ModifierGroupID).Any();
                             if (checkModifierGroupExist)
                             {
                                 modifierGroupResponse.Message = GenericHandler.GetResourceValue("MobileModifierExist", resourceKey);
                                 modifierGroupResponse.Status = GenericHandler.GetResourceValue("Failed", resourceKey);
                                 modifierGroupResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                                 // No group row is saved on this path. Only the requested ID is
-                                // copied so the modifier loop and the response below still point
-                                // at that group.
+                                // copied so the response below still points at that group.
                                 entMobileModifierGroup.ID = modifierGroupRequest.ModifierGroupID;
                             }
                             else
@@ -129,7 +129,7 @@ namespace MobileApp.DAL
                         }
 
                         /* Add and Update modifier in MobileModifier table */
-                        if (modifierGroupRequest.modifiers != null)
+                        if (modifierGroupRequest.modifiers != null && modifierGroupResponse.StatusCode == MobileAppStaticValue.statusCodeSuccess)
                         {
                             foreach (var lstModifiers in modifierGroupRequest.modifiers)
                             {
@@ -175,20 +175,6 @@ namespace MobileApp.DAL
                                 else
                                 {
                                     /*31-01-2019 add GenericHandler message*/
-                                    if (context.MobileModifier.Where(x => x.Modifier.Trim().ToLower() == lstModifiers.ModifierName.Trim().ToLower() && x.IsActive == true && x.CreatedBy == userID && x.ID != lstModifiers.ModifierID && x.ModifierGroupID != entMobileModifierGroup.ID).Any())
-                                    {
-                                        entMobileModifier = new MobileModifier();
-                                        entMobileModifier.Modifier = lstModifiers.ModifierName;
-                                        entMobileModifier.CreatedBy = userID;
-                                        entMobileModifier.CreatedDate = DateTime.Now;
-                                        entMobileModifier.IsActive = true;
-                                        entMobileModifier.ModifierGroupID = Convert.ToInt32(entMobileModifierGroup.ID);
-                                        entMobileModifier.Price = Convert.ToDecimal(lstModifiers.Price);
-                                        entMobileModifier.ModifiedBy = userID;
-                                        entMobileModifier.ModifiedDate = DateTime.Now;
-                                        context.MobileModifier.Add(entMobileModifier);
-                                    }
-                                    else
                                     {
                                         // The row must match the ID, the owner and this group. A
                                         // modifier ID from another group or owner gives null, the
