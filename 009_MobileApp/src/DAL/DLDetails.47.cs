@@ -302,6 +302,7 @@ namespace MobileApp.DAL
                             {
                                 foreach (var item in recurringLst)
                                 {
+                                    item.Start = invoiceDetailRequest.RecurringSchedule.Start;
                                     item.RepeatCount = invoiceDetailRequest.RecurringSchedule.RepeatCount;
                                     item.RepeatType = invoiceDetailRequest.RecurringSchedule.RepeatType;
                                     item.EndType = invoiceDetailRequest.RecurringSchedule.EndType;
@@ -317,7 +318,7 @@ namespace MobileApp.DAL
                             else
                             {
                                 var recurring = new RecurringSchedule();
-                                recurring.Start = Convert.ToDateTime(invoiceDetail.IssueDate).ToString("MM/dd/yyyy");
+                                recurring.Start = invoiceDetailRequest.RecurringSchedule.Start;
                                 recurring.RepeatCount = invoiceDetailRequest.RecurringSchedule.RepeatCount;
                                 recurring.RepeatType = invoiceDetailRequest.RecurringSchedule.RepeatType;
                                 recurring.EndType = invoiceDetailRequest.RecurringSchedule.EndType;
