@@ -53,7 +53,7 @@ namespace MobileApp.DAL
 
                             if (invoiceDetailRequest.InvoiceId > 0)
                             {
-                                InvoiceDetails oldinvoicedetails = objEntity.InvoiceDetails.Where(x => x.Id == invoiceDetailRequest.InvoiceId).FirstOrDefault();
+                                InvoiceDetails oldinvoicedetails = objEntity.InvoiceDetails.Where(x => x.Id == invoiceDetailRequest.InvoiceId && x.MerchantId == merchantInfo.MerchantId).FirstOrDefault();
                                 if (oldinvoicedetails != null)
                                 {
                                     if (!string.IsNullOrEmpty(invoiceDetailRequest.DueDate))
@@ -102,7 +102,7 @@ namespace MobileApp.DAL
                                     oldinvoicedetails.CreateInvoiceFrom = oldinvoicedetails.CreateInvoiceFrom;
                                     oldinvoicedetails.UpdateInvoiceFrom = invoiceDetailRequest.UpdateInvoiceFrom;
                                     oldinvoicedetails.CountryCodeKeyValue = invoiceDetailRequest.CustomerInfo.WhatsappCountryCode;
-                                    oldinvoicedetails.TerminalID = invoiceDetail.TerminalID;
+                                    oldinvoicedetails.TerminalID = invoiceDetailRequest.TerminalId;
                                     oldinvoicedetails.IsVerifoneInvoice = Convert.ToBoolean(invoiceDetailRequest.IsVerifoneInvoice);
                                     oldinvoicedetails.Parent_UserID = Convert.ToInt32(objMultiMerchantEmail.Parent_UserId);
                                     oldinvoicedetails.IsSpanishLanguage = invoiceDetailRequest.IsSpanishLanguage;
@@ -548,6 +548,7 @@ namespace MobileApp.DAL
 
                             if (invoiceDetailRequest.SendInvoice != null && !string.IsNullOrEmpty(invoiceDetailRequest.SendInvoice) && !invoiceDetailRequest.SendInvoice.Equals("Immediately"))
                             {
+                                invoiceReminder = new InvoiceReminders();
                                 invoiceReminder.InvoiceID = invoiceDetail.Id;
                                 invoiceReminder.ReminderType = "AfterIssueDate";
                                 invoiceReminder.CreatedBy = merchantId;
@@ -765,6 +766,7 @@ namespace MobileApp.DAL
                                         }
                                         else
                                         {
+                                            createinvoiceresponse = new CreateInvoiceResponse();
                                             createinvoiceresponse.Message = GenericHandler.GetResourceValue("InvoiceNotGenerated", culture);
                                             createinvoiceresponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                                             createinvoiceresponse.Status = GenericHandler.GetResourceValue("Failed", culture);
@@ -797,6 +799,7 @@ namespace MobileApp.DAL
                                         }
                                         else
                                         {
+                                            createinvoiceresponse = new CreateInvoiceResponse();
                                             createinvoiceresponse.Message = GenericHandler.GetResourceValue("InvoiceNotGenerated", culture);
                                             createinvoiceresponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                                             createinvoiceresponse.Status = GenericHandler.GetResourceValue("Failed", culture);
