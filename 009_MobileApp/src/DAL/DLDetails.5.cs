@@ -112,6 +112,7 @@ namespace MobileApp.DAL
                       {
                           if (tax.TaxId == 0)
                           {
+                              objTax = new MobileTaxDetails();
                               objTax.Name = tax.Name;
                               objTax.Rate = tax.Rate == null ? Convert.ToDouble(0) : tax.Rate;
                               objTax.CountryCode = taxRequestDetail.CountryCode;
@@ -160,6 +161,7 @@ namespace MobileApp.DAL
                               {
                                   if (tax.TaxId == 0)
                                   {
+                                      objTax = new MobileTaxDetails();
                                       objTax.Name = tax.Name;
                                       objTax.Rate = tax.Rate == null ? Convert.ToDouble(0) : tax.Rate;
                                       objTax.CountryCode = taxRequestDetail.CountryCode;
@@ -183,6 +185,7 @@ namespace MobileApp.DAL
                           }
                           if (tax.TaxId == 0)
                           {
+                              objTax = new MobileTaxDetails();
                               objTax.Name = tax.Name;
                               objTax.Rate = tax.Rate == null ? Convert.ToDouble(0) : tax.Rate;
                               objTax.CountryCode = taxRequestDetail.CountryCode;
@@ -216,10 +219,13 @@ namespace MobileApp.DAL
 
                       var userObj = objEntity.usp_MultipleMobileMerchantIdByEmailId(taxRequestDetail.LoggedInUserName, taxRequestDetail.ParentUserId).FirstOrDefault();
                       MobileUserVerification objMobileUserVerification = new MobileUserVerification();
-                      objMobileUserVerification = objEntity.MobileUserVerification.Where(x => x.UserId == userObj.UserId).FirstOrDefault();
+                      objMobileUserVerification = object.Equals(userObj, null) ? null : objEntity.MobileUserVerification.Where(x => x.UserId == userObj.UserId).FirstOrDefault();
+                      if (!object.Equals(objMobileUserVerification, null))
+                      {
                           objMobileUserVerification.UpdatedCountryCode = taxRequestDetail.CountryCode;
                           objMobileUserVerification.U_Language = taxRequestDetail.CountryCode;
                           objEntity.SaveChanges();
+                      }
                   }
               }
 
