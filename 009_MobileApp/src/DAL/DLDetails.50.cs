@@ -54,6 +54,7 @@ namespace MobileApp.DAL
             {
                 using (var context = new MobileApp_Entities())
                 {
+                    DbContextTransaction invoiceTransaction = null;
                     try
                     {
                         var getMerchantId = context.usp_MultipleMobileMerchantIdByEmailId(invoiceDetailRequest.LoggedInUserName, invoiceDetailRequest.ParentUserId).FirstOrDefault();
@@ -239,6 +240,7 @@ namespace MobileApp.DAL
                                 }
                             }
 
+                            invoiceTransaction = context.Database.BeginTransaction();
                             context.InvoiceDetails.Add(invoiceDetail);
                             context.SaveChanges();
 
@@ -371,6 +373,7 @@ namespace MobileApp.DAL
                             {
                                 if (!string.IsNullOrEmpty(invoiceDetailRequest.SendInvoice) && !invoiceDetailRequest.SendInvoice.Equals("Immediately"))
                                 {
+                                    invoiceReminders = new InvoiceReminders();
                                     invoiceReminders.InvoiceID = invoiceDetail.Id;
                                     invoiceReminders.ReminderType = "AfterIssueDate";
                                     invoiceReminders.CreatedBy = merchantId;
@@ -546,6 +549,9 @@ namespace MobileApp.DAL
 
                             #endregion
 
+                            invoiceTransaction.Commit();
+                            invoiceTransaction.Dispose();
+
                             #region=== Response ===
                             invoiceDetail.IssueDate = invoiceDetail.IssueDate;
                             invoiceDetail.Discount = invoiceDetail.Discount;
@@ -669,6 +675,10 @@ namespace MobileApp.DAL
                     }
                     catch (Exception ex1)
                     {
+                        if (invoiceTransaction != null)
+                        {
+                            invoiceTransaction.Dispose();
+                        }
                         ErrorLogging.LogError(ex1);
                         createInvoiceResponse.Message = GenericHandler.GetResourceValue("InvoiceNotGenerated", languageValue);
                         createInvoiceResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
