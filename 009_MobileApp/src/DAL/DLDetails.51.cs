@@ -171,6 +171,7 @@ namespace MobileApp.DAL
                                             }
                                             if (response.ResponseData != null)
                                                 responseData.ReceiptURL = response.ResponseData.ReceiptURL;
+                                            response.ResponseData = responseData;
                                         }
                                         else
                                         {
@@ -372,7 +373,7 @@ namespace MobileApp.DAL
                             }
                             else if (add.Type == "Phone")
                             {
-                                if (createInvoiceRequest.CustomerInfo.MobileNumber == null)
+                                if (string.IsNullOrEmpty(invoiceDetail.CustomerMobileNumber))
                                 {
                                     invoiceDetail.CustomerMobileNumber = invoiceDetail.CustomerMobileNumber + add.Value;
                                 }
@@ -385,7 +386,7 @@ namespace MobileApp.DAL
                             }
                         }
                     }
-                    string[] mobileNumbers = (invoiceDetail.CustomerMobileNumber.Split(','));
+                    string[] mobileNumbers = ((invoiceDetail.CustomerMobileNumber ?? string.Empty).Split(','));
                     string MessagesPhone = "";
                     if (mobileNumbers[0].ToString().Length > 0)
                     {
