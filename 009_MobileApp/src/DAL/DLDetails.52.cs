@@ -139,7 +139,7 @@ namespace MobileApp.DAL
                                 html = html.Replace("[InvoiceTitle]", "Invoice&nbsp;Canceled");
                             }
                         }
-                        else if (checkInovice.ToLower() == "verifone")
+                        else if (!string.IsNullOrEmpty(checkInovice) && checkInovice.ToLower() == "verifone")
                         {
                             if (invoiceDetail.IsSpanishLanguage == true)
                             {
@@ -161,7 +161,7 @@ namespace MobileApp.DAL
                     }
                     else
                     {
-                        if (checkInovice.ToLower() == "verifone")
+                        if (!string.IsNullOrEmpty(checkInovice) && checkInovice.ToLower() == "verifone")
                         {
                             if (invoiceDetail.IsSpanishLanguage == true)
                             {
@@ -238,9 +238,9 @@ namespace MobileApp.DAL
                             emailaddress2 = emailaddress2 + HttpUtility.HtmlEncode(myrecipients[i]) + Environment.NewLine + "<br/>";
                         }
                     }
-                    // Every e-mail entry is placed inside a single mailto anchor. emailaddressm is
-                    // still empty when it is used in the href.
-                    emailaddressm = emailaddressm + "<tr><td width = '' style = 'text-align: left;font-size: 14px;line-height: 22px;color: #343B42;font-family: esqmarket, Helvetica, sans-serif;font-weight: normal' class='p left ' align='left'><a href = 'mailto:[" + emailaddressm + "]' id='p-2' style='text-decoration: none;color: #2996cc'>" + emailaddress + "</a></td></tr>";
+                    // Every e-mail entry is placed inside a single mailto anchor. The href lists
+                    // those e-mail entries joined by commas.
+                    emailaddressm = emailaddressm + "<tr><td width = '' style = 'text-align: left;font-size: 14px;line-height: 22px;color: #343B42;font-family: esqmarket, Helvetica, sans-serif;font-weight: normal' class='p left ' align='left'><a href = 'mailto:" + HttpUtility.HtmlEncode(string.Join(",", myrecipients.Where(r => r.Contains('@')))) + "' id='p-2' style='text-decoration: none;color: #2996cc'>" + emailaddress + "</a></td></tr>";
                     html = html.Replace("[AdditionalReceiptData]", emailaddressm);
 
                     // emailaddress2 starts as string.Empty and is only appended to, so this branch
@@ -858,7 +858,7 @@ namespace MobileApp.DAL
                     foreach (var item in items)
                     {
                         // Only the first line of a multi-line item name is shown.
-                        var title = HttpUtility.HtmlEncode(item.ItemName.Split('\n').FirstOrDefault());
+                        var title = HttpUtility.HtmlEncode((item.ItemName ?? "").Split('\n').FirstOrDefault());
                         double totModPrice = 0;
                         if (!Object.Equals(item.Modifiers, null))
                         {
