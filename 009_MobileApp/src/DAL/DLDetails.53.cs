@@ -227,9 +227,9 @@ namespace MobileApp.DAL
                         strmobile = strmobile + WebUtility.HtmlEncode(arrayAdditionalRecipients[i]) + Environment.NewLine + "<br/>";
                     }
                 }
-                // All email entries share one mailto anchor. strAddReceipientRow is still empty
-                // when it is inserted into the href.
-                strAddReceipientRow = strAddReceipientRow + "<tr><td width = '' style = 'text-align: left;font-size: 14px;line-height: 22px;color: #343B42;font-family: esqmarket, Helvetica, sans-serif;font-weight: normal' class='p left ' align='left'><a href = 'mailto:[" + strAddReceipientRow + "]' id='p-2' style='text-decoration: none;color: #2996cc'>" + strBtm + "</a></td></tr>";
+                // All email entries share one mailto anchor. The href lists those email entries
+                // joined by commas.
+                strAddReceipientRow = strAddReceipientRow + "<tr><td width = '' style = 'text-align: left;font-size: 14px;line-height: 22px;color: #343B42;font-family: esqmarket, Helvetica, sans-serif;font-weight: normal' class='p left ' align='left'><a href = 'mailto:" + WebUtility.HtmlEncode(string.Join(",", arrayAdditionalRecipients.Where(r => r.Contains('@')))) + "' id='p-2' style='text-decoration: none;color: #2996cc'>" + strBtm + "</a></td></tr>";
                 readFile = readFile.Replace("[AdditionalReceiptData]", strAddReceipientRow);
                 if (strmobile != null)
                 {
@@ -252,7 +252,7 @@ namespace MobileApp.DAL
             foreach (var itemRow in itemlist)
             {
                 // Only the first line of a multi-line item name is shown.
-                var itemNameSplit = WebUtility.HtmlEncode(itemRow.ItemName.Split(Convert.ToChar("\n")).FirstOrDefault());
+                var itemNameSplit = WebUtility.HtmlEncode((itemRow.ItemName ?? "").Split(Convert.ToChar("\n")).FirstOrDefault());
                 double modAmtTotal = 0;
                 // Modifiers may be null. In that case the modifier total is zero and the base
                 // equals Amount.
