@@ -414,6 +414,13 @@ namespace MobileApp.DAL
                         }
                         
                     }
+                    else
+                    {
+                        tokenResponse.Message = GenericHandler.GetResourceValue("TokenNotVerified", userLanguage);
+                        tokenResponse.Status = MessageLog.Failed.ToString();
+                        tokenResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
+                        return tokenResponse;
+                    }
                 }
             }
             catch (Exception ex)
