@@ -58,7 +58,7 @@ namespace MobileApp.DAL
                         // until a free one is found.
                         if (dbEntities.InvoiceDetails.Where(x => x.InvoiceNumber.ToLower().Equals(NewRecurringInvoiceNumber.ToLower())).Count() > 0)
                         {
-                            int.TryParse(NewRecurringInvoiceNumber.Substring(7, 4), out nextNumber);
+                            int.TryParse(NewRecurringInvoiceNumber.Substring(prefix.Length, NewRecurringInvoiceNumber.Length - prefix.Length - "-R-0001".Length), out nextNumber);
                             nextNumber += 1;
                             string nextNumberText = nextNumber.ToString("0000");
                             NewRecurringInvoiceNumber = merchantCode + "-" + nextNumberText + "-R-0001";
