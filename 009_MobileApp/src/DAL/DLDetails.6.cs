@@ -238,7 +238,7 @@ namespace MobileApp.DAL
 
                         if (CustomerId > 0)
                         {
-                            var dbCustomer = context.tbl_CustomerInformation.Where(x => x.customerid == CustomerId).FirstOrDefault();
+                            var dbCustomer = context.tbl_CustomerInformation.Where(x => x.customerid == CustomerId && x.UserId == parentUser).FirstOrDefault();
                             if (dbCustomer != null)
                             {
                                 if (dbCustomer.IsDeleted)
