@@ -8,9 +8,8 @@ namespace MobileApp.DAL
         public Model.CashReceiptResponseData EditItemDetails(Model.InvoiceDetailsRequest invoiceDetailRequest, int InvoiceID, MobileApp_Entities databaseEntities)
         {
             Model.CashReceiptResponseData model = new Model.CashReceiptResponseData();
-            // One instance is reused for every split row added in the loop below. After the first
-            // Add it is tracked by the context, so later matches overwrite that tracked entity
-            // instead of creating a new row, and SplitID keeps the value from the last save.
+            // A new instance is created for every split row added in the loop below, and SplitID
+            // keeps the value from the last save.
             MobileItemSplitDetails splitItemDetails = new MobileItemSplitDetails();
             string orderitemids = string.Empty;
             string splititemids = string.Empty;
@@ -49,9 +48,12 @@ namespace MobileApp.DAL
                     foreach (Model.Items invoice in invoiceDetailRequest.Items)
                     {
                         // The row must already exist for this invoice and item; FirstOrDefault
-                        // returns null when it does not, and the next line then throws, which ends
-                        // the whole edit in the catch below with only the earlier saves kept.
+                        // returns null when it does not, and the item is then skipped.
                         MobileItemsDetails itemDetails = databaseEntities.MobileItemsDetails.Where(x => x.InvoiceId == InvoiceID && x.ItemId == invoice.ItemId).FirstOrDefault();
+                        if (itemDetails == null)
+                        {
+                            continue;
+                        }
                         itemDetails.InvoiceId = InvoiceID;
                         itemDetails.InventoryID = itemDetails.InventoryID;
                         itemDetails.IsInventoryItem = invoice.IsInventoryItem;
@@ -108,6 +110,7 @@ namespace MobileApp.DAL
                             {
                                 if (splitInvoice.ItemName == unSplitItem.ItemName)
                                 {
+                                    splitItemDetails = new MobileItemSplitDetails();
                                     splitItemDetails.ItemID = unSplitItem.ItemId;
                                     splitItemDetails.ItemName = splitInvoice.ItemName;
                                     splitItemDetails.PaidQuantity = splitInvoice.Quantity;
