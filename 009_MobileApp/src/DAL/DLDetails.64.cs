@@ -160,6 +160,7 @@ namespace MobileApp.DAL
                             {
                                 foreach (Items objItemSet in itemsResponse)
                                 {
+                                    objItemSet.IsSplitItemPayment = db.MobileItemSplitDetails.Any(x => x.ItemID == objItemSet.ItemId);
                                     if (objItemSet.IsSplitItemPayment == true)
                                     {
                                         List<MobileItemSplitDetails> lstMobileItemSplitDetails = db.MobileItemSplitDetails.Where(x => x.ItemID == objItemSet.ItemId).ToList();
