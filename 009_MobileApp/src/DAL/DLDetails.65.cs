@@ -122,10 +122,11 @@ namespace MobileApp.DAL
                                             orderVoidResponse.Message = GenericHandler.GetResourceValue("TenderTypeNotValid", LanguageCode);
                                             orderVoidResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                                             orderVoidResponse.Status = GenericHandler.GetResourceValue("Failed", LanguageCode);
+                                            return orderVoidResponse;
                                         }
                                         #region Response if Bank Success
 
-                                        if (voidResponse != null)
+                                        if (!string.IsNullOrEmpty(voidResponse))
                                         {
                                             string[] resSplitted = voidResponse.Split('&');
                                             string[] bankStatus = resSplitted[0].ToString().Split('=');
@@ -167,8 +168,7 @@ namespace MobileApp.DAL
                                                         }
                                                     }
 
-                                                    var itemModifiers = mdbContext.MobileItemModifier.Where(x => x.InvoiceId == objInvoiceDetail.Id && x.ItemId == itemdata.ItemId).FirstOrDefault();
-                                                    if (itemModifiers != null)
+                                                    foreach (var itemModifiers in mdbContext.MobileItemModifier.Where(x => x.InvoiceId == objInvoiceDetail.Id && x.ItemId == itemdata.ItemId).ToList())
                                                     {
                                                         blQuantitymanage.AddModiferStock(Convert.ToInt32(itemModifiers.ModifierID), itemModifiers.Quantity, itemModifiers.ID, "MobileItemModifier", mdbContext);
                                                         ChkModifierReorderQuantityLevel(itemModifiers.ModifierID ?? 0, UserId, mdbContext);
@@ -176,7 +176,7 @@ namespace MobileApp.DAL
                                                 }
                                             }
                                             objInvoiceDetail.PaymentStatus = MessageLog.Voided.ToString();
-                                            objInvoiceDetail.PaidAmount = Convert.ToDecimal(objInvoiceDetail.TotalAmount) - objMobilePaymentDetail.PaidAmount;
+                                            objInvoiceDetail.PaidAmount = Convert.ToDecimal(objInvoiceDetail.PaidAmount) - objMobilePaymentDetail.PaidAmount;
                                             mdbContext.SaveChanges();
                                             objMobilePaymentDetail.PaymentStatus = MessageLog.Voided.ToString();
                                             mdbContext.SaveChanges();
