@@ -300,8 +300,7 @@ namespace MobileApp.DAL
                                                                                 ChkInventoryReorderQuantityLevel(itemdata.InventoryID ?? 0, UserId, db);
                                                                             }
                                                                         }
-                                                                        var dbmodifier = db.MobileItemModifier.Where(x => x.InvoiceId == objInvoiceDetail.Id && x.ItemId == itemdata.ItemId).FirstOrDefault();
-                                                                        if (dbmodifier != null)
+                                                                        foreach (var dbmodifier in db.MobileItemModifier.Where(x => x.InvoiceId == objInvoiceDetail.Id && x.ItemId == itemdata.ItemId).ToList())
                                                                         {
                                                                             blQuantitymanage.AddModiferStock(Convert.ToInt32(dbmodifier.ModifierID), dbmodifier.Quantity, dbmodifier.ID, "MobileItemModifier", db);
 
@@ -310,7 +309,7 @@ namespace MobileApp.DAL
                                                                     }
                                                                 }
                                                                 objInvoiceDetail.PaymentStatus = MessageLog.Voided.ToString();
-                                                                objInvoiceDetail.PaidAmount = Convert.ToDecimal(objInvoiceDetail.TotalAmount) - objMobilePaymentDetail.PaidAmount;
+                                                                objInvoiceDetail.PaidAmount = Convert.ToDecimal(objInvoiceDetail.PaidAmount) - objMobilePaymentDetail.PaidAmount;
                                                                 db.SaveChanges();
 
 
