@@ -35,8 +35,11 @@ namespace MobileApp.DAL
             string appName = string.Empty;
             string invoiceLanguage = string.Empty;
             string mobileInvoiceUrl = ConfigurationManager.AppSettings["MobileInvoiceURL"];
+            DbContextTransaction transaction = null;
             try
             {
+                if (databaseEntities.Database.CurrentTransaction == null)
+                    transaction = databaseEntities.Database.BeginTransaction();
                 merchantUserId = objMerchantInfo.UserId;
                 appName = invoiceDetailRequest.AppName;
                 invoiceLanguage = GetUserLanguage(Convert.ToInt32(ParentInvoiceDetails.UserId), Convert.ToBoolean(ParentInvoiceDetails.IsSubUser));
@@ -226,6 +229,7 @@ namespace MobileApp.DAL
                 }
                 if (invoiceDetailRequest.SendInvoice != null && !string.IsNullOrEmpty(invoiceDetailRequest.SendInvoice) && !invoiceDetailRequest.SendInvoice.Equals("Immediately"))
                 {
+                    invoiceReminder = new InvoiceReminders();
                     invoiceReminder.InvoiceID = invoiceDetail.Id;
                     invoiceReminder.ReminderType = "AfterIssueDate";
                     invoiceReminder.CreatedBy = new int?(merchantUserId);
@@ -441,11 +445,21 @@ namespace MobileApp.DAL
                 }
                 responseData.SendInvoice = invoiceDetailRequest.SendInvoice;
                 responseData.InvoiceNumber = invoiceNumberStr;
+                if (transaction != null)
+                    transaction.Commit();
                 createInvoiceResponse.ResponseData = responseData;
             }
             catch (Exception ex)
             {
                 ErrorLogging.LogError(ex);
+                if (transaction != null)
+                    transaction.Rollback();
+                throw;
+            }
+            finally
+            {
+                if (transaction != null)
+                    transaction.Dispose();
             }
             return createInvoiceResponse;
         }
