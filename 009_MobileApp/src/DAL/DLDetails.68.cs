@@ -301,6 +301,7 @@ namespace MobileApp.DAL
 
                 if (!string.IsNullOrEmpty(invoiceDetailRequest.SendInvoice) && !invoiceDetailRequest.SendInvoice.Equals("Immediately"))
                 {
+                    tblRiminders = new InvoiceReminders();
                     tblRiminders.InvoiceID = invoiceDetail.Id;
                     tblRiminders.ReminderType = "AfterIssueDate";
                     tblRiminders.CreatedBy = Createdby;
