@@ -74,7 +74,7 @@ namespace MobileApp.DAL
                                     merchantDetail = GetMerchantDetails(parentUserId, false);
                                     InvoiceDetails objInvoiceDetail = ef.InvoiceDetails.Where(x => x.InvoiceNumber == transactionRefundRequest.InvoiceNumber).FirstOrDefault();
 
-                                    objPaymentDetail = ef.MobilePaymentDetail.Where(x => x.OrderNumber == transactionRefundRequest.InvoiceNumber && x.ReceiptNumber == transactionRefundRequest.ReceiptNumber).FirstOrDefault();
+                                    objPaymentDetail = ef.MobilePaymentDetail.Where(x => x.OrderNumber == transactionRefundRequest.InvoiceNumber && x.ReceiptNumber == transactionRefundRequest.ReceiptNumber && x.Parent_UserID == parentUserId).FirstOrDefault();
                                     if (objInvoiceDetail != null && objPaymentDetail != null)
                                     {
                                         if (string.IsNullOrEmpty(objPaymentDetail.TenderType))
@@ -797,7 +797,7 @@ namespace MobileApp.DAL
                                                 objPaymentDetail.IsRefundedByAmount = true;
                                                 ef.SaveChanges();
 
-                                                if (!string.IsNullOrEmpty(objPaymentDetail.PaymentStatus) && objPaymentDetail.PaymentStatus.Equals("Refunded") && !string.IsNullOrEmpty(objPaymentDetail.ItemIds))
+                                                if (!string.IsNullOrEmpty(objInvoiceDetail.PaymentStatus) && objInvoiceDetail.PaymentStatus.Equals("Refunded") && !string.IsNullOrEmpty(objPaymentDetail.ItemIds))
                                                 {
                                                     String[] refundedItemIds = objPaymentDetail.ItemIds.Split(',');
                                                     if (refundedItemIds.Length > 0)
