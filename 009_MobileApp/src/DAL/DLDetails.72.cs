@@ -75,7 +75,7 @@ namespace MobileApp.DAL
                             }
                         }).FirstOrDefault();
 
-                        if (invoiceDetailRequest.IsTipAdjusted == false)
+                        if (invoiceDetailRequest != null && invoiceDetailRequest.IsTipAdjusted == false)
                         {
                             if (invoiceDetailRequest.CardDetail.CardEntryMode == "mag_swipe")
                             {
@@ -307,8 +307,14 @@ namespace MobileApp.DAL
 
                 return mobilePaymentDetailResponse;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ErrorLogging.LogInfo("BulkTipAdjustment Error:" + ex.ToString());
+                if (paymentDetails.Count > 0)
+                {
+                    mpdTipResponse.PaymentDetails = paymentDetails;
+                    mobilePaymentDetailResponse.ResponseData = mpdTipResponse;
+                }
                 mobilePaymentDetailResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                 return mobilePaymentDetailResponse;
             }
