@@ -59,7 +59,7 @@ namespace MobileApp.DAL
                             }
                             }).FirstOrDefault();
 
-                        if (!invoiceDetailRequest.IsTipAdjusted)
+                        if (invoiceDetailRequest != null && !invoiceDetailRequest.IsTipAdjusted)
                         { 
 
                         if (invoiceDetailRequest.CardDetail.CardEntryMode == "mag_swipe")
@@ -301,7 +301,17 @@ namespace MobileApp.DAL
             }
             catch (Exception ex)
             {
-                objResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
+                ErrorLogging.LogInfo("BulkTipAdjustment Exception:" + ex.ToString());
+                if (isSuccessfullResponseReceived)
+                {
+                    objResponseData.PaymentDetails = lstReponse;
+                    objResponse.ResponseData = objResponseData;
+                    objResponse.StatusCode = MobileAppStaticValue.statusCodeSuccess;
+                }
+                else
+                {
+                    objResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
+                }
             }
             return objResponse;
         }
