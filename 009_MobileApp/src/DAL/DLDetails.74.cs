@@ -371,7 +371,7 @@ namespace MobileApp.DAL
                         objRequestData.CreditMerchantID = dashboardDetails.CreditMerchantID;
                         objRequestData.EncryptedPassword = dashboardDetails.EncryptedPassword;
                         objRequestData.IsUsBased = dashboardDetails.IsUSBased;
-                        objRequestData.IsApproved = dashboardDetails.IsApproved.HasValue;
+                        objRequestData.IsApproved = dashboardDetails.IsApproved == true;
                         objRequestData.TapMerchantID = dashboardDetails.TapMerchantID;
                         objRequestData.IsPayment = dashboardDetails.IsPayment.HasValue;
 
