@@ -59,7 +59,7 @@ namespace MobileApp.DAL
                         IsVerifoneInvoice = objInvoiceDetail.IsVerifoneInvoice,
                         PaymentStatus = objInvoiceDetail.PaymentStatus.ToLower() == "invoice canceled" ? "Canceled"
                                       : (objInvoiceDetail.PaymentStatus == MessageLog.Canceled.ToString() && objInvoiceDetail.IsDraft) ? "InDraft"
-                                      : (objInvoiceDetail.PaymentStatus == MessageLog.Canceled.ToString() && objInvoiceDetail.DueDate.Value.Date < DateTime.Now.Date) ? MessageLog.Overdue.ToString()
+                                      : (objInvoiceDetail.PaymentStatus == MessageLog.Canceled.ToString() && objInvoiceDetail.DueDate.HasValue && objInvoiceDetail.DueDate.Value.Date < DateTime.Now.Date) ? MessageLog.Overdue.ToString()
                                       : objInvoiceDetail.PaymentStatus.ToString().ToLower().Equals(MessageLog.Success.ToString().ToLower()) ? MessageLog.Paid.ToString()
                                       : objInvoiceDetail.PaymentStatus.ToString().ToLower().Equals(MessageLog.Refunded.ToString().ToLower()) ? MessageLog.Refunded.ToString()
                                       : objInvoiceDetail.PaymentStatus.ToString().ToLower().Equals(MessageLog.Voided.ToString().ToLower()) ? MessageLog.Voided.ToString()
@@ -141,7 +141,7 @@ namespace MobileApp.DAL
                         IsVerifoneInvoice = objInvoiceDetail.IsVerifoneInvoice,
                         PaymentStatus = objInvoiceDetail.PaymentStatus.ToLower() == "invoice canceled" ? "Canceled"
                                       : (objInvoiceDetail.PaymentStatus == MessageLog.Canceled.ToString() && objInvoiceDetail.IsDraft) ? "InDraft"
-                                      : (objInvoiceDetail.PaymentStatus == MessageLog.Canceled.ToString() && objInvoiceDetail.DueDate.Value.Date < DateTime.Now.Date) ? MessageLog.Overdue.ToString()
+                                      : (objInvoiceDetail.PaymentStatus == MessageLog.Canceled.ToString() && objInvoiceDetail.DueDate.HasValue && objInvoiceDetail.DueDate.Value.Date < DateTime.Now.Date) ? MessageLog.Overdue.ToString()
                                       : objInvoiceDetail.PaymentStatus.ToString().ToLower().Equals(MessageLog.Success.ToString().ToLower()) ? MessageLog.Paid.ToString()
                                       : objInvoiceDetail.PaymentStatus.ToString().ToLower().Equals(MessageLog.Refunded.ToString().ToLower()) ? MessageLog.Refunded.ToString()
                                       : objInvoiceDetail.PaymentStatus.ToString().ToLower().Equals(MessageLog.Voided.ToString().ToLower()) ? MessageLog.Voided.ToString()
@@ -355,13 +355,15 @@ namespace MobileApp.DAL
 
                 if (RoleId == Convert.ToInt16(Roles.Manager))
                 {
-                    objUserDetails = objUserDetails.Where(u => u.UserId == UserId);
+                    string strUserId = Convert.ToString(UserId);
+                    objUserDetails = objUserDetails.Where(u => u.UserId == strUserId);
                 }
                 else
                 {
                     if (RoleId == Convert.ToInt16(Roles.Admin))
                     {
-                        objUserDetails = objUserDetails.Where(u => u.RoleId == Convert.ToInt16(Roles.Manager));
+                        short managerRoleId = Convert.ToInt16(Roles.Manager);
+                        objUserDetails = objUserDetails.Where(u => u.RoleId == managerRoleId);
                     }
                 }
 
