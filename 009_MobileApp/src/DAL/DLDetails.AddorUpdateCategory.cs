@@ -392,9 +392,8 @@ namespace MobileApp.DAL
                             var categoryresult = dbEntities.MobileCategory.Where(x => x.ModifiedDate >= dateStart).Where(x => x.CreatedBy == userId && x.CategoryName.Contains(categoryRequest.CategoryName)).OrderBy(y => y.OrderId).ToList();
                             if (categoryresult != null && categoryresult.Count > 0)
                             {
-                                // This projection leaves out OrderId, so in the dated branch each
-                                // returned Category keeps the default OrderId even though rows are
-                                // still sorted by it.
+                                // This projection carries OrderId, so in the dated branch each
+                                // returned Category keeps the OrderId the rows are sorted by.
                                 var categorylist = categoryresult.Select(s => new
                                 {
                                     s.ID,
@@ -404,7 +403,8 @@ namespace MobileApp.DAL
                                     s.IsActive,
                                     s.CreatedBy,
                                     s.ModifiedBy,
-                                    s.ColorCode
+                                    s.ColorCode,
+                                    s.OrderId
                                 }).AsEnumerable()
                                   .Select(s => new Model.Category
                                   {
@@ -415,7 +415,8 @@ namespace MobileApp.DAL
                                       IsActive = s.IsActive,
                                       CreatedBy = s.CreatedBy,
                                       ModifiedBy = s.ModifiedBy,
-                                      ColorCode = s.ColorCode
+                                      ColorCode = s.ColorCode,
+                                      OrderId = s.OrderId
                                   });
 
                                 categoryResponse.ResponseData = categorylist.ToList();
