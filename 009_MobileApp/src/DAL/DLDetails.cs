@@ -154,6 +154,7 @@ namespace MobileApp.DAL
                                     if (isExistingInvoiceNumber > 0)
                                     {
                                         invoiceNumberStr = Get6Digits();
+                                        isExistingInvoiceNumber = 0;
                                     }
                                 }
                                 else
@@ -586,7 +587,7 @@ namespace MobileApp.DAL
                                                         {
                                                             MobileItemSplitDetails objSplitItem = mbEntity.MobileItemSplitDetails.Where(x => x.ItemID == invoiceItems.ItemId
                                                                      && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
-                                                            if (splitInvoice != null)
+                                                            if (splitInvoice != null && splitInvoice.ItemName == invoiceItems.ItemName)
                                                             {
                                                                 splitInvoice.ItemID = item.ItemId;
                                                                 splitInvoice.IsInventoryItem = splitInvoice.IsInventoryItem;
@@ -704,7 +705,7 @@ namespace MobileApp.DAL
                                                 paymentDetail.InvoiceDetailsId = invoiceDetail.Id;
                                                 paymentDetail.CreatedOn = getUserDetial.UserId;
                                                 paymentDetail.Parent_UserID = userId;
-                                                if (!string.IsNullOrEmpty(Convert.ToString(invoiceDetailRequest.CardDetail.Type)))
+                                                if (invoiceDetailRequest.CardDetail != null && !string.IsNullOrEmpty(Convert.ToString(invoiceDetailRequest.CardDetail.Type)))
                                                 {
                                                     paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
                                                 }
@@ -1870,7 +1871,10 @@ namespace MobileApp.DAL
                                                             paymentDetail.SplitItemIds = splitItemIds;
                                                             paymentDetail.IsRefundedByAmount = false;
                                                             paymentDetail.IsTipAdjusted = invoiceDetailRequest.IsTipAdjusted;
-                                                            paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                            if (invoiceDetailRequest.CardDetail != null)
+                                                            {
+                                                                paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                            }
                                                             paymentDetail.ReceiptShortUrl = receiptUrl;
                                                             paymentDetail.CreatedOn = getUserDetial.UserId;
                                                             paymentDetail.Parent_UserID = userId;
@@ -2242,12 +2246,15 @@ namespace MobileApp.DAL
                                                         paymentDetail.CreatedOn = getUserDetial.UserId;
                                                         paymentDetail.Parent_UserID = userId;
                                                         paymentDetail.IsSubUser = Convert.ToBoolean(getUserDetial.IsSubUser);
-                                                        paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                        if (invoiceDetailRequest.CardDetail != null)
+                                                        {
+                                                            paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                        }
                                                         mbEntity.MobilePaymentDetail.Add(paymentDetail);
                                                         mbEntity.SaveChanges();
 
                                                         //Update Parent Order Invoice Info
-                                                        decimal? getSum = mbEntity.MobilePaymentDetail.Where(x => x.OrderNumber == invoiceDetailRequest.Parent_InvoiceNumber && !x.TenderType.Contains("refund")).Sum(r => (decimal?)r.PaidAmount);
+                                                        decimal? getSum = mbEntity.MobilePaymentDetail.Where(x => x.OrderNumber == invoiceDetailRequest.Parent_InvoiceNumber && x.PaymentStatus.Contains("success") && !x.TenderType.Contains("refund")).Sum(r => (decimal?)r.PaidAmount);
 
                                                         decimal paidAmountRefund = getSum ?? 0;
 
@@ -2260,7 +2267,7 @@ namespace MobileApp.DAL
                                                             chkEMVTrasaction.IsRefundByAmount = false;
                                                             mbEntity.SaveChanges();
 
-                                                            if (getBalanceRefund <= paidRefundAmount)
+                                                            if (getBalanceRefund >= paidRefundAmount)
                                                             {
                                                                 chkEMVTrasaction.PaidAmount = Convert.ToDecimal(getBalanceRefund - Convert.ToDouble(invoiceDetailRequest.TotalAmount));
                                                                 chkEMVTrasaction.RecieptNumber = receiptNumber1;
@@ -2510,7 +2517,7 @@ namespace MobileApp.DAL
                                                     {
                                                         MobileItemSplitDetails objSplitItem = mbEntity.MobileItemSplitDetails.Where(x => x.ItemID == invoiceItems.ItemId
                                                                  && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
-                                                        if (splitInvoice != null)
+                                                        if (splitInvoice != null && splitInvoice.ItemName == invoiceItems.ItemName)
                                                         {
                                                             splitInvoice.ItemID = item.ItemId;
                                                             splitInvoice.IsInventoryItem = splitInvoice.IsInventoryItem;
@@ -2677,7 +2684,7 @@ namespace MobileApp.DAL
                                                             {
                                                                 if (Convert.ToDouble(invoiceDetailRequest.PaidAmount) < Convert.ToDouble(getInvDetails.TotalAmount))
                                                                 {
-                                                                    getInvDetails.PaidAmount = getInvDetails.PaidAmount + Convert.ToDecimal(invoiceDetailRequest.PaidAmount);
+                                                                    getInvDetails.PaidAmount = Convert.ToDecimal(invoiceDetailRequest.PaidAmount);
 
                                                                     if ((Convert.ToDecimal(getInvDetails.TotalAmount) - Convert.ToDecimal(getInvDetails.PaidAmount)) > 0)
                                                                     {
@@ -2701,7 +2708,10 @@ namespace MobileApp.DAL
                                                                         paymentDetail.ReceiptNumber = receiptNumber1;
                                                                         paymentDetail.PaymentStatus = MessageLog.Success.ToString();
                                                                         paymentDetail.TipAmount = invoiceDetail.TipAmount ?? 0;
-                                                                        paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                                        if (invoiceDetailRequest.CardDetail != null)
+                                                                        {
+                                                                            paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                                        }
                                                                         paymentDetail.PaymentMode = invoiceDetail.PaymentMode;
                                                                         paymentDetail.OrderDiscount = Convert.ToDecimal(invoiceDetailRequest.Discount);
                                                                         paymentDetail.TaxAmount = invoiceDetailRequest.TaxAmount;
@@ -2744,7 +2754,10 @@ namespace MobileApp.DAL
                                                                         paymentDetail.SplitItemIds = splitItemIds;
                                                                         paymentDetail.ReceiptShortUrl = receiptUrl;
                                                                         paymentDetail.CreatedOn = getUserDetial.UserId;
-                                                                        paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                                        if (invoiceDetailRequest.CardDetail != null)
+                                                                        {
+                                                                            paymentDetail.Type = Convert.ToString(invoiceDetailRequest.CardDetail.Type);
+                                                                        }
                                                                         paymentDetail.Parent_UserID = userId;
                                                                         paymentDetail.IsSubUser = Convert.ToBoolean(getUserDetial.IsSubUser);
                                                                         mbEntity.MobilePaymentDetail.Add(paymentDetail);
