@@ -21,9 +21,9 @@ namespace MobileApp.DAL
             List<ModifierNotificationList> lstModifiers = new List<ModifierNotificationList>();
             string SelectedLang = string.Empty;
 
-            // Category is declared outside the item loop and never reset, so each low-stock item's
-            // Category holds the names of every earlier matched item as well. With items A in
-            // "Drinks" and B in "Snacks", B is listed as "Drinks , Snacks".
+            // Category is declared outside the item loop and reset for each low-stock item, so each
+            // item's Category holds only its own names. With items A in "Drinks" and B in
+            // "Snacks", B is listed as "Snacks".
             string Category = string.Empty;
             int? Parent_UserID = 0;
             int? userId = 0;
@@ -105,6 +105,7 @@ namespace MobileApp.DAL
                                             // ReOrder_Qty is never reported as low stock.
                                             if (I.Quantity <= I.ReOrder_Qty)
                                             {
+                                                Category = string.Empty;
                                                 if (!string.IsNullOrEmpty(I.Category))
                                                 {
                                                     var CategoryNameSplit = I.Category.Split(',');
