@@ -64,7 +64,7 @@ namespace MobileApp.DAL
                                 {
                                     language = objDLDetails.GetUserLanguage(Convert.ToInt32(existingRetailUser.UserId), Convert.ToBoolean(existingRetailUser.IsSubUser));
 
-                                    string receiptNumber = string.Empty;
+                                    string receiptNumber = invoiceDetailRequest.ReceiptNumber;
                                     if (string.IsNullOrEmpty(invoiceDetailRequest.ReceiptNumber))
                                     {
                                         receiptNumber = objDLDetails.Get6Digits();
@@ -420,7 +420,7 @@ namespace MobileApp.DAL
                                                                         {
                                                                             MobileItemSplitDetails mobilesplit = db.MobileItemSplitDetails.Where(x => x.ItemID == objitemdetails.ItemId
                                                                                         && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
-                                                                            if (splitInvoice != null)
+                                                                            if (splitInvoice != null && mobilesplit != null)
                                                                             {
                                                                                 splitInvoice.ItemID = invoice.ItemId;
                                                                                 splitInvoice.IsInventoryItem = splitInvoice.IsInventoryItem;
