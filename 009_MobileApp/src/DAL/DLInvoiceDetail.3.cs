@@ -42,7 +42,7 @@ namespace MobileApp.DAL
             string shortedreceiptUrl = string.Empty;
             string receiptShortenUrl = string.Empty;
             bool responseImage;
-            ErrorLogging.LogInfo("Generate Invoice By ACH Request:" + new JavaScriptSerializer().Serialize(objAchTransactionInvoiceRequest));
+            ErrorLogging.LogInfo("Generate Invoice By ACH Request:" + new JavaScriptSerializer().Serialize(objAchTransactionInvoiceRequest.InvoiceDetails));
             try
             {
                 using (MobileApp_Entities entity = new MobileApp_Entities())
@@ -144,8 +144,11 @@ namespace MobileApp.DAL
                                 {
                                     invoiceNumber = objDLDetails.Get6Digits();
                                     isinvoicenumberexists = objDLDetails.CheckInvoiceAlreadyExists(invoiceNumber);
-                                    if (isinvoicenumberexists > 0)
+                                    while (isinvoicenumberexists > 0)
+                                    {
                                         invoiceNumber = objDLDetails.Get6Digits();
+                                        isinvoicenumberexists = objDLDetails.CheckInvoiceAlreadyExists(invoiceNumber);
+                                    }
                                 }
                                 else
                                 {
@@ -592,7 +595,7 @@ namespace MobileApp.DAL
 
                                                     objPaymentDetail.OrderNumber = invoiceNumber;
                                                     objPaymentDetail.InvoiceDetailsId = objInvoice.Id;
-                                                    objPaymentDetail.TenderType = objAchTransactionInvoiceRequest.InvoiceDetails.TenderType.ToLower();
+                                                    objPaymentDetail.TenderType = objAchTransactionInvoiceRequest.InvoiceDetails.TenderType?.ToLower();
                                                     objPaymentDetail.AmountTender = objAchTransactionInvoiceRequest.InvoiceDetails.AmountTender;
                                                     objPaymentDetail.AmountChanges = objAchTransactionInvoiceRequest.InvoiceDetails.AmountChanges;
                                                     objPaymentDetail.PaidAmount = Convert.ToDecimal(objAchTransactionInvoiceRequest.InvoiceDetails.PaidAmount);
@@ -621,7 +624,7 @@ namespace MobileApp.DAL
 
                                                     objPaymentDetail.OrderNumber = invoiceNumber;
                                                     objPaymentDetail.InvoiceDetailsId = objInvoice.Id;
-                                                    objPaymentDetail.TenderType = objAchTransactionInvoiceRequest.InvoiceDetails.TenderType.ToLower();
+                                                    objPaymentDetail.TenderType = objAchTransactionInvoiceRequest.InvoiceDetails.TenderType?.ToLower();
                                                     objPaymentDetail.AmountTender = objAchTransactionInvoiceRequest.InvoiceDetails.AmountTender;
                                                     objPaymentDetail.AmountChanges = objAchTransactionInvoiceRequest.InvoiceDetails.AmountChanges;
                                                     objPaymentDetail.PaidAmount = Convert.ToDecimal(objAchTransactionInvoiceRequest.InvoiceDetails.PaidAmount);
