@@ -38,7 +38,7 @@ namespace MobileApp.DAL
             string shortedreceiptUrl = string.Empty;
             string receiptUrl = string.Empty;
             string rebrandURL = string.Empty;
-            Utility.ErrorLogging.LogInfo("Generate Invoice By ACH Request:" + new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(objAchTransactionInvoiceRequest));
+            Utility.ErrorLogging.LogInfo("Generate Invoice By ACH Request:" + new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(objAchTransactionInvoiceRequest.InvoiceDetails));
             try
             {
                 using (MobileApp_Entities Connection = new MobileApp_Entities())
@@ -414,7 +414,7 @@ namespace MobileApp.DAL
 
                                             objPaymentDetail.OrderNumber = invoiceNumberStr;
                                             objPaymentDetail.InvoiceDetailsId = objInvoiceDetails.Id;
-                                            objPaymentDetail.TenderType = objAchTransactionInvoiceRequest.InvoiceDetails.TenderType.ToLower();
+                                            objPaymentDetail.TenderType = objAchTransactionInvoiceRequest.InvoiceDetails.TenderType?.ToLower();
                                             objPaymentDetail.AmountTender = objAchTransactionInvoiceRequest.InvoiceDetails.AmountTender;
                                             objPaymentDetail.AmountChanges = objAchTransactionInvoiceRequest.InvoiceDetails.AmountChanges;
                                             objPaymentDetail.PaidAmount = Convert.ToDecimal(objAchTransactionInvoiceRequest.InvoiceDetails.PaidAmount);
@@ -438,7 +438,7 @@ namespace MobileApp.DAL
                                             Connection.SaveChanges();
 
                                             InvoiceDetails mobileInvoice = Connection.InvoiceDetails.Where(x => x.InvoiceNumber == invoiceNumberStr).FirstOrDefault();
-                                            mobileInvoice.IssueDate = Utility.GenericHandler.ConvertTimeZone(Convert.ToDateTime(mobileInvoice.IssueDate), objMerInfo.MerchantTimeZone);
+                                            var localIssueDate = Utility.GenericHandler.ConvertTimeZone(Convert.ToDateTime(mobileInvoice.IssueDate), objMerInfo.MerchantTimeZone);
                                             mobileInvoice.TotalAmount = objAchTransactionInvoiceRequest.InvoiceDetails.TotalAmount;
                                             mobileInvoice.PaidAmount = Convert.ToDecimal(paidAmount + Convert.ToDouble(objAchTransactionInvoiceRequest.InvoiceDetails.PaidAmount));
                                             mobileInvoice.Discount = Convert.ToDecimal(objAchTransactionInvoiceRequest.InvoiceDetails.Discount);
@@ -473,7 +473,7 @@ namespace MobileApp.DAL
                                             objInvoiceRespoData.InvoiceNumber = (mobileInvoice.InvoiceNumber == null) ? string.Empty : mobileInvoice.InvoiceNumber;
                                             objInvoiceRespoData.PaymentStatus = (mobileInvoice.PaymentStatus == null) ? string.Empty : mobileInvoice.PaymentStatus;
                                             objInvoiceRespoData.UserId = mobileInvoice.UserId;
-                                            objInvoiceRespoData.IssueDate = Convert.ToString(mobileInvoice.IssueDate);
+                                            objInvoiceRespoData.IssueDate = Convert.ToString(localIssueDate);
                                             objInvoiceRespoData.OpenOrderID = objAchTransactionInvoiceRequest.InvoiceDetails.OpenOrderID;
                                             objInvoiceRespoData.DueDate = Convert.ToDateTime(mobileInvoice.DueDate).ToShortDateString();
                                             objInvoiceRespoData.CompanyName = (mobileInvoice.CompanyName == null) ? string.Empty : mobileInvoice.CompanyName;
