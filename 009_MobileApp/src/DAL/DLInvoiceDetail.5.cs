@@ -41,6 +41,7 @@ namespace MobileApp.DAL
                 try
                 {
                     using (var ctx = new MobileApp_Entities())
+                    using (var transaction = ctx.Database.BeginTransaction())
                     {
 
                         try
@@ -135,9 +136,10 @@ namespace MobileApp.DAL
                                 {
                                     invoiceNumber = Get6Digits();
                                     recordCount = CheckInvoiceAlreadyExists(invoiceNumber);
-                                    if (recordCount > 0)
+                                    while (recordCount > 0)
                                     {
                                         invoiceNumber = Get6Digits();
+                                        recordCount = CheckInvoiceAlreadyExists(invoiceNumber);
                                     }
 
                                 }
@@ -544,6 +546,7 @@ namespace MobileApp.DAL
                                
                                 }
 
+                                transaction.Commit();
                                 var savedInvoice = ctx.InvoiceDetails.Where(x => x.InvoiceNumber == invoiceDetail.InvoiceNumber).FirstOrDefault();
                                 invoiceId = savedInvoice.Id;
                                 var items = ctx.MobileItemsDetails.Where(x => x.InvoiceId == invoiceId).ToList();
