@@ -120,7 +120,7 @@ namespace MobileApp.DAL
 
             try
             {
-                // Unlike the modifier and tax readers, database errors here reach the caller
+                // Unlike the modifier readers, database errors here reach the caller
                 // instead of producing an empty list.
                 using (MobileApp_Entities databaseEntities = new MobileApp_Entities())
                 {
@@ -292,6 +292,7 @@ namespace MobileApp.DAL
             }
             catch (Exception ex)
             {
+                throw;
             }
             return lstItemTax;
         }
@@ -365,6 +366,7 @@ namespace MobileApp.DAL
             }
             catch (Exception ex)
             {
+                throw;
             }
             return lstItemTax;
         }
@@ -436,6 +438,7 @@ namespace MobileApp.DAL
 
             catch (Exception ex)
             {
+                throw;
             }
             return lstItemTax;
         }
