@@ -317,9 +317,9 @@ namespace MobileApp.DAL
                 // The remainder keeps the value below 1000000; a value of 0 gives the first digit
                 // "0" and is drawn again like any other value under 100000.
                 number = BitConverter.ToUInt32(data, 0) % 1000000;
-                // The leading digit of the unpadded number is tested, so any value with fewer than
+                // The leading digit of the zero-padded number is tested, so any value with fewer than
                 // six digits fails the loop condition and a fresh four bytes are drawn.
-                first = Convert.ToInt32(Convert.ToString(number).Substring(0, 1));
+                first = Convert.ToInt32(number.ToString("D6").Substring(0, 1));
             } while (first < 1);
 
             return string.Format("{0:D6}", number);
