@@ -141,6 +141,7 @@ namespace MobileApp.DAL
                                     if (existinvoicecode > 0)
                                     {
                                         invNumber = objDLDetails.Get6Digits();
+                                        existinvoicecode = 0;
                                     }
 
                                 }
@@ -160,7 +161,7 @@ namespace MobileApp.DAL
                                     includeTaxInvoice = false;
                                 }
 
-                                receiptNumber = string.Empty;
+                                receiptNumber = invoiceDetailRequest.ReceiptNumber ?? string.Empty;
                                 if (string.IsNullOrEmpty(invoiceDetailRequest.ReceiptNumber))
                                 {
                                     receiptNumber = objDLDetails.Get6Digits();
@@ -291,6 +292,7 @@ namespace MobileApp.DAL
                                                 foreach (var objItems in invoiceDetailRequest.Items)
                                                 {
 
+                                                    objItemsDetails = new MobileItemsDetails();
                                                     objItemsDetails.InvoiceId = objInvoiceDetails.Id;
                                                     objItemsDetails.InventoryID = objItems.ItemId;
                                                     objItemsDetails.IsInventoryItem = objItems.IsInventoryItem;
@@ -350,6 +352,7 @@ namespace MobileApp.DAL
                                                         {
                                                             if (splitInvoice.ItemName == objInvPaidItems.ItemName)
                                                             {
+                                                                objSplitItemsDetails = new MobileItemSplitDetails();
                                                                 objSplitItemsDetails.ItemID = objInvPaidItems.ItemId;
                                                                 objSplitItemsDetails.ItemName = splitInvoice.ItemName;
                                                                 objSplitItemsDetails.PaidQuantity = splitInvoice.Quantity;
@@ -754,7 +757,7 @@ namespace MobileApp.DAL
                                             objInvoicepayment.ResponseData.SplitItems = invoiceDetailRequest.SplitItems;
                                             objInvoicepayment.ResponseData.PaidODAmount = invoiceDetailRequest.PaidODAmount;
                                             objInvoicepayment.ResponseData.PaidTaxAmount = invoiceDetailRequest.PaidTaxAmount;
-                                            objInvoicepayment.ResponseData.PaidSubtotalAmount = objInvoicepayment.ResponseData.PaidSubtotalAmount;
+                                            objInvoicepayment.ResponseData.PaidSubtotalAmount = objCashReceiptResponseData.PaidSubtotalAmount;
                                             objInvoicepayment.ResponseData.PaidItemAmount = (objInvoicepayment.ResponseData.PaidSubtotalAmount + objInvoicepayment.ResponseData.PaidTaxAmount - objInvoicepayment.ResponseData.PaidODAmount);
                                             objInvoicepayment.ResponseData.PaymentDetails = objCashReceiptResponseData.PaymentDetails;
                                             objInvoicepayment.ResponseData.RemainingSplitItemAmount = AllitemAmount - objInvoicepayment.ResponseData.PaidSubtotalAmount;
