@@ -282,7 +282,7 @@ namespace MobileApp.DAL
                             recordResponse.Message = GenericHandler.GetResourceValue("RecordUpdated", currentResourceFile);
                         }
                     }
-                    if (cashRegisterRecords != null)
+                    if (recordResponse.StatusCode == MobileAppStaticValue.statusCodeSuccess)
                     {
                         // This read comes after SaveChanges, so on the insert path CashRecordId
                         // holds the key the database generated rather than 0.
@@ -319,6 +319,12 @@ namespace MobileApp.DAL
                         // the parent for a subuser.
                         req.ParentUserId = cashRegisterRecords.ParentUserId;
                         recordResponse.ResponseData = req;
+                    }
+                    else
+                    {
+                        recordResponse.Message = GenericHandler.GetResourceValue("InvalidRegister", currentResourceFile);
+                        recordResponse.Status = GenericHandler.GetResourceValue("Failed", currentResourceFile);
+                        recordResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                     }
                 }
             }
