@@ -298,10 +298,10 @@ namespace MobileApp.DAL
                                     var denomination = new DenominationDetail();
                                     var CTUserId = objRegister.CT_UserId;
                                     details.FirstInOutTime = Convert.ToString(objCashRecordsDetails.OrderBy(x => x.CreatedDate).Select(x => x.CreatedDate).FirstOrDefault());
-                                    // Unlike the sub-user branch, this ordering does not filter on
-                                    // IsCashOut. It takes the CashOutAmount of the newest record
-                                    // of any kind, and a null amount becomes 0.
-                                    details.LastWithdrawalAmount = Convert.ToDouble(objCashRecordsDetails.OrderByDescending(x => x.CreatedDate).Select(x => x.CashOutAmount).FirstOrDefault());
+                                    // As in the sub-user branch, only cash-out records are
+                                    // ordered. It takes the CashOutAmount of the newest cash-out
+                                    // record, and a null amount becomes 0.
+                                    details.LastWithdrawalAmount = Convert.ToDouble(objCashRecordsDetails.Where(x => x.IsCashOut == true).OrderByDescending(x => x.CreatedDate).Select(x => x.CashOutAmount).FirstOrDefault());
                                     details.LastSubmittedDate = Convert.ToString(context.CashRegister.Where(x => x.RegisterId == CTUserId && x.IsDeleted == false && x.IsLastSubmitted == true).Select(x => x.CreatedDate).FirstOrDefault());
                                     var cash = objCashRecordsDetails.Where(x => x.CT_UserId == CTUserId).Sum(x => x.TotalCash);
                                     var check = objCashRecordsDetails.Where(x => x.CT_UserId == CTUserId).Sum(x => x.TotalCheck);
