@@ -32,11 +32,12 @@ namespace MobileApp.DAL
                         language = objDLDetails.GetUserLanguage(Convert.ToInt32(GetLanguageForEmployee.UserId), Convert.ToBoolean(GetLanguageForEmployee.IsSubUser));
 
                     //to get the register name and assigned to whom using its CT_UserId
-                    var RegisterDetails = objMob.AddRegister.Where(x => x.CT_UserId == recordRequest.RegisterId && x.IsDeleted == false && x.IsActive == true).FirstOrDefault();
+                    var RegisterDetails = object.Equals(GetLanguageForEmployee, null) ? null : objMob.AddRegister.Where(x => x.CT_UserId == recordRequest.RegisterId && x.IsDeleted == false && x.IsActive == true).FirstOrDefault();
                     if (RegisterDetails != null)
                     {
                         //to get the cash record details using its register id
-                        var registerDetails = objMob.CashRegisterRecords.Where(x => x.CT_UserId == recordRequest.RegisterId && x.isActive == true && x.isDeleted == false).ToList();
+                        int ownerId = GetLanguageForEmployee.IsSubUser == true ? Convert.ToInt32(GetLanguageForEmployee.Parent_UserId) : Convert.ToInt32(GetLanguageForEmployee.UserId);
+                        var registerDetails = objMob.CashRegisterRecords.Where(x => x.CT_UserId == recordRequest.RegisterId && x.ParentUserId == ownerId && x.isActive == true && x.isDeleted == false).ToList();
                         if (registerDetails != null && registerDetails.Count > 0)
                         {
                             //using LINQ query to get all the details regarding cash record for a register
