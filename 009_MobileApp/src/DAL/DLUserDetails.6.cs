@@ -92,7 +92,8 @@ namespace MobileApp.DAL
                     }
                     else
                     {
-                        var registerData = entity.CashRegister.Where(x => x.ParentUserId == userId && x.ModifiedDate >= DateTime.Now && x.IsDeleted == false).ToList();
+                        DateTime todayStart = DateTime.UtcNow.Date;
+                        var registerData = entity.CashRegister.Where(x => x.ParentUserId == userId && x.ModifiedDate >= todayStart && x.IsDeleted == false).ToList();
                         if (registerData != null && registerData.Count > 0)
                         {
                             var response = registerData.Select(x => new AddCashRegisterRequest()
