@@ -96,7 +96,7 @@ namespace MobileApp.DAL
                     }
 
                     // When not all registers are requested, a positive RegisterId is required
-                    // before anything is read. The query below filters by owner only, not by
+                    // before anything is read. The query below then filters by owner and by that
                     // register.
                     if (!(request.IsAllRegister) && request.RegisterId <= 0)
                     {
@@ -110,7 +110,7 @@ namespace MobileApp.DAL
                      // Newest first comes from descending ID. The whole matching set is loaded
                      // before paging, so Skip and Take below run in memory, not in SQL.
                      var lstFinalCashRegister = entities.FinalCashRegister
-                        .Where(x => x.CreatedDateTime >= dtStartDate && x.ParentUserId == userId && x.IsActive == true && x.IsDeleted == false).OrderByDescending(x => x.ID).ToList();
+                        .Where(x => x.CreatedDateTime >= dtStartDate && x.ParentUserId == userId && (request.IsAllRegister || x.RegisterId == request.RegisterId) && x.IsActive == true && x.IsDeleted == false).OrderByDescending(x => x.ID).ToList();
 
                     // An empty result is reported as a failure ("RecordNotFound"), not as a
                     // success with an empty list.
