@@ -112,7 +112,7 @@ namespace MobileApp
 		await connAsync.CreateTableAsync<Entity.Card>();
 		await connAsync.CreateTableAsync<Entity.Late>();
 	    }
-	    catch { }
+	    catch { throw; }
 	}
     }
 }
