@@ -439,11 +439,8 @@ namespace MobileApp.DirectoryViewModels
             SentInvitations = GetInvitationsResultsDTO(sentContactDataResponse);
             // Only the received list is checked because the view is reset to index 0 below. A sent
             // list that is empty is handled when ChangeView switches to it.
-            if (RecivedInvitations.Count == 0)
-            {
-                IsEmptyLoottieVisible = true;
-                IsRecivedRequestsVisible = false;
-            }
+            IsEmptyLoottieVisible = RecivedInvitations.Count == 0;
+            IsRecivedRequestsVisible = !IsEmptyLoottieVisible;
 
             // The received tab is reselected after every load. If the index was already 0, the
             // setter raises no change, so the visibility flags are left exactly as set above.
