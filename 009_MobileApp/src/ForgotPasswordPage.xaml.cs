@@ -21,6 +21,7 @@ namespace MobileApp
                 // Do nothing if no connectivity
                 await App.ExecuteIfConnected(async () =>
                 {
+                    if (ViewModel.IsBusy) return;
                     bool showAlert = false;
                     try
                     {
