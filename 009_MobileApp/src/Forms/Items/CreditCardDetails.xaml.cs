@@ -70,6 +70,11 @@ namespace MobileApp.Forms.Items
 			// Saved so the caption can be put back after the "Please Wait" state.
 			var old = ButtonUpdate.Text;
 
+			if (user == null)
+			{
+				return;
+			}
+
 			try
 			{
 				ButtonUpdate.IsEnabled = false;
