@@ -146,6 +146,13 @@ namespace MobileApp.Forms.Items
             // check makes that second call do nothing.
             if (e.SelectedItem is ClosesCouriers address)
             {
+                if (user == null)
+                {
+                    ListPoliticals.SelectedItem = null;
+                    await DisplayAlert("Error", "Your details could not be loaded, please try again", "Ok");
+                    IsBusy = false;
+                    return;
+                }
                 ButtonUpdate.Text = "Please wait";
                 ButtonUpdate.IsEnabled = false;
                 using (GarmentApi api = new GarmentApi())
@@ -171,20 +178,27 @@ namespace MobileApp.Forms.Items
                     address1.UpdateDate = DateTime.Now;
                     address1.UserID = user.ID;
                     UserAddres x = address1;
-                    long id = await api.UpdateAddress(address1);
-                    // The id returned by the server is written back so the next save from this
-                    // page refers to the stored record.
-                    x.ID = id;
-                    AccountStatusOutput device = await api.AccountStatus(GlobalAccess.UserAccount.UserId,
-                         GlobalAccess.Device.GetTypeNumber(), GlobalAccess.Device.GetVersion());
-                    // The refreshed account status replaces the shared cache so other pages see
-                    // the new address state.
-                    GlobalAccess.Cache = device;
-                    ListPoliticals.SelectedItem = null;
-                    ListPoliticals.ItemsSource = null;
-                    ListPoliticals.IsVisible = false;
-                    await DisplayAlert("Success", "Address Updated", "Ok");
-                    ((App)Application.Current).Switch<AccountDetails>();
+                    try
+                    {
+                        long id = await api.UpdateAddress(address1);
+                        // The id returned by the server is written back so the next save from this
+                        // page refers to the stored record.
+                        x.ID = id;
+                        AccountStatusOutput device = await api.AccountStatus(GlobalAccess.UserAccount.UserId,
+                             GlobalAccess.Device.GetTypeNumber(), GlobalAccess.Device.GetVersion());
+                        // The refreshed account status replaces the shared cache so other pages see
+                        // the new address state.
+                        GlobalAccess.Cache = device;
+                        ListPoliticals.SelectedItem = null;
+                        ListPoliticals.ItemsSource = null;
+                        ListPoliticals.IsVisible = false;
+                        await DisplayAlert("Success", "Address Updated", "Ok");
+                        ((App)Application.Current).Switch<AccountDetails>();
+                    }
+                    catch (ConnectionException ex)
+                    {
+                        await DisplayAlert("Error", ex.Message, "Ok");
+                    }
                 }
             }
             ButtonUpdate.Text = old;
@@ -195,22 +209,29 @@ namespace MobileApp.Forms.Items
 
         private async void ListPoliticals_OnRefreshing(object sender, EventArgs e)
         {
-            using (GarmentApi api = new GarmentApi())
+            try
             {
-                ListPoliticals.ItemsSource = null;
-                List<ClosesCouriers> closest = await api.ClosestCouriers(
-                    new ClosestCouriersInput
-                    {
-                        PostalCode = EntryAreaCode.Text,
-                        City = EntryCity.Text,
-                        Suburb = EntrySuburb.Text
-                    });
-                ListPoliticals.ItemsSource = closest;
-                // An empty result still leaves the list visible with no items, and the user is
-                // asked to check the city, suburb or postal code.
-                if (closest.Count == 0)
-                    await DisplayAlert("Error", "Please verify city,suburb or postal code and try again", "Ok");
-                
+                using (GarmentApi api = new GarmentApi())
+                {
+                    ListPoliticals.ItemsSource = null;
+                    List<ClosesCouriers> closest = await api.ClosestCouriers(
+                        new ClosestCouriersInput
+                        {
+                            PostalCode = EntryAreaCode.Text,
+                            City = EntryCity.Text,
+                            Suburb = EntrySuburb.Text
+                        });
+                    ListPoliticals.ItemsSource = closest;
+                    // An empty result still leaves the list visible with no items, and the user is
+                    // asked to check the city, suburb or postal code.
+                    if (closest.Count == 0)
+                        await DisplayAlert("Error", "Please verify city,suburb or postal code and try again", "Ok");
+                    
+                }
+            }
+            catch (ConnectionException ex)
+            {
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
             ListPoliticals.EndRefresh();
             LabelPolitical.IsVisible = true;
