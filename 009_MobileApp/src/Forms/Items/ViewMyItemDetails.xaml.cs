@@ -52,11 +52,12 @@ namespace MobileApp.Forms.Items
             _parent = parent;
             _product = product;
             _root = root;
-            // The product is forced to rent and active here, so the IsRentOrSale == 2 branch
-            // further down can never run for the product passed in, and editing a sale item opens
-            // as rent until the picker is changed.
-            _product.IsRentOrSale = 1;
-            _product.IsActive = true;
+            // A new product starts as rent and active; an existing product keeps its stored values.
+            if (_product.ID == 0)
+            {
+                _product.IsRentOrSale = 1;
+                _product.IsActive = true;
+            }
 
             this.InitializeComponent();
 
@@ -97,7 +98,7 @@ namespace MobileApp.Forms.Items
             PickerRentOrSale.Items.Add("I want to sell");
             // Setting SelectedIndex raises PickerRentOrSale_OnSelectedIndexChanged, which writes
             // IsRentOrSale back onto the product.
-            PickerRentOrSale.SelectedIndex = 0;
+            PickerRentOrSale.SelectedIndex = _product.IsRentOrSale == 2 ? 1 : 0;
             LabelPurchase.Text = "Rent Price";
             if (_product.IsRentOrSale == 2)
             {
@@ -168,12 +169,16 @@ namespace MobileApp.Forms.Items
             {
                 PickerType.Items.Add(s);
             }
-            // The previous ProductTypeID is kept until a type is picked, so after switching
-            // category it may name a type that belongs to the old category.
+            // The previous ProductTypeID is kept only if it belongs to this category; otherwise
+            // it is cleared until a type is picked.
             var model = Types.FirstOrDefault(x => x.ID == _product.ProductTypeID);
             if (model != null)
             {
                 PickerType.SelectedIndex = Types.IndexOf(model);
+            }
+            else
+            {
+                _product.ProductTypeID = null;
             }
 
             Title = "New " + item.Name;
@@ -273,11 +278,6 @@ namespace MobileApp.Forms.Items
 
                 using (var context = new GarmentApi())
                 {
-                    // ItemValue is summed before the fees below are recalculated, so it uses the
-                    // ServiceFee already on the product (zero for a new item unless set
-                    // elsewhere), not the one computed for this save.
-                    _product.ItemValue = _product.Deposit + _product.Price + _product.ServiceFee;
-
                     _product.BustSize = PickerBust.Items[PickerBust.SelectedIndex];
                     _product.WasteSize = PickerWaste.Items[PickerWaste.SelectedIndex];
                     // Fees come from Price: rent charges 12.5% service and 5% admin, sale 10%
@@ -293,6 +293,10 @@ namespace MobileApp.Forms.Items
                         _product.ServiceFee = _product.Price * .1M;
                         _product.AdminFee = _product.Price * .05M;
                     }
+
+                    // ItemValue is summed after the fees are recalculated, so it uses the
+                    // ServiceFee computed for this save.
+                    _product.ItemValue = _product.Deposit + _product.Price + _product.ServiceFee;
 
                     var item = await context.AddOrUpdateProduct(_product);
 
