@@ -216,6 +216,10 @@ namespace MobileApp.Forms.Items
                     catch (TaskCanceledException)
                     {
                     }
+                    catch (ConnectionException exception)
+                    {
+                        await DisplayAlert("Error!", exception.Message, "Ok");
+                    }
                     catch (InvalidOperationException exception)
                     {
                         await DisplayAlert("Error!", exception.Message, "Ok");
@@ -242,6 +246,9 @@ namespace MobileApp.Forms.Items
                     }
                     await CanPublish();
                 }
+            }
+            catch (TaskCanceledException)
+            {
             }
             catch (ConnectionException exception)
             {
