@@ -135,6 +135,12 @@ namespace MobileApp.Forms.SaleViews
 					// A cancelled photo or request exits silently.
 					return;
 				}
+				catch (ConnectionException ex)
+				{
+					IsBusy = false;
+					await DisplayAlert("Error", ex.Message, "Ok");
+					return;
+				}
 			}
 			await DisplayAlert("Error", "a reason is required", "Ok");
 
