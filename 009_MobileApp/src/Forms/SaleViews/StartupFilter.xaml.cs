@@ -86,9 +86,10 @@ namespace MobileApp.Forms.SaleViews
         private void PickerCatagorie_OnSelectedIndexChanged(object sender, System.EventArgs e)
         {
             // item selected
+            if (PickerCatagorie.SelectedIndex < 0) return;
             IsBusy = true;
             // Fires when LoadData sets SelectedIndex from the cached search; relies on Catagories
-            // already being filled there. A SelectedIndex of -1 here would throw.
+            // already being filled there. A SelectedIndex of -1 is ignored above.
             var item = Catagories[PickerCatagorie.SelectedIndex];
 
             PickerType.Items.Clear();
