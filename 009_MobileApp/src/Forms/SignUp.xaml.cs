@@ -42,8 +42,7 @@ namespace MobileApp.Forms
                 return;
             }
 
-            // The indicator is cleared only after the using block, so an exception other than
-            // ConnectionException leaves it spinning.
+            // The indicator is cleared after the using block.
             this.ActivityIndicator.IsRunning = true;
 
             using (GarmentApi context = new GarmentApi())
@@ -116,6 +115,10 @@ namespace MobileApp.Forms
                 catch (ConnectionException connectionException)
                 {
                     await this.DisplayAlert("Error", connectionException.Message, "Ok");
+                }
+                catch (Exception exception)
+                {
+                    await this.DisplayAlert("Error", exception.Message, "Ok");
                 }
             }
 
