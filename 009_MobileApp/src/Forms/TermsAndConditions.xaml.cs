@@ -80,17 +80,29 @@ namespace MobileApp.Forms
             using (GarmentApi context = new GarmentApi())
             {
                 this.IsBusy = true;
-                // The user is fetched again before the flag is set, so the update sends the
-                // server's current record, not the cached account.
-                var user = await context.GetUser(GlobalAccess.UserAccount.UserId);
-                user.TermsAccepted = true;
-                await context.Update(user);
-                // The global flag is set only after the update returns, so a failed update never
-                // marks the terms accepted locally.
-                GlobalAccess.TermsAccepted = true;
-                ((App)App.Current).Switch<MenuViews.Home>();
-
-                this.IsBusy = false;
+                try
+                {
+                    // The user is fetched again before the flag is set, so the update sends the
+                    // server's current record, not the cached account.
+                    var user = await context.GetUser(GlobalAccess.UserAccount.UserId);
+                    user.TermsAccepted = true;
+                    await context.Update(user);
+                    // The global flag is set only after the update returns, so a failed update never
+                    // marks the terms accepted locally.
+                    GlobalAccess.TermsAccepted = true;
+                    ((App)App.Current).Switch<MenuViews.Home>();
+                }
+                catch (TaskCanceledException)
+                {
+                }
+                catch (ConnectionException connectionException)
+                {
+                    await this.DisplayAlert("Error", connectionException.Message, "Ok");
+                }
+                finally
+                {
+                    this.IsBusy = false;
+                }
             }
         }
     }
