@@ -39,9 +39,8 @@ namespace MobileApp.Helpers
         /// </summary>
         public static int GetHierarchyDepthFromId(DataContent currentDataContent, int id)
         {
-            // Depth is left by the last search: the number of elements with children entered
-            // before the match was found, not the true nesting of the match, because it is never
-            // decremented when a branch is left. It is 0 when nothing is found.
+            // Depth is left by the last search: the number of enclosing elements with children
+            // between the page and the match. It is 0 when nothing is found.
             Search(currentDataContent, id);
 
             return depth;
@@ -66,9 +65,8 @@ namespace MobileApp.Helpers
         /// </summary>
         public static DataContentBasePageOrElement GetParentDataContentPageElementFromId(DataContent currentDataContent, int id)
         {
-            // The parent field is not cleared at the start of a search, so when the id is not
-            // found, or is a negative page id, this returns the parent from an earlier successful
-            // search.
+            // The parent field is cleared at the start of a search, so when the id is not
+            // found, or is a negative page id, this returns null.
             Search(currentDataContent, id);
             return parentFoundPageOrElement;
         }
@@ -83,6 +81,7 @@ namespace MobileApp.Helpers
         {
             //looking for home page nul or found
             foundPageOrElement = null;
+            parentFoundPageOrElement = null;
             //a element is not found we search further
 
             //look in all filtered pages if there is this page is there is return or search childs elements
@@ -198,6 +197,11 @@ namespace MobileApp.Helpers
                 {
                     GetDataContentPageChildren(id, element, null, child);
                 }
+
+                if (foundPageOrElement == null)
+                {
+                    depth -= 1;
+                }
             }
         }
         #endregion
@@ -304,14 +308,15 @@ namespace MobileApp.Helpers
                     };
                     return;
                 }
-                else if (element.Childs != null && element.Childs.Length > 0)
+            }
+
+            if (element.Childs != null && element.Childs.Length > 0)
+            {
+                //add one depth to the brain
+                depth += 1;
+                foreach (DataContentPageElement child in element.Childs)
                 {
-                    //add one depth to the brain
-                    depth += 1;
-                    foreach (DataContentPageElement child in element.Childs)
-                    {
-                        GetDataContentPageChildren(tagName, element, null, child);
-                    }
+                    GetDataContentPageChildren(tagName, element, null, child);
                 }
             }
         }
