@@ -182,7 +182,7 @@ namespace MobileApp.Helpers
         {
             DataContentPageElement element = null;
 
-            foreach (var page in Logic.LogicState.CurrentDataContent.FilteredLinkablePages)
+            foreach (var page in Logic.LogicState.CurrentDataContent.FilteredLinkablePages ?? new DataContentPage[0])
             {
                 if (page.Element != null)
                 {
@@ -355,9 +355,14 @@ namespace MobileApp.Helpers
                         return;
                     }
 
-                    // Recursion continues even after a push inside a child. The early return
-                    // through pageFound is what stops the other branches.
+                    // After a push inside a child, pageFound ends this loop and the other
+                    // branches.
                     await FindMatch(trackedPage, element.Childs);
+
+                    if (pageFound)
+                    {
+                        return;
+                    }
                 }
             }
         }
