@@ -753,10 +753,10 @@ namespace MobileApp.Helpers
             string pendingCallsString = PendingCalls;
             if (!string.IsNullOrEmpty(pendingCallsString))
             {
-                // Matching is by prefix, so identifier "ab" also matches an entry for "abc"; the
-                // first entry that matches is removed.
+                // Matching is on the whole identifier up to the '#' delimiter; the first entry
+                // that matches is removed.
                 string pendingCallToRemove = new List<string>(pendingCallsString.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-                    .Find((string pendingCall) => { return pendingCall.StartsWith(identifier); });
+                    .Find((string pendingCall) => { return pendingCall.StartsWith(identifier + "#", StringComparison.Ordinal); });
 
                 if (pendingCallToRemove != null)
                 {
