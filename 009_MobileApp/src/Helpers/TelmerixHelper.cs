@@ -198,6 +198,10 @@ namespace MobileApp.Helpers
             {
                 status = await Permissions.CheckStatusAsync<Permissions.Speech>();
             }
+            else if (permissionItem is Permissions.ContactsRead)
+            {
+                status = await Permissions.CheckStatusAsync<Permissions.ContactsRead>();
+            }
             return status;
         }
 
