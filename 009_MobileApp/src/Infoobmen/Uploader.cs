@@ -132,7 +132,7 @@ namespace MobileApp.Infoobmen
                         return responseText;
                     }
 
-                    // Thrown inside the try, so a non-OK status ends in the same null result as a
+                    // Thrown inside the try, so a non-OK status is handled the same way as a
                     // network error.
                     throw new Exception(
                         $"Status code: [{webResponse.StatusCode}]; Status description: [{webResponse.StatusDescription}]");
@@ -149,7 +149,7 @@ namespace MobileApp.Infoobmen
                     DependencyService.Get<IToastMessage>().LongAlert(AppSetting.apiStatus);
                 }
 
-                return null;
+                throw;
             }
             finally
             {
