@@ -89,7 +89,7 @@ namespace MobileApp.Logic
                         ContentId = "2",
                         Identifier = "ObvaDex" + minor, // NOTE: is used to check which beacon is exiting, so we must have a different identifier for each minor
                         ProximityUniqueIdentifier = "e6f43d5c-bc74-4879-8af1-5140312385fa", // hardcoded UUID
-                        Major = 75.ToString(CultureInfo.InvariantCulture),
+                        Major = major,
                         Minor = minor,
                         AlertDialogMessage = LogicState.CurrentDataContent.BeaconRegionLeftMessage,
                         NotificationTitle = "ObvaDex",
