@@ -87,9 +87,8 @@ public static class PictureHelper
             newBitmap.Encode(wStream, pictureFormat == PictureFormat.Jpeg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png, quality);
             adaptedData = stream.ToArray();
 
-            // A maxKb of -1 means a single encode at quality 100. Other values of zero or less
-            // still enter the size loop.
-            if(maxKb != -1)
+            // A maxKb of zero or less means a single encode at quality 100.
+            if(maxKb > 0)
             {
                 // Sizes are whole kilobytes from integer division before the float cast. The step
                 // is bigger the further the file is over the limit: more than double drops 8, more
@@ -109,7 +108,7 @@ public static class PictureHelper
                 }
             }
         }
-        while (maxKb != -1 && ((adaptedData.Length / 1024) > maxKb && quality > 10));
+        while (maxKb > 0 && ((adaptedData.Length / 1024) > maxKb && quality > 10));
 
         // The scaled copy is disposed only when it is a separate bitmap, so the source is never
         // disposed twice.
