@@ -116,8 +116,8 @@ namespace MobileApp.Logic.Helpers
 
                         var data = bitmap.Encode(SKEncodedImageFormat.Png, 100);
 
-                        var imageStream = new MemoryStream(data.ToArray());
-                        var imageSource = ImageSource.FromStream(() => imageStream);
+                        var imageBytes = data.ToArray();
+                        var imageSource = ImageSource.FromStream(() => new MemoryStream(imageBytes));
 
                         // On iOS the Source assignment is deferred by 10 ms through the
                         // main-thread helper; elsewhere it is assigned at once.
