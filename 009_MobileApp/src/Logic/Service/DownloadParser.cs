@@ -103,6 +103,7 @@ namespace MobileApp.Logic.Service
                     break;
                 // App
                 case CallKind.GetApp:
+                case CallKind.DataContent:
                 // The demo app decodes to the same content type as a normal app.
                 case CallKind.GetDemoApp:
                     obj = JsonConvert.DeserializeObject<DataContent>(content);
