@@ -42,8 +42,8 @@ namespace MobileApp.DAL
                         row.PaymentMode = ts.PaymentMode;
                         row.TransactionType = ts.TransactionType;
                         row.RetrievalRefNo = ts.RetrievalReferenceNumber;
-                        // Always true for a found transaction, whatever IVULotoID holds.
-                        row.IsIVULotoIDGenerate = true;
+                        // True only when the transaction has a lottery ID.
+                        row.IsIVULotoIDGenerate = !string.IsNullOrEmpty(row.IVULottoNumber);
                         row.ApprovedOrDeclinedMessage = ts.ApprovedOrDeclinedMessage;
                         row.DeviceModel = ts.DeviceModel;
                     }
