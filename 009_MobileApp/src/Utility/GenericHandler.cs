@@ -1331,7 +1331,7 @@ namespace MobileApp.Utility
             ACHResponse achResponse = new ACHResponse();
             IsTransactionInfoLogEnabled = true;
             IsTraceEnabled = true;
-            ErrorLogging.LogInfo("SendACHServer Request:" + new JavaScriptSerializer().Serialize(request));
+            ErrorLogging.LogInfo("SendACHServer Request: UserID=" + request.UserID + ", CHECK_AMOUNT=" + request.CHECK_AMOUNT);
             string methodName = MethodBase.GetCurrentMethod().Name;
             StringBuilder functionParams = new StringBuilder();
             functionParams.Append(Environment.NewLine);
@@ -1344,7 +1344,6 @@ namespace MobileApp.Utility
             {
                 string jsonRequest = "{\"info\":" + new JavaScriptSerializer().Serialize(request) + "}";
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(WebConfigurationManager.AppSettings["WCFGatewayACHURL"]);
-                ErrorLogging.LogInfo("Post Data Value " + jsonRequest);
 
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
@@ -1415,7 +1414,7 @@ namespace MobileApp.Utility
             ACHResponse achResponse = new ACHResponse();
             IsTransactionInfoLogEnabled = true;
             IsTraceEnabled = true;
-            ErrorLogging.LogInfo("SendACHServer Request:" + new JavaScriptSerializer().Serialize(request));
+            ErrorLogging.LogInfo("SendACHServer Request: UserID=" + request.UserID + ", CHECK_AMOUNT=" + request.CHECK_AMOUNT);
             string methodName = MethodBase.GetCurrentMethod().Name;
             StringBuilder functionParams = new StringBuilder();
             functionParams.Append(Environment.NewLine);
@@ -1428,7 +1427,6 @@ namespace MobileApp.Utility
             {
                 string jsonRequest = "{\"info\":" + new JavaScriptSerializer().Serialize(request) + "}";
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(WebConfigurationManager.AppSettings["WCFGatewayACHURLForGenerateInvoiceByACH"]);
-                ErrorLogging.LogInfo("Post Data Value " + jsonRequest);
 
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
