@@ -339,9 +339,7 @@ namespace MobileApp.DAL
                             else
                             {
                                 RecurringSchedule recurringSchedule = new RecurringSchedule();
-                                // A new schedule always takes its Start from the IssueDate, even
-                                // when the request gave a different start value.
-                                recurringSchedule.Start = (Convert.ToDateTime(invoiceDetail.IssueDate).ToString("MM/dd/yyyy"));
+                                recurringSchedule.Start = invoiceDetailRequest.RecurringSchedule.Start;
                                 recurringSchedule.RepeatCount = invoiceDetailRequest.RecurringSchedule.RepeatCount;
                                 recurringSchedule.RepeatType = invoiceDetailRequest.RecurringSchedule.RepeatType;
                                 recurringSchedule.EndType = invoiceDetailRequest.RecurringSchedule.EndType;
