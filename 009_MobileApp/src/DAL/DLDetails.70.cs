@@ -169,6 +169,7 @@ namespace MobileApp.DAL
                             {
                                 foreach (Items objItemSet in objItemList)
                                 {
+                                    objItemSet.IsSplitItemPayment = dbEntity.MobileItemSplitDetails.Any(x => x.ItemID == objItemSet.ItemId);
                                     if (objItemSet.IsSplitItemPayment)
                                     {
 
