@@ -423,6 +423,7 @@ namespace MobileApp.DAL
                 // an integer, or Convert.ToInt32 throws.
                 if (!string.IsNullOrEmpty(invoiceDetailRequest.SendInvoice) && !invoiceDetailRequest.SendInvoice.Equals("Immediately"))
                 {
+                    recordReminder = new InvoiceReminders();
                     recordReminder.InvoiceID = invoiceDetail.Id;
                     recordReminder.ReminderType = "AfterIssueDate";
                     recordReminder.CreatedBy = userId;
