@@ -394,7 +394,7 @@ namespace MobileApp.DAL
                                     // matches, the split's modifiers, discounts, taxes and order
                                     // discounts are skipped.
                                     MobileItemSplitDetails mobileItemSplitDetails = entities.MobileItemSplitDetails.Where(x => x.ItemID == itemDetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
-                                    if (splitInvoice != null)
+                                    if (splitInvoice != null && splitInvoice.ItemName == itemDetails.ItemName)
                                     {
                                         // The request's split entries are normalised in place,
                                         // with nulls turned into zero or empty, because they are
