@@ -175,6 +175,7 @@ namespace MobileApp.DAL
             }
             catch
             {
+                throw;
             }
             return taxes;
         }
@@ -313,8 +314,8 @@ namespace MobileApp.DAL
             catch
             {
 
-                // Unlike the other readers, a failure here goes back to the caller instead of
-                // producing an empty or partial list.
+                // Unlike the other readers but GetSplitItemTaxInvoice, a failure here goes back
+                // to the caller instead of producing an empty or partial list.
                 throw;
             }
             return discounts;
