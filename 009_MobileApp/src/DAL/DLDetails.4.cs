@@ -143,6 +143,7 @@ namespace MobileApp.DAL
                         {
                             foreach (var objItemSet in itemModel)
                             {
+                                objItemSet.IsSplitItemPayment = entities.MobileItemSplitDetails.Any(x => x.ItemID == objItemSet.ItemId);
                                 if (objItemSet.IsSplitItemPayment)
                                 {
                                     var splitDetails = entities.MobileItemSplitDetails.Where(x => x.ItemID == objItemSet.ItemId).ToList();
