@@ -259,6 +259,25 @@ namespace TaskApp.Tests
         }
 
         [Fact]
+        public void ContactInbox_RefreshShowsANewInvitation()
+        {
+            string anaToken = null;
+            Run(async () =>
+            {
+                await SignInNewUserAsync();
+                anaToken = UserConfigurations.Token;
+                await SignInNewUserAsync("Beto", "Ramos");
+            });
+            Run(() => Home().OpenDirectoryAsyncCommand.Execute(null));
+            Run(() => ViewModel<DirectoryListViewModel>().OpenDirectoryInboxAsyncCommand.Execute());
+            var inbox = ViewModel<DirectoryInboxViewModel>();
+            Assert.True(inbox.IsEmptyLoottieVisible);
+            Run(async () => await UnitOfWork.ContactRepository.CreateAsync(new CreateContactRequest(UserConfigurations.Id), anaToken));
+            Run(() => inbox.RefreshDataAsyncCommand.Execute());
+            Assert.Equal((false, true), (inbox.IsEmptyLoottieVisible, inbox.IsRecivedRequestsVisible));
+        }
+
+        [Fact]
         public void TASK_25_NotificationInbox()
         {
             SignInAs(TaskForMateo());
