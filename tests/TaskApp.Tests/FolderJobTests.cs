@@ -310,5 +310,29 @@ namespace TaskApp.Tests
             Run(() => settings.IsPendingTaskChecked = false);
             Assert.Empty(Server(UnitOfWork.UserNotificationRepository.GetUserNotificationAsync));
         }
+
+        [Fact]
+        public void DailyReminders_CheckboxesStayUsableAfterAFailedCall()
+        {
+            Run(async () => await SignInNewUserAsync());
+            Run(async () => await Navigation.NavigateAsync("/MasterPage/NavigationPage/MenuConfigurations"));
+            Run(() => ViewModel<MenuConfigurationsViewModel>().MenuNavigateAsyncCommand.Execute("0"));
+            var settings = ViewModel<NotificationsViewModel>();
+            try
+            {
+                System.Environment.SetEnvironmentVariable("TASKS_API_URI", "http://127.0.0.1:9");
+                Run(() => settings.IsAcceptInvitationChecked = true);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("TASKS_API_URI", ApiUri);
+            }
+            Assert.Equal("Por el momento no es posible marcar en la lista de notificaciones", TaskAppFixture.Dialogs.Last);
+            // Unchecking the box whose record was never made, then checking it again.
+            Run(() => settings.IsAcceptInvitationChecked = false);
+            Run(() => settings.IsAcceptInvitationChecked = true);
+            Assert.True(settings.IsEnableCheckbox);
+            Assert.Single(Server(UnitOfWork.UserNotificationRepository.GetUserNotificationAsync));
+        }
     }
 }
