@@ -61,6 +61,7 @@ namespace TaskApp.Layers.Tests
         [InlineData(200, "{\"data\":null,\"responseCode\":6}", APIResponseCodeType.Unauthorized)]
         [InlineData(400, "{\"errors\":[\"title\"],\"responseCode\":0}", APIResponseCodeType.BadRequest)]
         [InlineData(404, "not json", APIResponseCodeType.NotFound)]
+        [InlineData(500, "not json", APIResponseCodeType.InternalError)]
         public async Task UpdateFinishDate_MapsStatusAndWrapperCode(int status, string body, APIResponseCodeType expected)
         {
             var call = await CallAsync(status, body,
