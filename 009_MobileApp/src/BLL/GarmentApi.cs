@@ -160,7 +160,8 @@ namespace MobileApp.BLL
                 {
                     // A BadRequest body is expected to be an ApiExceptionMessage in JSON; its
                     // Reason becomes the error text.
-                    throw new WebApiException(JsonConvert.DeserializeObject<ApiExceptionMessage>(content));
+                    throw new WebApiException(JsonConvert.DeserializeObject<ApiExceptionMessage>(content)
+                        ?? new ApiExceptionMessage { Reason = content });
                 }
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
