@@ -15,6 +15,7 @@ public class ApiClientTests
 
     [Theory]
     [InlineData(400, "{\"Reason\":\"Email already registered\"}", "Email already registered")]
+    [InlineData(400, "", "")]
     [InlineData(500, "stack trace", "Internal Server Error")]
     [InlineData(408, "", "Connection to the server was lost, try again")]
     [InlineData(404, "No such method", "No such method")]
