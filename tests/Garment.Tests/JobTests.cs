@@ -138,6 +138,19 @@ public class JobTests
     }
 
     [Fact]
+    public void GAR_6_EditingAnItemForSale_KeepsItForSale()
+    {
+        var seller = NewUser(addressAndCard: true);
+        NewListing(seller.Id, "Black satin skirt", 400);
+
+        Run(SignIn(seller.Email).Concat(new[] { "tap menu", "tap My Products", "tap Black satin", "tap Edit", "type 7 Black satin skirt, lined", "tap Update Item" }));
+
+        var id = Call(api => api.GetMyItems(seller.Id)).Single().ID;
+        var item = Call(api => api.GetProduct(id));
+        Assert.Equal(("Black satin skirt, lined", 2), (item.Description, item.IsRentOrSale));
+    }
+
+    [Fact]
     public void GAR_7_RejectingAParcel_SendsTheReasonWithAPhoto_AndItGoesBackToTheSender()
     {
         var buyer = NewUser(addressAndCard: true);
