@@ -186,7 +186,7 @@ public static class NavigationHelper
         
         // Filtered linkable pages are searched before the regular pages, so a tag present in both
         // resolves to the linkable one.
-        foreach (var page in LogicState.CurrentDataContent.FilteredLinkablePages)
+        foreach (var page in LogicState.CurrentDataContent.FilteredLinkablePages ?? new DataContentPage[0])
         {
             if (page.Element != null)
             {
@@ -345,8 +345,14 @@ public static class NavigationHelper
             }
             
             // Depth-first search: an element is checked before its children, and its subtree is
-            // searched before its next sibling.
+            // searched before its next sibling. After a push inside the subtree, pageFound ends
+            // this loop.
             await FindMatch(navigation, trackedPage, child.Childs);
+
+            if (pageFound)
+            {
+                break;
+            }
         }
     }
 
