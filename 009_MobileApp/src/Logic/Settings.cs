@@ -404,9 +404,8 @@ public static class Settings
         if (!string.IsNullOrEmpty(pendingCallsString))
         {
             var pendingCalls = new List<string>(pendingCallsString.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
-            // Matches by prefix, so an identifier that starts another one's identifier may match
-            // that entry instead.
-            var pendingCallToRemove = pendingCalls.Find(e => e.StartsWith(identifier));
+            // Matches the whole identifier up to the '#' delimiter.
+            var pendingCallToRemove = pendingCalls.Find(e => e.StartsWith(identifier + "#", StringComparison.Ordinal));
             if (pendingCallToRemove is not null)
             {
                 // Removes the entry text and collapses the doubled separator; a leading or
