@@ -218,6 +218,10 @@ public static class TelmerixHelper
         {
             result = await Permissions.CheckStatusAsync<Speech>();
         }
+        else if (permissionItem is ContactsRead contactsRead)
+        {
+            result = await Permissions.CheckStatusAsync<ContactsRead>();
+        }
 
         return result;
     }
