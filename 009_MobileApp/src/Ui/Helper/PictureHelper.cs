@@ -13,7 +13,7 @@ namespace MobileApp.Ui.Helper
 
         /// <summary>
         /// Scales the image down to fit within maxWidth x maxHeight, never up, keeping the aspect
-        /// ratio, then re-encodes. A value of 0 or less disables that limit, and maxKb = -1 skips
+        /// ratio, then re-encodes. A value of 0 or less disables that limit; for maxKb it skips
         /// the size loop. The bitmap is decoded straight away, so data must be a readable image.
         /// </summary>
         public static byte[] ResizePicture(byte[] data, int maxWidth, int maxHeight, int maxKb, PictureFormat pictureFormat)
@@ -69,7 +69,7 @@ namespace MobileApp.Ui.Helper
                     // loop cannot shrink the file.
                     bitmap.Encode(wstream, pictureFormat == PictureFormat.Png ? SKEncodedImageFormat.Png : SKEncodedImageFormat.Jpeg, quality);
                     byteArray = memoryStream.ToArray();
-                    if (maxKb != -1)
+                    if (maxKb > 0)
                     {
                         // Integer division truncates the size to whole KB before the ratio is
                         // taken. Above 2x the limit the quality drops by 8, above 1.2x by 5 (10 /
@@ -82,7 +82,7 @@ namespace MobileApp.Ui.Helper
                             quality -= qualityStep / 3;
                     }
                 }
-            } while (maxKb != -1 && byteArray.Length / 1024 > maxKb && quality > qualityStep); //continue while result bigger than maxKb and quality not too low
+            } while (maxKb > 0 && byteArray.Length / 1024 > maxKb && quality > qualityStep); //continue while result bigger than maxKb and quality not too low
 
             // Frees the scaled copy only when one was made; the original is always freed.
             if (originalBitmap != bitmap)
