@@ -95,6 +95,7 @@ public static class DownloadParser
                 break;
 
             case CallKind.GetApp:
+            case CallKind.DataContent:
             case CallKind.GetDemoApp:
                 decodedObj = JsonConvert.DeserializeObject<DataContent>(content);
                 break;
