@@ -123,6 +123,7 @@ namespace MobileApp
 
                     await App.ExecuteIfConnected(async () =>
                     {
+                        if (ViewModel.IsBusy) return;
                         bool showAlert = false;
                         try
                         {
@@ -281,6 +282,7 @@ namespace MobileApp
         {
             await App.ExecuteIfConnected(async () =>
             {
+                if (ViewModel.IsBusy) return;
                 bool showAlert = false;
 
                 try
@@ -369,6 +371,7 @@ namespace MobileApp
 
                 await App.ExecuteIfConnected(async () =>
                 {
+                    if (ViewModel.IsBusy) return;
                     try
                     {
                         if (!ViewModel.IsBusy)
