@@ -173,7 +173,7 @@ namespace MobileApp.Logic.Service
 
                 var result = await client.GetStringAsync(PushApiEndpoint.CreateMobileAppNotification +
                                                          $"?phoneappid={iTheatreApplicationId}" +
-                                                         "&contentbase64=" + (string.IsNullOrEmpty(contentBase64) ? string.Empty : contentBase64) +
+                                                         "&contentbase64=" + (string.IsNullOrEmpty(contentBase64) ? string.Empty : WebUtility.UrlEncode(contentBase64)) +
                                                          "&key=" + (string.IsNullOrEmpty(key) ? string.Empty : key) +
                                                          "&newsid=" + (linkedItemId.HasValue && linkedItemId > 0 ? linkedItemId.ToString() : string.Empty) +
                                                          "&scheduleddate=" + (!scheduledDate.HasValue ? string.Empty : scheduledDate.Value.ToString(DateFormat)) +
@@ -217,8 +217,8 @@ namespace MobileApp.Logic.Service
 
                 var result = await client.GetStringAsync(PushApiEndpoint.CreateMobileAppEmail +
                                                          $"?phoneappid={iTheatreApplicationId}" +
-                                                         "&subjectbase64=" + (string.IsNullOrEmpty(subjectBase64) ? string.Empty : subjectBase64) +
-                                                         "&bodybase64=" + (string.IsNullOrEmpty(bodyBase64) ? string.Empty : bodyBase64) +
+                                                         "&subjectbase64=" + (string.IsNullOrEmpty(subjectBase64) ? string.Empty : WebUtility.UrlEncode(subjectBase64)) +
+                                                         "&bodybase64=" + (string.IsNullOrEmpty(bodyBase64) ? string.Empty : WebUtility.UrlEncode(bodyBase64)) +
                                                          "&bodykey=" + (string.IsNullOrEmpty(md5Key) ? string.Empty : md5Key) +
                                                          "&scheduleddate=" + (!scheduledDate.HasValue ? string.Empty : scheduledDate.Value.ToString(DateFormat)) +
                                                          "&langfilter=" + (string.IsNullOrEmpty(langFilter) ? string.Empty : langFilter) +
@@ -259,7 +259,7 @@ namespace MobileApp.Logic.Service
 
                 var result = await client.GetStringAsync(PushApiEndpoint.CreateMobileAppSms +
                                                          $"?phoneappid={iTheatreApplicationId}" +
-                                                         "&contentbase64=" + (string.IsNullOrEmpty(contentBase64) ? string.Empty : contentBase64) +
+                                                         "&contentbase64=" + (string.IsNullOrEmpty(contentBase64) ? string.Empty : WebUtility.UrlEncode(contentBase64)) +
                                                          "&key=" + (string.IsNullOrEmpty(key) ? string.Empty : key) +
                                                          "&scheduleddate=" + (!scheduledDate.HasValue ? string.Empty : scheduledDate.Value.ToString(DateFormat)) +
                                                          "&langfilter=" + (string.IsNullOrEmpty(langFilter) ? string.Empty : langFilter) +
