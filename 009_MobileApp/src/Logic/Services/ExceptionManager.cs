@@ -18,8 +18,7 @@ public static class ExceptionManager
 	public const int MaxCallRetries = 8;
 
 	/// <summary>
-	/// Exactly one feedback method is meant to run per call, though with a null apiCaller and an
-	/// exception CallInvalidResult is reached twice.
+	/// Exactly one feedback method is meant to run per call.
 	/// </summary>
 	public static void ManageCallResult(Page parent, IApiCallerDone feedback, ApiCallerQueueManager apiCaller, CallerWaiting call, object result, Exception raisedException)
 	{
@@ -47,13 +46,14 @@ public static class ExceptionManager
 			return;
 		}
 
-		// There is no early return after this block, so the exception still goes on to logging and
-		// ManageCallExceptions below.
+		// The exception is logged here and does not go on to ManageCallExceptions below.
 		if (apiCaller == null && raisedException != null)
 		{
 			InitialPage.LoadingDebugLog("ExceptionManager.ManageCallResult apiCaller == null && raisedException != null");
 			call.RaisedException = raisedException;
 			feedback.CallInvalidResult(call, result);
+			Logger.LogError(raisedException);
+			return;
 		}
 
 		if (raisedException != null)
@@ -424,8 +424,9 @@ public static class ExceptionManager
 			}
 		}
 
-		// Any HttpRequestException counts as a missing file, whatever its status code.
-		if (raisedException is HttpRequestException)
+		// An HttpRequestException counts as a missing file when the server answered with a status
+		// code; a failed connection carries none.
+		if (raisedException is HttpRequestException httpException && httpException.StatusCode != null)
 		{
 			return true;
 		}
