@@ -142,7 +142,7 @@ public class PushApiClient : IDisposable
             var hashKey = TelmerixHelper.BuildMd5Hash(SecretKey + newsInBase64);
             var url =
                 $"{PushApiEndpoint.CreateMobileAppNotification}?phoneappid={iTheatreApplicationId}" +
-                $"&contentbase64={(string.IsNullOrEmpty(newsInBase64) ? string.Empty : newsInBase64)}" +
+                $"&contentbase64={(string.IsNullOrEmpty(newsInBase64) ? string.Empty : System.Net.WebUtility.UrlEncode(newsInBase64))}" +
                 $"&key={(string.IsNullOrEmpty(hashKey) ? string.Empty : hashKey)}" +
                 $"&newsid={(linkedItemId is null or <= 0 ? string.Empty : linkedItemId.Value.ToString())}" +
                 $"&scheduleddate={(!scheduledDate.HasValue ? string.Empty : scheduledDate.Value.ToString(DateFormat))}" +
