@@ -3,6 +3,7 @@ using Plugin.DeviceInfo;
 using Plugin.Toasts;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace MobileApp
@@ -74,6 +75,22 @@ namespace MobileApp
                 await Navigation.PushAsync(new ForgotPasswordPage());
             };
 
+            btnSignup.Clicked += async (sender, e) =>
+            {
+                await btnSignup.ScaleTo(.95, 50, Easing.CubicOut);
+                await btnSignup.ScaleTo(1, 50, Easing.CubicIn);
+
+                await Navigation.PushAsync(new SignUpPage());
+            };
+
+            btnQuickPay.Clicked += async (sender, e) =>
+            {
+                await btnQuickPay.ScaleTo(.95, 50, Easing.CubicOut);
+                await btnQuickPay.ScaleTo(1, 50, Easing.CubicIn);
+
+                await Navigation.PushAsync(new QuickPay());
+            };
+
             // Set elsewhere when a session ends; the toast tells the user why they are back on the
             // sign-in screen.
             if (App.HasSessionExpired)
@@ -135,8 +152,7 @@ namespace MobileApp
                     try
                     {
                         // IsBusy guards against overlapping work; if a sign-in is already running,
-                        // the configuration is not fetched and the sign-up and quick-pay buttons
-                        // get no handlers.
+                        // the configuration is not fetched.
                         if (!ViewModel.IsBusy)
                         {
                             ViewModel.IsBusy = true;
@@ -151,24 +167,6 @@ namespace MobileApp
                             App.MobileConfiguration.Unauthenticated =
                                 await App.CallMobileApiUnauthenticatedAsync<Message>(App.MobileApi.BeginGetUnauthenticatedConfiguration,
                                                                                      App.MobileApi.EndGetUnauthenticatedConfiguration) as UnauthenticatedConfiguration;
-
-                            // These handlers are attached only after the configuration call
-                            // succeeds; if it throws, both buttons stay without handlers.
-                            btnSignup.Clicked += async (sender, e) =>
-                            {
-                                await btnSignup.ScaleTo(.95, 50, Easing.CubicOut);
-                                await btnSignup.ScaleTo(1, 50, Easing.CubicIn);
-
-                                await Navigation.PushAsync(new SignUpPage());
-                            };
-
-                            btnQuickPay.Clicked += async (sender, e) =>
-                            {
-                                await btnQuickPay.ScaleTo(.95, 50, Easing.CubicOut);
-                                await btnQuickPay.ScaleTo(1, 50, Easing.CubicIn);
-
-                                await Navigation.PushAsync(new QuickPay());
-                            };
                         }
                     }
                     catch (Exception ex)
@@ -347,10 +345,10 @@ namespace MobileApp
         /// </summary>
         async void ShowLayout()
         {
-            await logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            await loginFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            await actionsView.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            await termsStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+            await Task.WhenAll(logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), logoStack.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(loginFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), loginFormStack.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(actionsView.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), actionsView.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(termsStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), termsStack.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
         }
 
         /// <summary>
