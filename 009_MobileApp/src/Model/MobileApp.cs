@@ -26,6 +26,7 @@ namespace MobileApp.Model
         private string _CreatedOn = string.Empty;
         private string _CreatedBy = string.Empty;
         private string _ModifiedBy = string.Empty;
+        private string _ModifiedOn = string.Empty;
         private string _MerchantId = string.Empty;
         private string _Parent_MerchantId = string.Empty;
         private string _MerchantZipCode = string.Empty;
@@ -463,16 +464,16 @@ namespace MobileApp.Model
         {
             get
             {
-                return this._CreatedOn;
+                return this._ModifiedOn;
             }
             set
             {
                 if ((value == null))
                 {
-                    this._CreatedOn = string.Empty;
+                    this._ModifiedOn = string.Empty;
                 }
                 else
-                    this._CreatedOn = value;
+                    this._ModifiedOn = value;
             }
         }
 
