@@ -76,8 +76,13 @@ namespace MobileApp.Model
         {
             get
             {
-                // Throws if Outputs is null, for example when the server omits "outputs"; an empty
+                // A null Outputs, for example when the server omits "outputs", or an empty
                 // list gives an empty string.
+                if (Outputs == null)
+                {
+                    return string.Empty;
+                }
+
                 var list = Outputs.Select(o => $"{o.Num}. {o.Name}").ToList();
                 // Example: outputs 1 "Siren" and 2 "Lamp" become "1. Siren" and "2. Lamp" on
                 // separate lines.
