@@ -24,7 +24,7 @@ public class PicturePickerActivity : Activity
             this.SetContentView(Resource.Layout.picturepicker);
 
             // The request code 1 here must match the check in OnActivityResult.
-            global::Android.Content.Intent intent = new(global::Android.Content.Intent.ActionPick, global::Android.Provider.MediaStore.Images.Media.InternalContentUri);
+            global::Android.Content.Intent intent = new(global::Android.Content.Intent.ActionPick, global::Android.Provider.MediaStore.Images.Media.ExternalContentUri);
             this.StartActivityForResult(intent, 1);
         }
     }
