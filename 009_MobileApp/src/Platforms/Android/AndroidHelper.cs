@@ -191,6 +191,10 @@ public static class AndroidHelper
 
         options.InJustDecodeBounds = false;
         pic = global::Android.Graphics.BitmapFactory.DecodeFile(filePath, options);
+        if (pic == null)
+        {
+            return;
+        }
 
         FileStream? fs = null;
         try
