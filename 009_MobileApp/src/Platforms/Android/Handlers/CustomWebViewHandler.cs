@@ -55,7 +55,7 @@ namespace MobileApp.Platforms.Android.Handlers
                 if (
                     webview.HttpHeaderParameter != null &&
                     webview.HttpHeaderUrl != null &&
-                    webView.Url.Equals(webview.HttpHeaderUrl, StringComparison.OrdinalIgnoreCase))
+                    string.Equals(webView.Url, webview.HttpHeaderUrl, StringComparison.OrdinalIgnoreCase))
                 {
                     webview.HttpHeaderRequestReloaded = true;
                     // odtwórz request bez powodowania wykonania trasowania aktualnej strony - blokada pętli
