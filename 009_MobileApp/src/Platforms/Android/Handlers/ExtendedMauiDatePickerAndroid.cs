@@ -177,6 +177,12 @@ namespace MobileApp.Platforms.Android.Handlers
 
                 SetDate(dialog.DatePicker.DateTime);
                 extendedDatePicker.AssignValue();
+
+                ((IElementController)view).SetValueFromRenderer(VisualElement.IsFocusedProperty, false);
+
+                mauiDatePicker.ClearFocus();
+
+                dialog = null;
             });
 
             if (view.IsNullable)
