@@ -44,7 +44,7 @@ public class CookieStoreHook : ICookieStoreHook
         // parts, and the trailing ';' is stripped below.
         foreach (var pairsRaw in cookieString!.Split(' ').Where(cp => cp.Contains('=')))
         {
-            var pairs = pairsRaw.Split(new[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+            var pairs = pairsRaw.Split(new[] { '=' }, 2, StringSplitOptions.RemoveEmptyEntries);
             if (pairs.Length >= 2)
             {
                 pairs[0] = pairs[0].Contains(':') ? pairs[0].Substring(0, pairs[0].IndexOf(':')) : pairs[0];
