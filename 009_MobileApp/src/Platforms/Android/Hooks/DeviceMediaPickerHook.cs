@@ -127,7 +127,7 @@ public class DeviceMediaPickerHook : Object, IDeviceMediaPickerHook, View.IOnCli
 
         // Reached for the delete button and for any missing file; subscribers get null bytes
         // without Cancel, unlike a user cancel.
-        instance.PictureResult(instance, new MediaPickerEventArgs((byte[])null));
+        instance?.PictureResult?.Invoke(instance, new MediaPickerEventArgs((byte[])null));
     }
 
     public static void MediaCancel()
@@ -353,8 +353,11 @@ public class DeviceMediaPickerHook : Object, IDeviceMediaPickerHook, View.IOnCli
                 InstanceShowWaiting();
 
                 // Decoding runs in a continuation off the click path while the waiting animation
-                // shows; the inner task is not awaited here.
-                await Task.Delay(1).ContinueWith(async t =>
+                // shows; the results are reported back on the click path.
+                IList<byte[]> pickedBytes;
+                try
+                {
+                pickedBytes = await Task.Delay(1).ContinueWith(async t =>
                 {
                     var picturesByte = new List<byte[]>();
                     var fileCount = 0;
@@ -396,10 +399,14 @@ public class DeviceMediaPickerHook : Object, IDeviceMediaPickerHook, View.IOnCli
                         file.Dispose();
                         fileCount++;
                     }
+                    return picturesByte;
+                }).Unwrap();
+                }
+                finally
+                {
                     InstanceHideWaiting();
-                    MediaReady(picturesByte, 0);
-                    return;
-                });
+                }
+                MediaReady(pickedBytes, 0);
             }
             else
             {
