@@ -172,6 +172,10 @@ public class FileSystemHook : IFileSystemHook
         {
             return string.Empty;
         }
+        catch (Java.IO.IOException)
+        {
+            return string.Empty;
+        }
     }
 
     /// <summary>
@@ -186,8 +190,8 @@ public class FileSystemHook : IFileSystemHook
 
         using (var file = new File(path2))
         {
-            // The array is sized from the length before opening; a single read fills it, so it
-            // holds the file as it was at that moment.
+            // The array is sized from the length before opening; reads fill it up to that length,
+            // so it holds the file as it was at that moment.
             var length = file.Length();
             var bytes = new byte[length];
 
@@ -199,7 +203,12 @@ public class FileSystemHook : IFileSystemHook
                 using (var fileStream = new FileStream(file.ToString(), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
                 using (var buf = new BufferedInputStream(fileStream))
                 {
-                    await buf.ReadAsync(bytes, 0, bytes.Length);
+                    var offset = 0;
+                    int read;
+                    while (offset < bytes.Length && (read = await buf.ReadAsync(bytes, offset, bytes.Length - offset)) > 0)
+                    {
+                        offset += read;
+                    }
                 }
             }
             catch (Java.IO.FileNotFoundException)
