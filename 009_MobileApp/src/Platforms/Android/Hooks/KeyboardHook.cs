@@ -6,8 +6,8 @@ using MobileApp.PlatformsHooks;
 namespace MobileApp.Platforms.Android.Hooks;
 
 /// <summary>
-/// Raises shown/hidden events from the activity's decor view layout passes, treating "focused child
-/// is a ViewGroup" as keyboard shown.
+/// Raises shown/hidden events from the activity's decor view layout passes, treating a visible
+/// input method window inset as keyboard shown.
 /// </summary>
 public class KeyboardHook : Java.Lang.Object, IKeyboardHook, ViewTreeObserver.IOnGlobalLayoutListener
 {
@@ -47,7 +47,20 @@ public class KeyboardHook : Java.Lang.Object, IKeyboardHook, ViewTreeObserver.IO
     {
         var activity = MainActivity.Instance;
         // Reports hidden when no activity exists.
-        return activity?.Window.DecorView is ViewGroup decorViewGroup && decorViewGroup.FocusedChild is ViewGroup;
+        if (activity?.Window == null || (int)global::Android.OS.Build.VERSION.SdkInt < 23)
+        {
+            return false;
+        }
+        var insets = activity.Window.DecorView.RootWindowInsets;
+        if (insets == null)
+        {
+            return false;
+        }
+        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 30)
+        {
+            return insets.IsVisible(WindowInsets.Type.Ime());
+        }
+        return insets.SystemWindowInsetBottom > insets.StableInsetBottom;
     }
 
     private void GetInputMethodManager()
