@@ -38,7 +38,7 @@ namespace MobileApp.Platforms.Android.Hooks
         private bool areEventsSet;
 
         /// <summary>
-        /// Holds a message that arrived before any hook existed, until AreEventsSet is set to true.
+        /// Holds a message that arrived before anything subscribed, until AreEventsSet is set to true.
         /// </summary>
         public static Dictionary<string, object> LaunchOptionsToProcess { get; set; }
 
@@ -84,15 +84,15 @@ namespace MobileApp.Platforms.Android.Hooks
 
         public static void OnMessageReceived(string message, string newsId, string options)
         {
-            if (instance != null)
+            if (instance?.MessageReceived != null)
             {
-                // With a hook present, the message goes straight to subscribers and is not held.
+                // With a subscribed hook, the message goes straight to subscribers and is not held.
                 instance.MessageReceived(instance, new MessageEventArgs(message, newsId, options));
             }
             else
             {
-                // Only the latest message is kept; a second one before a hook exists replaces the
-                // first.
+                // Only the latest message is kept; a second one before anything subscribes replaces
+                // the first.
                 LaunchOptionsToProcess = new Dictionary<string, object> { { "message", message }, { "newsId", newsId }, { "options", options } };
             }
         }
@@ -132,9 +132,10 @@ namespace MobileApp.Platforms.Android.Hooks
                 DeviceHook.LogInfoStatic("NotificationHook:InitializeNotifications->FirebaseApp.InitializeApp");
                 if (string.IsNullOrEmpty(Logic.Settings.NotificationPushToken))
                 {
-                    // Result blocks the calling thread until Firebase returns the token; it is
+                    // Result is read only once Firebase has completed the token task; it is
                     // fetched only when none is cached in settings.
-                    Java.Lang.Object getToken = FirebaseMessaging.Instance.GetToken().Result;
+                    var tokenTask = FirebaseMessaging.Instance.GetToken();
+                    Java.Lang.Object getToken = tokenTask.IsComplete && tokenTask.IsSuccessful ? tokenTask.Result : null;
                     if (getToken != null)
                         Logic.Settings.NotificationPushToken = getToken.ToString();
                 }
