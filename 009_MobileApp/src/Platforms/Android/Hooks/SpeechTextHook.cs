@@ -88,6 +88,7 @@ public class SpeechTextHook : Java.Lang.Object, ISpeechTextHook, IRecognitionLis
         this.speechRecognizer.StartListening(this.speechIntent);
         // Each start begins with an empty accumulated prefix.
         this.previousTextDecoded = string.Empty;
+        this.currentText = string.Empty;
         this.speechActive = true;
     }
 
@@ -120,13 +121,11 @@ public class SpeechTextHook : Java.Lang.Object, ISpeechTextHook, IRecognitionLis
         // Only NoMatch restarts listening; other errors end dictation without an event.
         if (error == SpeechRecognizerError.NoMatch)
         {
-            if (!string.IsNullOrEmpty(this.previousTextDecoded))
-            {
-                this.previousTextDecoded += " ";
-            }
-
             // The last partial text becomes the prefix for the next session.
-            this.previousTextDecoded = this.currentText;
+            if (!string.IsNullOrEmpty(this.currentText))
+            {
+                this.previousTextDecoded = this.currentText;
+            }
             this.currentText = string.Empty;
 
             if (this.speechActive)
@@ -184,6 +183,8 @@ public class SpeechTextHook : Java.Lang.Object, ISpeechTextHook, IRecognitionLis
                 this.SendSpeechText(this.previousTextDecoded, null, false);
             }
         }
+
+        this.currentText = string.Empty;
 
         // Restarts listening to keep dictating until StopSpeechRecognition.
         if (this.speechActive)
