@@ -10,7 +10,7 @@ namespace MobileApp
         public PopupMessagePage(string message)
         {
             InitializeComponent();            
-            popupStack.BackgroundColor = new Color(64, 70, 82);
+            popupStack.BackgroundColor = Color.FromRgb(64, 70, 82);
             // The card takes about 77% of the screen width, so a 390-wide screen gives a 300-wide
             // card.
             popupFrame.WidthRequest = App.ScreenWidth / 1.3;
