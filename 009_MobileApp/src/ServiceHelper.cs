@@ -134,7 +134,7 @@ public class HttpRequest
                     }
                     if (!IsReload)
                     {
-                        IsReload = false;
+                        IsReload = true;
                         await Application.Current.MainPage.Navigation.PushModalAsync(new vwLogin());
                     }
                 }
