@@ -50,6 +50,8 @@ namespace MobileApp.SharedPopupsViewModels
 
         private ObservableCollection<MultipleOptionDTO> _originalMultipleOptions;
 
+        private ObservableCollection<MultipleOptionDTO> _allMultipleOptions;
+
         /// <summary>
         /// Gets or sets the value of contacts.
         /// </summary>
@@ -164,22 +166,27 @@ namespace MobileApp.SharedPopupsViewModels
         #region Methods
 
         /// <summary>
-        /// Rebuilds the visible list from the snapshot on every search change, so filtering never
+        /// Rebuilds the visible list from the full option list on every search change, so filtering never
         /// loses entries; selections made in the visible list are not carried back into the
         /// snapshot.
         /// </summary>
         private void ApplyTaskSearchFilter()
         {
+            if (_allMultipleOptions == null)
+            {
+                return;
+            }
+
             if (string.IsNullOrWhiteSpace(_searchText))
             {
-                MultipleOptions = new ObservableCollection<MultipleOptionDTO>(_originalMultipleOptions);
+                MultipleOptions = new ObservableCollection<MultipleOptionDTO>(_allMultipleOptions);
                 SetResultsVisibility(true);
             }
             else
             {
                 // Case-insensitive substring match on the display name only; the email is not
                 // searched.
-                var taskResultEmpty = _originalMultipleOptions.Where(e => e.Value.Contains(_searchText, StringComparison.InvariantCultureIgnoreCase));
+                var taskResultEmpty = _allMultipleOptions.Where(e => e.Value != null && e.Value.Contains(_searchText, StringComparison.InvariantCultureIgnoreCase));
 
                 // An empty match shows an empty list and hides the results, which is a different
                 // view state from a blank search.
@@ -207,6 +214,7 @@ namespace MobileApp.SharedPopupsViewModels
             // The snapshot is reset before the null check, so a null contact list leaves both
             // lists empty instead of keeping stale data.
             _originalMultipleOptions = new ObservableCollection<MultipleOptionDTO>();
+            _allMultipleOptions = multipleOptionsDTO;
             ProjectCollaboratorDTO taskResponsibleDTO = new ProjectCollaboratorDTO();
 
             if (contacts == null)
@@ -217,7 +225,7 @@ namespace MobileApp.SharedPopupsViewModels
             foreach (var contactOption in contacts)
             {
                 // A contact without a first name gets a null display name, and the search filter
-                // calls Contains on it.
+                // never matches it.
                 string fullName = string.IsNullOrEmpty(contactOption.FirstName) ? null : contactOption.FirstName + " " + contactOption.LastName;
 
                 if (_projectCollaborators == null)
@@ -331,9 +339,9 @@ namespace MobileApp.SharedPopupsViewModels
             ObservableCollection<ProjectCollaboratorDTO> projectCollaboratorsToAdd = new ObservableCollection<ProjectCollaboratorDTO>();
 
             IsBusy = true;
-            // This iterates the visible list, so when a search is active, options hidden by the
-            // filter are never compared and their changes are not saved.
-            foreach (var selectedMultipleOption in _multipleOptions)
+            // This iterates the full option list, so options hidden by an active search are
+            // compared and saved too.
+            foreach (var selectedMultipleOption in _allMultipleOptions ?? _multipleOptions)
             {
                 // An option counts as changed when no snapshot entry has the same id and the same
                 // selection state.
