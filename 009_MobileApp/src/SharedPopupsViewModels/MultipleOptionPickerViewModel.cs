@@ -127,7 +127,7 @@ namespace MobileApp.SharedPopupsViewModels
             {
                 // Despite its name this holds the Id of each selected option, not the displayed
                 // names; the query is lazy and is evaluated by whoever handles the event.
-                IEnumerable<string> tempCollaboratorName = _multipleOptions.Where(e => e.IsSelected).Select(e => e.Id);
+                IEnumerable<string> tempCollaboratorName = (_originalMultipleOptions ?? _multipleOptions).Where(e => e.IsSelected).Select(e => e.Id);
                 EventAggregator.GetEvent<TaskCollaboratorFilterSelectionEvent>().Publish(tempCollaboratorName);
             }
 
