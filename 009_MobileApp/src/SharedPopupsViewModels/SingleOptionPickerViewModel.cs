@@ -217,7 +217,7 @@ namespace MobileApp.SharedPopupsViewModels
         private void SetDefaultSelection()
         {
             var defaultSelectionIndex = _singleOptions.Count > 4 ? 2 : _singleOptions.Count > 2 ? 1 : 0;
-            SelectedSingleOption = _singleOptions[defaultSelectionIndex];
+            SelectedSingleOption = _singleOptions.Count > 0 ? _singleOptions[defaultSelectionIndex] : null;
         }
 
         #region INavigatedAware
