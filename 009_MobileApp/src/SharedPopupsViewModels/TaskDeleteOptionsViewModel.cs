@@ -61,6 +61,8 @@ namespace MobileApp.SharedPopupsViewModels
             DeleteSingleTaskAsyncCommand = new DelegateCommand(async () => await DeleteSingleTaskAsync().ConfigureAwait(true));
 
             DeleteAllTaskAsyncCommand = new DelegateCommand(async () => await DeleteAllSingleTaskAsync().ConfigureAwait(true));
+
+            DeleteThisAndNextsTaskAsyncCommand = new DelegateCommand(async () => await DeleteThisAndNextsTaskAsync().ConfigureAwait(true));
         }
 
         #endregion Methods
