@@ -602,7 +602,14 @@ namespace MobileApp.Specific.Ui
                 var mediaDownloader = new MediaDownloader(null);
                 // The download callback goes on to CheckAndPlaySound, which only plays once the
                 // intro bird animation has also finished.
-                mediaDownloader.OnFileDownloaded += (sender, args) => { BuildLayoutAfterSoundDownload(); };
+                var requestedAudio = _audioElement;
+                mediaDownloader.OnFileDownloaded += (sender, args) =>
+                {
+                    if (requestedAudio == _audioElement)
+                    {
+                        BuildLayoutAfterSoundDownload();
+                    }
+                };
                 mediaDownloader.DownloadAudioFile(
                     _audioElement.Audio,
                     System.IO.Path.Combine("medias", "audios"));
@@ -629,6 +636,7 @@ namespace MobileApp.Specific.Ui
             // Stopping first keeps playback from running after the panel is gone; _audioHook is
             // null when no sound was ever downloaded.
             _audioHook?.Stop();
+            _contentDisplayed = false;
             DisplayPanelElements(false);
 
             _currentAnimationBirdStep = AnimationBirdStep.Step0Inactive;
@@ -716,10 +724,10 @@ namespace MobileApp.Specific.Ui
                     .ContinueWith(mediaTask =>
                     {
                         var item = mediaTask.Result;
-                        Duration = item.Duration.TotalSeconds;
-                        CurrentTime = _audioHook.CurrentTime;
                         UiHelper.BeginInvokeOnMainThreadSafe(() =>
                         {
+                            Duration = item.Duration.TotalSeconds;
+                            CurrentTime = _audioHook.CurrentTime;
                             Device.StartTimer(TimeSpan.FromMilliseconds(1000), SoundWaveTimerCallback);
                             _loadingSoundPanel.IsVisible = false;
                             _canvas.IsVisible = true;
