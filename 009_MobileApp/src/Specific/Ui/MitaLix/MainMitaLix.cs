@@ -77,9 +77,9 @@ namespace MobileApp.Specific.Ui.MitaLix
             double x = (UiHelper.DeviceWidth - defaultMargin) / 2;
             // With a 360-wide screen and 616 of usable height: defaultMargin 144, entryY 72, x
             // 108, y (616 − 72 − 432) / 2 = 56. This leaves 432 for the two star rows, 216 each,
-            // so the buttons and their gap sit vertically centred. A negative y is possible on
-            // short screens.
-            double y = (height - entryY - 2 * (defaultMargin + entryY)) / 2;
+            // so the buttons and their gap sit vertically centred. On short screens y is held
+            // at zero.
+            double y = Math.Max(0, (height - entryY - 2 * (defaultMargin + entryY)) / 2);
             var grid = new Grid
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
