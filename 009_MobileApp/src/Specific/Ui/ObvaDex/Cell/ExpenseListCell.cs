@@ -83,6 +83,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
         private CancellableTimer timerHookNumeric;
         private CancellableTimer timerHookComment;
         private readonly object lastToggleLocker = new object();
+        private IKeyboardHook keyboardHookInstance;
 
         internal static DesignStylePage ElementDesign { get; set; }
 
@@ -111,9 +112,9 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
             currentItem.PropertyChanged -= CurrentItem_PropertyChanged;
             currentItem.PropertyChanged += CurrentItem_PropertyChanged;
 
-            // Items are read-only when validated by day or verified and locked. Controls are only
-            // disabled here and never re-enabled, so a recycled cell that once showed a read-only
-            // item stays disabled.
+            // Items are read-only when validated by day or verified and locked. Controls are
+            // disabled for read-only items and enabled again otherwise, so a recycled cell follows
+            // the item it shows.
             isReadOnly = currentItem.ByDayForValidation || currentItem.IsVerifiedAndLocked;
             if (isReadOnly)
             {
@@ -123,6 +124,16 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                 if (clearTextButton != null)
                 {
                     clearTextButton.IsVisible = false;
+                }
+            }
+            else
+            {
+                toggleSwitch.IsEnabled = true;
+                numericEntry.IsEnabled = true;
+                commentaryEditor.IsEnabled = true;
+                if (clearTextButton != null)
+                {
+                    clearTextButton.IsVisible = true;
                 }
             }
 
@@ -259,6 +270,11 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                 {
                     photoImageUrlSource = null;
                     photoImageButton.Source = currentItem.MultiplePictures ? ObvaDexManager.GetImageSourceFromPicturePageIndex(12) : ObvaDexManager.GetImageSourceFromPicturePageIndex(2);
+                }
+                else
+                {
+                    photoImageUrlSource = null;
+                    photoImageButton.Source = null;
                 }
             }
         }
@@ -420,22 +436,8 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                 // When the keyboard closes, the field that last had focus is sent at once. This
                 // skips the autosave wait and does not check whether the text changed or whether
                 // the row is read-only.
-                keyboardHook.KeyboardIsHidden += (object sender, EventArgs args) =>
-                {
-                    if (numericEntryWasFocused)
-                    {
-                        lastNumericTextContentSent = numericEntry.Text;
-                        ObvaDexManager.Instance().SendCellEventToRegistered(new ExpenseCellEventArgs(parentViewInstance, ListViewInstance, ExpenseCellActionType.Entry, catalogId, numericEntry.Text));
-                        numericEntryWasFocused = false;
-                    }
-
-                    if (commentaryEditorWasFocused)
-                    {
-                        lastCommentSent = commentaryEditor.Text;
-                        ObvaDexManager.Instance().SendCellEventToRegistered(new ExpenseCellEventArgs(parentViewInstance, ListViewInstance, ExpenseCellActionType.Commentary, catalogId, commentaryEditor.Text));
-                        commentaryEditorWasFocused = false;
-                    }
-                };
+                keyboardHookInstance = keyboardHook;
+                keyboardHook.KeyboardIsHidden += KeyboardHook_KeyboardIsHidden;
             }
 
             cellGrid = new Grid
@@ -688,6 +690,42 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
             }
 
             commentaryEditorLayout.ScrollToAsync(0, 0, false);
+        }
+
+        private void KeyboardHook_KeyboardIsHidden(object sender, EventArgs args)
+        {
+            if (numericEntryWasFocused)
+            {
+                lastNumericTextContentSent = numericEntry.Text;
+                ObvaDexManager.Instance().SendCellEventToRegistered(new ExpenseCellEventArgs(parentViewInstance, ListViewInstance, ExpenseCellActionType.Entry, catalogId, numericEntry.Text));
+                numericEntryWasFocused = false;
+            }
+
+            if (commentaryEditorWasFocused)
+            {
+                lastCommentSent = commentaryEditor.Text;
+                ObvaDexManager.Instance().SendCellEventToRegistered(new ExpenseCellEventArgs(parentViewInstance, ListViewInstance, ExpenseCellActionType.Commentary, catalogId, commentaryEditor.Text));
+                commentaryEditorWasFocused = false;
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (keyboardHookInstance != null)
+            {
+                keyboardHookInstance.KeyboardIsHidden -= KeyboardHook_KeyboardIsHidden;
+                keyboardHookInstance.KeyboardIsHidden += KeyboardHook_KeyboardIsHidden;
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            if (keyboardHookInstance != null)
+            {
+                keyboardHookInstance.KeyboardIsHidden -= KeyboardHook_KeyboardIsHidden;
+            }
+            base.OnDisappearing();
         }
 
         private void NumericEntry_Completed(object sender, EventArgs e)
