@@ -79,6 +79,11 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                     statePictogram.IsVisible = false;
                     cellGrid.ColumnDefinitions[0].Width = new GridLength(0);
                 }
+                else
+                {
+                    statePictogram.IsVisible = true;
+                    cellGrid.ColumnDefinitions[0].Width = new GridLength(ObvaDexManager.StatusPictogramWidth);
+                }
             }
             // Same bound check as for the pictures: without a colour for this state, the
             // background stays unchanged.
