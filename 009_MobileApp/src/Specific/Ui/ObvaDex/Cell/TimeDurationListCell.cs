@@ -52,8 +52,13 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
         protected override void OnBindingContextChanged()
         {
             // Direct cast: a binding context of any other type throws InvalidCastException, and a
-            // null context throws on the next line.
+            // null context leaves the views as they are.
             DisplayListCellContainerForList container = (DisplayListCellContainerForList)BindingContext;
+            if (container == null)
+            {
+                base.OnBindingContextChanged();
+                return;
+            }
             title.Label.Text = container.Container.Title;
             subTitle.Label.Text = container.Container.SubTitle;
             infoTitle.Label.Text = container.Container.Description;
