@@ -1780,7 +1780,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
 		{
 			// Interlocked.Exchange lets only one day load run at a time. Any call made while
 			// byDayInCall is 1 is dropped, not queued. The flag is reset to 0 only in CallResultOk
-			// (when the department prompt is skipped or after a department is chosen) and in
+			// (when the department prompt is skipped, after a department is chosen, or when the
+			// reply is empty or carries a warning or an error) and in
 			// CallInvalidResult. A day load that ends any other way leaves further loads blocked.
 			if (Interlocked.Exchange(ref byDayInCall, 1) == 1)
 			{
@@ -2874,6 +2875,10 @@ namespace MobileApp.Specific.Ui.ObvaDex
 						}
 
 					});
+				}
+				else
+				{
+					byDayInCall = 0;
 				}
 			}
 			else if (callerWaiting.CallKind == CallKind.ObvaDexModifyExpense)
