@@ -488,10 +488,9 @@ namespace MobileApp.Specific.Ui.ObvaDex
 					var minutes = (int) ((netoHours - hour) * 60);
 
 					startTimePicker.Time = new TimeSpan(standardStartHour.Hours, standardStartHour.Minutes, 0);
-					// The end is the standard start plus the expected time. Hours wrap at 24, but
-					// the minutes are not carried, so the minute argument can go past 59 and
-					// TimeSpan will roll it into the hours.
-					endTimePicker.Time = new TimeSpan((standardStartHour.Hours + hour) % 24, standardStartHour.Minutes + minutes, 0);
+					// The end is the standard start plus the expected time. Minutes are carried
+					// into the hours first, then the result wraps at 24 hours.
+					endTimePicker.Time = TimeSpan.FromMinutes(((standardStartHour.Hours + hour) * 60 + standardStartHour.Minutes + minutes) % 1440);
 
 					timePickerGrid.IsVisible = false;
 					pauseGrid.IsVisible = false;
