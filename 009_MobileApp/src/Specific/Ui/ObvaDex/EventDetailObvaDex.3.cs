@@ -262,8 +262,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             searchEntry.Entry.Placeholder = SpecificResourcesAccessor.GetString("search");
             searchEntry.Entry.Keyboard = Keyboard.Plain;
             searchEntry.Entry.BackgroundColor = Color.White;
-            // The raw entry text is passed on. GetSearchProjectList compares it, unchanged,
-            // against lower-cased, diacritic-free criteria.
+            // The raw entry text is passed on. GetSearchProjectList lower-cases it and strips
+            // diacritics before comparing it against lower-cased, diacritic-free criteria.
             searchEntry.Entry.TextChanged += (sender, args) => GetSearchProjectList(args.NewTextValue);
 
             searchProjectGridHeaderLayout.Children.Add(searchEntry, 1, 2, 0, 1);
@@ -299,7 +299,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 searchProjectGridLayout.RowDefinitions[0].Height = 0;
 
             // After reslution change we update the cell size
-            Task.Delay(50).ContinueWith(task => { searchProjectListView.ForceLayout(); });
+            Task.Delay(50).ContinueWith(task => { Device.BeginInvokeOnMainThread(() => searchProjectListView.ForceLayout()); });
         }
 
         private void GetSearchProjectList(string searchText)
@@ -320,9 +320,9 @@ namespace MobileApp.Specific.Ui.ObvaDex
                         {
                             // An empty or null search text matches every project. Otherwise each
                             // project's SearchCriteria is lower-cased and stripped of diacritics
-                            // before the substring test, which is case-sensitive.
+                            // before the substring test, and so is the search text.
                             if (string.IsNullOrEmpty(searchText) ||
-                                project.SearchCriteria.ToLower().RemoveDiacritics().Contains(searchText))
+                                project.SearchCriteria.ToLower().RemoveDiacritics().Contains(searchText.ToLower().RemoveDiacritics()))
                             {
                                 // The -1 placeholder project is never offered as a search result.
                                 if (project.ItemId != -1)
