@@ -218,7 +218,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
             // picker list.
             this.obervableTasks = new ObservableCollection<ProjectTaskContainer>(this.eventsByDay.ProjectTasks);
 
-            if (this.selectedEvent != null)
+            if (this.selectedEvent != null && this.selectedEvent.ProjectTasks != null)
             {
                 foreach (var projectTask in this.selectedEvent.ProjectTasks)
                 {
