@@ -679,7 +679,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
             // The free item checkbox, its fields and the unit picker are made only where the
             // project allows free items; otherwise these fields stay null.
-            if (this.furnitureForProjectResponse.FurnitureFreeAllowed)
+            if (this.furnitureForProjectResponse != null && this.furnitureForProjectResponse.FurnitureFreeAllowed)
             {
                 StackLayoutDefault newFurnitureCheckLayout = new StackLayoutDefault()
                 {
@@ -896,7 +896,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
             furnitureInfoGrid.Children.Add(furnitureDateStackLayout, 0, 3, 3, 4);
             furnitureInfoGrid.Children.Add(furnitureAmountStackLayout, 0, 3, 3, 4);
 
-            if (!string.IsNullOrEmpty(this.furnitureForProjectResponse.Info1Label))
+            if (!string.IsNullOrEmpty(this.furnitureForProjectResponse?.Info1Label))
             {
                 this.newFurnitureInfo1Label = new LabelViewDefault(currentDesignStyleApp)
                 {
@@ -922,7 +922,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 furnitureInfoGrid.Children.Add(this.newFurnitureInfo1Entry, 1, 3, 4, 5);
             }
 
-            if (!string.IsNullOrEmpty(this.furnitureForProjectResponse.Info2Label))
+            if (!string.IsNullOrEmpty(this.furnitureForProjectResponse?.Info2Label))
             {
                 this.newFurnitureInfo2Label = new LabelViewDefault(currentDesignStyleApp)
                 {
@@ -1301,6 +1301,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
         {
             if (callerWaiting == null)
                 throw new ArgumentNullException(nameof(callerWaiting));
+
+            this.pageBase?.HideWaiting();
 
             Device.BeginInvokeOnMainThread(async () =>
             {
