@@ -805,8 +805,6 @@ namespace MobileApp.Specific.Ui.ObvaDex
 			noItemInListLabel.Label.Text = SpecificResourcesAccessor.GetString("SearchNoItemFound");
 			noItemInListLabel.Label.TextColor = DesignStyleHelper.ConvertFromHex(currentDesignStyleApp.Button.TextColor);
 
-			everybodyLayout.Children.Add(everybodyLabel);
-
 			// The list row takes the space left after the search row (44) and the two 50-high
 			// rows; for example a height of 800 leaves 656.
 			generalGridLayout.RowDefinitions[3].Height = new GridLength(DeviceHeightSafe() - (filterHeight + (2.0 * filtersBorderHeight)) - 50 - 50 + extraHeight, GridUnitType.Absolute);
