@@ -876,6 +876,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 summaryProgressBarGrid.IsVisible = false;
                 return;
             }
+            summaryProgressBarGrid.IsVisible = true;
 
             // lock image
             if (!isLocked)
