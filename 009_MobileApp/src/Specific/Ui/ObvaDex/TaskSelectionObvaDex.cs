@@ -144,7 +144,9 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     // Aufgaben Selektion entfernen, aber nicht die übergebene Aufgabe
                     foreach (var task in searchList)
                     {
-                        if (task.ProjectTask.ProjectTaskCatalogId != selectedTask.ProjectTask.ProjectTaskCatalogId)
+                        if ((task.ProjectTask.ProjectTaskCatalogId.HasValue || selectedTask.ProjectTask.ProjectTaskCatalogId.HasValue)
+                            ? (task.ProjectTask.ProjectTaskCatalogId != selectedTask.ProjectTask.ProjectTaskCatalogId)
+                            : (task.ProjectTask.ProjectTaskName != selectedTask.ProjectTask.ProjectTaskName))
                         {
                             task.IsSelected = false;
                         }
