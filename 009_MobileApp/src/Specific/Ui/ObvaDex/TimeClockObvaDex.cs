@@ -84,6 +84,11 @@ namespace MobileApp.Specific.Ui.ObvaDex
         private DateTime? lastSynchronization;
 
         /// <summary>
+        /// Last successful synchronization.
+        /// </summary>
+        private DateTime? lastSuccessfulSynchronization;
+
+        /// <summary>
         /// Last local time.
         /// </summary>
         private DateTime? lastLocalTime;
@@ -382,6 +387,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                         {
                                             // If change to network time detected, force first synchronization.
                                             this.lastSynchronization = null;
+                                            this.lastSuccessfulSynchronization = null;
                                         }
 
                                         bool isConnected = CrossConnectivity.Current.IsConnected;
@@ -389,7 +395,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                         // when no successful sync happened within two periods. For
                                         // example, with a 60 s period that is more than 120 s
                                         // since the last one.
-                                        bool isNotSynchronized = !isConnected || (!this.lastSynchronization.HasValue || (nowDate - this.lastSynchronization.Value).TotalSeconds > (2 * this.timeClockParametersResponse.SynchronizationInSeconds));
+                                        bool isNotSynchronized = !isConnected || (!this.lastSuccessfulSynchronization.HasValue || (nowDate - this.lastSuccessfulSynchronization.Value).TotalSeconds > (2 * this.timeClockParametersResponse.SynchronizationInSeconds));
 
                                         // The QR code is rebuilt when the minute changes and also
                                         // when the synchronized state flips, since that state is
@@ -420,7 +426,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                         if (isConnected)
                                         {
                                             // Synchronization every defined seconds or as long as not synchronized.
-                                            if (isNotSynchronized || (nowDate - this.lastSynchronization.Value).TotalSeconds > this.timeClockParametersResponse.SynchronizationInSeconds)
+                                            if (!this.lastSynchronization.HasValue || (nowDate - this.lastSynchronization.Value).TotalSeconds > this.timeClockParametersResponse.SynchronizationInSeconds)
                                             {
                                                 // The HTTP call runs off the UI thread so the
                                                 // one-second timer keeps ticking. Overlapping calls
@@ -1394,6 +1400,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                             // time, because the timer compares it with
                                             // DateTime.Now.
                                             this.lastSynchronization = callStop;
+                                            this.lastSuccessfulSynchronization = callStop;
                                         }
                                     }
                                 }
@@ -1422,7 +1429,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     // attempt comes SynchronizationInSecondsError seconds later, not a full period
                     // later. With SynchronizationInSeconds 60 and an error value of 10, the time
                     // is set to now - 60 + 10. The "> 60 s" retry test then fires after about 10
-                    // s, and the "> 120 s" not-synchronized test after about 70 s.
+                    // s, while the not-synchronized test still counts from the last success.
                     this.lastSynchronization = DateTime.Now.AddSeconds(-1 * (response.SynchronizationInSeconds)).AddSeconds(response.SynchronizationInSecondsError);
                 }
                 else
