@@ -43,6 +43,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
         private DateTime? lastDateDisplayed = null;
         private DateTime? lastTimeDisplayed = null;
         private DateTime? lastSynchronization = null;
+        private DateTime? lastSuccessfulSynchronization = null;
         private DateTime? lastLocalTime = null;
         private DateTime? refreshDisplayTimerLastExecution = null;
 
@@ -177,6 +178,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                         if (Math.Abs((lastLocalTime.Value - now).TotalSeconds) > 10)
                                         {
                                             lastSynchronization = null;
+                                            lastSuccessfulSynchronization = null;
                                         }
                                     }
                                 }
@@ -185,7 +187,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                 // synchronized, or when the last sync is older than twice the
                                 // configured interval. For example, with SynchronizationInSeconds
                                 // = 300, a sync 601 seconds old turns the state off.
-                                bool isNotSynchronized = !isConnected || !lastSynchronization.HasValue || (now - lastSynchronization.Value).TotalSeconds > 2 * projectInfoResponse.SynchronizationInSeconds;
+                                bool isNotSynchronized = !isConnected || !lastSuccessfulSynchronization.HasValue || (now - lastSuccessfulSynchronization.Value).TotalSeconds > 2 * projectInfoResponse.SynchronizationInSeconds;
 
                                 // A new QR code is built once per displayed minute, or at once
                                 // when the sync state flips, so the code always carries the
@@ -214,10 +216,9 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                 if (isConnected)
                                 {
                                     // Resynchronizes once the interval has passed, well before the
-                                    // 2x limit that marks the clock unsynchronized. When
-                                    // isNotSynchronized is false, lastSynchronization is known to
-                                    // have a value here.
-                                    if (isNotSynchronized || (now - lastSynchronization.Value).TotalSeconds > projectInfoResponse.SynchronizationInSeconds)
+                                    // 2x limit that marks the clock unsynchronized. A missing
+                                    // lastSynchronization means a sync is due at once.
+                                    if (!lastSynchronization.HasValue || (now - lastSynchronization.Value).TotalSeconds > projectInfoResponse.SynchronizationInSeconds)
                                     {
                                         // SynchronizeTime runs off the timer thread; its own
                                         // running flag keeps overlapping ticks from starting a
@@ -701,6 +702,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                         DeltaTimeInMilliseconds = deltaTimeFromCallMiddle + factorReceiveSend;
                                         synchronizationSuccessful = true;
                                         lastSynchronization = DateTime.Now;
+                                        lastSuccessfulSynchronization = lastSynchronization;
                                      }
                                 }
                             }
