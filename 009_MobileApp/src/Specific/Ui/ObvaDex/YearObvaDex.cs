@@ -269,8 +269,6 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 };
                 containerMonth.Children.Add(effectiveLabels[i]);
 
-                containerMonth.Children.Add(monthLabels[i]);
-
                 // # additionnal time
                 additionalLabels[i] = new LabelViewDefault(currentDesignStyle)
                 {
@@ -470,8 +468,6 @@ namespace MobileApp.Specific.Ui.ObvaDex
             bottomDetailHolidayBalanceValue = BuildDetailLabel(colorGreyBackground);
             UiHelper.ApplyFontFamily(bottomDetailHolidayBalanceValue.Label, "muli_bold.ttf");
             bottomDetailContainer.Children.Add(bottomDetailHolidayBalanceValue, 2, 6);
-
-            bottomBar.Children.Add(imageSummaryHoliday);
 
             bottomPanel.Children.Add (bottomDetailContainer, 0, 2, 1, 2);
             // The panel spans rows 0 to 5 and is aligned to the end. Raising its HeightRequest
@@ -865,7 +861,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                             // add employee context info if existing
                             if (EmployeeContextObvaDex.EmployeeContextCurrentEmployee != -1)
                             {
-                                var employ = response.EmployeesForContext.Where(e => e.Id == EmployeeContextObvaDex.EmployeeContextCurrentEmployee).FirstOrDefault();
+                                var employ = response.EmployeesForContext?.Where(e => e.Id == EmployeeContextObvaDex.EmployeeContextCurrentEmployee).FirstOrDefault();
                                 if (employ != null)
                                 {
                                     if (!employ.IsMe)
