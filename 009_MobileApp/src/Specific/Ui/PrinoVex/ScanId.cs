@@ -134,15 +134,20 @@ namespace MobileApp.Specific.Ui.PrinoVex
                     #region Childs
                     if (contentElement.Childs != null)
                     {
-                        // One entry per child in source order, including ShareLink children that
-                        // are skipped below; indexes here line up with loadedChilds only while
-                        // nothing is skipped.
+                        // One entry per displayed child in source order, skipping the same ShareLink
+                        // children as below, so indexes line up with loadedChilds.
                         htmlLoadingContentList = new List<KeyValuePair<int, bool>>();
                         int firstHtmlElementPosition = -1;
                         var htmlPosition = 0;
 
                         foreach (var child in contentElement.Childs)
                         {
+                            if (child.ElementType == ElementType.ShareLink &&
+                                !(child.Tags?.Any(t => t == "position.content") ?? false))
+                            {
+                                continue;
+                            }
+
                             if (child.ElementType == ElementType.Html)
                             {
                                 // Remembers the index of the first Html child; stays -1 when there
@@ -468,7 +473,7 @@ namespace MobileApp.Specific.Ui.PrinoVex
         }
 
         /// <summary>
-        /// Shows a network error alert; the waiting indicator is not hidden on this path.
+        /// Shows a network error alert and hides the waiting indicator.
         /// </summary>
         public void CallInvalidResult(CallerWaiting callerWaiting, object result)
         {
@@ -481,6 +486,8 @@ namespace MobileApp.Specific.Ui.PrinoVex
             {
                 await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
             });
+
+            pageBase?.HideWaiting();
         }
 
         public void CallResultOk(CallerWaiting callerWaiting, object result)
