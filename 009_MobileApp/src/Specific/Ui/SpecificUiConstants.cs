@@ -24,7 +24,7 @@ namespace MobileApp.Specific.Ui
         ///     The name of the font from the current design style, can also say "robotobold.ttf" if you have that in your
         ///     assets folder or "sans-serif-condensed" for android system font etc
         /// </summary>
-        public static string DefaultLabelFont => !string.IsNullOrEmpty(LogicState.CurrentDataContent?.DesignStyle.Font)
+        public static string DefaultLabelFont => !string.IsNullOrEmpty(LogicState.CurrentDataContent?.DesignStyle?.Font)
             ? LogicState.CurrentDataContent.DesignStyle.Font
             : null;
 
@@ -32,7 +32,7 @@ namespace MobileApp.Specific.Ui
         /// Falls back to null when no design font is set, which leaves the platform default font in
         /// place.
         /// </summary>
-        public static string DefaultButtonFont => !string.IsNullOrEmpty(LogicState.CurrentDataContent?.DesignStyle.Font)
+        public static string DefaultButtonFont => !string.IsNullOrEmpty(LogicState.CurrentDataContent?.DesignStyle?.Font)
             ? LogicState.CurrentDataContent.DesignStyle.Font
             : null;
 
