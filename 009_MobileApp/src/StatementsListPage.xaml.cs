@@ -61,13 +61,12 @@ namespace MobileApp
         {
             base.OnAppearing();
             
-            // The XAML defines columns 0 and 1, so this RTL swap places the heading in column 2. A
-            // Grid grows to fit the columns its children use, which gives the heading its own
-            // column.
+            // The XAML defines columns 0 and 1, so this RTL swap places the value in column 0 and
+            // the heading in column 1.
             if (ViewModel.LayoutDirection == "RTL")
             {
-                Grid.SetColumn(lblBalanceValue, 1);
-                Grid.SetColumn(lblBalanceHeading, 2);
+                Grid.SetColumn(lblBalanceValue, 0);
+                Grid.SetColumn(lblBalanceHeading, 1);
             }
         }
 
@@ -124,8 +123,8 @@ namespace MobileApp
                             lblBalanceValue.Text = decimal.TryParse(item.RunningBalance, out runningBalace) ? runningBalace.ToString(App.MobileConfiguration.Authenticated.CurrencyFormat) : item.RunningBalance;
                         }
                         
-                        // When StatementsList is empty, this branch runs once for every month, so
-                        // one popup is pushed per month entry.
+                        // When StatementsList is empty, the popup is pushed only on the first
+                        // month entry.
                         if (statementItems.StatementsList.Count > 0)
                         {                     
                             var group = new GroupedStatementModel
@@ -161,7 +160,7 @@ namespace MobileApp
                             }
                             _statements.Add(group);
                         }
-                        else
+                        else if (balanceItemAdded)
                         {
                             var messagePage = new PopupMessagePage(AppResources.NoStatementDesc);
                             await Navigation.PushPopupAsync(messagePage);
