@@ -505,13 +505,19 @@ namespace MobileApp.SubfolderViewModels
         /// <summary>
         /// A newly created project is put at the top of every list level so it shows at once
         /// without a reload. Because these names can refer to the same list after a refresh or
-        /// folder filter, one list may receive the item more than once.
+        /// folder filter, a shared list receives the item only once.
         /// </summary>
         private void AddProject(ProjectDTO eventParameters)
         {
             Projects.Insert(0, eventParameters);
-            SubFolders.Insert(0, eventParameters);
-            FilteredSubfolders.Insert(0, eventParameters);
+            if (!ReferenceEquals(SubFolders, Projects))
+            {
+                SubFolders.Insert(0, eventParameters);
+            }
+            if (!ReferenceEquals(FilteredSubfolders, SubFolders) && !ReferenceEquals(FilteredSubfolders, Projects))
+            {
+                FilteredSubfolders.Insert(0, eventParameters);
+            }
             ProjectsToDisplay.Insert(0, eventParameters);
             IsSubfolderLottieVisible = FilteredSubfolders.Count == 0;
             IsSubfolderListVisible = !IsSubfolderLottieVisible;
