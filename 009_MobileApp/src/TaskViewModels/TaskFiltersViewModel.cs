@@ -47,7 +47,7 @@ namespace MobileApp.TaskViewModels
         private bool _isSelectDateButtonVisible;
         private bool _isStartDateChecked;
         private bool _isTimeFilterVisible;
-        private Collection<CollaboratorDTO> _selectedCollaborators;
+        private Collection<CollaboratorDTO> _selectedCollaborators = new ();
         private DateTime _selectedDeadline;
         private DateTime _selectedStartDate;
         private TaskTimeFilterDTO _selectedTimeFilter;
@@ -463,8 +463,7 @@ namespace MobileApp.TaskViewModels
         private void SetClearFiltersButtonVisibility()
         {
             // The button reflects date checks and collaborator selection only, not the time
-            // filter; _selectedCollaborators must be non-null before either date check changes, or
-            // this throws.
+            // filter.
             IsClearFiltersButtonVisible = _isDeadlineChecked || _isStartDateChecked || _selectedCollaborators.Any();
         }
 
