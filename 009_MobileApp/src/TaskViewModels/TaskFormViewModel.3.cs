@@ -344,6 +344,7 @@ namespace MobileApp.TaskViewModels
             }
 
             // The rest of the recurrence group is moved only after the main task has been saved.
+            UpdateType = _selectedTask.TaskGroup.Count > 1 ? UpdateType.ASeriesOfTasks : UpdateType.ASingleTask;
             await UpdateAllRecurrenceTasksAsync().ConfigureAwait(true);
 
             IsBusy = false;
@@ -425,8 +426,7 @@ namespace MobileApp.TaskViewModels
 
             IsBusy = true;
 
-            // The token is fetched inline for this Total request, and its response is reused later
-            // by the batch branch.
+            // The token is fetched inline for this Total request.
             var getResponse = await UnitOfWork.TaskRepository.GetAsync(new GetTaskRequest(GetTaskType.Total, GetIdType.Task, SelectedTask.Id), await GetToken().ConfigureAwait(true)).ConfigureAwait(true);
 
             if (!getResponse.Item1.Equals(APIResponseCodeType.Ok))
@@ -442,17 +442,16 @@ namespace MobileApp.TaskViewModels
                 return;
             }
 
-            // Adding the id before the count is taken makes the current task part of the group
-            // size used below.
-            _selectedTask.TaskGroup.Add(SelectedTask.Id);
+            // Counting the id of the current task makes it part of the group size used below.
+            var taskGroupCount = _selectedTask.TaskGroup.Count(e => !SelectedTask.Id.Equals(e)) + 1;
 
-            // TaskGroup already contains SelectedTask.Id at this point, so a group that was empty
+            // The count already includes SelectedTask.Id at this point, so a group that was empty
             // before counts as 1 and gives ASingleTask. An unfinished task with other group
             // members becomes a batch. A finished task becomes a series only when today is later
             // than the day its finish date was last updated; otherwise it stays single.
             UpdateType updateType =
 
-                SelectedTask.FinishDate == null ? (_selectedTask.TaskGroup.Count > 1 ? UpdateType.ABatchOfTasks: UpdateType.ASingleTask ): 
+                SelectedTask.FinishDate == null ? (taskGroupCount > 1 ? UpdateType.ABatchOfTasks: UpdateType.ASingleTask ): 
                     DateTime.Now.Date > SelectedTask.FinishDate.LastUpdate.Value.Date ? UpdateType.ASeriesOfTasks :
                     UpdateType.ASingleTask;
 
@@ -643,10 +642,24 @@ namespace MobileApp.TaskViewModels
 
                 case UpdateType.ABatchOfTasks:
                     {
-                        // The batch branch reuses the response of the Total request made at the
-                        // top of the method and reads it as a task list.
+                        // The batch branch requests the unfinished tasks and reads them as a task
+                        // list.
+                        var getCurrentTaskResponse =
+                            await UnitOfWork.TaskRepository.GetAsync(new GetTaskRequest(GetTaskType.NotFinished,
+                                GetIdType.Task, SelectedTask.Id),
+                                await GetToken().ConfigureAwait(true));
+
+                        if (!getCurrentTaskResponse.Item1.Equals(APIResponseCodeType.Ok))
+                        {
+                            IsBusy = false;
+                            ToastMessage =
+                                $"Por el momento no es posible actualizar la tarea {(string)getCurrentTaskResponse.Item2}";
+                            ShowDangerToast();
+                            return;
+                        }
+
                         var responseInListCurrentTask =
-                            JsonHelpers.Deserialize<ListTasksResponse>((string)getResponse.Item2);
+                            JsonHelpers.Deserialize<ListTasksResponse>((string)getCurrentTaskResponse.Item2);
 
                         var currentTask = responseInListCurrentTask.Tasks[TaskDivisionType.InProgress].First();
 
