@@ -29,6 +29,16 @@ namespace MobileApp.TaskViewModels
                 var request = new GetTasksByRecurrenceToTaskIdRequest(SelectedTask.RecurrenceToTaskId);
                 var response = await UnitOfWork.TaskRepository.GetTasksByRecurrenceToTaskIdAsync(request, token).ConfigureAwait(true);
 
+                if (!response.Item1.Equals(APIResponseCodeType.Ok))
+                {
+                    IsBusy = false;
+                    SetSecondaryActivityIndicatorVisibility(false);
+                    ToastMessage = "Por el momento no es posible actualizar la recurrencia de la tarea";
+                    ShowDangerToast();
+
+                    return;
+                }
+
                 var tasks = DeserializationHelpers.DeserializeData<List<DeleteTasksByRecurrenceToTaskIdResponse>>(response.Item2);
 
                 // The recurrence is deleted only when the lookup returns an empty list; any
