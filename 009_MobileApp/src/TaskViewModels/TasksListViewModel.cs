@@ -1431,12 +1431,11 @@ namespace MobileApp.TaskViewModels
             // would otherwise rebuild the colour filters.
             IsRefreshingData = false;
             IsBusy = false;
-            // In team view with any projects this returns early, so a pending colour filter from
-            // navigation is applied only in personal view or when there are no projects.
+            // In team view with any projects the collaborators for the filter popup are rebuilt;
+            // a pending colour filter from navigation is then applied in every view.
             if (IsPersonalView.Equals(false) && Portfolios.Any(e => e.Projects.Any()).Equals(true))
             {
                 GenerateCollaboratorsForFilter();
-                return;
             }
             if (SelectedColorFilter != null)
             {
@@ -1487,16 +1486,16 @@ namespace MobileApp.TaskViewModels
                     break;
 
                 case TimeFilterType.Custom:
-                    // When both picked dates are the same day, tasks must have that exact value; a
-                    // task time later than midnight on that day will not match.
+                    // When both picked dates are the same day, tasks must fall on that day at any
+                    // time.
                     if (_taskFiltersApplied.Deadline.Equals(_taskFiltersApplied.StartDate))
                     {
-                        TasksList.ForEach(t => t.IsDateFilterResult = _taskFiltersApplied.IsDeadlineChecked && _taskFiltersApplied.IsStartDateChecked ? t.StartDate.HasValue && t.StartDate.Value.Equals(_taskFiltersApplied.StartDate) || t.Deadline.HasValue && t.Deadline.Value.Equals(_taskFiltersApplied.Deadline) : _taskFiltersApplied.IsDeadlineChecked ? t.Deadline.HasValue && t.Deadline.Value.Equals(_taskFiltersApplied.Deadline) : t.StartDate.HasValue && t.StartDate.Value.Equals(_taskFiltersApplied.StartDate));
+                        TasksList.ForEach(t => t.IsDateFilterResult = _taskFiltersApplied.IsDeadlineChecked && _taskFiltersApplied.IsStartDateChecked ? t.StartDate.HasValue && t.StartDate.Value.Date.Equals(_taskFiltersApplied.StartDate) || t.Deadline.HasValue && t.Deadline.Value.Date.Equals(_taskFiltersApplied.Deadline) : _taskFiltersApplied.IsDeadlineChecked ? t.Deadline.HasValue && t.Deadline.Value.Date.Equals(_taskFiltersApplied.Deadline) : t.StartDate.HasValue && t.StartDate.Value.Date.Equals(_taskFiltersApplied.StartDate));
                         break;
                     }
-                    // Inclusive range from StartDate to Deadline; the upper bound is midnight of
-                    // the end day, so tasks later that same day are left out.
-                    TasksList.ForEach(t => t.IsDateFilterResult = _taskFiltersApplied.IsDeadlineChecked && _taskFiltersApplied.IsStartDateChecked ? t.StartDate.HasValue && t.StartDate.Value >= _taskFiltersApplied.StartDate && t.StartDate.Value <= _taskFiltersApplied.Deadline || t.Deadline.HasValue && t.Deadline.Value >= _taskFiltersApplied.StartDate && t.Deadline.Value <= _taskFiltersApplied.Deadline : _taskFiltersApplied.IsDeadlineChecked ? t.Deadline.HasValue && t.Deadline.Value >= _taskFiltersApplied.StartDate && t.Deadline.Value <= _taskFiltersApplied.Deadline : t.StartDate.HasValue && t.StartDate.Value >= _taskFiltersApplied.StartDate && t.StartDate.Value <= _taskFiltersApplied.Deadline);
+                    // Inclusive range from StartDate to Deadline; the whole end day is included,
+                    // whatever the task's time of day.
+                    TasksList.ForEach(t => t.IsDateFilterResult = _taskFiltersApplied.IsDeadlineChecked && _taskFiltersApplied.IsStartDateChecked ? t.StartDate.HasValue && t.StartDate.Value >= _taskFiltersApplied.StartDate && t.StartDate.Value.Date <= _taskFiltersApplied.Deadline || t.Deadline.HasValue && t.Deadline.Value >= _taskFiltersApplied.StartDate && t.Deadline.Value.Date <= _taskFiltersApplied.Deadline : _taskFiltersApplied.IsDeadlineChecked ? t.Deadline.HasValue && t.Deadline.Value >= _taskFiltersApplied.StartDate && t.Deadline.Value.Date <= _taskFiltersApplied.Deadline : t.StartDate.HasValue && t.StartDate.Value >= _taskFiltersApplied.StartDate && t.StartDate.Value.Date <= _taskFiltersApplied.Deadline);
                     break;
             }
         }
