@@ -450,8 +450,8 @@ namespace MobileApp.TaskViews
                     var items = listView.ItemsSource as IEnumerable<TaskCommentDTO>;
 
                     // A new collection is built and assigned so the list is rebound, rather than
-                    // mutating the item in place. The copy carries only Comment, CreatedText,
-                    // UserFullName and the flag; other properties, such as Id, keep their default
+                    // mutating the item in place. The copy carries Id, Comment, CreatedText,
+                    // UserFullName and the flag; other properties keep their default
                     // values.
                     ObservableCollection<TaskCommentDTO> editableItems = new ObservableCollection<TaskCommentDTO>(items);
 
@@ -461,6 +461,7 @@ namespace MobileApp.TaskViews
                     {
                         editableItems[itemIndex] = new TaskCommentDTO
                         {
+                            Id = item.Id,
                             Comment = item.Comment,
                             CreatedText = item.CreatedText,
                             UserFullName = item.UserFullName,
@@ -502,8 +503,11 @@ namespace MobileApp.TaskViews
             if (int.TryParse(((DevExpress.XamarinForms.Editors.TextEdit)sender).PropertyValue.ToString(), out int id))
             {
                 // SingleOrDefault throws if two comments share the id, and returns null when none
-                // match. A null item then flows into EditComment and IndexOf.
+                // match. When none match, the handler returns.
                 var item = editFormViewModel.ObservableComments.SingleOrDefault(o => o.Id == id);
+
+                if (item == null)
+                    return;
 
                 await editFormViewModel.EditComment(item, CancellationToken.None);
 
@@ -515,6 +519,7 @@ namespace MobileApp.TaskViews
 
                 editableItems[itemIndex] = new TaskCommentDTO
                 {
+                    Id = item.Id,
                     Comment = item.Comment,
                     CreatedText = item.CreatedText,
                     UserFullName = item.UserFullName,
@@ -541,6 +546,7 @@ namespace MobileApp.TaskViews
 
                 editableItems[itemIndex] = new TaskCommentDTO()
                 {
+                    Id = item.Id,
                     Comment = item.Comment,
                     CreatedText = item.CreatedText,
                     UserFullName = item.UserFullName,
