@@ -238,7 +238,7 @@ namespace MobileApp.TaskViews
 			finishTaskStackLayout.Children.Add(finishTaskButton);
 
 			SfAvatarView avatarView = new SfAvatarView();
-			avatarView.SetValue(SfAvatarView.ContentTypeProperty, ContentType.Default);
+			avatarView.SetValue(SfAvatarView.ContentTypeProperty, ContentType.Initials);
 			avatarView.SetValue(SfAvatarView.AvatarShapeProperty, AvatarShape.Circle);
 			avatarView.SetValue(View.MarginProperty, new Thickness(0, 2));
 			avatarView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Start);
