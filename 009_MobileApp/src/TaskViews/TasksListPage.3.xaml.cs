@@ -175,6 +175,7 @@ namespace MobileApp.TaskViews
             ((TaskListVM) BindingContext).AutoAssignPoints = ((int) numberEditor.Value);
 
             badge.Content = numberEditor;
+            numberEditor.BindingContext = badge;
             
             var toolbarItem = new ToolbarItem();
             toolbarItem.IconImageSource = "select_task";
@@ -235,7 +236,8 @@ namespace MobileApp.TaskViews
                 TaskListVM.FinishEditTask();
             }
             
-            TaskListVM.TaskSelected -= OnTaskSelected;
+            TaskListVM.TasksFiltered -= OnTaskSelected;
+            MessagingCenter.Unsubscribe<TasksListPage, Pick>(this, "Tap");
         }
 
         public async void OnButtonTopClicked(Object sender, EventArgs e)
