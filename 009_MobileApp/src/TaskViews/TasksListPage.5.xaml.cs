@@ -32,8 +32,9 @@ public partial class TasksListPage : ContentPage
         ((CheckBox)sender).IsChecked = e.Value;
 
         //we enforce it to false so the user is not able to toggle it manual
-        if (((CheckBox)sender).IsChecked)
-            ((CheckBox)sender).IsChecked = false;
+        if (!((CheckBox)sender).IsChecked)
+            return;
+        ((CheckBox)sender).IsChecked = false;
 
         if (((CheckBox)sender).BindingContext is TaskDTO task)
         {
