@@ -35,6 +35,7 @@ namespace MobileApp.Ui
         private double accessoryWidth;       
         private DesignStylePage currentDesignStylePage;
         private ARTarget arTarget;
+        private int buildVersion;
 
         public ARViewElement(DesignStylePage designStylePage, ARTarget arTarget)
         {
@@ -76,6 +77,7 @@ namespace MobileApp.Ui
         /// </summary>
         private async void BuildLayout()
         {
+            var version = ++buildVersion;
             // CREATE CONTAINER
             var container = new Grid {WidthRequest = viewWidth, HeightRequest = viewHeight};
             // Rows 0 and 1 hold the title and subtitle, and row 2 is the fixed-height footer with
@@ -144,6 +146,10 @@ namespace MobileApp.Ui
                 // Only reached when an image name is set. The thumbnail fills column 0 across both
                 // text rows.
                 var image = await UiHelper.BuildImage(arTarget.Image, ExternalApi.PictureAbsolutePath(arTarget.Image), Aspect.AspectFit);
+                if (version != buildVersion)
+                {
+                    return;
+                }
                 image.Margin = currentDesignStylePage.FloatingView.ThumbnailPaddingPlatform;
                 container.Children.Add(image, 0, 0);
                 Grid.SetRowSpan(image, 2);
@@ -244,9 +250,9 @@ namespace MobileApp.Ui
             }
             else
             {
-                // Spans columns 0 to 2 and rows 0 to 2, so it covers the text area but not an
-                // added accessory column.
-                container.Children.Add(overlay, 0, 3, 0, 3);
+                // Spans every column and rows 0 to 2, so it covers the text area and any added
+                // accessory column.
+                container.Children.Add(overlay, 0, container.ColumnDefinitions.Count, 0, 3);
                 Content = container;
             }
         }
