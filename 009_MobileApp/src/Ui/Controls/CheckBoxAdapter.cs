@@ -22,7 +22,11 @@ public class CheckBoxAdapter : ContentView
         if (LogicHelper.IsCurrentPlatformAndroid)
         {
             contentAndroid = new CheckBox();
-            contentAndroid.CheckedChanged += (s, e) => CheckedChanged?.Invoke(s, e);
+            contentAndroid.CheckedChanged += (s, e) =>
+            {
+                SetValue(IsCheckedInAdapterProperty, contentAndroid.IsChecked);
+                CheckedChanged?.Invoke(s, e);
+            };
             Content = contentAndroid;
             return;
         }
@@ -35,7 +39,11 @@ public class CheckBoxAdapter : ContentView
             CornerRadius = 1,
         };
 
-        contentiOS.IsCheckedChanged += (s, e) => CheckedChanged?.Invoke(s, e);
+        contentiOS.IsCheckedChanged += (s, e) =>
+        {
+            SetValue(IsCheckedInAdapterProperty, contentiOS.IsChecked);
+            CheckedChanged?.Invoke(s, e);
+        };
         Content = contentiOS;
     }
 
@@ -51,7 +59,7 @@ public class CheckBoxAdapter : ContentView
                 contentiOS.IsChecked = value;
 
             // Keeps the bindable property in step so two-way bindings see changes made through
-            // this setter. Changes from a user tap do not pass through here.
+            // this setter.
             SetValue(IsCheckedInAdapterProperty, value);
         }
     }
@@ -102,5 +110,13 @@ public class CheckBoxAdapter : ContentView
         typeof(bool),
         typeof(CheckBoxAdapter),
         false,
-        BindingMode.TwoWay);
+        BindingMode.TwoWay,
+        propertyChanged: (bindable, oldValue, newValue) =>
+        {
+            var adapter = (CheckBoxAdapter)bindable;
+            if (LogicHelper.IsCurrentPlatformAndroid)
+                adapter.contentAndroid.IsChecked = (bool)newValue;
+            else
+                adapter.contentiOS.IsChecked = (bool)newValue;
+        });
 }
