@@ -347,7 +347,7 @@ public class DatePickerCommonControl : ContentView, IDisposable
 
         //I can't think of a better unfocus solution, it is simpler than explicitly telling field to unfocus by using Handlers
         if (target != null)
-            target.Unfocus();
+            target.EntryDefault.Unfocus();
 
         // Cleared so a later dismissal is not applied to a stale entry.
         datePickerTarget = null;
