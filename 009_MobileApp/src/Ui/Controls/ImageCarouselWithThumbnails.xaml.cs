@@ -12,7 +12,13 @@ namespace MobileApp.Ui.Controls {
         /// </summary>
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IList), typeof(ImageCarouselWithThumbnails), null, BindingMode.OneWay, null, ItemsSourceChanged);
 
-        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(ImageCarouselWithThumbnails), null, BindingMode.OneWay, null, null);
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(ImageCarouselWithThumbnails), null, BindingMode.OneWay, null, SelectedItemChanged);
+
+        private static void SelectedItemChanged(BindableObject bindable, object oldValue, object newValue) {
+            if (bindable is ImageCarouselWithThumbnails control && newValue is ImageItem image && control.imagePreview != null) {
+                control.SelectedItemSource = image.Source;
+            }
+        }
 
         /// <summary>
         /// -1 means no index is selected.
@@ -27,11 +33,12 @@ namespace MobileApp.Ui.Controls {
         /// </summary>
         private static void ItemsSourceChanged(BindableObject bindable, object oldValue, object newValue) {
             var control = bindable as ImageCarouselWithThumbnails;
+            control?.carouselThumbnailsContainer.Children.Clear();
             if (control == null || control.ItemsSource == null) {
                 return;
             }
 
-            foreach (var item in newValue as Collection<ImageItem>) {
+            foreach (var item in control.ItemsSource) {
                 var view = (View)control.ItemTemplate.CreateContent();
                 if (view != null) {
                     view.BindingContext = item;
@@ -60,8 +67,8 @@ namespace MobileApp.Ui.Controls {
 
         public object SelectedItem {
             get => GetValue(SelectedItemProperty);
-            // The preview moves only when this setter is called. A binding writes
-            // SelectedItemProperty directly and skips this code.
+            // The preview moves whenever SelectedItemProperty changes, including through a
+            // binding, via SelectedItemChanged.
             set {
                 SetValue(SelectedItemProperty, value);
 
