@@ -759,6 +759,9 @@ namespace MobileApp.Ui.Controls
 		{
 			mediaActionsGrid.IsVisible = !isReadOnly;
 
+			foreach (var mediaElement in mediaElements)
+				mediaElement.IsReadOnly = isReadOnly;
+
 			imageRotate.IsVisible = !isReadOnly;
 			imageDelete.IsVisible = !isReadOnly;
 			imageSave.IsVisible = !isReadOnly;
@@ -1023,6 +1026,7 @@ namespace MobileApp.Ui.Controls
 					mediaElements.Add(mediaElementInEdition);
 
 				mediaElementInEdition.FileContent = mediaElementInEdition.FileContent != null ? PictureHelper.ResizePicture(PictureHelper.RotatePicture(mediaElementInEdition.FileContent, mediaElementInEdition.Rotation, 100), 1200, 1200, 300, PictureFormat.Jpeg) : null;
+				mediaElementInEdition.Rotation = 0;
 				mediaElementInEdition.IsLoaded = true;
 				mediaElementInEdition.IsFileContentModified = true;
 				CalculateMediasListViewHeight();
