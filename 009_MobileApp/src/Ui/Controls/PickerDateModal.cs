@@ -210,8 +210,8 @@ namespace MobileApp.Ui.Controls
                 Content = content,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                BackgroundColor = Color.FromHex("#C0808080"),
-                IsVisible = DisplayInModal,
+                BackgroundColor = DisplayInModal ? Color.FromHex("#C0808080") : Color.Transparent,
+                IsVisible = true,
             };
 
             if (DisplayInModal)
