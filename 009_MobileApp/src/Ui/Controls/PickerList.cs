@@ -154,6 +154,7 @@ namespace MobileApp.Ui.Controls
             if (this.designStylePage == null)
             {
                 this.designStylePage = LogicState.CurrentDataContent.DesignStyleSafe().PageDefault;
+                currentDesign = this.designStylePage;
             }
 
             Grid innerGrid = new Grid
