@@ -89,7 +89,8 @@ public class ProgressDialog : Popup
         {
             progressDialogShown = true;
             //Fix a bug where the progress bar was not visible after navigation
-            BuildLayout(localDesignStylePage);
+            if (Content == null)
+                BuildLayout(localDesignStylePage);
             
             // Opening and closing run on the main thread after a 50 ms delay; the two delays may end in either
             // order, so the opening is dropped when a hide came meanwhile.
@@ -207,6 +208,7 @@ public class ProgressDialog : Popup
         // Shares row 2 with the progress bar; Show makes only one of them visible.
         grid.Add(activityIndicator, 0, 2);
 
+        this.Closed -= ProgressDialog_Closed;
         this.Closed += ProgressDialog_Closed;
 
         var border = new Border
