@@ -54,6 +54,7 @@ namespace MobileApp.Ui.Controls
             // work.
             this.cachedImages = new View[] { };
 
+            this.spriteAnimation.PropertyChanged -= SpriteAnimation_PropertyChanged;
             this.spriteAnimation = null;
         }
 
@@ -132,6 +133,7 @@ namespace MobileApp.Ui.Controls
                     if (animationStarted)
                     {
                         animationStarted = false;
+                        animationInProgress = false;
                         // Hides only the frame on screen so a later restart begins from a blank
                         // area.
                         if (useOpacityForHiddenPictures) cachedImages[currentImageIndex - spriteAnimation.PictureIndexFrom].Opacity = 0;
@@ -236,6 +238,9 @@ namespace MobileApp.Ui.Controls
 				{
 					return;
 				}
+
+				if (useOpacityForHiddenPictures) cachedImages[0].Opacity = 1;
+				else cachedImages[0].IsVisible = true;
 
                 spriteAnimation.OnAnimationLoaded();
 
