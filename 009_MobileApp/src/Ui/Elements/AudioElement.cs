@@ -264,10 +264,15 @@ public class AudioElement : ContentView
                                   // CurrentTime so Progress divides by the real length.
                                   await audioHook.PlayAsync(DependencyService.Get<IFileSystemHook>().LocalBaseFolder(System.IO.Path.Combine("medias", "audios", fileName))).ContinueWith(mediaTask =>
                                   {
+                                      if (mediaTask.Status != TaskStatus.RanToCompletion)
+                                      {
+                                          Logger.LogError(mediaTask.Exception);
+                                          return;
+                                      }
                                       var fileItem = mediaTask.Result;
                                       Duration = fileItem.Duration.TotalSeconds;
                                       CurrentTime = audioHook.CurrentTime;
-                                  });
+                                  }, TaskScheduler.FromCurrentSynchronizationContext());
 
                                   // Stops any earlier timer before replacing it, so each play
                                   // press leaves only one timer ticking.
