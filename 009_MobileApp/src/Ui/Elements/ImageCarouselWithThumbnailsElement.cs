@@ -23,8 +23,8 @@ namespace MobileApp.Ui.Elements;
 public class ImageCarouselWithThumbnailsElement : ImageCarouselWithThumbnailsDefault
 {
     /// <summary>
-    /// Thumbnails reach their gallery through this static field, so the most recently built
-    /// non-empty gallery receives all thumbnail taps.
+    /// Thumbnails read their design from the most recently built non-empty gallery through this
+    /// static field.
     /// </summary>
     private static ImageCarouselWithThumbnailsElement currentInstance;
     private DesignStylePage currentdesignStylePage;
@@ -61,7 +61,7 @@ public class ImageCarouselWithThumbnailsElement : ImageCarouselWithThumbnailsDef
         this.Content = BuildLayout();
 
         ItemTemplate = new DataTemplate(()  =>
-                new ImageCarouselThumbnail());
+                new ImageCarouselThumbnail { Owner = this });
         if (element.Childs != null)
         {
             var imagesList = element.Childs.Select(item =>
@@ -212,6 +212,8 @@ public class ImageCarouselWithThumbnailsElement : ImageCarouselWithThumbnailsDef
     /// </summary>
     private class ImageCarouselThumbnail : ContentView
     {
+        public ImageCarouselWithThumbnailsElement Owner { get; set; }
+
         public ImageCarouselThumbnail()
         {
             //binding to thumbnail image
@@ -240,7 +242,7 @@ public class ImageCarouselWithThumbnailsElement : ImageCarouselWithThumbnailsDef
                 // else is ignored.
                 if (image != null)
                 {
-                    ImageCarouselWithThumbnailsElement.CurrentInstance.UpdatePreview(image.ImageId);
+                    (Owner ?? ImageCarouselWithThumbnailsElement.CurrentInstance).UpdatePreview(image.ImageId);
                 }
             };
             img.GestureRecognizers.Add(tap);
