@@ -42,6 +42,8 @@ namespace MobileApp.Ui.Elements
         /// </summary>
         private double mapTypeControlsHeight = -1;
 
+        private readonly HashSet<DataContentPageElement> visitedLinkedElements = new HashSet<DataContentPageElement>();
+
         public MapElement(IViewElementParent parent, DataContentPageElement element, ContentPageExtended page = null)
         {
             ArgumentNullException.ThrowIfNull(element, nameof(element));
@@ -512,7 +514,8 @@ namespace MobileApp.Ui.Elements
                 {
                     // Linked page element
                     var linkedDataContentObject = DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent, childElem.LinkedPageId);
-                    if (linkedDataContentObject != null && linkedDataContentObject.Element != null)
+                    if (linkedDataContentObject != null && linkedDataContentObject.Element != null
+                        && visitedLinkedElements.Add(linkedDataContentObject.Element))
                     {
                         BuildPinsAndOverlay(linkedDataContentObject.Element, linkedDataContentObject.Element.Childs);
                     }
@@ -554,8 +557,15 @@ namespace MobileApp.Ui.Elements
             }
             else
             {
-                var locationResult = await Geocoding.Default.GetLocationsAsync(marker.Address);
-                location = locationResult.FirstOrDefault();
+                try
+                {
+                    var locationResult = await Geocoding.Default.GetLocationsAsync(marker.Address);
+                    location = locationResult?.FirstOrDefault();
+                }
+                catch (Exception)
+                {
+                    location = null;
+                }
             }
             return location;
         }
