@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web;
 using MobileApp.Common.ApiContainer;
@@ -108,7 +109,7 @@ namespace MobileApp.Ui.Elements
 
                         if (sourceUrl.Contains("OPEN_TELMERIX_PAGE_ELEMENT_ID"))
                         {
-                            await OpenTelmerixPage(this.navigation, url);
+                            await OpenTelmerixPage(this.navigation, sourceUrl);
                         }
                         if (sourceUrl.Contains("TELMERIX_ADD_FAVORITE"))
                         {
@@ -122,7 +123,7 @@ namespace MobileApp.Ui.Elements
                         }
                         if (sourceUrl.Contains("PASS_USER_PARAMETERS_TO_URL") || sourceUrl.Contains("APP_INJECT_"))
                         {
-                            TelmerixHelper.OpenUriInMainThread(new Uri(BuildSpecialParametersUrl(url)));
+                            TelmerixHelper.OpenUriInMainThread(new Uri(BuildSpecialParametersUrl(UpperCaseMarkers(url))));
                         }
                     });
 
@@ -139,7 +140,7 @@ namespace MobileApp.Ui.Elements
                 return DefaultCheckRequest(url, this.CheckRequestFeedback);
             }
 
-            return this.CheckRequestFeedback != null && this.CheckRequestFeedback(url);
+            return false;
         }
 
         public static bool DefaultCheckRequest(string url, CheckRequest checkRequestFeedback)
@@ -489,7 +490,10 @@ namespace MobileApp.Ui.Elements
                 
                 if (WebElement.OpenUrlAlwaysIntern(sourceUrl))
                 {
-                    navigatingArgs.Cancel = false;
+                    if (navigatingArgs != null)
+                    {
+                        navigatingArgs.Cancel = false;
+                    }
                 }
                 else if (WebElement.OpenUrlAlwaysExtern(sourceUrl))
                 {
@@ -583,16 +587,20 @@ namespace MobileApp.Ui.Elements
                     }
                     if (sourceUrlInjected.Contains("PASS_USER_PARAMETERS_TO_URL") || sourceUrlInjected.Contains("APP_INJECT_"))
                     {
-                        disableFirstUrl = true;
-                        sourceUrlInjected = BuildSpecialParametersUrl(sourceUrl);
-                        if (navigatingArgs != null)
+                        string injectedUrl = BuildSpecialParametersUrl(sourceUrl);
+                        if (injectedUrl != sourceUrl)
                         {
-                            navigatingArgs.Cancel = true;
+                            disableFirstUrl = true;
+                            sourceUrlInjected = injectedUrl;
+                            if (navigatingArgs != null)
+                            {
+                                navigatingArgs.Cancel = true;
+                            }
+                            webView.Source = new UrlWebViewSource
+                            {
+                                Url = sourceUrlInjected
+                            };
                         }
-                        webView.Source = new UrlWebViewSource
-                        {
-                            Url = sourceUrlInjected
-                        };
                     }
 
                     if (checkRequest != null)
@@ -839,6 +847,11 @@ namespace MobileApp.Ui.Elements
             {
                 //Ignore bad url
             }
+        }
+
+        private static string UpperCaseMarkers(string url)
+        {
+            return Regex.Replace(url, "PASS_USER_PARAMETERS_TO_URL|APP_INJECT_[A-Z]+_INTO_URL", m => m.Value.ToUpperInvariant(), RegexOptions.IgnoreCase);
         }
 
         private static string BuildSpecialParametersUrl(string sourceUrl)
