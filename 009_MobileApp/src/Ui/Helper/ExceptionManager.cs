@@ -62,6 +62,7 @@ namespace MobileApp.Ui.Helper
             if (apiCaller == null && raisedException != null)
             {
                 feedback.CallInvalidResult(call, result);
+                return;
             }
 
             if (raisedException != null)
