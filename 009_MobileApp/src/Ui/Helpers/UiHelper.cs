@@ -360,6 +360,11 @@ namespace MobileApp.Ui.Helpers
                 // from the device and when the user picked it.
                 currentLanguage = LanguageAllowedInApplication(currentLanguage);
 
+                if (Containers.Languages.LanguageForCulture(cultureInfo) != currentLanguage)
+                {
+                    cultureInfo = Containers.Languages.CultureForLanguage(currentLanguage);
+                }
+
                 Logic.Settings.CurrentLanguage = currentLanguage;
             }
             else
