@@ -83,9 +83,9 @@ namespace MobileApp.Ui.Navigation
                     // Menu case
                     if (NavigationState.NavigationPage.CurrentPage is MenuMainDetail)
                     {
-                        // The result of the MainDetailCommon cast is not null-checked, so a detail
-                        // page of another type throws here.
-                        var md = (((MenuMainDetail)NavigationState.NavigationPage.CurrentPage).CurrentPage as MainDetailCommon).CarouselPage as ContentPageExtended;
+                        // The result of the MainDetailCommon cast may be null when the detail
+                        // page is of another type, so it is accessed conditionally.
+                        var md = (((MenuMainDetail)NavigationState.NavigationPage.CurrentPage).CurrentPage as MainDetailCommon)?.CarouselPage as ContentPageExtended;
                         if (md != null && md.PageElement != null && md.PageElement.Subtype == (int)Common.Enums.ElementSubType.Favorite)
                         {
                             // Favorites have no refresh system, re-creating.
