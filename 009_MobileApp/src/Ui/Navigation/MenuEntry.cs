@@ -182,9 +182,9 @@ public class MenuEntry : FlyoutItem
 	{
 		// The position is not used; every entry gets the same design font, or empty when none is
 		// set.
-		if (!string.IsNullOrEmpty(LogicState.CurrentDataContent.DesignStyle.Font))
+		if (!string.IsNullOrEmpty(LogicState.CurrentDataContent.DesignStyleSafe().Font))
 		{
-			return LogicState.CurrentDataContent.DesignStyle.Font;
+			return LogicState.CurrentDataContent.DesignStyleSafe().Font;
 		}
 		return string.Empty;
 	}
