@@ -1158,15 +1158,18 @@ namespace MobileApp.Ui.Navigation
                 // With borders on, the coloured surface is the inner container and the outer
                 // layout's colour is the border. Recolouring the outer layout would repaint the
                 // border instead of the tile.
+                // A tile with a background image has the image as an extra child of its wrapper,
+                // and its container keeps no colour so the image shows through.
+                var restoreColor = (lastItemSelected.Parent as Grid)?.Children.Count > 1 ? Color.Transparent : DesignStyleHelper.ConvertFromHex(currentDesignStyle.MenuCommon.ItemBackgroundColor);
                 if (currentDesignStyle.MenuGrid.ItemBorderIsDisplayed)
                 {
-                    lastItemSelected.ItemContainer.BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.MenuCommon.ItemBackgroundColor);
+                    lastItemSelected.ItemContainer.BackgroundColor = restoreColor;
                 }
                 else
                 {
-                    lastItemSelected.BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.MenuCommon.ItemBackgroundColor);
+                    lastItemSelected.BackgroundColor = restoreColor;
                 }
-                lastItemSelected.Label.BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.MenuCommon.ItemBackgroundColor);
+                lastItemSelected.Label.BackgroundColor = restoreColor;
                 lastItemSelected.Image.BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.MenuCommon.ItemIconBackgroundColor);
             }
 
@@ -1176,17 +1179,17 @@ namespace MobileApp.Ui.Navigation
             // rows) and skips empty cells. A tile's position in menuGrid.Children is therefore not
             // its menu index. This code maps one to the other. Example with 4 items and 3 columns:
             // rowsCount is 2 and the child order is items 0, 3, 1, 2. For index 2, column is 2 and
-            // computedIndex is 0 + 2*2 = 4. There are 6 - 4 = 2 empty cells and 2 <= 2, so
-            // subtracting 6 - 4 - 1 = 1 gives child 3. For index 1, column 1 lies left of the
-            // empty cells, so the result stays 2.
+            // computedIndex is 0 + 2*2 = 4. There are 6 - 4 = 2 empty cells, so the first column
+            // with an empty cell is 3 - 2 = 1. Column 2 lies beyond it, so subtracting 2 - 1 = 1
+            // gives child 3. For index 1, column 1 is not beyond it, so the result stays 2.
             var column = index % currentDesignStyle.MenuGrid.ColumnCount;
             var computedIndex = index / currentDesignStyle.MenuGrid.ColumnCount + column * rowsCount;
-            // The empty cells are only in the last row, at its rightmost columns. Only columns at
-            // or beyond the first empty cell have fewer children before them, so only those
-            // columns are corrected.
-            if ((rowsCount * currentDesignStyle.MenuGrid.ColumnCount) > NavigationState.MenuSelection.MenuItems.Count && (rowsCount * currentDesignStyle.MenuGrid.ColumnCount - NavigationState.MenuSelection.MenuItems.Count) <= column)
+            // The empty cells are only in the last row, at its rightmost columns. Only columns
+            // beyond the first column with an empty cell have fewer children before them, one
+            // fewer per shorter column, so only those columns are corrected.
+            if ((rowsCount * currentDesignStyle.MenuGrid.ColumnCount) > NavigationState.MenuSelection.MenuItems.Count && column > currentDesignStyle.MenuGrid.ColumnCount - (rowsCount * currentDesignStyle.MenuGrid.ColumnCount - NavigationState.MenuSelection.MenuItems.Count))
             {
-                computedIndex -= rowsCount * currentDesignStyle.MenuGrid.ColumnCount - NavigationState.MenuSelection.MenuItems.Count - 1;
+                computedIndex -= column - (currentDesignStyle.MenuGrid.ColumnCount - (rowsCount * currentDesignStyle.MenuGrid.ColumnCount - NavigationState.MenuSelection.MenuItems.Count));
             }
 
             // Each child is the per-tile wrapper grid. Its last child is the bordered layout or
