@@ -56,7 +56,7 @@ public class NavigationMenuBuilder
 
         if (!string.IsNullOrEmpty(LogicState.CurrentDataContent.ShareLink))
         {
-            var employeeIconBackgroundColor = DesignStyleHelper.ConvertFromHex(designStyle.MenuBanner.BackgroundColor);
+            var employeeIconBackgroundColor = DesignStyleHelper.ConvertFromHex(designStyle.MenuBanner?.BackgroundColor ?? designStyle.MenuCommon.BackgroundColor);
             var share = new ImageDefault(designStyle.PageDefault)
                         {
                             HorizontalOptions = LayoutOptions.End, VerticalOptions = LayoutOptions.Start, Aspect = Aspect.AspectFit, Margin = new Thickness(0, 5, 5, 0)
