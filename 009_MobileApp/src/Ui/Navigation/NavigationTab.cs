@@ -20,9 +20,9 @@ namespace MobileApp.Ui.Navigation
     {
         private PageBase pageBase;
         /// <summary>
-        /// Starts false, so the first-appearing setup below never runs as written.
+        /// Starts true, so the first-appearing setup below runs once.
         /// </summary>
-        private bool firstAppearing = false;
+        private bool firstAppearing = true;
         private bool? isLandscape;
 
         public NavigationTab() : base(LogicState.CurrentDataContent.DesignStyleSafe().PageDefault)
