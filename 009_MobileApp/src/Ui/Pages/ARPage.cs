@@ -36,6 +36,7 @@ namespace MobileApp.Ui.Pages
     private double width;
     private double height;
     private bool contentReady;
+    private bool pageDestroyed;
 
     private readonly DesignStylePage designStylePage;
     private readonly ARMode arMode;
@@ -91,6 +92,7 @@ namespace MobileApp.Ui.Pages
     /// </summary>
     protected override void PageDestroyedHook()
     {
+      this.pageDestroyed = true;
       if (this.arHandler != null)
       {
         this.arHandler.Stop();
@@ -159,6 +161,14 @@ namespace MobileApp.Ui.Pages
 
           this.arHandler = null;
           this.arHandler = new ARHandler(this.arMode, isPortrait, this.contentPageElement);
+
+          if (this.arViewElementList != null)
+          {
+            foreach (var oldElement in this.arViewElementList)
+            {
+              layout.Children.Remove(oldElement);
+            }
+          }
 
           this.arViewElementList = null;
           this.arViewElementList = new List<ARViewElement>();
@@ -295,9 +305,17 @@ namespace MobileApp.Ui.Pages
             this.instructionLabel.IsVisible = false;
             Device.StartTimer(TimeSpan.FromSeconds(0.5), () =>
             {
+              if (this.pageDestroyed)
+              {
+                return false;
+              }
+
               Device.BeginInvokeOnMainThread(() =>
               {
-                this.BuildTargetsLayout(false);
+                if (!this.pageDestroyed)
+                {
+                  this.BuildTargetsLayout(false);
+                }
               });
               return !this.contentReady;
             });
