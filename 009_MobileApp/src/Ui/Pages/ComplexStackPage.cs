@@ -164,15 +164,17 @@ public class ComplexStackPage : ContentPageExtended, IViewElementParent
                     {
                         string[] tags = element.Tags;
                         // A ShareLink child is left out unless tagged "position.content"; the
-                        // second loop skips the same children so that both lists keep the same
-                        // positions.
+                        // second loop skips the same children so that both lists and the index
+                        // keep the same positions.
                         skipElement = tags == null || !tags.Any((string t) => t == "position.content");
                     }
 
-                    if (!skipElement)
+                    if (skipElement)
                     {
-                        this.loadingElementList.Add(new KeyValuePair<int, bool>(element.Id, false));
+                        continue;
                     }
+
+                    this.loadingElementList.Add(new KeyValuePair<int, bool>(element.Id, false));
                 }
 
                 index++;
@@ -328,7 +330,7 @@ public class ComplexStackPage : ContentPageExtended, IViewElementParent
                 // example, with flags [T,T,F] and index 2 reported, endIndex becomes 2; if index 1
                 // had been false, the loop above returns.
                 int endIndex = htmlElementPosition;
-                for (int nextLoadingPosition = htmlElementPosition + 1; nextLoadingPosition < loadingElementList.Count; nextLoadingPosition++)
+                for (int nextLoadingPosition = htmlElementPosition + 1; nextLoadingPosition < loadedChilds.Count; nextLoadingPosition++)
                 {
                     if (!loadedChilds[nextLoadingPosition])
                     {
