@@ -296,9 +296,9 @@ public class ContentPageExtended : ContentPage, IPageCommon
 						{
 							// The brightness is saved before it is changed so that
 							// ManagePageSpecialBehavioursAfterClose can put it back. This also
-							// runs again from PageActivatedAfterChildPop, so the value saved then
-							// is the current one.
-							displayBrightnessToRestore = deviceHook.GetScreenBrightness();
+							// runs again from PageActivatedAfterChildPop, so only the value saved
+							// the first time is kept.
+							displayBrightnessToRestore ??= deviceHook.GetScreenBrightness();
 							deviceHook.SetScreenBrightness(valueBrightness / 100f);
 						}
 					}
