@@ -518,24 +518,26 @@ namespace MobileApp.Ui.Pages {
         {
             this.linkedPagePickerSf.IsOpen = false;
 
-            // This lookup searches the server list, which is not sorted. ItemsSource, however, is
-            // a copy sorted by ElementText, so this index is not necessarily the position of the
-            // same item in the picker.
-            this.linkedPagePickerSf.SelectedIndex = this.availableLinkablePagesResponse.AvailablePages.IndexOf (this.availableLinkablePagesResponse.AvailablePages.Where (p => p.ElementId == this.selectedLinkedPage).First ());
+            // ItemsSource is a copy sorted by ElementText, so the lookup uses the same sorted order
+            // to find the position of the item in the picker.
+            var datas = this.availableLinkablePagesResponse.AvailablePages.OrderBy (i => i.ElementText).ToList ();
+            this.linkedPagePickerSf.SelectedIndex = datas.IndexOf (datas.Where (p => p.ElementId == this.selectedLinkedPage).First ());
         }
 
         void ReceiptsPickerSf_CancelButtonClicked (object sender, EventArgs e)
         {
             this.receiptsPickerSf.IsOpen = false;
 
-            this.receiptsPickerSf.SelectedIndex = this.availableLinkablePagesResponse.AvailableNotificationReceipts.IndexOf (this.availableLinkablePagesResponse.AvailableNotificationReceipts.Where (p => p.ReceiptId == this.selectedReceipts).First ());
+            var datas = this.availableLinkablePagesResponse.AvailableNotificationReceipts.OrderBy (i => i.ReceiptText).ToList ();
+            this.receiptsPickerSf.SelectedIndex = datas.IndexOf (datas.Where (p => p.ReceiptId == this.selectedReceipts).First ());
         }
 
         void RolesPickerSf_CancelButtonClicked (object sender, EventArgs e)
         {
             this.rolesPickerSf.IsOpen = false;
 
-            this.rolesPickerSf.SelectedIndex = this.availableLinkablePagesResponse.AvailableRoles.IndexOf (this.availableLinkablePagesResponse.AvailableRoles.Where (p => p.RoleId == this.selectedRole).First ());
+            var datas = this.availableLinkablePagesResponse.AvailableRoles.OrderBy (i => i.RoleText).ToList ();
+            this.rolesPickerSf.SelectedIndex = datas.IndexOf (datas.Where (p => p.RoleId == this.selectedRole).First ());
         }
 
         /// <summary>
@@ -1031,10 +1033,10 @@ namespace MobileApp.Ui.Pages {
                             this.linkedPagePickerSf.SelectedIndex = 0;
                         }
 
-                        // Insert is called before the null check that follows, so a null receipts
-                        // list throws here. After the insert, a Count greater than 1 means the
-                        // server sent at least one real receipt.
-                        this.availableLinkablePagesResponse.AvailableNotificationReceipts.Insert (0, new AvailableNotificationReceipt {
+                        // Insert is skipped when the receipts list is null, and the null check
+                        // that follows handles that case. After the insert, a Count greater than 1
+                        // means the server sent at least one real receipt.
+                        this.availableLinkablePagesResponse.AvailableNotificationReceipts?.Insert (0, new AvailableNotificationReceipt {
                             ReceiptId = 0,
                             ReceiptText = "-"
                         });
@@ -1055,7 +1057,7 @@ namespace MobileApp.Ui.Pages {
 
                         // The role placeholder id is string.Empty, which matches the initial
                         // selectedRole used when Cancel is pressed.
-                        this.availableLinkablePagesResponse.AvailableRoles.Insert (0, new AvailableRole {
+                        this.availableLinkablePagesResponse.AvailableRoles?.Insert (0, new AvailableRole {
                             RoleId = string.Empty,
                             RoleText = "-"
                         });
