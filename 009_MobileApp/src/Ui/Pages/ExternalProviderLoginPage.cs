@@ -378,6 +378,16 @@ namespace MobileApp.Ui.Pages
 			{
 				error = true;
 				// Can't login.
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					this.informationContainer.Content = new LabelViewDefault(LogicState.CurrentDataContent.DesignStyleSafe().PageDefault)
+					{
+						HorizontalOptions = LayoutOptions.Center,
+						VerticalOptions = LayoutOptions.Center,
+						Label = { Text = GlobalResources.AuthenticationFailed }
+					};
+					this.informationContainer.IsVisible = true;
+				});
 			}
 		}
 
