@@ -183,6 +183,7 @@ namespace MobileApp.Ui.Pages
                 });
             }
             else if (callerWaiting.CallKind == CallKind.None ||
+                     callerWaiting.CallKind == CallKind.DataVersion ||
                      callerWaiting.CallKind == CallKind.GetDemoApp ||
                      callerWaiting.CallKind == CallKind.GetApp)
             {
@@ -241,13 +242,16 @@ namespace MobileApp.Ui.Pages
 
                 case CallKind.GetApp:
                     var dataContent = result as DataContent;
-                    // An invalid GetApp result is ignored here, leaving the waiting indicator
-                    // shown.
+                    // An invalid GetApp result falls back to the saved or bundled DataContent.
                     if (dataContent != null && dataContent.Id > 0)
                     {
                         await SaveAndLoadDataContent(dataContent);
                         Settings.CurrentDemoApplication = dataContent.Id;
                         pageBase?.HideWaiting();
+                    }
+                    else
+                    {
+                        await LoadLocalDataContent(true);
                     }
                     break;
 
@@ -297,6 +301,8 @@ namespace MobileApp.Ui.Pages
 
                 // use offline demo file
                 DataContent assetDataContent = DecodeDataContentSafe(await ReadAssetsDataContent());
+                if (assetDataContent == null)
+                    return false;
                 LoadDataContent(assetDataContent);
             }
             return true;
