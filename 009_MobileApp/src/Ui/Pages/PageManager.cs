@@ -89,7 +89,7 @@ namespace MobileApp.Ui.Pages
                 else
                 {
                     // Change the element type if shareLink at the top level
-                    DataContentPageElement? localChild = element.Childs?.SingleOrDefault(c => (c.ElementType == ElementType.ShareLink) && ((c.Tags == null) || (!c.Tags.Any(t => t == "position.content"))));
+                    DataContentPageElement? localChild = element.Childs?.FirstOrDefault(c => (c.ElementType == ElementType.ShareLink) && ((c.Tags == null) || (!c.Tags.Any(t => t == "position.content"))));
                     if (localChild != null)
                     {
                         // The container's own element is changed, so the share link's url and text
