@@ -59,12 +59,12 @@ namespace MobileApp.Ui.Pages
             pageBase.ProgressDialogHook.Cancelled -= ProgressDialogHook_Cancelled;
             pageBase.ProgressDialogHook.Cancelled += ProgressDialogHook_Cancelled;
 
-            Content = pageBase.PreparePanel(BuildLayout(), false);
-
 			// BuildLayout can raise CheckedChanged while the radio group is bound. isFirstLoad
 			// stays true until the first ReloadData, so that event is not taken as the user
 			// switching language.
 			isFirstLoad = true;
+            Content = pageBase.PreparePanel(BuildLayout(), false);
+
             ReloadData();
 
             pageBase.OnAppearing();
