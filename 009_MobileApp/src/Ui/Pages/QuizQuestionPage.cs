@@ -238,8 +238,8 @@ namespace MobileApp.Ui.Pages
                             alreadyPressedButtonArray[i] = true;
 
                             // An answer already recorded in an earlier visit ends the question
-                            // when changing answers is not allowed.
-                            if (!canRetry)
+                            // when changing answers is not allowed or when it was the right one.
+                            if (!canRetry || QuizManager.Instance().IsCorrectAnswersFounded(buttonContentElement.Id))
                             {
                                 questionFinished = true;
                             }
