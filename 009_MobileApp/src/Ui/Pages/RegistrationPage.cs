@@ -667,7 +667,7 @@ namespace MobileApp.Ui.Pages
 			{
 				// When editing a profile, the password fields are required only while the
 				// change-password switch is on. The other fields are not validated on the client.
-				if (viewModel.ChangePasswordActive && string.IsNullOrEmpty(userPassword.Entry.Text))
+				if (viewModel.ChangePasswordActive && container.Children.Contains(userPassword) && string.IsNullOrEmpty(userPassword.Entry.Text))
 				{
 					message += ((string.IsNullOrEmpty(message)) ? GlobalResources.Form_PasswordIsRequired : ("\r\n" + GlobalResources.Form_PasswordIsRequired));
 				}
@@ -738,8 +738,12 @@ namespace MobileApp.Ui.Pages
 				}
 				registerResponse = await client.Register(request);
 				pageBase.HideWaiting();
-				// A null response gives a null count, so the comparison is false and the code
-				// continues to the success path.
+				// A null response is shown as a network error and stops here.
+				if (registerResponse == null)
+				{
+					await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
+					return;
+				}
 				int? num = registerResponse?.Errors?.Count;
 				if (num > 0)
 				{
