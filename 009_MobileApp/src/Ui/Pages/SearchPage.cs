@@ -321,7 +321,7 @@ namespace MobileApp.Ui.Pages
                 // here.
                 var parameterItem = (DataContentPageElement)BindingContext;
 
-                this.title.Label.Text = parameterItem.Title;
+                this.title.Label.Text = parameterItem?.Title;
 
                 base.OnBindingContextChanged();
             }
