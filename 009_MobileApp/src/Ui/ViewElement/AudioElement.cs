@@ -188,9 +188,17 @@ namespace MobileApp.Ui.ViewElement
                                               // PlayAsync completes.
                                               audioHook.PlayAsync(fileSystemHook.LocalBaseFolder(Path.Combine("medias", "audios", fileName))).ContinueWith(mediaTask =>
                                               {
+                                                  if (mediaTask.Status != TaskStatus.RanToCompletion)
+                                                  {
+                                                      Logic.Logger.LogError(mediaTask.Exception);
+                                                      return;
+                                                  }
                                                   var audioItem = mediaTask.Result;
-                                                  Duration = audioItem.Duration.TotalSeconds;
-                                                  CurrentTime = audioHook.CurrentTime;
+                                                  UiHelper.BeginInvokeOnMainThreadSafe(() =>
+                                                  {
+                                                      Duration = audioItem.Duration.TotalSeconds;
+                                                      CurrentTime = audioHook.CurrentTime;
+                                                  });
                                               });
                    
                                               // Polls once a second. Returning false when playback
