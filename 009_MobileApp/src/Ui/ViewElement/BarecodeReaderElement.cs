@@ -380,8 +380,12 @@ namespace MobileApp.Ui.ViewElement
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
-                                scanner.IsTorchOn = false;
-                                scanner.IsTorchOn = true;
+                                // The scanner may already have been removed by PageDestroyed on Android.
+                                if (scanner != null)
+                                {
+                                    scanner.IsTorchOn = false;
+                                    scanner.IsTorchOn = true;
+                                }
                             });
                         });
                     }
