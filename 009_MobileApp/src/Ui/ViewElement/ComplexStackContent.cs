@@ -68,13 +68,14 @@ namespace MobileApp.Ui.ViewElement
 
                     if (contentElement.Childs != null)
                     {
-                        // One entry per child in Childs order, true for Html. Indexes here line up
-                        // with loadedChilds only while no ShareLink child is skipped below.
+                        // One entry per placed child in Childs order, true for Html. ShareLink children
+                        // skipped below are skipped here too, so indexes line up with loadedChilds.
                         htmlLoadingContentList = new List<KeyValuePair<int, bool>>();
                         var firstIndexHtmlElement = -1;
                         var index = 0;
                         foreach (var ele in contentElement.Childs)
                         {
+                            if (ele.ElementType == ElementType.ShareLink && ele.Tags?.Any(t => t == "position.content") != true) continue;
                             if (ele.ElementType == ElementType.Html)
                             {
                                 // first Index after scrollView rendering
@@ -247,7 +248,7 @@ namespace MobileApp.Ui.ViewElement
                     }
 
                     var endIndex = index;
-                    for (var i = index + 1; i < htmlLoadingContentList.Count; i++)
+                    for (var i = index + 1; i < loadedChilds.Count; i++)
                     {
                         if (loadedChilds[i] == false) break;
                         endIndex = i;
