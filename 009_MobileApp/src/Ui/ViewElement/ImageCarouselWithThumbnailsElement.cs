@@ -246,14 +246,15 @@ namespace MobileApp.Ui.ViewElement
                 image.SetBinding(CachedImage.HeightRequestProperty, "Height");
                 image.SetBinding(CachedImage.SourceProperty, "Source");
 
+                // The gallery that creates this thumbnail is captured here, so taps reach that
+                // gallery even when several are on screen.
+                var owner = ImageCarouselWithThumbnailsElement.currentInstance;
                 TapGestureRecognizer gift = new TapGestureRecognizer();
                 gift.Tapped += (sender, args) =>
                 {
-                    // Taps go to the static instance, so with several galleries on screen only the
-                    // latest one is updated.
                     if (((View)sender).BindingContext is ImageItem imageElement)
                     {
-                        ImageCarouselWithThumbnailsElement.CurrentInstance.UpdatePreview((imageElement).ImageId);
+                        owner.UpdatePreview((imageElement).ImageId);
                     }
                 };
 
