@@ -177,10 +177,12 @@ namespace MobileApp.Ui.ViewElement
                         // Pull-to-refresh rebuilds the favourites from FavoritesHandler instead of
                         // reusing childs. This is how a deleted favourite disappears from the
                         // list.
+                        var listDesign = currentDesignStylePage;
                         IsPullToRefreshEnabled = true;
                         RefreshCommand = new Command(() =>
                         {
                             this.childs = FavoritesHandler.BuildPageElementFavoriteArray();
+                            ApplyListDefaults(this.childs, listDesign);
                             ItemsSource = this.childs;
                             if (this.childs.Length == 0)
                             {
@@ -197,6 +199,7 @@ namespace MobileApp.Ui.ViewElement
                         // For favourites, the childs argument is replaced by the stored
                         // favourites.
                         this.childs = FavoritesHandler.BuildPageElementFavoriteArray();
+                        ApplyListDefaults(this.childs, listDesign);
                         ItemsSource = this.childs;
                         if (this.childs.Length == 0)
                         {
@@ -213,7 +216,7 @@ namespace MobileApp.Ui.ViewElement
             // and can be tapped again.
             ItemSelected += ListViewItemSelected; //Issue : https://bugzilla.xamarin.com/show_bug.cgi?id=16759
 
-            ItemsSource = childs;
+            ItemsSource = this.childs;
 
             //Issue : https://bugzilla.xamarin.com/show_bug.cgi?id=16759
             Focused += ListElement_Focused;
@@ -234,6 +237,18 @@ namespace MobileApp.Ui.ViewElement
                 {
                     notification.SendToast(GlobalResources.FavoriteRemoveInfoIos);
                 }
+            }
+        }
+
+        private static void ApplyListDefaults(DataContentPageElement[] elements, DesignStylePage designStylePage)
+        {
+            foreach (var element in elements)
+            {
+                element.TitleListColorDefault = DesignStyleHelper.ConvertFromHex(designStylePage.List.ItemTitleTextColor);
+                element.SubtitleListColorDefault = DesignStyleHelper.ConvertFromHex(designStylePage.List.ItemSubtitleTextColor);
+                element.OptionalInfoListColorDefault = DesignStyleHelper.ConvertFromHex(designStylePage.List.ItemOptionalTextColor);
+                element.ItemThumbnailWidthRatioParentList = designStylePage.List.ItemThumbnailWidthRatio;
+                element.ItemThumbnailFitParentList = designStylePage.List.ItemThumbnailFit;
             }
         }
 
