@@ -292,9 +292,20 @@ namespace MobileApp.Ui.ViewElement
                 HorizontalOptions = LayoutOptions.Fill,
                 Button = { Text = GlobalResources.Login }
             };
-            // The command wraps the async handler; LoginButtonClicked does all of its own error
-            // display.
-            loginButtonView.Button.Command = new Command(() => LoginButtonClicked(this, null));
+            // The command awaits the async handler; an exception it throws brings the form back and
+            // is shown in an alert.
+            loginButtonView.Button.Command = new Command(async () =>
+            {
+                try
+                {
+                    await LoginButtonClicked(this, null);
+                }
+                catch (Exception ex)
+                {
+                    RefreshLayout();
+                    await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralError, ex.Message, GlobalResources.Ok);
+                }
+            });
             parentStack.Children.Add(loginButtonView);
 
             if (element.UserRegistrationEnabled)
@@ -464,6 +475,14 @@ namespace MobileApp.Ui.ViewElement
                 ExternalApi.FillCommonPropertiesInRequest(request);
 
                 var response = await client.Login(request);
+
+                if (response == null)
+                {
+                    errorLabel.Label.Text = GlobalResources.GeneralError;
+                    RefreshLayout();
+                    errorLabel.IsVisible = true;
+                    return;
+                }
 
                 // On errors, each message is appended on its own line, and RefreshLayout brings
                 // the form back. The account is not stored, so the login container is the one
