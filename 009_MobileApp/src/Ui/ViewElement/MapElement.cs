@@ -29,6 +29,7 @@ namespace MobileApp.Ui.ViewElement
     {
         private readonly IViewElementParent parent;
         private readonly DataContentPageElement dataContent;
+        private readonly HashSet<DataContentPageElement> visitedLinkedElements = new HashSet<DataContentPageElement>();
         private IDeviceLocationHook deviceLocationHook;
         private int deviceLocationInstance = -1;
         private CancellableTimer localizationTimerHook;
@@ -110,7 +111,7 @@ namespace MobileApp.Ui.ViewElement
                 {
                     try
                     {
-                        BuildPinsAndOverlay(element, element.Childs,
+                        await BuildPinsAndOverlay(element, element.Childs,
                             LogicState.CurrentDataContent.RouteMapElements.ContainsKey(element.Id)
                                 ? LogicState.CurrentDataContent.RouteMapElements[element.Id]?.Points
                                 : null);
@@ -372,12 +373,11 @@ namespace MobileApp.Ui.ViewElement
         }
 
         /// <summary>
-        /// async void: callers, including the delayed constructor block and the recursive call for
-        /// linked pages, do not await this. Pins from address lookups and linked pages may appear
-        /// after MapElementsReady is set and after the initial region has been computed. Exceptions
-        /// after the first await do not reach the caller's finally.
+        /// Callers, including the delayed constructor block and the recursive call for linked
+        /// pages, await this, so pins from address lookups and linked pages are added before the
+        /// initial region is computed. Exceptions reach the caller's finally.
         /// </summary>
-        private async void BuildPinsAndOverlay(DataContentPageElement parent, DataContentPageElement[] childs, List<MapRoutePoint> points = null)
+        private async Task BuildPinsAndOverlay(DataContentPageElement parent, DataContentPageElement[] childs, List<MapRoutePoint> points = null)
         {
             // Returns early only when there are neither children nor route points. With route
             // points alone, the loop is skipped and only the points are added.
@@ -397,11 +397,11 @@ namespace MobileApp.Ui.ViewElement
                     var linkPage =
                         DataContentSearchHelper.GetDataContentPageElementFromId(LogicState.CurrentDataContent,
                             item.LinkedPageId);
-                    if (linkPage != null && linkPage.Element != null)
+                    if (linkPage != null && linkPage.Element != null && visitedLinkedElements.Add(linkPage.Element))
                     {
-                        // Linked pages are expanded recursively without a visited set. The
+                        // Each linked page is expanded recursively only once. The
                         // recursive call passes no route points.
-                        BuildPinsAndOverlay(linkPage.Element, linkPage.Element.Childs);
+                        await BuildPinsAndOverlay(linkPage.Element, linkPage.Element.Childs);
                     }
                 }
                 else
@@ -511,11 +511,18 @@ namespace MobileApp.Ui.ViewElement
             }
             else
             {
-                var locator = new Geocoder();
-                var positions = await locator.GetPositionsForAddressAsync(marker.Address);
-                // Takes the first geocoder match, or null when there is none. A null or empty
-                // address with one zero coordinate still reaches the geocoder.
-                markerPosition = positions.FirstOrDefault();
+                try
+                {
+                    var locator = new Geocoder();
+                    var positions = await locator.GetPositionsForAddressAsync(marker.Address);
+                    // Takes the first geocoder match, or null when there is none. A null or empty
+                    // address with one zero coordinate still reaches the geocoder.
+                    markerPosition = positions.FirstOrDefault();
+                }
+                catch (Exception)
+                {
+                    markerPosition = null;
+                }
             }
 
             return markerPosition;
