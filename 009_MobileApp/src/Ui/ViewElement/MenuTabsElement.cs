@@ -363,12 +363,13 @@ namespace MobileApp.Ui.ViewElement
 
                                 // Places the sub-menu so its bottom edge sits on the top of the
                                 // tapped tab. Example: layout 640, tab 90, sub-menu 200 gives Y =
-                                // 350. This uses the measured heights, which are only known after
-                                // layout, so it is done on the tap.
-                                var absoluteY = absoluteLayout.Height - tapGrid.Height - subMenu.Height;
+                                // 350. The sub-menu is measured here, as one never shown has no
+                                // height yet.
+                                subMenu.IsVisible = true;
+                                var subMenuHeight = subMenu.Measure(this.subMenuTabWidth, double.PositiveInfinity).Request.Height;
+                                var absoluteY = absoluteLayout.Height - tapGrid.Height - subMenuHeight;
                                 var subMenuGridBounds = AbsoluteLayout.GetLayoutBounds(subMenu);
                                 AbsoluteLayout.SetLayoutBounds(subMenu, new Rectangle(subMenuGridBounds.Left, absoluteY, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
-                                subMenu.IsVisible = true;
                                 await subMenu.FadeTo(1, 250);
                             }
 
@@ -942,10 +943,9 @@ namespace MobileApp.Ui.ViewElement
                 var parameters = eventMessage.Parameter as GoToTabEventViewModel;
                 // Ignores indexes outside the tab list. The index is matched to tabGrids in the
                 // order of Childs.
-                if (parameters != null && parameters.GoToTab >= 0 && this.tabGrids != null && this.tabGrids.Count > parameters.GoToTab)
+                if (parameters != null && parameters.GoToTab >= 0 && this.tabGrids != null && this.tabGrids.Count > parameters.GoToTab && this.contentViews.ContainsKey(this.tabGrids[parameters.GoToTab]))
                 {
-                    // First() throws when the target tab has no content view, as is the case for a
-                    // header tab.
+                    // A target tab without a content view, such as a header tab, is ignored above.
                     this.activeView = this.contentViews.First(v => v.Key == this.tabGrids[parameters.GoToTab]).Value;
                     this.ChangeActiveTab(this.tabGrids[parameters.GoToTab], true);
                     this.contentView.Content = this.activeView;
