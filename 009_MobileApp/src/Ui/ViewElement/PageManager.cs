@@ -205,9 +205,9 @@ namespace MobileApp.Ui.ViewElement
 			{
 				if (element != null && (element.ElementType == ElementType.Container || element.ElementType == ElementType.Complex))
 				{
-					// SingleOrDefault throws if more than one share link child lacks the
-					// "position.content" tag; the one found supplies the page's url and text.
-					var child = element.Childs?.SingleOrDefault(c => c.ElementType == ElementType.ShareLink && (c.Tags == null || !c.Tags.Any(t => t == "position.content")));
+					// The first share link child lacking the
+					// "position.content" tag supplies the page's url and text.
+					var child = element.Childs?.FirstOrDefault(c => c.ElementType == ElementType.ShareLink && (c.Tags == null || !c.Tags.Any(t => t == "position.content")));
 					if (child != null)
 					{
 						element.Url = child.Url;
