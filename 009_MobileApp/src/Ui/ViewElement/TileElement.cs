@@ -528,13 +528,13 @@ namespace MobileApp.Ui.ViewElement
                     }
                     else if (selectedPageOrElement.Page != null)
                     {
-                        if (isMainStartPage)
+                        if (isMainStartPage && selectedPageOrElement.Page.Element != null)
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 App app = (App)Application.Current;
-                                // For a page, its element id is used for the reload; this relies
-                                // on the page having an element.
+                                // For a page, its element id is used for the reload; a page
+                                // without an element is pushed below instead.
                                 app.ReloadAndOpenDefaultMenuEntry(null, selectedPageOrElement.Page.Element.Id);
                             });
                         }
