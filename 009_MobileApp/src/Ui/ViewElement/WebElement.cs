@@ -7,6 +7,7 @@ namespace MobileApp.Ui.ViewElement
     using System.Linq;
     using System.Threading.Tasks;
     using System.Text;
+    using System.Text.RegularExpressions;
     using System.Web;
     using MobileApp.Common.ApiContainer;
     using MobileApp.Common.Enums;
@@ -343,10 +344,14 @@ namespace MobileApp.Ui.ViewElement
                 }
 
                 // Always-internal URLs load at once and skip every marker and external check.
-                // navigatingArgs is dereferenced here without a null check.
+                // navigatingArgs is null when called from a finished load.
                 if (WebElement.OpenUrlAlwaysIntern(url))
                 {
-                    navigatingArgs.Cancel = false;
+                    if (navigatingArgs != null)
+                    {
+                        navigatingArgs.Cancel = false;
+                    }
+
                     return;
                 }
 
@@ -455,14 +460,18 @@ namespace MobileApp.Ui.ViewElement
                 {
                     // Marks that the first URL was rewritten. When it comes back through
                     // Navigated, OnLoadFinished runs the navigating logic again.
-                    disableFirstUrl = true;
-                    sourceUrlInjected = BuildSpecialParametersUrl(url);
-                    if (navigatingArgs != null)
+                    string injectedUrl = BuildSpecialParametersUrl(url);
+                    if (injectedUrl != url)
                     {
-                        navigatingArgs.Cancel = true;
-                    }
+                        disableFirstUrl = true;
+                        sourceUrlInjected = injectedUrl;
+                        if (navigatingArgs != null)
+                        {
+                            navigatingArgs.Cancel = true;
+                        }
 
-                    webView.Source = sourceUrlInjected;
+                        webView.Source = sourceUrlInjected;
+                    }
                 }
 
                 // Order of the checks: the caller's check first, then the external-link rules from
@@ -966,9 +975,14 @@ namespace MobileApp.Ui.ViewElement
             return value?.Replace("\\", "\\\\").Replace("'", "\\'");
         }
 
+        private static string UpperCaseMarkers(string url)
+        {
+            return Regex.Replace(url, "PASS_USER_PARAMETERS_TO_URL|APP_INJECT_[A-Z]+_INTO_URL", m => m.Value.ToUpperInvariant(), RegexOptions.IgnoreCase);
+        }
+
         /// <summary>
         /// Request check for generated HTML. Marker links are matched in any case and always
-        /// cancelled. Their actions run later on the main thread using the original-case URL.
+        /// cancelled. Their actions run later on the main thread, with the markers read in any case.
         /// </summary>
         private bool CheckRequest(string url)
         {
@@ -985,7 +999,7 @@ namespace MobileApp.Ui.ViewElement
                             string sourceUrl = url.ToUpper();
                             if (sourceUrl.Contains("OPEN_TELMERIX_PAGE_ELEMENT_ID"))
                             {
-                                await OpenTelmerixPage(url);
+                                await OpenTelmerixPage(sourceUrl);
                             }
 
                             if (sourceUrl.Contains("TELMERIX_ADD_FAVORITE"))
@@ -1005,7 +1019,7 @@ namespace MobileApp.Ui.ViewElement
                             {
                                 try
                                 {
-                                    TelmerixHelper.OpenUri(new Uri(WebElement.BuildSpecialParametersUrl(url)));
+                                    TelmerixHelper.OpenUri(new Uri(WebElement.BuildSpecialParametersUrl(UpperCaseMarkers(url))));
                                 }
                                 catch (Exception)
                                 {
@@ -1020,13 +1034,13 @@ namespace MobileApp.Ui.ViewElement
             string currentLink = SafeUrlCompare(this.element.Url);
             string newLink = SafeUrlCompare(url);
             // A link to another host goes to the default check, which opens it externally.
-            // Same-host links go to the feedback callback, if one is set.
+            // Same-host links load in the view.
             if (currentLink != newLink)
             {
                 return WebElement.DefaultCheckRequest(url, this.CheckRequestFeedback);
             }
 
-            return this.CheckRequestFeedback != null && this.CheckRequestFeedback(url);
+            return false;
         }
     }
 }
