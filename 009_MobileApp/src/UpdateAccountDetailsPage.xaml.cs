@@ -229,6 +229,7 @@ namespace MobileApp
             await App.ExecuteIfConnected(async () =>
             {
                 bool showAlert = false;
+                bool setBusy = false;
                 try
                 {
                     // Email, postal address, suburb, postcode and state are required. Phone,
@@ -245,6 +246,7 @@ namespace MobileApp
                         if (ViewModel.IsBusy)
                             return;
                         ViewModel.IsBusy = true;
+                        setBusy = true;
                         // Keys are sent exactly as written. Phone, mobile and language values go
                         // through even when empty.
                         var headerDict = new Dictionary<string, string>();
@@ -287,7 +289,8 @@ namespace MobileApp
                 }
                 finally
                 {
-                    ViewModel.IsBusy = false;
+                    if (setBusy)
+                        ViewModel.IsBusy = false;
                 }
 
                 if (showAlert)
