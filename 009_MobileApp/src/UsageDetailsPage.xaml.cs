@@ -212,7 +212,7 @@ namespace MobileApp
                 {               
                     // Categories that are not in "MM/yyyy" form are skipped, so a bad category
                     // drops that point rather than failing the whole chart.
-                    if(DateTime.TryParseExact(item.Category,pattern,null,System.Globalization.DateTimeStyles.None,out parsedDate))
+                    if(DateTime.TryParseExact(item.Category,pattern,System.Globalization.CultureInfo.InvariantCulture,System.Globalization.DateTimeStyles.None,out parsedDate))
                     {
                         
                         // Line points are moved 14 days into their month so a trend marker sits
