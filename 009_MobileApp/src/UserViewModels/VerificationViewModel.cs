@@ -101,7 +101,7 @@ namespace MobileApp.UserViewModels
             // indicator rather than the main one.
             var token = await GetToken().ConfigureAwait(true);
 
-            var sendVerifyUserEmailResponse = await UnitOfWork.UserRepository.SendVerifyUserEmailAsync(token).ConfigureAwait(false);
+            var sendVerifyUserEmailResponse = await UnitOfWork.UserRepository.SendVerifyUserEmailAsync(token).ConfigureAwait(true);
 
             if (!sendVerifyUserEmailResponse.Item1.Equals(APIResponseCodeType.Success))
             {
