@@ -15,15 +15,20 @@ namespace MobileApp.Utility
 {
     public static class ErrorLogging
     {
+        private static readonly object LoggerLock = new object();
+
         public static void LogTrace(string trace)
         {
             GenericHandler.IsTraceEnabled = true;
             if (GenericHandler.IsTraceEnabled)
             {
-                ConfigureWithFile("MobileAppLog", Level.Debug);
-                ILog _log;
-                _log = LogManager.GetLogger(Environment.NewLine);
-                _log.Debug(trace);
+                lock (LoggerLock)
+                {
+                    ConfigureWithFile("MobileAppLog", Level.Debug);
+                    ILog _log;
+                    _log = LogManager.GetLogger(Environment.NewLine);
+                    _log.Debug(trace);
+                }
             }
         }
 
@@ -52,15 +57,20 @@ namespace MobileApp.Utility
             GenericHandler.IsTransactionInfoLogEnabled = true;
             if (GenericHandler.IsTransactionInfoLogEnabled)
             {
-                ConfigureWithFile("MobileAppLog", Level.Info);
-                ILog _log;
-                _log = LogManager.GetLogger(Environment.NewLine);
-                _log.Info(infoToLog);
+                lock (LoggerLock)
+                {
+                    ConfigureWithFile("MobileAppLog", Level.Info);
+                    ILog _log;
+                    _log = LogManager.GetLogger(Environment.NewLine);
+                    _log.Info(infoToLog);
+                }
             }
         }
 
         public static void LogError(Exception ex)
         {
+            lock (LoggerLock)
+            {
             ConfigureWithFile("MobileAppErrorLog", Level.Error);
             var trace = new StackTrace(ex, true);
             var frame = trace.GetFrame(trace.FrameCount - 1);
@@ -81,17 +91,21 @@ namespace MobileApp.Utility
                  "#Exception in function: " + new string(' ', 41) + fun_name + Environment.NewLine +
                  "#Exception at line number and column number: " + new string(' ', 6) + "Ln" + exceptionLineNumber + ", Col" + exceptionColumnNumber + Environment.NewLine +
                  "# Full Exception:" + ex + Environment.NewLine);
+            }
         }
 
         #region Set Logger
         public static void ConfigureWithFile(string fileName, Level level)
         {
-            var hierarchy = (Hierarchy)LogManager.GetRepository();
+            lock (LoggerLock)
+            {
+                var hierarchy = (Hierarchy)LogManager.GetRepository();
 
-            hierarchy.Root.Level = level;
-            hierarchy.Root.RemoveAllAppenders();
-            hierarchy.Root.AddAppender(CreateFileAppender(fileName, level));
-            hierarchy.Configured = true;
+                hierarchy.Root.Level = level;
+                hierarchy.Root.RemoveAllAppenders();
+                hierarchy.Root.AddAppender(CreateFileAppender(fileName, level));
+                hierarchy.Configured = true;
+            }
         }
 
         private static IAppender CreateFileAppender(string fileName, Level level)
