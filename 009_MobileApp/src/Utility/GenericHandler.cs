@@ -1525,7 +1525,7 @@ namespace MobileApp.Utility
             }
 
             invoiceDetails.IssueDate = (Nullable<DateTime>)DateTime.UtcNow;
-            invoiceDetails.DueDate = (Nullable<DateTime>)DateTime.UtcNow;
+            invoiceDetails.DueDate = invoiceDetails.DueDate ?? (Nullable<DateTime>)DateTime.UtcNow;
             invoiceDetails.CompanyName = invoiceDetailRequest.CompanyName == null ? string.Empty : invoiceDetailRequest.CompanyName;
             invoiceDetails.CountryCode = invoiceDetailRequest.CountryCode == null ? string.Empty : invoiceDetailRequest.CountryCode;
             invoiceDetails.M_Language = invoiceDetailRequest.Language == null ? string.Empty : invoiceDetailRequest.Language;
@@ -1609,7 +1609,7 @@ namespace MobileApp.Utility
             }
 
             invoiceDetails.IssueDate = (Nullable<DateTime>)DateTime.UtcNow;
-            invoiceDetails.DueDate = (Nullable<DateTime>)DateTime.UtcNow;
+            invoiceDetails.DueDate = invoiceDetails.DueDate ?? (Nullable<DateTime>)DateTime.UtcNow;
             invoiceDetails.CompanyName = invoiceDetailRequest.CompanyName == null ? string.Empty : invoiceDetailRequest.CompanyName;
             invoiceDetails.CountryCode = invoiceDetailRequest.CountryCode == null ? string.Empty : invoiceDetailRequest.CountryCode;
             invoiceDetails.M_Language = invoiceDetailRequest.Language == null ? string.Empty : invoiceDetailRequest.Language;
@@ -1835,7 +1835,7 @@ namespace MobileApp.Utility
             byte[] decBytes = DukptNet.Dukpt.DecryptIdTech(BDKVALUE, KSN, data.HexStringToByteArray());
             string decrypted = StringExtensions.ByteArrayToHexString(decBytes);
             ErrorLogging.LogInfo("decBytes1 Length" + decBytes.Length);
-            ErrorLogging.LogInfo("DecryptDataWithKSN_BDK ICData:: " + decrypted);
+            ErrorLogging.LogInfo("DecryptDataWithKSN_BDK ICData length:: " + decrypted.Length);
             return decrypted;
         }
 
