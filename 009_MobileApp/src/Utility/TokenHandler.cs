@@ -1,7 +1,9 @@
 using MobileApp.DAL;
 using System;
 using System.Linq;
+using System.Security.Cryptography;
 using System.ServiceModel.Web;
+using System.Text;
 
 namespace MobileApp.Utility
 {
@@ -16,10 +18,18 @@ namespace MobileApp.Utility
             else {
                 key = key.Replace('|', '?');
             }          
-            var token = UserId+"|"+key + "|" + dateTime + "|"+filter+"|"+Passowrd;
+            var token = UserId+"|"+key + "|" + dateTime + "|"+filter+"|"+HashPassword(Passowrd);
 
             string strEncryptedToken = EncryptManager.Encrypt(token);
             return strEncryptedToken;
+        }
+        private static string HashPassword(string password)
+        {
+            if (password == null) return null;
+            using (SHA256 sha = SHA256.Create())
+            {
+                return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(password)));
+            }
         }
         public static bool ValidateToken()
         {
@@ -45,7 +55,7 @@ namespace MobileApp.Utility
                                 using (MobileApp_Entities entities = new MobileApp_Entities())
                                 {
                                     var Matched_MobileUserDetails = entities.MobileUserDetails.Where(x => x.SubUserId == Userid).FirstOrDefault();
-                                    if (Matched_MobileUserDetails.Password == tt)
+                                    if (HashPassword(Matched_MobileUserDetails.Password) == tt)
                                     {
                                         if (Matched_MobileUserDetails != null)
                                         {
@@ -61,7 +71,7 @@ namespace MobileApp.Utility
                                 using (MobileApp_Entities entities = new MobileApp_Entities())
                                 {
                                     var Matched_User = entities.User.Where(x => x.UserId == Userid).FirstOrDefault();
-                                    if (Matched_User.Password == tt)
+                                    if (HashPassword(Matched_User.Password) == tt)
                                     {
                                         if (Matched_User != null)
                                         {
@@ -78,7 +88,7 @@ namespace MobileApp.Utility
                                 using (MobileApp_Entities entities = new MobileApp_Entities())
                                 {
                                     var Matched = entities.User.Where(x => x.UserId == Userid).FirstOrDefault();
-                                    if (Matched.Password == tt)
+                                    if (HashPassword(Matched.Password) == tt)
                                     {
                                         if (Matched != null)
                                         {
