@@ -104,12 +104,13 @@ namespace MobileApp
         }
 
         /// <summary>
-        /// Scales back up to 1 but does not restore Opacity. A layout hidden by HideLayout stays
-        /// invisible until its Opacity is reset elsewhere.
+        /// Scales back up to 1 and fades Opacity back to 1, so a layout hidden by HideLayout
+        /// becomes visible again.
         /// </summary>
         public static void ShowLayout(StackLayout stackLayout)
         {
             stackLayout.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+            stackLayout.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
         }
 
         public static void HideLayout(StackLayout stackLayout)
