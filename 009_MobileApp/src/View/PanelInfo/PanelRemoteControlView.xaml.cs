@@ -11,6 +11,8 @@ namespace MobileApp.View.PanelInfo
     public partial class PanelRemoteControlView : ContentPage
     {
         private PanelRemoteControlViewModel _panelRemoteControl;
+        private int _timerGeneration;
+        private bool _isVisible;
 
         public PanelRemoteControlView(string panelId)
         {
@@ -18,34 +20,60 @@ namespace MobileApp.View.PanelInfo
             // Set before InitializeComponent so the XAML bindings resolve against this view model.
             this.BindingContext = _panelRemoteControl;
             this.Appearing += OnAppearing;
+            this.Disappearing += OnDisappearing;
             this.InitializeComponent();
         }
 
         protected void OnAppearing(object sender, EventArgs e)
         {
             // IsAppearing is set only after the first refresh completes, so a later Appearing
-            // skips the loader and does not start a second five-second timer; an Appearing that
-            // fires before then still starts another one.
+            // skips the loader and only restarts the five-second timer; an Appearing that
+            // fires before then still runs another first refresh.
+            _isVisible = true;
             if (_panelRemoteControl.IsAppearing)
             {
+                StartRefreshTimer();
                 return;
             }
             UIHelper.ShowLoader(); 
             Task.Run(async () => {
-                await _panelRemoteControl.RefreshRemoteControlStateAsync();
-                _panelRemoteControl.IsAppearing = true;
-
-                Device.BeginInvokeOnMainThread(() => 
+                try
                 {
-                    UIHelper.HideLoader();
-                    // Returning true keeps the timer running for the app's lifetime, even after
-                    // the page is left; each tick refreshes on a worker thread.
-                    Device.StartTimer(TimeSpan.FromSeconds(5), () =>
+                    await _panelRemoteControl.RefreshRemoteControlStateAsync();
+                    _panelRemoteControl.IsAppearing = true;
+                }
+                finally
+                {
+                    Device.BeginInvokeOnMainThread(() => 
                     {
-                        Task.Run(async () => await _panelRemoteControl.RefreshRemoteControlStateAsync());
-                        return true;
+                        UIHelper.HideLoader();
+                        if (_isVisible)
+                        {
+                            StartRefreshTimer();
+                        }
                     });
-                });
+                }
+            });
+        }
+
+        private void OnDisappearing(object sender, EventArgs e)
+        {
+            _isVisible = false;
+            _timerGeneration++;
+        }
+
+        private void StartRefreshTimer()
+        {
+            int generation = ++_timerGeneration;
+            // The timer runs while the page is shown; each tick refreshes on a worker thread.
+            Device.StartTimer(TimeSpan.FromSeconds(5), () =>
+            {
+                if (generation != _timerGeneration)
+                {
+                    return false;
+                }
+                Task.Run(async () => await _panelRemoteControl.RefreshRemoteControlStateAsync());
+                return true;
             });
         }
     }
