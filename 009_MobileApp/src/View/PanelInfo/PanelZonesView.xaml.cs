@@ -34,15 +34,25 @@ namespace MobileApp.View.PanelInfo
 
             var task = Task.Run(async () =>
             {
-                await _panelZonesModel.RefreshPanelZonesDataAsync();
-                _panelZonesModel.IsAppearing = true;
-                // This code runs on a thread-pool thread, so hiding the loader must go back to the
-                // main thread.
-                Device.BeginInvokeOnMainThread(() =>
+                try
                 {
+                    await _panelZonesModel.RefreshPanelZonesDataAsync();
+                    _panelZonesModel.IsAppearing = true;
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Debug.WriteLine(ex);
+                }
+                finally
+                {
+                    // This code runs on a thread-pool thread, so hiding the loader must go back to the
+                    // main thread.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
 
-                    UIHelper.HideLoader();
-                });
+                        UIHelper.HideLoader();
+                    });
+                }
             });
 
             
