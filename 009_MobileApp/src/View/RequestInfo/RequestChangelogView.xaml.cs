@@ -35,11 +35,17 @@ namespace MobileApp.View.RequestInfo
             // Loading runs off the UI thread so the loader can show meanwhile.
             Task.Run(async () =>
             {
-                await _requestChangelogViewModel.RefreshRequestChangelogDataAsync();
-                _requestChangelogViewModel.IsAppearing = true;
-                // Task.Run continues on a pool thread, so the loader must be hidden through the
-                // main thread.
-                Device.BeginInvokeOnMainThread(() => { UIHelper.HideLoader(); });
+                try
+                {
+                    await _requestChangelogViewModel.RefreshRequestChangelogDataAsync();
+                    _requestChangelogViewModel.IsAppearing = true;
+                }
+                finally
+                {
+                    // Task.Run continues on a pool thread, so the loader must be hidden through the
+                    // main thread.
+                    Device.BeginInvokeOnMainThread(() => { UIHelper.HideLoader(); });
+                }
             });
         }
     }
