@@ -15,6 +15,7 @@ namespace MobileApp.ViewModel.PanelInfo
         /// </summary>
         String _panelName;
         Panel _panel = new Panel();
+        String _panelId;
         public PanelCardViewModel(String panelName)
         {
             _panelName = panelName;
@@ -41,9 +42,9 @@ namespace MobileApp.ViewModel.PanelInfo
                 return new Command(async () =>
                 {
                     IsRefreshing = true;
-                    // Uses the id of the current panel object; before the first load it holds only
-                    // the name, so the id comes from that default object.
-                    await RefreshPanelDataAsync(_panel.PanelId);
+                    // Uses the id last requested for loading, since the default panel object holds
+                    // only the name until a load succeeds.
+                    await RefreshPanelDataAsync(_panelId);
                     IsRefreshing = false;
                 });
             }
@@ -64,6 +65,7 @@ namespace MobileApp.ViewModel.PanelInfo
             !_panel.LastTest.HasValue ? "-" : _panel.LastTest.Value.ToString("HH:mm:ss dd.MM.yyyy");
         public async Task RefreshPanelDataAsync(String panelId)
         {
+            _panelId = panelId;
             await LoadPanelDataAsync(panelId);
         }
         private async Task LoadPanelDataAsync(String panelId)
