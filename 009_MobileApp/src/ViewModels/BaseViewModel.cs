@@ -523,6 +523,8 @@ namespace MobileApp.ViewModels
 
             var portfolio = Portfolios.FirstOrDefault(e => e.Id.Equals(projectToAdd.PortfolioId));
 
+            if (portfolio == null) return null;
+
             if (option == UpdateType.Create) portfolio.Projects.Add(projectToAdd);
             else portfolio.Projects.Remove(projectToAdd);
 
