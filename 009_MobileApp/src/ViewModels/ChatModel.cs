@@ -93,13 +93,14 @@ namespace MobileApp.ViewModels
 
         public async Task UpdateData()
         {
+            Boolean started = false;
             try
             {
-                // IsLoad stops overlapping polls; a call that finds it set only runs the finally
-                // block.
+                // IsLoad stops overlapping polls; a call that finds it set does nothing.
                 if (!IsLoad)
                 {
                     this.IsLoad = true;
+                    started = true;
                     await Task.Delay(25);
 
                     string token = AppSetting.Get.currentUser.Login.Token;
@@ -119,10 +120,11 @@ namespace MobileApp.ViewModels
             }
             finally
             {
-                this.IsLoad = false;
+                if (started)
+                    this.IsLoad = false;
                 // Each pass awaits the next one after 5 s, so the polling goes on until
                 // СycleUpdate is false and also runs after a failed pass.
-                if (СycleUpdate)
+                if (started && СycleUpdate)
                 {
                     await Task.Delay(5000);
                     await UpdateData();
@@ -178,11 +180,13 @@ namespace MobileApp.ViewModels
 
         public async Task UpdateData()
         {
+            Boolean started = false;
             try
             {
                 if (!IsLoad) // Обновление должно выполняться только один раз
                 {
                     this.IsLoad = true;
+                    started = true;
                     await Task.Delay(25);
 
                     // A chat not yet stored has Id 0; all chats are fetched and the local one for
@@ -210,9 +214,12 @@ namespace MobileApp.ViewModels
             }
             finally
             {
-                this.IsLoad = false;
-                await Task.Delay(2000);
-                await UpdateData();
+                if (started)
+                {
+                    this.IsLoad = false;
+                    await Task.Delay(2000);
+                    await UpdateData();
+                }
             }
         }
     }
