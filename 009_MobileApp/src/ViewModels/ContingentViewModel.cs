@@ -42,10 +42,18 @@ namespace MobileApp.ViewModels
             List<Department> departments = await AppSetting.Get.dbClassAsync.Table<Department>().ToListAsync();
             List<LoginToUser> loginToUser = await AppSetting.Get.dbClassAsync.Table<LoginToUser>().ToListAsync();
 
-            // The token comes from the login linked to the user; a missing link or login throws,
-            // and the throw is lost inside async void, so ContLoad stays false.
-            string token = logins.FirstOrDefault(l => l.Id == loginToUser.FirstOrDefault(x => x.UserId == user.Id).LoginId).Token;
-            string departmentId = departments.FirstOrDefault(x => x.UserId == user.Id).Id.ToString();
+            // The token comes from the login linked to the user; a missing link, login or
+            // department ends loading with the list left as it is.
+            LoginToUser link = loginToUser.FirstOrDefault(x => x.UserId == user.Id);
+            Logins login = link == null ? null : logins.FirstOrDefault(l => l.Id == link.LoginId);
+            Department department = departments.FirstOrDefault(x => x.UserId == user.Id);
+            if (login == null || department == null)
+            {
+                ContLoad = true;
+                return;
+            }
+            string token = login.Token;
+            string departmentId = department.Id.ToString();
 
             BasicResponse Result = await DataSender.GetApiData($"{url}department.contingent.get/?token={token}&departmentId={departmentId}");
             
