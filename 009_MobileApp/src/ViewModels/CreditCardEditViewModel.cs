@@ -182,8 +182,13 @@ namespace MobileApp.ViewModels
                 return false;
             }
 
-            // ParseExact needs the slash at position 2; another separator character throws here.
-            var pickedDate = DateTime.ParseExact(Valid.Entry.Text, "MM/yy", System.Globalization.CultureInfo.InvariantCulture);
+            // Parsing needs the slash at position 2; another separator character is rejected here.
+            if (!DateTime.TryParseExact(Valid.Entry.Text, "MM/yy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var pickedDate))
+            {
+                Valid.ErrorMsg.Text = "Неправильный срок действия карты";
+                Valid.ErrorMsg.IsVisible = true;
+                return false;
+            }
             var daysInMonth = DateTime.DaysInMonth(pickedDate.Year, pickedDate.Month);
             // The card counts as valid through the first day of the month's last day, e.g. "02/28"
             // expires after 29 Feb 2028 00:00 local time.
@@ -228,13 +233,19 @@ namespace MobileApp.ViewModels
                 PaymentSumm.ErrorMsg.IsVisible = true;
                 return false;
             }
-            else if (double.Parse(PaymentSumm.Entry.Text) < 10)
+            else if (!double.TryParse(PaymentSumm.Entry.Text, out var summ))
+            {
+                PaymentSumm.ErrorMsg.Text = "Неправильная сумма";
+                PaymentSumm.ErrorMsg.IsVisible = true;
+                return false;
+            }
+            else if (summ < 10)
             {
                 PaymentSumm.ErrorMsg.Text = "Сумма не может быть меньше 10 рублей";
                 PaymentSumm.ErrorMsg.IsVisible = true;
                 return false;
             }
-            else if (double.Parse(PaymentSumm.Entry.Text) > 15000)
+            else if (summ > 15000)
             {
                 PaymentSumm.ErrorMsg.Text = "Сумма не может быть больше 15 000 рублей";
                 PaymentSumm.ErrorMsg.IsVisible = true;
