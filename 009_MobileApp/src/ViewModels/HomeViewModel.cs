@@ -106,13 +106,17 @@ namespace MobileApp.ViewModels
                 List<LoginToUser> indexList = LoginToUser;
 
                 ObservableCollection<User> t = new ObservableCollection<User>();
-                for (int i = 0; i < Users.Count; i++)
+                foreach (var userId in indexList.Select(x => x.UserId).Distinct())
                 {
-                    // Users are reordered to follow the row order of LoginToUser. This needs at
-                    // least as many link rows as users; with fewer, the exception is caught and
-                    // Profiles is left unbuilt.
-                    t.Add(Users.FirstOrDefault(z => z.Id == indexList[i].UserId));
+                    // Users are reordered to follow the row order of LoginToUser. Users without
+                    // a link row keep their place after the linked ones.
+                    User linked = Users.FirstOrDefault(z => z.Id == userId);
+                    if (linked != null)
+                        t.Add(linked);
                 }
+                foreach (User u in Users)
+                    if (!t.Contains(u))
+                        t.Add(u);
 
                 Users = t;
 
@@ -126,11 +130,11 @@ namespace MobileApp.ViewModels
                         Surname = item.Surname,
                         Patronumic = item.Patronumic,
                         ShortName = item.Surname.Substring(0, 1) + item.FirstName.Substring(0, 1),
-                        DepartmentTitle = item.Department.UserClass,
-                        InstituteTitle = item.Department.Title,
+                        DepartmentTitle = item.Department?.UserClass,
+                        InstituteTitle = item.Department?.Title,
                         UserPictureUrl = "profile_placeholder",
-                        BuffetMoney = item.Bills.FirstOrDefault(x => x.BillType == "Buffet").Balance,
-                        DiningroomMoney = item.Bills.FirstOrDefault(x => x.BillType == "Diningroom").Balance,
+                        BuffetMoney = item.Bills?.FirstOrDefault(x => x.BillType == "Buffet")?.Balance ?? 0,
+                        DiningroomMoney = item.Bills?.FirstOrDefault(x => x.BillType == "Diningroom")?.Balance ?? 0,
                         AlgaMoney = 0.00F
                     });
                 }
@@ -174,10 +178,10 @@ namespace MobileApp.ViewModels
                 return;
             if (!AppSetting.activeNetwork)
                 return;
+            if (IsLoad == true)
+                return;
             try
             {
-                if (IsLoad == true)
-                    return;
                 IsLoad = true;
 
                 User usr = AppSetting.Get.currentUser;
