@@ -98,8 +98,9 @@ namespace MobileApp.ViewModels
                                 Application.Current.MainPage.DisplayAlert(AppResource.Error, AppResource.ErrorGetData, "OK");
                             }
                             );
-                            // IsValid is not reset on this path, so the submit button stays
-                            // disabled.
+                            // IsValid is reset on this path, so the submit button can be used
+                            // again.
+                            IsValid = true;
                             return;
                         }
                         else
@@ -118,7 +119,8 @@ namespace MobileApp.ViewModels
                                     Application.Current.MainPage.DisplayAlert(AppResource.Error, AppResource.InvalidPultVersion, "OK");
                                 }
                                 );
-                                // This path also leaves IsValid false.
+                                // This path also resets IsValid.
+                                IsValid = true;
                                 return;
                             }
                             // The login and token are saved before the page switches, since later
