@@ -190,7 +190,7 @@ namespace MobileApp.ViewModels
                             item.Schedule.DepartamentGroup = departamentGroups?
                                 .FirstOrDefault(x => x.Id == item?.Schedule?.DepartmentGroupId);
                         }
-                        if (item.Schedule?.Period?.StartDate != null)
+                        if (item.Schedule?.Period?.StartDate != null && periods.Any(x => x.ShortTitle == item.Schedule.Period.ShortTitle))
                         {
                             // The slot date is counted from the start of the shift period with the
                             // same ShortTitle. It adds (week number - 1) * 7 days, then DayOrder %
@@ -259,7 +259,7 @@ namespace MobileApp.ViewModels
                                 // lessons of the same discipline and group. It stops at the first
                                 // date the calendar does not mark, when no slot is left, or after
                                 // the end of the last education period.
-                                if (calendarItem?.DayType.Keyword != null)
+                                if (calendarItem?.DayType?.Keyword != null)
                                 {
                                     try
                                     {
@@ -271,7 +271,7 @@ namespace MobileApp.ViewModels
 
                                             if (nextScheduleToWeek == null)
                                                 break;
-                                            var keyword = Calendars.FirstOrDefault(d => d.CalendarDate == nextScheduleToWeek.DateTime)?.DayType.Keyword;
+                                            var keyword = Calendars.FirstOrDefault(d => d.CalendarDate == nextScheduleToWeek.DateTime)?.DayType?.Keyword;
                                             if (keyword == null)
                                             {
                                                 nextDateLesson = nextScheduleToWeek.DateTime;
@@ -362,7 +362,7 @@ namespace MobileApp.ViewModels
                 var listLesson = new List<Lesson>();
                 // Lessons are sorted by date, then by bell, so entrance times below follow lesson
                 // order. This relies on Bell being set in the loop above.
-                var OrderTomeWork = MyLesson.OrderBy(u => u.DateTime).ThenBy(u => u.Bell.Id);
+                var OrderTomeWork = MyLesson.OrderBy(u => u.DateTime).ThenBy(u => u.Bell?.Id);
                 listLesson = OrderTomeWork.ToList();
 
                 #endregion
