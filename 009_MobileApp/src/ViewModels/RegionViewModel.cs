@@ -13,8 +13,8 @@ namespace MobileApp.ViewModels
     public class TabelDetailViewModel : BaseViewModel
     {
         private int disciplineId;
-        public ObservableCollection<TabelDetail> tabelDetail { get; private set; }
-        public ObservableCollection<TabelDetailGroup> tabelDetailGroup { get; private set; }
+        public ObservableCollection<TabelDetail> tabelDetail { get; private set; } = new ObservableCollection<TabelDetail>();
+        public ObservableCollection<TabelDetailGroup> tabelDetailGroup { get; private set; } = new ObservableCollection<TabelDetailGroup>();
         public Command LoadTabelDetailCommand { get; }
         public Command LoadDisciplineNameCommand { get; }
         public string disciplineName { get; set; }
@@ -30,7 +30,7 @@ namespace MobileApp.ViewModels
             disciplineName = AppSetting.Get.dbClass.Table<Discipline>().FirstOrDefault(x => x.Id == disciplineId).Title;
             LoadTabelDetailCommand = new Command(async () => await ExecuteLoadTabelDetailCommand());
             // The first load starts on a worker thread from the constructor and is not awaited, so
-            // the collections are replaced after the view may already be bound to them.
+            // the collections are filled after the view may already be bound to them.
             _ = Task.Run(async () => await ExecuteLoadTabelDetailCommand());
         }
 
@@ -39,10 +39,10 @@ namespace MobileApp.ViewModels
             try
             {
                 IsBusy = true;
-                // New collection instances are assigned on each run instead of clearing the old
-                // ones, and these properties raise no change notification.
-                tabelDetail = new ObservableCollection<TabelDetail>();
-                tabelDetailGroup = new ObservableCollection<TabelDetailGroup>();
+                // The same collection instances are cleared on each run, so the bound view
+                // keeps observing them.
+                tabelDetail.Clear();
+                tabelDetailGroup.Clear();
 
                 var allPeriods = await AppSetting.Get.GetShiftPeriod();
                 var user = AppSetting.Get.currentUser;
