@@ -48,7 +48,7 @@ namespace MobileApp.ViewModels
 
                 // Token comes from the login linked to the current user; with no link or no
                 // department the lookup throws and the catch below leaves school_list empty and
-                // SchoolLoad false.
+                // still sets SchoolLoad to true.
                 string token = Logins.FirstOrDefault(l => l.Id ==
                                     LoginToUser.FirstOrDefault(x => x.UserId == user.Id).LoginId).Token;
                 string InstituteId = Departments.FirstOrDefault(x => x.UserId == user.Id).InstituteId.ToString();
@@ -72,7 +72,7 @@ namespace MobileApp.ViewModels
             }
             catch (Exception)
             {
-                
+                SchoolLoad = true;
             }
         }
     }
