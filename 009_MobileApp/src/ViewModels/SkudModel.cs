@@ -28,8 +28,14 @@ namespace MobileApp.ViewModels
 
         async void LoadData()
         {
-            await LoadFromGetawey();
-            await UpdateData();
+            try
+            {
+                await LoadFromGetawey();
+                await UpdateData();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public async Task LoadFromGetawey()
