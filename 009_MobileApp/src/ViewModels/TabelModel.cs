@@ -124,7 +124,7 @@ namespace MobileApp.ViewModels
                     Data = new ObservableCollection<Grouping<Discipline, Grouping<Period, Lesson>>>(schedule.Select(x => new { x.Discipline, x.Period }).Distinct().GroupBy(g => g.Discipline)
                          .Select(d => new Grouping<Discipline, Grouping<Period, Lesson>>(
                                  d.Key,
-                                                 allLesson.OrderBy(x => x.Discipline.Title).ThenBy(x => x.DateTime).GroupBy(gg => gg.Period)
+                                                 allLesson.Where(x => x.Period != null).OrderBy(x => x.Discipline?.Title).ThenBy(x => x.DateTime).GroupBy(gg => gg.Period)
                                                 .Select(pp => new Grouping<Period, Lesson>(pp.Key, pp.Where(z => (z.DateTime >= pp.Key.StartDate && z.DateTime <= pp.Key.EndDate) && z.DisciplineId == d.Key.Id))))
                              ).ToList()
                          );
