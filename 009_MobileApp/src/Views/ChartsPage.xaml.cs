@@ -15,8 +15,8 @@ namespace MobileApp.Views
     public partial class ChartsPage : ContentPage
     {
         /// <summary>
-        /// Chart entry lists are fields and are only ever appended to, so each Fill method adds its
-        /// entries on top of whatever an earlier run left in them.
+        /// Chart entry lists are fields; each Fill method appends to them, and MyOnAppearing clears
+        /// them before every load.
         /// </summary>
         private ChartsModel viewModel;
         private List<ChartEntry> period_average_entries = new List<ChartEntry>();
@@ -212,8 +212,7 @@ namespace MobileApp.Views
                 Grid.SetColumnSpan(noAbsences, 2);
             }
 
-            // A new grid is added on each call, so every load appends another block below earlier
-            // ones.
+            // A new grid is added on each call; MyOnAppearing clears the stack before every load.
             theme_absences_stack.Children.Add(theme_absences_grid);
             loader.IsVisible = false;
 
@@ -332,6 +331,7 @@ namespace MobileApp.Views
             period_averages_chart_nomarks.IsVisible = false;
             if (viewModel.period_averages.Any())
             {
+                period_averages_chart.IsVisible = true;
                 // A missing average counts as 0 and is scaled by 10 like the radar chart, e.g.
                 // 3.85 becomes 38.
                 viewModel.period_averages.ForEach(x => period_average_entries.Add(new ChartEntry((int)(x.AvgMark.GetValueOrDefault() * 10))
