@@ -53,7 +53,7 @@ namespace MobileApp.Views
                     // field. Later edits keep the logo until the field is cleared.
                     if (string.IsNullOrEmpty(e?.OldTextValue))
                     {
-                        Task.Run(() =>
+                        Device.BeginInvokeOnMainThread(() =>
                         {
                             var cardType = CreditCardHelp.GetCardType(e.NewTextValue);
                             if (cardType != CardType.Undefined)
