@@ -112,8 +112,7 @@ namespace MobileApp.Views
                         $"Lid: {AppSetting.Get.currentUser.Login.Id.ToString()}<br />" +
                         $"Uid: {AppSetting.Get.currentUser.Id.ToString()}<br />" +
                         $"Login: {AppSetting.Get.currentUser.Login.Login}<br />" +
-                        $"DepartmentId: {AppSetting.Get.currentUser.DepartmentId.ToString()}<br />" +
-                        $"Токен: {AppSetting.Get.currentUser.Login.Token}",
+                        $"DepartmentId: {AppSetting.Get.currentUser.DepartmentId.ToString()}<br />",
 
                 BodyFormat = EmailBodyFormat.Html,
                 To = new List<string>() { "mobile.support@company.example", "dev.support@company.example" }
@@ -130,7 +129,14 @@ namespace MobileApp.Views
             
             // Only opens the composer; the user may still cancel there, and the page state is not
             // reset afterwards.
-            await Email.ComposeAsync(message);
+            try
+            {
+                await Email.ComposeAsync(message);
+            }
+            catch (Exception)
+            {
+                // No mail composer available or it failed to open
+            }
         }
         /// <summary>
         /// Returns null when picking fails or is cancelled, so callers test for null instead of
