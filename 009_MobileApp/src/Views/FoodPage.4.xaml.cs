@@ -14,7 +14,7 @@ namespace MobileApp.Views
             var bills = await AppSetting.Get.dbClassAsync.Table<Bill>().Where(x => x.UserId == AppSetting.Get.currentUser.Id).ToListAsync();
             // Takes the first account of this type for the current user; a user without one makes
             // Find return no record.
-            var bill = bills.Find(x => x.BillType == billtype).Balance;
+            var bill = bills.Find(x => x.BillType == billtype)?.Balance ?? 0;
             Color backgorund_color;
             // A zero balance is not overdrawn, so it gets green.
             if (bill < 0)
