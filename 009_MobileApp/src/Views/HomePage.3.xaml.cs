@@ -75,15 +75,15 @@ namespace MobileApp.Views
             ApiServices.GetViewModel.SelectTab(Session.nSchedule, 9);
             Session.MealTimes = await ApiServices.MealTimeGetList(await ApiServices.it.MealTimeGetList(Session.nSchedule, days));
             // Before 16:00 the afternoon-snack list is chosen, otherwise the dinner list.
-            // FirstOrDefault gives null when the title is not found, and reading MealTimeItems
-            // then throws.
+            // FirstOrDefault gives null when the title is not found, and the current list is
+            // then kept.
             if (DateTime.Now.Hour < 16)
             {
-                Session.MealTimeModels = Session.MealTimes.FirstOrDefault(x => x.Title == MealTimeConverter.GetTitle(MealTimeType.полдник)).MealTimeItems;
+                Session.MealTimeModels = Session.MealTimes.FirstOrDefault(x => x.Title == MealTimeConverter.GetTitle(MealTimeType.полдник))?.MealTimeItems ?? Session.MealTimeModels;
             }
             else
             {
-                Session.MealTimeModels = Session.MealTimes.FirstOrDefault(x => x.Title == MealTimeConverter.GetTitle(MealTimeType.ужин)).MealTimeItems;
+                Session.MealTimeModels = Session.MealTimes.FirstOrDefault(x => x.Title == MealTimeConverter.GetTitle(MealTimeType.ужин))?.MealTimeItems ?? Session.MealTimeModels;
             }
 
             ApiServices.GetViewModel.LoadMargin();
