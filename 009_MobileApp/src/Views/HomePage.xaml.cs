@@ -3,6 +3,7 @@ using MobileApp.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -85,8 +86,6 @@ namespace MobileApp.Views
 
             #endregion Work with notify settings
 
-            var profiles = await AppSetting.Get.dbClassAsync.Table<LoginToUser>().ToListAsync();
-
             #region Create carousel items
 
             if (viewModel.Profiles != null)
@@ -95,10 +94,9 @@ namespace MobileApp.Views
 
                 Carousel.ItemsSource = viewModel.Profiles;
                 Carousel.BindingContext = viewModel.Profiles;
-                // The position is the current user's index in the stored LoginToUser rows, so
-                // those rows must be in the same order as Profiles. FindIndex gives -1 when there
+                // The position is the current user's index in Profiles. IndexOf gives -1 when there
                 // is no match.
-                Carousel.Position = profiles.FindIndex(x => x.UserId == AppSetting.Get.currentUser.Id);
+                Carousel.Position = viewModel.Profiles.IndexOf(viewModel.Profiles.FirstOrDefault(x => x.Id == AppSetting.Get.currentUser?.Id));
 
                 CreateNews();
             }
@@ -117,7 +115,7 @@ namespace MobileApp.Views
                 Dictionary<string, string> Data = new Dictionary<string, string>();
                 Data.Add("cardnumber", cardnum.ToString());
 
-                using (var client = new HttpClient())
+                using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
                 {
                     client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/x-www-form-urlencoded"));
                     try
@@ -127,8 +125,8 @@ namespace MobileApp.Views
                         string accessurl = (await client.PostAsync(Environment.GetEnvironmentVariable("SCHOOL_ALGA_URL") ?? "https://pay.cardservice.example/Alga.pay/GoldenCrownSite.php", new FormUrlEncodedContent(Data))).Headers.Location.ToString();
                         var pattern = "sum=";
                         var startIndex = accessurl.IndexOf(pattern) + 4;
-                        // double.Parse uses the device culture to read the number.
-                        result = double.Parse(accessurl.Substring(startIndex, accessurl.Length - startIndex)).ToString("0.00") + " ₽";
+                        // double.Parse uses the invariant culture to read the number.
+                        result = double.Parse(accessurl.Substring(startIndex, accessurl.Length - startIndex), CultureInfo.InvariantCulture).ToString("0.00") + " ₽";
                     }
                     catch (Exception)
                     {
@@ -208,9 +206,10 @@ namespace MobileApp.Views
 
         private void OnCollectionViewSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // The element is null when the selection is cleared, and that null is still passed to
-            // the detail page.
+            // The element is null when the selection is cleared, and then nothing is opened.
             var element = e.CurrentSelection.FirstOrDefault() as News;
+            if (element == null)
+                return;
 
             CreateNews();
             Navigation.PushAsync(new NewsDetaliPage(element));
