@@ -267,10 +267,10 @@ namespace MobileApp.Views
                 {
                     if (profilePage.Navigation.NavigationStack.Count > 0)
                     {
-                        // A fresh root is inserted before the current top page, and the stack is
+                        // A fresh root is inserted before the current root page, and the stack is
                         // then popped to that root. This rebuilds the tab without a visible push
                         // animation. The Else branch only runs when the stack is empty.
-                        Page pg = ((NavigationPage)profilePage).Navigation.NavigationStack[((NavigationPage)profilePage).Navigation.NavigationStack.Count - 1];
+                        Page pg = ((NavigationPage)profilePage).Navigation.NavigationStack[0];
                         ((NavigationPage)profilePage).Navigation.InsertPageBefore(new HomePage(), pg);
                         await profilePage.PopToRootAsync();
                     }
@@ -282,7 +282,7 @@ namespace MobileApp.Views
 
                 if (quabetecPage.Navigation.NavigationStack.Count > 0)
                 {
-                    Page pg = ((NavigationPage)quabetecPage).Navigation.NavigationStack[((NavigationPage)quabetecPage).Navigation.NavigationStack.Count - 1];
+                    Page pg = ((NavigationPage)quabetecPage).Navigation.NavigationStack[0];
                     ((NavigationPage)quabetecPage).Navigation.InsertPageBefore(new QuabetecPage(), pg);
                     await quabetecPage.PopToRootAsync();
                 }
@@ -293,7 +293,7 @@ namespace MobileApp.Views
 
                 if (foodPage.Navigation.NavigationStack.Count > 0)
                 {
-                    Page pg = ((NavigationPage)foodPage).Navigation.NavigationStack[((NavigationPage)foodPage).Navigation.NavigationStack.Count - 1];
+                    Page pg = ((NavigationPage)foodPage).Navigation.NavigationStack[0];
                     ((NavigationPage)foodPage).Navigation.InsertPageBefore(new FoodPage(), pg);
                     await foodPage.PopToRootAsync();
                 }
