@@ -123,8 +123,8 @@ namespace MobileApp.Views
         public async void MyOnAppearing()
         {
             // FirstOrDefaultAsync gives null when the current user has no Department row, and
-            // reading Title then throws inside an async void method.
-            school.Text = (await AppSetting.Get.dbClassAsync.Table<Department>().FirstOrDefaultAsync(x => x.UserId == AppSetting.Get.currentUser.Id)).Title;
+            // the label is then left empty.
+            school.Text = (await AppSetting.Get.dbClassAsync.Table<Department>().FirstOrDefaultAsync(x => x.UserId == AppSetting.Get.currentUser.Id))?.Title;
         }
     }
 }
