@@ -123,7 +123,7 @@ namespace MobileApp.Views
 							string response_message = "";
 							try
 							{
-								var response = FormUpload.MultipartFormDataPost(url, userAgent, dict);
+								var response = await Task.Run(() => FormUpload.MultipartFormDataPost(url, userAgent, dict));
 								using (var reader = new StreamReader(response.GetResponseStream()))
 								{
 									// The reply is judged only by its error flag; any exception
@@ -301,9 +301,10 @@ namespace MobileApp.Views
 				{
 					int fileId = file.Id;
 					// The lesson id is looked up again by file id among active rows; if the file
-					// is no longer active, FirstOrDefault returns null and reading LessonId throws
-					// inside the async handler.
-					int lessonIdb = AppSetting.Get.dbClass.Table<TeacherFiles>().Where(x => x.Active == true && x.Id == fileId).FirstOrDefault().LessonId;
+					// is no longer active, the tap does nothing.
+					var teacherFile = AppSetting.Get.dbClass.Table<TeacherFiles>().Where(x => x.Active == true && x.Id == fileId).FirstOrDefault();
+					if (teacherFile == null) return;
+					int lessonIdb = teacherFile.LessonId;
 					int instituteId = AppSetting.Get.currentUser.Department.InstituteId;
 					string type = file.Type;
 					string title = file.Title;
