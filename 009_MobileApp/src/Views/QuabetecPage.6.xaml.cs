@@ -943,8 +943,7 @@ namespace MobileApp.Views
                                 VerticalOptions = LayoutOptions.StartAndExpand,
                             });
                             var lessonStr = "";
-                            // A null bell title leaves the number empty here, but the line at 954
-                            // still dereferences the title.
+                            // A null bell title leaves the number empty here.
                             if (day.Schedule?.Bell?.Title != null)
                             {
                                 lessonStr = day.Schedule.Bell.Title.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[0];
@@ -1085,7 +1084,7 @@ namespace MobileApp.Views
 
                             stackWindow.Children.Add(new Label
                             {
-                                Text = $"{day.Schedule.Bell.Title.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[0]} урок{comma}{okno}",
+                                Text = $"{lessonStr} урок{comma}{okno}",
                                 Style = (Style)Application.Current.Resources["quabetec_black_label"],
                                 HorizontalTextAlignment = TextAlignment.Start
                             });
@@ -1246,8 +1245,9 @@ namespace MobileApp.Views
                                         TextType = TextType.Html
                                     });
                                     // Teacher files are attached only when homework text exists.
-                                    // This view does not set pId, so addTeacherFiles sees the
-                                    // value left by the last SchAsync call.
+                                    // pId is set to this lesson's previous lesson of the same
+                                    // discipline before addTeacherFiles reads it.
+                                    pId = day.Lesson.DisciplineId != 0 && Int32.TryParse(viewModel.GetPrevLessonId(day.DateTime, day.Lesson.DisciplineId).ToString(), out int prevLessonIdParsed) ? prevLessonIdParsed : 0;
                                     infoFileLesson.Children.Add(addTeacherFiles());
                                 }
 
@@ -1287,10 +1287,10 @@ namespace MobileApp.Views
                                 if (day.Schedule.Teacher != null)
                                 {
                                     var stackTeach = new StackLayout() { Orientation = StackOrientation.Horizontal, Padding = new Thickness(0, 10, 0, 0) };
-                                    // FIO must have at least three parts. Fewer parts throw here,
-                                    // and SchWeekAsync does not catch it.
+                                    // The surname is followed by the initials of up to two more
+                                    // parts of FIO, e.g. "Surname N.P.".
                                     var arrTeach = day.Schedule.Teacher.FIO.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                                    var teach = arrTeach[0] + " " + arrTeach[1].Substring(0, 1) + "." + arrTeach[2].Substring(0, 1) + ".";
+                                    var teach = arrTeach.FirstOrDefault() + (arrTeach.Length > 1 ? " " + string.Concat(arrTeach.Skip(1).Take(2).Select(p => p.Substring(0, 1) + ".")) : "");
                                     stackTeach.Children.Add(new Label
                                     {
                                         Text = teach,
