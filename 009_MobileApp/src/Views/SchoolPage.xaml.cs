@@ -46,30 +46,43 @@ namespace MobileApp.Views
             // time of the last notice.
             if (AppSetting.activeNetwork)
             {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    schoolScrollView.IsVisible = true;
+                    schoolTitleStack.IsVisible = true;
+                    schoolNoDataStack.IsVisible = false;
+                });
                 if (e.PropertyName == nameof(viewModel.SchoolLoad) && viewModel.SchoolLoad)
                 {
                     // Runs on the UI thread because the view model may raise this event from
-                    // another thread. Visibility is set below without waiting for it.
+                    // another thread, after the visibility above.
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         FillSchool();
                     });
                 }
-                schoolScrollView.IsVisible = true;
-                schoolTitleStack.IsVisible = true;
-                schoolNoDataStack.IsVisible = false;
             }
             else
             {
-                schoolScrollView.IsVisible = false;
-                schoolTitleStack.IsVisible = false;
-                schoolNoDataStack.IsVisible = true;
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    schoolScrollView.IsVisible = false;
+                    schoolTitleStack.IsVisible = false;
+                    schoolNoDataStack.IsVisible = true;
+                });
             }
         }   
 
         void FillSchool()
         {
-            // Requires school_list to hold at least one item; an empty list throws here.
+            // An empty list (the load failed) shows the no-data text instead of the card.
+            if (viewModel.school_list.Count == 0)
+            {
+                schoolScrollView.IsVisible = false;
+                schoolTitleStack.IsVisible = false;
+                schoolNoDataStack.IsVisible = true;
+                return;
+            }
             SchoolTitle = viewModel.school_list[0].info.FullTitle;
 
             // The director row has no check and is always shown, even when Director is empty.
