@@ -83,6 +83,7 @@ namespace MobileApp.Views
             }
             catch
             {
+                themeChanger.IsEnabled = true;
                 OSTheme.IsVisible = false;
             }
         }
