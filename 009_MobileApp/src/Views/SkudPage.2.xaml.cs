@@ -435,7 +435,7 @@ namespace MobileApp.Views
                     string json = await webClient.DownloadStringTaskAsync(url);
 
                     // If the response is empty, the previous skudSides and labels are kept.
-                    if (!String.IsNullOrEmpty(json))
+                    if (!String.IsNullOrEmpty(json) && date_begin == _monday)
                     {
                         SkudSideData result = JsonConvert.DeserializeObject<SkudSideData>(json);
 
@@ -511,10 +511,12 @@ namespace MobileApp.Views
                 // A left swipe moves to the next week and a right swipe to the previous one. These
                 // match the forth and back arrows.
                 case SwipeDirection.Left:
-                    WeekForth_Tapped(this, new EventArgs());
+                    if (weekForth.IsEnabled)
+                        WeekForth_Tapped(this, new EventArgs());
                     break;
                 case SwipeDirection.Right:
-                    WeekBack_Tapped(this, new EventArgs());
+                    if (weekBack.IsEnabled)
+                        WeekBack_Tapped(this, new EventArgs());
                     break;
             }
             isBusy = false;
@@ -528,9 +530,10 @@ namespace MobileApp.Views
             if (today.DayOfWeek == weekDay)
                 return today;
 
-            // Subtracting the enum values gives the offset back to Monday. For example, Wednesday
-            // (3) minus Monday (1) is 2, so this steps two days back.
-            DateTime monday = today.AddDays(-(today.DayOfWeek - DayOfWeek.Monday));
+            // The number of days since Monday, with Sunday counted as the seventh day, gives the
+            // offset back to Monday. For example, Wednesday is 2 days after Monday, so this steps
+            // two days back.
+            DateTime monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
 
             return monday;
         }
