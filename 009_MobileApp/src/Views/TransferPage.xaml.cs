@@ -65,13 +65,12 @@ namespace MobileApp.Views
         {
             BillTo.Items.Clear();
 
-            foreach (string item in BillForm.Items)
+            for (int i = 0; i < BillForm.Items.Count; i++)
             {
-                // Items are compared as display text, so another bill with the same title and
-                // balance would be dropped as well.
-                if (item != BillForm.Items[BillForm.SelectedIndex])
+                // Items are compared by position, so only the selected source bill is dropped.
+                if (i != BillForm.SelectedIndex)
                 {
-                    BillTo.Items.Add(item);
+                    BillTo.Items.Add(BillForm.Items[i]);
                 }
             }
 
