@@ -346,7 +346,7 @@ namespace MobileApp.Views
             if (!(string.IsNullOrEmpty(keyword)) && keyword.Length >= 1 )
             {
                 listView.ItemsSource = datas.Where(a =>
-                        a.Address.ToLower().Contains(keyword.ToLower()));
+                        a.Address != null && a.Address.ToLower().Contains(keyword.ToLower()));
 
                 return;
             }
@@ -675,6 +675,7 @@ namespace MobileApp.Views
                     // OnAppearing sees fresh data.
                     cacheAddress.addressList = new List<addressesEdited>();
                     var dataRefresh = await LoadData();
+                    datas = dataRefresh;
                     listView.ItemsSource = dataRefresh;
                     listView.IsRefreshing = false;
                     listView.Header=dataRefresh.Any() ? null : txtNoData;
@@ -715,7 +716,7 @@ namespace MobileApp.Views
             if (keyword.Length >= 3 )
             {
                 listView.ItemsSource = datas.Take(1000).Where(a =>
-                        a.Address.ToLower().Contains(keyword.ToLower()));
+                        a.Address != null && a.Address.ToLower().Contains(keyword.ToLower()));
                 
                 return;
             }
