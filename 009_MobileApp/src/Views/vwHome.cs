@@ -219,13 +219,24 @@ namespace MobileApp.Views
         private static async Task CheckVersion()
         {
             var result = await HttpRequest.POST("/api/Doorknock/GetAppVersion?appVersion=" + deviceParam.AppVer);
+            if (result.IsSuccessStatusCode == false)
+            {
+                return;
+            }
 
             var content = await result.Content.ReadAsStringAsync();
-            var init = JsonConvert.DeserializeObject<initVal>(content);
+            initVal init = null;
+            try
+            {
+                init = JsonConvert.DeserializeObject<initVal>(content);
+            }
+            catch (JsonException)
+            {
+            }
 
             // Code 0 means the version is accepted; any other code goes with its message to
             // vwMessage.
-            if (init.Code != 0)
+            if (init != null && init.Code != 0)
             {
                 await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(new vwMessage(init.Code, init.Message));
             }
