@@ -167,7 +167,7 @@ public static class NavigationHelper
         }
 
         var pagesCount = LogicState.CurrentDataContent.Pages.Length;
-        var pagesCountLinkable = LogicState.CurrentDataContent.FilteredLinkablePages == null ? 0 : LogicState.CurrentDataContent.LinkablePages.Length;
+        var pagesCountLinkable = LogicState.CurrentDataContent.FilteredLinkablePages == null ? 0 : LogicState.CurrentDataContent.FilteredLinkablePages.Length;
         var pages = new DataContentPageElement[pagesCount + pagesCountLinkable];
 
         for (var i = 0; i < pages.Length; i++)
