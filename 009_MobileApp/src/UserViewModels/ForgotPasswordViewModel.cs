@@ -99,7 +99,7 @@ namespace MobileApp.UserViewModels
 
             var sendRestoreUserPasswordRequest = new SendRestoreUserPasswordRequest(Email);
 
-            var sendRestoreUserPasswordResponse = await UnitOfWork.UserRepository.SendRestoreUserPasswordAsync(sendRestoreUserPasswordRequest).ConfigureAwait(false);
+            var sendRestoreUserPasswordResponse = await UnitOfWork.UserRepository.SendRestoreUserPasswordAsync(sendRestoreUserPasswordRequest).ConfigureAwait(true);
 
             // Any non-success code is shown as a server-unavailable message; the response gives no
             // more detail to the user.
@@ -109,8 +109,6 @@ namespace MobileApp.UserViewModels
 
                 SetPrincipalActivityIndicatorVisibility(false);
 
-                // ConfigureAwait(false) above means this setter and the toast may run off the UI
-                // thread.
                 ToastMessage = "Por el momento no están disponibles los servidores de autenticación de la aplicación";
 
                 ShowDangerToast();
