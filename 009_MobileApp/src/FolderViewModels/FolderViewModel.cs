@@ -371,12 +371,13 @@ namespace MobileApp.FolderViewModels
         }
 
         /// <summary>
-        /// Assumes UpdateProjectsInPortfolios returns the portfolio holding the project; a null
-        /// result would throw here.
+        /// UpdateProjectsInPortfolios returns the portfolio holding the project, or null when no
+        /// loaded folder has it; then nothing changes here.
         /// </summary>
         private void AddProject(ProjectDTO eventParameters)
         {
             var portfolio = UpdateProjectsInPortfolios(eventParameters, UpdateType.Add); 
+            if (portfolio == null) return;
             portfolio.IsNotificationIndicatorVisible = true;
             portfolio.RefreshCount();
         }
