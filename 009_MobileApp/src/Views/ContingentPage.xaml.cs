@@ -59,7 +59,7 @@ namespace MobileApp.Views
             List<StudentsList> studList = new List<StudentsList>();
             Label klass = new Label
             {
-                Text = AppSetting.Get.currentUser.Department.UserClass,
+                Text = AppSetting.Get.currentUser.Department?.UserClass,
                 FontSize = 22
             };
             klass.Style = (Style)Application.Current.Resources["contingent_title_label"];
