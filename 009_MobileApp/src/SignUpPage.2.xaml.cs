@@ -33,12 +33,12 @@ namespace MobileApp
                 {
                     var showAlert = false;
 
+                    // Keeps a second tap from starting another run while one is in progress.
+                    if (ViewModel.IsBusy)
+                        return;
+
                     try
                     {
-                        // Keeps a second tap from starting another run while one is in progress.
-                        if (ViewModel.IsBusy)
-                            return;
-
                         ViewModel.IsBusy = true;
 
                         ViewModel.IndicatorMsg = AppResources.RegisterUser;
@@ -254,6 +254,9 @@ namespace MobileApp
                 {
                     var showAlert = false;
 
+                    if (ViewModel.IsBusy)
+                        return;
+
                     try
                     {
 
@@ -261,9 +264,6 @@ namespace MobileApp
                         // comes back as an invalid code.
                         if (entryOTPNumber.Text != null)
                         {
-                            if (ViewModel.IsBusy)
-                                return;
-
                             ViewModel.IsBusy = true;
 
                             ViewModel.IndicatorMsg = AppResources.ValidatingCredentialsIndicator;
@@ -349,14 +349,14 @@ namespace MobileApp
 
         /// <summary>
         /// This hides the code and register sections and scales the logo, then the form, back to
-        /// full size, one after the other.
+        /// full size and opacity, one after the other.
         /// </summary>
         private async void ShowLayout()
         {
             otpStack.IsVisible = false;
             RegisterStack.IsVisible = false;
-            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
-            await registerFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+            await Task.WhenAll(logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn), logoStack.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(registerFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn), registerFormStack.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn));
         }
 
         /// <summary>
