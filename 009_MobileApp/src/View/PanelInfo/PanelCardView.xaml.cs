@@ -37,12 +37,17 @@ namespace MobileApp.View.PanelInfo
             UIHelper.ShowLoader();
             Task.Run(async () =>
             {
-                await _panelModel.RefreshPanelDataAsync(_request.PanelId);
-                _panelModel.IsAppearing = true;
-
-                // Loader calls go back to the main thread because this continuation runs on a pool
-                // thread.
-                Device.BeginInvokeOnMainThread(() => UIHelper.HideLoader());
+                try
+                {
+                    await _panelModel.RefreshPanelDataAsync(_request.PanelId);
+                    _panelModel.IsAppearing = true;
+                }
+                finally
+                {
+                    // Loader calls go back to the main thread because this continuation runs on a pool
+                    // thread.
+                    Device.BeginInvokeOnMainThread(() => UIHelper.HideLoader());
+                }
             });
         }
     }
