@@ -38,9 +38,15 @@ namespace MobileApp.View.PanelInfo
             // main thread.
             Task.Run(async () =>
             {
-                await _panelEventsModel.RefreshPanelEventsDataAsync();
-                _panelEventsModel.IsAppearing = true;
-                Device.BeginInvokeOnMainThread(() => UIHelper.HideLoader());
+                try
+                {
+                    await _panelEventsModel.RefreshPanelEventsDataAsync();
+                    _panelEventsModel.IsAppearing = true;
+                }
+                finally
+                {
+                    Device.BeginInvokeOnMainThread(() => UIHelper.HideLoader());
+                }
             });
         }
     }
