@@ -36,13 +36,19 @@ namespace MobileApp.View.PanelInfo
             UIHelper.ShowLoader();
             _ = Task.Run(async () =>
             {
-                await _panelGroupsModel.RefreshPanelGroupsDataAsync();
-                _panelGroupsModel.IsAppearing = true;
-                // The loader is hidden on the main thread because the load runs on a pool thread.
-                Device.BeginInvokeOnMainThread(() =>
+                try
                 {
-                    UIHelper.HideLoader();
-                });
+                    await _panelGroupsModel.RefreshPanelGroupsDataAsync();
+                    _panelGroupsModel.IsAppearing = true;
+                }
+                finally
+                {
+                    // The loader is hidden on the main thread because the load runs on a pool thread.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        UIHelper.HideLoader();
+                    });
+                }
             });
         }
     }
