@@ -41,12 +41,18 @@ namespace MobileApp.View.PanelInfo
             // back with BeginInvokeOnMainThread.
             Task.Run(async () =>
             {
-                await _panelPicturesModel.RefreshPanelPicturesDataAsync();
-                _panelPicturesModel.IsAppearing = true;
-                Device.BeginInvokeOnMainThread(() =>
+                try
                 {
-                    UIHelper.HideLoader();
-                });
+                    await _panelPicturesModel.RefreshPanelPicturesDataAsync();
+                    _panelPicturesModel.IsAppearing = true;
+                }
+                finally
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        UIHelper.HideLoader();
+                    });
+                }
             });
 
         }
