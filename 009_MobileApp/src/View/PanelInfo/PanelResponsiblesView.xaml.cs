@@ -34,13 +34,19 @@ namespace MobileApp.View.PanelInfo
             UIHelper.ShowLoader();
             Task.Run(async () =>
             {
-                await _panelResponsiblesViewModel.RefreshPanelResponsiblesDataAsync();
-                _panelResponsiblesViewModel.IsAppearing = true;
-                // The load runs on a worker thread, so the loader must be hidden on the UI thread.
-                Device.BeginInvokeOnMainThread(() =>
+                try
                 {
-                    UIHelper.HideLoader();
-                });
+                    await _panelResponsiblesViewModel.RefreshPanelResponsiblesDataAsync();
+                    _panelResponsiblesViewModel.IsAppearing = true;
+                }
+                finally
+                {
+                    // The load runs on a worker thread, so the loader must be hidden on the UI thread.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        UIHelper.HideLoader();
+                    });
+                }
             });
         }
     }
