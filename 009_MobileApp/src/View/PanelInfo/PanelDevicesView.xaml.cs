@@ -43,7 +43,15 @@ namespace MobileApp.View.PanelInfo
             // the await, so an appearance during the load starts another one.
             Task.Run( async() => 
             {
-                await _panelDevicesModel.RefreshPanelDevicesDataAsync();
+                try
+                {
+                    await _panelDevicesModel.RefreshPanelDevicesDataAsync();
+                }
+                catch (Exception)
+                {
+                    Device.BeginInvokeOnMainThread(() => UIHelper.HideLoader());
+                    throw;
+                }
                 _panelDevicesModel.IsAppearing = true;
 
                 // Every control change below must run on the main thread, which is why this is
