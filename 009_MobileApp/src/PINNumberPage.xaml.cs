@@ -335,11 +335,10 @@ namespace MobileApp
             await App.ExecuteIfConnected(async () =>
             {
                 bool showAlert = false;
+                if (ViewModel.IsBusy)
+                    return;
                 try
                 {
-                    if (ViewModel.IsBusy)
-                        return;
-
                     ViewModel.IsBusy = true;
                     ViewModel.IndicatorMsg = Resx.AppResources.ValidatingCredentialsIndicator;
                     layoutActivityIndicator.IsVisible = true;
