@@ -134,10 +134,10 @@ namespace MobileApp
 				await App.ExecuteIfConnected(async () =>
 				{
 					var showAlert = false;
+					if (ViewModel.IsBusy)
+						return;
 					try
 					{
-						if (ViewModel.IsBusy)
-							return;
 						ViewModel.IsBusy = true;
 						ViewModel.IndicatorMsg = AppResources.FetchCustomer;
 						layoutActivityIndicator.IsVisible = true;
@@ -231,10 +231,10 @@ namespace MobileApp
 			await App.ExecuteIfConnected(async () =>
 			{
 				var showAlert = false;
+				if (ViewModel.IsBusy)
+					return;
 				try
 				{
-					if (ViewModel.IsBusy)
-						return;
 					ViewModel.IsBusy = true;
 					ViewModel.IndicatorMsg = AppResources.SendingOtp;
 					layoutActivityIndicator.IsVisible = true;
