@@ -146,9 +146,9 @@ namespace MobileApp {
 				bool showError = false;
 				bool showTimeout = false;
 				bool noImage = false;
+				if (ViewModel.IsBusy)
+					return;
 				try {
-					if (ViewModel.IsBusy)
-						return;
 					btnSubmit.IsEnabled = false;
 					ViewModel.IsBusy = true;
 
@@ -210,8 +210,8 @@ namespace MobileApp {
 						Utils.LogError (ex, this.GetType ().Name, "Error in InstantInvoicePage SendMeterRead " + App.CurrentUser?.PartyCode);
 					}
 				} finally {
-					// This runs on every path, including the early return when busy, so IsBusy is
-					// cleared and the submit button re-enabled even when this call never set them.
+					// This runs on every path after the busy check, so IsBusy is cleared and the
+					// submit button re-enabled.
 					await layoutActivityIndicator.ScaleTo (0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
 					layoutActivityIndicator.IsVisible = false;
 					ViewModel.IsBusy = false;
