@@ -279,15 +279,15 @@ namespace MobileApp
             {
                 WebView paymentsView = null;
 
+                // Rejects a second payment while any busy operation is running, such as a load
+                // or an earlier submit, so two checkout pages cannot be pushed.
+                if (ViewModel.IsBusy)
+                {
+                    return;
+                }
+
                 try
                 {
-
-                    // Rejects a second payment while any busy operation is running, such as a load
-                    // or an earlier submit, so two checkout pages cannot be pushed.
-                    if (ViewModel.IsBusy)
-                    {
-                        return;
-                    }
 
                     // Set loading indicator
                     ViewModel.IsBusy = true;
