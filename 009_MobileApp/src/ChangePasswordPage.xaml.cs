@@ -111,6 +111,7 @@ namespace MobileApp
             await App.ExecuteIfConnected(async() =>
             {
                 var showAlert = false;
+                var setBusy = false;
                 try
                 {
                     // The XAML trigger enables the button only when both fields hold text.
@@ -128,6 +129,7 @@ namespace MobileApp
                     // From here on, every return passes through finally, which scales the
                     // indicator back to 0 and clears IsBusy.
                     ViewModel.IsBusy = true;
+                    setBusy = true;
                     ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
                     await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
                     layoutActivityIndicator.IsVisible = true;
@@ -186,7 +188,8 @@ namespace MobileApp
                 finally
                 {
                     await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
-                    ViewModel.IsBusy = false;
+                    if (setBusy)
+                        ViewModel.IsBusy = false;
                     layoutActivityIndicator.IsVisible = false;
                 }
                 // This toast is shown after finally, so it appears only once the indicator has
@@ -203,6 +206,7 @@ namespace MobileApp
             await App.ExecuteIfConnected(async() =>
             {
                 var showAlert = false;
+                var setBusy = false;
                 try
                 {
                     if (string.IsNullOrEmpty(entryNewPassword.Text) || string.IsNullOrEmpty(entryConfirmPassword.Text))
@@ -248,6 +252,7 @@ namespace MobileApp
                             // IsBusy and the indicator are set only after every input check has
                             // passed.
                             ViewModel.IsBusy = true;
+                            setBusy = true;
                             ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
                             await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
 
@@ -295,7 +300,8 @@ namespace MobileApp
                 finally
                 {
                     await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
-                    ViewModel.IsBusy = false;
+                    if (setBusy)
+                        ViewModel.IsBusy = false;
                 }
                 if (showAlert)
                 {
