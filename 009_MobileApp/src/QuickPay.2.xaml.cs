@@ -26,6 +26,7 @@ namespace MobileApp
             await App.ExecuteIfConnected(async () =>
             {
                 bool showAlert = false;
+                bool setBusy = false;
                 try
                 {
                     // This guard keeps a second tap from starting a parallel validation while one
@@ -33,6 +34,7 @@ namespace MobileApp
                     if (!ViewModel.IsBusy)
                     {
                         ViewModel.IsBusy = true;
+                        setBusy = true;
                         ViewModel.IndicatorMsg = Resx.AppResources.ValidatingOTP;
                         layoutActivityIndicator.IsVisible = true;
                         await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
@@ -171,7 +173,8 @@ namespace MobileApp
                     layoutActivityIndicator.IsVisible = false;
                     // IsBusy is cleared here even after the payment page has been pushed. That
                     // makes the web view visible through the inverse binding once loading is done.
-                    ViewModel.IsBusy = false;
+                    if (setBusy)
+                        ViewModel.IsBusy = false;
                 }
 
                 // The toast is raised outside the finally block, so it appears after the indicator
