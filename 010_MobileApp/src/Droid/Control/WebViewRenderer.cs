@@ -101,7 +101,7 @@ namespace MobileApp.Droid.Control
                     //HttpHeader
                     if (webViewer.HttpHeaderParameter != null
                         && webViewer.HttpHeaderUrl != null
-                        && Control.Url.Equals(webViewer.HttpHeaderUrl, StringComparison.InvariantCulture))
+                        && string.Equals(Control.Url, webViewer.HttpHeaderUrl, StringComparison.InvariantCulture))
                     {
                         webViewer.HttpHeaderRequestReloaded = true;
 
