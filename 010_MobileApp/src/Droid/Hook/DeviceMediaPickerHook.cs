@@ -91,9 +91,8 @@ namespace MobileApp.Droid.Hook
             }
 
             // This is reached for a missing or empty path, a missing file or no subscriber. The
-            // Delete button relies on it to report a null picture. It throws if instance or
-            // PictureResult is null.
-            instance.PictureResult(instance, new MediaPickerEventArgs((byte[])null));
+            // Delete button relies on it to report a null picture.
+            instance?.PictureResult?.Invoke(instance, new MediaPickerEventArgs((byte[])null));
         }
 
         public static void MediaCancel()
@@ -261,11 +260,14 @@ namespace MobileApp.Droid.Hook
                     else
                     {
                         // The waiting indicator is shown before decoding. Processing then
-                        // continues in a continuation, and the outer await does not wait for the
-                        // inner async lambda.
+                        // continues in a continuation; the results are reported back on the
+                        // click path.
                         InstanceShowWaiting();
+                        List<byte[]> pickedBytes;
+                        try
+                        {
                         // IMPORTANT
-                        await Task.Delay(1)
+                        pickedBytes = await Task.Delay(1)
                                     .ContinueWith(async t =>
                                     {
                                         var picturesByte = new List<byte[]>();
@@ -302,10 +304,14 @@ namespace MobileApp.Droid.Hook
                                             file.Dispose();
                                             fileCount++;
                                         }
-                                        InstanceHideWaiting();
-
-                                        MediaReady(picturesByte, 0);
-                                    });
+                                        return picturesByte;
+                                    }).Unwrap();
+                        }
+                        finally
+                        {
+                            InstanceHideWaiting();
+                        }
+                        MediaReady(pickedBytes, 0);
                     }
                 }
                 else
