@@ -216,6 +216,10 @@ namespace MobileApp.Droid.Helpers
                 // Second pass decodes the pixels, downsampled by InSampleSize.
                 options.InJustDecodeBounds = false;
                 Bitmap bitmap = BitmapFactory.DecodeFile(filePath, options);
+                if (bitmap == null)
+                {
+                    return;
+                }
 
                 FileStream output = null;
                 try
