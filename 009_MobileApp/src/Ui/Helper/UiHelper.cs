@@ -253,6 +253,8 @@ namespace MobileApp.Ui.Helper
 
                 newLanguage = LanguageAllowedInApplication(newLanguage);
                 Helpers.Settings.CurrentLanguage = newLanguage;
+                if (Ui.Container.Languages.LanguageForCulture(languageCulture) != newLanguage)
+                    languageCulture = Ui.Container.Languages.CultureForLanguage(newLanguage);
             }
             else
             {
