@@ -102,7 +102,7 @@ namespace MobileApp.Ui.Pages {
 
             if (!string.IsNullOrEmpty(LogicState.CurrentDataContent.ShareLink)) {
                 Color shareIconColor = 
-                    DesignStyleHelper.ConvertFromHex(designStyle.MenuBanner.BackgroundColor);
+                    DesignStyleHelper.ConvertFromHex(designStyle.MenuBanner?.BackgroundColor ?? designStyle.MenuCommon.BackgroundColor);
                 var shareImage = new ImageDefault(designStyle.PageDefault) {
                     HorizontalOptions = LayoutOptions.End,
                     VerticalOptions = LayoutOptions.Start,
