@@ -667,8 +667,13 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 base.OnBindingContextChanged();
 
                 // The direct cast assumes the list is only ever bound to
-                // ValidationProgressBarCellElement items; any other binding context throws here.
+                // ValidationProgressBarCellElement items; any other binding context throws here, and
+                // a null context leaves the cell as it is.
                 ValidationProgressBarCellElement validationProgressBarCellElement = (ValidationProgressBarCellElement)this.BindingContext;
+                if (validationProgressBarCellElement == null)
+                {
+                    return;
+                }
 
                 this.title.Label.Text = validationProgressBarCellElement.Text;
                 this.subTitle.Label.Text = validationProgressBarCellElement.EffectiveTimeText;
