@@ -64,6 +64,10 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 base.OnBindingContextChanged();
 
                 var employee = (EmployeeCellElement)BindingContext;
+                if (employee == null)
+                {
+                    return;
+                }
                 title.Label.Text = employee.Name1;
                 subTitle.Label.Text = employee.Name2;
 
