@@ -449,6 +449,10 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 base.OnBindingContextChanged();
 
                 ProjectCellElement project = (ProjectCellElement)BindingContext;
+                if (project == null)
+                {
+                    return;
+                }
 
                 this.title.Label.Text = project.Name1;
                 this.subTitle.Label.Text = project.Name2;
