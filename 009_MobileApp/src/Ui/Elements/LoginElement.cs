@@ -427,9 +427,17 @@ namespace MobileApp.Ui.Elements
 
                 ExternalApi.FillCommonPropertiesInRequest(loginRequest);
 
-                // A null response passes the error check above and is dereferenced on the next
-                // lines, so this step relies on Login returning an object.
+                // A null response (an empty reply) shows the general error and brings the form back.
                 LoginResponse loginResponse = await client.Login(loginRequest);
+
+                if (loginResponse == null)
+                {
+                    this.errorLabel.Text = GlobalResources.GeneralError;
+                    RefreshLayout();
+                    this.errorLabel.IsVisible = true;
+
+                    return;
+                }
 
                 // Each server error message goes on its own line of the error label, which was
                 // emptied at the start of the click so messages never pile up across attempts.
