@@ -678,8 +678,9 @@ namespace MobileApp.Ui.Elements
                     }
                     else if (selectedPageOrElement.Page != null)
                     {
-                        // Here the reload uses the id of the element attached to the found page.
-                        if (isMainStartPage)
+                        // Here the reload uses the id of the element attached to the found page;
+                        // a page without an element is pushed below instead.
+                        if (isMainStartPage && selectedPageOrElement.Page.Element != null)
                         {
                             UiHelper.BeginInvokeOnMainThreadSafe(() =>
                             {
