@@ -100,6 +100,26 @@ namespace TaskApp.Tests
         }
 
         [Fact]
+        public void TaskFilters_CustomRangeTakesTheWholeLastDay()
+        {
+            var home = HomeWithTasks();
+            Run(() => home.ApplyTaskColorFilterCommand.Execute(home.TaskColorFilters[0]));
+            var list = ViewModel<TasksListViewModel>();
+            Run(() => list.ApplyTaskColorFilterCommand.Execute(list.TaskColorFilters[0]));
+            Run(() => list.OpenTaskFiltersPopupAsyncCommand.Execute());
+            Run(() =>
+            {
+                var filters = ViewModel<TaskFiltersViewModel>();
+                filters.IsDeadlineChecked = true;
+                // "Personalizado" starts with the range yesterday … tomorrow.
+                filters.SelectedTimeFilter = filters._timeFilters.First(f => f.Key == TimeFilterType.Other);
+                filters.ApplyFiltersAsyncCommand.Execute();
+            });
+            // "Regar" is due tomorrow at noon.
+            Assert.Equal(new[] { "Pagar", "Regar", "Entregar" }, Titles(list.TasksToDisplay));
+        }
+
+        [Fact]
         public void TASK_10_FinishTask()
         {
             var home = HomeWithTasks();
