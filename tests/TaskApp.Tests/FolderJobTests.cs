@@ -204,6 +204,28 @@ namespace TaskApp.Tests
             Assert.Empty(SharedProjects());
         }
 
+        [Fact]
+        public void CollaboratorPicker_SavesAChoiceHiddenBySearch()
+        {
+            AnaAndBeto();
+            Run(async () => await CreateProjectAsync("Viaje"));
+            Run(() => Home().OpenSubFolderPageAsyncCommand.Execute(null));
+            var subfolders = ViewModel<SubfolderViewModel>();
+            Run(() => subfolders.OpenSubfolderOptionsPopupAsyncCommand.Execute(subfolders.ProjectsToDisplay.Single(p => p.Name == "Viaje")));
+            Run(() => ViewModel<FolderOptionsViewModel>().OpenFolderFormPopupAsyncCommand.Execute());
+            var form = ViewModel<ProjectFormViewModel>();
+            Run(() => form.OpenCollaboratorPickerAsyncCommand.Execute());
+            Run(() =>
+            {
+                var picker = ViewModel<CollaboratorPickerViewModel>();
+                picker.MultipleOptions.Single(o => o.Value == "Beto Ramos").IsSelected = true;
+                picker.SearchText = "Carla";
+                picker.SaveContactsAsyncCommand.Execute();
+            });
+            Run(() => form.SaveFolderAsyncCommand.Execute());
+            Assert.Equal("Beto", (string)SharedProjects().Single()["projectCollaborators"].Single()["firstName"]);
+        }
+
         // TASK-22 has no screen of its own: an invitation is answered from its notification in the inbox.
         [Theory]
         [InlineData(true, new[] { "Viaje" })]
