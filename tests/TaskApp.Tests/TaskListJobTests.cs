@@ -78,6 +78,17 @@ namespace TaskApp.Tests
         }
 
         [Fact]
+        public void TasksList_ColourFilterFromTheTeamHome()
+        {
+            TaskForMateo();
+            var mudanza = Home(team: true).ProjectsToDisplay.Single(p => p.Name == "Mudanza").Id;
+            Run(async () => await CreateTaskAsync("Pagar", -3, -1, mudanza));
+            var home = Home(team: true);
+            Run(() => home.ApplyTaskColorFilterCommand.Execute(home.TaskColorFilters[0]));
+            Assert.Equal(new[] { "Pagar" }, Titles(ViewModel<TasksListViewModel>().TasksToDisplay));
+        }
+
+        [Fact]
         public void TaskFilters_TimeFilterAppliesAndIsRestored()
         {
             var home = HomeWithTasks();
