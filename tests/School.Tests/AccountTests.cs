@@ -75,6 +75,18 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task SCH_6_HomeShowsEachPupilOnceWhenThePupilsOwnLoginCameFirst()
+        {
+            await LogIn("petr", "petr2015");
+            await LogIn();
+
+            var vm = new HomeViewModel();
+            await Until(() => vm.Profiles != null && !vm.IsBusy);
+
+            Assert.Equal(new[] { 1, 2 }, vm.Profiles.Select(x => x.Id));
+        }
+
+        [Fact]
         public async Task NewsUpdateKeepsTheNewsOfAPupilWhoseFetchBroughtNoAnswer()
         {
             await Pupil();   // token "t1", which the server refuses
