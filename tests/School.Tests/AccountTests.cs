@@ -87,6 +87,20 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task SCH_6_NewsAskedForAgainWhileTheirSyncRunsStartNoSecondSync()
+        {
+            await LogIn();
+            var vm = new HomeViewModel();
+            await Until(() => vm.Profiles != null && !vm.IsBusy);
+            var method = new News().Method;
+            var before = await AppSetting.Get.dbClassAsync.Table<UpdateTableLog>().CountAsync(x => x.Method == method);
+
+            await Task.WhenAll(vm.UpdateData(), vm.UpdateData(), vm.UpdateData());
+
+            Assert.Equal(before + 1, await AppSetting.Get.dbClassAsync.Table<UpdateTableLog>().CountAsync(x => x.Method == method));
+        }
+
+        [Fact]
         public async Task NewsUpdateKeepsTheNewsOfAPupilWhoseFetchBroughtNoAnswer()
         {
             await Pupil();   // token "t1", which the server refuses
