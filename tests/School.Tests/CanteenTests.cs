@@ -33,6 +33,17 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task SCH_4_CardFormTellsOfAnExpiryWrittenWithADash()
+        {
+            await LogIn();
+
+            var screen = SchoolFixture.Screen("tap Питание", "tap Пополнить", "tap Карта Алга", "type 7 4111 1111 1111 1111", "tap Далее",
+                "type 7 IVAN IVANOV", "tap Далее", "type 7 12-28", "tap Далее");
+
+            Assert.Contains("Неправильный срок действия карты", screen);
+        }
+
+        [Fact]
         public async Task SCH_5_EntryLogFetchesOnlyTheNewPass()
         {
             await LogIn();
