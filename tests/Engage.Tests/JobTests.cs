@@ -65,6 +65,16 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void ENG_3_SignUp_OpensWhenTheConfigurationDidNotLoad()
+    {
+        gateway.Dispose();
+
+        var screen = Run("tap 9");
+
+        Assert.Contains("== SignupText ==", screen.Substring(screen.LastIndexOf("> tap 9")));
+    }
+
+    [Fact]
     public void ENG_4_ForgotPassword_ResetThroughTheTextedCode()
     {
         var screen = Run("tap 8", "type 4 4101P", "tap 5", "wait 2000", "tap 6", "wait 2000", Code("type 10"), "tap 11", "wait 3000",
