@@ -99,6 +99,16 @@ namespace Android.Views
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Context Context { get; }
+        /// <summary>The window's insets as the system sets them: the soft keyboard's, while the input method
+        /// manager shows it, at the bottom.</summary>
+        public WindowInsets RootWindowInsets
+        {
+            get
+            {
+                var shown = (Context?.GetSystemService(Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager)?.IsKeyboardShown == true;
+                return new WindowInsets { ImeVisible = shown, SystemWindowInsetBottom = shown ? WindowInsets.ImeHeight : 0 };
+            }
+        }
         public int Id { get; set; }
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
@@ -321,6 +331,16 @@ namespace Android.Views
     {
         public int SystemWindowInsetTop { get; set; }
         public int SystemWindowInsetBottom { get; set; }
+        /// <summary>The bottom inset without the soft keyboard (the stand-in has no navigation bar).</summary>
+        public int StableInsetBottom { get; set; }
+        internal const int ImeHeight = 800;
+        internal bool ImeVisible { get; set; }
+        public bool IsVisible(int typeMask) => typeMask == Type.Ime() && ImeVisible;
+
+        public static class Type
+        {
+            public static int Ime() => 1 << 3;
+        }
     }
 
     public class ViewPropertyAnimator : Java.Lang.Object
