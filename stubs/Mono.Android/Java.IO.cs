@@ -12,7 +12,12 @@ namespace Java.IO
 
     public class FileReader : Java.Lang.Object
     {
-        public FileReader(File file) { Reader = new System.IO.StreamReader(file.Path); }
+        /// <summary>Opens the file as Java does: a missing one throws Java's FileNotFoundException.</summary>
+        public FileReader(File file)
+        {
+            if (!System.IO.File.Exists(file.Path)) throw new FileNotFoundException(file.Path + " (No such file or directory)");
+            Reader = new System.IO.StreamReader(file.Path);
+        }
         internal System.IO.TextReader Reader { get; }
         protected override void Dispose(bool disposing) { if (disposing) Reader.Dispose(); base.Dispose(disposing); }
     }
