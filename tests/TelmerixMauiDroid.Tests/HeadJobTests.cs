@@ -94,6 +94,15 @@ namespace TelmerixMauiDroid.Tests
         }
 
         [Fact]
+        public void AND_7_TextFileNotInTheAppsFilesReadsEmpty()
+        {
+            string text = null;
+            Run(async () => text = await DependencyService.Get<IFileSystemHook>().ReadTextAsync(Path.Combine("medias", "pictures"), "missing.svg"));
+
+            Assert.Equal(string.Empty, text);
+        }
+
+        [Fact]
         public void AND_8_ContentsMapShowsItsRouteAndMarkersThroughTheRegisteredHandler()
         {
             var screen = Screen("tap 1\ntap Map\nwait 2000");
