@@ -34,6 +34,23 @@ namespace Telmerix.Tests
         }
 
         [Fact]
+        public void TEL_1_StartWithoutTheServerOpensTheSavedContent()
+        {
+            Phone.Use("show");
+            var root = Environment.GetEnvironmentVariable("TELMERIX_API_ROOT");
+            Environment.SetEnvironmentVariable("TELMERIX_API_ROOT", "http://127.0.0.1:1");
+            try
+            {
+                // The hash check gets no answer: the content saved at the first start opens.
+                Assert.Contains("- Discover", Phone.Use("wait 2000", sameDevice: true));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TELMERIX_API_ROOT", root);
+            }
+        }
+
+        [Fact]
         public void TEL_2_ListPagesAndTheirElementsOpen()
         {
             var screen = Phone.Use("tap Discover\nwait 2000\ntap Museum\nwait 1500\nback\ntap Highlights\nwait 1500");
