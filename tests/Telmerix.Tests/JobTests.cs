@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -183,6 +184,24 @@ namespace Telmerix.Tests
             Phone.Use("tap Parameters\nwait 2000\ntap English\nwait 4000");
 
             Assert.Equal(sent + 1, Count("[content] app 75 (en) sent"));
+        }
+
+        [Fact]
+        public void TEL_12_DeviceLanguageTheContentLacksGivesItsFirstLanguageToTheTexts()
+        {
+            var deviceLanguage = CultureInfo.DefaultThreadCurrentUICulture;
+            CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("it-IT");
+            try
+            {
+                Phone.Use("show");
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentUICulture = deviceLanguage;
+            }
+
+            // The content offers French, English and German: the texts take French, the language the content comes in.
+            Assert.Equal("fr", MobileApp.Resources.GlobalResources.Culture.TwoLetterISOLanguageName);
         }
 
         [Fact]
