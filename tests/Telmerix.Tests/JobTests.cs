@@ -244,6 +244,24 @@ namespace Telmerix.Tests
         }
 
         [Fact]
+        public void TEL_15_ProjectSearchIgnoresCaseAndAccents()
+        {
+            var back = "";
+            var day = DateTime.Today;
+            do
+            {
+                day = day.AddDays(-1);
+                back += $"tap {day:dd.MM}\nwait 2000\n";
+            }
+            while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
+
+            // The arrow beside the project opens the project search.
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\ntap icon35.png\nwait 1000\ntype 19 Saint-Guérin\nwait 1000");
+
+            Assert.Contains("- School Saint-Guérin", screen.Substring(screen.LastIndexOf("> type 19", StringComparison.Ordinal)));
+        }
+
+        [Fact]
         public void TEL_16_TimeClockCodeScannedByAnEmployeeStartsTheTimer()
         {
             // The time clock's page shows its signed code, kept as a picture file in the device's cache; the employee's
