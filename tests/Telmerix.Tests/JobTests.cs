@@ -19,6 +19,20 @@ namespace Telmerix.Tests
     {
         static int Count(string part) => ContentServer.Lines.Count(l => l.Contains(part));
 
+        /// <summary>From today's page back, day by day, to the last working day (the server's entries end yesterday).</summary>
+        static string BackToTheLastWorkingDay()
+        {
+            var back = "";
+            var day = DateTime.Today;
+            do
+            {
+                day = day.AddDays(-1);
+                back += $"tap {day:dd.MM}\nwait 2000\n";
+            }
+            while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
+            return back;
+        }
+
         [Fact]
         public void TEL_1_StartLoadsTheContentAndAfterwardsOnlyChecksItsHash()
         {
@@ -224,17 +238,7 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_15_ChangedWorkTimeChangesTheDayTotal()
         {
-            // From today's page back, day by day, to the last working day (the server's entries end yesterday).
-            var back = "";
-            var day = DateTime.Today;
-            do
-            {
-                day = day.AddDays(-1);
-                back += $"tap {day:dd.MM}\nwait 2000\n";
-            }
-            while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
-
-            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000\ntype 23 42\nwait 3000");
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + BackToTheLastWorkingDay() + "tap 08:00 - 12:00\nwait 3000\npick 5 10:30\ntap save\nwait 3000\ntype 23 42\nwait 3000");
 
             var after = screen.Substring(screen.LastIndexOf("> tap save", StringComparison.Ordinal));
             Assert.Contains("10:30 - 12:00", after);
@@ -246,17 +250,8 @@ namespace Telmerix.Tests
         [Fact]
         public void TEL_15_ProjectSearchIgnoresCaseAndAccents()
         {
-            var back = "";
-            var day = DateTime.Today;
-            do
-            {
-                day = day.AddDays(-1);
-                back += $"tap {day:dd.MM}\nwait 2000\n";
-            }
-            while (day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday);
-
-            // The arrow beside the project opens the project search.
-            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + back + "tap 08:00 - 12:00\nwait 3000\ntap icon35.png\nwait 1000\ntype 19 Saint-Guérin\nwait 1000");
+            // The arrow beside the project opens the project search (on the afternoon entry, which TEL_15's change leaves alone).
+            var screen = Phone.Use(Phone.SignIn(Phone.Ana, Phone.Secret) + "tap Today\nwait 3000\n" + BackToTheLastWorkingDay() + "tap 13:00 - 17:00\nwait 3000\ntap icon35.png\nwait 1000\ntype 19 Saint-Guérin\nwait 1000");
 
             Assert.Contains("- School Saint-Guérin", screen.Substring(screen.LastIndexOf("> type 19", StringComparison.Ordinal)));
         }
