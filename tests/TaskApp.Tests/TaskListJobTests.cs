@@ -37,6 +37,24 @@ namespace TaskApp.Tests
             return ViewModel<HomeViewModel>();
         }
 
+        // Home's first colour, then the list's, then the deadline filter with this time window.
+        static TasksListViewModel DeadlineFilterOnTheFirstColour(TimeFilterType timeFilter)
+        {
+            var home = HomeWithTasks();
+            Run(() => home.ApplyTaskColorFilterCommand.Execute(home.TaskColorFilters[0]));
+            var list = ViewModel<TasksListViewModel>();
+            Run(() => list.ApplyTaskColorFilterCommand.Execute(list.TaskColorFilters[0]));
+            Run(() => list.OpenTaskFiltersPopupAsyncCommand.Execute());
+            Run(() =>
+            {
+                var filters = ViewModel<TaskFiltersViewModel>();
+                filters.IsDeadlineChecked = true;
+                filters.SelectedTimeFilter = filters._timeFilters.First(f => f.Key == timeFilter);
+                filters.ApplyFiltersAsyncCommand.Execute();
+            });
+            return list;
+        }
+
         static string[] Titles(IEnumerable<Application.MobileApp.DTOs.TaskDTO> tasks) => tasks.Select(t => t.Title).ToArray();
 
         [Fact]
@@ -91,18 +109,7 @@ namespace TaskApp.Tests
         [Fact]
         public void TaskFilters_TimeFilterAppliesAndIsRestored()
         {
-            var home = HomeWithTasks();
-            Run(() => home.ApplyTaskColorFilterCommand.Execute(home.TaskColorFilters[0]));
-            var list = ViewModel<TasksListViewModel>();
-            Run(() => list.ApplyTaskColorFilterCommand.Execute(list.TaskColorFilters[0]));
-            Run(() => list.OpenTaskFiltersPopupAsyncCommand.Execute());
-            Run(() =>
-            {
-                var filters = ViewModel<TaskFiltersViewModel>();
-                filters.IsDeadlineChecked = true;
-                filters.SelectedTimeFilter = filters._timeFilters.First(f => f.Key == TimeFilterType.NextWeek);
-                filters.ApplyFiltersAsyncCommand.Execute();
-            });
+            var list = DeadlineFilterOnTheFirstColour(TimeFilterType.NextWeek);
             // The window starts now: "Entregar" (due today at noon) is in it only in the morning.
             var expected = DateTime.Now < DateTime.Today.AddHours(12) ? new[] { "Regar", "Entregar", "Viajar" } : new[] { "Regar", "Viajar" };
             Assert.Equal(expected, Titles(list.TasksToDisplay));
@@ -113,19 +120,8 @@ namespace TaskApp.Tests
         [Fact]
         public void TaskFilters_CustomRangeTakesTheWholeLastDay()
         {
-            var home = HomeWithTasks();
-            Run(() => home.ApplyTaskColorFilterCommand.Execute(home.TaskColorFilters[0]));
-            var list = ViewModel<TasksListViewModel>();
-            Run(() => list.ApplyTaskColorFilterCommand.Execute(list.TaskColorFilters[0]));
-            Run(() => list.OpenTaskFiltersPopupAsyncCommand.Execute());
-            Run(() =>
-            {
-                var filters = ViewModel<TaskFiltersViewModel>();
-                filters.IsDeadlineChecked = true;
-                // "Personalizado" starts with the range yesterday … tomorrow.
-                filters.SelectedTimeFilter = filters._timeFilters.First(f => f.Key == TimeFilterType.Other);
-                filters.ApplyFiltersAsyncCommand.Execute();
-            });
+            // "Personalizado" starts with the range yesterday … tomorrow.
+            var list = DeadlineFilterOnTheFirstColour(TimeFilterType.Other);
             // "Regar" is due tomorrow at noon.
             Assert.Equal(new[] { "Pagar", "Regar", "Entregar" }, Titles(list.TasksToDisplay));
         }
