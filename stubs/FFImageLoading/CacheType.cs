@@ -5,6 +5,7 @@ namespace FFImageLoading.Cache
     {
         All,
         Memory,
-        Disk
+        Disk,
+        None
     }
 }
