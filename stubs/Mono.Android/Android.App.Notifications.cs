@@ -23,6 +23,7 @@ namespace Android.App
         public class Builder : Java.Lang.Object
         {
             internal readonly Notification notification = new Notification();
+            public Builder(Context context) { }
             public Builder(Context context, string channelId) { notification.ChannelId = channelId; }
             public Builder SetContentTitle(string title) { notification.Title = title; return this; }
             public Builder SetContentText(string text) { notification.Text = text; return this; }
