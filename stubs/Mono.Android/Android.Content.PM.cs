@@ -153,6 +153,13 @@ namespace Android.Content.Res
         }
 
         public virtual float GetDimension(int id) => GetDimensionPixelSize(id);
+
+        /// <summary>Thrown when a resource id or name is not found (android.content.res.Resources.NotFoundException).</summary>
+        public class NotFoundException : Java.Lang.RuntimeException
+        {
+            public NotFoundException() { }
+            public NotFoundException(string name) : base(name) { }
+        }
     }
 
     public class ColorStateList : Java.Lang.Object
