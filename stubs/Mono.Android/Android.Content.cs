@@ -250,6 +250,14 @@ namespace Android.Content
         protected BroadcastReceiver() { }
         protected BroadcastReceiver(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
         public abstract void OnReceive(Context context, Intent intent);
+
+        /// <summary>Keeps the broadcast active after OnReceive returns, until Finish is called on the result.</summary>
+        public PendingResult GoAsync() => new PendingResult();
+
+        public sealed class PendingResult : Java.Lang.Object
+        {
+            public void Finish() { }
+        }
     }
 
     public class ClipData : Java.Lang.Object
