@@ -17,6 +17,7 @@ namespace Android.Support.V4.App
         public Android.Views.View View { get; internal set; }
         public Bundle Arguments { get; set; }
         public bool RetainInstance { get; set; }
+        public bool IsAdded => Activity != null && Activity.SupportFragmentManager.fragments.Contains(this);
         public bool HasOptionsMenu { get; set; }
         public string Tag { get; internal set; }
         internal int ContainerId;
