@@ -160,11 +160,12 @@ namespace MobileApp.Views
                         }
 
 
-                        if (await SaveHousehold(datas, campaignId, addressId))
+                        if (!await SaveHousehold(datas, campaignId, addressId))
                         {
-                            await Navigation.PopAsync();
+                            return;
                         }
 
+                        await Navigation.PopAsync();
 
                     }
                     else
@@ -177,8 +178,8 @@ namespace MobileApp.Views
                     await Navigation.PopAsync();
                 }
 
-                // Cleared after the alert in every path, including when the save was refused and
-                // the page stays open. A later back or next tap then no longer asks to save.
+                // Cleared once the page is left. A refused or failed save returns above, so the
+                // page stays open and the flag stays set.
                 constituentData.isUpdated = false;
 
             });
@@ -563,22 +564,25 @@ namespace MobileApp.Views
                     // isChecked is captured per row and flipped on each tap. The resident's Status
                     // follows it, switching between "Doorknocked" and "SIMY", which SaveHousehold
                     // reads when building "17" items.
+                    var row = i;
                     checkbox.CheckChangedCommand = new Command(() =>
                     {
                         isChecked = !isChecked;
 
                         dataVal.Status = isChecked ? "Doorknocked" : "SIMY";
 
-                        // A new TemplateBox is appended as a child on every tap, so nameSelection
-                        // gains one child per change.
-                        nameSelection.Children.Add(new TemplateBox(
+                        // The row's TemplateBox is replaced in the grid on every tap, so the name
+                        // is shown once with the current tick state.
+                        gridConstituents.Children.Remove(nameSelection);
+                        nameSelection = new TemplateBox(
                             new FormattedString
                             {
                                 Spans = {
                                     new Span { Text = gender, FontFamily = FONTS.FontAwesome, TextColor = Color.FromHex(voteColor)},
                                     new Span { Text = "  " + dataVal.GivenName + " " + dataVal.Surname + " (" + dataVal.Age + ")" }
                                 }
-                            }, null, cmd, isChecked));
+                            }, null, cmd, isChecked);
+                        gridConstituents.Children.Add(nameSelection, 1, row);
 
                         constituentData.isUpdated = true;
                     });
