@@ -28,9 +28,9 @@ namespace MobileApp.Views
         }
         async void LoadPage(int id)
         {
-                // Expects the id to be present in cacheCampaign.campaign. FirstOrDefault returns
-                // null for an unknown id, and the member access that follows would then throw.
-                var getTalking = cacheCampaign.campaign.Where(item => item.CampaignID == id).FirstOrDefault().TalkingPoints.ToString();
+                // Looks up the id in cacheCampaign.campaign. FirstOrDefault returns
+                // null for an unknown id, and the fallback text is then shown.
+                var getTalking = cacheCampaign.campaign.Where(item => item.CampaignID == id).FirstOrDefault()?.TalkingPoints?.ToString();
                 if (!string.IsNullOrEmpty(getTalking))
                     TalkingPoint = getTalking;
                 else
