@@ -405,6 +405,7 @@ namespace MobileApp.Android.Activities
                     // Guid.Parse throws on a non-empty value that isn't a valid GUID, so the
                     // launchPageUniqueID extra must be a GUID string whenever it is present.
                     var appApiPage = MobileAppHelper.GetAppPageFromStore(Guid.Parse(launchPageUniqueID));
+                    launchPageUniqueID = null;
                     if (appApiPage != null) PageService.GotoPage(this, appApiPage);
                 }
 
