@@ -134,13 +134,14 @@ namespace MobileApp.Android.Activities
 
                             // Focus is allowed only briefly while the scroll resets. After 500ms
                             // it is switched off again.
-                            selectedPagePair.Fragment.myLayout.FocusableInTouchMode = true;
+                            var focusLayout = selectedPagePair.Fragment.myLayout;
+                            focusLayout.FocusableInTouchMode = true;
 
                             // The Handler is created on the UI thread, so the delayed action also
                             // runs there.
                             new Handler().PostDelayed(new Action(() =>
                             {
-                                selectedPagePair.Fragment.myLayout.FocusableInTouchMode = false;
+                                focusLayout.FocusableInTouchMode = false;
                             }), 500);
                         }
 
