@@ -124,14 +124,16 @@ namespace MobileApp.Android.Adapters
                 (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, IconPadding + BorderPadding, mContext.Resources.DisplayMetrics),
                 (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, IconPadding + BorderPadding, mContext.Resources.DisplayMetrics));
 
-            // Neither branch undoes the other, so a recycled cell can keep a hidden number or a
-            // 0.25 alpha from an earlier item.
+            // Each branch sets both the number visibility and the icon alpha, so a recycled cell
+            // shows the state of its current item.
             if (loyaltyPoint.IsStamped)
             {
                 numberLabel.Visibility = ViewStates.Gone;
+                pointIcon.Alpha = 1f;
             }
             else
             {
+                numberLabel.Visibility = ViewStates.Visible;
                 pointIcon.Alpha = 0.25f;
             }
 
