@@ -93,6 +93,11 @@ namespace MobileApp.Android.Adapters
                     viewHolderItem.SubTitle.Text = item.SubTitle;
                     viewHolderItem.SubTitle.Visibility = ViewStates.Visible;
                 }
+                else
+                {
+                    viewHolderItem.SubTitle.Text = null;
+                    viewHolderItem.SubTitle.Visibility = ViewStates.Gone;
+                }
                     
             }
             else
