@@ -49,18 +49,30 @@ namespace MobileApp.Android.Fragments
 
         GetLoyaltyProgramApiResponse loyaltyProgramResponse;
 
+        public LoyaltyProgramFragment()
+        {
+            RetainInstance = true;
+        }
+
         public LoyaltyProgramFragment(AppApiLoyaltyProgram loyaltyProgram)
         {
-            // The instance is retained across configuration changes, so loyaltyProgram, which
-            // comes only from the constructor, survives rotation.
+            // The instance is retained across configuration changes, so loyaltyProgram survives
+            // rotation. It is also kept in the arguments so a recreated fragment can restore it.
             RetainInstance = true;
 
             this.loyaltyProgram = loyaltyProgram;
+
+            Bundle args = new Bundle();
+            args.PutString("loyaltyProgram", JsonConvert.SerializeObject(loyaltyProgram));
+            Arguments = args;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             this.inflater = inflater;
+
+            if (loyaltyProgram == null && Arguments != null && Arguments.ContainsKey("loyaltyProgram"))
+                loyaltyProgram = JsonConvert.DeserializeObject<AppApiLoyaltyProgram>(Arguments.GetString("loyaltyProgram"));
 
             // The base view is thrown away, and the inflated layout is returned instead.
             var view = base.OnCreateView(inflater, container, savedInstanceState);
@@ -119,6 +131,9 @@ namespace MobileApp.Android.Fragments
 
             GetLoyaltyProgramApiResponse response = await ApiHelper.AppApiService.GetLoyaltyProgram(
                 new GetLoyaltyProgramApiRequest(loyaltyProgram.UniqueID));
+
+            if (!IsAdded || Activity == null)
+                return;
 
             // A null or unsuccessful response leaves loyaltyProgramResponse unchanged.
             // showRedeemRewardDialog relies on it.
@@ -488,6 +503,12 @@ namespace MobileApp.Android.Fragments
                         // Loading is hidden before the result is used, so the spinner never stays
                         // up after the call returns.
                         MobileAppHelper.ShowLoading(Activity, false);
+
+                        if (response == null || !response.Success)
+                        {
+                            MobileAppHelper.ErrorDialog(Activity, AlertMessage.TryAgainLater);
+                            return;
+                        }
 
                         // RedemptionsRemaining is passed as the unredeemed count. Any value above
                         // 0 keeps the Redeem Now button visible.
