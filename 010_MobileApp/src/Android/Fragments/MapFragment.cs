@@ -56,11 +56,21 @@ namespace MobileApp.Android.Fragments
         private MobileApps.Common.Models.AppApiPage mapPage;
         private LayoutInflater inflater;
 
+        public MapFragment()
+        {
+            // retain this fragment
+            RetainInstance = true;
+        }
+
         public MapFragment(MobileApps.Common.Models.AppApiPage mapPage)
         {
             // retain this fragment
             RetainInstance = true;
             this.mapPage = mapPage;
+
+            Bundle args = new Bundle();
+            args.PutString("mapPage", JsonConvert.SerializeObject(mapPage));
+            Arguments = args;
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
@@ -73,6 +83,8 @@ namespace MobileApp.Android.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             this.inflater = inflater;
+            if (mapPage == null && Arguments != null && Arguments.ContainsKey("mapPage"))
+                mapPage = JsonConvert.DeserializeObject<MobileApps.Common.Models.AppApiPage>(Arguments.GetString("mapPage"));
             base.OnCreateView(inflater, container, savedInstanceState);
             View view = inflater.Inflate(Resource.Layout.ActivityMap, null);
             spinner = view.FindViewById<ProgressBar>(Resource.Id.loadingIndicator);
@@ -193,6 +205,7 @@ namespace MobileApp.Android.Fragments
                     }
                     else
                     {
+                        if (map != null) markOnMap(strTextDestination, "Tap for directions", latLngDestination, Resource.Drawable.pin);
                         Toast.MakeText(Activity, strUnableToConnect, ToastLength.Short).Show();
                     }
                 }
@@ -260,6 +273,12 @@ namespace MobileApp.Android.Fragments
                         var marker = map.AddMarker(markerOpts);
                         if(title == strTextDestination) marker.ShowInfoWindow();
                     }, null);
+                }
+                else
+                {
+                    if (resourceId.HasValue) markerOpts.SetIcon(BitmapDescriptorFactory.FromResource(resourceId.Value));
+                    var marker = map.AddMarker(markerOpts);
+                    if (title == strTextDestination) marker.ShowInfoWindow();
                 }
             }
             catch (Java.Lang.Exception exp)
