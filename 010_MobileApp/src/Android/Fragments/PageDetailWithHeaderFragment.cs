@@ -14,6 +14,7 @@ using Android.Media;
 using Android.App;
 using Android.Content.Res;
 using Android.Util;
+using Newtonsoft.Json;
 
 namespace MobileApp.Android.Fragments
 {
@@ -27,10 +28,9 @@ namespace MobileApp.Android.Fragments
         LayoutInflater inflater = null;
         private int fragmentResourceId;
         /// <summary>
-        /// Static, so the spinner is shared by every instance; the video callbacks update the most
-        /// recently created one.
+        /// Each instance holds its own spinner, which its video callbacks update.
         /// </summary>
-        protected static ProgressBar loadingSpinner;
+        protected ProgressBar loadingSpinner;
         WebView wvBody;
         public NestedScrollView pageScrollView;
         Java.Lang.Object jsInterface;
@@ -43,9 +43,15 @@ namespace MobileApp.Android.Fragments
         VideoView videoView = null;
         RelativeLayout videoViewHeader = null;
 
+        public PageDetailWithHeaderFragment()
+        {
+            RetainInstance = true;
+        }
+
         /// <summary>
         /// The layout id is supplied by the caller, but it must contain every view id looked up in
-        /// OnCreateView.
+        /// OnCreateView. The layout id and page are also kept in the arguments so a recreated
+        /// fragment can restore them.
         /// </summary>
         public PageDetailWithHeaderFragment(int fragmentResourceId, AppApiPage childPage, Java.Lang.Object jsInterface)
         {
@@ -53,11 +59,22 @@ namespace MobileApp.Android.Fragments
             this.fragmentResourceId = fragmentResourceId;
             this.childPage = childPage;
             this.jsInterface = jsInterface;
+
+            Bundle args = new Bundle();
+            args.PutInt("fragmentResourceId", fragmentResourceId);
+            args.PutString("childPage", JsonConvert.SerializeObject(childPage));
+            Arguments = args;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             this.inflater = inflater;
+
+            if (childPage == null && Arguments != null && Arguments.ContainsKey("childPage"))
+            {
+                fragmentResourceId = Arguments.GetInt("fragmentResourceId");
+                childPage = JsonConvert.DeserializeObject<AppApiPage>(Arguments.GetString("childPage"));
+            }
 
             View sv = base.OnCreateView(inflater, container, savedInstanceState);
 
