@@ -722,6 +722,7 @@ namespace MobileApp.Android.Helpers
                 case AlertMessage.LoginFailureAuthentication: msg = "Please verify your account credentials and try again."; break;
                 case AlertMessage.ConnectionFailure: msg = "Error connecting to server, please try again in a few minutes."; break;
                 case AlertMessage.OAuthProviderError: msg = $"{extraData} could not be contacted at this time. The login service may be experiencing technical difficulties."; break;
+                case AlertMessage.EmailNotApproved: msg = "Your email address has not been verified yet. Please check your email and try again."; break;
             }
 
             Log.Info(msg);
