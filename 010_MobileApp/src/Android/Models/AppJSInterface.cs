@@ -140,7 +140,7 @@ namespace MobileApp.Android.Models
                     {
                         MobileAppHelper.ShowLoading(parentActivity, false);
 
-                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 25)
+                        if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
                         {
                             ShortcutManager shortcutManager = (ShortcutManager)parentActivity.GetSystemService(global::Android.Content.Context.ShortcutService);
                             if (shortcutManager.IsRequestPinShortcutSupported)
