@@ -68,9 +68,9 @@ namespace MobileApp.Android.Notifications
 				intent.PutExtra("pushNotificationLinkType", linkType); // must be valid value for linkType 'campaign'
 			}
 
-			// With request code 0 and UpdateCurrent, every notification shares one PendingIntent.
-			// Tapping an older notification therefore delivers the extras of the most recent one.
-			PendingIntent pendingIntent = PendingIntent.GetActivity(ApplicationContext, 0, intent, PendingIntentFlags.UpdateCurrent);
+			// The request code is the message ID, so each notification keeps its own PendingIntent
+			// and extras; UpdateCurrent only refreshes a notification posted again with the same ID.
+			PendingIntent pendingIntent = PendingIntent.GetActivity(ApplicationContext, messageID, intent, PendingIntentFlags.UpdateCurrent);
 
 			string channelID = "1";
 			if ((int)Build.VERSION.SdkInt >= 26)
@@ -84,7 +84,7 @@ namespace MobileApp.Android.Notifications
 			// maybe this will help next time we change builder settings 
 			// https://stackoverflow.com/questions/45462666/notificationcompat-builder-deprecated-in-android-o
 
-			var builder = new Notification.Builder(ApplicationContext, null)
+			var builder = ((int)Build.VERSION.SdkInt >= 26 ? new Notification.Builder(ApplicationContext, null) : new Notification.Builder(ApplicationContext))
 				.SetContentTitle(contentTitle)
 				.SetContentText(contentText)
 				.SetContentIntent(pendingIntent)
@@ -92,8 +92,11 @@ namespace MobileApp.Android.Notifications
 				.SetSmallIcon(Resource.Drawable.icon_64)
 				.SetNumber(badgeCount)
 				.SetDefaults(NotificationDefaults.Sound | NotificationDefaults.Vibrate)
-				.SetSound(RingtoneManager.GetDefaultUri(RingtoneType.Notification))
-				.SetChannelId(channelID);
+				.SetSound(RingtoneManager.GetDefaultUri(RingtoneType.Notification));
+			if ((int)Build.VERSION.SdkInt >= 26)
+			{
+				builder.SetChannelId(channelID);
+			}
 
 			Log.PushNotification("GCM", "Notification icon url = " + notificationIconUrl, SharedMobileHelper.AppLoggingLevel.Debug);
 
