@@ -73,18 +73,32 @@ namespace MobileApp.Android.Services
 		// the endpoint ARN held in AMAZON_SNS_ENDPOINT_ARN.
 		public static async void UnregisterRemoteNotifications(string topicArn)
 		{
-			await ApiHelper.AccountApiService.RegisterDeviceEndpoint(new RegisterDeviceEndpointRequest(new Guid(SharedMobileHelper.APPLICATION_KEY), topicArn, SharedMobileHelper.AMAZON_SNS_ENDPOINT_ARN, "android", MobileAppHelper.GetDeviceType(), SharedMobileHelper.IsContainerApp, SharedMobileHelper.AppLoadedWithinContainer, true));
+			try
+			{
+				await ApiHelper.AccountApiService.RegisterDeviceEndpoint(new RegisterDeviceEndpointRequest(new Guid(SharedMobileHelper.APPLICATION_KEY), topicArn, SharedMobileHelper.AMAZON_SNS_ENDPOINT_ARN, "android", MobileAppHelper.GetDeviceType(), SharedMobileHelper.IsContainerApp, SharedMobileHelper.AppLoadedWithinContainer, true));
 
-			Log.PushNotification("Registration", "Endpoint de-registration on server OK.", SharedMobileHelper.AppLoggingLevel.Lifecycle);
+				Log.PushNotification("Registration", "Endpoint de-registration on server OK.", SharedMobileHelper.AppLoggingLevel.Lifecycle);
+			}
+			catch (System.Exception ex)
+			{
+				Log.PushNotification("Registration", "Could not unregister for remote notifications (" + ex.Message + ").", SharedMobileHelper.AppLoggingLevel.Error);
+			}
 		}
 
 		// Same request, but keyed by appUniqueID instead of APPLICATION_KEY and with a null topic
 		// ARN.
 		public static async void UnregisterRemoteNotifications(Guid appUniqueID)
 		{
-			await ApiHelper.AccountApiService.RegisterDeviceEndpoint(new RegisterDeviceEndpointRequest(appUniqueID, null, SharedMobileHelper.AMAZON_SNS_ENDPOINT_ARN, "android", MobileAppHelper.GetDeviceType(), SharedMobileHelper.IsContainerApp, SharedMobileHelper.AppLoadedWithinContainer, true));
+			try
+			{
+				await ApiHelper.AccountApiService.RegisterDeviceEndpoint(new RegisterDeviceEndpointRequest(appUniqueID, null, SharedMobileHelper.AMAZON_SNS_ENDPOINT_ARN, "android", MobileAppHelper.GetDeviceType(), SharedMobileHelper.IsContainerApp, SharedMobileHelper.AppLoadedWithinContainer, true));
 
-			Log.PushNotification("Registration", "Endpoint de-registration on server OK.", SharedMobileHelper.AppLoggingLevel.Lifecycle);
+				Log.PushNotification("Registration", "Endpoint de-registration on server OK.", SharedMobileHelper.AppLoggingLevel.Lifecycle);
+			}
+			catch (System.Exception ex)
+			{
+				Log.PushNotification("Registration", "Could not unregister for remote notifications (" + ex.Message + ").", SharedMobileHelper.AppLoggingLevel.Error);
+			}
 		}
 	}
 }
