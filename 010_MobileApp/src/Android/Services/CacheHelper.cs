@@ -26,7 +26,7 @@ namespace MobileApp.Android.Services
 			
 			    await ImageService.Instance
 				                 .LoadUrl(imageUrl)
-				                 .WithCache(cache ? CacheType.Memory : CacheType.All)
+				                 .WithCache(cache ? CacheType.All : CacheType.None)
 				                 .FadeAnimation(false) // set to false to avoid flickering on android
 				                 .Success(() =>
 				                 {
