@@ -19,6 +19,7 @@ namespace MobileApp.Android.Services
         /// </summary>
         public static ContextWrapper Context;
         private DownloadBroadcastReceiver broadcastReceiver = new DownloadBroadcastReceiver();
+        private bool receiverRegistered;
         string filePath;
         public event EventHandler<DownloadEventArgs> OnFileDownloaded;
 
@@ -65,10 +66,13 @@ namespace MobileApp.Android.Services
             r.AllowScanningByMediaScanner();
             DownloadManager dm = (DownloadManager)Context.GetSystemService(global::Android.Content.Context.DownloadService);
             dm.Enqueue(r);
-            // Each call adds another handler and registers again, so repeated downloads fire the
-            // event several times.
-            broadcastReceiver.DownloadComplete += BroadcastReceiver_DownloadComplete;
-            Context.RegisterReceiver(broadcastReceiver, new IntentFilter(DownloadManager.ActionDownloadComplete));
+            // The handler is added and the receiver registered only on the first call.
+            if (!receiverRegistered)
+            {
+                broadcastReceiver.DownloadComplete += BroadcastReceiver_DownloadComplete;
+                Context.RegisterReceiver(broadcastReceiver, new IntentFilter(DownloadManager.ActionDownloadComplete));
+                receiverRegistered = true;
+            }
 
         }
 
@@ -81,7 +85,8 @@ namespace MobileApp.Android.Services
         ~FileDownloader()
         {
             // Runs on the finalizer thread and needs Context still set.
-            Context.UnregisterReceiver(broadcastReceiver);
+            if (receiverRegistered)
+                Context.UnregisterReceiver(broadcastReceiver);
         }
     }
 }
