@@ -40,13 +40,15 @@ public class Canvas2DRenderer : ViewRenderer<Canvas2D, DrawView>
 			SetNativeControl(new DrawView(Context));
 		}
 
-		// Subscribes to the new element; this assumes Element is non-null here, so a change that
-		// only removes the element would fail.
-		Bind();
+		// Subscribes to the new element; a change that only removes the element subscribes nothing.
+		if (e.NewElement != null)
+		{
+			Bind();
 
-		// Size is applied here as well as on property changes, because WidthRequest and
-		// HeightRequest may already be set before the renderer attaches.
-		Control.DefineSize(Element.WidthRequest, Element.HeightRequest);
+			// Size is applied here as well as on property changes, because WidthRequest and
+			// HeightRequest may already be set before the renderer attaches.
+			Control.DefineSize(Element.WidthRequest, Element.HeightRequest);
+		}
 	}
 
 	/// <summary>
