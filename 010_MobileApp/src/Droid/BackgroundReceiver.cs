@@ -32,6 +32,7 @@ namespace MobileApp.Droid
             // Holds the CPU awake through the async token refresh; the lock is released at the
             // end.
             wakeLock.Acquire();
+            var pendingResult = GoAsync();
 
             var manager = (AlarmManager)context.GetSystemService(Context.AlarmService);
 
@@ -111,6 +112,7 @@ namespace MobileApp.Droid
             }
 
             wakeLock.Release();
+            pendingResult.Finish();
         }
        
     }
