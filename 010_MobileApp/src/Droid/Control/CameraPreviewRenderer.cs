@@ -42,9 +42,9 @@ namespace MobileApp.Droid.Control
                 SetNativeControl(cameraPreview as global::Android.Views.ViewGroup);
             }
 
-            if (e.OldElement != null && Element != null)
+            if (e.OldElement != null)
             {
-                Element.PictureRequested -= OnCameraPictureRequested;
+                e.OldElement.PictureRequested -= OnCameraPictureRequested;
             }
 
             if (e.NewElement != null)
