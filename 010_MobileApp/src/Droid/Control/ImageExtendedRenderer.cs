@@ -93,8 +93,11 @@ namespace MobileApp.Droid.Control
             }
 
             // Both updates read this.Control, so they must run after SetNativeControl.
-            this.UpdateBitmap();
-            this.UpdateAspect();
+            if (e.NewElement != null)
+            {
+                this.UpdateBitmap();
+                this.UpdateAspect();
+            }
         }
 
         /// <summary>
