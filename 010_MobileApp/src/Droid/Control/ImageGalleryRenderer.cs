@@ -226,6 +226,7 @@ namespace MobileApp.Droid.Control
                     // With no valid link, FileLink without its extension is used as a drawable
                     // name.
                     imageView.SetImageResource(this.Resources.GetIdentifier(Path.GetFileNameWithoutExtension(item.FileLink), "drawable", this.context.PackageName));
+                    imageView.Tag = "Drawable";
                 }
                 else
                 {
@@ -270,8 +271,8 @@ namespace MobileApp.Droid.Control
 
         private void DataCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // Uses the field directly, which stays null when the gallery was created empty.
-            this.adapter.NotifyDataSetChanged();
+            // The field stays null when the gallery was created empty; there is no pager to notify then.
+            this.adapter?.NotifyDataSetChanged();
         }
 
         private void ElementPropertyChangedLocal(object sender, System.ComponentModel.PropertyChangedEventArgs e)
