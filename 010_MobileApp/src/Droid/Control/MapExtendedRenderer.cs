@@ -88,7 +88,10 @@ namespace MobileApp.Droid.Control
                 ((MapExtended)e.OldElement).Clean();
                 // This is the GoogleMap field; the local named map below belongs to the new
                 // element only.
-                map.InfoWindowClick -= OnInfoWindowClick;
+                if (map != null)
+                {
+                    map.InfoWindowClick -= OnInfoWindowClick;
+                }
             }
 
             if (e.NewElement != null)
