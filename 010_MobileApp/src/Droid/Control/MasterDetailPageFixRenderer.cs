@@ -34,9 +34,8 @@ namespace MobileApp.Droid.Control
                 masterDetailPage = null;
             }
 
-            // Setup runs only for the first element; reattaching to another element does not
-            // subscribe again.
-            if (oldElement == null)
+            // Setup runs for the first element and again for any element that replaces it.
+            if (oldElement == null || newElement != null)
             {
                 if (!pageFixed)
                 {
