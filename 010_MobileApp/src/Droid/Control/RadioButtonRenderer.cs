@@ -37,6 +37,11 @@ namespace MobileApp.Droid.Control
                 e.OldElement.PropertyChanged -= ElementOnPropertyChanged;
             }
 
+            if (e.NewElement == null)
+            {
+                return;
+            }
+
             //Instantiate the native control and assign it to the Control property with
             //the SetNativeControl method
             if (Control == null)
