@@ -30,6 +30,8 @@ namespace MobileApp.Droid.Control
 
         private bool isAnimationStarted = false;
 
+        private bool isCurrentAnimationPlayed = false;
+
         private bool isDisposed = false;
 
         private AnimationSequence currentAnimation;
@@ -57,6 +59,7 @@ namespace MobileApp.Droid.Control
                 // A queued NextSequence entry wins over the first declared sequence. It is taken
                 // off the queue so StartAnimation does not play it a second time.
                 this.currentAnimation = (spriteAnimationSequence.NextSequence?.FirstOrDefault());
+                this.isCurrentAnimationPlayed = false;
 
                 if (currentAnimation == null)
                 {
@@ -233,7 +236,7 @@ namespace MobileApp.Droid.Control
             var fileName = string.Format(sequence.FileName, index.ToString("00000") + ".png");
 
             var animationImage = DrawableFromResources(context, options, fileName, (int)System.Math.Round(spriteAnimationSequence.WidthRequest), (int)System.Math.Round(spriteAnimationSequence.HeightRequest));
-            if (isDisposed)
+            if (isDisposed || animationImage == null)
             {
                 return;
             }
@@ -282,12 +285,13 @@ namespace MobileApp.Droid.Control
 
                         spriteAnimationSequence.NextSequence.RemoveAt(0);
                     }
-                    else if (!this.currentAnimation.Loop)
+                    else if (!this.currentAnimation.Loop && this.isCurrentAnimationPlayed)
                     {
                         var nextindex = spriteAnimationSequence.Sequences.IndexOf(this.currentAnimation) + 1;
                         this.currentAnimation = spriteAnimationSequence.Sequences[nextindex % spriteAnimationSequence.Sequences.Count];
                     }
 
+                    this.isCurrentAnimationPlayed = true;
                     var index = spriteAnimationSequence.Sequences.IndexOf(this.currentAnimation);
 
                     AnimationDrawable currentAnimationDrawable = null;
@@ -310,11 +314,14 @@ namespace MobileApp.Droid.Control
                         // full play time.
                         Task.Delay(Math.Abs(this.currentAnimation.ToIndex - this.currentAnimation.FromIndex) * spriteAnimationSequence.FrameRate).ContinueWith(t =>
                         {
-                            if (!isDisposed && spriteAnimationSequence.Animate)
+                            if (!isDisposed)
                             {
                                 this.isAnimationStarted = false;
-                                currentAnimationDrawable?.Stop();
-                                StartAnimation(spriteAnimationSequence);
+                                if (spriteAnimationSequence.Animate)
+                                {
+                                    currentAnimationDrawable?.Stop();
+                                    StartAnimation(spriteAnimationSequence);
+                                }
                             }
                         });
                     }
@@ -413,6 +420,9 @@ namespace MobileApp.Droid.Control
                 background = ContextCompat.GetDrawable(this.context, id);
             }
             catch (Java.IO.IOException e)
+            {
+            }
+            catch (Android.Content.Res.Resources.NotFoundException e)
             {
             }
 
