@@ -20,6 +20,11 @@ namespace MobileApp.Droid.Control
         {
             base.OnElementChanged(e);
 
+            if (e.NewElement == null)
+            {
+                return;
+            }
+
             // The order of states must match colors: checked gets TintColor, and any other state
             // (-StateChecked) gets gray.
             int[][] states =
