@@ -134,7 +134,9 @@ namespace MobileApp.Droid.Control
             // Detach the old element's handlers before binding, so an old element's events no
             // longer reach this renderer.
             Unbind (e.OldElement);
-            Bind ();
+            if (e.NewElement != null) {
+                Bind ();
+            }
         }
 
         private void PreDrawFeedback(object sender, ViewTreeObserver.PreDrawEventArgs args)
@@ -343,7 +345,7 @@ namespace MobileApp.Droid.Control
                     // show starts fresh.
                     customViewCallback.OnCustomViewHidden();
                     customViewCallback = null;
-                    ((Activity)MainActivity.Instance).RequestedOrientation = ScreenOrientation.User;
+                    ((Activity)MainActivity.Instance).RequestedOrientation = originalOrientation;
                 }
             }
 
