@@ -40,8 +40,8 @@ namespace MobileApp.Droid.Control
                 }
 
                 // Bridges the asynchronous WebView callback to a Task. It waits on a background
-                // thread for the callback to signal. If the call throws, reset is never set and
-                // the task never finishes.
+                // thread for the callback to signal. If there is no control or the call throws,
+                // reset is set at once and an empty response is returned.
                 webViewer.EvaluateJavascript = async (js) =>
                 {
                     System.Threading.ManualResetEvent reset = new System.Threading.ManualResetEvent(false);
@@ -50,6 +50,8 @@ namespace MobileApp.Droid.Control
                     {
                         try
                         {
+                            if (Control == null)
+                                reset.Set();
                             Control?.EvaluateJavascript(js, new JavascriptCallback((r) =>
                             {
                                 response = r;
@@ -58,7 +60,7 @@ namespace MobileApp.Droid.Control
                         }
                         catch (Exception)
                         {
-
+                            reset.Set();
                         }
                     });
 
