@@ -126,7 +126,7 @@ namespace MobileApp.Droid.Effects
                 // Index 2 is the right drawable; a tap counts when it lands within that drawable's
                 // width from the right edge.
                 if (editText.GetCompoundDrawables()[2] != null)
-                    if (e.RawX >= (v.Right - editText.GetCompoundDrawables()[2].Bounds.Width()))
+                    if (e.GetX() >= (v.Width - editText.GetCompoundDrawables()[2].Bounds.Width()))
                     {
                         editText.Text = string.Empty;
                         // Returns true to consume the tap that cleared the text; any other touch
