@@ -76,6 +76,8 @@ namespace MobileApp.Droid.Helpers
             {
                 // Blocks the calling thread on .Result until the response arrives or the 20 second
                 // timeout expires, so this must not run where blocking matters.
+                try
+                {
                 using (HttpClient client = new HttpClient
                 {
                     // Sets timeout to the request at 20 seconds.
@@ -97,6 +99,10 @@ namespace MobileApp.Droid.Helpers
                             result = Android.Graphics.BitmapFactory.DecodeByteArray(picture, 0, picture.Length);
                         }
                     }
+                }
+                }
+                catch (AggregateException)
+                {
                 }
             }
 
@@ -173,6 +179,14 @@ namespace MobileApp.Droid.Helpers
             {
                 bytesFile = null;
             }
+            catch (System.IO.IOException)
+            {
+                bytesFile = null;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                bytesFile = null;
+            }
 
             return bytesFile;
         }
@@ -195,7 +209,7 @@ namespace MobileApp.Droid.Helpers
                 BitmapFactory.DecodeFile(filePath, options);
 
                 // Ratios round up, so a 4000x3000 picture with a 1600x1600 limit gives width 3 and
-                // height 2, and the larger, 3, is used.
+                // height 2, and the larger, 3, is rounded up to the power of two 4.
                 int heightRatio = (int)Math.Ceiling(options.OutHeight / (float)maxHeight);
                 int widthRatio = (int)Math.Ceiling(options.OutWidth / (float)maxWidth);
 
@@ -211,6 +225,14 @@ namespace MobileApp.Droid.Helpers
                     {
                         options.InSampleSize = widthRatio;
                     }
+
+                    int sampleSize = 1;
+                    while (sampleSize < options.InSampleSize)
+                    {
+                        sampleSize *= 2;
+                    }
+
+                    options.InSampleSize = sampleSize;
                 }
 
                 // Second pass decodes the pixels, downsampled by InSampleSize.
@@ -224,12 +246,19 @@ namespace MobileApp.Droid.Helpers
                 FileStream output = null;
                 try
                 {
-                    // FileMode.Create truncates the source file, so the picture is overwritten in
-                    // place by the re-encoded copy.
-                    output = new FileStream(filePath, FileMode.Create);
+                    using (var buffer = new MemoryStream())
+                    {
+                        // Always writes JPEG at quality 100, whatever the original format was.
+                        if (!bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, buffer))
+                        {
+                            return;
+                        }
 
-                    // Always writes JPEG at quality 100, whatever the original format was.
-                    bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, output);
+                        // FileMode.Create truncates the source file, so the picture is overwritten in
+                        // place by the re-encoded copy.
+                        output = new FileStream(filePath, FileMode.Create);
+                        buffer.WriteTo(output);
+                    }
                 }
                 catch (System.Exception)
                 {
