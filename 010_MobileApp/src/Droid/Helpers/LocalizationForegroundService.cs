@@ -173,6 +173,9 @@ namespace MobileApp.Droid.Helpers
             // Stop the handler.
             this.handler.RemoveCallbacks(this.runnable);
 
+            // Stop receiving location updates.
+            locationManager?.RemoveUpdates(this);
+
             // Remove the notification on the status bar.
             if (isStarted)
             {
