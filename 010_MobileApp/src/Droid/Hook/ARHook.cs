@@ -174,7 +174,7 @@ namespace MobileApp.Droid.Hook
             {
                 // Declination is given in degrees and converted to radians here. It is only
                 // available after the first accepted position fix.
-                azimuth -= (geomagneticField.Declination / 180d) * Java.Lang.Math.Pi;
+                azimuth += (geomagneticField.Declination / 180d) * Java.Lang.Math.Pi;
             }
             // Example: -0.5 rad becomes 2π - 0.5 ≈ 5.78 rad.
             if (azimuth < 0)
