@@ -395,23 +395,22 @@ namespace MobileApp.Droid.Hook
             string accounts = string.Empty;
             bool needDelay = false;
 
-            // Permission requests do not wait for the user. The fixed sleeps and the delay below
-            // only give the dialog time, so the list may still be empty if access is denied.
+            // Permission requests do not wait for the user. The fixed delays below only give the
+            // dialog time, so the list may still be empty if access is denied.
             if (ContextCompat.CheckSelfPermission(MainActivity.Instance, Manifest.Permission.ReadContacts)
                 != Permission.Granted)
             {
                 ActivityCompat.RequestPermissions(MainActivity.Instance, new string[] { Manifest.Permission.ReadContacts }, 999);
                 needDelay = true;
-                // This sleep blocks the calling thread; on the UI thread it stalls the app for 2
-                // s.
-                Java.Lang.Thread.Sleep(2000);
+                // This delay does not block the calling thread, so the dialog stays usable.
+                await Task.Delay(2000);
             }
             if (ContextCompat.CheckSelfPermission(MainActivity.Instance, Manifest.Permission.GetAccounts)
                 != Permission.Granted)
             {
                 ActivityCompat.RequestPermissions(MainActivity.Instance, new string[] { Manifest.Permission.GetAccounts }, 999);
                 needDelay = true;
-                Java.Lang.Thread.Sleep(2000);
+                await Task.Delay(2000);
             }
             if (needDelay)
             {
