@@ -384,7 +384,7 @@ namespace MobileApp.Droid
 
         protected void ReadyForRanging(object sender, EventArgs e)
         {
-            if (LogicState.CurrentDataContent.BeaconFeature == BeaconFeature.RangedBeacons)
+            if (LogicState.CurrentDataContent != null && LogicState.CurrentDataContent.BeaconFeature == BeaconFeature.RangedBeacons)
             {
                 BeaconHook.SharedBeaconHook.StartMonitoringBeacons();
             }
@@ -405,6 +405,8 @@ namespace MobileApp.Droid
         protected override void OnNewIntent(Intent intent)
         {
             base.OnNewIntent(intent);
+            Intent = intent;
+            NewIntent(intent);
         }
 
         #endregion
