@@ -81,10 +81,8 @@ namespace MobileApp.Droid
 
                 AssetManager assets = CrossCurrentActivity.Current.Activity.Assets;
 
-                // Content is read from the app assets by fileName, not from filePath, which is
-                // used only for the size.
-                Android.Content.Res.AssetFileDescriptor assetFileDescriptor = Android.App.Application.Context.Assets.OpenFd(fileName);
-                Stream sourceInputStream = assetFileDescriptor.CreateInputStream();
+                // Content is read from the file at filePath.
+                Stream sourceInputStream = System.IO.File.OpenRead(filePath);
 
                 Android.OS.FileUtils.Copy(sourceInputStream, stream);
             }
