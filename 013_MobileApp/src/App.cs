@@ -61,10 +61,18 @@ namespace MobileApp
             // back to the main thread below.
             Task.Run(async () =>
             {
-                ViewModelLocator.Init();
-                NavigationHelper.SetupNavigation();
-                var loginService = SimpleIoc.Default.GetInstance<IAuthenticationService>();
-                bool isLoggedIn = await loginService.IsLoggedIn(true);
+                bool isLoggedIn = false;
+                try
+                {
+                    ViewModelLocator.Init();
+                    NavigationHelper.SetupNavigation();
+                    var loginService = SimpleIoc.Default.GetInstance<IAuthenticationService>();
+                    isLoggedIn = await loginService.IsLoggedIn(true);
+                }
+                catch (Exception ex)
+                {
+                    Crashes.TrackError(ex);
+                }
 
                 // Registered after the sign-in check, so an unauthorized message sent during
                 // startup is not handled here.
