@@ -183,7 +183,14 @@ namespace MobileApp.Droid.Renderers
                 var op = ParcelFileDescriptor.Open(jFile, ParcelFileMode.ReadOnly);
                 if (op != null)
                 {
-                    return new PdfRenderer(op);
+                    try
+                    {
+                        return new PdfRenderer(op);
+                    }
+                    catch (Java.IO.IOException)
+                    {
+                        op.Close();
+                    }
                 }
             }
 
