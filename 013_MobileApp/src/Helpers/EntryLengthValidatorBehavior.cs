@@ -25,8 +25,8 @@ namespace MobileApp.Helpers
         {
             var entry = (Entry) sender;
 
-            // Text can be null here, for example when it is cleared, and Length would then throw.
-            if (entry.Text.Length > MaxLength)
+            // Text can be null here, for example when it is cleared; null is never too long.
+            if (entry.Text != null && entry.Text.Length > MaxLength)
             {
                 // The handler is unhooked while the text is reset, so the reset does not raise
                 // this handler again.
