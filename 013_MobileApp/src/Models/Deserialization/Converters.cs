@@ -69,7 +69,7 @@ namespace MobileApp.Models.Deserialization
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            object ret = new object(); 
+            object ret = null; 
 
             // A bare string always becomes a List of string, whatever T is.
             if(reader.TokenType == JsonToken.String)
