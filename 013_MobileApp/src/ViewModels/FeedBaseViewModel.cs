@@ -2,7 +2,7 @@ using MobileApp.ViewModels.Base;
 
 namespace MobileApp.ViewModels
 {
-    public class FeedBaseViewModel : AppViewModelBase
+    public abstract class FeedBaseViewModel : AppViewModelBase
     {
         private bool _isRefreshing;
         public bool IsRefreshing
