@@ -238,6 +238,7 @@ namespace MobileApp.ViewModels
                 if (report == null || report.ReportParts == null || !report.ReportParts.Any())
                 {
                     HideLoadingDialog();
+                    IsRefreshing = false;
 
                     await ShowDialog(eMsg);
                     return;
