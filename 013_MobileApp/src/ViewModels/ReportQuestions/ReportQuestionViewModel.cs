@@ -389,13 +389,13 @@ namespace MobileApp.ViewModels.ReportQuestions
         public string NumericAnswerText
         {
             // Reads Comments but writes TextAnswer. Text that does not parse as a double is
-            // dropped without notice, so an empty field keeps its previous value.
+            // dropped without notice, except that empty text clears the value.
             get => Answer.Answer.Comments;
             set
             {
                 double val;
 
-                if (double.TryParse(value, out val))
+                if (string.IsNullOrWhiteSpace(value) || double.TryParse(value, out val))
                 {
                     Answer.TextAnswer = value;
                     QuestionAnswerEditedEvent?.Invoke(this);
