@@ -38,6 +38,8 @@ namespace MobileApp.Views
                     // before the PDF is ready.
                     Task.Run(async () =>
                     {
+                        try
+                        {
                         // The cache key is only the last path segment. For example,
                         // ".../a/report.pdf" and ".../b/report.pdf" map to the same local file.
                         var localFile = System.IO.Path.GetFileName(pdfUrl.AbsolutePath);
@@ -55,6 +57,13 @@ namespace MobileApp.Views
                                 FilePath = path
                             };                            
                         });
+                        }
+                        catch (Exception ex)
+                        {
+                            Device.BeginInvokeOnMainThread(async () => {
+                                await DisplayAlert("Error", ex.Message, "OK");
+                            });
+                        }
                     }); 
 
                 }
@@ -67,14 +76,18 @@ namespace MobileApp.Views
         public async Task<string> DownloadFileAsync(string url, string localPath)
         {
        
+            var tempPath = localPath + ".part";
             using (var stream = await new HttpClient().GetStreamAsync(url))
             {
-                using (var fileStream = System.IO.File.OpenWrite(localPath))
+                using (var fileStream = System.IO.File.Create(tempPath))
                 {
                     await CopyStream(stream, fileStream);
                 }
 
             }
+            if (System.IO.File.Exists(localPath))
+                System.IO.File.Delete(localPath);
+            System.IO.File.Move(tempPath, localPath);
             return localPath;
 
         }
