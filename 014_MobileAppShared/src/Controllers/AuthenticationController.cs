@@ -199,7 +199,7 @@ namespace MobileApp.Shared.Controllers
             }
             catch
             {
-
+                throw;
             }
         }
 
@@ -227,7 +227,7 @@ namespace MobileApp.Shared.Controllers
             }
             catch
             {
-
+                throw;
             }
         }
 
@@ -244,8 +244,8 @@ namespace MobileApp.Shared.Controllers
             {
                 if (!Settings.Common.UseDummyData)
                 {
-                    // AuthenticateUser blocks on the HTTP call even though this method is async.
-                    response = AuthenticateUser(model.Username, model.Password);
+                    // AuthenticateUser blocks on the HTTP call, so it runs on a background thread.
+                    response = await Task.Run(() => AuthenticateUser(model.Username, model.Password));
                 }
                 else
                 {
@@ -267,19 +267,24 @@ namespace MobileApp.Shared.Controllers
             catch (HttpRequestException requestEx)
             {
                 // This branch matches "password incorrect", while the general Exception branch
-                // below matches "password is incorrect". Other HttpRequestExceptions leave
-                // ShowLoginError unchanged.
+                // below matches "password is incorrect". Other HttpRequestExceptions show a
+                // general error.
                 if (requestEx.GetResponseContent().Contains("password incorrect"))
                 {
                     model.ShowLoginError = true;
                     model.LoginErrorMsg = "Invalid username or password";
+                }
+                else
+                {
+                    model.ShowLoginError = true;
+                    model.LoginErrorMsg = "Something went wrong";
                 }
             }
             catch (ApiHttpErrorException apiEx)
             {
                 model.ShowLoginError = true;
                 // Shows the API error message, or the error code when there is no message.
-                model.LoginErrorMsg = apiEx.ApiHttpError.ErrorMessage ?? apiEx.ApiHttpError.GetErrorCode()?.ToString();
+                model.LoginErrorMsg = apiEx.ApiHttpError?.ErrorMessage ?? apiEx.ApiHttpError?.GetErrorCode()?.ToString();
             }
             catch (Exception ex)
             {
@@ -380,9 +385,8 @@ namespace MobileApp.Shared.Controllers
             {
                 LogHelper.Logger?.Info("Log out");
 
-                // The revoke request is fire-and-forget on another thread, and the URL is built
-                // when that task runs. Clearing the token on the next line may therefore happen
-                // first.
+                // The revoke request is fire-and-forget on another thread. The token is read
+                // before the task starts, so clearing it on the next line does not affect it.
                 RevokeToken();
 
                 SessionContext.Current.ClearApiAccessToken();
@@ -402,7 +406,8 @@ namespace MobileApp.Shared.Controllers
         {
             var client = CommonHelper.GetApiClient();
             // The access token is sent as a query-string parameter.
-            Task.Run(() => client.Post($"api/v1/Auth/RevokeToken?accessToken={SessionContext.Current.ApiAccessToken}"));
+            var accessToken = SessionContext.Current.ApiAccessToken;
+            Task.Run(() => client.Post($"api/v1/Auth/RevokeToken?accessToken={accessToken}"));
         }
 
         private static TokenResponse AuthenticateUser(string username, string password)
@@ -452,7 +457,7 @@ namespace MobileApp.Shared.Controllers
                 LogHelper.Logger?.Warn("GetCustomerDetails failed: " + apiEx.Message);
                         // Token invalid, force a walk through validate
                     Device.BeginInvokeOnMainThread(
-                        () => DetailsNotFetched(apiEx.ApiHttpError.ErrorDetail != null && apiEx.ApiHttpError.ErrorDetail.Contains("Token is invalid"))
+                        () => DetailsNotFetched(apiEx.ApiHttpError?.ErrorDetail != null && apiEx.ApiHttpError.ErrorDetail.Contains("Token is invalid"))
                     );
 
                 return false;
