@@ -5,6 +5,7 @@ using CYVETO.Api.PublicInterface.Models;
 using CYVETO.Api.PublicInterface.Models.Enums;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using MobileApp.Shared.Common.Helpers;
@@ -65,10 +66,10 @@ namespace MobileApp.Shared.Controllers
         {
             AsyncHelper.AssertIsOnBackgroundThread();
             var client = CommonHelper.GetApiClient();
-            // The balance arrives as a string and Convert.ToDecimal parses it with the current
+            // The balance arrives as a string and Convert.ToDecimal parses it with the invariant
             // culture; null gives 0 and a non-numeric value throws FormatException.
             var balance = await client.Get<string>("api/v1/MyAccount/CurrentBalance?authenticationKey=" + Models.SessionContext.Current.ApiAccessToken + "&accountId=" + accountId + "&contractId=" + contractId);
-            return Convert.ToDecimal(balance);
+            return Convert.ToDecimal(balance, CultureInfo.InvariantCulture);
         }
         public static async Task<string> GetBillPDF(string documentReference, string contractId)
         {
