@@ -9,12 +9,11 @@ namespace MobileApp.Shared.CustomControls
     public partial class BannerMessage : ContentView
     {
         /// <summary>
-        /// These are static, so every BannerMessage shares the last colours and text set on any
-        /// instance; rendering one banner can pick up another's values.
+        /// These are per instance, so each BannerMessage renders its own colours and text.
         /// </summary>
-        private static string bannerMessageBackgroundColour;
-        private static string bannerMessageTextColour;
-        private static string bannerText;
+        private string bannerMessageBackgroundColour;
+        private string bannerMessageTextColour;
+        private string bannerText;
 
         public static readonly BindableProperty BannerMessageBackgroundColourProperty =
             BindableProperty.Create("BannerMessageBackgroundColour", typeof(string), typeof(BannerMessage), "", BindingMode.TwoWay,
@@ -86,13 +85,13 @@ namespace MobileApp.Shared.CustomControls
 
         protected static void BannerMessageBackgroundColourPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            // A null colour keeps the previous shared value and skips re-rendering.
+            // A null colour keeps the previous value and skips re-rendering.
             if (newValue != null)
             {
                 var bannerMessage = (BannerMessage)bindable;
-                bannerMessageBackgroundColour = newValue.ToString();
+                bannerMessage.bannerMessageBackgroundColour = newValue.ToString();
 
-                SetBannerMessageState(bannerMessage.webView);
+                bannerMessage.SetBannerMessageState(bannerMessage.webView);
             }
         }
 
@@ -101,9 +100,9 @@ namespace MobileApp.Shared.CustomControls
             if (newValue != null)
             {
                 var bannerMessage = (BannerMessage)bindable;
-                bannerMessageTextColour = newValue.ToString();
+                bannerMessage.bannerMessageTextColour = newValue.ToString();
 
-                SetBannerMessageState(bannerMessage.webView);
+                bannerMessage.SetBannerMessageState(bannerMessage.webView);
             }
         }
 
@@ -113,17 +112,17 @@ namespace MobileApp.Shared.CustomControls
             if (newValue != null)
                 val = newValue.ToString();
             
-            bannerText = val;
+            var bannerMessage = (BannerMessage)bindable;
+            bannerMessage.bannerText = val;
 
             // Relative links get the website base prefixed, e.g. href="help" becomes
             // href="<Website>/help"; any "http" anywhere in the text skips this for every link.
-            if (bannerText.Contains("href") && !bannerText.Contains("http"))
+            if (bannerMessage.bannerText.Contains("href") && !bannerMessage.bannerText.Contains("http"))
             {
-                bannerText = bannerText.Replace("href=\"", "href=\"" + Settings.Common.Website + "/");
+                bannerMessage.bannerText = bannerMessage.bannerText.Replace("href=\"", "href=\"" + Settings.Common.Website + "/");
             }
             
-            var bannerMessage = (BannerMessage)bindable;
-            SetBannerMessageState(bannerMessage.webView);
+            bannerMessage.SetBannerMessageState(bannerMessage.webView);
         }
 
         protected static void BannerIsVisiblePropertyChanged(BindableObject bindable, object oldValue, object newValue)
@@ -142,7 +141,7 @@ namespace MobileApp.Shared.CustomControls
         /// Rebuilds the whole page on every change; colours and text are inserted unescaped into
         /// the CSS and body.
         /// </summary>
-        private static void SetBannerMessageState(WebView webView)
+        private void SetBannerMessageState(WebView webView)
         {
             HtmlWebViewSource htmlSource = new HtmlWebViewSource();
             string html = "<!DOCTYPE html>" +
