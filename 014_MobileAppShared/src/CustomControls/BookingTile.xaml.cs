@@ -120,16 +120,16 @@ namespace MobileApp.Shared.CustomControls
 
         public string Image
         {
-            // GetValue returns the empty-string default when nothing is set, so ToString always
-            // has a value to work on.
-            get { return GetValue(ImageProperty).ToString(); }
+            // GetValue returns the empty-string default when nothing is set, and null when the
+            // property was set to null.
+            get { return GetValue(ImageProperty)?.ToString(); }
             set { SetValue(ImageProperty, value); }
         }
 
         private static void ImageSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var customView = (FullWidthTile)bindable;
-            customView.image.Source = ImageSource.FromFile(newValue.ToString());
+            customView.image.Source = newValue == null ? null : ImageSource.FromFile(newValue.ToString());
         }
 
         private static void TextColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
