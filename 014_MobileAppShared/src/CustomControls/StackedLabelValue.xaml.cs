@@ -25,10 +25,14 @@ namespace MobileApp.Shared.CustomControls
         }
 
         /// <summary>
-        /// This plain auto-property never calls SetValue, so setting LabelValue in code does not
-        /// update FieldValue.
+        /// This property goes through SetValue, so setting LabelValue in code also
+        /// updates FieldValue.
         /// </summary>
-        public string LabelValue { get; set; }
+        public string LabelValue
+        {
+            get { return (string)GetValue(LabelValueProperty); }
+            set { SetValue(LabelValueProperty, value); }
+        }
 
         protected static void LabelValuePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
