@@ -132,11 +132,11 @@ namespace MobileApp.Shared.Services
             // The stored biometric PIN is always removed once the change succeeds, because the old
             // PIN no longer decrypts the key; it is stored again below only if biometric login is
             // on.
-            Platform.BiometricManager.RemovePincode(response.InstallationFileResult?.FileName);
+            Platform.BiometricManager.RemovePincode(response.InstallationFileResult?.FileName ?? installationFileName);
             
             if (await IsBiometricAuthenticationEnabled())
             {
-                Platform.BiometricManager.StorePincode(newPin, response.InstallationFileResult?.FileName);
+                Platform.BiometricManager.StorePincode(newPin, response.InstallationFileResult?.FileName ?? installationFileName);
             }
             
             // After a successful confirm the key is re-encrypted through the path for the new key
