@@ -175,14 +175,14 @@ namespace MobileApp.Shared
 #endif
 
             return isDebug ?
-                "Release" :
+                "Debug" :
                 isInternal ?
                     "Internal" :
                     isExternalTesting ?
                         "ExternalTesting" :
                         isExternalProd ?
                             "ExternalProd" :
-                            "Debug";
+                            "Release";
         }
 
         private static Config CommonConfig
