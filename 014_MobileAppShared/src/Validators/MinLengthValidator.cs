@@ -38,9 +38,9 @@ namespace MobileApp.Shared.Validators
             // Empty text matches neither branch, so IsValid keeps its previous value. With
             // MinLength 6, "abc" is invalid, "abcdef" is valid, and clearing the field leaves the
             // last state. With MinLength 0, empty text is valid.
-            if (e.NewTextValue.Length > 0 && e.NewTextValue.Length < MinLength)
+            if ((e.NewTextValue?.Length ?? 0) > 0 && (e.NewTextValue?.Length ?? 0) < MinLength)
             { IsValid = false; }
-            else if (e.NewTextValue.Length >= MinLength)
+            else if ((e.NewTextValue?.Length ?? 0) >= MinLength)
             { IsValid = true; }
 
 
