@@ -36,6 +36,12 @@ namespace MobileApp.Shared.Validators
 
         void bindable_TextChanged(object sender, TextChangedEventArgs e)
         {
+            if (e.NewTextValue == null)
+            {
+                IsValid = false;
+                ((Entry)sender).TextColor = Settings.Colours.Warning.ToColor();
+                return;
+            }
             var isCorrectLength = e.NewTextValue.Length >= 8 && e.NewTextValue.Length <= 20;
             var hasAtLeastOneDigit = AtLeastOneNumber.IsMatch(e.NewTextValue);
             var hasUpperAndLowerCase = HasUpperAndLowerCase.IsMatch(e.NewTextValue);
