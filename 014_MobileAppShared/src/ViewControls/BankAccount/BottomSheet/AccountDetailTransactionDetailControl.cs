@@ -156,6 +156,8 @@ public partial class AccountDetailTransactionDetailControl : BottomSheetContentC
                 static vm => (vm.AccountDetailManager.SelectedTransaction.FromDescription, true),
                 static (vm, _) => { },
                 [
+                    Part(static vm => vm.AccountDetailManager, "AccountDetailManager"),
+                    Part(static vm => vm.AccountDetailManager.SelectedTransaction, "SelectedTransaction"),
                     Part(static vm => vm.AccountDetailManager.SelectedTransaction.FromDescription, "FromDescription"),
                 ]));
         fromAccountControl.SetValue(AccountControl.BackgroundColorProperty, Resource("White"));
@@ -197,6 +199,8 @@ public partial class AccountDetailTransactionDetailControl : BottomSheetContentC
                 static vm => (vm.AccountDetailManager.SelectedTransaction.ToDescription, true),
                 static (vm, _) => { },
                 [
+                    Part(static vm => vm.AccountDetailManager, "AccountDetailManager"),
+                    Part(static vm => vm.AccountDetailManager.SelectedTransaction, "SelectedTransaction"),
                     Part(static vm => vm.AccountDetailManager.SelectedTransaction.ToDescription, "ToDescription"),
                 ]));
         toAccountControl.SetValue(AccountControl.BackgroundColorProperty, Resource("White"));
