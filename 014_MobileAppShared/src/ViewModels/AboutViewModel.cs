@@ -62,26 +62,27 @@ namespace MobileApp.Shared.ViewModels
                     {
                         buildDate = reader.ReadLine().Trim();
 
-                        // This sets the whole current thread's culture, not just this parse, so
+                        // This uses the en-GB culture for this parse only, so
                         // the build date is read day-first.
-                        if (CultureInfo.CurrentCulture.Name != "en-GB")
+                        var culture = CultureInfo.CurrentCulture;
+                        if (culture.Name != "en-GB")
                         {
-                            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+                            culture = new CultureInfo("en-GB");
                         }
 
                         DateTime dtBuildDate;
-                        if (DateTime.TryParse(buildDate, out dtBuildDate))
+                        if (DateTime.TryParse(buildDate, culture, DateTimeStyles.None, out dtBuildDate))
                         {
-                            buildDate = dtBuildDate.ToString("dd/MM/yyyy HH:mm");
+                            buildDate = dtBuildDate.ToString("dd/MM/yyyy HH:mm", culture);
                             // Example: a build dated 1 Jan 2020 is 365 days on, giving Revision
-                            // "3650" when read before noon and "3651" after. The last digit comes
-                            // from the clock at read time. From 1000 days on it is just the
+                            // "3650" when built before noon and "3651" after. The last digit comes
+                            // from the build time. From 1000 days on it is just the
                             // four-digit day count.
                             var totalDays = Math.Abs((dtBuildDate.Date - new DateTime(2019, 1, 1)).TotalDays);
 
                             if (totalDays < 1000)
                             {
-                                Revision = totalDays.ToString("000") + (DateTime.Now.Hour < 12 ? "0" : "1");
+                                Revision = totalDays.ToString("000") + (dtBuildDate.Hour < 12 ? "0" : "1");
                             }
                             else
                             {
