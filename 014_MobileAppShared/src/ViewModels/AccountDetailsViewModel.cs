@@ -191,8 +191,8 @@ namespace MobileApp.Shared.ViewModels
                 {
                     if (this.details.PhoneContacts.Count < 1)
                     {
-                        // set phone type
-                        this.details.PhoneContacts[0].Type = value;
+                        // no contact in this slot yet, so there is no type to set
+                        return;
                     }
                     else
                     {
@@ -223,8 +223,8 @@ namespace MobileApp.Shared.ViewModels
                 {
                     if (this.details.PhoneContacts.Count < 2)
                     {
-                        // set phone type
-                        this.details.PhoneContacts[1].Type = value;
+                        // no contact in this slot yet, so there is no type to set
+                        return;
                     }
                     else
                     {
@@ -255,8 +255,8 @@ namespace MobileApp.Shared.ViewModels
                 {
                     if (this.details.PhoneContacts.Count < 3)
                     {
-                        // set phone type
-                        this.details.PhoneContacts[2].Type = value;
+                        // no contact in this slot yet, so there is no type to set
+                        return;
                     }
                     else
                     {
