@@ -86,7 +86,10 @@ namespace MobileApp.Shared.ViewModels
                     }
                 }
                 // The reasons collection is bound to the view, so it is filled on the UI thread.
-                RunAtUI(() => RenderData(sender, response.ContactUsReasons));
+                if (response != null)
+                {
+                    RunAtUI(() => RenderData(sender, response.ContactUsReasons));
+                }
             }
             
             catch (Exception)
