@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using CYVETO.Api.ApiClient;
 using CYVETO.Api.PublicInterface.Models;
@@ -136,8 +137,8 @@ namespace MobileApp.Shared.ViewModels
         {
             try
             {
-                // Once the static metadata is set, later calls skip both loading and rendering, so
-                // a new instance keeps an empty reasons list.
+                // Once the static metadata is set, later calls skip loading and only render the
+                // shared reasons into this instance.
                 if(ContactUsViewModel.metadata == null)
                 {
                     // The cache entry counts as fresh for 7 days when online. When offline the
@@ -155,10 +156,11 @@ namespace MobileApp.Shared.ViewModels
                         }
                     }
 
-                    // If neither the cache nor the API returned metadata, this throws, the empty
-                    // catch below swallows it, and no reasons are shown.
-                    AsyncHelper.RunAtUI(() => RenderData(sender, metadata.ContactUsReasons));
                 }
+
+                // If neither the cache nor the API returned metadata, this throws, the empty
+                // catch below swallows it, and no reasons are shown.
+                AsyncHelper.RunAtUI(() => RenderData(sender, metadata.ContactUsReasons));
             }
             catch (Exception e) 
             { 
@@ -290,11 +292,9 @@ namespace MobileApp.Shared.ViewModels
         /// </summary>
         protected internal async void ChatAvailable()
         {
-            // ChatEnabled is async void and is not awaited. On the first call chatEnabled is
-            // usually still null when it is checked below, so chat reads as unavailable until a
-            // later call.
+            // The enabled state is awaited, so it is known before it is checked below.
             if (!chatEnabled.HasValue)
-                ChatEnabled();
+                await ChatEnabledAsync();
 
             try
             {
@@ -326,6 +326,11 @@ namespace MobileApp.Shared.ViewModels
         /// This calls api to see if chat is enabled
         /// </summary>
         public async void ChatEnabled()
+        {
+            await ChatEnabledAsync();
+        }
+
+        private async Task ChatEnabledAsync()
         {
             try
             {
