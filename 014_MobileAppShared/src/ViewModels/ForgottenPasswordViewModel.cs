@@ -118,11 +118,22 @@ namespace MobileApp.Shared.ViewModels
             }
         }
 
+        bool _showPasswordError = false;
         /// <summary>
-        /// This has no change notification, so a binding picks up a new value only when it re-reads
-        /// the property.
+        /// This raises change notification, so a binding picks up a new value as soon as it is set.
         /// </summary>
-        public bool ShowPasswordError { get; set; }
+        public bool ShowPasswordError
+        {
+            get
+            {
+                return _showPasswordError;
+            }
+            set
+            {
+                _showPasswordError = value;
+                OnPropertyChanged("ShowPasswordError");
+            }
+        }
 
         #endregion
 
