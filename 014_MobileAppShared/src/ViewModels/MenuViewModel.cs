@@ -81,7 +81,7 @@ namespace MobileApp.Shared.ViewModels
 
         void OnAuthenticationChanged(UserContext sender)
         {
-            _listViewIS.ToList().ForEach(x => { x.Refresh(); });
+            SetMasterMenu();
             OnPropertyChanged(nameof(ListViewIS));
         }
 
