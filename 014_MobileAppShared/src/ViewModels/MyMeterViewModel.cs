@@ -33,14 +33,14 @@ namespace MobileApp.Shared.ViewModels
 		public bool ReadingStatus { get; set; }
 		public int readingcount { get; set; }
 
-		public void FetchData()
+		public async Task FetchData()
 		{
 			try
 			{
 				_listViewIS.Clear();
-				// Blocks the calling thread until the readings arrive; any failure, including
+				// Awaits the readings without blocking the calling thread; any failure, including
 				// missing customer details, lands in the catch below.
-				var meterReadings = UserController.GetMeterReadings(UserContext.Current.CustomerDetails.AccountId, UserContext.Current.CustomerDetails.ActiveSchedule.ContractId).GetAwaiter().GetResult();
+				var meterReadings = await UserController.GetMeterReadings(UserContext.Current.CustomerDetails.AccountId, UserContext.Current.CustomerDetails.ActiveSchedule.ContractId);
 				// Newest first; for two readings on the same date, the higher reading comes first.
 				meterReadings.OrderByDescending(x => x.Date).ThenByDescending(y => y.Reading).ToList().ForEach(x => _listViewIS.Add(new MeterReadingModel(x)));
 				OnPropertyChanged(nameof(ListViewIS));
