@@ -90,6 +90,7 @@ public class OnboardingCreationViewModel : BaseViewModel
             }
             catch (Exception exc)
             {
+                OnboardingManager.IsCreatingProspect = false;
                 HandleException(exc);
             }
         });
