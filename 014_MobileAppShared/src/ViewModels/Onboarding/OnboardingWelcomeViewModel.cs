@@ -119,12 +119,13 @@ public class OnboardingWelcomeViewModel : BaseViewModel
                     await _officeService.LoadOfficesInMemory();
                     await Shell.Current.GoToAsync("OnboardingIntroPage");
                 }
-                // Not reached when an exception is thrown, so IsStartingOnboarding then stays true
-                // until it is cleared on reset.
+                // Not reached when an exception is thrown, so the catch below clears
+                // IsStartingOnboarding then.
                 IsStartingOnboarding = false;
             }
             catch (Exception exc)
             {
+                IsStartingOnboarding = false;
                 HandleException(exc);
             }
         });
