@@ -428,24 +428,33 @@ namespace MobileApp.Shared.ViewModels
             var frequency = (CYVETO.Api.PublicInterface.Models.Enums.Frequency)Enum.Parse(typeof(CYVETO.Api.PublicInterface.Models.Enums.Frequency), freq);
             var plan = GetPlan(freq, PaymentDay);
             string planCode = plan?.Code;
+            var selectedFrequency = Frequency;
+            var day = PaymentDay;
+            var quoteKey = QuoteKey(planCode, day);
 
-            // Quotes are cached per plan code, so changing only the payment day reuses the cached
-            // quote rather than fetching again.
-            if (!quotes.ContainsKey(planCode))
+            // Quotes are cached per plan code and payment day, so only a repeated selection reuses
+            // the cached quote rather than fetching again.
+            if (!quotes.ContainsKey(quoteKey))
             {
                 Task.Run(() =>
-                UserController.GetPaymentPlanQuote(planCode, frequency, Convert.ToInt32(PaymentDay)).ContinueWith(t => {
-                    QuoteFetched(t);
+                UserController.GetPaymentPlanQuote(planCode, frequency, Convert.ToInt32(day)).ContinueWith(t => {
+                    if (Frequency == selectedFrequency && PaymentDay == day)
+                        QuoteFetched(t);
                     })
                 );
 
             }
             else
             {
-                DisplayQuote(quotes[planCode], plan);
+                DisplayQuote(quotes[quoteKey], plan);
             }
         }
         
+        private static string QuoteKey(string planCode, string paymentDay)
+        {
+            return planCode + "|" + paymentDay;
+        }
+
         private void QuoteFetched(Task<PaymentPlanQuote> quoteTask)
         {
             if (quoteTask.IsFaulted || quoteTask.IsCanceled || !quoteTask.IsCompleted)
@@ -454,8 +463,8 @@ namespace MobileApp.Shared.ViewModels
             }
             else
             {
-                // The plan is looked up again from the current selection, so if the user changed
-                // frequency while the fetch ran, the quote is cached under the newer plan code.
+                // The plan is looked up again from the current selection, which matches the
+                // request because results for an older selection are not passed here.
                 var freq = Frequency == "Pay In Full" ? "OnDemand" : Frequency;
                 var plan = GetPlan(freq, PaymentDay);
                 string planCode = plan?.Code;
@@ -464,7 +473,7 @@ namespace MobileApp.Shared.ViewModels
                 {
                     var quote = quoteTask.GetAwaiter().GetResult();
                     //update the cache of quotes
-                    quotes[planCode] = quote; 
+                    quotes[QuoteKey(planCode, PaymentDay)] = quote; 
                     //act on updated quote
                     DisplayQuote(quote, plan);
 
@@ -618,9 +627,9 @@ namespace MobileApp.Shared.ViewModels
                     {
                         var acno = acc.AccountNumber;
                         // Matches the new account by comparing everything from the fifth character
-                        // on, so both account numbers need at least four characters or Substring
-                        // throws.
-                        if (acno.Substring(4) == BankAccountNumber.Substring(4))
+                        // on; account numbers shorter than four characters never match.
+                        if (acno.Length >= 4 && BankAccountNumber.Length >= 4 &&
+                            acno.Substring(4) == BankAccountNumber.Substring(4))
                         {
                             BankId = acc.Bankid;
                             break;
