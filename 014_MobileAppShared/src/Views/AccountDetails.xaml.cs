@@ -77,6 +77,7 @@ namespace MobileApp.Shared.Views
             // This runs about once a second for as long as CheckForChanges returns true. It stops
             // when the view model is null or after OnDisappearing clears checkForChanges. Each
             // OnAppearing starts another timer.
+            checkForChanges = true;
             Device.StartTimer(TimeSpan.FromSeconds(1), CheckForChanges);
 
             var response = false;
@@ -91,9 +92,10 @@ namespace MobileApp.Shared.Views
 
                 if (response == true)
                 {
-                    // Retry pushes a new page on top of this one. Cancel returns to the root page
+                    // Retry pushes a new page in place of this one. Cancel returns to the root page
                     // instead.
                     await Navigation.PushAsync(new AccountDetails());
+                    Navigation.RemovePage(this);
                 }
                 else if (response == false)
                 {
@@ -150,7 +152,7 @@ namespace MobileApp.Shared.Views
                         Task.Run(() => UserController.SaveBillingPreferenceChange(ViewModel.NoMorePaperBills));
                     }
 
-                    if (ViewModel.HavePhoneNumbersChanged)
+                    if (ViewModel.HavePhoneNumbersChanged && ViewModel.validatePhoneType)
                     {
                         Task.Run(() => UserController.SavePhoneNumbers(ViewModel.NewPhoneNumbers));
                     }
