@@ -116,6 +116,7 @@ namespace MobileApp.Shared.Views
         private async void DetailsNotFetched(bool isTokenInvalid, string reason, bool isItATokenIssue = true)
         {
             LogHelper.Logger?.Warn("Returning login failed", reason);
+            isItATokenIssue = isItATokenIssue && isTokenInvalid;
 
             // If the API was never reached, the server reason is replaced with a generic message
             // and the Login button stays hidden.
@@ -237,7 +238,7 @@ namespace MobileApp.Shared.Views
                         // This counts as a token problem only when ErrorDetail contains "Token is
                         // invalid"; a null detail counts as false. The message falls back to the
                         // exception's own text when ApiHttpError is null.
-                        DetailsNotFetched(apiEx.ApiHttpError.ErrorDetail?.Contains("Token is invalid") ?? false, apiEx.ApiHttpError != null ? apiEx.ApiHttpError.ErrorMessage : apiEx.Message);
+                        DetailsNotFetched(apiEx.ApiHttpError?.ErrorDetail?.Contains("Token is invalid") ?? false, apiEx.ApiHttpError != null ? apiEx.ApiHttpError.ErrorMessage : apiEx.Message);
                     });
             }
             catch (Exception ex)
