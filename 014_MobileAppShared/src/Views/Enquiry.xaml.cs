@@ -73,6 +73,7 @@ namespace MobileApp.Shared.Views
 
             // Reading IsModelValid every two seconds is what refreshes the Send button's IsEnabled
             // binding; the timer stops after OnDisappearing clears keepTimerRunning.
+            keepTimerRunning = true;
             Device.StartTimer(TimeSpan.FromSeconds(2), CheckModelIsValid);
         }
 
@@ -106,15 +107,14 @@ namespace MobileApp.Shared.Views
             {
                 if (UserContext.Current.IsAuthenticated)
                 {
-                // ContinueWith runs PostContactUs even if the send faulted, because only
-                // cancellation is excluded, so the success message can show after a failed send.
-                await Task.Run(() => AuthenticationController.ContactUsLoggedIn(ViewModelLoggedIn))
-                    .ContinueWith(Task => PostContactUs(), TaskContinuationOptions.NotOnCanceled);
+                // PostContactUs runs only after the send completes; a failed send reaches the catches.
+                await Task.Run(() => AuthenticationController.ContactUsLoggedIn(ViewModelLoggedIn));
+                await PostContactUs();
             }
                 else
                 {
-                    await Task.Run(() => AuthenticationController.ContactUs(ViewModel))
-                        .ContinueWith(Task => PostContactUs(), TaskContinuationOptions.NotOnCanceled);
+                    await Task.Run(() => AuthenticationController.ContactUs(ViewModel));
+                    await PostContactUs();
                 }
             }
             catch (NoConnectivityException)
@@ -136,8 +136,7 @@ namespace MobileApp.Shared.Views
 
         async Task PostContactUs()
         {
-            // The continuation runs off the UI thread, so screen updates are marshalled to the
-            // main thread.
+            // Screen updates are marshalled to the main thread.
             Device.BeginInvokeOnMainThread(async () => await AfterEnquirySent());
         }
 
