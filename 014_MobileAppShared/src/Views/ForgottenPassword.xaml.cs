@@ -98,16 +98,13 @@ namespace MobileApp.Shared.Views
                     crndropdown.IsVisible = true;
                 }
 
-#pragma warning disable CS4014
-                // This request is started and not awaited, so the page moves on to the code entry
-                // step before the reset email is sent. A failure of the request never reaches the
-                // catch below.
-                Task.Run(() => UserController.ResetPasswordLink(new ResetPasswordLinkRequest
+                // This request is awaited, so the page moves on to the code entry step only after
+                // the reset email is sent. A failure of the request reaches the catch below.
+                await Task.Run(() => UserController.ResetPasswordLink(new ResetPasswordLinkRequest
                 {
                     CustomerReference = ViewModel.CustomerReference,
                     Company = Settings.CompanyNameForApi
                 }));
-#pragma warning restore CS4014
 
                 ViewModel.SendLinkClicked = true;
                 sendLink.IsEnabled = false;
@@ -115,7 +112,7 @@ namespace MobileApp.Shared.Views
                 ResetCodeHelp.IsVisible = true;
                 // The picker only gets its items after the request above has gone out for the
                 // first reference. Picking another reference later changes CustomerReference for
-                // validation and reset but sends no new code.
+                // the reset and sends a new code for it, which is entered again.
                 crndropdown.ItemsSource = crncodes;
                 ResetCode.Focus();
 
@@ -220,13 +217,17 @@ namespace MobileApp.Shared.Views
             }
             catch (ApiHttpErrorException apiEx)
             {
-                // Only the "same as a previous password" API error shows a message. Any other
-                // ApiHttpErrorException is swallowed with no feedback, and the button stays
-                // disabled.
+                // The "same as a previous password" API error shows its own message. Any other
+                // ApiHttpErrorException shows the general message.
                 if (apiEx.ApiHttpError.GetErrorCode() == ApiHttpErrorCodes.PasswordMustBeDifferentFromPrevious)
                 {
                     ViewModel.PasswordReset = false;
                     await DisplayAlert("Reset password", "Password cannot be one of your last 3 previous passwords", "OK");
+                }
+                else
+                {
+                    ViewModel.PasswordReset = false;
+                    await DisplayAlert("Information", "Apologies, unable to Reset the Password for you at this time, please try again another time", "OK");
                 }
             }
             catch (Exception)
@@ -304,7 +305,7 @@ namespace MobileApp.Shared.Views
             sendLink.IsEnabled = !string.IsNullOrWhiteSpace(e.NewTextValue);
         }
 
-        private void crndropdown_SelectedIndexChanged(object sender, EventArgs e)
+        private async void crndropdown_SelectedIndexChanged(object sender, EventArgs e)
         {
             // SelectedIndex is -1 when nothing is selected, for example after ItemsSource is
             // replaced. The alert is not awaited.
@@ -315,7 +316,23 @@ namespace MobileApp.Shared.Views
             else
             {
                 CRNLists selectedrefcode = crndropdown.SelectedItem as CRNLists;
+                // A reset code is good only for the reference it was sent for.
+                if (selectedrefcode.custRef == ViewModel.CustomerReference) return;
                 ViewModel.CustomerReference = selectedrefcode.custRef;
+                try
+                {
+                    await Task.Run(() => UserController.ResetPasswordLink(new ResetPasswordLinkRequest
+                    {
+                        CustomerReference = ViewModel.CustomerReference,
+                        Company = Settings.CompanyNameForApi
+                    }));
+                    // Back to the code entry step for the code just sent.
+                    ViewModel.ValidResetCode = false;
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Ooops", "Unfortunately something went wrong. please try again", "OK");
+                }
             }
         }
     }
