@@ -138,6 +138,7 @@ namespace MobileApp.Shared.Views
             // WebView; every other link is handed to the device browser.
             if (!e.Url.Contains("file:"))
             {
+                e.Cancel = true;
                 Device.OpenUri(uri);
             }
         }
