@@ -126,12 +126,11 @@ namespace MobileApp.Shared.Views
                 viewModel.Password = password.Text?.Trim();
                 try
                 {
-                    // The continuation runs on a thread-pool thread and returns a Task that is not
-                    // awaited here, so exceptions from PostAuthenticate are not caught by the
-                    // handlers below; UI work must go through AfterAuthenticate on the main
-                    // thread.
-                    var t = await Task.Run(() => AuthenticationController.Authenticate(viewModel))
-                            .ContinueWith(x => PostAuthenticate(), TaskContinuationOptions.NotOnCanceled);
+                    // PostAuthenticate runs on a thread-pool thread and is awaited here, so its
+                    // exceptions reach the handlers below; UI work must go through
+                    // AfterAuthenticate on the main thread.
+                    await Task.Run(() => AuthenticationController.Authenticate(viewModel));
+                    await Task.Run(() => PostAuthenticate());
                 }
                 catch (NoConnectivityException)
                 {
@@ -141,6 +140,10 @@ namespace MobileApp.Shared.Views
                 {
                     b.IsEnabled = true;
                     activityInd.IsVisible = false;
+                    // A failed fetch of the customer details marks the model invalid before it
+                    // rethrows; the user is told as AfterAuthenticate would.
+                    if (!viewModel.IsValid)
+                        await DisplayAlert("Login", "Ooops, we're really sorry, an error occurred " + viewModel.LoginError, "OK");
                     ExceptionHelper.HandleCommonExceptions(this, ex);
                 }
             }
