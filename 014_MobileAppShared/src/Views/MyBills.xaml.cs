@@ -11,6 +11,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
@@ -86,7 +87,7 @@ namespace MobileApp.Shared.Views
 
 
 
-        private void Download_Tapped(object sender, EventArgs e)
+        private async void Download_Tapped(object sender, EventArgs e)
         {
 
             IFileDownloader downloader = DependencyService.Get<IFileDownloader>();
@@ -99,14 +100,15 @@ namespace MobileApp.Shared.Views
                 if (!downloader.HasWriteExternalStoragePermission())
                 {
                     permission = false;
+                    billsList.IsEnabled = true;
                     downloader.RequestWriteExternalStoragePermission();
                 }
             }
 
 
 
-            // When Android storage permission has to be requested, the tap does nothing further
-            // and the list stays disabled; the user must tap again after granting.
+            // When Android storage permission has to be requested, the tap does nothing further;
+            // the user must tap again after granting.
             if (permission)
             {
 
@@ -140,9 +142,17 @@ namespace MobileApp.Shared.Views
                     downloader.OnFileDownloaded += Downloader_OnFileDownloaded;
 
                     string BillPDFPath =
-                        UserController.GetBillPDF(billPDFId, UserContext.Current.CustomerDetails.ActiveSchedule.ContractId).GetAwaiter().GetResult();
+                        await Task.Run(() => UserController.GetBillPDF(billPDFId, UserContext.Current.CustomerDetails.ActiveSchedule.ContractId));
                     if (string.IsNullOrWhiteSpace(BillPDFPath) || string.IsNullOrEmpty(BillPDFPath))
                     {
+                        if (tempAI != null)
+                        {
+                            tempAI.IsRunning = false;
+                            tempAI.IsVisible = false;
+                        }
+                        downloadIcon.IsVisible = true;
+                        downloadIcon = null;
+                        billsList.IsEnabled = true;
                         DisplayAlert("Error", "File not available for download", "OK");
                         return;
                     }
@@ -162,8 +172,8 @@ namespace MobileApp.Shared.Views
 
         public async void ShowData(bool showListView)
         {
-            // A failed API call offers a retry by pushing a fresh page, or returns to the root
-            // page on cancel.
+            // A failed API call offers a retry by pushing a fresh page in place of this one, or
+            // returns to the root page on cancel.
             if (!ViewModel.APIStatus)
             {
                 bool response = await DisplayAlert("Information", "Apologies, unable to fetch the Bill History Details right now. Please try again later.", "     Retry     ", "     Cancel     ");
@@ -171,6 +181,7 @@ namespace MobileApp.Shared.Views
                 {
                     Thread.Sleep(1000);
                     await Navigation.PushAsync(new MyBills());
+                    Navigation.RemovePage(this);
                 }
                 else if (!response)
                 {
