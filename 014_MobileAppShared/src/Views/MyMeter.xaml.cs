@@ -7,6 +7,7 @@ using CYVETO.Api.ApiClient;
 using CYVETO.Api.PublicInterface.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -67,11 +68,12 @@ namespace MobileApp.Shared.Views {
             bool response = false;
             response = await DisplayAlert("Information", "Apologies, unable to fetch the Meter Reading Details right now. Please try again later.", "     Retry     ", "     Cancel     ");
 
-            // Retry pushes a fresh page, whose OnAppearing fetches again. Cancel returns to the
-            // root page.
+            // Retry pushes a fresh page in place of this one, whose OnAppearing fetches again.
+            // Cancel returns to the root page.
             if (response == true) {
                 Thread.Sleep(2000);
                 await Navigation.PushAsync(new MyMeter());
+                Navigation.RemovePage(this);
             } else {
                 await Navigation.PopToRootAsync();
             }
@@ -236,7 +238,7 @@ namespace MobileApp.Shared.Views {
             } else if (response == null) {
 
                 try {
-                    List<MeterReading> meterReadings =  UserController.GetMeterReadings(UserContext.Current.CustomerDetails.AccountId, UserContext.Current.CustomerDetails.ActiveSchedule.ContractId).GetAwaiter().GetResult();
+                    List<MeterReading> meterReadings = await Task.Run(() => UserController.GetMeterReadings(UserContext.Current.CustomerDetails.AccountId, UserContext.Current.CustomerDetails.ActiveSchedule.ContractId));
 
                     if (meterReadings.Count > ViewModel.readingcount) {
 
@@ -317,10 +319,11 @@ namespace MobileApp.Shared.Views {
 
                     // Midpoints round to the even neighbour, so "123.5" becomes 124 and "124.5"
                     // also becomes 124.
-                    decimal midValue = Math.Round(decimal.Parse(ViewModel.MeterReading), 0);
+                    decimal.TryParse(ViewModel.MeterReading, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal parsedValue);
+                    decimal midValue = Math.Round(parsedValue, 0);
 
                     // A failed parse leaves meterReading at 0, and 0 is what gets sent.
-                    int.TryParse(midValue.ToString(), out meterReading);
+                    int.TryParse(midValue.ToString(CultureInfo.InvariantCulture), out meterReading);
 
                 } else {
                     int.TryParse(ViewModel.MeterReading, out meterReading);
