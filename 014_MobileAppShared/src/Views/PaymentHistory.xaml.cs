@@ -57,8 +57,9 @@ namespace MobileApp.Shared.Views
             {
                 System.Threading.Thread.Sleep(1000);
                 // Retry pushes a fresh page, whose constructor repeats the fetch; the failed page
-                // stays below it on the stack.
+                // is then removed from the stack.
                 await Navigation.PushAsync(new PaymentHistory());
+                Navigation.RemovePage(this);
             }
             else
             {
