@@ -2,6 +2,8 @@ using MobileApp.Shared.Managers;
 using MobileApp.Shared.ViewModels.Cards.Details.Actions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Xaml;
+using System;
+using System.Globalization;
 
 namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions;
 
@@ -51,7 +53,14 @@ public partial class CardLimitsPage : BaseContentPage
     ChangeLimitsPopup.SetBinding(SelvezoInfoPopup.IsPopupVisibleProperty, nameof(CardLimitsViewModel.IsChangingLimit));
     ChangeLimitsLoader.SetBinding(IsVisibleProperty, nameof(CardLimitsViewModel.CanModifyPaymentLimits));
 
-    AccessDeniedPopup.SetBinding(IsVisibleProperty, nameof(CardLimitsViewModel.CanModifyPaymentLimits));
+    AccessDeniedPopup.SetBinding(IsVisibleProperty, new Binding(nameof(CardLimitsViewModel.CanModifyPaymentLimits), converter: new InvertBoolConverter()));
     CannotChangeLimitsText.SetBinding(LabelView.TextProperty, nameof(CardLimitsViewModel.CannotChangeLimitsText));
+  }
+
+  private sealed class InvertBoolConverter : IValueConverter
+  {
+    public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture) => value is bool b ? !b : value;
+
+    public object? ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture) => value is bool b ? !b : value;
   }
 }
