@@ -27,8 +27,25 @@ public partial class CreditCardLimitsPage : BaseContentPage
         if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
         {
             ExpensesControl.EwlExpensesLoaded += ResizeWhitespace;
+        }
+    }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
+        {
             DependencyUtils.GetDependency<ICardManager>().CreditCardRealtimeInfoFetched += ResizeWhitespace;
         }
+    }
+
+    protected override void OnDisappearing()
+    {
+        if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
+        {
+            DependencyUtils.GetDependency<ICardManager>().CreditCardRealtimeInfoFetched -= ResizeWhitespace;
+        }
+        base.OnDisappearing();
     }
 
     protected override IEnumerable<Element> GetElementsToHideBehindBottomSheet()
