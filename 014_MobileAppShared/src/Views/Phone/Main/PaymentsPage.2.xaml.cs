@@ -37,7 +37,7 @@ namespace MobileApp.Shared.Views.Phone.Main
             // and pending actions.
             BindingContextPropertyChanged += this.TransfersView.Bind(BindingMidnight.Label.BadgeProperty, x => ((PaymentsViewModel)x).StoredTransferManager.TransfersToSignCount, (x,value) => ((PaymentsViewModel)x).StoredTransferManager.TransfersToSignCount = value, true);
             BindingContextPropertyChanged += this.TransfersView.Bind(MidnightIconLabel.IconSuffixBadgeProperty, x => ((PaymentsViewModel)x).StoredTransferManager.TransfersActionsCount, (x,value) => ((PaymentsViewModel)x).StoredTransferManager.TransfersActionsCount = value, true);
-            BindingContextPropertyChanged += this.BtnGoToTransfers.Bind(Button.IsEnabledProperty, x => ((PaymentsViewModel)x).IsFetchingStoredTransfers, (x,value) => ((PaymentsViewModel)x).IsFetchingStoredTransfers = value);
+            BindingContextPropertyChanged += this.BtnGoToTransfers.Bind(Button.IsEnabledProperty, x => !((PaymentsViewModel)x).IsFetchingStoredTransfers, (x,value) => ((PaymentsViewModel)x).IsFetchingStoredTransfers = !value);
 
             // The payment-file entry binds several properties on the same view, including two bool
             // bindings, and shares IsProfessional with the professional tag.
