@@ -14,6 +14,8 @@ public partial class PaymentFilesOverviewPage : BaseContentPage
     protected PaymentFilesOverviewPage(
         PaymentFilesOverviewViewModel viewModel) : base(viewModel)
     {
+        InitializeComponent();
+
         // The glyph constants are code points in the icon font that RegisterFontImageSource
         // renders; they are not printable text.
         const char searchIcon = '\uE8B6';
