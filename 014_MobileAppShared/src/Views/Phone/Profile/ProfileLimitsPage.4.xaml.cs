@@ -8,7 +8,7 @@ using Microsoft.Maui.Controls.Xaml;
 namespace MobileApp.Shared.Views.Phone.Profile;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public class ProfileLimitsPage : BaseContentPage
+public partial class ProfileLimitsPage : BaseContentPage
 {
 	/// <summary>
 	/// Binding paths are relative to the page's BindingContext, which must expose ProfileManager; a
