@@ -87,7 +87,7 @@ public partial class TransfersToSignPage : BaseContentPage
         {
                 // The event handler returns without waiting for the sheet to open, so the raiser
                 // of Requested is never held up by the sheet animation.
-                Task.Run(BstBeneficiaryVerificationWarning.OpenSheet);
+                Dispatcher.Dispatch(() => _ = BstBeneficiaryVerificationWarning.OpenSheet());
         }
 
         #endregion
