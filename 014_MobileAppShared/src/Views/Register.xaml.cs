@@ -59,9 +59,9 @@ namespace MobileApp.Shared.Views
 				Submit.IsEnabled = false;
 			}
 
-			// Each appearance starts another two-second timer, but keepTimerRunning is never set
-			// back to true, so after the page has disappeared once, a timer started later stops
-			// after its first tick.
+			// Each appearance sets keepTimerRunning back to true and starts another two-second
+			// timer, which runs until the page disappears.
+			keepTimerRunning = true;
 			Device.StartTimer(TimeSpan.FromSeconds(2), () => CheckModelIsValid());
 		}
 
