@@ -64,6 +64,10 @@ namespace CYVETO.Api.PublicInterface.Models
 
         private Schedule DetermineActiveSchedule()
         {
+            if (Schedules == null || Schedules.Count == 0)
+            {
+                return null;
+            }
             var scheduleId = Schedules.Max(x => x.Id);
             var schedule = Schedules.FirstOrDefault(x => x.Id == scheduleId);
             return schedule;
