@@ -47,7 +47,7 @@ namespace CYVETO.Api.PublicInterface.Models
                 {
                     if(ip.Contains("*"))
                     {
-                        var trustedIpRegex = new Regex(ip.Replace("*", "\\d{1,3}"));
+                        var trustedIpRegex = new Regex("^" + Regex.Escape(ip).Replace("\\*", "\\d{1,3}") + "$");
                         if (trustedIpRegex.IsMatch(clientIpAddress))
                         {
                             return true;
