@@ -26,7 +26,8 @@ namespace CYVETO.Api.PublicInterface.Models
         }
 
         /// <summary>
-        /// Splits at the space: "07123 456789" gives Code "07123" and Number "456789". With no
+        /// Splits at the first space: "07123 456789" gives Code "07123" and Number "456789", and
+        /// the rest is joined without spaces, so "01632 960 123" gives Number "960123". With no
         /// space, or a leading one, the whole text becomes Number. Numbers starting 7 or 07 count
         /// as SMS and are preferred. Null throws.
         /// </summary>
@@ -35,7 +36,7 @@ namespace CYVETO.Api.PublicInterface.Models
             var contact = new PhoneContact
             {
                 Code = number.IndexOf(" ") > 0 ? number.Split(' ')[0] : null,
-                Number = number.IndexOf(" ") > 0 ? number.Split(' ')[1] : number,
+                Number = number.IndexOf(" ") > 0 ? string.Concat(number.Split(' ').Skip(1)) : number,
                 IsSMS = number.Trim().StartsWith("7") || number.Trim().StartsWith("07")
             };
 
