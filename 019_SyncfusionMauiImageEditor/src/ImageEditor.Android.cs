@@ -24,7 +24,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <summary>
         /// Merges the bitmap with the view's annotations and encodes the result; returns
         /// Stream.Null when no config or merged bitmap is available, or for a file type other than
-        /// None, Jpeg or Bmp.
+        /// None, Jpeg, Png or Bmp.
         /// </summary>
         internal static Stream GetMergedStream(Bitmap? bitmap, View? view, ImageFileType fileType, Size? size, float quality = -1)
         {
@@ -41,7 +41,7 @@ namespace Syncfusion.Maui.ImageEditor
             if (mergedBitmap is not null)
             {
                 // None is treated as PNG, so an unspecified type still yields a lossless encoding.
-                if (fileType == ImageFileType.None || fileType == ImageFileType.Jpeg)
+                if (fileType == ImageFileType.None || fileType == ImageFileType.Jpeg || fileType == ImageFileType.Png)
                 {
                     Bitmap.CompressFormat format = fileType == ImageFileType.Jpeg
                         ? Bitmap.CompressFormat.Jpeg!
