@@ -11,29 +11,39 @@ namespace QuaroNo.Serialization.Json
         public const string CONTENT_TYPE = "application/json";
         public string ContentType => CONTENT_TYPE;
 
+        private readonly JsonSerializerSettings _settings;
+
         public JsonSerializationProvider() : this(false, null)
         {
         }
 
+        /// <summary>
+        /// Each provider reads and writes with its own settings. They also stay the process-wide
+        /// JSON.NET defaults, which other callers (stored preferences) write with.
+        /// </summary>
         public JsonSerializationProvider(bool onlyWhiteList, ISerializationBinder binder)
         {
             if (binder == null)
             {
-                JsonConvert.DefaultSettings = () => new JsonSerializerSettings
+                _settings = new JsonSerializerSettings
                 {
                     TypeNameHandling = onlyWhiteList ? TypeNameHandling.All : TypeNameHandling.Auto,
+                    // Set explicitly, so the binder of another provider in the defaults is not used.
+                    SerializationBinder = new DefaultSerializationBinder(),
                     DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                 };
+                JsonConvert.DefaultSettings = () => _settings;
 
                 return;
             }
 
-            JsonConvert.DefaultSettings = () => new JsonSerializerSettings
+            _settings = new JsonSerializerSettings
             {
                 TypeNameHandling = onlyWhiteList ? TypeNameHandling.All : TypeNameHandling.Auto,
                 SerializationBinder = binder,
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             };
+            JsonConvert.DefaultSettings = () => _settings;
         }
 
         public T Deserialize<T>(Stream inputStream)
@@ -50,7 +60,7 @@ namespace QuaroNo.Serialization.Json
                 {
                     responseContentBody = reader.ReadToEnd();
 
-                    return JsonConvert.DeserializeObject(responseContentBody, targetType);
+                    return JsonConvert.DeserializeObject(responseContentBody, targetType, _settings);
                 }
                 catch
                 {
@@ -64,7 +74,7 @@ namespace QuaroNo.Serialization.Json
         {
             try
             {
-                var output = JsonConvert.SerializeObject(input);
+                var output = JsonConvert.SerializeObject(input, _settings);
 
                 using (var writer = new StreamWriter(destinationStream, Encoding.UTF8))
                 {
