@@ -68,10 +68,31 @@ namespace QuaroNo.Serialization.Json
 
             if (assemblyName == MSCORLIB_ASSEMBLY)
             {
-                type = Type.GetType(typeName + ", " + assemblyName);
+                var coreType = Type.GetType(typeName + ", " + assemblyName);
+                type = coreType != null && IsAllowedType(coreType) ? coreType : null;
             }
 
             return type;
+        }
+
+        private bool IsAllowedType(Type t)
+        {
+            if (t.IsArray)
+                return IsAllowedType(t.GetElementType());
+            if (t.IsGenericType && !t.IsGenericTypeDefinition)
+                return IsAllowedType(t.GetGenericTypeDefinition()) && t.GetGenericArguments().All(IsAllowedType);
+            if (t.IsGenericTypeDefinition && t.Namespace == "System.Collections.Generic")
+                return true;
+            if (t.Assembly != typeof(object).Assembly)
+            {
+                lock (_knownTypesLocker)
+                {
+                    if (KnownTypes.Contains(t))
+                        return true;
+                }
+                return t.GetInterfaces().Any(y => y == typeof(IRequestBase) || y == typeof(IResponseBase) || y == typeof(IModelBase));
+            }
+            return t.IsValueType || t == typeof(string) || t == typeof(object);
         }
     }
 }
