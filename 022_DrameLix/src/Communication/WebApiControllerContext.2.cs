@@ -35,12 +35,12 @@ public class WebApiControllerContext : IWebApiControllerContext
     /// </summary>
     public Task<object> GetAsync(Type responseType, string actionName)
     {
-        return _webApiClient.GetAsync(responseType, $"{ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(_controllerType))}/{ConvertToEncryptedEndpoint(actionName)}");
+        return _webApiClient.GetAsync(responseType, $"{Uri.EscapeDataString(ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(_controllerType)))}/{Uri.EscapeDataString(ConvertToEncryptedEndpoint(actionName))}");
     }
 
     public Task<object> GetAsync(Type responseType, string actionName, object queryString)
     {
-        return _webApiClient.GetAsync(responseType, $"{ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(_controllerType))}/{ConvertToEncryptedEndpoint(actionName)}", queryString);
+        return _webApiClient.GetAsync(responseType, $"{Uri.EscapeDataString(ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(_controllerType)))}/{Uri.EscapeDataString(ConvertToEncryptedEndpoint(actionName))}", queryString);
     }
 
     /// <summary>
