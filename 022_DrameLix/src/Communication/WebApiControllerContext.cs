@@ -37,13 +37,13 @@ namespace DrameLix.Communication
         {
             // GET calls put the controller and action names in the path, encrypted one by one when
             // endpoint mode is on.
-            return _webApiClient.GetAsync<TResult>(ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(typeof(T))) + "/" + ConvertToEncryptedEndpoint(selector.GetMethodInfo().Name));
+            return _webApiClient.GetAsync<TResult>(Uri.EscapeDataString(ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(typeof(T)))) + "/" + Uri.EscapeDataString(ConvertToEncryptedEndpoint(selector.GetMethodInfo().Name)));
         }
 
         public Task<TResult> GetAsync<TQueryString, TResult>(Expression<Func<T, Func<TQueryString, Task<TResult>>>> selector, TQueryString arg1)
             where TQueryString : class where TResult : class
         {
-            return _webApiClient.GetAsync<TQueryString, TResult>(ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(typeof(T))) + "/" + ConvertToEncryptedEndpoint(selector.GetMethodInfo().Name),
+            return _webApiClient.GetAsync<TQueryString, TResult>(Uri.EscapeDataString(ConvertToEncryptedEndpoint(ControllerHelper.GetControllerName(typeof(T)))) + "/" + Uri.EscapeDataString(ConvertToEncryptedEndpoint(selector.GetMethodInfo().Name)),
                 arg1);
         }
 
@@ -98,7 +98,7 @@ namespace DrameLix.Communication
 
         /// <summary>
         /// Encrypts the name with the session's endpoint key and Base64-encodes it. Base64 can
-        /// contain "/" and "+", and these are put into GET paths as they are.
+        /// contain "/" and "+", so GET callers escape the result before putting it into paths.
         /// </summary>
         internal string ConvertToEncryptedEndpoint(String name)
         {
