@@ -336,8 +336,6 @@ public class AndroidAppManager : IAppManager
             using var pngStream = new MemoryStream();
             bitmap.Compress( Bitmap.CompressFormat.Png!, 100, pngStream );
 
-            bitmap.Recycle();
-
             return pngStream.ToArray();
         }
         catch( Exception )
