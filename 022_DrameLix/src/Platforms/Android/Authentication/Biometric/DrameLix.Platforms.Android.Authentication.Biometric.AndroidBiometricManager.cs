@@ -115,13 +115,14 @@ public class AndroidBiometricManager : IBiometricManager
         // Canceled instead.
         _onErrorActionWrapper = ( errorState, errorMessage ) =>
         {
-            if( _cancellationSignal.IsCanceled && errorState == BiometricErrorState.AuthenticationIncomplete )
+            if( _cancellationSignal?.IsCanceled == true && errorState == BiometricErrorState.AuthenticationIncomplete )
             {
                 errorState = BiometricErrorState.Canceled;
             }
             // AuthenticationFailed is a single rejected finger while the prompt stays open, so the
-            // running state is kept. Every other error ends the session.
-            if( errorState != BiometricErrorState.AuthenticationFailed )
+            // running state is kept. AuthenticationAlreadyRunning concerns the session that is still
+            // running, so it keeps the running state too. Every other error ends the session.
+            if( errorState != BiometricErrorState.AuthenticationFailed && errorState != BiometricErrorState.AuthenticationAlreadyRunning )
             {
                 IsAuthenticating      = false;
                 _cancellationSignal      = null;
@@ -302,7 +303,10 @@ public class AndroidBiometricManager : IBiometricManager
         // missing, this throws and nothing is written.
         String oldPincode = GetPinCodeFromStore( oldInstallationFileName );
         StorePincode(oldPincode, newInstallationFileName);
-        RemovePincode(oldInstallationFileName);
+        if( GetFilenameForKeyStore( oldInstallationFileName ) != GetFilenameForKeyStore( newInstallationFileName ) )
+        {
+            RemovePincode(oldInstallationFileName);
+        }
     }
 
     /// <summary>
