@@ -23,7 +23,8 @@ public class AndroidHttpClient : IMobileHttpClient
     private HttpClient _httpClient;
     private string _contentType;
 
-    private Exception _certificatePinningException;
+    private static readonly HttpRequestOptionsKey<Exception> CertificatePinningExceptionKey =
+        new HttpRequestOptionsKey<Exception>("CertificatePinningException");
     private List<X509Certificate2> _trustedCertificates;
     private HttpClientHandler? _httpClientHandler;
 
@@ -37,15 +38,14 @@ public class AndroidHttpClient : IMobileHttpClient
             _httpClientHandler = null;
 
         // The handler, and with it its pooled connections, is kept across SetConfig calls unless a
-        // reset is requested.
-        if (_httpClientHandler is null)
+        // reset is requested or pinning is enabled on a handler that has no validation callback.
+        if (_httpClientHandler is null ||
+            (httpConfig.EnableCertificatePinning && _httpClientHandler.ServerCertificateCustomValidationCallback is null))
             _httpClientHandler = new HttpClientHandler()
             {
             };
 
-        _certificatePinningException = null;
-
-        if (httpConfig.EnableCertificatePinning)
+        if (httpConfig.EnableCertificatePinning && _httpClientHandler.ServerCertificateCustomValidationCallback is null)
             _httpClientHandler.ServerCertificateCustomValidationCallback =
                 ServerCertificateCustomValidationCallback;
 
@@ -62,13 +62,14 @@ public class AndroidHttpClient : IMobileHttpClient
     public async Task<MobileHttpClientResponse> GetAsync(string requestUri, CancellationToken cancellationToken)
     {
         HttpResponseMessage response;
+        var request = new HttpRequestMessage(HttpMethod.Get, requestUri);
         try
         {
-            response = await _httpClient.GetAsync(requestUri, cancellationToken);
+            response = await _httpClient.SendAsync(request, cancellationToken);
         }
-        catch (HttpRequestException) when (_certificatePinningException is not null)
+        catch (HttpRequestException) when (request.Options.TryGetValue(CertificatePinningExceptionKey, out Exception failedPinning))
         {
-            throw _certificatePinningException;
+            throw failedPinning;
         }
         MobileHttpClientResponse mobileResponse = new MobileHttpClientResponse()
         {
@@ -83,9 +84,9 @@ public class AndroidHttpClient : IMobileHttpClient
             response.Content?.Dispose();
         }
 
-        if (_certificatePinningException is not null)
+        if (request.Options.TryGetValue(CertificatePinningExceptionKey, out Exception pinningError))
         {
-            throw _certificatePinningException;
+            throw pinningError;
         }
 
         return mobileResponse;
@@ -95,20 +96,24 @@ public class AndroidHttpClient : IMobileHttpClient
         CancellationToken cancellationToken)
     {
         HttpResponseMessage response;
-        try
+        var request = new HttpRequestMessage(HttpMethod.Post, requestUri)
         {
-            response = await _httpClient.PostAsync(requestUri, new StreamContent(contentStream)
+            Content = new StreamContent(contentStream)
             {
                 Headers =
                 {
                     ContentType = new MediaTypeHeaderValue(_contentType),
                     ContentLength = contentStream.Length
                 }
-            }, cancellationToken);
-        }
-        catch (HttpRequestException) when (_certificatePinningException is not null)
+            }
+        };
+        try
         {
-            throw _certificatePinningException;
+            response = await _httpClient.SendAsync(request, cancellationToken);
+        }
+        catch (HttpRequestException) when (request.Options.TryGetValue(CertificatePinningExceptionKey, out Exception failedPinning))
+        {
+            throw failedPinning;
         }
 
         MobileHttpClientResponse mobileResponse = new MobileHttpClientResponse()
@@ -124,21 +129,17 @@ public class AndroidHttpClient : IMobileHttpClient
             response.Content?.Dispose();
         }
 
-        if (_certificatePinningException is not null)
+        if (request.Options.TryGetValue(CertificatePinningExceptionKey, out Exception pinningError))
         {
-            throw _certificatePinningException;
+            throw pinningError;
         }
 
         return mobileResponse;
     }
 
-    private bool ServerCertificateCustomValidationCallback(HttpRequestMessage _, X509Certificate2 x509Certificate,
+    private bool ServerCertificateCustomValidationCallback(HttpRequestMessage request, X509Certificate2 x509Certificate,
         X509Chain __, SslPolicyErrors sslPolicyErrors)
     {
-        // Cleared on each validation so that a mismatch from an earlier connection does not fail a
-        // later request.
-        _certificatePinningException = null;
-
         // Platform chain errors reject the server without recording a pinning error, so they reach
         // the caller as a plain HttpRequestException.
         if (sslPolicyErrors != SslPolicyErrors.None)
@@ -166,7 +167,7 @@ public class AndroidHttpClient : IMobileHttpClient
             }
         }
 
-        _certificatePinningException = new WebApiClientException(WebExceptionStatus.TrustFailure, "Certificate Pinning Error: received certificate does not match trusted certificates.");
+        request.Options.Set(CertificatePinningExceptionKey, new WebApiClientException(WebExceptionStatus.TrustFailure, "Certificate Pinning Error: received certificate does not match trusted certificates."));
 
         return false; //if not, reject the connection and report the pinning error to the caller
     }
