@@ -202,13 +202,13 @@ public class AndroidFileManager : IFileManager
 
     public async Task HandleActivityResult(int requestCode, Result resultCode, Intent intent)
     {
-        // Results outside this instance's request-code range, or without a document URI, are left
-        // to other handlers.
-        if (requestCode >= _rangeCreateFileStart && requestCode <= _rangeCreateFileEnd && intent?.Data is not null)
+        // Results outside this instance's request-code range are left to other handlers; results
+        // without a document URI only release the pending stream.
+        if (requestCode >= _rangeCreateFileStart && requestCode <= _rangeCreateFileEnd)
         {
             try
             {
-                if (resultCode == Result.Ok)
+                if (resultCode == Result.Ok && intent?.Data is not null)
                 {
                     if (!_fileStreams.ContainsKey(requestCode))
                     {
