@@ -328,7 +328,7 @@ public static class UtilFormatting
 
     public static bool IsSelvezoAccountNumber(string accountNumber)
     {
-        string bban = IsBelgianIBAN(accountNumber) ? ConvertIbantoBban(accountNumber) : accountNumber;
+        string bban = IsBelgianIBAN(accountNumber) ? ConvertIbantoBban(UnformatIBAN(accountNumber)) : accountNumber;
         // Bank-specific accounts start with "89"; a Belgian IBAN is reduced to its BBAN first.
         return IsAccountNumber(bban) && bban.Substring(0, 2) == "89";
     }
