@@ -89,6 +89,7 @@ namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models
                    DateLastUsed == item.DateLastUsed &&
                    TimesUsed == item.TimesUsed &&
                    DefaultStatement == item.DefaultStatement &&
+                   DefaultStatementIsOgm == item.DefaultStatementIsOgm &&
                    DefaultAmount == item.DefaultAmount &&
                    DefaultCurrencyIso == item.DefaultCurrencyIso &&
                    BeneficiarySigningStatus == item.BeneficiarySigningStatus &&
@@ -118,6 +119,7 @@ namespace ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models
             hashCode = hashCode * -1521134295 + DateLastUsed.GetHashCode();
             hashCode = hashCode * -1521134295 + TimesUsed.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DefaultStatement);
+            hashCode = hashCode * -1521134295 + DefaultStatementIsOgm.GetHashCode();
             hashCode = hashCode * -1521134295 + DefaultAmount.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DefaultCurrencyIso);
             hashCode = hashCode * -1521134295 + BeneficiarySigningStatus.GetHashCode();
