@@ -17,6 +17,7 @@ using MobileApp.Android.Services;
 using Android.Net;
 using Android.Content;
 using Android.Util;
+using Newtonsoft.Json;
 
 namespace MobileApp.Android.Fragments
 {
@@ -30,19 +31,31 @@ namespace MobileApp.Android.Fragments
         LayoutInflater inflater = null;
         NestedScrollView pageScrollView;
 
+        public ContactFragment()
+        {
+            RetainInstance = true;
+        }
+
         /// <summary>
         /// RetainInstance keeps this object across configuration changes, so childPage survives
-        /// rotation without being saved in a bundle.
+        /// rotation. It is also kept in the arguments so a recreated fragment can restore it.
         /// </summary>
         public ContactFragment(AppApiPage childPage)
         {
             RetainInstance = true;
             this.childPage = childPage;
+
+            Bundle args = new Bundle();
+            args.PutString("childPage", JsonConvert.SerializeObject(childPage));
+            Arguments = args;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             this.inflater = inflater;
+
+            if (childPage == null && Arguments != null && Arguments.ContainsKey("childPage"))
+                childPage = JsonConvert.DeserializeObject<AppApiPage>(Arguments.GetString("childPage"));
 
             // The base result is not used; the returned view comes from the inflate below.
             View sv = base.OnCreateView(inflater, container, savedInstanceState);
