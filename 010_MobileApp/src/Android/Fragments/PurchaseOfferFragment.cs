@@ -19,6 +19,7 @@ using Android.Media;
 using Android.Util;
 using MobileApps.Common;
 using MobileApps.Common.Models;
+using Newtonsoft.Json;
 
 namespace MobileApp.Android.Fragments
 {
@@ -33,18 +34,35 @@ namespace MobileApp.Android.Fragments
         private AppApiPage originalPage;
         private AppApiOffer offer;
 
+        public PurchaseOfferFragment()
+        {
+            RetainInstance = true;
+        }
+
         public PurchaseOfferFragment(AppApiPage originalPage, AppApiOffer offer)
         {
             this.originalPage = originalPage;
             this.offer = offer;
             // The fragment is kept across configuration changes, so the offer and page passed here
-            // stay set after rotation without being stored in a bundle.
+            // stay set after rotation. They are also kept in the arguments so a recreated fragment
+            // can restore them.
             RetainInstance = true;
+
+            Bundle args = new Bundle();
+            args.PutString("originalPage", JsonConvert.SerializeObject(originalPage));
+            args.PutString("offer", JsonConvert.SerializeObject(offer));
+            Arguments = args;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             this.inflater = inflater;
+
+            if (offer == null && Arguments != null && Arguments.ContainsKey("offer"))
+            {
+                originalPage = JsonConvert.DeserializeObject<AppApiPage>(Arguments.GetString("originalPage"));
+                offer = JsonConvert.DeserializeObject<AppApiOffer>(Arguments.GetString("offer"));
+            }
             
             var v = base.OnCreateView(inflater, container, savedInstanceState);
             
