@@ -9,6 +9,7 @@ using MobileApps.Common.Models.Request;
 using MobileApp.Android.Helpers;
 using MobileApp.Android.Services;
 using Android.Webkit;
+using Newtonsoft.Json;
 
 namespace MobileApp.Android.Fragments
 {
@@ -18,21 +19,33 @@ namespace MobileApp.Android.Fragments
         TextView qtyText;
         MobileApps.Common.Models.AppApiOffer offer;
 
+        public RedeemOfferFragment()
+        {
+            RetainInstance = true;
+        }
+
         /// <summary>
-        /// Takes the offer directly rather than through arguments; with RetainInstance this works
-        /// across rotation but the offer is not restored if the process is recreated.
+        /// Takes the offer directly; with RetainInstance this works across rotation, and the offer
+        /// is also kept in the arguments so a recreated fragment can restore it.
         /// </summary>
         public RedeemOfferFragment(MobileApps.Common.Models.AppApiOffer offer)
         {
             this.offer = offer;
             // The fragment instance is kept across configuration changes, so the offer passed here
-            // survives rotation without being saved to a Bundle.
+            // survives rotation.
             RetainInstance = true;
+
+            Bundle args = new Bundle();
+            args.PutString("offer", JsonConvert.SerializeObject(offer));
+            Arguments = args;
         }
 
         public override View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             this.inflater = inflater;
+
+            if (offer == null && Arguments != null && Arguments.ContainsKey("offer"))
+                offer = JsonConvert.DeserializeObject<MobileApps.Common.Models.AppApiOffer>(Arguments.GetString("offer"));
 
             global::Android.Views.View result = base.OnCreateView(inflater, container, savedInstanceState);
 
