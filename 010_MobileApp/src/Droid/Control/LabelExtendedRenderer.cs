@@ -105,6 +105,9 @@ namespace MobileApp.Droid.Control
             if (e == null)
                 throw new ArgumentNullException("e");
 
+            if (e.NewElement == null)
+                return;
+
             // The native TextView is created once and reused when the renderer gets a new element.
             if (view == null)
             {
