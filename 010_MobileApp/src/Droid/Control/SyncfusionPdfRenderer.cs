@@ -55,13 +55,14 @@ namespace MobileApp.Droid.Control
                     SetNativeControl(relativeLayout);
                 }
             }
-            else if (pdfViewer != null)
+            else
             {
-                pdfViewer.Unload();
+                // A detached renderer only unloads its viewer; there is no document to load.
+                pdfViewer?.Unload();
+                return;
             }
 
-            // This runs even when NewElement is null, so Element may be null here. Any exception
-            // ends in the toast below.
+            // Any exception ends in the toast below.
             var url = Element;
 
             try
