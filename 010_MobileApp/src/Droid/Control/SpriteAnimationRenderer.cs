@@ -70,6 +70,7 @@ namespace MobileApp.Droid.Control
 							string pictureName = string.Format(spriteAnimation.PictureBaseName, i.ToString("00000") + ".png");
 							var frame = DrawableFromResources(context, options, pictureName, (int)Math.Round(spriteAnimation.WidthRequest), (int)Math.Round(spriteAnimation.HeightRequest));
 							if (isDisposed) return;
+							if (frame == null) continue;
 							// Frames are added on the main thread, so loadCount is only touched
 							// there.
 							Device.BeginInvokeOnMainThread(() =>
@@ -235,6 +236,9 @@ namespace MobileApp.Droid.Control
 				drawable = ContextCompat.GetDrawable(this.context, imageResource);
 			}
 			catch (Java.IO.IOException)
+			{
+			}
+			catch (Android.Content.Res.Resources.NotFoundException)
 			{
 			}
 			return drawable;
