@@ -100,7 +100,7 @@ namespace MobileApp.Droid
         {
             if (!BeaconHook.SharedBeaconHook.UseOnlyCustomBeaconEvents)
             {
-                if (LogicState.CurrentDataContent.BeaconFeature == BeaconFeature.Regions)
+                if (LogicState.CurrentDataContent != null && LogicState.CurrentDataContent.BeaconFeature == BeaconFeature.Regions)
                 {
                     // Configurar BeaconManager y enviar evento.
                     BeaconHook.SharedBeaconHook.StartMonitoringBeacons();
