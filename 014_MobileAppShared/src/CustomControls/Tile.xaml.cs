@@ -29,8 +29,8 @@ namespace MobileApp.Shared.CustomControls
 
             get
             {
-                // GetValue has a default of "", but an explicit null value would throw here.
-                return GetValue(ImageProperty).ToString();
+                // GetValue has a default of "", and an explicit null value gives null.
+                return GetValue(ImageProperty)?.ToString();
             }
         }
 
@@ -38,9 +38,7 @@ namespace MobileApp.Shared.CustomControls
         {
             var control = (Tile)bindable;
 
-            // newValue.ToString() throws if Image is set to null, so callers should pass an empty
-            // string rather than null.
-            control.image.Source = ImageSource.FromFile(newValue.ToString());
+            control.image.Source = newValue == null ? null : ImageSource.FromFile(newValue.ToString());
         }
 
         private static void TextColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
