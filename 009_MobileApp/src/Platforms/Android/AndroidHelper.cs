@@ -172,7 +172,7 @@ public static class AndroidHelper
 
         // Ceiling of each side divided by its limit. For example, a 4000x3000 file with 1000x1000
         // limits gives 3 and 4, so the sample size is 4 and the result is 1000x750. The decoder
-        // may round the sample size down to a power of two.
+        // rounds the sample size down to a power of two, so it is rounded up to one first.
         var photoW = (int) Math.Ceiling(options.OutHeight / (float) maxHeight);
         var photoH = (int) Math.Ceiling(options.OutWidth / (float) maxWidth);
 
@@ -187,6 +187,14 @@ public static class AndroidHelper
             {
                 options.InSampleSize = photoH;
             }
+
+            var sampleSize = 1;
+            while (sampleSize < options.InSampleSize)
+            {
+                sampleSize *= 2;
+            }
+
+            options.InSampleSize = sampleSize;
         }
 
         options.InJustDecodeBounds = false;
@@ -200,9 +208,15 @@ public static class AndroidHelper
         try
         {
             // The original file is overwritten in place as JPEG at quality 100, whatever its
-            // format was before. Any failure is ignored.
+            // format was before, once the picture is compressed. Any failure is ignored.
+            using var buffer = new MemoryStream();
+            if (!pic !.Compress(global::Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, buffer))
+            {
+                return;
+            }
+
             fs = new FileStream(filePath, FileMode.Create);
-            _ = pic !.Compress(global::Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, fs);
+            buffer.WriteTo(fs);
         }
         catch (Exception)
         {
