@@ -125,6 +125,16 @@ namespace Loyalty.Tests
         }
 
         [Fact]
+        public void AND_15_APushOpensItsPageOnce()
+        {
+            var push = "push {\"M\":\"Come and say hello\",\"AK\":\"6f1c2b1e-8f53-4c5e-9a43-0c2d7e1b4a01\",\"LT\":\"page\",\"LUID\":\"c1000000-0000-4000-8000-000000000001\",\"T\":\"Bean There Café\",\"MID\":\"8\"}";
+            var screen = RunApp(EmailLogIn + push + "\ntap notification\nback\ntap refresh\n");
+            Assert.Contains("== Welcome ==", After(screen, "tap notification"));
+            // A reload of the home page stays there.
+            Assert.Contains("== Bean There Café ==", After(screen, "tap refresh"));
+        }
+
+        [Fact]
         public void AND_15_DownloadADocumentAndOpenIt()
         {
             Environment.SetEnvironmentVariable("ANDROID_DATA", Directory.CreateTempSubdirectory("loyalty-device").FullName);
@@ -148,6 +158,28 @@ namespace Loyalty.Tests
             });
             Assert.Equal("application/pdf", viewed.Type);
             Assert.StartsWith("%PDF", Encoding.ASCII.GetString(File.ReadAllBytes(viewed.Data.Path)));
+        }
+
+        [Fact]
+        public void DownloadFile_TwiceOnOneDownloaderReportsEachDownloadOnce()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA", Directory.CreateTempSubdirectory("loyalty-device").FullName);
+            var init = new Thread(() => AndroidDevice.Device.Init("LoyaltyTests"));
+            init.Start();
+            init.Join();
+            var reported = 0;
+            AndroidDevice.Device.Run(async () =>
+            {
+                FileDownloader.Context = (ContextWrapper)Application.Context;
+                var downloader = new FileDownloader();
+                var done = new TaskCompletionSource();
+                downloader.OnFileDownloaded += (sender, e) => { if (++reported == 2) done.TrySetResult(); };
+                downloader.DownloadFile(ServerUrl + "/files/price-list.pdf", null, "price-list.pdf", "token");
+                downloader.DownloadFile(ServerUrl + "/files/price-list.pdf", null, "price-list-2.pdf", "token");
+                await done.Task;
+                await Task.Delay(500);
+            });
+            Assert.Equal(2, reported);
         }
     }
 }
