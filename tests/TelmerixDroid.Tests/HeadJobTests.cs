@@ -159,5 +159,125 @@ namespace TelmerixDroid.Tests
             var message = Assert.Single(received);
             Assert.Equal(("Match tonight", "42"), (message.Message, message.NewsId));
         }
+
+        [Fact]
+        public void SpriteAnimationPlaysItsFirstSequenceAndResumesAfterAPause()
+        {
+            // Frames 0-1 play once (one frame gap of 300 ms), then frames 2-4 loop.
+            var idle = new MobileApp.Ui.Controls.AnimationSequence { FileName = "idle_{0}", FromIndex = 2, ToIndex = 4, Loop = true };
+            var sprite = new MobileApp.Ui.Controls.SpriteAnimationSequence { Animate = true, FrameRate = 300 };
+            sprite.Sequences.Add(new MobileApp.Ui.Controls.AnimationSequence { FileName = "intro_{0}", FromIndex = 0, ToIndex = 1 });
+            sprite.Sequences.Add(idle);
+            var renderer = new SpriteAnimationSequenceRenderer(MainActivity.Instance);
+            int shownFrames() => ((Android.Graphics.Drawables.AnimationDrawable)renderer.Control.Background).NumberOfFrames;
+
+            FormsDevice.Device.Run(async () =>
+            {
+                renderer.SetElement(sprite);
+                // The image is hidden once a sequence plays.
+                while (renderer.Control.ImageAlpha != 0)
+                    await System.Threading.Tasks.Task.Delay(10);
+                sprite.Animate = false;
+                Assert.Equal(2, shownFrames());
+
+                // Paused past the intro's play time, then resumed with a sequence queued.
+                await System.Threading.Tasks.Task.Delay(600);
+                sprite.NextSequence.Add(idle);
+                sprite.Animate = true;
+                await System.Threading.Tasks.Task.Yield();
+                Assert.Equal(3, shownFrames());
+                sprite.AnimationDisposedInvoke();
+            });
+        }
+
+        [Fact]
+        public void LeavingAFullScreenVideoRestoresThePagesOrientation()
+        {
+            var activity = MainActivity.Instance;
+            var before = activity.RequestedOrientation;
+            activity.RequestedOrientation = Android.Content.PM.ScreenOrientation.Portrait;
+            try
+            {
+                var chrome = new WebViewExtendedRenderer.FullScreenEnableWebChromClient();
+                chrome.OnShowCustomView(new Android.Views.View(activity), new CustomViewCallback());
+                Assert.Equal(Android.Content.PM.ScreenOrientation.User, activity.RequestedOrientation);
+                chrome.OnHideCustomView();
+                Assert.Equal(Android.Content.PM.ScreenOrientation.Portrait, activity.RequestedOrientation);
+            }
+            finally
+            {
+                activity.RequestedOrientation = before;
+            }
+        }
+
+        class CustomViewCallback : Java.Lang.Object, Android.Webkit.WebChromeClient.ICustomViewCallback
+        {
+            public void OnCustomViewHidden() { }
+        }
+
+        [Fact]
+        public void RenderersLetGoOfTheirElement()
+        {
+            FormsDevice.Device.Run(() =>
+            {
+                var context = MainActivity.Instance;
+                var rendered = new (Xamarin.Forms.Platform.Android.IVisualElementRenderer Renderer, VisualElement Element)[]
+                {
+                    (new Canvas2DRenderer(context), new MobileApp.Ui.Controls.Canvas2D { WidthRequest = 100, HeightRequest = 50 }),
+                    (new ImageExtendedRenderer(context), new Image()),
+                    (new RadioButtonRenderer(context), new MobileApp.Ui.Controls.CustomRadioButton { Text = "Yes" }),
+                    (new SwitchExtendedRenderer(context), new SwitchExtended()),
+                    (new WebViewExtendedRenderer(context), new WebViewExtended()),
+                };
+                foreach (var (renderer, element) in rendered)
+                {
+                    renderer.SetElement(element);
+                    // The element leaves the page: the renderer is detached from it.
+                    renderer.SetElement(null);
+                }
+                return System.Threading.Tasks.Task.CompletedTask;
+            });
+        }
+
+        [Fact]
+        public void ImageGalleryCreatedEmptyTakesAnImageAddedLater()
+        {
+            var images = new System.Collections.ObjectModel.ObservableCollection<MobileApp.Common.ImageContainer>();
+            var gallery = new MobileApp.Ui.Controls.ImageGallery { ItemsSource = images, HeightRequest = 200 };
+            FormsDevice.Device.Run(() =>
+            {
+                new ImageGalleryRenderer(MainActivity.Instance).SetElement(gallery);
+                images.Add(new MobileApp.Common.ImageContainer { FileName = "hall.jpg", FileLink = "hall.jpg" });
+                return System.Threading.Tasks.Task.CompletedTask;
+            });
+            Assert.Single(gallery.ItemsSource);
+        }
+
+        [Fact]
+        public void BeaconHookReadyBeforeAnyContentIsLoadedDoesNotCrash()
+        {
+            var content = LogicState.CurrentDataContent;
+            LogicState.CurrentDataContent = null;
+            try
+            {
+                Assert.Null(Record.Exception(() => BeaconHook.SharedBeaconHook.IsReadyForRanging()));
+            }
+            finally
+            {
+                LogicState.CurrentDataContent = content;
+            }
+        }
+
+        [Fact]
+        public void PictureFromAnUnreachableServerFallsBackToTheCachedCopy()
+        {
+            var folder = Path.Combine(new Telmerix.Hooks.FileSystemHook().LocalBaseFolder("medias"), "pictures");
+            Directory.CreateDirectory(folder);
+            using (var file = File.Create(Path.Combine(folder, "cached.png")))
+                Android.Graphics.Bitmap.CreateBitmap(2, 2, Android.Graphics.Bitmap.Config.Argb8888).Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, file);
+
+            // No content server listens (TELMERIX_API_ROOT): the download fails and the cached copy is shown.
+            Assert.NotNull(MobileApp.Droid.Helpers.AndroidHelper.GetBitmapFromUrl("cached.png", "http://127.0.0.1:9/cached.png"));
+        }
     }
 }
