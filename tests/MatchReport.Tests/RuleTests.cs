@@ -165,6 +165,35 @@ namespace MatchReport.Tests
             Assert.Empty(vm.Questions);
         }
 
+        // A number cleared from its field is saved cleared, not kept.
+        [Fact]
+        public void ClearedNumberIsSavedCleared()
+        {
+            TestApp.Screen("tap Rovers v United", "type 11 10", "tap Save", "tap Rovers v United", "type 11", "tap Save");
+
+            Assert.Contains("11.   [] = \n", TestApp.Screen("tap Rovers v United").Last());
+        }
+
+        // A reload that fails says so and stops the refresh indicator.
+        [Fact]
+        public async Task FailedReloadStopsRefreshing()
+        {
+            var vm = new MatchReportViewModel(TestApp.Get<IMatchReportService>(), TestApp.Get<IPitchRatingCalculatorService>()) { MatchId = TestApp.Match("Rovers").MatchId, IsLoaded = true };
+            var api = Environment.GetEnvironmentVariable("MATCHREPORT_API_BASE_URL");
+            Environment.SetEnvironmentVariable("MATCHREPORT_API_BASE_URL", "http://127.0.0.1:1/");
+            try
+            {
+                await vm.LoadDataAsync();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MATCHREPORT_API_BASE_URL", api);
+            }
+
+            Assert.Equal("Sorry, there was a problem loading the Match Report.", Assert.Single(TestApp.Dialogs.Messages));
+            Assert.False(vm.IsRefreshing);
+        }
+
         // Completing is refused while a required question is unanswered (the answers are kept); once they are
         // answered the report is submitted and moves to the archive.
         [Fact]
