@@ -56,5 +56,18 @@ namespace Cyveto.Tests
             Assert.Equal("12345", entry.Text);
             Assert.True(validator.IsValid);
         }
+
+        [Theory]
+        [InlineData("password")]
+        [InlineData("minlength")]
+        public void Validator_takes_an_entry_cleared_to_null(string validator)
+        {
+            var entry = new Entry { Text = "ab" };
+            entry.Behaviors.Add(validator == "password" ? new PasswordValidator() : new MinLengthValidator(3));
+
+            entry.Text = null;
+
+            Assert.Null(entry.Text);
+        }
     }
 }
