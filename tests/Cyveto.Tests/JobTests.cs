@@ -302,11 +302,47 @@ namespace Cyveto.Tests
             Assert.Contains($"<web: {ApiUri}/terms-and-conditions#mainContent>", After(screen, "tap Terms and conditions"));
         }
 
+        [Fact]
+        public void CYV_9_APhoneNumberTypedInThreeGroupsKeepsAllItsDigits()
+        {
+            var screen = Run(With(SignIn(Carol, CarolPassword), "tap menu", "tap Account details", "tap + Add new phone number", "type 16 01632 960 123"));
+
+            Assert.Contains("[Enter a phone number] = 01632 960123", After(screen, "type 16 01632 960 123"));
+        }
+
+        [Fact]
+        public void CYV_13_ChangingThePaymentDayQuotesForTheNewDay()
+        {
+            var screen = Run(With(SignIn(Carol, CarolPassword), "tap Bills & payments", "tap Direct Debit", "type 8 Carol Hughes", "type 10 87654321",
+                "type 12 20", "type 14 00", "type 16 15", "pick 18 Monthly", "pick 20 15", "pick 20 1"));
+
+            Assert.Matches(@"The first payment will be taken on 15 \w+ \d{4}\.", After(screen, "pick 20 15"));
+            Assert.Matches(@"The first payment will be taken on 01 \w+ \d{4}\.", After(screen, "pick 20 1"));
+        }
+
+        [Fact]
+        public void CYV_21_AnEnquiryOpenedAgainOffersItsTopics()
+        {
+            var screen = Run("tap Contact us", "tap Send an enquiry", "back", "tap Send an enquiry", "pick 8 Moving home");
+
+            Assert.Contains("{Select enquiry topic: Moving home}", After(screen, "pick 8 Moving home"));
+        }
+
         static string Token(string reference, string password) => JsonDocument.Parse(Http.PostAsync(ApiUri + "/api/v1/Auth/Token", new StringContent(
                 $"grant_type=password&client_id=northbrookwater-mobile&client_secret=northbrookwater-mobile-secret&username={reference}&password={Uri.EscapeDataString(password)}"))
             .Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("access_token").GetString();
 
         static HttpRequestMessage Bearer(HttpMethod method, string path, string token) =>
             new HttpRequestMessage(method, ApiUri + path) { Headers = { Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("bearer", token) } };
+
+        [Fact]
+        public void CYV_21_AnEnquiryThatCannotBeSentIsNotReportedAsSent()
+        {
+            var sent = After(Run("tap Contact us", "tap Send an enquiry", "type 2 Eve Stone", "type 3 NB1 2AB", "type 4 eve@example.org", "pick 8 My meter",
+                "type 9 The meter cover is broken.", "wait 2500", "network off", "tap Send", "wait 1000"), "tap Send");
+
+            Assert.Contains("!! No internet connection", sent);
+            Assert.DoesNotContain("your enquiry has been successfully sent", sent);
+        }
     }
 }
