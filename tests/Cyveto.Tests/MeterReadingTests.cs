@@ -62,5 +62,23 @@ namespace Cyveto.Tests
             TestApp.WaitForLine("[meter read] 12345678 meter NB19E04512: 5000 refused: RejectedAboveThreshold");
             Assert.DoesNotContain("Your water meter reading has been submitted.", screen);
         }
+
+        [Fact]
+        public void A_reading_with_a_decimal_point_is_rounded_on_a_device_that_writes_decimal_commas()
+        {
+            System.Environment.SetEnvironmentVariable("LC_ALL", "de_DE.UTF-8");
+            Phone phone;
+            try
+            {
+                phone = new Phone();
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("LC_ALL", null);
+            }
+            phone.Do(Phone.With(Phone.SignIn("alice.walker@example.org", "Water#2024"), "tap My meter", "type 3 701.6", "tap Submit", "answer OK")).Quit();
+
+            TestApp.WaitForLine("[meter read] 12345678 meter NB19E04512: 702 refused: RejectedLower");
+        }
     }
 }
