@@ -1,6 +1,10 @@
 using MobileApp.Shared;
+using MobileApp.Shared.Managers;
 using MobileApp.Shared.Models.Authentication;
+using MobileApp.Shared.Models.Startup;
 using MobileApp.Shared.Processors;
+using MobileApp.Shared.Services;
+using MobileApp.Shared.ViewModels.Onboarding;
 using MobileApp.Shared.ViewModels.Registration;
 using MobileApp.Shared.ViewModels.ScaSigning;
 using ZalriFen.Frontend.Shared.Communication.Response.Enums;
@@ -63,5 +67,33 @@ public class OnboardingSigningTests
         await model.ConfirmCommand.ExecuteAsync(null);
 
         Assert.Equal((subscriptionMessage, installationMessage), (model.SubscriptionNumberValidationMessage, model.InstallationNumberValidationMessage));
+    });
+
+    [Fact]
+    public void AnOnboardingStartThatFailsLeavesTheStartButtonReady() => Device.Run(async () =>
+    {
+        await Bank.StartApp();
+        var model = await Bank.Open<OnboardingWelcomeViewModel>("OnboardingWelcomePage");
+        MauiDevice.Device.SetOnline(false);
+
+        await model.StartOnboardingCommand.ExecuteAsync(null);
+
+        Assert.False(model.IsStartingOnboarding);
+    });
+
+    [Fact]
+    public void ARetryOfTheCustomerCreationThatFailsShowsTheRetryAgain() => Device.Run(async () =>
+    {
+        await Bank.StartApp();
+        var onboarding = Bank.Get<IOnboardingManager>();
+        onboarding.ItsmeIntentData = new ItsMeIntentDataModel { ReferenceId = "not identified" };
+        onboarding.Personal = new() { Email = "lotte.maes@example.org", Phone = "+32470991203", CountryOfBirth = "België" };
+        onboarding.Office = (await Bank.Get<IOfficeService>().SearchOffices("Gent")).First();
+        var model = await Bank.Open<OnboardingCreationViewModel>("OnboardingCreationPage");
+        MauiDevice.Device.SetOnline(false);
+
+        await model.RetryCommand.ExecuteAsync(null);
+
+        Assert.False(onboarding.IsCreatingProspect);
     });
 }
