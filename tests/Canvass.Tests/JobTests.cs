@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MobileApp;
 using MobileApp.Views;
 using Xunit;
@@ -141,6 +142,16 @@ public class JobTests
 
         Assert.Contains("You need to be at the address to make an update", screen);
         Assert.DoesNotContain(CanvassFixture.Lines.Skip(sent), l => l.StartsWith("[visit]"));
+    }
+
+    /// <summary>A resident ticked and unticked is listed once; a save refused on leaving keeps the page and its changes.</summary>
+    [Fact]
+    public void CAN_5_ASaveRefusedOnLeaving_KeepsAskingToSave()
+    {
+        var screen = Run("ana", Lat, Long, "tap North", "tap Map", "answer Allow", "tap 501 George", "tap 14", "tap 14", "tap 9", "tap Return", "answer Yes", "answer OK", "tap Return");
+
+        Assert.Single(Regex.Matches(After(screen, "tap 14").Split("\n> ")[0], "Grace Nguyen"));
+        Assert.Contains("Save before moving away from this household?", After(screen, "tap Return"));
     }
 
     [Fact]
