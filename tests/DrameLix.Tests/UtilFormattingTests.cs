@@ -43,6 +43,12 @@ public class UtilFormattingTests
         Assert.Throws<FormatException>(() => UtilFormatting.ConvertAnyAccountNumberFormatToIban("BE69539007547034"));
     }
 
+    [Fact]
+    public void IsSelvezoAccountNumber_TakesAGroupedBelgianIban()
+    {
+        Assert.True(UtilFormatting.IsSelvezoAccountNumber("BE53 8912 3456 0053"));
+    }
+
     [Theory]
     [InlineData("4111111111111111", true)]
     [InlineData("4111111111111112", false)]
