@@ -1,6 +1,0 @@
-namespace MobileApp.DAL
-{
-    public partial class DLDetails
-    {
-    }
-}
