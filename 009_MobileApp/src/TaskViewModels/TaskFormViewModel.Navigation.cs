@@ -11,7 +11,7 @@ namespace MobileApp.TaskViewModels
 {
     /// <summary>
     /// The form's start against this API: it takes its folders and responsables from the list it was opened from
-    /// (the original OnNavigatedTo, written against another API, stays left out in TaskFormViewModel.3.cs).
+    /// (the original OnNavigatedTo, written against another API, stays left out in TaskFormViewModel.SelectionsAndUpdates.cs).
     /// </summary>
     public partial class TaskFormViewModel : BaseTaskViewModel, INavigationAware
     {

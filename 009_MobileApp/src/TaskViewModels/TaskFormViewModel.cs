@@ -967,7 +967,7 @@ namespace MobileApp.TaskViewModels
 
         #region -- Private helpers --
 
-#if false // another API (NewSubtaskRequest, SubtaskRepository.AddAsync, APIResponseCodeType.Created); AddSubtaskAsync of .3 is built
+#if false // another API (NewSubtaskRequest, SubtaskRepository.AddAsync, APIResponseCodeType.Created); AddSubtaskAsync of .SelectionsAndUpdates is built
         /// <summary>
         ///     Add subtask into task
         /// </summary>
@@ -1025,7 +1025,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // another API (NewTaskRequest, TaskRepository.AddAsync, SelectedSubFolder.AssociatedProjectId, TaskCollectionPage); CreateTaskAsync of .4 is built
+#if false // another API (NewTaskRequest, TaskRepository.AddAsync, SelectedSubFolder.AssociatedProjectId, TaskCollectionPage); CreateTaskAsync of .CreateTask is built
         /// <summary>
         ///     Add task to database
         /// </summary>
@@ -1131,7 +1131,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // another API (NewTaskCommentRequest, TaskCommentRepository.AddAsync, ViewActionType, TotalComments); CreateTaskCommentAsync of .4 is built
+#if false // another API (NewTaskCommentRequest, TaskCommentRepository.AddAsync, ViewActionType, TotalComments); CreateTaskCommentAsync of .CreateTask is built
         /// <summary>
         ///     Add task comment to database
         /// </summary>
@@ -1295,7 +1295,7 @@ namespace MobileApp.TaskViewModels
             SelectedStartDate = null;
         }
 
-#if false // the series deletes of another API (APIResponseCodeType.NoContent, DeleteRecurrenceToTaskRequest, DeleteSerialTasksRequest, CurrentRecurrenceToTaskId); DeleteTaskWithRecurrenceAsync of .4 and the deletes of .5 are built
+#if false // the series deletes of another API (APIResponseCodeType.NoContent, DeleteRecurrenceToTaskRequest, DeleteSerialTasksRequest, CurrentRecurrenceToTaskId); DeleteTaskWithRecurrenceAsync of .CreateTask and the deletes of .RecurrenceAndSubtaskDeletes are built
         /// <summary>
         ///     Delete task and her recurrence 
         /// </summary>
@@ -1395,7 +1395,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // repeats DeleteSubtaskAsync of .5, which the build keeps (written against APIResponseCodeType.NoContent)
+#if false // repeats DeleteSubtaskAsync of .RecurrenceAndSubtaskDeletes, which the build keeps (written against APIResponseCodeType.NoContent)
         /// <summary>
         ///     Delete a subtask
         /// </summary>
@@ -1451,7 +1451,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // the task delete of another API (TaskResponsableRepository, DeletePersonalTaskRequest, UpdateIndicatorDTO, TaskDeleteType, DeleteOptionPopup, NoContent); DeleteTaskAsync and DeleteTaskCommandAsync of .6 are built
+#if false // the task delete of another API (TaskResponsableRepository, DeletePersonalTaskRequest, UpdateIndicatorDTO, TaskDeleteType, DeleteOptionPopup, NoContent); DeleteTaskAsync and DeleteTaskCommandAsync of .DeleteTask are built
         /// <summary>
         ///     Delete task by id
         /// </summary>
@@ -1634,7 +1634,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // the comment delete of another API (TaskCommentDTO.UserId/FullName/IsBusy, TotalComments, NoContent); DeleteTaskCommentCommandAsync of .6 is built
+#if false // the comment delete of another API (TaskCommentDTO.UserId/FullName/IsBusy, TotalComments, NoContent); DeleteTaskCommentCommandAsync of .DeleteTask is built
         /// <summary>
         ///     Delete task comment
         /// </summary>

@@ -15,7 +15,7 @@ namespace MobileApp.TaskViews
             // InitializeComponent builds the XAML-defined layout; named elements are null until it
             // runs.
             this.InitializeComponent();
-            // The rows of the lists are built in code (HomePage.4, .6, .7, .8).
+            // The rows of the lists are built in code (HomePage.CreateTaskColorFilterTemplate, .TaskRowTemplate, .CreateSubFolderTemplate, .CreateFolderItemTemplate).
             BindableLayout.SetItemTemplate(this.TodayTasksLayout, new DataTemplate(() => new kh(this).LoadDataTemplate()));
             BindableLayout.SetItemTemplate(this.TaskColorFiltersLayout, this.CreateTaskColorFilterTemplate());
             BindableLayout.SetItemTemplate(this.FoldersLayout, this.CreateFolderItemTemplate());

@@ -15,8 +15,8 @@ namespace MobileApp.TaskViews
         {
             // Loads the compiled XAML layout; named elements are null before this call.
             InitializeComponent ();
-            // The XAML holds the subtask list; the task, its comments (TaskDetailPage.4) and its history
-            // (TaskDetailPage.5) are laid out around it.
+            // The XAML holds the subtask list; the task, its comments (TaskDetailPage.CreateTaskCommentTemplate) and its history
+            // (TaskDetailPage.CreateHistoryItemTemplate) are laid out around it.
             var layout = new StackLayout { Padding = new Thickness(10) };
             foreach (var path in new[] { "Title", "ProjectName", "Description", "StartDateText", "DeadlineText", "FinishDateText" })
             {

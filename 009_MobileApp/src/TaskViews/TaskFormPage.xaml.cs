@@ -8,7 +8,7 @@ namespace MobileApp.TaskViews
         {
             // Builds the controls declared in the XAML; named elements are unset before this call.
             InitializeComponent();
-            // The form itself is built in code (TaskFormPage.2); the XAML holds the subtask list.
+            // The form itself is built in code (TaskFormPage.BuildForm); the XAML holds the subtask list.
             BuildForm();
         }
     }
