@@ -323,7 +323,7 @@ namespace MobileApp.TaskViewModels
             SetSecondaryActivityIndicatorVisibility(false);
         }
 
-#if false // repeats DeleteTaskCommentCommandAsync of .6, which the build keeps (reads SelectedTaskComment, NumberConstants and a TaskCommentRepository.DeleteAsync(id) that 006 lacks)
+#if false // repeats DeleteTaskCommentCommandAsync of TaskFormViewModel.DeleteTask.cs, which the build keeps (reads SelectedTaskComment, NumberConstants and a TaskCommentRepository.DeleteAsync(id) that 006 lacks)
         private async Task DeleteTaskCommentAsync()
         {
             const string Message = "Estas seguro de querer eliminar este comentario";

@@ -157,7 +157,7 @@ namespace MobileApp.TaskViewModels
             this.EventAggregator.GetEvent<UpdateTaskIndicatorEvent>().Publish(updateTaskIndicator);
         }
 
-#if false // repeat OpenSubtaskStartDateOptionPickerAsync and OpenSubtaskDeadlineOptionPickerAsync of .2, which the build keeps (SubTaskDTO: the DTO is SubtaskDTO)
+#if false // repeat OpenSubtaskStartDateOptionPickerAsync and OpenSubtaskDeadlineOptionPickerAsync of TaskFormViewModel.CommandsAndPickers.cs, which the build keeps (SubTaskDTO: the DTO is SubtaskDTO)
         /// <summary>
         /// Updates the selected subtask's start date with a given date.
         /// </summary>

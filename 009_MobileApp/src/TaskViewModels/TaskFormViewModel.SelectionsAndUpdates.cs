@@ -81,7 +81,7 @@ namespace MobileApp.TaskViewModels
             _selectedSubtask.StartDate = eventParameters.Date;
         }
 
-#if false // another API (TaskGroup, TaskDivisionType, RecurrenceType, DtoParser); UpdateRecurrencyTasksInBatchAsync of .7 is built
+#if false // another API (TaskGroup, TaskDivisionType, RecurrenceType, DtoParser); UpdateRecurrencyTasksInBatchAsync of TaskFormViewModel.UpdateWithRecurrence.cs is built
         private async Task UpdateAllRecurrenceTasksAsync()
         {
             // Every id in TaskGroup must have a matching task in the Outdated division, or First
@@ -207,7 +207,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // repeat UpdateTheSubtaskAsync and UpdateSubtaskIsFinishedStateAsync of .8, which the build keeps
+#if false // repeat UpdateTheSubtaskAsync and UpdateSubtaskIsFinishedStateAsync of TaskFormViewModel.UpdateTask.cs, which the build keeps
         private async Task UpdateSubtaskAsync(SubtaskDTO subtask)
         {
             // The IsBusy guard drops a second tap while a request is running. Every early return
@@ -286,7 +286,7 @@ namespace MobileApp.TaskViewModels
         }
 #endif
 
-#if false // another API (CommandInvoker, TaskTagsStrategy, GetTaskRequest, ListTasksResponse, UpdateTaskFolderEvent); UpdateTaskAsync and UpdateIsFinishedStateAsync of .8 are built
+#if false // another API (CommandInvoker, TaskTagsStrategy, GetTaskRequest, ListTasksResponse, UpdateTaskFolderEvent); UpdateTaskAsync and UpdateIsFinishedStateAsync of TaskFormViewModel.UpdateTask.cs are built
         private async Task UpdateTaskAsync()
         {
             if (IsBusy)
