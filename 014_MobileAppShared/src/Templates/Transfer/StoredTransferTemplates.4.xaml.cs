@@ -1,5 +1,0 @@
-namespace MobileApp.Shared.Templates.Transfer;
-
-public partial class StoredTransferTemplates : ResourceDictionary
-{
-}
