@@ -14,7 +14,7 @@ using ZalriFen.Frontend.Shared.Modules.OnBoarding.Models;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// Opening an account (BANK-18): the account types offered, the know-your-customer questions when
+/// Opening an account: the account types offered, the know-your-customer questions when
 /// the bank needs them, the steps of the flow and what follows the creation.
 /// </summary>
 public partial class AccountCreationManager : ObservableObject, IAccountCreationManager

@@ -13,7 +13,7 @@ using ZalriFen.Frontend.Shared.Modules.Transactions.Models;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// The user's accounts (BANK-5): all of them, and as list rows ordered by category.
+/// The user's accounts: all of them, and as list rows ordered by category.
 /// </summary>
 public partial class AccountManager(IBankAccountService bankAccountService) : ObservableObject, IAccountManager
 {

@@ -8,7 +8,7 @@ using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// A bank switch being filled in (BANK-19): the account it is for, the other bank's account and
+/// A bank switch being filled in: the account it is for, the other bank's account and
 /// holder, the date and what is taken over; the overview texts follow the choices.
 /// </summary>
 public partial class BankSwitchManager(IBankSwitchService bankSwitchService) : ObservableObject, IBankSwitchManager

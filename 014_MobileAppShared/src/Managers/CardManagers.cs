@@ -12,7 +12,7 @@ using ZalriFen.Frontend.Shared.Modules.Contact.Models;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// The user's cards (BANK-11) and the card picked; a credit card's real-time balance arrives after
+/// The user's cards and the card picked; a credit card's real-time balance arrives after
 /// the pick and is announced by CreditCardRealtimeInfoFetched.
 /// </summary>
 public partial class CardManager : ObservableObject, ICardManager

@@ -14,7 +14,7 @@ using ZalriFen.Frontend.Shared.Modules.PaymentFiles.Responses;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// Payment files (BANK-23) by what they wait for: the user's signature (none yet, or after others),
+/// Payment files by what they wait for: the user's signature (none yet, or after others),
 /// others' signatures, execution; with those in progress and in error, and per-currency totals.
 /// </summary>
 public partial class PaymentFileManager(IPaymentService paymentService) : ObservableObject, IPaymentFileManager

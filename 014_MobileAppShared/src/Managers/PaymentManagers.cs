@@ -31,7 +31,7 @@ using ZalriFen.Frontend.Shared.Modules.Qr.Responses.Parameters.ReadQr;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// Mobile payments (BANK-22): the cards to pay with, the Bancontact payment under way, and showing or
+/// Mobile payments: the cards to pay with, the Bancontact payment under way, and showing or
 /// hiding the balances behind the cards (showing them is signed).
 /// </summary>
 public partial class PaymentManager(IMobilePaymentService mobilePaymentService, ICardService cardService, IScaSignProcessor scaSignProcessor)

@@ -29,7 +29,7 @@ using ZalriFen.Frontend.Shared.Modules.XS2A.Enums;
 namespace MobileApp.Shared.Managers;
 
 /// <summary>
-/// Logging in (BANK-3) after the PIN was signed: the subscription choice when there are several,
+/// Logging in after the PIN was signed: the subscription choice when there are several,
 /// the session's settings, and where the app goes next (the overview, a third party's request, or
 /// back to the partner that asked for the log-in).
 /// </summary>
@@ -199,7 +199,7 @@ public partial class LoginManager(ILoginService loginService, IXS2AService xs2aS
 }
 
 /// <summary>
-/// Enrolling this device (BANK-2): the way chosen (itsme, a QR code from web banking or an office,
+/// Enrolling this device: the way chosen (itsme, a QR code from web banking or an office,
 /// the codes received, or the professional app), the activation codes, then the security code set
 /// twice, after which the server's confirmation is awaited.
 /// </summary>
@@ -472,7 +472,7 @@ public partial class RegistrationManager(IRegistrationService registrationServic
 }
 
 /// <summary>
-/// Becoming a customer (BANK-20): identified by itsme, then the personal data, office and
+/// Becoming a customer: identified by itsme, then the personal data, office and
 /// communication preferences of the new customer.
 /// </summary>
 public partial class OnboardingManager(IItsmeService itsmeService, IOnboardingService onboardingService) : ObservableObject, IOnboardingManager

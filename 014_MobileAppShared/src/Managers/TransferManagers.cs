@@ -65,7 +65,7 @@ public abstract partial class StatementManager : ObservableObject, IStatementMan
 }
 
 /// <summary>
-/// The beneficiaries (payees, BANK-12) and the check of a payee's name against the account
+/// The beneficiaries (payees) and the check of a payee's name against the account
 /// (verification of payee); a doubtful outcome warns before the action goes on.
 /// </summary>
 public partial class BeneficiaryManager(IBeneficiaryService beneficiaryService) : StatementManager, IBeneficiaryManager
@@ -246,7 +246,7 @@ public abstract partial class BaseTransferManager(IBeneficiaryManager beneficiar
 }
 
 /// <summary>
-/// A SEPA transfer (BANK-6): entered, checked and stored by the server, then signed (with strong
+/// A SEPA transfer: entered, checked and stored by the server, then signed (with strong
 /// customer authentication where the bank asks for it) or kept for later.
 /// </summary>
 public partial class TransferManager(ITransferService transferService, IBeneficiaryManager beneficiaryManager, IScaSignProcessor scaSignProcessor,
@@ -411,7 +411,7 @@ public partial class TransferManager(ITransferService transferService, IBenefici
 }
 
 /// <summary>
-/// A standing order (BANK-8) being created or changed: the schedule and amount, checked here, then
+/// A standing order being created or changed: the schedule and amount, checked here, then
 /// validated by the server.
 /// </summary>
 public partial class RecurringTransferManager(IRecurringTransferService recurringTransferService, IBeneficiaryManager beneficiaryManager)
@@ -639,7 +639,7 @@ public partial class RecurringTransferPeriodManager : ObservableObject, IRecurri
 }
 
 /// <summary>
-/// The stored transfers (BANK-7): to sign, waiting for others' signatures, to execute and done,
+/// The stored transfers: to sign, waiting for others' signatures, to execute and done,
 /// with their counts and descriptions.
 /// </summary>
 public partial class StoredTransferManager(ITransferService transferService) : ObservableObject, IStoredTransferManager

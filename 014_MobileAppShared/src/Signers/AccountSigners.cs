@@ -25,7 +25,7 @@ using ZalriFen.Frontend.Shared.Modules.XS2A.Responses;
 
 namespace MobileApp.Shared.Signers;
 
-// The signers of account actions (BANK-8, 9, 10, 16, 18, 19, 24).
+// The signers of account actions.
 
 /// <summary>
 /// Opening an account of the chosen type; the outcome goes to the account creation manager.

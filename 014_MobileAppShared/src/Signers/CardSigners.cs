@@ -12,7 +12,7 @@ using ZalriFen.Frontend.Shared.Modules.Cards.Responses;
 
 namespace MobileApp.Shared.Signers;
 
-// The signers of the card actions (BANK-11): each keeps what Prepare was given and the last sign
+// The signers of the card actions: each keeps what Prepare was given and the last sign
 // start, and closes with a confirmation. The challenge the client calculates covers what the user
 // saw and agreed to.
 

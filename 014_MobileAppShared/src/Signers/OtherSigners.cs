@@ -73,7 +73,7 @@ public class ProfileBiometricsSigner(ISettingsService settingsService, IProfileM
 }
 
 /// <summary>
-/// Turning instant payments on (BANK-21): signed with the PIN; the profile is fetched again after.
+/// Turning instant payments on: signed with the PIN; the profile is fetched again after.
 /// </summary>
 public class InstantPaymentSigner(ISettingsService settingsService, IProfileManager profileManager) : BaseSigner, IInstantPaymentSigner
 {
