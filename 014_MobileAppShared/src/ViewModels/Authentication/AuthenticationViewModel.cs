@@ -17,7 +17,7 @@ using ZalriFen.Frontend.Shared.Modules.LoginPKI.Models;
 namespace MobileApp.Shared.ViewModels.Authentication;
 
 /// <summary>
-/// The PIN page every flow shares (BANK-3, BANK-7 and the signings of the other jobs): the user
+/// The PIN page every flow shares: the user
 /// types the PIN on the app's own pad; once it has all its digits it goes, by the page's type, to
 /// the log-in, the registration's security code, the change of PIN, the strong-customer-authentication
 /// signing or the signer that opened the page. A wrong PIN is told and cleared for another try; a

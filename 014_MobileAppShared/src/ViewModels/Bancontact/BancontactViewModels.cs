@@ -8,7 +8,7 @@ using ZalriFen.Frontend.Shared.Modules.MobilePayment.Models;
 namespace MobileApp.Shared.ViewModels.Bancontact;
 
 /// <summary>
-/// Paying a Bancontact payment (BANK-22): the cards to pay with (their balances shown once signed
+/// Paying a Bancontact payment: the cards to pay with (their balances shown once signed
 /// for); choosing a card signs the payment with it.
 /// </summary>
 public class BancontactCardSelectionViewModel : BaseViewModel

@@ -20,7 +20,7 @@ using ZalriFen.Frontend.Shared.Modules.BankSwitch.Models;
 namespace MobileApp.Shared.ViewModels.BankSwitch;
 
 /// <summary>
-/// One step of a bank switch (BANK-19). The steps are the account type, the other bank's account
+/// One step of a bank switch. The steps are the account type, the other bank's account
 /// number and holder, the date, (for a checking account) the payment orders and whom to inform,
 /// closing the old account, and the conditions; Next checks the step and opens the following one.
 /// </summary>

@@ -40,7 +40,7 @@ namespace MobileApp.Shared.ViewModels.Communication
 namespace MobileApp.Shared.ViewModels.Communication.Messages
 {
     /// <summary>
-    /// The user's personal messages (BANK-14); a failed load says so in the page's message bar.
+    /// The user's personal messages; a failed load says so in the page's message bar.
     /// Choosing one opens it.
     /// </summary>
     public partial class MessageListViewModel : BaseViewModel
@@ -228,7 +228,7 @@ namespace MobileApp.Shared.ViewModels.Communication.Documents
     using ZalriFen.Frontend.Shared.Modules.Documents.Models;
 
     /// <summary>
-    /// The documents (BANK-13) in two tabs: those to read (document messages, then the signed and
+    /// The documents in two tabs: those to read (document messages, then the signed and
     /// cancelled history) and those to sign. A search narrows both to what holds the text.
     /// </summary>
     public partial class DocumentListViewModel : BaseViewModel
@@ -555,7 +555,7 @@ namespace MobileApp.Shared.ViewModels.Communication.Documents
 namespace MobileApp.Shared.ViewModels.Communication.Office
 {
     /// <summary>
-    /// The user's own offices (BANK-15), the search for another one and the customer care centre;
+    /// The user's own offices, the search for another one and the customer care centre;
     /// choosing an office shows its address and opening status, with the way to go there.
     /// </summary>
     public class OfficeListViewModel : BaseViewModel

@@ -7,7 +7,7 @@ using DrameLix.Session;
 namespace MobileApp.Shared.ViewModels.Error;
 
 /// <summary>
-/// The error page (BANK-26): what went wrong (ErrorManager) and the way on: try again when the
+/// The error page: what went wrong (ErrorManager) and the way on: try again when the
 /// error offers it, else start the app again; cancel when offered; the contact and status pages
 /// of the bank.
 /// </summary>

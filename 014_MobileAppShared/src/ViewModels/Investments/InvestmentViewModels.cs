@@ -13,7 +13,7 @@ using ZalriFen.Frontend.Shared.Modules.Investments.Models;
 
 namespace MobileApp.Shared.ViewModels.Investments;
 
-// The investment accounts (BANK-16): an account, its holdings, one holding, and raising the fiscal
+// The investment accounts: an account, its holdings, one holding, and raising the fiscal
 // ceiling of a pension savings account.
 
 /// <summary>

@@ -9,7 +9,7 @@ using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
 namespace MobileApp.Shared.ViewModels.Loans;
 
 /// <summary>
-/// The loans (BANK-17): the user's accounts of the loan category; choosing one fetches its details
+/// The loans: the user's accounts of the loan category; choosing one fetches its details
 /// and opens it.
 /// </summary>
 public partial class LoansListViewModel : BaseViewModel

@@ -12,7 +12,7 @@ using ZalriFen.Frontend.Shared.Modules.LoginPKI.Models;
 namespace MobileApp.Shared.ViewModels.Login;
 
 /// <summary>
-/// The log-in page (BANK-3): the users enrolled on this device (their installation files, as the
+/// The log-in page: the users enrolled on this device (their installation files, as the
 /// server knows them). Logging in asks the chosen user's PIN or biometrics on the authentication
 /// page; a device without a user offers to register it or to become a customer. When the server
 /// cannot be reached the page says so and offers to try again.

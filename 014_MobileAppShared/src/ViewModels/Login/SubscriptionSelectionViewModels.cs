@@ -9,7 +9,7 @@ using ZalriFen.Frontend.Shared.Modules.UserAccount.Models;
 namespace MobileApp.Shared.ViewModels.Login;
 
 /// <summary>
-/// After a log-in with several subscriptions (BANK-3): the user picks the one to work in; the
+/// After a log-in with several subscriptions: the user picks the one to work in; the
 /// server switches to it and the log-in goes on as the start mode asks.
 /// </summary>
 public class SubscriptionSelectionViewModel : BaseViewModel

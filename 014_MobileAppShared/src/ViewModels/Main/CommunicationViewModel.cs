@@ -5,7 +5,7 @@ using MobileApp.Shared.Managers;
 namespace MobileApp.Shared.ViewModels.Main;
 
 /// <summary>
-/// The communication tab (BANK-13, 14, 15): documents (with how many wait), messages, the user's
+/// The communication tab: documents (with how many wait), messages, the user's
 /// offices, appointments and the FAQ.
 /// </summary>
 public class CommunicationViewModel : BaseViewModel

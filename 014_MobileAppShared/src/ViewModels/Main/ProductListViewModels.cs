@@ -82,7 +82,7 @@ public abstract class ProductListViewModel : BaseViewModel
 }
 
 /// <summary>
-/// The accounts (BANK-5).
+/// The accounts.
 /// </summary>
 public class AccountsListViewModel(IAccountManager accountManager, IAccountDetailManager accountDetailManager) : ProductListViewModel
 {
@@ -107,7 +107,7 @@ public class AccountsListViewModel(IAccountManager accountManager, IAccountDetai
 }
 
 /// <summary>
-/// The cards (BANK-11).
+/// The cards.
 /// </summary>
 public class CardsListViewModel(ICardManager cardManager) : ProductListViewModel
 {
@@ -132,7 +132,7 @@ public class CardsListViewModel(ICardManager cardManager) : ProductListViewModel
 }
 
 /// <summary>
-/// The investment accounts and portfolios (BANK-16), and the way to the investment app.
+/// The investment accounts and portfolios, and the way to the investment app.
 /// </summary>
 public class InvestmentsViewModel(IInvestmentManager investmentManager) : ProductListViewModel
 {

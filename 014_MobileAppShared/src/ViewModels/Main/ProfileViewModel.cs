@@ -14,7 +14,7 @@ using ZalriFen.Frontend.Shared.Modules.UserAccount.Models;
 namespace MobileApp.Shared.ViewModels.Main;
 
 /// <summary>
-/// The profile tab (BANK-21): the subscription worked in (switched from a sheet when there are
+/// The profile tab: the subscription worked in (switched from a sheet when there are
 /// several), and the ways into personal data, payments, security and the app's information. The
 /// fraud action blocks online transactions and logs out.
 /// </summary>

@@ -5,7 +5,7 @@ using MobileApp.Shared.Services;
 namespace MobileApp.Shared.ViewModels.Onboarding;
 
 /// <summary>
-/// A numbered step of becoming a customer (BANK-20); the title shows it over the manager's
+/// A numbered step of becoming a customer; the title shows it over the manager's
 /// MaxProgress. The steps: 1 overview, 2 privacy, 3 agreement, 4 itsme, 5 itsme's data (or the
 /// legal representatives), 6 political exposure, 7 taxability, 8 country of birth, 9 office,
 /// 10 US person, 11 creating the customer.

@@ -12,7 +12,7 @@ using ZalriFen.Frontend.Shared.Modules.XS2A.Models;
 namespace MobileApp.Shared.ViewModels.PSD2;
 
 /// <summary>
-/// A third party's request (BANK-24), opened after the log-in it started with the request's
+/// A third party's request, opened after the log-in it started with the request's
 /// identifier and consent id (route query: xs2aIdentifier, consentId). Closing it turns the request
 /// down: the user is logged out; the back button does the same.
 /// </summary>

@@ -9,7 +9,7 @@ using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
 namespace MobileApp.Shared.ViewModels.Payconiq;
 
 /// <summary>
-/// Enrolling for Payconiq (BANK-22), asked by Payconiq through a link: the account to link, among
+/// Enrolling for Payconiq, asked by Payconiq through a link: the account to link, among
 /// those the bank allows (when the user's identity data are in order).
 /// </summary>
 public class PayconiqEnrollmentSelectBankAccountViewModel : BaseViewModel

@@ -8,7 +8,7 @@ using MobileApp.Shared.Utils;
 namespace MobileApp.Shared.ViewModels.Payment;
 
 /// <summary>
-/// The payment files of a professional (BANK-23): the files to sign listed, the other groups summed
+/// The payment files of a professional: the files to sign listed, the other groups summed
 /// up; a group's summary lists its files, the files to execute are executed after a confirmation,
 /// and a file opens its detail.
 /// </summary>

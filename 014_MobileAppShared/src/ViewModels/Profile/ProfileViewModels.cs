@@ -18,7 +18,7 @@ using ZalriFen.Frontend.Shared.Modules.Settings.Models;
 
 namespace MobileApp.Shared.ViewModels.Profile;
 
-// The pages of the profile tab (BANK-21): app information, legal texts, personal data and its
+// The pages of the profile tab: app information, legal texts, personal data and its
 // updates, biometric log-in, instant payments and blocking this installation.
 
 /// <summary>

@@ -16,7 +16,7 @@ using ZalriFen.Frontend.Shared.Modules.MobilePayment.Responses.Parameters.Retrie
 namespace MobileApp.Shared.ViewModels.Receiving;
 
 /// <summary>
-/// Receiving money (BANK-22), first step: the amount and statement asked for, and the cards
+/// Receiving money, first step: the amount and statement asked for, and the cards
 /// (Bancontact) and the accounts (transfer QR code) that may receive, as the receive manager started them; the balances behind them can be shown (signed) or hidden.
 /// </summary>
 public class ReceiveCardOrAccountSelectionViewModel : BaseViewModel

@@ -10,7 +10,7 @@ using ZalriFen.Frontend.Shared.Modules.Registration.Enums;
 namespace MobileApp.Shared.ViewModels.Registration;
 
 /// <summary>
-/// The ways to enrol this device (BANK-2): itsme, a QR code (web banking or an office), the codes
+/// The ways to enrol this device: itsme, a QR code (web banking or an office), the codes
 /// received, or the professional choice. The ways the server allows are offered (all of them while
 /// it named none); choosing one starts it.
 /// </summary>

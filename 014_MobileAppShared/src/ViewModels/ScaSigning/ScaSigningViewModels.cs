@@ -10,7 +10,7 @@ using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 namespace MobileApp.Shared.ViewModels.ScaSigning;
 
 /// <summary>
-/// The choice of how to sign (BANK-7) when the server allows more than one way: PIN, card reader
+/// The choice of how to sign when the server allows more than one way: PIN, card reader
 /// or itsme; each starts that way of signing.
 /// </summary>
 public class SignMethodSelectionViewModel : BaseViewModel

@@ -6,7 +6,7 @@ using MobileApp.Shared.Utils;
 namespace MobileApp.Shared.ViewModels.Startup;
 
 /// <summary>
-/// The splash screen (BANK-1): sets the language, then opens the secure session with the server.
+/// The splash screen: sets the language, then opens the secure session with the server.
 /// With the session open the log-in page follows; otherwise the error page, whose retry starts again.
 /// </summary>
 public class StartupViewModelGalvelio : BaseViewModel

@@ -36,7 +36,7 @@ public static class TransferTexts
 }
 
 /// <summary>
-/// A SEPA transfer being entered (BANK-6): amount, sender, receiver, statement and date; checked by
+/// A SEPA transfer being entered: amount, sender, receiver, statement and date; checked by
 /// the bank before the summary. A stored transfer can be changed here too (EditingTransferHashedId).
 /// </summary>
 public class TransferOverviewViewModel : BaseViewModel

@@ -14,7 +14,7 @@ using ZalriFen.Frontend.Shared.Modules.BankAccountCreation.Models;
 namespace MobileApp.Shared.ViewModels.Accounts.Creation;
 
 /// <summary>
-/// A step of opening an account (BANK-18) over the account creation manager: each step forward
+/// A step of opening an account over the account creation manager: each step forward
 /// moves the progress on (the manager's back command moves it back).
 /// </summary>
 public abstract class AccountCreationStepViewModel(IAccountCreationManager accountCreationManager) : BaseViewModel

@@ -5,7 +5,7 @@ using ZalriFen.Frontend.Shared.Modules.Cards.Models;
 namespace MobileApp.Shared.ViewModels.Cards.Details;
 
 /// <summary>
-/// One card (BANK-11) and what can be done with it: its limits (a credit card's expenses and limit),
+/// One card and what can be done with it: its limits (a credit card's expenses and limit),
 /// its use abroad, a new card or PIN; each action only where the card allows it.
 /// </summary>
 public class CardDetailViewModel : BaseViewModel

@@ -13,7 +13,7 @@ using ZalriFen.Frontend.Shared.Modules.Contact.Models;
 namespace MobileApp.Shared.ViewModels.Cards.NewCard;
 
 /// <summary>
-/// The steps of replacing a card and of asking for a new one (BANK-11), over the new card and PIN manager.
+/// The steps of replacing a card and of asking for a new one, over the new card and PIN manager.
 /// </summary>
 public abstract class NewCardStepViewModel(INewCardAndPinManager newCardAndPinManager) : BaseViewModel
 {

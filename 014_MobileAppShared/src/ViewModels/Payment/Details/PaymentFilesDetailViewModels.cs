@@ -14,7 +14,7 @@ using ZalriFen.Frontend.Shared.Modules.PaymentFiles.Models;
 namespace MobileApp.Shared.ViewModels.Payment.Details;
 
 /// <summary>
-/// One payment file (BANK-23): its checks, its subsets, signing it and deleting it.
+/// One payment file: its checks, its subsets, signing it and deleting it.
 /// </summary>
 public class PaymentFilesDetailViewModel : BaseViewModel
 {

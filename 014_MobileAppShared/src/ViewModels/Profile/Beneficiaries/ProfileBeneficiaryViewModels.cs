@@ -15,7 +15,7 @@ using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
 
 namespace MobileApp.Shared.ViewModels.Profile.Beneficiaries;
 
-// The beneficiaries (payees) of the profile tab (BANK-12): the list, one payee's details, and adding
+// The beneficiaries (payees) of the profile tab: the list, one payee's details, and adding
 // or changing one.
 
 /// <summary>

@@ -16,7 +16,7 @@ using ZalriFen.Frontend.Shared.Modules.StoredTransfers.Models;
 namespace MobileApp.Shared.ViewModels.Transfer.StoredTransfer;
 
 /// <summary>
-/// A list of stored transfers (BANK-7): chosen one by one or all at once, their total, deleting the
+/// A list of stored transfers: chosen one by one or all at once, their total, deleting the
 /// chosen ones (after a confirmation) and the list's own action on them.
 /// </summary>
 public abstract class StoredTransferListViewModel : BaseViewModel

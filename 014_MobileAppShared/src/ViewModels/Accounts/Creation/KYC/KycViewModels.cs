@@ -8,7 +8,7 @@ namespace MobileApp.Shared.ViewModels.Accounts.Creation.KYC;
 
 /// <summary>
 /// A question the bank asks about the user's income and activity before opening an account (know your
-/// customer, BANK-18): the options the bank gives, one chosen (or several where allowed), kept in the
+/// customer): the options the bank gives, one chosen (or several where allowed), kept in the
 /// manager's KYC answers.
 /// </summary>
 public abstract class KycQuestionViewModel<T>(IAccountCreationManager accountCreationManager) : AccountCreationStepViewModel(accountCreationManager)

@@ -11,7 +11,7 @@ using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
 namespace MobileApp.Shared.ViewModels.Accounts.Details.Actions;
 
 /// <summary>
-/// The details of an account (BANK-5): holder, type, opening date, the people with a mandate and a
+/// The details of an account: holder, type, opening date, the people with a mandate and a
 /// third-party clause; its own name can be changed.
 /// </summary>
 public class AccountDetailActionBankAccountDetailsViewModel : BaseViewModel

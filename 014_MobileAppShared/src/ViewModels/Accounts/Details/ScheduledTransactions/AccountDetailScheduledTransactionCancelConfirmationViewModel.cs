@@ -5,7 +5,7 @@ using MobileApp.Shared.ViewModels.Transfer;
 namespace MobileApp.Shared.ViewModels.Accounts.Details.ScheduledTransactions;
 
 /// <summary>
-/// The scheduled payment that was cancelled (BANK-10), summed up; closing goes back to the account.
+/// The scheduled payment that was cancelled, summed up; closing goes back to the account.
 /// </summary>
 public class AccountDetailScheduledTransactionCancelConfirmationViewModel : BaseViewModel
 {

@@ -5,7 +5,7 @@ using MobileApp.Shared.Mvvm;
 namespace MobileApp.Shared.ViewModels.Accounts.Details.Actions.Consents;
 
 /// <summary>
-/// The third parties with access to the account (PSD2 consents, BANK-24); one opens what it may see.
+/// The third parties with access to the account (PSD2 consents); one opens what it may see.
 /// </summary>
 public class AccountDetailActionConsentsViewModel : BaseViewModel
 {

@@ -12,7 +12,7 @@ using ZalriFen.Frontend.Shared.Modules.DirectDebits.Models;
 namespace MobileApp.Shared.ViewModels.Accounts.Details.Actions.DirectDebit;
 
 /// <summary>
-/// The direct debits (BANK-9) of the chosen account or of all accounts, active or ended (two tabs),
+/// The direct debits of the chosen account or of all accounts, active or ended (two tabs),
 /// grouped by account; one opens its detail.
 /// </summary>
 public class AccountDetailActionDirectDebitListViewModel : BaseViewModel

@@ -17,7 +17,7 @@ using ZalriFen.Frontend.Shared.Modules.RecurringTransfers.Models;
 namespace MobileApp.Shared.ViewModels.Accounts.Details.Actions.RecurringTransfers;
 
 /// <summary>
-/// The standing orders (BANK-8) of the chosen account, or of all accounts: each opens its detail.
+/// The standing orders of the chosen account, or of all accounts: each opens its detail.
 /// </summary>
 public class AccountDetailActionRecurringTransferListViewModel : BaseViewModel
 {
