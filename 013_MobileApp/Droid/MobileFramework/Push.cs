@@ -1,5 +1,5 @@
 // The match-report head's in-house "MobileFramework" push bases (MobileFramework.Droid.Push), which no file of
-// the tree holds, written from their callers in 013/src/Droid/FirebaseServices.cs and MainActivity.2.cs.
+// the tree holds, written from their callers in 013/src/Droid/FirebaseServices.cs and MainActivity.PushNotifiable.cs.
 using System;
 using System.Collections.Generic;
 using Android.App;

@@ -14,7 +14,7 @@ namespace MobileApp.Droid
     /// orientation and screen-size changes here keeps the activity from being recreated on
     /// rotation.
     /// </summary>
-#if false // Left out: a second MainActivity (MainActivity.2.cs is built, whose push services FirebaseServices.cs names); its app type QuasaniaApp is in no file.
+#if false // Left out: a second MainActivity (MainActivity.PushNotifiable.cs is built, whose push services FirebaseServices.cs names); its app type QuasaniaApp is in no file.
     [Activity(Theme = "@style/MobileAppTheme", LaunchMode = LaunchMode.SingleTop, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class MainActivity: MainActivityBase<QuasaniaApp>
     {
