@@ -12,7 +12,7 @@ public partial class AccountDetailActionRecurringTransferDetailPage : BaseConten
     }
 
     /// <summary>
-    /// The order's details (the bindings of the .2 part), the check of the payee's name, and its actions.
+    /// The order's details (the bindings of AccountDetailActionRecurringTransferDetailPage.Bindings.cs), the check of the payee's name, and its actions.
     /// </summary>
     private void InitializeComponent()
     {
