@@ -10,7 +10,7 @@ public partial class AutoReplaceCardPage : BaseContentPage {
     /// Points at the shared replace-card view model; nameof keeps this string in step with renames.
     /// </summary>
     public override string ViewModelName => nameof(ReplaceCardViewModel);
-#if false // repeats the constructor of AutoReplaceCardPage.2.xaml.cs, which the build keeps (it also styles the page)
+#if false // repeats the constructor of AutoReplaceCardPage.InitializeComponent.cs, which the build keeps (it also styles the page)
 
     public AutoReplaceCardPage() {
         // Loads the compiled XAML layout, so named elements exist only after this.
