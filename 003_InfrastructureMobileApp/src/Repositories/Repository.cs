@@ -26,7 +26,7 @@ namespace Infrastructure.MobileApp.Repositories
 
         public async Task<int> AddAllAsync(IEnumerable<T> entities) => await _connection.InsertAllAsync(entities);
 
-        public async Task<int> AddAsync(T portfolio) => await _connection.InsertAsync(portfolio);
+        public async Task<int> AddAsync(T entity) => await _connection.InsertAsync(entity);
 
         /// <summary>
         /// Removes every row of T's table; returns the number of rows deleted.
@@ -45,8 +45,8 @@ namespace Infrastructure.MobileApp.Repositories
 
         public async Task<IEnumerable<T>> GetAsync() => await _connection.Table<T>().ToListAsync();
 
-        public async Task<int> UpdateAllAsync(IEnumerable<T> portfolios) => await _connection.UpdateAllAsync(portfolios);
+        public async Task<int> UpdateAllAsync(IEnumerable<T> entities) => await _connection.UpdateAllAsync(entities);
 
-        public async Task<int> UpdateAsync(T portfolio) => await _connection.UpdateAsync(portfolio);
+        public async Task<int> UpdateAsync(T entity) => await _connection.UpdateAsync(entity);
     }
 }
