@@ -153,7 +153,7 @@ namespace ValtaTra.Engage.Portable
             {
                 Name = "basicHttpBinding",
                 MaxBufferSize = int.MaxValue,
-                MaxReceivedMessageSize = 2147483647,
+                MaxReceivedMessageSize = int.MaxValue,
                 SendTimeout = new System.TimeSpan(0, 0, timeSpanSeconds),
                 OpenTimeout = new System.TimeSpan(0, 0, timeSpanSeconds),
                 ReceiveTimeout = new System.TimeSpan(0, 0, timeSpanSeconds)
