@@ -47,9 +47,7 @@ namespace CYVETO.Api.ApiClient
     {
       var innerHandler = new HttpClientHandler();
 
-      HttpClient client = new HttpClient(innerHandler);
-
-      return client;
+      return new HttpClient(innerHandler);
     }
 
     public HttpRequestHeaders Headers
@@ -200,7 +198,6 @@ namespace CYVETO.Api.ApiClient
 
       CheckConnectivity();
 
-            T responseObject;
             try
             {
                 // Blocks the calling thread until the response arrives, even though the method is
@@ -214,9 +211,7 @@ namespace CYVETO.Api.ApiClient
                 Logger?.Debug("Response body: " + responseStr);
 
                 // Deserialize it
-                responseObject = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(responseStr);
-
-                return responseObject;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(responseStr);
             }
             catch (System.Threading.Tasks.TaskCanceledException tcEx)
             {
@@ -329,7 +324,6 @@ namespace CYVETO.Api.ApiClient
 
       CheckConnectivity();
 
-            string responseObject;
             try
             {
                 var responseMsg = client.PostAsync(uri, contentObj).GetAwaiter().GetResult();
@@ -348,9 +342,7 @@ namespace CYVETO.Api.ApiClient
                 Helpers.ResponseHelper.EnsureResponseIsSuccess(responseMsg);
 
 
-                responseObject = responseStr;
-
-                return responseObject;
+                return responseStr;
             }
             catch (System.Net.Http.HttpRequestException requestEx)
             {
@@ -384,7 +376,6 @@ namespace CYVETO.Api.ApiClient
 
       CheckConnectivity();
 
-            T responseObject;
             try
             {
                 var responseMsg = client.PostAsync(uri, contentObj).GetAwaiter().GetResult();
@@ -399,9 +390,7 @@ namespace CYVETO.Api.ApiClient
                 Logger?.Debug("Response body: " + responseStr);
 
                 // Deserialize it
-                responseObject = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(responseStr);
-
-                return responseObject;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(responseStr);
             }
             catch (System.Net.Http.HttpRequestException requestEx)
             {
