@@ -69,8 +69,7 @@ namespace CYVETO.Api.PublicInterface.Models
                 return null;
             }
             var scheduleId = Schedules.Max(x => x.Id);
-            var schedule = Schedules.FirstOrDefault(x => x.Id == scheduleId);
-            return schedule;
+            return Schedules.FirstOrDefault(x => x.Id == scheduleId);
         }
     }
 }
