@@ -82,9 +82,7 @@ namespace NorroTor.Extensions
             using (var rsa = RsaWrapperFactory.Create(context.Api.Config.IsMonoRuntime, context.Api.Config.AsymmetricKeySizeInBits))
             {
                 rsa.ImportParameters(key);
-                var result = rsa.VerifyData(challenge, context.Buffer, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1);
-
-                return result;
+                return rsa.VerifyData(challenge, context.Buffer, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1);
             }
         }
 
