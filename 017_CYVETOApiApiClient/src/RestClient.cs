@@ -273,7 +273,7 @@ namespace CYVETO.Api.ApiClient
     public async Task Post(string endpoint)
     {
       // A null body sends a POST with no content.
-      await Post(endpoint, (string)null);
+      await Post(endpoint, null);
     }
 
     /// <summary>
