@@ -11,7 +11,7 @@ namespace NorroTor.Infrastructure
     {
         internal static IRsaWrapper Create(bool isMono, int rsaSizeInBits)
         {
-            return isMono ? new RsaMonoWrapper(rsaSizeInBits) : new RsaCngWrapper(rsaSizeInBits) as IRsaWrapper;
+            return isMono ? new RsaMonoWrapper(rsaSizeInBits) : new RsaCngWrapper(rsaSizeInBits);
         }
     }
 }
