@@ -1,5 +1,5 @@
 using System;
-using Description = Domain.Enums.TaskColor;
+using TaskColor = Domain.Enums.TaskColor;
 using State = Domain.Enums.TaskStatus;
 
 namespace Application.Platform.Helpers
@@ -14,7 +14,7 @@ namespace Application.Platform.Helpers
         /// Returns a colour and a signed day count: days until start for Gray, days until deadline
         /// (negative once overdue) for the rest, and 0 for Blue.
         /// </summary>
-        public static (Description, int) GetColorAndDays(
+        public static (TaskColor, int) GetColorAndDays(
             DateTime createdDate,
             DateTime? startDate,
             DateTime? deadline,
@@ -35,13 +35,13 @@ namespace Application.Platform.Helpers
             {
                 var days = (int)(taskStartDateValue - referenceDate).TotalDays;
 
-                return (Description.Gray, days);
+                return (TaskColor.Gray, days);
             }
 
             // With no deadline there is nothing to measure, so the task is Blue with 0 days.
             if (!deadline.HasValue)
             {
-                return (Description.Blue, 0);
+                return (TaskColor.Blue, 0);
             }
 
             var deadlineValue = deadline.Value.Date;
@@ -52,7 +52,7 @@ namespace Application.Platform.Helpers
             // deadline was three days ago.
             if (deadlineValue < referenceDate)
             {
-                return (Description.Red, deadlineDays);
+                return (TaskColor.Red, deadlineDays);
             }
 
             var totalDaysValue = (int)(deadlineValue - taskStartDateValue).TotalDays;
@@ -60,7 +60,7 @@ namespace Application.Platform.Helpers
             // such a task is Green.
             if (totalDaysValue.Equals(0))
             {
-                return (Description.Green, deadlineDays);
+                return (TaskColor.Green, deadlineDays);
             }
 
             // The share of the start-to-deadline span still left is computed in integer arithmetic
@@ -69,12 +69,10 @@ namespace Application.Platform.Helpers
             var percentageDaysValue = (decimal)(deadlineDays * 100 / totalDaysValue);
             if (percentageDaysValue > 66)
             {
-                return (Description.Orange, deadlineDays);
+                return (TaskColor.Orange, deadlineDays);
             }
 
-            var taskDescription = percentageDaysValue > 33 ? Description.Yellow : Description.Green;
-
-            return (taskDescription, deadlineDays);
+            return (percentageDaysValue > 33 ? TaskColor.Yellow : TaskColor.Green, deadlineDays);
         }
 
         /// <summary>
@@ -83,11 +81,11 @@ namespace Application.Platform.Helpers
         /// </summary>
         public static string GetDaysDescription(
             int days,
-            Description taskColor,
+            TaskColor taskColor,
             State taskState)
         {
             // Blue always comes with 0 days, so the day count is ignored here.
-            if (taskColor.Equals(Description.Blue))
+            if (taskColor.Equals(TaskColor.Blue))
             {
                 return "Sin agendar";
             }
@@ -104,9 +102,9 @@ namespace Application.Platform.Helpers
         /// Labels for a task that is no longer pending, phrased relative to its dates rather than
         /// to today.
         /// </summary>
-        private static string GetFinishedDaysDescription(int days, Description taskColor)
+        private static string GetFinishedDaysDescription(int days, TaskColor taskColor)
         {
-            if (taskColor.Equals(Description.Gray))
+            if (taskColor.Equals(TaskColor.Gray))
             {
                 // A day count of 1 or less gets the singular form.
                 if (days <= 1)
@@ -117,7 +115,7 @@ namespace Application.Platform.Helpers
                 return $"{days} días antes de iniciar";
             }
 
-            if (taskColor.Equals(Description.Red))
+            if (taskColor.Equals(TaskColor.Red))
             {
                 // Overdue counts are negative, so -1 and anything above it gets the singular form.
                 // The count is negated below to print a positive number.
@@ -145,9 +143,9 @@ namespace Application.Platform.Helpers
         /// <summary>
         /// Labels for a pending task, phrased relative to today.
         /// </summary>
-        private static string GetPendingDaysDescription(int days, Description taskColor)
+        private static string GetPendingDaysDescription(int days, TaskColor taskColor)
         {
-            if (taskColor.Equals(Description.Gray))
+            if (taskColor.Equals(TaskColor.Gray))
             {
                 if (days <= 1)
                 {
@@ -157,7 +155,7 @@ namespace Application.Platform.Helpers
                 return $"{days} días para iniciar";
             }
 
-            if (taskColor.Equals(Description.Red))
+            if (taskColor.Equals(TaskColor.Red))
             {
                 if (days >= -1)
                 {
