@@ -268,7 +268,7 @@ namespace NorroTor.Extensions
             }
 
             var api = new SecurityApi(new SecurityApiConfig(false));
-            var privateKey = new RSAParameters
+            return new RSAParameters
             {
                 Modulus = api.For(parameters[0]).DecodeBase64().Buffer,
                 Exponent = api.For(parameters[1]).DecodeBase64().Buffer,
@@ -279,8 +279,6 @@ namespace NorroTor.Extensions
                 DQ = api.For(parameters[6]).DecodeBase64().Buffer,
                 InverseQ = api.For(parameters[7]).DecodeBase64().Buffer
             };
-
-            return privateKey;
         }
 
         /// <summary>
