@@ -7,6 +7,7 @@ using Application.Shared.ProjectResponses;
 using Application.Shared.TaskResponses;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
+using Application.MobileApp.Icons;
 
 namespace Application.MobileApp.DTOs
 {
@@ -157,7 +158,7 @@ namespace Application.MobileApp.DTOs
                 {
                     ProjectIdAfterAccepting = task.ProjectId,
                     UserFullName = task.ResponsableFullName,
-                    UserIcon = "\ue808"
+                    UserIcon = MainIcons.CollaboratorIcon
                 };
                 Tasks.Add(taskDTO);
             }
@@ -199,7 +200,7 @@ namespace Application.MobileApp.DTOs
                 {
                     ProjectIdAfterAccepting = task.ProjectId,
                     UserFullName = task.CreatorFullName,
-                    UserIcon = "\ue800"
+                    UserIcon = MainIcons.LeaderIcon
                 };
                 Tasks.Add(taskDTO);
             }
@@ -218,7 +219,7 @@ namespace Application.MobileApp.DTOs
                 {
                     ProjectIdAfterAccepting = task.ProjectId,
                     UserFullName = task.ResponsableFullName,
-                    UserIcon = "\ue808"
+                    UserIcon = MainIcons.CollaboratorIcon
                 };
                 Tasks.Add(taskDTO);
             }

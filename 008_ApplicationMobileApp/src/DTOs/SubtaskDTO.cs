@@ -6,6 +6,7 @@ using Prism.Mvvm;
 using System;
 using System.Drawing;
 using Application.Platform.Extensions;
+using Application.MobileApp.Icons;
 
 namespace Application.MobileApp.DTOs
 {
@@ -292,7 +293,7 @@ namespace Application.MobileApp.DTOs
 
                 // The icon and its notification run even when the value is unchanged, so setting
                 // the same value still raises ArrowIcon.
-                ArrowIcon = value ? "\uE810" : "\uE80D";
+                ArrowIcon = value ? MainIcons.DownArrowIcon : MainIcons.RightArrowIcon;
                 RaisePropertyChanged(nameof(ArrowIcon));
             }
         }

@@ -1,4 +1,5 @@
 using Application.MobileApp.Configurations;
+using Application.MobileApp.Icons;
 using Application.Platform.Colors;
 using Application.Platform.Helpers;
 using Application.Shared;
@@ -652,11 +653,11 @@ namespace Application.MobileApp.DTOs
         /// </summary>
         void DefineFinishedTaskProperties()
         {
-            DaysDescriptionIcon = "\ue822";
+            DaysDescriptionIcon = TaskIcons.CheckDateIcon;
             VisibleDate = _finishDate.Value.ToString("yyyy-MM-dd");
             // The icon reflects whether the task was finished late (red), closed (Finish) or
             // otherwise.
-            VisibleDateIcon = TaskColor == TaskColor.Red ? "\ue826" : (TaskColor == TaskColor.Finish ? "\ue82a" : "\ue828");
+            VisibleDateIcon = TaskColor == TaskColor.Red ? TaskIcons.DaysLateIcon : (TaskColor == TaskColor.Finish ? TaskIcons.NoSchedulingIcon : TaskIcons.RestDaysIcon);
         }
 
         /// <summary>
@@ -667,21 +668,21 @@ namespace Application.MobileApp.DTOs
             // For Finish, VisibleDate and VisibleDateIcon are left untouched from any earlier
             // pass.
             if (TaskColor.Equals(TaskColor.Finish))
-                DaysDescriptionIcon = "\ue82a";
+                DaysDescriptionIcon = TaskIcons.NoSchedulingIcon;
             else
                 if (TaskColor.Equals(TaskColor.Blue))
                 {
-                    VisibleDateIcon = "\ue82c"; 
-                    DaysDescriptionIcon = "\ue828";
+                    VisibleDateIcon = TaskIcons.StartDateIcon; 
+                    DaysDescriptionIcon = TaskIcons.RestDaysIcon;
                     // A task with neither date is Blue too: it shows no date.
                     VisibleDate = _startDate?.ToString("yyyy-MM-dd");
                 }
                 else
                 {
-                    VisibleDateIcon = "\ue82b";
+                    VisibleDateIcon = TaskIcons.EndDateIcon;
                     // A Gray task (not started yet) may have no deadline: it shows no date.
                     VisibleDate = _deadline?.ToString("yyyy-MM-dd");
-                    DaysDescriptionIcon = TaskColor.Equals(TaskColor.Red) ? "\ue826" : "\ue828";
+                    DaysDescriptionIcon = TaskColor.Equals(TaskColor.Red) ? TaskIcons.DaysLateIcon : TaskIcons.RestDaysIcon;
                 }
         }
 
