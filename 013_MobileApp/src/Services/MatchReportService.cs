@@ -15,14 +15,11 @@ namespace MobileApp.Services
     /// </summary>
     public class MatchReportService : ServiceBase, IMatchReportService
     {
-        /// <summary>
-        /// Despite its name, this field holds the match report repository.
-        /// </summary>
-        private readonly IMatchReportRepository _authenticationRepository;
+        private readonly IMatchReportRepository _matchReportRepository;
 
-        public MatchReportService(IMatchReportRepository authenticationRepository)
+        public MatchReportService(IMatchReportRepository matchReportRepository)
         {
-            _authenticationRepository = authenticationRepository;
+            _matchReportRepository = matchReportRepository;
         }
 
         public async Task<IReportModel> GetMatchReport(Guid matchId, string reportTypeId, string reportUniqueId)
@@ -31,7 +28,7 @@ namespace MobileApp.Services
             {
                 // The false argument changes how RunBackground behaves for these calls compared
                 // with its default, which the other services use.
-                return _authenticationRepository.GetMatchReport(matchId, reportTypeId, reportUniqueId);
+                return _matchReportRepository.GetMatchReport(matchId, reportTypeId, reportUniqueId);
             }, false);
         }
 
@@ -39,7 +36,7 @@ namespace MobileApp.Services
         {
             return await RunBackground(() =>
             {
-                return _authenticationRepository.SaveMatchReport(matchId, reportTypeId, reportUniqueId, answers);
+                return _matchReportRepository.SaveMatchReport(matchId, reportTypeId, reportUniqueId, answers);
             }, false);
         }
     }
