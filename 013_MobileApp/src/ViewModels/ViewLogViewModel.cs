@@ -12,7 +12,7 @@ namespace MobileApp.ViewModels
 {
     public class ViewLogViewModel : AppViewModelBase
     {
-        RelayCommand _loginCommand;
+        RelayCommand _emailCommand;
         string _LogText;
 
         public ViewLogViewModel()
@@ -23,7 +23,7 @@ namespace MobileApp.ViewModels
         /// The command is created on first access and then reused, so every binding shares one
         /// instance.
         /// </summary>
-        public RelayCommand EmailCommand => _loginCommand ?? (_loginCommand = new RelayCommand(async () => await EmailInternal()));
+        public RelayCommand EmailCommand => _emailCommand ?? (_emailCommand = new RelayCommand(async () => await EmailInternal()));
 
         private async Task EmailInternal()
         {
