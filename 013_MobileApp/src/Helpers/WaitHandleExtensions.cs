@@ -17,20 +17,20 @@ namespace MobileApp.Helpers
             CancellationTokenRegistration tokenRegistration = default;
             try
             {
-                var obdavio = new TaskCompletionSource<bool>();
+                var taskCompletionSource = new TaskCompletionSource<bool>();
                 // executeOnlyOnce is true, so the callback fires at most once. TrySet lets the
                 // wait and the cancellation race safely.
                 registeredHandle = ThreadPool.RegisterWaitForSingleObject(
                     handle,
                     (state, timedOut) => ((TaskCompletionSource<bool>) state).TrySetResult(!timedOut),
-                    obdavio,
+                    taskCompletionSource,
                     millisecondsTimeout,
                     true);
                 tokenRegistration =
                     cancellationToken.Register(
                         state => ((TaskCompletionSource<bool>) state).TrySetCanceled(),
-                        obdavio);
-                return await obdavio.Task;
+                        taskCompletionSource);
+                return await taskCompletionSource.Task;
             }
             finally
             {
