@@ -50,8 +50,8 @@ namespace MobileApp.Helpers
 
         public static Task<bool> WaitOneAsync(this WaitHandle handle, CancellationToken cancellationToken)
         {
-            // -1 means wait with no timeout, until signalled or cancelled.
-            return WaitOneAsync(handle, -1, cancellationToken);
+            // Timeout.Infinite (-1) means wait with no timeout, until signalled or cancelled.
+            return WaitOneAsync(handle, Timeout.Infinite, cancellationToken);
         }
     }
 }
