@@ -25,8 +25,7 @@ namespace MobileApp.Views
                     var accessToken = string.Empty;
                     if (viewModel.IsAuthenticatedLink)
                     {
-                        var r = await Settings.AccessToken();
-                        accessToken = r;
+                        accessToken = await Settings.AccessToken();
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {
