@@ -69,7 +69,7 @@ namespace MobileApp.Droid.Renderers
 
             if (e.NewElement != null)
             {
-                var pdfView = Element as PdfView;
+                var pdfView = Element;
                 if (pdfView != null)
                 {
                     CleanupAndLoad(pdfView);
@@ -135,7 +135,7 @@ namespace MobileApp.Droid.Renderers
             base.OnElementPropertyChanged(sender, e);
             if (e.PropertyName == "FilePath" && Control != null && _imageView != null)
             {
-                var pdfView = Element as PdfView;
+                var pdfView = Element;
                 if (pdfView != null)
                 {
                     CleanupAndLoad(pdfView);
@@ -180,16 +180,16 @@ namespace MobileApp.Droid.Renderers
             var jFile = new Java.IO.File(filePath);
             if (jFile.Exists())
             {
-                var op = ParcelFileDescriptor.Open(jFile, ParcelFileMode.ReadOnly);
-                if (op != null)
+                var fileDescriptor = ParcelFileDescriptor.Open(jFile, ParcelFileMode.ReadOnly);
+                if (fileDescriptor != null)
                 {
                     try
                     {
-                        return new PdfRenderer(op);
+                        return new PdfRenderer(fileDescriptor);
                     }
                     catch (Java.IO.IOException)
                     {
-                        op.Close();
+                        fileDescriptor.Close();
                     }
                 }
             }
@@ -280,8 +280,8 @@ namespace MobileApp.Droid.Renderers
                         var xx = p[2];
                         var yy = p[5];
 
-                        var s = p[0];
-                        var qop = p[4];
+                        var scaleX = p[0];
+                        var scaleY = p[4];
 
                         // Each axis is zeroed on its own, so the image can still slide along the
                         // other. This one stops the left edge moving past the view's left edge.
@@ -292,7 +292,7 @@ namespace MobileApp.Droid.Renderers
 
                         // The top edge may move down at most 80 px times the Y scale, e.g. 40 px
                         // at 0.5.
-                        if (yy + yDiff > 0 + 80 * qop)
+                        if (yy + yDiff > 0 + 80 * scaleY)
                         {
                             yDiff = 0;
                         }
@@ -305,13 +305,13 @@ namespace MobileApp.Droid.Renderers
                         var documentHeight = _imageView.Drawable.IntrinsicHeight;
 
                         // Stops the right edge moving left of the screen width.
-                        if (xx + xDiff < actualPageWidth - (documentWidth * s))
+                        if (xx + xDiff < actualPageWidth - (documentWidth * scaleX))
                         {
                             xDiff = 0;
                         }
 
                         // Leaves 150 dp below the page, e.g. 450 px at density 3.
-                        if (yy + yDiff < actualPageHeight - (Resources.DisplayMetrics.Density * 150) - (documentHeight * qop))
+                        if (yy + yDiff < actualPageHeight - (Resources.DisplayMetrics.Density * 150) - (documentHeight * scaleY))
                         {
                             yDiff = 0;
                         }
