@@ -184,9 +184,9 @@ namespace MobileApp.Droid.Renderers
             {
                 var id = rg.CheckedRadioButtonId;
                 var radioButton = rg.FindViewById(id);
-                var radioId = rg.IndexOfChild(radioButton);
+                var segmentIndex = rg.IndexOfChild(radioButton);
 
-                Element.SelectedSegment = radioId;
+                Element.SelectedSegment = segmentIndex;
             }
         }
 
