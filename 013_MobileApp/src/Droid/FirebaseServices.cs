@@ -34,6 +34,6 @@ namespace MobileApp.Droid
         public override int GetSmallIcon => 2130903040;
         // Null when no MainActivity instance exists, so messages reach the main screen only while
         // it is open.
-        public override IPushNotifiable NotifyToActivity => (MainActivity.Instance != null) ? (IPushNotifiable)MainActivity.Instance : null;
+        public override IPushNotifiable NotifyToActivity => (MainActivity.Instance != null) ? MainActivity.Instance : null;
     }
 }
