@@ -136,9 +136,9 @@ public class AndroidUpdateManager : AUpdateManager
             // Each scale defaults to 1 when unset; animation counts as present only when all three
             // scales are above zero, e.g. 0 for any one gives false.
             var animationEnabled = Settings.Global.GetFloat(cr, Settings.Global.AnimatorDurationScale, 1) > 0f;
-            var windowAnimationDisabled = Settings.Global.GetFloat(cr, Settings.Global.WindowAnimationScale, 1) > 0f;
-            var transitionAnimationDisabled = Settings.Global.GetFloat(cr, Settings.Global.TransitionAnimationScale, 1) > 0f;
-            var isAnimationPresent = animationEnabled && windowAnimationDisabled && transitionAnimationDisabled;
+            var windowAnimationEnabled = Settings.Global.GetFloat(cr, Settings.Global.WindowAnimationScale, 1) > 0f;
+            var transitionAnimationEnabled = Settings.Global.GetFloat(cr, Settings.Global.TransitionAnimationScale, 1) > 0f;
+            var isAnimationPresent = animationEnabled && windowAnimationEnabled && transitionAnimationEnabled;
             return isAnimationPresent;
         }
         catch
