@@ -263,7 +263,7 @@ public static class UtilFormatting
     /// </summary>
     public static string MaskPan(string pan)
     {
-        return MaskPan(pan, 'X', C_PANNR_MASK_DEFAULT_START, C_PANNR_MASK_DEFAULT_LENGTH);
+        return MaskPan(pan, C_PANNR_MASK_DEFAULT_CHAR, C_PANNR_MASK_DEFAULT_START, C_PANNR_MASK_DEFAULT_LENGTH);
     }
 
 
