@@ -441,19 +441,19 @@ public static class UtilFormatting
             int remainder = 0;
             while (cleaned_iban != string.Empty)
             {
-                int loopy;
+                int chunk;
                 if (iIBANLength > 9)
                 {
-                    loopy = Convert.ToInt32(cleaned_iban.Substring(0, 9));
+                    chunk = Convert.ToInt32(cleaned_iban.Substring(0, 9));
                     cleaned_iban = cleaned_iban.Substring(9, iIBANLength - 9);
                 }
                 else
                 {
-                    loopy = Convert.ToInt32(cleaned_iban);
+                    chunk = Convert.ToInt32(cleaned_iban);
                     cleaned_iban = string.Empty;
                 }
 
-                remainder = loopy % 97;
+                remainder = chunk % 97;
                 if (!string.IsNullOrEmpty(cleaned_iban))
                 {
                     cleaned_iban = remainder.ToString() + cleaned_iban;
