@@ -241,8 +241,8 @@ public class AndroidAppManager : IAppManager
                 {
                     // This is the light-status-bar appearance flag. Passing 0 clears it for dark
                     // colours, and the mask limits the change to that flag.
-                    Int32   brightness = 0x00000008;
-                    modalWindow.InsetsController?.SetSystemBarsAppearance( isDarkColor ? 0 : brightness  , brightness  );
+                    Int32   lightStatusBarsFlag = 0x00000008;
+                    modalWindow.InsetsController?.SetSystemBarsAppearance( isDarkColor ? 0 : lightStatusBarsFlag  , lightStatusBarsFlag  );
                 }
                 else
                 {
