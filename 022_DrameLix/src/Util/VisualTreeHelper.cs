@@ -38,7 +38,7 @@ public static class VisualTreeHelper
                 // tree order.
                 foreach (var child in bind.GetChildren<T>())
                 {
-                    yield return child as T;
+                    yield return child;
                 }
             }
             yield break;
@@ -61,7 +61,7 @@ public static class VisualTreeHelper
                     }
                     foreach (var child in bind.GetChildren<T>())
                     {
-                        yield return child as T;
+                        yield return child;
                     }
                 }
             }
