@@ -15,7 +15,7 @@ using System.Text.RegularExpressions;
 /// </summary>
 public class BiometricManagerUtils : IBiometricManagerUtils
 {
-    private const string SYMMETRIC_KEY_FILE_EXTENSION = "sk_";
+    private const string SYMMETRIC_KEY_FILE_PREFIX = "sk_";
     private readonly ISecurityApi _securityApi;
     private readonly IUpdateManager _updateManager;
     private readonly IFileManager _fileManager;
@@ -125,7 +125,7 @@ public class BiometricManagerUtils : IBiometricManagerUtils
 
     public SymmetricKey GenerateSymmetricKeyForPincodeEncryption() => _securityApi.GenerateKey(_securityApi.GenerateRandomBytes(256));
 
-    public void StoreSymmetricKeyAsFile(string fileName, byte[] symmetricKey) => StoreEncryptedFile(SYMMETRIC_KEY_FILE_EXTENSION + fileName, symmetricKey);
+    public void StoreSymmetricKeyAsFile(string fileName, byte[] symmetricKey) => StoreEncryptedFile(SYMMETRIC_KEY_FILE_PREFIX + fileName, symmetricKey);
 
     /// <summary>
     /// Writes the Base64 data into a map/string element named "data". GetEncryptedFile reads it
@@ -158,9 +158,9 @@ public class BiometricManagerUtils : IBiometricManagerUtils
     /// <summary>
     /// Unlike RemoveEncryptedPincodeFromStore, this does not check whether the file exists first.
     /// </summary>
-    public void RemoveEncryptedKey(string filename) => _fileManager.DeleteFileFromPrivateStorage(SYMMETRIC_KEY_FILE_EXTENSION + filename);
+    public void RemoveEncryptedKey(string filename) => _fileManager.DeleteFileFromPrivateStorage(SYMMETRIC_KEY_FILE_PREFIX + filename);
 
-    public byte[] GetSymmetricKeyFromFile(string fileName) => GetEncryptedFile(SYMMETRIC_KEY_FILE_EXTENSION + fileName);
+    public byte[] GetSymmetricKeyFromFile(string fileName) => GetEncryptedFile(SYMMETRIC_KEY_FILE_PREFIX + fileName);
 
     /// <summary>
     /// Throws if the file or the "data" node is missing, since the node lookup is forced non-null.
