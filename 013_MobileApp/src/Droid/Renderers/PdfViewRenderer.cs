@@ -277,11 +277,11 @@ namespace MobileApp.Droid.Renderers
 
                         // Android Matrix values: indices 2 and 5 are the X and Y translation, 0
                         // and 4 the X and Y scale.
-                        var xx = p[2];
-                        var yy = p[5];
+                        var xx = p[Android.Graphics.Matrix.MtransX];
+                        var yy = p[Android.Graphics.Matrix.MtransY];
 
-                        var scaleX = p[0];
-                        var scaleY = p[4];
+                        var scaleX = p[Android.Graphics.Matrix.MscaleX];
+                        var scaleY = p[Android.Graphics.Matrix.MscaleY];
 
                         // Each axis is zeroed on its own, so the image can still slide along the
                         // other. This one stops the left edge moving past the view's left edge.
