@@ -38,7 +38,7 @@ public class AndroidPrintManager : IPrintManager
 
         PrintDocumentAdapter printAdapter = webView.CreatePrintDocumentAdapter(fileName);
 
-        PrintManager manager = (PrintManager)(object)_context.GetSystemService(Context.PrintService);
+        PrintManager manager = (PrintManager)_context.GetSystemService(Context.PrintService);
         manager.Print("print@app.example", printAdapter, null);
     }
 
@@ -47,7 +47,7 @@ public class AndroidPrintManager : IPrintManager
         if (!IsSystemSupported)
             return;
 
-        PrintManager manager = (PrintManager)(object)_context.GetSystemService(Context.PrintService);
+        PrintManager manager = (PrintManager)_context.GetSystemService(Context.PrintService);
 
         // The adapter copies the document at once, so the caller's stream may be disposed after
         // this call.
