@@ -90,7 +90,7 @@ namespace MobileApp.Android.Controls
                     String s = Text;
                     Rect r = new Rect();
                     Paint p = this.Paint;
-                    int offholded = (int)p.MeasureText(s);
+                    int textWidth = (int)p.MeasureText(s);
                     // Only the height of "x" is used, to centre the text vertically by its
                     // x-height rather than its full line height.
                     p.GetTextBounds("x", 0, 1, r);
@@ -116,18 +116,18 @@ namespace MobileApp.Android.Controls
 
                     // Right-aligns the text inside the right padding; for a 200 px view, 10 px
                     // padding and 80 px of text, x is 110.
-                    int xholded = viewW - this.PaddingRight - offholded;
-                    int yholded = (viewH + r.Height()) / 2;
+                    int textX = viewW - this.PaddingRight - textWidth;
+                    int textY = (viewH + r.Height()) / 2;
 
                     mPaint.StrokeWidth = mStrokeWidth;
                     mPaint.Color = mStrokeColor;
                     mPaint.TextSize = this.TextSize;
-                    mCanvas.DrawText(s, xholded, yholded, mPaint);
+                    mCanvas.DrawText(s, textX, textY, mPaint);
                     // Width 0 draws a hairline, so the second pass fills the glyphs in the text
                     // colour over the wider stroke.
                     mPaint.StrokeWidth = 0;
                     mPaint.Color = mTextColor;
-                    mCanvas.DrawText(s, xholded, yholded, mPaint);
+                    mCanvas.DrawText(s, textX, textY, mPaint);
 
                     mUpdateCachedBitmap = false;
                 }
