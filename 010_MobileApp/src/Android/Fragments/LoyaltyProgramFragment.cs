@@ -425,7 +425,7 @@ namespace MobileApp.Android.Fragments
         /// </summary>
         private void showRewardDialog(ScanLoyaltyCodeApiResponse loyaltyResponse, System.Action okCallback)
         {
-            View rewardDialog = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.LoyaltyProgramRedeemRewardDialogFragment, null);
+            View rewardDialog = Activity.LayoutInflater.Inflate(Resource.Layout.LoyaltyProgramRedeemRewardDialogFragment, null);
 
             View red = rewardDialog.FindViewById<View>(Resource.Id.red);
             red.SetBackgroundColor(Color.ParseColor(SharedMobileHelper.CUSTOM_BACKGROUND_COLOR));
@@ -463,7 +463,7 @@ namespace MobileApp.Android.Fragments
         /// </summary>
         private void showRedeemRewardDialog()
         {
-            View rewardDialog = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.LoyaltyProgramRedeemRewardDialogFragment, null);
+            View rewardDialog = Activity.LayoutInflater.Inflate(Resource.Layout.LoyaltyProgramRedeemRewardDialogFragment, null);
 
             View red = rewardDialog.FindViewById<View>(Resource.Id.red);
             red.SetBackgroundColor(Color.ParseColor(SharedMobileHelper.CUSTOM_BACKGROUND_COLOR));

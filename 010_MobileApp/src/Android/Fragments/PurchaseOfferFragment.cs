@@ -475,7 +475,7 @@ namespace MobileApp.Android.Fragments
             {
                 activity.SetToolbarVisibility(ViewStates.Gone);
                 DisplayMetrics displayMetrics = new DisplayMetrics();
-                ((global::Android.App.Activity)Activity).WindowManager.DefaultDisplay.GetMetrics(displayMetrics);
+                Activity.WindowManager.DefaultDisplay.GetMetrics(displayMetrics);
                 var height = displayMetrics.HeightPixels;
                 var width = displayMetrics.WidthPixels;
                 // The cast assumes the video view's parent is a LinearLayout.

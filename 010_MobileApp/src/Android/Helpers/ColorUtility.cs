@@ -14,8 +14,7 @@ namespace MobileApp.Android.Helpers
             var hSLColor = new HSLColor(monoColor);
             hSLColor.Luminosity = hSLColor.Luminosity * (amount);
             var manipulatedColor = (System.Drawing.Color)hSLColor;
-            var myColor = Color.Rgb(manipulatedColor.R, manipulatedColor.G, manipulatedColor.B);
-            return myColor;
+            return Color.Rgb(manipulatedColor.R, manipulatedColor.G, manipulatedColor.B);
         }
     }
 }

@@ -771,8 +771,7 @@ namespace MobileApp.Android.Helpers
         {
             // Divides by density and truncates; for example, 300 px at density 2.0 gives 150, and
             // 301 px also gives 150.
-            var dp = (int)(pixelValue / App.Context.Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / App.Context.Resources.DisplayMetrics.Density);
         }
 
         // ** START MEMORY CACHE HELPERS ***
@@ -1167,8 +1166,7 @@ namespace MobileApp.Android.Helpers
 
         public static string GetUniqueDeviceID()
         {
-            var id = Build.Serial;
-            return id;
+            return Build.Serial;
         }
 
         public static string GetDeviceType()
@@ -1448,8 +1446,7 @@ namespace MobileApp.Android.Helpers
 
         public static async Task<bool> AskPermission(Activity parentActivity, Plugin.Permissions.Abstractions.Permission permission)
         {
-            var hasPermission = await CheckPermissions(permission, "android");
-            return hasPermission;
+            return await CheckPermissions(permission, "android");
         }
     }
 }

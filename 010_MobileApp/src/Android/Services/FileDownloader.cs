@@ -80,7 +80,7 @@ namespace MobileApp.Android.Services
         {
             // Reports the path of the latest download requested, whichever download actually
             // finished.
-            OnFileDownloaded(sender as Object, new DownloadEventArgs(true, filePath, true));
+            OnFileDownloaded(sender, new DownloadEventArgs(true, filePath, true));
         }
         ~FileDownloader()
         {
