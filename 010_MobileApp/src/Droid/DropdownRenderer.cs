@@ -87,7 +87,7 @@ namespace MobileApp.Droid
             // Styling is reapplied on each selection because the spinner recreates its selected
             // view. Child 0 is assumed to be a TextView.
             var spinner = (Spinner)sender;
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).SetTextColor(Android.Graphics.Color.White);
+            ((TextView)spinner.GetChildAt(0)).SetTextColor(Android.Graphics.Color.White);
             
 
             spinner.Background.SetTint(Android.Graphics.Color.White);
@@ -95,16 +95,16 @@ namespace MobileApp.Droid
             // Divides by the font scale to cancel the user's scaling, so at scale 1.5 the size is
             // 18/1.5+2 = 14 sp, which displays at about 21 sp.
             float fontScale = Resources.Configuration.FontScale;
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).SetTextSize(ComplexUnitType.Sp, (18 / fontScale) + 2);
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).SetMaxLines(1);
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).MovementMethod = null;
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).Ellipsize = Android.Text.TextUtils.TruncateAt.End;
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).Gravity = Android.Views.GravityFlags.Bottom | Android.Views.GravityFlags.Left;
-            ((TextView)((ViewGroup)spinner).GetChildAt(0)).SetPadding(0, 0, 0, 0);
+            ((TextView)spinner.GetChildAt(0)).SetTextSize(ComplexUnitType.Sp, (18 / fontScale) + 2);
+            ((TextView)spinner.GetChildAt(0)).SetMaxLines(1);
+            ((TextView)spinner.GetChildAt(0)).MovementMethod = null;
+            ((TextView)spinner.GetChildAt(0)).Ellipsize = Android.Text.TextUtils.TruncateAt.End;
+            ((TextView)spinner.GetChildAt(0)).Gravity = Android.Views.GravityFlags.Bottom | Android.Views.GravityFlags.Left;
+            ((TextView)spinner.GetChildAt(0)).SetPadding(0, 0, 0, 0);
             // The spinner is shown only after its first selected view has been styled.
             spinner.Visibility = Android.Views.ViewStates.Visible;
 
-            Dropdown formsDropdown = Element as Dropdown;
+            Dropdown formsDropdown = Element;
             if (formsDropdown != null)
             {
                 // Pushes the position back to Forms. The renderer then receives a SelectedIndex

@@ -18,8 +18,7 @@ namespace MobileApp.Droid
         public string GetDatabasePath(string sqliteFilename)
         {
             string documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            string path = Path.Combine(documentsPath, sqliteFilename);
-            return path;
+            return Path.Combine(documentsPath, sqliteFilename);
         }
     }
 }
