@@ -76,9 +76,9 @@ namespace MobileApp.Droid.Hook
                         // A value of 0 or below means no limit was configured, so 1600 px is used
                         // per side.
                         if (maxWidth <= 0)
-                            maxWidth = 1600;
+                            maxWidth = AndroidHelper.PictureMaximalSizeForUpload;
                         if (maxHeight <= 0)
-                            maxHeight = 1600;
+                            maxHeight = AndroidHelper.PictureMaximalSizeForUpload;
 
                         AndroidHelper.ReducePictureFile(file.ToString(), maxWidth, maxHeight);
 
@@ -282,7 +282,7 @@ namespace MobileApp.Droid.Hook
                                                 var bitmap = BitmapFactory.DecodeStream(await file.OpenReadAsync());
                                                 Bitmap reducedBitmap = null;
                                                 if (bitmap != null)
-                                                    reducedBitmap = AndroidHelper.ReduceBitmap(bitmap, maxWidth: 1600, 1600);
+                                                    reducedBitmap = AndroidHelper.ReduceBitmap(bitmap, maxWidth: AndroidHelper.PictureMaximalSizeForUpload, AndroidHelper.PictureMaximalSizeForUpload);
                                                 byte[] reducedBitmapBytes = null;
                                                 if (reducedBitmap != null)
                                                 {
