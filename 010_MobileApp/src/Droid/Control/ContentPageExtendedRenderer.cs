@@ -45,16 +45,16 @@ namespace MobileApp.Droid.Control
                     // sensor.
                     if (element.ForceLandscape)
                     {
-                        ((Android.App.Activity)MobileApp.Droid.MainActivity.Instance).RequestedOrientation = ScreenOrientation.Landscape;
+                        MobileApp.Droid.MainActivity.Instance.RequestedOrientation = ScreenOrientation.Landscape;
                     }
                     else
                     {
-                        ((Android.App.Activity)MobileApp.Droid.MainActivity.Instance).RequestedOrientation = ScreenOrientation.Unspecified;
+                        MobileApp.Droid.MainActivity.Instance.RequestedOrientation = ScreenOrientation.Unspecified;
                     } 
                 }
                 else
                 {
-                    ((Android.App.Activity)MobileApp.Droid.MainActivity.Instance).RequestedOrientation = ScreenOrientation.Portrait;
+                    MobileApp.Droid.MainActivity.Instance.RequestedOrientation = ScreenOrientation.Portrait;
                 }
             }
         }
@@ -68,7 +68,7 @@ namespace MobileApp.Droid.Control
             {
                 if (needPortraitOrientationReset)
                 {
-                    ((Android.App.Activity)MobileApp.Droid.MainActivity.Instance).RequestedOrientation = ScreenOrientation.Portrait;
+                    MobileApp.Droid.MainActivity.Instance.RequestedOrientation = ScreenOrientation.Portrait;
                 }
             } 
 

@@ -117,7 +117,7 @@ namespace MobileApp.Droid.Control
             // Pages that support landscape let the activity rotate freely while the map is shown.
             if (e.NewElement != null && page != null && page.SupportLandscape)
             {
-                ((Activity)MainActivity.Instance).RequestedOrientation = global::Android.Content.PM.ScreenOrientation.Unspecified;
+                MainActivity.Instance.RequestedOrientation = global::Android.Content.PM.ScreenOrientation.Unspecified;
             }
         }
 
@@ -518,7 +518,7 @@ namespace MobileApp.Droid.Control
             // rotated.
             if (page != null && page.SupportLandscape && needPortraitOrientationReset)
             {
-                ((Activity)MainActivity.Instance).RequestedOrientation =
+                MainActivity.Instance.RequestedOrientation =
                     global::Android.Content.PM.ScreenOrientation.Portrait;
             }
 

@@ -72,7 +72,7 @@ namespace MobileApp.Droid.Control
                 // Orientation is unlocked only for landscape-capable pages; OnDetachedFromWindow
                 // undoes it.
                 if (e.NewElement != null && page != null && page.SupportLandscape) {
-                    ((Activity)MainActivity.Instance).RequestedOrientation = ScreenOrientation.Unspecified;
+                    MainActivity.Instance.RequestedOrientation = ScreenOrientation.Unspecified;
                 }
 
                 if (Application.Context.GetSystemService(Context.WindowService).JavaCast<IWindowManager>().DefaultDisplay.Rotation != SurfaceOrientation.Rotation0) {
@@ -259,7 +259,7 @@ namespace MobileApp.Droid.Control
             // was upright when it appeared.
             if (page != null && page.SupportLandscape && needPortraitOrientationReset)
             {
-                ((Activity)MainActivity.Instance).RequestedOrientation = ScreenOrientation.Portrait;
+                MainActivity.Instance.RequestedOrientation = ScreenOrientation.Portrait;
             }
             base.OnDetachedFromWindow();
         }
@@ -340,12 +340,12 @@ namespace MobileApp.Droid.Control
                 {
                     ((FrameLayout)decorView).RemoveView(customView);
                     customView = null;
-                    ((Activity)MainActivity.Instance).RequestedOrientation = originalOrientation;
+                    MainActivity.Instance.RequestedOrientation = originalOrientation;
                     // Tells the WebView full screen has ended. The callback is cleared so the next
                     // show starts fresh.
                     customViewCallback.OnCustomViewHidden();
                     customViewCallback = null;
-                    ((Activity)MainActivity.Instance).RequestedOrientation = originalOrientation;
+                    MainActivity.Instance.RequestedOrientation = originalOrientation;
                 }
             }
 
@@ -392,10 +392,10 @@ namespace MobileApp.Droid.Control
                 {
                     customView = paramView;
                     // Saved so OnHideCustomView can restore it.
-                    originalOrientation = ((Activity)MainActivity.Instance).RequestedOrientation;
+                    originalOrientation = MainActivity.Instance.RequestedOrientation;
                     customViewCallback = paramCustomViewCallback;
                     ((FrameLayout)decorView).AddView(customView, new FrameLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
-                    ((Activity)MainActivity.Instance).RequestedOrientation = ScreenOrientation.User;
+                    MainActivity.Instance.RequestedOrientation = ScreenOrientation.User;
                 }
             }
 

@@ -281,7 +281,7 @@ namespace MobileApp.Droid.Hook
         {
             get
             {
-                int android_color = (int)ContextCompat.GetColor(MainActivity.Instance, Resource.Color.primary_dark);
+                int android_color = ContextCompat.GetColor(MainActivity.Instance, Resource.Color.primary_dark);
                 Android.Graphics.Color androidColor = new Android.Graphics.Color(android_color);
                 return Color.FromRgba(androidColor.R, androidColor.G, androidColor.B, androidColor.A);
             }
@@ -438,8 +438,7 @@ namespace MobileApp.Droid.Hook
                 AccountManager accountManager = (AccountManager)MainActivity.Instance.GetSystemService(Android.Content.Context.AccountService);
                 if (accountManager != null)
                 {
-                    var mnaccounts = accountManager.GetAccounts();
-                    foreach (Android.Accounts.Account account in mnaccounts)
+                    foreach (Android.Accounts.Account account in accountManager.GetAccounts())
                     {
                         if (!string.IsNullOrEmpty(account.Name))
                         {
