@@ -35,7 +35,7 @@ namespace MobileApp.Droid
                 // Notification and request id from user id plus the current minute, second and
                 // millisecond. For example, user 5 at 12 min 30 s 250 ms gives 1000+5+1200+300+250
                 // = 2755. Two ids can collide.
-                int idp = 1000 + goUserId + DateTime.Now.Minute * 100 + DateTime.Now.Second * 10 + DateTime.Now.Millisecond;
+                int notificationId = 1000 + goUserId + DateTime.Now.Minute * 100 + DateTime.Now.Second * 10 + DateTime.Now.Millisecond;
 
                 Intent notIntent = new Intent(mContext, typeof(MainActivity));
                 notIntent.AddFlags(ActivityFlags.ClearTop);
@@ -44,7 +44,7 @@ namespace MobileApp.Droid
                 notIntent.PutExtra(title, message);
                 // A distinct request code per notification keeps UpdateCurrent from overwriting
                 // earlier intents.
-                PendingIntent contentIntent = PendingIntent.GetActivity(mContext, idp, notIntent, PendingIntentFlags.UpdateCurrent);
+                PendingIntent contentIntent = PendingIntent.GetActivity(mContext, notificationId, notIntent, PendingIntentFlags.UpdateCurrent);
 
                 Android.Net.Uri _alarmSound = Android.Net.Uri.Parse("android.resource://" + mContext.PackageName + "/" + Resource.Raw.sound_talvovio);
 
@@ -108,7 +108,7 @@ namespace MobileApp.Droid
                 }
 
                 // Throws if manager is null, and the empty catch swallows it.
-                manager.Notify(idp, mBuilder.Build());
+                manager.Notify(notificationId, mBuilder.Build());
 
                 // Group summaries are only honored from API 24. Fixed id 0 makes every summary
                 // replace the previous one.
