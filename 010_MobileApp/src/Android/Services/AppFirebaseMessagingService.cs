@@ -71,8 +71,7 @@ namespace MobileApp.Android.Services
 				linkUniqueID = data.GetValue("LUID");
 				if (data.GetValue("NIU") != null)
 					notificationIconUrl = data.GetValue("NIU");
-				var bc = data.GetValue("C");
-				int.TryParse(bc, out badgeCount);
+				int.TryParse(data.GetValue("C"), out badgeCount);
 			}
 			else
 			{
