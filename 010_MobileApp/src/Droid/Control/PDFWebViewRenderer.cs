@@ -80,13 +80,13 @@ namespace MobileApp.Droid.Control
 
                     // The progress bar is full width and 100 px tall. It is added after the
                     // WebView so it draws on top at the top edge.
-                    RelativeLayout.LayoutParams child1 = new RelativeLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, 100);
-                    RelativeLayout.LayoutParams child2 = new RelativeLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, Android.Views.ViewGroup.LayoutParams.MatchParent);
+                    RelativeLayout.LayoutParams progressBarParams = new RelativeLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, 100);
+                    RelativeLayout.LayoutParams webViewParams = new RelativeLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, Android.Views.ViewGroup.LayoutParams.MatchParent);
                     progressBar = new ProgressBar(Context);
 
                     progressBar.Visibility = Android.Views.ViewStates.Visible;
-                    layout.AddView(webView, child2);
-                    layout.AddView(progressBar, child1);
+                    layout.AddView(webView, webViewParams);
+                    layout.AddView(progressBar, progressBarParams);
                     SetNativeControl(layout);
                 }
 
