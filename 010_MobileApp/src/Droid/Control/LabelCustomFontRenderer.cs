@@ -36,8 +36,7 @@ namespace MobileApp.Droid.Control
             {
                 if (!string.IsNullOrEmpty(e.NewElement?.StyleId) && AndroidHelper.CheckFont(e.NewElement.StyleId))
                 {
-                    Typeface nfont = Typeface.CreateFromAsset(MainActivity.Instance.Assets, e.NewElement.StyleId);
-                    Control.Typeface = nfont;
+                    Control.Typeface = Typeface.CreateFromAsset(MainActivity.Instance.Assets, e.NewElement.StyleId);
                 }
             }
             catch (Exception ex)
