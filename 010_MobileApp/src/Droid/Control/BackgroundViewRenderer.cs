@@ -42,9 +42,9 @@ namespace MobileApp.Droid.Control
                     // Create the new Web view.
                     this.webView = new WebView(this.Context);
 
-                    // Assign custom web view client.
-                    CustomWebChromeClient webViewClient = new CustomWebChromeClient();
-                    this.webView.SetWebChromeClient(webViewClient);
+                    // Assign custom web chrome client.
+                    CustomWebChromeClient webChromeClient = new CustomWebChromeClient();
+                    this.webView.SetWebChromeClient(webChromeClient);
 
                     // Allow loading JavaScript.
                     this.webView.Settings.JavaScriptEnabled = true;
