@@ -378,8 +378,7 @@ namespace MobileApp.Android.Activities
                 }
                 else
                 {
-                    var handler = new Handler();
-                    handler.PostDelayed(delegate
+                    new Handler().PostDelayed(delegate
                     {
                         CloseScreen();
                     }, 500);
