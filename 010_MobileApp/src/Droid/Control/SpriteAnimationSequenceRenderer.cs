@@ -80,7 +80,7 @@ namespace MobileApp.Droid.Control
                     {
                         cachedFrame.Clear();
 
-                        var fistPartloaded = false;
+                        var firstPartLoaded = false;
                         // Counts the index distance per sequence, not the frame count. A sequence
                         // from 0 to 10 adds 10 here but loads 11 frames, so the ratio below can
                         // pass 1.0.
@@ -107,7 +107,7 @@ namespace MobileApp.Droid.Control
                                     count++;
                                     if (!firstIteration)
                                     {
-                                        if (!fistPartloaded)
+                                        if (!firstPartLoaded)
                                         {
                                             // Fires once, when the loaded share reaches
                                             // LoadPercentageAnimationLoaded. For example, with
@@ -115,7 +115,7 @@ namespace MobileApp.Droid.Control
                                             // 100.
                                             if ((double)count / (double)total >= spriteAnimationSequence.LoadPercentageAnimationLoaded)
                                             {
-                                                fistPartloaded = true;
+                                                firstPartLoaded = true;
                                                 spriteAnimationSequence.OnAnimationLoaded();
                                             }
                                         }
@@ -133,11 +133,11 @@ namespace MobileApp.Droid.Control
                                     count++;
                                     if (!firstIteration)
                                     {
-                                        if (!fistPartloaded)
+                                        if (!firstPartLoaded)
                                         {
                                             if ((double)count / (double)total >= spriteAnimationSequence.LoadPercentageAnimationLoaded)
                                             {
-                                                fistPartloaded = true;
+                                                firstPartLoaded = true;
                                                 spriteAnimationSequence.OnAnimationLoaded();
                                             }
                                         }
@@ -154,9 +154,9 @@ namespace MobileApp.Droid.Control
 
                         // Guarantees OnAnimationLoaded fires exactly once, even with a single
                         // sequence or when the threshold was never reached.
-                        if (!fistPartloaded)
+                        if (!firstPartLoaded)
                         {
-                            fistPartloaded = true;
+                            firstPartLoaded = true;
                             spriteAnimationSequence.OnAnimationLoaded();
                         }
 
