@@ -937,15 +937,15 @@ namespace MobileApp.Common
                 // Any missing piece or bad number lands in the catch and returns false.
                 string[] parameterList = startUrl.Split(new[] { '?' })[1].Split(new[] { '&' });
 
-                double parameterHass = Convert.ToDouble(parameterList[1].Split(new[] { '=' })[1], CultureInfo.InvariantCulture);
-                double parameterVass = Convert.ToDouble(parameterList[2].Split(new[] { '=' })[1], CultureInfo.InvariantCulture);
-                double parameterY = Convert.ToDouble(parameterList[3].Split(new[] { '=' })[1], CultureInfo.InvariantCulture);
+                double parameterLatitude = Convert.ToDouble(parameterList[1].Split(new[] { '=' })[1], CultureInfo.InvariantCulture);
+                double parameterLongitude = Convert.ToDouble(parameterList[2].Split(new[] { '=' })[1], CultureInfo.InvariantCulture);
+                double parameterAltitude = Convert.ToDouble(parameterList[3].Split(new[] { '=' })[1], CultureInfo.InvariantCulture);
 
                 if (getCoordinates)
                 {
-                    myLatitude = parameterHass;
-                    myLongitude = parameterVass;
-                    myAltitude = parameterY;
+                    myLatitude = parameterLatitude;
+                    myLongitude = parameterLongitude;
+                    myAltitude = parameterAltitude;
                 }
 
                 return true;
