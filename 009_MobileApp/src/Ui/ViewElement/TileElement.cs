@@ -146,7 +146,7 @@ namespace MobileApp.Ui.ViewElement
             var deviceHeight = (int)Math.Round(UiHelper.DeviceHeight);
             // The start screen has no toolbar or status bar above it, so nothing is taken off
             // there.
-            var sboftbh = (isMainStartPage ? 0 : (toolBarHeight + statusBarHeight));
+            var toolBarAndStatusBarHeight = (isMainStartPage ? 0 : (toolBarHeight + statusBarHeight));
 
             columnsCount = designStyleTile.ColumnCount;
             // Rounds up so a partial last row still gets a row; 7 entries in 3 columns give 3
@@ -177,7 +177,7 @@ namespace MobileApp.Ui.ViewElement
 
             // Only on iOS is the toolbar and status bar height taken off the usable height; on
             // other platforms the full device height is used.
-            var deviceTopBottomMargins = deviceHeight - (Xamarin.Forms.Device.RuntimePlatform == "iOS" ? sboftbh : 0);
+            var deviceTopBottomMargins = deviceHeight - (Xamarin.Forms.Device.RuntimePlatform == "iOS" ? toolBarAndStatusBarHeight : 0);
             // Total height needed for the tiles and the banner at their natural size: top and
             // bottom padding, the gaps between rows, every row at full height, and the banner with
             // its padding.
