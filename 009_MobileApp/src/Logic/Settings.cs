@@ -60,15 +60,15 @@ public static class Settings
         get
         {
             // Account is stored as JSON; an empty or missing entry means logged out.
-            var X = Preferences.Get(AccountKey, null);
-            if (string.IsNullOrEmpty(X))
+            var accountString = Preferences.Get(AccountKey, null);
+            if (string.IsNullOrEmpty(accountString))
                 return null;
 
-            var y = JsonConvert.DeserializeObject<Account>(X);
+            var account = JsonConvert.DeserializeObject<Account>(accountString);
             // Preferences is never returned null from here, so callers can dereference it.
-            if (y is not null && y.Preferences is null)
-                y.Preferences = new AccountPreferences();
-            return y;
+            if (account is not null && account.Preferences is null)
+                account.Preferences = new AccountPreferences();
+            return account;
         }
         set
         {
