@@ -52,8 +52,7 @@ public class MyFirebaseMessagingService : FirebaseMessagingService
     {
         base.OnNewToken(token);
 
-        var toto = $"MyFirebaseIIDService:SendRegistrationToServer#{token}";
-        DeviceHook.LogInfoStatic(toto);
+        DeviceHook.LogInfoStatic($"MyFirebaseIIDService:SendRegistrationToServer#{token}");
 
         // Called every time Firebase issues a new token, so registration must handle repeats.
         NotificationHook.OnRegistered(token);
