@@ -30,7 +30,7 @@ public class AudioElement : ContentView
 {
     #region Members
 
-    public static readonly BindableProperty ItemSourceProperty = BindableProperty.Create(propertyName: nameof(ItemSource), returnType: typeof(string), declaringType: typeof(AudioElement), defaultValue: (string)string.Empty, defaultBindingMode: BindingMode.TwoWay);
+    public static readonly BindableProperty ItemSourceProperty = BindableProperty.Create(propertyName: nameof(ItemSource), returnType: typeof(string), declaringType: typeof(AudioElement), defaultValue: string.Empty, defaultBindingMode: BindingMode.TwoWay);
 
     public static readonly BindableProperty CurrentTimeProperty = BindableProperty.Create(propertyName: nameof(CurrentTime), returnType: typeof(double), declaringType: typeof(AudioElement), defaultValue: (double)0, defaultBindingMode: BindingMode.TwoWay);
 

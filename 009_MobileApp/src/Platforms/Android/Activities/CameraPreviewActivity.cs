@@ -100,10 +100,10 @@ public class CameraPreviewActivity : Activity
         if (resultCode == Result.Ok)
         {
             // MediaReady below is still called with the path even when the file does not exist.
-            if (System.IO.File.Exists(((object)this.tempFileName).ToString()))
+            if (System.IO.File.Exists(this.tempFileName.ToString()))
             {
                 // Get Orientation
-                global::Android.Media.ExifInterface exif = new(((object)this.tempFileName).ToString());
+                global::Android.Media.ExifInterface exif = new(this.tempFileName.ToString());
 
                 if (exif != null)
                 {
@@ -124,7 +124,7 @@ public class CameraPreviewActivity : Activity
                 }
             }
 
-            DeviceMediaPickerHook.MediaReady(((object)this.tempFileName).ToString(), orientation);
+            DeviceMediaPickerHook.MediaReady(this.tempFileName.ToString(), orientation);
         }
         else if (resultCode == Result.Canceled)
         {

@@ -271,7 +271,7 @@ namespace MobileApp.Platforms.Android.Handlers
                 return;
             }
 
-            if (((IMap)this.extendedMap).IsShowingUser)
+            if (this.extendedMap.IsShowingUser)
             {
                 if (userLocationMarker == null)
                 {

@@ -163,7 +163,7 @@ public class DeviceMediaPickerHook : Object, IDeviceMediaPickerHook, View.IOnCli
         if (content != null && content.Count == 1)
         {
             // Entries can be null when a picked file could not be decoded or compressed.
-            instance.PictureResult(instance, new MediaPickerEventArgs((byte[])content[0]) { Rotation = rotation });
+            instance.PictureResult(instance, new MediaPickerEventArgs(content[0]) { Rotation = rotation });
         }
         else
         {
