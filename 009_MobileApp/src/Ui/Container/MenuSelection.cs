@@ -557,13 +557,13 @@ namespace MobileApp.Ui.Container
                                                                    {
                                                                        FavoritesHandler.RemoveFromFavorites(dataContentPageElement.Id);
                                                                        UiHelper.TrackAnalyticsEvent(AnalyticsEvent.Category.NavigationBarAction, AnalyticsEvent.EventName.NavigationBarAction.RemoveFromFavorite, string.Format("Id: {0}", dataContentPageElement.Id));
-                                                                       ((ToolbarItem)NavigationState.NavigationPage.ToolbarItems.Where((ti) => ti.Text == MenuSelection.FavoriteToolBarItemName).First()).Icon = favoritesNotAddedIconImage;
+                                                                       NavigationState.NavigationPage.ToolbarItems.Where((ti) => ti.Text == MenuSelection.FavoriteToolBarItemName).First().Icon = favoritesNotAddedIconImage;
                                                                    }
                                                                    else
                                                                    {
                                                                        FavoritesHandler.AddToFavorites(dataContentPageElement.Id);
                                                                        UiHelper.TrackAnalyticsEvent(AnalyticsEvent.Category.NavigationBarAction, AnalyticsEvent.EventName.NavigationBarAction.AddToFavorite, string.Format("Id: {0}", dataContentPageElement.Id));
-                                                                       ((ToolbarItem)NavigationState.NavigationPage.ToolbarItems.Where((ti) => ti.Text == MenuSelection.FavoriteToolBarItemName).First()).Icon = favoritesAddedIconImage;
+                                                                       NavigationState.NavigationPage.ToolbarItems.Where((ti) => ti.Text == MenuSelection.FavoriteToolBarItemName).First().Icon = favoritesAddedIconImage;
                                                                    }
                                                                    favoritesAlreadyAdded = !favoritesAlreadyAdded;
                                                                }

@@ -364,7 +364,7 @@ namespace MobileApp.Ui.Navigation
                     WidthRequest = UiHelper.DeviceWidth,
                     BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyle.MenuBanner.BackgroundColor),
                     Padding = bannerPadding,
-                    Margin = (currentDesignStyle.MenuBanner.IsFullWidth || currentDesignStyle.MenuBanner.FillZone) ? 0 : (Thickness)new Thickness(0, currentDesignStyle.MenuGrid.ItemPadding.Top, 0, 0),
+                    Margin = (currentDesignStyle.MenuBanner.IsFullWidth || currentDesignStyle.MenuBanner.FillZone) ? 0 : new Thickness(0, currentDesignStyle.MenuGrid.ItemPadding.Top, 0, 0),
                     ColumnDefinitions = new ColumnDefinitionCollection
                 {
                     new ColumnDefinition{Width = new GridLength(1, GridUnitType.Auto)}

@@ -203,12 +203,12 @@ namespace MobileApp.Ui.Pages
 					// still filled from the response.
 					if (account == null || (account.Errors.Count > 0 && account.Errors[0].Code == -2))
 					{
-						await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
+						await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
 						return;
 					}
 					if (account.Errors.Count > 0)
 					{
-						await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralInformation, account.Errors[0].Message, GlobalResources.Ok);
+						await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, account.Errors[0].Message, GlobalResources.Ok);
 					}
 					if (sexSelector != null)
 					{
@@ -630,7 +630,7 @@ namespace MobileApp.Ui.Pages
 
 		private async void LogoutButtonClicked(object sender, EventArgs e)
 		{
-			if (await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GlobalConfirm, GlobalResources.LogoutConfirm, GlobalResources.Yes, GlobalResources.No))
+			if (await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GlobalConfirm, GlobalResources.LogoutConfirm, GlobalResources.Yes, GlobalResources.No))
 			{
 				pageBase.ShowWaiting();
 				await LogicHelper.LogoutUser();
@@ -682,14 +682,14 @@ namespace MobileApp.Ui.Pages
 			}
 			if (!string.IsNullOrEmpty(message))
 			{
-				await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralError, message, GlobalResources.Ok);
+				await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralError, message, GlobalResources.Ok);
 				return;
 			}
 			// The equality check is ordinal and case-sensitive. An empty new password skips it,
 			// which allows a profile save without a password change.
 			if (!string.IsNullOrEmpty(userNewPasswordEntry.Text) && !userNewPasswordEntry.Text.Equals(userConfirmationPasswordEntry.Text))
 			{
-				await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralError, GlobalResources.ErrorMessage_PasswordNotIdentical, GlobalResources.Ok);
+				await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralError, GlobalResources.ErrorMessage_PasswordNotIdentical, GlobalResources.Ok);
 				return;
 			}
 			pageBase.ShowWaiting();
@@ -741,7 +741,7 @@ namespace MobileApp.Ui.Pages
 				// A null response is shown as a network error and stops here.
 				if (registerResponse == null)
 				{
-					await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
+					await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
 					return;
 				}
 				int? num = registerResponse?.Errors?.Count;
@@ -826,7 +826,7 @@ namespace MobileApp.Ui.Pages
 			Device.BeginInvokeOnMainThread(async delegate
 			{
 				pageBase.HideWaiting();
-				await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
+				await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.NetworkError, GlobalResources.Ok);
 			});
 		}
 
@@ -858,7 +858,7 @@ namespace MobileApp.Ui.Pages
 			{
 				Device.BeginInvokeOnMainThread(async delegate
 				{
-					await ((Page)NavigationState.NavigationPage).DisplayAlert(GlobalResources.GeneralInformation, errorsOrWarnings, GlobalResources.Ok);
+					await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, errorsOrWarnings, GlobalResources.Ok);
 				});
 				return false;
 			}

@@ -375,7 +375,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     // The flag is cleared before the asynchronous pop, so a second back press
                     // during the animation is not also consumed by this branch.
                     PopupDisplayedInCell = false;
-                    await ((NavigableElement)NavigationState.NavigationPage).Navigation.PopPopupAsync(true);
+                    await NavigationState.NavigationPage.Navigation.PopPopupAsync(true);
                 });
 
                 return true;
@@ -396,7 +396,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
                 return false;
             }
-            if ((object)searchOtherEmployeesGridLayout != null && ((VisualElement)searchOtherEmployeesGridLayout).IsVisible)
+            if (searchOtherEmployeesGridLayout != null && searchOtherEmployeesGridLayout.IsVisible)
             {
                 searchOtherEmployeesGridLayout.IsVisible = false;
 

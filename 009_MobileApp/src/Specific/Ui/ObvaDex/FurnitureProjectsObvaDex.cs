@@ -79,7 +79,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 
             BackgroundColor = DesignStyleHelper.ConvertFromHex(currentDesignStyleList.Background.BackgroundColor);
 
-            Title = UiHelper.FormatBarTitle(((DataContentPageElement)this.contentElement).Title, currentDesignStyleApp);
+            Title = UiHelper.FormatBarTitle(this.contentElement.Title, currentDesignStyleApp);
 
             Content = pageBase.PreparePanel(BuildLayout());
             // GetContent is called after Content is assigned so the waiting indicator from

@@ -384,8 +384,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             fullContentView.Children.Add(dateText,
                                                 Constraint.Constant(0),
                                                 Constraint.Constant(0),
-                                                (Constraint)null,
-                                                (Constraint)null);
+                                                null,
+                                                null);
 
             StackLayoutDefault stackTime = new StackLayoutDefault()
             {
@@ -459,8 +459,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             fullContentView.Children.Add(stackTime,
                                                 Constraint.Constant(0),
                                                 Constraint.Constant(0),
-                                                (Constraint)null,
-                                                (Constraint)null);
+                                                null,
+                                                null);
 
 
             StackLayoutDefault stack = new StackLayoutDefault()
@@ -491,8 +491,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             fullContentView.Children.Add(stackLayout,
                                                 Constraint.Constant(0),
                                                 Constraint.Constant(0),
-                                                (Constraint)null,
-                                                (Constraint)null);
+                                                null,
+                                                null);
 
             stack.Children.Add(new ContentView() { VerticalOptions = LayoutOptions.FillAndExpand });
 
@@ -543,8 +543,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             fullContentView.Children.Add(stackQrCode,
                                                 Constraint.Constant(0),
                                                 Constraint.Constant(0),
-                                                (Constraint)null,
-                                                (Constraint)null);
+                                                null,
+                                                null);
 
             LabelViewDefault labelTitle = new LabelViewDefault(currentDesignStyleContainer)
             {
@@ -564,8 +564,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             fullContentView.Children.Add(labelTitle,
                                                 Constraint.Constant(0),
                                                 Constraint.Constant(0),
-                                                (Constraint)null,
-                                                (Constraint)null);
+                                                null,
+                                                null);
 
 
             viewsLayoutInPortrait.Add(logoImage = new Image() {
@@ -573,7 +573,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Fill,
                 Aspect = Aspect.AspectFit,
-                Source = ObvaDexManager.GetImageSourceFromPicturePageIndex((int)PicturePageIndex.SlipmanTelrevioLogo),
+                Source = ObvaDexManager.GetImageSourceFromPicturePageIndex(PicturePageIndex.SlipmanTelrevioLogo),
                 Margin = new Thickness(5.0, 5.0, 5.0, 30.0),
             }, new Image() { 
                 Margin = new Thickness(0.0, height - 30.0 - paddingElements.Bottom, 0.0, 0),
@@ -586,8 +586,8 @@ namespace MobileApp.Specific.Ui.ObvaDex
             fullContentView.Children.Add(logoImage,
                                                 Constraint.Constant(0),
                                                 Constraint.Constant(0),
-                                                (Constraint)null,
-                                                (Constraint)null);
+                                                null,
+                                                null);
 
             DisplayOrientation();
 
@@ -668,7 +668,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                     TimeClockServerTimeRequest timeClockServerTimeRequest = new TimeClockServerTimeRequest() {
                         EmployeeUser = Settings.Account.Email,
                     };
-                    CallerWaiting call = new CallerWaiting(CallKind.ObvaDexTimeClockServerTime, UiHelper.LanguageForApiCall, false, (object)timeClockServerTimeRequest);
+                    CallerWaiting call = new CallerWaiting(CallKind.ObvaDexTimeClockServerTime, UiHelper.LanguageForApiCall, false, timeClockServerTimeRequest);
                     string url = ExternalApi.BuildCallUrl(call.CallKind, call.Language, call.Parameters);
                     HttpContent content = new StringContent(ExternalApi.BuildCallPostContent(call.CallKind, call.Language, call.Parameters), System.Text.Encoding.UTF8, "application/json");
                     DateTime callStart = DateTime.Now;

@@ -545,7 +545,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 };
 
                 this.title.Label.VerticalOptions = LayoutOptions.CenterAndExpand;
-                MobileApp.Ui.Helper.UiHelper.ApplyFontFamily((Label)this.title.Label, currentDesign.List.ItemTitleFont);
+                MobileApp.Ui.Helper.UiHelper.ApplyFontFamily(this.title.Label, currentDesign.List.ItemTitleFont);
 
                 this.subTitle = new LabelExtendedViewDefault(designElement.List.ItemTitleLineCount, designElement)
                 {
@@ -565,7 +565,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                 };
 
                 this.subTitle.Label.VerticalOptions = LayoutOptions.CenterAndExpand;
-                MobileApp.Ui.Helper.UiHelper.ApplyFontFamily((Label)this.subTitle.Label, currentDesign.List.ItemSubtitleFont);
+                MobileApp.Ui.Helper.UiHelper.ApplyFontFamily(this.subTitle.Label, currentDesign.List.ItemSubtitleFont);
 
                 // Accessory view
                 ContentView accessoryViewContainer = new ContentView
