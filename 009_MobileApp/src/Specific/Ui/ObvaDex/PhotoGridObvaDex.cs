@@ -510,9 +510,9 @@ namespace MobileApp.Specific.Ui.ObvaDex
                                 UiHelper.RotatePicture(
                                     pByte,
                                     e.Rotation),
-                                1200,
-                                1200,
-                                300,
+                                ObvaDexManager.PictureMaxWidth,
+                                ObvaDexManager.PictureMaxHeight,
+                                ObvaDexManager.PictureMaxKb,
                                 PictureFormat.Jpeg);
 
                         var base64String = Convert.ToBase64String(bytes);

@@ -534,7 +534,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                 // The picture is rotated before being resized to fit within 1200 by 1200 as JPEG,
                 // then sent Base64-encoded.
                 var pictureRotatedBytes = UiHelper.RotatePicture(e.PictureBytes, e.Rotation);
-                pictureRotatedBytes = MobileApp.Ui.Helper.PictureHelper.ResizePicture(pictureRotatedBytes, 1200, 1200, 300, MobileApp.Common.Enums.PictureFormat.Jpeg);
+                pictureRotatedBytes = MobileApp.Ui.Helper.PictureHelper.ResizePicture(pictureRotatedBytes, Logic.ObvaDex.ObvaDexManager.PictureMaxWidth, Logic.ObvaDex.ObvaDexManager.PictureMaxHeight, Logic.ObvaDex.ObvaDexManager.PictureMaxKb, MobileApp.Common.Enums.PictureFormat.Jpeg);
                 var newPictureLink = System.Convert.ToBase64String(pictureRotatedBytes);
 
                 if (!string.IsNullOrEmpty(newPictureLink))

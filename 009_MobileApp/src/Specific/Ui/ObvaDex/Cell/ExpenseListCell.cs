@@ -846,7 +846,7 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
             {
                 byte[] pictureRotatedBytes = UiHelper.RotatePicture(e.PictureBytes, e.Rotation, 100);
                 //Resize the picture to fit the target resolution
-                pictureRotatedBytes = PictureHelper.ResizePicture(pictureRotatedBytes, 1200, 1200, 300, PictureFormat.Jpeg);
+                pictureRotatedBytes = PictureHelper.ResizePicture(pictureRotatedBytes, ObvaDexManager.PictureMaxWidth, ObvaDexManager.PictureMaxHeight, ObvaDexManager.PictureMaxKb, PictureFormat.Jpeg);
                 string encodedPicture = Convert.ToBase64String(pictureRotatedBytes);
                 if (!string.IsNullOrEmpty(encodedPicture))
                 {
