@@ -794,7 +794,7 @@ namespace MobileApp.Ui.Helper
         {
             // For a light colour, luminosity above 0.6, the hook is asked for dark status bar
             // content.
-            var darkStatusBar = color.Luminosity > 0.600;
+            var darkStatusBar = color.Luminosity > UiConstants.LiminosityLimitForNightMode;
             DependencyService.Get<IDeviceHook>().ChangeStatusBarColor(color, darkStatusBar);
         }
 
