@@ -45,7 +45,7 @@ public class PicturePickerActivity : Activity
                 if (imageBitmap != null)
                 {
                     // The bitmap is reduced to fit within 1600 by 1600.
-                    reducedImageBitmap = AndroidHelper.ReduceBitmap(imageBitmap, 1600, 1600);
+                    reducedImageBitmap = AndroidHelper.ReduceBitmap(imageBitmap, Logic.LogicConstants.PictureMaximalSizeForUpload, Logic.LogicConstants.PictureMaximalSizeForUpload);
                 }
 
                 // prepare image for sending

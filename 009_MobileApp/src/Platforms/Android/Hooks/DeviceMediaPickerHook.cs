@@ -106,12 +106,12 @@ public class DeviceMediaPickerHook : Object, IDeviceMediaPickerHook, View.IOnCli
                     // 1600 pixels.
                     if (maxWidth <= 0)
                     {
-                        maxWidth = 1600;
+                        maxWidth = LogicConstants.PictureMaximalSizeForUpload;
                     }
 
                     if (maxHeight <= 0)
                     {
-                        maxHeight = 1600;
+                        maxHeight = LogicConstants.PictureMaximalSizeForUpload;
                     }
 
                     // The file is shrunk in place before it is read, so the bytes sent on are the
@@ -373,7 +373,7 @@ public class DeviceMediaPickerHook : Object, IDeviceMediaPickerHook, View.IOnCli
                             {
                                 // Every picked picture is capped at 1600 by 1600 regardless of
                                 // MaximalWidth and MaximalHeight.
-                                resized = AndroidHelper.ReduceBitmap(bitmap, 1600, 1600);
+                                resized = AndroidHelper.ReduceBitmap(bitmap, LogicConstants.PictureMaximalSizeForUpload, LogicConstants.PictureMaximalSizeForUpload);
                             }
 
                             byte[] fileBytes = null;
