@@ -626,7 +626,7 @@ namespace MobileApp.Specific.Ui
             var bound = new Rectangle(_contentPanel.Bounds.X, 0, panelWidth, deviceHeight);
             // Slides the panel up to y = 0 over 500 ms; the height request is only fixed after the
             // animation so the layout does not fight it.
-            await _contentPanel.LayoutTo(bound, 500, Easing.Linear);
+            await _contentPanel.LayoutTo(bound, AnimationSpeedPanel, Easing.Linear);
 
             _contentPanel.HeightRequest = deviceHeight;
         }
@@ -654,7 +654,7 @@ namespace MobileApp.Specific.Ui
             // The panel slides down below the screen with a height of 0; _panelOpen is only
             // cleared after the animation, so new beacons or taps wait for it to finish.
             var bound = new Rectangle(_contentPanel.Bounds.X, deviceHeight, panelWidth, 0);
-            await _contentPanel.LayoutTo(bound, 500, Easing.Linear);
+            await _contentPanel.LayoutTo(bound, AnimationSpeedPanel, Easing.Linear);
             _contentPanel.HeightRequest = 0;
 
             _panelOpen = false;
