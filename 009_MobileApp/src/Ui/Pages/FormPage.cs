@@ -518,7 +518,7 @@ namespace MobileApp.Ui.Pages
 
             // The title is shown inside the content when there is no navigation bar, or when it is
             // longer than 25 characters.
-            if (!string.IsNullOrEmpty(_contentPageElement.Title) && (NavigationState.NavigationPage.Navigation.NavigationStack.Count() == 0 || _contentPageElement.Title.Length > 25))
+            if (!string.IsNullOrEmpty(_contentPageElement.Title) && (NavigationState.NavigationPage.Navigation.NavigationStack.Count() == 0 || _contentPageElement.Title.Length > UiConstants.EstimatedTitleInBarSigns))
             {
                 var title = new LabelViewDefault(style)
                 {
