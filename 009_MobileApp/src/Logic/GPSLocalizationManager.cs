@@ -133,7 +133,7 @@ namespace MobileApp.Logic
 
         private void DeviceLocationHook_LocationUpdated(object sender, LocationEventArgs e)
         {
-            var position = new GPSCoordinate(Math.Round(e.Latitude, 5), Math.Round(e.Longitude, 5));
+            var position = new GPSCoordinate(Math.Round(e.Latitude, MobileApp.Ui.UiConstants.GpsPositionRoundedDecimals), Math.Round(e.Longitude, MobileApp.Ui.UiConstants.GpsPositionRoundedDecimals));
             LocationChangedDelegate?.Invoke(this, new LocationChangedArgs(position));
 
             if (poiPageOpened)

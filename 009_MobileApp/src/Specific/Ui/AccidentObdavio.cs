@@ -370,8 +370,8 @@ namespace MobileApp.Specific.Ui
             StringBuilder builder = new StringBuilder(addresses.First()).Append("\r\n");
             // Rounded to 5 decimals: 48.8583701 shows as 48.85837. The \r\n line breaks become <br
             // /> in the e-mail body.
-            builder.Append(GlobalResources.Latitude).Append(": ").Append(Math.Round(latitude, 5)).Append("\r\n");
-            builder.Append(GlobalResources.Longitude).Append(": ").Append(Math.Round(longitude, 5)).Append("\r\n");
+            builder.Append(GlobalResources.Latitude).Append(": ").Append(Math.Round(latitude, UiConstants.GpsPositionRoundedDecimals)).Append("\r\n");
+            builder.Append(GlobalResources.Longitude).Append(": ").Append(Math.Round(longitude, UiConstants.GpsPositionRoundedDecimals)).Append("\r\n");
             locationLabel.Label.Text = builder.ToString();
             return true;
         }

@@ -276,7 +276,7 @@ namespace MobileApp.Ui.Pages
                 // A new reverse-geocode lookup is scheduled only when both rounded coordinates
                 // differ from the last stored pair. Jitter below the fifth decimal (about a metre)
                 // therefore never causes another lookup.
-                if (Math.Round(Convert.ToDecimal(e.Latitude), 5) != _formGpsLatitude && Math.Round(Convert.ToDecimal(e.Longitude), 5) != _formGpsLongitude)
+                if (Math.Round(Convert.ToDecimal(e.Latitude), UiConstants.GpsPositionRoundedDecimals) != _formGpsLatitude && Math.Round(Convert.ToDecimal(e.Longitude), UiConstants.GpsPositionRoundedDecimals) != _formGpsLongitude)
                 {
                     _localizationTimerHook?.StopTimer();
                     // The lookup waits 2000 ms and stops its own timer on first run, so quick
@@ -289,14 +289,14 @@ namespace MobileApp.Ui.Pages
                         // This overwrites whatever the user typed into the address field whenever
                         // a new fix settles.
                         _formReportingAddress.Entry.Text = await GetAddress(e.Latitude, e.Longitude);
-                        _formGpsInformation.Label.Text = $"GPS = {Math.Round(e.Latitude, 5)} / {Math.Round(e.Longitude, 5)}";
+                        _formGpsInformation.Label.Text = $"GPS = {Math.Round(e.Latitude, UiConstants.GpsPositionRoundedDecimals)} / {Math.Round(e.Longitude, UiConstants.GpsPositionRoundedDecimals)}";
                     }, 2000, 2000);
                 }
                 // The rounded values are stored after the comparison, so the comparison always
                 // runs against the previous fix. On the first fix both stored values are null and
                 // compare unequal, which always schedules a lookup.
-                _formGpsLatitude = Math.Round(Convert.ToDecimal(e.Latitude), 5);
-                _formGpsLongitude = Math.Round(Convert.ToDecimal(e.Longitude), 5);
+                _formGpsLatitude = Math.Round(Convert.ToDecimal(e.Latitude), UiConstants.GpsPositionRoundedDecimals);
+                _formGpsLongitude = Math.Round(Convert.ToDecimal(e.Longitude), UiConstants.GpsPositionRoundedDecimals);
             });
         }
 

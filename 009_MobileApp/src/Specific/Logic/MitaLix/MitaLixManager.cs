@@ -95,7 +95,7 @@ namespace MobileApp.Specific.Logic.MitaLix
         {
             // Coordinates are rounded to five decimals, about 1 m of latitude, before any distance
             // is measured.
-            gpsCoordinate = new GPSCoordinate(Math.Round(e.Latitude, 5), Math.Round(e.Longitude, 5));
+            gpsCoordinate = new GPSCoordinate(Math.Round(e.Latitude, MobileApp.Ui.UiConstants.GpsPositionRoundedDecimals), Math.Round(e.Longitude, MobileApp.Ui.UiConstants.GpsPositionRoundedDecimals));
 
             for (int i = 0; i < poiCoordinateList.Count; i++)
             {

@@ -407,7 +407,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                             // Coordinates are rounded to 5 decimals and written with invariant
                             // culture, so 46.2043907 becomes "46.20439" with a dot, whatever the
                             // phone's language.
-                            latitudeInput.NumericEntry.Text = Math.Round(gpsCurrentCoordinate.Latitude, 5).ToString(CultureInfo.InvariantCulture);
+                            latitudeInput.NumericEntry.Text = Math.Round(gpsCurrentCoordinate.Latitude, UiConstants.GpsPositionRoundedDecimals).ToString(CultureInfo.InvariantCulture);
                         }
                     }
                     if (!String.IsNullOrEmpty(createOrModifyProjectResponse.FormEditor.LongitudeField))
@@ -415,7 +415,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
                         NumericEntryViewDefault longitudeInput = formViews[createOrModifyProjectResponse.FormEditor.LongitudeField] as NumericEntryViewDefault;
                         if (longitudeInput != null)
                         {
-                            longitudeInput.NumericEntry.Text = Math.Round(gpsCurrentCoordinate.Longitude, 5).ToString(CultureInfo.InvariantCulture);
+                            longitudeInput.NumericEntry.Text = Math.Round(gpsCurrentCoordinate.Longitude, UiConstants.GpsPositionRoundedDecimals).ToString(CultureInfo.InvariantCulture);
                         }
                     }
 
