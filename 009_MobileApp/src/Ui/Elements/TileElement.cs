@@ -204,7 +204,7 @@ namespace MobileApp.Ui.Elements
             useBanner = false;
             // The bottom padding keeps the tiles clear of the device's bottom area. It is a fixed
             // 25 on iOS and the device's safe area elsewhere.
-            int idiomButtonsPanelSpacing = LogicHelper.IsCurrentPlatformiOS ? 25 : DependencyService.Get<PlatformsHooks.IDeviceHook>().SafeAreaBottom();
+            int idiomButtonsPanelSpacing = LogicHelper.IsCurrentPlatformiOS ? UiHelper.SafeBottomMarginIos : DependencyService.Get<PlatformsHooks.IDeviceHook>().SafeAreaBottom();
             if (parent != null && parent is ComplexStackPage c)
             {
                 // Only the last element of a stacked page needs the bottom padding, so every
