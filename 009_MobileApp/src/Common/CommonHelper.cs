@@ -22,8 +22,8 @@ public static class CommonHelper
         int size = sortedNumbers.Length;
         int mid = size / 2;
 
-        return (size % 2 != 0) ? (double)sortedNumbers[mid] :
-            ((double)sortedNumbers[mid] + (double)sortedNumbers[mid - 1]) / 2;
+        return (size % 2 != 0) ? sortedNumbers[mid] :
+            (sortedNumbers[mid] + sortedNumbers[mid - 1]) / 2;
     }
 
     /// <summary>
