@@ -21,7 +21,6 @@ using MobileApp.Logic.Helpers;
 using MobileApp.Logic.Services;
 using Syncfusion.Maui.Calendar;
 using static Microsoft.Maui.Controls.Internals.Profile;
-using VisualElement = Microsoft.Maui.Controls.ContentView;
 using MobileApp.DataObjects;
 using System.Web;
 
@@ -156,6 +155,6 @@ public static class ElementManager
     }
 }
 
-public class EmptyElement : VisualElement
+public class EmptyElement : ContentView
 {
 }
