@@ -85,7 +85,7 @@ namespace MobileApp.Shared.ViewModels
                 // sentence, or "no payments yet" if there are none.
                 if (details.ActiveSchedule.OverdueAmount > 0)
                 {
-                    DateTime? date = !details.ActiveSchedule.Payments.Any() ? null : (DateTime?)details.ActiveSchedule.Payments.OrderByDescending(x => x.Date).First().Date;
+                    DateTime? date = !details.ActiveSchedule.Payments.Any() ? null : details.ActiveSchedule.Payments.OrderByDescending(x => x.Date).First().Date;
                     return (date.HasValue ? StringExtensions.ToDisplayDate(date.Value, false) : null) ?? "no payments yet";
                 }
                 // When there are no arrears and no next payment date, this returns null rather
