@@ -116,9 +116,7 @@ namespace MobileApp.Shared.ViewModels
                 
                     var chat = await client.Get<ChatResponse>($"api/v1/Info/ChatEnabled?company={Settings.CompanyNameForApi}");
             
-                    var response = chat;
-                    
-                        RunAtUI(() => SetupData(response.Enabled));
+                        RunAtUI(() => SetupData(chat.Enabled));
             }
             catch (Exception)
             {
