@@ -226,7 +226,6 @@ namespace MobileApp.Shared
         {
             var selfAssmebly = typeof(Settings);
             var resourceName = $"{selfAssmebly.Assembly.GetName().Name}.MakePaymentPost.html";
-            var resources = selfAssmebly.Assembly.GetManifestResourceNames();
             using (var stream = selfAssmebly.Assembly.GetManifestResourceStream(resourceName))
             using (var streamReader = new System.IO.StreamReader(stream))
             {
