@@ -105,7 +105,7 @@ public class AppShell : Shell
     private static Tab Tab<TPage>(string titleKey, string icon) where TPage : Page
     {
         var tab = new CustomTab { Route = typeof(TPage).Name + "Tab", Icon = icon, SelectedIcon = icon + "_selected" };
-        tab.SetBinding(BaseShellItem.TitleProperty, ((IMarkupExtension<BindingBase>)new LocalizationResourceManager.Maui.TranslateExtension { Text = titleKey }).ProvideValue(null));
+        tab.SetBinding(BaseShellItem.TitleProperty, new LocalizationResourceManager.Maui.TranslateExtension { Text = titleKey }.ProvideValue(null));
         tab.Items.Add(new ShellContent { Route = typeof(TPage).Name, ContentTemplate = new DataTemplate(() => CreatePage(typeof(TPage))) });
         return tab;
     }

@@ -247,7 +247,7 @@ public partial class StoredTransferTemplates : ResourceDictionary
         {
             // Translate returns a binding rather than a fixed string, and no service provider is
             // passed to ProvideValue.
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+            return new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private object FindResource(string key)

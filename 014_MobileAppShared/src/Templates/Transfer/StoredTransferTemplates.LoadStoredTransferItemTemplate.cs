@@ -308,7 +308,7 @@ public partial class StoredTransferTemplates : ResourceDictionary
     /// </summary>
     private static BindingBase Translate(string key)
     {
-        return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        return new TranslateExtension { Text = key }.ProvideValue(null);
     }
 
     private static Binding AncestorViewModelBinding(string path)

@@ -212,7 +212,7 @@ public partial class StoredTransferTemplates : ResourceDictionary
         /// service provider, so this relies on the extension not needing one.
         /// </summary>
         private static BindingBase Translate(string key) =>
-            ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+            new TranslateExtension { Text = key }.ProvideValue(null);
 
         /// <summary>
         /// Looks first in this dictionary, then in the application's resources. A key found in

@@ -263,7 +263,7 @@ public partial class BankSwitchIntroPage : BaseContentPage
     {
         // Uses the same TranslateExtension as XAML, so the binding follows runtime language
         // changes; ProvideValue is passed no service provider here.
-        return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+        return new TranslateExtension { Text = key }.ProvideValue(null!);
     }
 
     private object? FindResource(string key)

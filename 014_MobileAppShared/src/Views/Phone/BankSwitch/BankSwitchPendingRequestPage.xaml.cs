@@ -252,7 +252,7 @@ public partial class BankSwitchPendingRequestPage : BaseContentPage
     /// changes.
     /// </summary>
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        new TranslateExtension { Text = key }.ProvideValue(null);
 
     /// <summary>
     /// Throws when the key is absent from the application resources, and needs Application.Current

@@ -13,7 +13,7 @@ public abstract class ProductListPage : BaseContentPage
 {
     protected ProductListPage(string titleKey)
     {
-        SetBinding(TitleProperty, ((IMarkupExtension<BindingBase>)new LocalizationResourceManager.Maui.TranslateExtension { Text = titleKey }).ProvideValue(null));
+        SetBinding(TitleProperty, new LocalizationResourceManager.Maui.TranslateExtension { Text = titleKey }.ProvideValue(null));
 
         var spinner = new Spinner { HorizontalOptions = LayoutOptions.Center };
         spinner.SetBinding(IsVisibleProperty, new Binding(nameof(ProductListViewModel.IsFetching)));

@@ -336,7 +336,7 @@ public partial class ProfilePage : BaseContentPage
     /// provider is passed straight to ProvideValue.
     /// </summary>
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+        new TranslateExtension { Text = key }.ProvideValue(null!);
 
     /// <summary>
     /// Looks the key up only in application-level resources, and yields null when there is no

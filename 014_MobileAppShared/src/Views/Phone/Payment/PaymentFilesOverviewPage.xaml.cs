@@ -25,7 +25,7 @@ public partial class PaymentFilesOverviewPage : BaseContentPage
     private void InitializeComponent()
     {
         Shell.SetTabBarIsVisible(this, false);
-        SetBinding(TitleProperty, ((IMarkupExtension<BindingBase>)new LocalizationResourceManager.Maui.TranslateExtension { Text = "paymentfiles_overview_page_title" }).ProvideValue(null));
+        SetBinding(TitleProperty, new LocalizationResourceManager.Maui.TranslateExtension { Text = "paymentfiles_overview_page_title" }.ProvideValue(null));
         var title = new Label { FontAttributes = FontAttributes.Bold, FontSize = 18 };
         title.SetBinding(Label.TextProperty, nameof(PaymentFilesOverviewViewModel.ShownPaymentFilesTitle));
         var files = new VerticalStackLayout { Spacing = 12 };

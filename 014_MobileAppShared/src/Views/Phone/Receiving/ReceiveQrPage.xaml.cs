@@ -284,7 +284,7 @@ public partial class ReceiveQrPage : BaseContentPage
     /// Passes a null service provider, so the translation binding cannot depend on XAML context.
     /// </summary>
     private static BindingBase Translate(string key)
-        => ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+        => new TranslateExtension { Text = key }.ProvideValue(null!);
 
     private static IValueConverter Converter(string key)
         => (IValueConverter)StaticResource(key);

@@ -307,7 +307,7 @@ public partial class RegistrationNumbersPage : BaseContentPage
     /// without needing any XAML parse context.
     /// </summary>
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        new TranslateExtension { Text = key }.ProvideValue(null);
 
     /// <summary>
     /// Looks in the page's own resources first, then the application's; a missing key yields null.

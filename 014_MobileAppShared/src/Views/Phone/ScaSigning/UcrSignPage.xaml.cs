@@ -486,7 +486,7 @@ public partial class UcrSignPage : BaseContentPage, IQueryAttributable
     /// provider.
     /// </summary>
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        new TranslateExtension { Text = key }.ProvideValue(null);
 
     /// <summary>
     /// Page resources are checked before application resources, so a key defined on this page takes

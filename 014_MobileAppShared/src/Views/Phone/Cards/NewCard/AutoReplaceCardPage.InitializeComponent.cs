@@ -31,7 +31,7 @@ public partial class AutoReplaceCardPage : BaseContentPage
     private static T GetResource<T>(string key) => (T)Application.Current!.Resources[key];
 
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+        new TranslateExtension { Text = key }.ProvideValue(null!);
 
     private static RuleControl CreateRule() =>
         new RuleControl { BackgroundColor = GetResource<Color>("Neutral-200") };

@@ -402,5 +402,5 @@ public partial class PaymentFilesDetailPage : BaseContentPage
 	}
 
 	static BindingBase TranslateBinding(string key) =>
-		((Microsoft.Maui.Controls.Xaml.IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+		new TranslateExtension { Text = key }.ProvideValue(null!);
 }

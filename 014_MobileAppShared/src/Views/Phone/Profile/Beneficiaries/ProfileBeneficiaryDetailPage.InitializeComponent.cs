@@ -281,7 +281,7 @@ public partial class ProfileBeneficiaryDetailPage : BaseContentPage
     {
         // Produces a binding that updates when the app language changes, rather than a fixed
         // string.
-        return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        return new TranslateExtension { Text = key }.ProvideValue(null);
     }
 
     /// <summary>

@@ -189,7 +189,7 @@ public partial class ProfileBeneficiaryEditPage : BaseContentPage
         new Binding("IsLoading", converter: (IValueConverter)Resource("InvertedBoolConverter"));
 
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        new TranslateExtension { Text = key }.ProvideValue(null);
 
     /// <summary>
     /// Looks up the page's own resources first, then the application's; a key found in neither

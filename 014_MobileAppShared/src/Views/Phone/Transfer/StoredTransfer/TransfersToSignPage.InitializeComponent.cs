@@ -262,7 +262,7 @@ public partial class TransfersToSignPage : BaseContentPage
 
 	private static BindingBase Translate(string key)
 	{
-		return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+		return new TranslateExtension { Text = key }.ProvideValue(null!);
 	}
 
 	/// <summary>

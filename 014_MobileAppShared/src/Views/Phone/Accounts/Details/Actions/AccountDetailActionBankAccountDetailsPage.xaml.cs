@@ -280,5 +280,5 @@ public partial class AccountDetailActionBankAccountDetailsPage : BaseContentPage
 	/// property.
 	/// </summary>
 	private static BindingBase Translate(string key) =>
-		((Microsoft.Maui.Controls.Xaml.IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+		new TranslateExtension { Text = key }.ProvideValue(null);
 }

@@ -307,7 +307,7 @@ namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions
 
         private static BindingBase Translate(string key)
         {
-            return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+            return new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static Thickness PlatformMargin(Thickness iOS, Thickness android)

@@ -360,6 +360,6 @@ public partial class RequestNewPinPage : BaseContentPage
     /// </summary>
     private static BindingBase Translate(string key)
     {
-        return ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null!);
+        return new TranslateExtension { Text = key }.ProvideValue(null!);
     }
 }

@@ -17,7 +17,7 @@ public partial class AccountDetailActionRecurringTransferDetailPage : BaseConten
     private void InitializeComponent()
     {
         Shell.SetTabBarIsVisible(this, false);
-        SetBinding(TitleProperty, ((IMarkupExtension<BindingBase>)new LocalizationResourceManager.Maui.TranslateExtension { Text = "account_detail_action_recurring_transfer_detail_page_title" }).ProvideValue(null));
+        SetBinding(TitleProperty, new LocalizationResourceManager.Maui.TranslateExtension { Text = "account_detail_action_recurring_transfer_detail_page_title" }.ProvideValue(null));
         Label Bound(BindingBase binding, string format = null)
         {
             var label = new Label();
@@ -34,7 +34,7 @@ public partial class AccountDetailActionRecurringTransferDetailPage : BaseConten
         Button Action(string key, string command)
         {
             var button = new Button();
-            button.SetBinding(Button.TextProperty, ((IMarkupExtension<BindingBase>)new LocalizationResourceManager.Maui.TranslateExtension { Text = key }).ProvideValue(null));
+            button.SetBinding(Button.TextProperty, new LocalizationResourceManager.Maui.TranslateExtension { Text = key }.ProvideValue(null));
             button.SetBinding(Button.CommandProperty, command);
             return button;
         }

@@ -209,5 +209,5 @@ public partial class AccountDetailActionRecurringTransferSummaryPage : BaseConte
     /// Yields a binding that updates the text when the culture changes.
     /// </summary>
     private static BindingBase Translate(string key) =>
-        ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        new TranslateExtension { Text = key }.ProvideValue(null);
 }

@@ -314,7 +314,7 @@ public partial class CreditCardLimitsPage : BaseContentPage
     private static BindingBase TranslateBinding(string key)
     {
         // No service provider is passed, so the returned binding depends only on the key.
-        return ((global::Microsoft.Maui.Controls.Xaml.IMarkupExtension<BindingBase>)new TranslateExtension { Text = key }).ProvideValue(null);
+        return new TranslateExtension { Text = key }.ProvideValue(null);
     }
 
     private static void RegisterElementName(global::Microsoft.Maui.Controls.Internals.INameScope nameScope, string name, Element element)
