@@ -440,8 +440,7 @@ public partial class TransferToPage : BaseContentPage
     /// </summary>
     private static BindingBase Translate(string key)
     {
-        IMarkupExtension<BindingBase> extension = new TranslateExtension { Text = key };
-        return extension.ProvideValue(null!);
+        return new TranslateExtension { Text = key }.ProvideValue(null!);
     }
 
     /// <summary>

@@ -312,7 +312,7 @@ namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions
 
         private static Thickness PlatformMargin(Thickness iOS, Thickness android)
         {
-            var margin = new OnPlatform<Thickness>
+            return new OnPlatform<Thickness>
             {
                 Platforms =
                 {
@@ -320,7 +320,6 @@ namespace MobileApp.Shared.Views.Phone.Cards.Details.Actions
                     new On { Platform = new List<string>(1) { "Android" }, Value = android },
                 },
             };
-            return margin;
         }
     }
 }
