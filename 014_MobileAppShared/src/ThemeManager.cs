@@ -76,12 +76,12 @@ namespace MobileApp.Shared
 
 		private static ResourceDictionary GetResourceDictionary(ICollection<ResourceDictionary> mergedDictionaries, string key)
 		{
-			List<string> tempRemoveThis = mergedDictionaries.Select(x => x.ToString()).ToList();
+			List<string> dictionaryNames = mergedDictionaries.Select(x => x.ToString()).ToList();
 
 			// SingleOrDefault throws if more than one merged dictionary's ToString() contains the
 			// key, and "MobileTheme" is contained in "MobileProTheme", so a lookup for
 			// "MobileTheme" fails while both are merged.
-			string dictKey = tempRemoveThis.SingleOrDefault(x => x.Contains(key));
+			string dictKey = dictionaryNames.SingleOrDefault(x => x.Contains(key));
 			if (dictKey == null)
 			{
 				return null;
