@@ -45,7 +45,7 @@ public partial class UcrSignPage : BaseContentPage, IQueryAttributable
     }
 
     private ScrollView ScrScrollableContent;
-    private Border EcvM2;
+    private Border stepsBorder;
     private Label stepOne;
     private FlexLayout stepTwo;
     private FlexLayout stepThree;
@@ -58,7 +58,7 @@ public partial class UcrSignPage : BaseContentPage, IQueryAttributable
     private void InitializeComponent()
     {
         ScrScrollableContent = new ScrollView();
-        EcvM2 = new Border();
+        stepsBorder = new Border();
         stepOne = new Label();
         stepTwo = new FlexLayout();
         stepThree = new FlexLayout();
@@ -159,8 +159,8 @@ public partial class UcrSignPage : BaseContentPage, IQueryAttributable
         cardBorder.Content = cardItem;
         contentStack.Children.Add(cardBorder);
 
-        EcvM2.StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(8) };
-        EcvM2.SetValue(VisualElement.BackgroundColorProperty, FindResource("Neutral-100"));
+        stepsBorder.StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(8) };
+        stepsBorder.SetValue(VisualElement.BackgroundColorProperty, FindResource("Neutral-100"));
 
         var stepsGrid = new Grid
         {
@@ -437,8 +437,8 @@ public partial class UcrSignPage : BaseContentPage, IQueryAttributable
         ErrorMessage.Children.Add(ErrorMessageLabel);
         stepsGrid.Children.Add(ErrorMessage);
 
-        EcvM2.Content = stepsGrid;
-        contentStack.Children.Add(EcvM2);
+        stepsBorder.Content = stepsGrid;
+        contentStack.Children.Add(stepsBorder);
         ScrScrollableContent.Content = contentStack;
         rootGrid.Children.Add(ScrScrollableContent);
 
