@@ -78,9 +78,8 @@ public class OnboardingWelcomeViewModel : BaseViewModel
         // Shows the device culture's language as active when its two-letter code matches a
         // supported language; otherwise the current one stays.
         var culture = await LanguageUtils.GetCulture();
-        var currentCulture = culture;
         Language? language = LanguageUtils.GetSupportedLanguages()?
-            .FirstOrDefault(x => x?.Culture?.TwoLetterISOLanguageName == currentCulture?.TwoLetterISOLanguageName);
+            .FirstOrDefault(x => x?.Culture?.TwoLetterISOLanguageName == culture?.TwoLetterISOLanguageName);
         if (language != null)
         {
             LanguageManager.ActiveLanguage = language;
