@@ -1,4 +1,4 @@
-// Stands in for the bank's mobile server (map bank.md §6): one POST route at the root carrying the DrameLix client's
+// Stands in for the bank's mobile server: one POST route at the root carrying the DrameLix client's
 // SessionRequestWrapper → ControllerActionRequestWrapper (JSON of 021 with the 024 and QuaroNo types), the handshake
 // the client runs (session id, the server's RSA key, the client's AES key, the endpoint key; then everything
 // encrypted), and the 024 I*Controller interfaces implemented over an in-memory bank (Bank.cs). What the bank would

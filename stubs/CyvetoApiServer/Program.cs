@@ -1,4 +1,4 @@
-// Stands in for the water-utility app's back end: the /api/v1 REST API the app calls (map cyveto.md §6), its data in
+// Stands in for the water-utility app's back end: the /api/v1 REST API the app calls, its data in
 // memory (Store.cs). Wire rules: Newtonsoft JSON with PascalCase names and enums as numbers; "Authorization: bearer
 // <token>" from api/v1/Auth/Token, which takes a form text sent as JSON content; errors as ApiHttpError bodies
 // ({"error", "error_description"} or {"Message", "MessageDetail"}); string answers as JSON string literals.

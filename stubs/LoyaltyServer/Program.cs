@@ -1,4 +1,4 @@
-// Stand-in for the loyalty app's server (map android.md §6): the JSON API that MobileApps.Common posts to
+// Stand-in for the loyalty app's server: the JSON API that MobileApps.Common posts to
 // (POST /api/<path>, the session's access token as bearer), the container's web pages the app shows in web views
 // (/wca/container, /wca/messages), the documents pages link to (/files/<name>) and the two Amazon SNS actions of the
 // push registration (/sns: CreatePlatformEndpoint, Subscribe; AMAZON_SNS_URL points the app here). Data in memory

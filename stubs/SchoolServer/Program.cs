@@ -1,4 +1,4 @@
-// Stands in for the school e-diary's back ends (map school.md §6), over the small school of School.cs held in memory:
+// Stands in for the school e-diary's back ends, over the small school of School.cs held in memory:
 //   GET /api/{Method}?k=v&…       the diary API (also the school portal's school.view.get and the file service's
 //                                 user.files.delete): {"result": rows, "error": {"code", "description"}}, code 200 = done;
 //                                 app.version.get answers 999 (a newer version exists) or 666 (too old: the app closes)

@@ -1,5 +1,5 @@
-// Stand-in for the school e-diary's back end: the rows of its tables as the app's sync reads them (map school.md §6;
-// one class per table the app names in its "{Group}.{Table}.get" methods, with the fields the app's tables hold).
+// Stand-in for the school e-diary's back end: the rows of its tables as the app's sync reads them
+// (one class per table the app names in its "{Group}.{Table}.get" methods, with the fields the app's tables hold).
 using System.Text.Json.Serialization;
 
 namespace SchoolServer;

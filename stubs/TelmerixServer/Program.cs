@@ -1,4 +1,4 @@
-// Stands in for the content engine's servers (map telmerix.md §6), data in memory:
+// Stands in for the content engine's servers, data in memory:
 //   content server  /api/v1|v2/{lang}/App/…, Helper/…  (TELMERIX_API_ROOT), media under /media (TELMERIX_MEDIA_ROOT),
 //   the store's version check /api/v2/fr/Helper/ApplicationVersionOnStore (TELMERIX_STORE_ROOT),
 //   push service /api/Push/… (TELMERIX_PUSH_ROOT),
