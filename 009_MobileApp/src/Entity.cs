@@ -49,7 +49,7 @@ namespace MobileApp
                 // Builds the type List<Push> by reflection so the payload is deserialized into
                 // that list type. The later cast to List<Push> depends on this.
                 var listType = typeof(List<>).MakeGenericType(new[] { new Push().GetType() });
-                var l = JsonConvert.DeserializeObject(str,
+                var receivedPushes = JsonConvert.DeserializeObject(str,
                        Activator.CreateInstance(listType).GetType());
 
                 List<Lesson> lessons = await AppSetting.Get.dbClassAsync.Table<Lesson>().ToListAsync();
@@ -78,7 +78,7 @@ namespace MobileApp
                     // Whatever texts are already built are still shown by the loop below.
                     try
                     {
-                        foreach (Push item in (List<Push>)l)
+                        foreach (Push item in (List<Push>)receivedPushes)
                         {
                             // Recomputed for every push item, since earlier items write new rows.
                             // Each row gives a child's highest stored id for one table, labelled
@@ -128,37 +128,37 @@ namespace MobileApp
                                             // This snapshot of stored news is taken before
                                             // UpdateTable runs, so the Except below yields exactly
                                             // the news the fetch added.
-                                            var sLi = AppSetting.Get.dbClass.Table<News>().Where(m => m.UserId == item.UserId).ToList();
+                                            var storedNews = AppSetting.Get.dbClass.Table<News>().Where(m => m.UserId == item.UserId).ToList();
                                             var responseNews = await AppSetting.Get.UpdateTable(new News(), new Dictionary<string, string>{ {"childId", item.UserId.ToString()}, { "token", token },{ "lastId", lastId.ToString() } },item.UserId, true);
-                                            var nws = responseNews.result;
-                                            var nnn = nws.Cast<News>().ToList();
+                                            var newsResults = responseNews.result;
+                                            var fetchedNews = newsResults.Cast<News>().ToList();
 
                                             // NewsComparer matches by Id only, so a news item
                                             // already stored with changed content does not count
                                             // as new.
-                                            var newNewss = nnn.Except(sLi, new NewsComparer()).ToList();
-                                            if (nws != null && newNewss.Count != 0)
+                                            var addedNews = fetchedNews.Except(storedNews, new NewsComparer()).ToList();
+                                            if (newsResults != null && addedNews.Count != 0)
                                             {
                                                 // The title comes from the stored news with the
                                                 // derived item.Id. That row must exist after the
                                                 // update, or the null Title access throws into the
                                                 // inner catch.
-                                                string strTile = AppSetting.Get.dbClass.Table<News>().FirstOrDefault(d => d.Id == item.Id).Title;
+                                                string newsTitle = AppSetting.Get.dbClass.Table<News>().FirstOrDefault(d => d.Id == item.Id).Title;
 
-                                                if (newNewss.Count > 1)
+                                                if (addedNews.Count > 1)
                                                 {
                                                     // The count shown is the whole fetched list
-                                                    // (nws.Count), not just the new items. For example,
+                                                    // (newsResults.Count), not just the new items. For example,
                                                     // 5 fetched with 2 new gives "5 шт.".
-                                                    objTF.field2 += "Новые новости: " + nws.Count + " шт.\n";
+                                                    objTF.field2 += "Новые новости: " + newsResults.Count + " шт.\n";
                                                 }
-                                                else if (newNewss.Count == 1)
+                                                else if (addedNews.Count == 1)
                                                 {
                                                     // With a single new item, the date shown is that of
                                                     // the first fetched news, which may differ from the
                                                     // new one.
-                                                    News ln = (nws[0] as News);
-                                                    objTF.field2 += "[" + ln.StartDate.ToString("dd.MM.yyyy") + "] Новости: \n" + strTile + "\n";
+                                                    News ln = (newsResults[0] as News);
+                                                    objTF.field2 += "[" + ln.StartDate.ToString("dd.MM.yyyy") + "] Новости: \n" + newsTitle + "\n";
                                                 }
                                             }
                                             continue;
@@ -264,17 +264,17 @@ namespace MobileApp
                                             // This snapshot of stored grades is taken before the
                                             // fetch. It is the baseline for telling new grades
                                             // from corrected ones.
-                                            var ll = (await AppSetting.Get.dbClassAsync.Table<MarkValue>().Where(m => m.UserId == item.UserId).ToListAsync()).ToList();
+                                            var storedMarks = (await AppSetting.Get.dbClassAsync.Table<MarkValue>().Where(m => m.UserId == item.UserId).ToListAsync()).ToList();
 
                                             var response2 = await AppSetting.Get.UpdateTable(new MarkValue(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token } }, item.UserId, true);
 
                                             List<APISync> results = response2?.result;
                                             if (results != null)
                                             {
-                                                List<MarkValue> mmm = results.Cast<MarkValue>().ToList();
+                                                List<MarkValue> fetchedMarks = results.Cast<MarkValue>().ToList();
                                                 // MarksComparer compares by Id only. A changed grade
                                                 // that keeps its Id is not in newMarks.
-                                                var newMarks = mmm.Except(ll, new MarksComparer()).ToList();
+                                                var newMarks = fetchedMarks.Except(storedMarks, new MarksComparer()).ToList();
                                                 List<MarkValue> needToUpdate = new List<MarkValue>();
                                                 List<MarkValue> forRemind = new List<MarkValue>();
 
@@ -287,7 +287,7 @@ namespace MobileApp
                                                         // grade (not necessarily the same one) differs in
                                                         // Active. The inner check is always true, because
                                                         // modify itself is in newMarks.
-                                                        if (ll.Where(m => m.LessonId == modify.LessonId).FirstOrDefault() != null && ll.Where(n => n.Active != modify.Active).FirstOrDefault() != null)
+                                                        if (storedMarks.Where(m => m.LessonId == modify.LessonId).FirstOrDefault() != null && storedMarks.Where(n => n.Active != modify.Active).FirstOrDefault() != null)
                                                         {
                                                             if (newMarks.Where(m => m.LessonId == modify.LessonId).FirstOrDefault() != null)
                                                             {
@@ -377,7 +377,7 @@ namespace MobileApp
                                                                     // read from the pre-fetch snapshot, so it shows the
                                                                     // old grade.
                                                                     DateTime markDate = AppSetting.Get.dbClass.Table<Lesson>().ToList().FirstOrDefault(n => n.Id == mark.LessonId).DateTime.Date;
-                                                                    string curVal = ll.FirstOrDefault(m => m.LessonId == mark.LessonId).MarkTypeValueId.ToString();
+                                                                    string curVal = storedMarks.FirstOrDefault(m => m.LessonId == mark.LessonId).MarkTypeValueId.ToString();
                                                                     string discipline = "";
                                                                     if (disciplines != null && lessons != null)
                                                                     {

@@ -242,8 +242,8 @@ namespace MobileApp.ViewModels
                             var equals = false;
                             // Each lesson gives at most one homework entry, even if the loop
                             // reaches it again.
-                            var dd = MyHomeWork.FirstOrDefault(x => x.LessonId == item.Lesson.Id);
-                            if (dd == null)
+                            var existingHomework = MyHomeWork.FirstOrDefault(x => x.LessonId == item.Lesson.Id);
+                            if (existingHomework == null)
                             {
                                 equals = true;
                             }
@@ -320,9 +320,9 @@ namespace MobileApp.ViewModels
                                 item.Lesson = new Lesson() { Theme = "", HomeWork = "" };
                                 if (MyHomeWork.Count != 0)
                                 {
-                                    var ddd = MyHomeWork.OrderByDescending(d => d.NextDateLesson).FirstOrDefault();
-                                    var sssss = ddd?.NextDateLesson;
-                                    if (sssss != null && MyHomeWork.FirstOrDefault(m => m.NextDateLesson == item.DateTime 
+                                    var latestHomework = MyHomeWork.OrderByDescending(d => d.NextDateLesson).FirstOrDefault();
+                                    var latestDueDate = latestHomework?.NextDateLesson;
+                                    if (latestDueDate != null && MyHomeWork.FirstOrDefault(m => m.NextDateLesson == item.DateTime 
                                     && m.DisciplineId == item.Schedule?.Discipline?.Id) != null)
                                     {
                                         HomeWorkObj newHomework = MyHomeWork.FirstOrDefault(m => m.NextDateLesson == item.DateTime && m.DisciplineId == item.Schedule.Discipline.Id);
