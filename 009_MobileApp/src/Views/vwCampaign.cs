@@ -123,29 +123,29 @@ namespace MobileApp.Views
                 // gives entries 2, 0 and 1. Position decides the colour, so the server's order
                 // must match the switch below.
                 string intents = (string)value;
-                List<Microcharts.Entry> ent = new List<Microcharts.Entry>();
+                List<Microcharts.Entry> entries = new List<Microcharts.Entry>();
                 // Null or empty input draws one full slice in the default colour, so every
                 // household shows a ring.
                 if (string.IsNullOrEmpty(intents))
                 {
-                    ent.Add(new Microcharts.Entry(100)
+                    entries.Add(new Microcharts.Entry(100)
                     {
                         Color = SKColor.Parse(CHARTCOLOR.Default)
                     });
                     return new DonutChart
                     {
-                        Entries = ent,
+                        Entries = entries,
                         BackgroundColor = SKColor.Parse("00FFFFFF")
                     };
                 }
 
-                string[] intent = intents.Split(',');
-                int idex = 0;
-                foreach (var indicator in intent)
+                string[] counts = intents.Split(',');
+                int index = 0;
+                foreach (var indicator in counts)
                 {
                     var clr = CHARTCOLOR.Default;
                     // Positions past 8 keep the default colour rather than failing.
-                    switch (idex)
+                    switch (index)
                     {
                         case (0):
                             {
@@ -193,22 +193,22 @@ namespace MobileApp.Views
                                 break;
                             }
                     }
-                    var dummyVal = indicator;
+                    var countText = indicator;
                     // An empty position between commas counts as zero. Any other non-numeric text
                     // throws from Convert.ToInt32.
-                    if (dummyVal == "")
-                        dummyVal = "0";
-                    var intInd = System.Convert.ToInt32(dummyVal);
+                    if (countText == "")
+                        countText = "0";
+                    var intInd = System.Convert.ToInt32(countText);
 
-                    ent.Add(new Microcharts.Entry(intInd)
+                    entries.Add(new Microcharts.Entry(intInd)
                     {
                         Color = SKColor.Parse(clr)
                     });
-                    idex++;
+                    index++;
                 }
                 return new DonutChart
                 {
-                    Entries = ent,
+                    Entries = entries,
                     BackgroundColor = SKColor.Parse("00FFFFFF")
                 };
             }
