@@ -131,7 +131,7 @@ namespace MobileApp
                     ViewModel.IsBusy = true;
                     setBusy = true;
                     ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
-                    await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                    await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                     layoutActivityIndicator.IsVisible = true;
                     PasswordRules passwordRules;
                     // The policy check runs before the match check. A weak password shows the rule
@@ -187,7 +187,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     if (setBusy)
                         ViewModel.IsBusy = false;
                     layoutActivityIndicator.IsVisible = false;
@@ -254,7 +254,7 @@ namespace MobileApp
                             ViewModel.IsBusy = true;
                             setBusy = true;
                             ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
-                            await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                            await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                             enquiryParams.Add("NewPassword", entryNewPassword.Text);
 
@@ -299,7 +299,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     if (setBusy)
                         ViewModel.IsBusy = false;
                 }

@@ -47,7 +47,7 @@ namespace MobileApp
                 ViewModel.IsBusy = true;
                 ViewModel.IndicatorMsg = Resx.AppResources.LoadingIndicator;
                 layoutActivityIndicator.IsVisible = true;
-                await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                 // Do actual work...
                 await GetCustAccounts();
@@ -106,8 +106,8 @@ namespace MobileApp
                         lvAccounts.ItemsSource = _accounts;
                         // Heading and list start at Scale 0 in XAML, so these calls reveal them
                         // one after the other.
-                        await headingeStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-                        await lvAccounts.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+                        await headingeStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+                        await lvAccounts.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
                     }
                 }
             }
@@ -120,7 +120,7 @@ namespace MobileApp
             finally
             {
                 // Activity Indicator
-                await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                 layoutActivityIndicator.IsVisible = false;
                 ViewModel.IsBusy = false;
             }
@@ -159,7 +159,7 @@ namespace MobileApp
 
                     // Activity indicator start animation
                     layoutActivityIndicator.IsVisible = true;
-                    await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                    await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                 } catch (Exception ex) {
                     showAlert = true;
@@ -168,7 +168,7 @@ namespace MobileApp
                 } finally {
 
                     // Activity Indicator
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     ViewModel.IsBusy = false;
                 }

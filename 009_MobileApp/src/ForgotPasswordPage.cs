@@ -132,7 +132,7 @@ namespace MobileApp
                                 ViewModel.IsBusy = true;
                                 layoutActivityIndicator.IsVisible = true;
                                 ViewModel.IndicatorMsg = MobileApp.Resx.AppResources.ValidatingCredentialsIndicator;
-                                await layoutActivityIndicator.ScaleTo(1.0, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                                await layoutActivityIndicator.ScaleTo(1.0, Constants.AnimationSpeed, Easing.CubicIn);
 
                                 //Get Category Based on Account Number Suffix
                                 string Category = null;
@@ -252,7 +252,7 @@ namespace MobileApp
                         }
                         finally
                         {
-                            await layoutActivityIndicator.ScaleTo(0.0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                            await layoutActivityIndicator.ScaleTo(0.0, Constants.AnimationSpeed, Easing.CubicOut);
                             ViewModel.IsBusy = false;
                             layoutActivityIndicator.IsVisible = false;
                         }
@@ -272,7 +272,7 @@ namespace MobileApp
             catch (System.Exception ex)
             {
                 Utils.LogError(ex, GetType().Name, " Error in SendPasswordReminder ");
-                await layoutActivityIndicator.ScaleTo(0.0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                await layoutActivityIndicator.ScaleTo(0.0, Constants.AnimationSpeed, Easing.CubicOut);
                 ViewModel.IsBusy = false;
             }
         }
@@ -292,7 +292,7 @@ namespace MobileApp
                         ViewModel.IsBusy = true;
                         ViewModel.IndicatorMsg = MobileApp.Resx.AppResources.SendingOtp;
                         layoutActivityIndicator.IsVisible = true;
-                        await layoutActivityIndicator.ScaleTo(1.0, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                        await layoutActivityIndicator.ScaleTo(1.0, Constants.AnimationSpeed, Easing.CubicIn);
                         string OTP = new System.Random().Next(10000, 99999).ToString();
 
                         //Remove Last Character from Account Number Regard to Category
@@ -344,7 +344,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0.0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0.0, Constants.AnimationSpeed, Easing.CubicOut);
                     ViewModel.IsBusy = false;
                     layoutActivityIndicator.IsVisible = false;
                 }
@@ -379,7 +379,7 @@ namespace MobileApp
                             ViewModel.IsBusy = true;
                             ViewModel.IndicatorMsg = MobileApp.Resx.AppResources.ValidatingOTP;
                             layoutActivityIndicator.IsVisible = true;
-                            await layoutActivityIndicator.ScaleTo(1.0, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                            await layoutActivityIndicator.ScaleTo(1.0, Constants.AnimationSpeed, Easing.CubicIn);
 
                             // auth with backend
 
@@ -489,7 +489,7 @@ namespace MobileApp
                     }
                     finally
                     {
-                        await layoutActivityIndicator.ScaleTo(0.0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                        await layoutActivityIndicator.ScaleTo(0.0, Constants.AnimationSpeed, Easing.CubicOut);
                         ViewModel.IsBusy = false;
                         layoutActivityIndicator.IsVisible = false;
                     }

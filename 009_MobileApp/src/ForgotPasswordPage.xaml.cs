@@ -33,7 +33,7 @@ namespace MobileApp
                             ViewModel.IsBusy = true;
                             ViewModel.IndicatorMsg = AppResources.ValidatingCredentialsIndicator;
                             layoutActivityIndicator.IsVisible = true;
-                            await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                            await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                             // The server looks the account up by the typed login alone under the
                             // key "OSSLogin"; the hidden email is not sent.
                             var parms = new System.Collections.Generic.Dictionary<string, string> {{"OSSLogin", entryAccountNumber.Text} };
@@ -68,7 +68,7 @@ namespace MobileApp
                     {
                         // The indicator is scaled to 0 before it is hidden, mirroring the scale-up
                         // before the call.
-                        await layoutActivityIndicator.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.CubicOut);
+                        await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                         ViewModel.IsBusy = false;
                         layoutActivityIndicator.IsVisible = false;
                     }
@@ -91,20 +91,20 @@ namespace MobileApp
         /// </summary>
         async void AfterSendEmail()
         {
-            await logoStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
         }
 
         async void InitializeShowLayout()
         {
-            await logoStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -112,36 +112,36 @@ namespace MobileApp
         /// </summary>
         async void VaildMobMailShowLayout()
         {
-            await lblOr.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await logoStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await lblOr.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
         }
         /// <summary>
         /// Email only: the "or" label and the SMS section are collapsed.
         /// </summary>
         async void VaildMailShowLayout()
         {
-            await lblOr.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await lblOr.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
         }
         /// <summary>
         /// SMS only: the "or" label and the email section are collapsed.
         /// </summary>
         async void VaildMobShowLayout()
         {
-            await lblOr.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await lblOr.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -149,11 +149,11 @@ namespace MobileApp
         /// </summary>
         async void ShowLayout()
         {
-            await logoStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -161,11 +161,11 @@ namespace MobileApp
         /// </summary>
         async void SmsSuccessLayout()
         {
-            await logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -174,11 +174,11 @@ namespace MobileApp
         /// </summary>
         async void SmsFailLayout()
         {
-            await logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await forgotPassFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendSmsStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
-            await sendEmailStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
-            await OTPValidateStack.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await forgotPassFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendSmsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn).ConfigureAwait(true);
+            await sendEmailStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
+            await OTPValidateStack.ScaleTo(0, Constants.AnimationSpeed, Easing.SinOut).ConfigureAwait(true);
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace MobileApp {
 				ViewModel.IsBusy = true;
 				ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
 				layoutActivityIndicator.IsVisible = true;
-				await layoutActivityIndicator.ScaleTo (1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+				await layoutActivityIndicator.ScaleTo (1, Constants.AnimationSpeed, Easing.CubicIn);
 				// Only the path is kept; SendMeterRead reopens the photo from it, because this
 				// MediaFile is disposed below.
 				filepath = file.Path;
@@ -92,12 +92,12 @@ namespace MobileApp {
 				image.Source = ImageSource.FromStream (() => new System.IO.MemoryStream (imageBytes));
 				file.Dispose ();
 				GC.Collect ();
-				await layoutActivityIndicator.ScaleTo (0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+				await layoutActivityIndicator.ScaleTo (0, Constants.AnimationSpeed, Easing.CubicOut);
 				layoutActivityIndicator.IsVisible = false;
 				ViewModel.IsBusy = false;
 			} catch (Exception ex) {
 				Utils.LogError (ex, this.GetType ().Name, " Error in LoadImageThumbnail");
-				await layoutActivityIndicator.ScaleTo (0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+				await layoutActivityIndicator.ScaleTo (0, Constants.AnimationSpeed, Easing.CubicOut);
 				ViewModel.IsBusy = false;
 				layoutActivityIndicator.IsVisible = false;
 			}
@@ -125,13 +125,13 @@ namespace MobileApp {
 
 					ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
 					layoutActivityIndicator.IsVisible = true;
-					await layoutActivityIndicator.ScaleTo (1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+					await layoutActivityIndicator.ScaleTo (1, Constants.AnimationSpeed, Easing.CubicIn);
 				} catch (Exception ex) {
 					Utils.LogError (ex, this.GetType ().Name, "Error in InstantInvoicePage OnLoaded");
 				} finally {
 					// The finally block hides the indicator and focuses the meter entry even when
 					// the page was busy or an error occurred.
-					await layoutActivityIndicator.ScaleTo (0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+					await layoutActivityIndicator.ScaleTo (0, Constants.AnimationSpeed, Easing.CubicOut);
 					layoutActivityIndicator.IsVisible = false;
 					ViewModel.IsBusy = false;
 					entryMeterUsage.Focus ();
@@ -154,7 +154,7 @@ namespace MobileApp {
 
 					ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
 					layoutActivityIndicator.IsVisible = true;
-					await layoutActivityIndicator.ScaleTo (1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+					await layoutActivityIndicator.ScaleTo (1, Constants.AnimationSpeed, Easing.CubicIn);
 					// With no photo chosen nothing is sent; noImage makes the toast below ask for
 					// one after the indicator is hidden.
 					if (filepath == null) {
@@ -179,7 +179,7 @@ namespace MobileApp {
 						// other-typed result takes the error path and shows the generic error
 						// toast.
 						if (parsedResult?.ResultCode == "SUCCESS") {
-							await layoutActivityIndicator.ScaleTo (0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+							await layoutActivityIndicator.ScaleTo (0, Constants.AnimationSpeed, Easing.CubicOut);
 							layoutActivityIndicator.IsVisible = false;
 							Utils.ShowToast (Plugin.Toasts.ToastNotificationType.Success, parsedResult.ResultMessage, Constants.ToastTimeSpan * 2, AppResources.SuccessText);
 
@@ -212,7 +212,7 @@ namespace MobileApp {
 				} finally {
 					// This runs on every path after the busy check, so IsBusy is cleared and the
 					// submit button re-enabled.
-					await layoutActivityIndicator.ScaleTo (0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+					await layoutActivityIndicator.ScaleTo (0, Constants.AnimationSpeed, Easing.CubicOut);
 					layoutActivityIndicator.IsVisible = false;
 					ViewModel.IsBusy = false;
 					btnSubmit.IsEnabled = true;

@@ -159,7 +159,7 @@ namespace MobileApp
                             ViewModel.IndicatorMsg = Resx.AppResources.LoadingIndicator;
 
                             layoutActivityIndicator.IsVisible = true;
-                            await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                            await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                             // The unauthenticated configuration supplies the terms link used by
                             // OnTermsTapped; if the result is not an UnauthenticatedConfiguration
@@ -178,7 +178,7 @@ namespace MobileApp
                     {
                         // Always hides the indicator and clears IsBusy, even after an error, so
                         // the page does not stay locked.
-                        await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                        await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                         layoutActivityIndicator.IsVisible = false;
                         ViewModel.IsBusy = false;
 
@@ -221,7 +221,7 @@ namespace MobileApp
                                 ViewModel.IndicatorMsg = Resx.AppResources.ValidatingCredentialsIndicator;
 
                                 layoutActivityIndicator.IsVisible = true;
-                                await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                                await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                                 // Keys are the field names the authentication call is sent with;
                                 // Add throws on a duplicate key, so each must appear once.
@@ -317,7 +317,7 @@ namespace MobileApp
                         }
                         finally
                         {
-                            await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                            await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                             layoutActivityIndicator.IsVisible = false;
                             ViewModel.IsBusy = false;
 
@@ -345,10 +345,10 @@ namespace MobileApp
         /// </summary>
         async void ShowLayout()
         {
-            await Task.WhenAll(logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), logoStack.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
-            await Task.WhenAll(loginFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), loginFormStack.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
-            await Task.WhenAll(actionsView.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), actionsView.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
-            await Task.WhenAll(termsStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn), termsStack.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn), logoStack.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(loginFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn), loginFormStack.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(actionsView.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn), actionsView.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn));
+            await Task.WhenAll(termsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn), termsStack.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn));
         }
 
         /// <summary>
@@ -356,10 +356,10 @@ namespace MobileApp
         /// </summary>
         async void HideLayout()
         {
-            await logoStack.FadeTo(0, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            await loginFormStack.FadeTo(0, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            await actionsView.FadeTo(0, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            await termsStack.FadeTo(0, (uint)Constants.AnimationSpeed, Easing.SinIn);
+            await logoStack.FadeTo(0, Constants.AnimationSpeed, Easing.SinIn);
+            await loginFormStack.FadeTo(0, Constants.AnimationSpeed, Easing.SinIn);
+            await actionsView.FadeTo(0, Constants.AnimationSpeed, Easing.SinIn);
+            await termsStack.FadeTo(0, Constants.AnimationSpeed, Easing.SinIn);
         }
 
         void OnTermsTapped(object sender, EventArgs args)

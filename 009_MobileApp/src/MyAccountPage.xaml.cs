@@ -86,7 +86,7 @@ namespace MobileApp
                 ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
 
                 layoutActivityIndicator.IsVisible = true;
-                await layoutActivityIndicator.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.CubicIn);
+                await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                 // Set inside the try and read only after finally, so the error toast appears after
                 // the busy indicator has scaled away and IsBusy is cleared.
@@ -129,12 +129,12 @@ namespace MobileApp
                     Grid.SetRow(detailsStack, 1);
 
                     // animate the slider
-                    await profileGrid.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
+                    await profileGrid.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
                     // Panels whose list was null are never added to the slider, but they are still
                     // scaled here, so the awaits stay in step either way.
-                    await accountStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
-                    await siteStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
-                    await contactsStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
+                    await accountStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+                    await siteStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+                    await contactsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
                 }
                 catch (Exception exc)
                 {
@@ -146,7 +146,7 @@ namespace MobileApp
                 {
                     // Runs on success and failure alike so the indicator never stays on screen and
                     // IsBusy is always reset for the next load.
-                    await layoutActivityIndicator.ScaleTo(0, (uint) Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     ViewModel.IsBusy = false;
                 }

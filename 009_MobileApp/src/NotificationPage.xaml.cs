@@ -73,7 +73,7 @@ namespace MobileApp
                 ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
 
                 layoutActivityIndicator.IsVisible = true;
-                await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
                 await UpdateNotificationStatus();
             });
@@ -103,7 +103,7 @@ namespace MobileApp
                 
                 // The stack starts at Scale 0 in XAML. Content appears only after the call
                 // returns, even when the result is an error.
-                await notificationStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+                await notificationStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
 
             }
             catch (Exception ex) {
@@ -116,7 +116,7 @@ namespace MobileApp
             finally {
                 // Runs on success and on failure, so IsBusy is always reset and later loads are
                 // not blocked.
-                await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                 layoutActivityIndicator.IsVisible = false;
                 ViewModel.IsBusy = false;
             }

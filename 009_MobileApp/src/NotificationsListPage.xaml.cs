@@ -75,7 +75,7 @@ namespace MobileApp
                 ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
 
                 layoutActivityIndicator.IsVisible = true;
-                await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, easing: Easing.CubicIn);
+                await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, easing: Easing.CubicIn);
 
                 await GetNotifications();
             });
@@ -157,7 +157,7 @@ namespace MobileApp
                     LoadNotifications();
                     lvNotifications.ItemsSource = notificationsCollection;
 
-                    await lvNotifications.ScaleTo(1, (uint)Constants.AnimationSpeed, easing: Easing.SinIn);
+                    await lvNotifications.ScaleTo(1, Constants.AnimationSpeed, easing: Easing.SinIn);
                 }
                 else
                 {
@@ -176,7 +176,7 @@ namespace MobileApp
             {
                 // Runs on success, on the no-data path and on failure, so the indicator is always
                 // hidden and IsBusy is cleared.
-                await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, easing: Easing.CubicOut);
+                await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, easing: Easing.CubicOut);
                 layoutActivityIndicator.IsVisible = false;
                 ViewModel.IsBusy = false;
             }

@@ -342,7 +342,7 @@ namespace MobileApp
                     ViewModel.IsBusy = true;
                     ViewModel.IndicatorMsg = Resx.AppResources.ValidatingCredentialsIndicator;
                     layoutActivityIndicator.IsVisible = true;
-                    await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, easing: Easing.CubicIn);
+                    await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, easing: Easing.CubicIn);
 
                     var result = await App.CallMobileApiAuthenticatedAsync<Message>(App.MobileApi.BeginPerformPINOperations, App.MobileApi.EndPerformPINOperations,
                         paramsDictionary);
@@ -356,7 +356,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, easing: Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, easing: Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     ViewModel.IsBusy = false;
                 }

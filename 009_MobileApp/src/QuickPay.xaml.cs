@@ -114,8 +114,8 @@ namespace MobileApp
 			paymentAmountStack.IsVisible = false;
 			mobileStack.IsVisible = false;
 			otpStack.IsVisible = false;
-			await qplogoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-			await loginFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+			await qplogoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+			await loginFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
 		}
 
 		protected override void OnAppearing()
@@ -141,7 +141,7 @@ namespace MobileApp
 						ViewModel.IsBusy = true;
 						ViewModel.IndicatorMsg = AppResources.FetchCustomer;
 						layoutActivityIndicator.IsVisible = true;
-						await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+						await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 						string Category = null;
 						string AccountNo = entryAccountNumber.Text;
 						if (AccountNo.Substring(AccountNo.Length - 1).ToUpper() == "P" || AccountNo.Substring(AccountNo.Length - 1) == "G")
@@ -209,7 +209,7 @@ namespace MobileApp
 					}
 					finally
 					{
-						await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+						await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
 						layoutActivityIndicator.IsVisible = false;
 						ViewModel.IsBusy = false;
 					}
@@ -238,7 +238,7 @@ namespace MobileApp
 					ViewModel.IsBusy = true;
 					ViewModel.IndicatorMsg = AppResources.SendingOtp;
 					layoutActivityIndicator.IsVisible = true;
-					await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+					await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
 					string Generatedotp = new Random().Next(10000, 99999).ToString();
 
@@ -282,7 +282,7 @@ namespace MobileApp
 				}
 				finally
 				{
-					await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+					await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
 					layoutActivityIndicator.IsVisible = false;
 					ViewModel.IsBusy = false;
 				}

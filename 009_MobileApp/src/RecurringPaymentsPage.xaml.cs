@@ -86,7 +86,7 @@ namespace MobileApp
                                           ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
                                           
                                           layoutActivityIndicator.IsVisible = true;
-                                          await layoutActivityIndicator.ScaleTo(1, (uint) Constants.AnimationSpeed,
+                                          await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed,
                                                  Easing.CubicIn);
 
                                           var parameters = new Dictionary<string, string>
@@ -127,7 +127,7 @@ namespace MobileApp
                                                                break;
                                                  }
                                                  
-                                                 await cardDetailsStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
+                                                 await cardDetailsStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
 
                                                  
                                                  if (paymentItems.RecurringSchedule.RowsList.Count > 0)
@@ -167,9 +167,9 @@ namespace MobileApp
                                                         lvUpcomingPayments.ItemsSource = upcomingPaymentsCollection;
 
 
-                                                        await paymentHeadingStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
-                                                        await nextPaymentStack.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
-                                                        await lvUpcomingPayments.ScaleTo(1, (uint) Constants.AnimationSpeed, Easing.SinIn);
+                                                        await paymentHeadingStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+                                                        await nextPaymentStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+                                                        await lvUpcomingPayments.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
                                                  }
                                                  else
                                                  {
@@ -188,7 +188,7 @@ namespace MobileApp
                                    }
                                    finally
                                    {
-                                          await layoutActivityIndicator.ScaleTo(0, (uint) Constants.AnimationSpeed,
+                                          await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed,
                                                  Easing.CubicOut);
                                           layoutActivityIndicator.IsVisible = false;
                                           ViewModel.IsBusy = false;

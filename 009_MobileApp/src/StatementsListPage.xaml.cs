@@ -85,7 +85,7 @@ namespace MobileApp
                 ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
                 layoutActivityIndicator.IsVisible = true;
 
-                await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                 await GetStatements();
             });
         }
@@ -176,8 +176,8 @@ namespace MobileApp
                   
                     // Both views start at Scale 0 in XAML and stay hidden until they are scaled in
                     // here.
-                    await currentBalanceStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-                    await lvStatements.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+                    await currentBalanceStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+                    await lvStatements.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
                 }
                 else
                 {
@@ -192,7 +192,7 @@ namespace MobileApp
             }
             finally
             {
-                await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                 layoutActivityIndicator.IsVisible = false;
                 ViewModel.IsBusy = false;
             }
@@ -269,7 +269,7 @@ namespace MobileApp
                         ViewModel.IndicatorMsg = AppResources.LoadingIndicator;
                         layoutActivityIndicator.IsVisible = true;
 
-                        await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                        await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                         await ViewModel.GetSaveInvoice(item.Id);
                     }
                 }
@@ -280,7 +280,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     ViewModel.IsBusy = false;
                 }

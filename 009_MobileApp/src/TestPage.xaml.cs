@@ -74,7 +74,7 @@ namespace MobileApp
 							ViewModel.IndicatorMsg = AppResources.FetchCustomer;
 
 							layoutActivityIndicator.IsVisible = true;
-							await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+							await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                         
 							string CustomerCategory = null;
 							string lastLetter = entryAccountNumber.Text;
@@ -136,7 +136,7 @@ namespace MobileApp
 					}
 					finally
 					{
-						await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+						await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
 						layoutActivityIndicator.IsVisible = false;
 						ViewModel.IsBusy = false;
 					}
@@ -157,8 +157,8 @@ namespace MobileApp
 
 		private async void ShowLayout()
 		{	
-			await logoStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-			await loginFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+			await logoStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+			await loginFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
 		}
 
 		/// <summary>

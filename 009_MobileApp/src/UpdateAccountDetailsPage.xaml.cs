@@ -147,7 +147,7 @@ namespace MobileApp
                     layoutActivityIndicator.IsVisible = true;
                     // The indicator is made visible before it is scaled in, so the animation can
                     // be seen.
-                    await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                    await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                     entryEmail.Text = _email;
                     entryPhone.Text = _phone;
                     entryMobile.Text = _mobile;
@@ -185,11 +185,11 @@ namespace MobileApp
                     // and the form scaled into view. On failure the fields may be only partly
                     // filled.
                     await layoutActivityIndicator.ScaleTo(0,
-                                                            (uint)Constants.AnimationSpeed,
+                                                            Constants.AnimationSpeed,
                                                             Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     ViewModel.IsBusy = false;
-                    await accountFormStack.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+                    await accountFormStack.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
                 }
 
                 // The error toast is shown after the finally block, so the loading indicator is

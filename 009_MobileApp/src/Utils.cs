@@ -109,13 +109,13 @@ namespace MobileApp
         /// </summary>
         public static void ShowLayout(StackLayout stackLayout)
         {
-            stackLayout.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
-            stackLayout.FadeTo(1, (uint)Constants.AnimationSpeed, Easing.SinIn);
+            stackLayout.ScaleTo(1, Constants.AnimationSpeed, Easing.SinIn);
+            stackLayout.FadeTo(1, Constants.AnimationSpeed, Easing.SinIn);
         }
 
         public static void HideLayout(StackLayout stackLayout)
         {
-            stackLayout.FadeTo(0, (uint)Constants.AnimationSpeed, Easing.SinIn);
+            stackLayout.FadeTo(0, Constants.AnimationSpeed, Easing.SinIn);
         }      
 
         public static string GetPasswordFailedCriteria(PasswordRules failedRules)

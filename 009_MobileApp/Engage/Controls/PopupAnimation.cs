@@ -13,7 +13,7 @@ namespace MobileApp
             if (content != null)
             {
                 content.Scale = 0.8;
-                await content.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                await content.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicOut);
             }
         }
 
@@ -21,7 +21,7 @@ namespace MobileApp
         {
             if (content != null)
             {
-                await content.FadeTo(0, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                await content.FadeTo(0, Constants.AnimationSpeed, Easing.CubicIn);
             }
         }
     }
