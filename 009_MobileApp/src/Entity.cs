@@ -105,7 +105,7 @@ namespace MobileApp
                                         // The id is replaced by a value computed locally, not
                                         // taken from the payload, so the comparison below uses
                                         // that derived id.
-                                        item.Id = GetNewIdForNews((int)item.Id, (int)item.UserId); // Неполное обновление - последний получаемый id меняется методом, не запрос
+                                        item.Id = GetNewIdForNews(item.Id, (int)item.UserId); // Неполное обновление - последний получаемый id меняется методом, не запрос
 
                                         // Throws into the inner catch when the child is unknown or
                                         // has no login. A null token becomes an empty string for
@@ -230,7 +230,7 @@ namespace MobileApp
                                                 }
                                                 else if (results.Count == 1)
                                                 {
-                                                    Skud skud = ((Skud)results[0] as Skud);
+                                                    Skud skud = (Skud)results[0];
                                                     skuds.First(f => f.field1 == item.UserId).field2 += "[" + skud.DateTime.ToString("dd.MM.yyyy") + "] Скуд: " + (skud.TypeKeyword == "Exit" ? "Выход в " : "Вход в ") + skud.DateTime.ToString("HH:mm") + "\n";
                                                 }
                                             }
@@ -504,7 +504,7 @@ namespace MobileApp
                                                 }
                                                 else if (results.Count == 1)
                                                 {
-                                                    FoodTransaction food = ((FoodTransaction)results[0] as FoodTransaction);
+                                                    FoodTransaction food = (FoodTransaction)results[0];
                                                     // A MenuId of 0 means a buffet purchase, shown at
                                                     // the full Sum. Otherwise the amount is Sum minus
                                                     // Subsidy, and a CardId tells a card payment from a
@@ -558,7 +558,7 @@ namespace MobileApp
                                                 }
                                                 else if (results.Count == 1)
                                                 {
-                                                    BillReplenishment repl = ((BillReplenishment)results[0] as BillReplenishment);
+                                                    BillReplenishment repl = (BillReplenishment)results[0];
                                                     // The transaction keyword picks the wording. An
                                                     // unknown keyword gives a generic line without
                                                     // amount or date.

@@ -96,7 +96,7 @@ namespace MobileApp.Infoobmen
                 // wrapped and rethrown.
                 if (AttempCount > 0)
                     return await this.SendRequest(originalBasicRequest, --AttempCount);
-                throw new Exception(string.Empty, (Exception)ex);
+                throw new Exception(string.Empty, ex);
             }
             catch (Exception ex)
             {

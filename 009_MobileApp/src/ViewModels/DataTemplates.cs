@@ -42,23 +42,23 @@ namespace MobileApp.ViewModels
             if (avgMark == 0) r = g = b = 125;
             else if (avgMark <= 2)
             {
-                r = (byte)(255);
-                g = (byte)(0);
-                b = (byte)(0);
+                r = 255;
+                g = 0;
+                b = 0;
             }
             else if (avgMark < 3)
             {
-                r = (byte)(255);
+                r = 255;
                 // Green rises from 0 to 128 across (2, 3). For example, 2.5 gives (255, 64, 0).
                 g = (byte)((avgMark - 2) * 128);
-                b = (byte)(0);
+                b = 0;
             }
             else if (avgMark < 4)
             {
                 // For example, 3.5 gives r = 255 - 95.5, truncated to 159, so the colour is (159,
                 // 128, 127).
                 r = (byte)((255) - (avgMark - 3) * 191);
-                g = (byte)(128);
+                g = 128;
                 b = (byte)((avgMark - 3) * 255);
             }
             else

@@ -188,14 +188,14 @@ namespace MobileApp.Views
             // When the user switches tabs, every page pushed on the "more" tab is dropped except
             // the MorePage root. Coming back to that tab then always shows the menu, not a stale
             // subpage.
-            if (((NavigationPage)morePage).Navigation.NavigationStack.Count() > 1) 
+            if (morePage.Navigation.NavigationStack.Count() > 1) 
             {
-                foreach (Page itempage in ((NavigationPage)morePage).Navigation.NavigationStack.ToList())
+                foreach (Page itempage in morePage.Navigation.NavigationStack.ToList())
                 {
                    
                     if (itempage.GetType().Name != "MorePage")
                     {
-                        ((NavigationPage)morePage).Navigation.RemovePage(itempage);
+                        morePage.Navigation.RemovePage(itempage);
                     };
                 }
 
@@ -242,13 +242,13 @@ namespace MobileApp.Views
         {
             // The root is always in the stack, so this block effectively always runs and switches
             // to the first tab.
-            if (((NavigationPage)morePage).Navigation.NavigationStack.Count > 0)
+            if (morePage.Navigation.NavigationStack.Count > 0)
             {
-                foreach (Page page in ((NavigationPage)morePage).Navigation.NavigationStack.ToList())
+                foreach (Page page in morePage.Navigation.NavigationStack.ToList())
                 {
                     if (page.GetType() != typeof(MorePage))
                     {
-                        ((NavigationPage)morePage).Navigation.RemovePage(page);
+                        morePage.Navigation.RemovePage(page);
                     }
                 }
                 this.CurrentPage = Children[0];
@@ -270,8 +270,8 @@ namespace MobileApp.Views
                         // A fresh root is inserted before the current root page, and the stack is
                         // then popped to that root. This rebuilds the tab without a visible push
                         // animation. The Else branch only runs when the stack is empty.
-                        Page pg = ((NavigationPage)profilePage).Navigation.NavigationStack[0];
-                        ((NavigationPage)profilePage).Navigation.InsertPageBefore(new HomePage(), pg);
+                        Page pg = profilePage.Navigation.NavigationStack[0];
+                        profilePage.Navigation.InsertPageBefore(new HomePage(), pg);
                         await profilePage.PopToRootAsync();
                     }
                     else
@@ -282,8 +282,8 @@ namespace MobileApp.Views
 
                 if (quabetecPage.Navigation.NavigationStack.Count > 0)
                 {
-                    Page pg = ((NavigationPage)quabetecPage).Navigation.NavigationStack[0];
-                    ((NavigationPage)quabetecPage).Navigation.InsertPageBefore(new QuabetecPage(), pg);
+                    Page pg = quabetecPage.Navigation.NavigationStack[0];
+                    quabetecPage.Navigation.InsertPageBefore(new QuabetecPage(), pg);
                     await quabetecPage.PopToRootAsync();
                 }
                 else
@@ -293,8 +293,8 @@ namespace MobileApp.Views
 
                 if (foodPage.Navigation.NavigationStack.Count > 0)
                 {
-                    Page pg = ((NavigationPage)foodPage).Navigation.NavigationStack[0];
-                    ((NavigationPage)foodPage).Navigation.InsertPageBefore(new FoodPage(), pg);
+                    Page pg = foodPage.Navigation.NavigationStack[0];
+                    foodPage.Navigation.InsertPageBefore(new FoodPage(), pg);
                     await foodPage.PopToRootAsync();
                 }
                 else
@@ -304,8 +304,8 @@ namespace MobileApp.Views
 
                 if (chartsPage.Navigation.NavigationStack.Count > 0)
                 {
-                    Page pg = ((NavigationPage)chartsPage).Navigation.NavigationStack[((NavigationPage)chartsPage).Navigation.NavigationStack.Count - 1];
-                    ((NavigationPage)chartsPage).Navigation.InsertPageBefore(new ChartsPage(), pg);
+                    Page pg = chartsPage.Navigation.NavigationStack[chartsPage.Navigation.NavigationStack.Count - 1];
+                    chartsPage.Navigation.InsertPageBefore(new ChartsPage(), pg);
                     await chartsPage.PopToRootAsync();
                 }
                 else
@@ -315,8 +315,8 @@ namespace MobileApp.Views
 
                 if (morePage.Navigation.NavigationStack.Count > 0)
                 {
-                    Page pg = ((NavigationPage)morePage).Navigation.NavigationStack[((NavigationPage)morePage).Navigation.NavigationStack.Count - 1];
-                    ((NavigationPage)morePage).Navigation.InsertPageBefore(new MorePage(), pg);
+                    Page pg = morePage.Navigation.NavigationStack[morePage.Navigation.NavigationStack.Count - 1];
+                    morePage.Navigation.InsertPageBefore(new MorePage(), pg);
                     await morePage.PopToRootAsync();
                 }
                 else
@@ -339,41 +339,41 @@ namespace MobileApp.Views
         {
             // This reads the top page before any change. Each branch inserts a new page below it
             // and then pops back to the root.
-            Page page = ((NavigationPage)quabetecPage).Navigation.NavigationStack[((NavigationPage)quabetecPage).Navigation.NavigationStack.Count - 1];
+            Page page = quabetecPage.Navigation.NavigationStack[quabetecPage.Navigation.NavigationStack.Count - 1];
 
             if (indx == 0)
             {
-                if (((NavigationPage)quabetecPage).Navigation.NavigationStack[((NavigationPage)quabetecPage).Navigation.NavigationStack.Count - 1].GetType().Name == "QuabetecPage") return;
+                if (quabetecPage.Navigation.NavigationStack[quabetecPage.Navigation.NavigationStack.Count - 1].GetType().Name == "QuabetecPage") return;
                 this.dropdownIndex = indx;
                 AppSetting.Get.SendLog("Страница-Дневник");
-                ((NavigationPage)quabetecPage).Navigation.InsertPageBefore(new QuabetecPage(), page);
+                quabetecPage.Navigation.InsertPageBefore(new QuabetecPage(), page);
                 await quabetecPage.PopToRootAsync(); 
             }
             if (indx == 1)
             {
                 // Index 1 and index 2 both use TabelPage, so the type check alone cannot tell them
                 // apart. dropdownIndex decides whether a rebuild is needed.
-                if (((NavigationPage)quabetecPage).Navigation.NavigationStack[((NavigationPage)quabetecPage).Navigation.NavigationStack.Count - 1].GetType().Name == "TabelPage" && dropdownIndex == indx) return;
+                if (quabetecPage.Navigation.NavigationStack[quabetecPage.Navigation.NavigationStack.Count - 1].GetType().Name == "TabelPage" && dropdownIndex == indx) return;
                 this.dropdownIndex = indx;
                 AppSetting.Get.SendLog("Страница-Табель_основной");
-                ((NavigationPage)quabetecPage).Navigation.InsertPageBefore(new TabelPage(), page);
+                quabetecPage.Navigation.InsertPageBefore(new TabelPage(), page);
                 await quabetecPage.PopToRootAsync();
             }
             if (indx == 2)
             {
 
-                if (((NavigationPage)quabetecPage).Navigation.NavigationStack[((NavigationPage)quabetecPage).Navigation.NavigationStack.Count - 1].GetType().Name == "TabelPage" && dropdownIndex == indx) return;
+                if (quabetecPage.Navigation.NavigationStack[quabetecPage.Navigation.NavigationStack.Count - 1].GetType().Name == "TabelPage" && dropdownIndex == indx) return;
                 this.dropdownIndex = indx;
                 AppSetting.Get.SendLog("Страница-Табель_посещаемость");
-                ((NavigationPage)quabetecPage).Navigation.InsertPageBefore(new TabelPage(), page);
+                quabetecPage.Navigation.InsertPageBefore(new TabelPage(), page);
                 await quabetecPage.PopToRootAsync();
             }
             if (indx == 3)
             {
-                if (((NavigationPage)quabetecPage).Navigation.NavigationStack[((NavigationPage)quabetecPage).Navigation.NavigationStack.Count - 1].GetType().Name == "TabelItogPage") return;
+                if (quabetecPage.Navigation.NavigationStack[quabetecPage.Navigation.NavigationStack.Count - 1].GetType().Name == "TabelItogPage") return;
                 this.dropdownIndex = indx;
                 AppSetting.Get.SendLog("Страница-итоговые");
-                ((NavigationPage)quabetecPage).Navigation.InsertPageBefore(new TabelItogPage(), page);
+                quabetecPage.Navigation.InsertPageBefore(new TabelItogPage(), page);
                 await quabetecPage.PopToRootAsync();
             }
 
