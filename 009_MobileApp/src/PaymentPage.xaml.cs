@@ -197,7 +197,7 @@ namespace MobileApp
             PopupMessagePage popupMessagePage = new PopupMessagePage(amountDueTooltipText);
 
             // Shows the tooltip text from the last successful load. Before that load it is empty.
-            await Navigation.PushPopupAsync(popupMessagePage as Rg.Plugins.Popup.Pages.PopupPage);
+            await Navigation.PushPopupAsync(popupMessagePage);
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace MobileApp
         /// Computed once, when the class is first touched, so an unset lockout time reads as a
         /// fixed moment a set number of minutes after that first access, not after each read.
         /// </summary>
-        private static readonly DateTime TimeResumeIsValidDefault = DateTime.UtcNow.AddMinutes((double)Constants.PINMinutesToLockout);
+        private static readonly DateTime TimeResumeIsValidDefault = DateTime.UtcNow.AddMinutes(Constants.PINMinutesToLockout);
 
         private const string DeviceReferenceKey = "DeviceReference";
 

@@ -24,7 +24,7 @@ namespace MobileApp.TaskViews
                 label.SetBinding(Label.TextProperty, path);
                 layout.Children.Add(label);
             }
-            var subtasks = (View)Content;
+            var subtasks = Content;
             Content = null;
             layout.Children.Add(subtasks);
             var comments = new StackLayout();
