@@ -46,7 +46,6 @@ public class Helpers
     {
         // Times are always shown in Sydney time, whatever zone the device is set to.
         TimeZoneInfo loc = TimeZoneInfo.FindSystemTimeZoneById("Australia/Sydney");
-        DateTime convDate = TimeZoneInfo.ConvertTime(data, loc);
-        return convDate;
+        return TimeZoneInfo.ConvertTime(data, loc);
     }
 }

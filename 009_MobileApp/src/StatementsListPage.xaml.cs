@@ -225,8 +225,7 @@ namespace MobileApp
         /// </summary>
         IEnumerable<GroupedStatementModel> Get(int skip, int take)
         {
-            IEnumerable<GroupedStatementModel> data = _statements.Skip(skip).Take(take);
-            return data;
+            return _statements.Skip(skip).Take(take);
         }
 
         protected override bool OnBackButtonPressed()

@@ -50,8 +50,7 @@ namespace MobileApp.BLL
         /// </summary>
         public async Task<LoginResult> Register(User user)
         {
-            var logger = await ExecuteMethod<LoginResult>(user);
-            return logger;
+            return await ExecuteMethod<LoginResult>(user);
         }
 
         public Task<User> GetUser(GetModel model)
