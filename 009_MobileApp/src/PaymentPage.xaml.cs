@@ -300,7 +300,7 @@ namespace MobileApp
 
                     // The amount is re-read from the entry, not taken from paymentAmount, and is
                     // sent with the current UI culture so the server can interpret its format.
-                    Dictionary<string, string> paysubmers = new Dictionary<string, string>
+                    Dictionary<string, string> paymentParams = new Dictionary<string, string>
                     {
                         ["PaymentAmount"] = entryAmount.Value.ToString(),
                         ["EntryCulture"] = CultureInfo.CurrentUICulture.ToString(),
@@ -308,11 +308,9 @@ namespace MobileApp
                         ["PaymentPlatform"] = "MOBILEAPP"
                     };
                     // Get hash
-                    var submersParams = App.MobileApi.BeginHashRequest;
-                    var submerParams = App.MobileApi.EndHashRequest;
                     // The server returns the payload and its hash. Both are passed to the handler
                     // page, which verifies the request.
-                    HashResult Hashresult = await App.CallMobileApiAuthenticatedAsync<Message>(submersParams, submerParams, paysubmers) as HashResult;
+                    HashResult Hashresult = await App.CallMobileApiAuthenticatedAsync<Message>(App.MobileApi.BeginHashRequest, App.MobileApi.EndHashRequest, paymentParams) as HashResult;
 
                     StringBuilder postData = new StringBuilder();
                     // A missing or empty hash aborts the payment through the catch below. That
