@@ -323,8 +323,8 @@ namespace MobileApp
                                                                 {
                                                                     // Throws when a grade's lesson is missing locally,
                                                                     // which the outer catch swallows.
-                                                                    Lesson loloMark = await AppSetting.Get.dbClassAsync.Table<Lesson>().FirstOrDefaultAsync(n => n.Id == mark.LessonId);
-                                                                    markDates.Add(loloMark.DateTime.Date);
+                                                                    Lesson markLesson = await AppSetting.Get.dbClassAsync.Table<Lesson>().FirstOrDefaultAsync(n => n.Id == mark.LessonId);
+                                                                    markDates.Add(markLesson.DateTime.Date);
                                                                 }
                                                                 maxDate = markDates.Max();
                                                                 objTF.field2 += "[..." + maxDate.ToString("dd.MM.yyyy") + "] Новые оценки " + newMarks.Count + " шт.\n";

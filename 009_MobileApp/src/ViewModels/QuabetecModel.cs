@@ -180,7 +180,7 @@ namespace MobileApp.ViewModels
                         item.Teacher = Teachers?.FirstOrDefault(x => x.Id == item.TeacherId);
                     }
 
-                var ListScheduleToWeekExamle = new List<ScheduleToWeek>();
+                var keptSlots = new List<ScheduleToWeek>();
                 if (MyScheduleToWeek.Count > 0)
                     foreach (var item in MyScheduleToWeek)
                     {
@@ -207,7 +207,7 @@ namespace MobileApp.ViewModels
                             // below.
                             if (item.Schedule.DepartmentGroupId == null || departamentGroups.Any(x => x.Id == item.Schedule.DepartmentGroupId && x.DepartmentId == user.DepartmentId))
                             {
-                                ListScheduleToWeekExamle.Add(item);
+                                keptSlots.Add(item);
                             }
                         }
                         // Each slot is matched to a lesson on the same date, discipline, bell and
@@ -222,7 +222,7 @@ namespace MobileApp.ViewModels
                         // The slot copies its schedule's institute link for later use.
                         item.InstituteToDisciplineId = item.Schedule.InstituteToDisciplineId;
                     }
-                MyScheduleToWeek = ListScheduleToWeekExamle;
+                MyScheduleToWeek = keptSlots;
 
                 // Slots are walked in date order, so homework from earlier lessons is already in
                 // MyHomeWork when the later slot that receives it is reached.
@@ -362,8 +362,8 @@ namespace MobileApp.ViewModels
                 var listLesson = new List<Lesson>();
                 // Lessons are sorted by date, then by bell, so entrance times below follow lesson
                 // order. This relies on Bell being set in the loop above.
-                var OrderTomeWork = MyLesson.OrderBy(u => u.DateTime).ThenBy(u => u.Bell?.Id);
-                listLesson = OrderTomeWork.ToList();
+                var orderedLessons = MyLesson.OrderBy(u => u.DateTime).ThenBy(u => u.Bell?.Id);
+                listLesson = orderedLessons.ToList();
 
                 #endregion
 

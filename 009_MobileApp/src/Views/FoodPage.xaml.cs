@@ -227,8 +227,8 @@ namespace MobileApp.Views
                 case LoginType.Child:
                     var students = new List<int>();
 
-                    var logToSt = await AppSetting.Get.dbClassAsync.Table<Entity.LoginToUser>().Where(l => l.LoginId == AppSetting.Get.LoginStudent.Id).ToListAsync();
-                    foreach (var item in logToSt)
+                    var loginToUsers = await AppSetting.Get.dbClassAsync.Table<Entity.LoginToUser>().Where(l => l.LoginId == AppSetting.Get.LoginStudent.Id).ToListAsync();
+                    foreach (var item in loginToUsers)
                     {
                         students.Add(item.UserId);
                     }

@@ -151,8 +151,8 @@ namespace MobileApp.Views
                 // because only then does the app go straight to the home page.
                 if (x != 0)
                 {
-                    int xd = (await AppSetting.Get.dbClassAsync.Table<Logins>().ToListAsync()).Count;
-                    if (xd > 0)
+                    int loginCount = (await AppSetting.Get.dbClassAsync.Table<Logins>().ToListAsync()).Count;
+                    if (loginCount > 0)
                     {
                         LoadAppIndicator();
                         AppSetting.Get.UpdatePeriodTable();
@@ -316,18 +316,18 @@ namespace MobileApp.Views
                 var response = await new MobileApp.Infoobmen.DataSender().client.Infoobmen(request);
                 if(response != null && response.Action.isHasError == false)
                 {
-                    var perreq = new Entity.Period();
-                    Type type = perreq.GetType();
+                    var period = new Entity.Period();
+                    Type type = period.GetType();
                     Type genericListType = typeof(List<>).MakeGenericType(type);
 
                     // Dates in the result are parsed with the fixed pattern "dd.MM.yyyy H:mm:ss",
                     // e.g. "01.09.2023 8:00:00".
                     var dateTimeConvert = new IsoDateTimeConverter { DateTimeFormat = "dd.MM.yyyy H:mm:ss" };
-                    var peryears = Newtonsoft.Json.JsonConvert.DeserializeObject(response.Action.Result, Activator.CreateInstance(genericListType).GetType(), dateTimeConvert) as List<Entity.Period>;
+                    var periods = Newtonsoft.Json.JsonConvert.DeserializeObject(response.Action.Result, Activator.CreateInstance(genericListType).GetType(), dateTimeConvert) as List<Entity.Period>;
 
                     // Only the first period's start date is returned; an empty list throws and
                     // falls through to the catch.
-                    return peryears[0].StartDate;
+                    return periods[0].StartDate;
                 }                
                 // A default DateTime, 01.01.0001 00:00:00, signals that periods could not be
                 // loaded.

@@ -59,8 +59,8 @@ namespace MobileApp.Views
                 var Infotable = await AppSetting.Get.dbClassAsync.GetTableInfoAsync("AppSetting");
                 if (Infotable.Any())
                 {
-                    var linfo = await AppSetting.Get.dbClassAsync.Table<Entity.Period>()?.ToListAsync();
-                    if (linfo.Count != 0)
+                    var periods = await AppSetting.Get.dbClassAsync.Table<Entity.Period>()?.ToListAsync();
+                    if (periods.Count != 0)
                     {
                         if ((await AppSetting.Get.dbClassAsync.Table<Entity.Logins>().ToListAsync()).Count > 0)
                         {
