@@ -101,13 +101,13 @@ namespace MobileApp
 								                                                                                                      dic) as ValtaTra.Engage.Models.Lookup;
 								if (lu != null && lu.lookupItemValues != null && lu.lookupItemValues.Count() > 0)
 								{
-									double balemt = 0;
-									double.TryParse(lu.lookupItemValues[0].Display, out balemt);
-									// TryParse leaves balemt at 0 when Display does not parse, so
+									double overdueBalance = 0;
+									double.TryParse(lu.lookupItemValues[0].Display, out overdueBalance);
+									// TryParse leaves overdueBalance at 0 when Display does not parse, so
 									// an unreadable balance is treated as nothing overdue. Writing
-									// !(balemt > 0) instead of balemt <= 0 also sends NaN to the
+									// !(overdueBalance > 0) instead of overdueBalance <= 0 also sends NaN to the
 									// info toast.
-									if (!(balemt > 0))
+									if (!(overdueBalance > 0))
 									{
 										ShowInValidCustumer(ToastNotificationType.Info, AppResources.NoOverdue, AppResources.InfoText);
 										// Returning inside try still runs finally, so the
