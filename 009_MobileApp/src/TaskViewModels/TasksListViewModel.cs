@@ -1686,30 +1686,29 @@ namespace MobileApp.TaskViewModels
             // never leaves two handlers on the same event.
             EventAggregator.GetEvent<FolderForProjectSelectionEvent>().Unsubscribe(SetSelectedFolderForProjectOption);
             EventAggregator.GetEvent<FolderForTaskSelectionEvent>().Unsubscribe(SetSelectedSubFolderForTaskOption);
-            if (parameters.TryGetValue("IsPersonalView", out bool newBool))
+            if (parameters.TryGetValue("IsPersonalView", out bool isPersonal))
             {
-                IsPersonalView = newBool;
+                IsPersonalView = isPersonal;
                 SelectedPersonalIndex = IsPersonalView ? 0 : 1;
             }
-            if (parameters.TryGetValue("IsPendingView", out bool newDecimal))
+            if (parameters.TryGetValue("IsPendingView", out bool isPending))
             {
-                IsPendingView = newDecimal;
+                IsPendingView = isPending;
                 SelectedTaskStatusIndex = IsPendingView ? 0 : 1;
             }
-            bool newInt = Preferences.Get("IsReload", false);
-            bool newInt2 = Preferences.Get("IsComeFromPopup", false);
+            bool isReload = Preferences.Get("IsReload", false);
+            bool isComeFromPopup = Preferences.Get("IsComeFromPopup", false);
             // Reloads only when data changed and the page is not coming back from a popup. The
             // refresh is started without being awaited, so the parameters below are applied while
             // it runs.
-            if (newInt == true && newInt2 == false)
+            if (isReload == true && isComeFromPopup == false)
             {
                 RefreshDataAsync().ConfigureAwait(true);
             }
             Preferences.Set("IsComeFromPopup", false);
-            if (parameters.TryGetValue("IsLoadData", out bool newBool2))
+            if (parameters.TryGetValue("IsLoadData", out bool isLoadData))
             {
-                bool isReloadPallte = newBool2;
-                IsRefreshingData = isReloadPallte;
+                IsRefreshingData = isLoadData;
             }
             if (parameters.TryGetValue("SelectedFolder", out PortfolioDTO portfolio))
             {
