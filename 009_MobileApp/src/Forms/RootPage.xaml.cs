@@ -57,9 +57,9 @@ namespace MobileApp.Forms
                 GlobalAccess.IsSignedIn = false;
                 // SearchSettings is read, changed and assigned back, so the flag change is stored
                 // through the setter.
-                var ss = GlobalAccess.SearchSettings;
-                ss.IsTestAccount = false;
-                GlobalAccess.SearchSettings = ss;
+                var searchSettings = GlobalAccess.SearchSettings;
+                searchSettings.IsTestAccount = false;
+                GlobalAccess.SearchSettings = searchSettings;
 
                 ( ( RootPage ) Application.Current.MainPage ).SignedOut();
             }

@@ -63,9 +63,9 @@ namespace MobileApp.Forms.SaleViews
                         PickerGender.SelectedIndex = cachesearch.Gender;
                         EntryMin.Text = cachesearch.Min.ToString();
                         EntryMax.Text = cachesearch.Max.ToString();
-                        var categoreid = Catagories.FirstOrDefault(x => x.ID == cachesearch.CatagoryId);
-                        if (categoreid != null)
-                            PickerCatagorie.SelectedIndex = Catagories.IndexOf(categoreid);
+                        var category = Catagories.FirstOrDefault(x => x.ID == cachesearch.CatagoryId);
+                        if (category != null)
+                            PickerCatagorie.SelectedIndex = Catagories.IndexOf(category);
                     }
                     else
                     {
