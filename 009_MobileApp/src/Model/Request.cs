@@ -138,13 +138,13 @@ namespace MobileApp.Model
                 switch (StateId)
                 {
                     case 0:
-                        return "#7fd1b3";
+                        return AppConstants.NewRequestColor;
 
                     case 1:
-                        return "#ffb66f";
+                        return AppConstants.ProgressRequestColor;
 
                     default:
-                        return "Transparent";
+                        return AppConstants.TransparentColor;
                 }
             }
         }
@@ -165,7 +165,7 @@ namespace MobileApp.Model
                         return "#996d42";
 
                     default:
-                        return "Transparent";
+                        return AppConstants.TransparentColor;
                 }
             }
         }
