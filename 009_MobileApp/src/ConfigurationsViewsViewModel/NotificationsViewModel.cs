@@ -698,7 +698,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
         private async Task OpenNotificationFirsHourPickerAsync()
         {
             // IsBusy blocks a second picker from opening while one is already being shown.
-            var firstSelected = SelectedFirstHour;
+            var selectedHour = SelectedFirstHour;
             if (IsBusy)
                 return;
             IsBusy = true;
@@ -709,9 +709,9 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 singleOptiionDTOCollection.Add(singleOptionDTO);
             }
             // With no hour chosen, the picker opens preselected at noon.
-            if (SelectedFirstHour is not null) firstSelected = SelectedFirstHour;
-            else firstSelected = new Hours("12", "12:00H");
-            var setSingleOptionDTO = new SingleOptionDTO(id: firstSelected.Id, value: firstSelected.Hour);
+            if (SelectedFirstHour is not null) selectedHour = SelectedFirstHour;
+            else selectedHour = new Hours("12", "12:00H");
+            var setSingleOptionDTO = new SingleOptionDTO(id: selectedHour.Id, value: selectedHour.Hour);
             singleOptiionDTOCollection.OrderBy(e => e.Value).ToArray();
             var navigationParameters = new NavigationParameters
             {
@@ -729,7 +729,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
         }
         private async Task OpenNotificationSecondHourPickerAsync()
         {
-            var firstSelected = SelectedSecondHour;
+            var selectedHour = SelectedSecondHour;
             if (IsBusy)
                 return;
             IsBusy = true;
@@ -739,9 +739,9 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 var singleOptionDTO = new SingleOptionDTO(id: item.Id, value: item.Hour);
                 singleOptiionDTOCollection.Add(singleOptionDTO);
             }
-            if (SelectedSecondHour is not null) firstSelected = SelectedSecondHour;
-            else firstSelected = new Hours("12", "12:00H");
-            var setSingleOptionDTO = new SingleOptionDTO(id: firstSelected.Id, value: firstSelected.Hour);
+            if (SelectedSecondHour is not null) selectedHour = SelectedSecondHour;
+            else selectedHour = new Hours("12", "12:00H");
+            var setSingleOptionDTO = new SingleOptionDTO(id: selectedHour.Id, value: selectedHour.Hour);
             singleOptiionDTOCollection.OrderBy(e => e.Value).ToArray();
             var navigationParameters = new NavigationParameters
             {
@@ -762,7 +762,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
         {
             // The previous hour is kept so it can be restored if the new choice equals the other
             // reminder hour.
-            var temp = SelectedFirstHour;
+            var previousHour = SelectedFirstHour;
             SelectedFirstHour = NotificationHours.First(e => e.Id.Equals(eventParameters));
             if (SelectedSecondHour is not null)
             {
@@ -774,7 +774,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 }
                 else
                 {
-                    SelectedFirstHour = temp;
+                    SelectedFirstHour = previousHour;
                 }
             }
             else
@@ -785,7 +785,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
         private void SetSelectedSecondHourOption(string eventParameters)
         {
             // Mirrors SetSelectedFirstHourOption for the second reminder.
-            var temp = SelectedSecondHour;
+            var previousHour = SelectedSecondHour;
             SelectedSecondHour = NotificationHours.First(e => e.Id.Equals(eventParameters));
             if (SelectedFirstHour is not null)
             {
@@ -793,7 +793,7 @@ namespace MobileApp.ConfigurationsViewsViewModel
                 {
                     _ = UpdateUserNotificactionAsync(id: "{10279d29-b69c-45ad-8450-a7ab9e730713}");
                 }
-                else SelectedSecondHour = temp;
+                else SelectedSecondHour = previousHour;
             }
             else
             {
