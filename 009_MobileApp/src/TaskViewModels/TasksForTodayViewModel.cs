@@ -993,9 +993,8 @@ namespace MobileApp.TaskViewModels
                 // PersonalTeamCollection.
                 SelectedPersonalIndex = IsPersonalView ? 0 : 1;
             }
-            if (parameters.TryGetValue("IsLoadData", out bool isRefreshingData))
+            if (parameters.TryGetValue("IsLoadData", out bool isLoadData))
             {
-                bool isLoadData = isRefreshingData;
                 // Setting IsRefreshingData true here makes the view trigger
                 // RefreshDataAsyncCommand.
                 IsRefreshingData = isLoadData;
