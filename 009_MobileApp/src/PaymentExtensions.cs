@@ -13,16 +13,16 @@ namespace MobileApp
     {
         public static bool ContainsSet(this string input, string[] set)
         {
-            var things = new Dictionary<string, bool>();
+            var found = new Dictionary<string, bool>();
 
-            foreach (var thing in set)
+            foreach (var entry in set)
             {
                 // A repeated entry overwrites its own key, and a null entry throws.
-                things[thing] = input.Contains(thing);
+                found[entry] = input.Contains(entry);
             }
 
             // An empty set leaves the dictionary empty, so the result is false.
-            return things.ContainsValue(true);
+            return found.ContainsValue(true);
         }
     }
 }
