@@ -303,10 +303,10 @@ public static class TitleViewCustom
     {
         // A negative left margin moves the title left to balance the back arrow, so it sits
         // centred.
-        var xp = -80;
+        var leftMargin = -80;
         if (noArrow)
         {
-            xp = 0;
+            leftMargin = 0;
         }
         var stack = new StackLayout();
         stack.Children.Add(new Label
@@ -320,7 +320,7 @@ public static class TitleViewCustom
 
         stack.HorizontalOptions = LayoutOptions.CenterAndExpand;
         stack.BackgroundColor = Color.Transparent;
-        stack.Margin = new Thickness(xp, 0, 0, 0);
+        stack.Margin = new Thickness(leftMargin, 0, 0, 0);
 
         return stack;
     }

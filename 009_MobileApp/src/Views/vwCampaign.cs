@@ -492,9 +492,9 @@ namespace MobileApp.Views
                     pin.SetBinding(Pin.ZIndexProperty, "Index");
                     pin.Clicked += (sender, e) =>
                     {
-                        var pin2 = sender as Pin;
+                        var tappedPin = sender as Pin;
                         ((Application.Current.MainPage as TabbedPage).Children
-                      .FirstOrDefault() as NavigationPage).Navigation.PushAsync(new vwHousehold(campaignId, pin2.ZIndex));
+                      .FirstOrDefault() as NavigationPage).Navigation.PushAsync(new vwHousehold(campaignId, tappedPin.ZIndex));
                     };
                     return pin;
                     
