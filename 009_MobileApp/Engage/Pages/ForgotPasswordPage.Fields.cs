@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace MobileApp
 {
-    // The named views of ForgotPasswordPage: the fields its code-built InitializeComponent (ForgotPasswordPage.2.xaml.cs) fills,
+    // The named views of ForgotPasswordPage: the fields its code-built InitializeComponent (ForgotPasswordPage.InitializeComponent.cs) fills,
     // as the XAML compiler would declare them for a page written in XAML.
     public partial class ForgotPasswordPage
     {
