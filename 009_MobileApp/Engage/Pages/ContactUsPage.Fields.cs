@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace MobileApp
 {
-    // The named views of ContactUsPage: the fields its code-built InitializeComponent (ContactUsPage.2.xaml.cs) fills,
+    // The named views of ContactUsPage: the fields its code-built InitializeComponent (ContactUsPage.InitializeComponent.cs) fills,
     // as the XAML compiler would declare them for a page written in XAML.
     public partial class ContactUsPage
     {
