@@ -3,8 +3,8 @@ using Xamarin.Forms;
 namespace MobileApp.Views
 {
     /// <summary>
-    /// The item templates of the code-built HomePage (HomePage.2.xaml.cs): a pupil card of the
-    /// carousel, and the news card of HomePage.4.xaml.cs for the list.
+    /// The item templates of the code-built HomePage (HomePage.InitializeComponent.cs): a pupil card of the
+    /// carousel, and the news card of HomePage.NewsItemTemplate.cs for the list.
     /// </summary>
     public partial class HomePage
     {
