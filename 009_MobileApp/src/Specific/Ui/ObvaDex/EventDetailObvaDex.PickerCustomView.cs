@@ -8,7 +8,7 @@ namespace MobileApp.Specific.Ui.ObvaDex
 {
     public partial class EventDetailObvaDex : ContentPageExtended, IApiCallerDone
     {
-#if false // EventKind stands in .5 with 0/1, the server's numbering (ListCellKind Time = 0, Absence = 1); this copy numbers 1/2
+#if false // EventKind stands in EventDetailObvaDex.WorkTimeAndAbsence.cs with 0/1, the server's numbering (ListCellKind Time = 0, Absence = 1); this copy numbers 1/2
         /// <summary>
         /// The explicit values start at 1, so a default of 0 matches neither kind.
         /// </summary>
