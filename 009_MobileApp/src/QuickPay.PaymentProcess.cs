@@ -37,7 +37,7 @@ namespace MobileApp
                         setBusy = true;
                         ViewModel.IndicatorMsg = Resx.AppResources.ValidatingOTP;
                         layoutActivityIndicator.IsVisible = true;
-                        await layoutActivityIndicator.ScaleTo(1, (uint)Constants.AnimationSpeed, Easing.CubicIn);
+                        await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
                         decimal rt;
                         // A failed parse leaves rt at 0. An empty or unparsable amount therefore
                         // falls into the else branch and shows the generic error rather than an
@@ -169,7 +169,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     // IsBusy is cleared here even after the payment page has been pushed. That
                     // makes the web view visible through the inverse binding once loading is done.
@@ -282,7 +282,7 @@ namespace MobileApp
                 }
                 finally
                 {
-                    await layoutActivityIndicator.ScaleTo(0, (uint)Constants.AnimationSpeed, Easing.CubicOut);
+                    await layoutActivityIndicator.ScaleTo(0, Constants.AnimationSpeed, Easing.CubicOut);
                     layoutActivityIndicator.IsVisible = false;
                     ViewModel.IsBusy = false;
                 }
