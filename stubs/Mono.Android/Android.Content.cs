@@ -313,7 +313,7 @@ namespace Android.Content
                         "string" => value.Value,
                         "boolean" => (bool)value.Attribute("value"),
                         "int" => (int)value.Attribute("value"),
-                        _ => (object)(long)value.Attribute("value"),
+                        _ => (long)value.Attribute("value"),
                     };
         }
 

@@ -54,7 +54,7 @@ namespace Android.App
             {
                 for (var i = 0; i < requests.Count; i++)
                 {
-                    if (query.Ids != null && Array.IndexOf(query.Ids, (long)(i + 1)) < 0) continue;
+                    if (query.Ids != null && Array.IndexOf(query.Ids, i + 1) < 0) continue;
                     rows.Add(new Dictionary<string, object> { [ColumnStatus] = (int)Status(i + 1), [ColumnTitle] = requests[i].Uri.LastPathSegment, [ColumnLocalUri] = requests[i].Destination });
                 }
             }

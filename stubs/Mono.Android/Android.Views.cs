@@ -424,7 +424,7 @@ namespace Android.Views
         public virtual void RemoveAllViews() { foreach (var c in children.ToArray()) RemoveView(c); }
         public virtual void OnViewAdded(View child) { }
         public virtual void OnViewRemoved(View child) { }
-        public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => (Parent as IViewParent)?.RequestDisallowInterceptTouchEvent(disallowIntercept);
+        public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => Parent?.RequestDisallowInterceptTouchEvent(disallowIntercept);
 
         public override View FindViewById(int id)
         {
