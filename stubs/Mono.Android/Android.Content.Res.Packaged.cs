@@ -156,8 +156,8 @@ namespace Android.Content.Res
             if (view is ViewGroup group)
                 foreach (var child in element.Elements())
                 {
-                    var c = Build(context, child);
-                    if (c != null) { c.LayoutParameters ??= LayoutParamsIn(group, child); group.AddView(c); }
+                    var childView = Build(context, child);
+                    if (childView != null) { childView.LayoutParameters ??= LayoutParamsIn(group, child); group.AddView(childView); }
                 }
             return view;
         }

@@ -578,11 +578,11 @@ namespace Android.Views
         public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
         public void GetMetrics(DisplayMetrics outMetrics)
         {
-            var m = Android.App.Application.Context.Resources.DisplayMetrics;
-            outMetrics.WidthPixels = m.WidthPixels; outMetrics.HeightPixels = m.HeightPixels; outMetrics.Density = m.Density;
-            outMetrics.DensityDpi = m.DensityDpi; outMetrics.ScaledDensity = m.ScaledDensity;
+            var metrics = Android.App.Application.Context.Resources.DisplayMetrics;
+            outMetrics.WidthPixels = metrics.WidthPixels; outMetrics.HeightPixels = metrics.HeightPixels; outMetrics.Density = metrics.Density;
+            outMetrics.DensityDpi = metrics.DensityDpi; outMetrics.ScaledDensity = metrics.ScaledDensity;
         }
-        public void GetSize(Point outSize) { var m = Android.App.Application.Context.Resources.DisplayMetrics; outSize.X = m.WidthPixels; outSize.Y = m.HeightPixels; }
+        public void GetSize(Point outSize) { var metrics = Android.App.Application.Context.Resources.DisplayMetrics; outSize.X = metrics.WidthPixels; outSize.Y = metrics.HeightPixels; }
         public void GetRealMetrics(DisplayMetrics outMetrics) => GetMetrics(outMetrics);
     }
 }
