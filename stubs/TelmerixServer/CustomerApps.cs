@@ -249,16 +249,16 @@ public class CustomerApps
         var quizMap = El<ElementMap>(17, "Quiz map");
         foreach (var (question, answers, correct, latitude, longitude) in new[] { ("Which river flows through Sion?", new[] { "The Rhône", "The Rhine" }, 0, 46.2331f, 7.3597f), ("How many hills does Sion have?", new[] { "One", "Two" }, 1, 46.2353f, 7.3625f) })
         {
-            var q = El<ElementQuizQuestion>(34, question);
-            q.Latitude = latitude;
-            q.Longitude = longitude;
-            q.DetectionRadius = 40;
+            var quizQuestion = El<ElementQuizQuestion>(34, question);
+            quizQuestion.Latitude = latitude;
+            quizQuestion.Longitude = longitude;
+            quizQuestion.DetectionRadius = 40;
             var answerList = El<ElementContainer>(11, "Answers");
             foreach (var answer in answers)
                 answerList.Childs.Add(With(El<ElementQuizAnswer>(35, answer), Text(answer, answer)));
-            q.CorrectAnswerElement = answerList.Childs[correct].Id;
-            With(q, Text(question, $"<p>{question}</p>"), answerList, Text("Right", "<p>Well done.</p>"), Text("Wrong", "<p>Not quite.</p>"), El<ElementMap>(17, "Next place"));
-            questions.Childs.Add(q);
+            quizQuestion.CorrectAnswerElement = answerList.Childs[correct].Id;
+            With(quizQuestion, Text(question, $"<p>{question}</p>"), answerList, Text("Right", "<p>Well done.</p>"), Text("Wrong", "<p>Not quite.</p>"), El<ElementMap>(17, "Next place"));
+            questions.Childs.Add(quizQuestion);
             quizMap.Childs.Add(Poi(question, latitude, longitude));
         }
         var participation = El<ElementForm>(4, "Take part in the draw");
