@@ -102,8 +102,8 @@ app.MapPost("/oauth/token", (HttpContext http) =>
 
 app.MapGet("/api/v3/me", (HttpContext http) => Api(http, () =>
 {
-    var o = store.Official;
-    return Results.Json(new { UserLoginName = o.Login, UserFirstName = o.FirstName, UserLastName = o.LastName, UserEmail = o.Email, Roles = new[] { "MatchOfficial" } });
+    var official = store.Official;
+    return Results.Json(new { UserLoginName = official.Login, UserFirstName = official.FirstName, UserLastName = official.LastName, UserEmail = official.Email, Roles = new[] { "MatchOfficial" } });
 }));
 
 app.MapGet("/api/v3/matches", (HttpContext http, bool completedReports) => Api(http, () => Results.Json(store.Played(completedReports).Select(MatchJson))));
