@@ -157,8 +157,8 @@ namespace TaskApp.Tests
         static void ForgetEarlierScreens()
         {
             const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            foreach (var e in ((System.Collections.IDictionary)typeof(EventAggregator).GetField("_events", flags).GetValue(Events)).Values)
-                ((System.Collections.IList)typeof(EventBase).GetField("_subscriptions", flags).GetValue(e)).Clear();
+            foreach (var prismEvent in ((System.Collections.IDictionary)typeof(EventAggregator).GetField("_events", flags).GetValue(Events)).Values)
+                ((System.Collections.IList)typeof(EventBase).GetField("_subscriptions", flags).GetValue(prismEvent)).Clear();
         }
 
         /// <summary>Data of the signed-in user's account, made through the app's repositories. Call inside Run.</summary>
