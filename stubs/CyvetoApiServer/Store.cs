@@ -60,9 +60,9 @@ public class Store
 
     public Customer FindByReference(string reference) => Customers.Find(c => c.Reference == reference?.Trim());
 
-    public static Schedule ScheduleOf(Customer c, string contractId) => c.Details.Schedules.Find(s => s.ContractId == contractId);
+    public static Schedule ScheduleOf(Customer customer, string contractId) => customer.Details.Schedules.Find(s => s.ContractId == contractId);
 
-    public static IEnumerable<WaterMeter> MetersOf(Schedule s) => s.Properties.SelectMany(p => p.Meters);
+    public static IEnumerable<WaterMeter> MetersOf(Schedule schedule) => schedule.Properties.SelectMany(p => p.Meters);
 
     public string IssueToken(Customer customer)
     {
@@ -74,28 +74,28 @@ public class Store
     #region Balances
 
     // What the schedule owes: its bills less its payments (negative: in credit).
-    public static decimal Due(Customer c, Schedule s) =>
-        c.Bills.Where(b => b.ContractId == s.ContractId).Sum(b => b.Bill.TotalAmountDue + b.Bill.TotalAmountAdjusted) - s.Payments.Sum(p => p.Amount);
+    public static decimal Due(Customer customer, Schedule schedule) =>
+        customer.Bills.Where(b => b.ContractId == schedule.ContractId).Sum(b => b.Bill.TotalAmountDue + b.Bill.TotalAmountAdjusted) - schedule.Payments.Sum(p => p.Amount);
 
     // Brings a schedule's figures up to date before it is sent: balance, arrears (bills unpaid 28 days after their
     // date), and the next payment (the next instalment of a plan, else the latest bill's due date).
-    public static void Refresh(Customer c, Schedule s)
+    public static void Refresh(Customer customer, Schedule schedule)
     {
-        s.TotalAmountDue = Due(c, s);
-        var paid = s.Payments.Sum(p => p.Amount);
-        var owedLongAgo = c.Bills.Where(b => b.ContractId == s.ContractId && b.Bill.BillDate.AddDays(28) < DateTime.Today).Sum(b => b.Bill.TotalAmountDue + b.Bill.TotalAmountAdjusted);
-        s.OverdueAmount = Math.Max(0, owedLongAgo - paid);
-        var next = s.Instalments.Where(i => i.Due >= DateTime.Today).OrderBy(i => i.Due).FirstOrDefault();
-        var lastBill = c.Bills.Where(b => b.ContractId == s.ContractId).Select(b => b.Bill).OrderBy(b => b.BillDate).LastOrDefault();
+        schedule.TotalAmountDue = Due(customer, schedule);
+        var paid = schedule.Payments.Sum(p => p.Amount);
+        var owedLongAgo = customer.Bills.Where(b => b.ContractId == schedule.ContractId && b.Bill.BillDate.AddDays(28) < DateTime.Today).Sum(b => b.Bill.TotalAmountDue + b.Bill.TotalAmountAdjusted);
+        schedule.OverdueAmount = Math.Max(0, owedLongAgo - paid);
+        var next = schedule.Instalments.Where(i => i.Due >= DateTime.Today).OrderBy(i => i.Due).FirstOrDefault();
+        var lastBill = customer.Bills.Where(b => b.ContractId == schedule.ContractId).Select(b => b.Bill).OrderBy(b => b.BillDate).LastOrDefault();
         if (next != null)
-            (s.NextPayment, s.NextDueAmount) = (next.Due, next.DueAmount);
-        else if (s.TotalAmountDue > 0 && lastBill != null)
-            (s.NextPayment, s.NextDueAmount) = (lastBill.BillDate.AddDays(28), s.TotalAmountDue);
+            (schedule.NextPayment, schedule.NextDueAmount) = (next.Due, next.DueAmount);
+        else if (schedule.TotalAmountDue > 0 && lastBill != null)
+            (schedule.NextPayment, schedule.NextDueAmount) = (lastBill.BillDate.AddDays(28), schedule.TotalAmountDue);
         else
-            (s.NextPayment, s.NextDueAmount) = (null, 0);
-        s.Debt = s.OverdueAmount > 0;
-        s.BankDetails = c.BankAccounts.FirstOrDefault(a => a.Contracts.Contains(s.ContractId))?.Masked() ?? new CustomerBankDetails(null, null, null, null, null);
-        s.AsOfDate = DateTime.Now;
+            (schedule.NextPayment, schedule.NextDueAmount) = (null, 0);
+        schedule.Debt = schedule.OverdueAmount > 0;
+        schedule.BankDetails = customer.BankAccounts.FirstOrDefault(a => a.Contracts.Contains(schedule.ContractId))?.Masked() ?? new CustomerBankDetails(null, null, null, null, null);
+        schedule.AsOfDate = DateTime.Now;
     }
 
     #endregion
@@ -103,7 +103,7 @@ public class Store
     #region Meter reads
 
     // Checks a customer's reading against the meter and its history; an accepted reading is stored.
-    public static MeterReadResponse Read(Schedule s, WaterMeter meter, MeterReadRequest r)
+    public static MeterReadResponse Read(Schedule schedule, WaterMeter meter, MeterReadRequest request)
     {
         MeterReadResponse Refused(MeterReadResponseCode code, string message, bool warning = false) => new()
         {
@@ -113,23 +113,23 @@ public class Store
         };
         var last = meter.Readings.OrderBy(x => x.Date).LastOrDefault();
         if (!meter.IsUpdatable) return Refused(MeterReadResponseCode.MeterNotUpdateable, "MeterNotUpdateable");
-        if (s.Collections) return Refused(MeterReadResponseCode.Collections, "CollectionsInProcess");
-        if (r.MeterRead.ToString().Length > meter.Dials) return Refused(MeterReadResponseCode.RejectedWrongDigits, "MeterReadTooManyDigits");
-        if (last != null && r.MeterRead < last.Reading) return Refused(MeterReadResponseCode.RejectedLower, "MeterReadingTooLow");
-        if (last != null && !r.OverrideWarnings)
+        if (schedule.Collections) return Refused(MeterReadResponseCode.Collections, "CollectionsInProcess");
+        if (request.MeterRead.ToString().Length > meter.Dials) return Refused(MeterReadResponseCode.RejectedWrongDigits, "MeterReadTooManyDigits");
+        if (last != null && request.MeterRead < last.Reading) return Refused(MeterReadResponseCode.RejectedLower, "MeterReadingTooLow");
+        if (last != null && !request.OverrideWarnings)
         {
             // More than three times the meter's usual daily use (at least 1 m³ a day) since the last reading.
             var first = meter.Readings.OrderBy(x => x.Date).First();
             var history = (last.Date - first.Date)?.TotalDays ?? 0;
             var usual = history > 0 ? (last.Reading - first.Reading) / history : 0;
             var days = Math.Max(1, (DateTime.Now - last.Date.Value).TotalDays);
-            if (r.MeterRead - last.Reading > days * Math.Max(1, usual * 3))
+            if (request.MeterRead - last.Reading > days * Math.Max(1, usual * 3))
                 return Refused(MeterReadResponseCode.RejectedAboveThreshold, "MeterReadHigherThanExpected", warning: true);
         }
         // One reading from the customer a month: the next one waits for the next billing period.
         if (meter.Readings.Any(x => x.Type == "Customer" && x.Date?.Year == DateTime.Today.Year && x.Date?.Month == DateTime.Today.Month))
             return Refused(MeterReadResponseCode.RejectedDuplicateRead, MeterReadResponseCode.RejectedDuplicateRead.ToString());
-        meter.Readings.Add(new MeterReading { Reading = r.MeterRead, Date = DateTime.Now, Type = "Customer", Consumption = r.MeterRead - (last?.Reading ?? 0) });
+        meter.Readings.Add(new MeterReading { Reading = request.MeterRead, Date = DateTime.Now, Type = "Customer", Consumption = request.MeterRead - (last?.Reading ?? 0) });
         return new MeterReadResponse { IsSuccess = true, Code = MeterReadResponseCode.Accepted, ValidationErrors = new List<string>(), ValidationWarnings = new List<string>() };
     }
 
