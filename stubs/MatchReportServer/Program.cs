@@ -42,24 +42,24 @@ IResult Api(HttpContext http, Func<IResult> handle)
     lock (store) return handle();
 }
 
-object MatchJson(Match m) => new
+object MatchJson(Match match) => new
 {
-    MatchId = m.Id, ReportStatus = store.Status(m), Team1Name = m.Team1, Team2Name = m.Team2, DateStart = m.Start, DateEnd = m.End, IsTeam1 = (bool?)null,
-    MatchReports = new[] { new { ReportName = m.Report.Name, ReportStatus = store.Status(m), ReportUniqueId = m.Report.UniqueId, ReportTypeId = m.Report.TypeId } }
+    MatchId = match.Id, ReportStatus = store.Status(match), Team1Name = match.Team1, Team2Name = match.Team2, DateStart = match.Start, DateEnd = match.End, IsTeam1 = (bool?)null,
+    MatchReports = new[] { new { ReportName = match.Report.Name, ReportStatus = store.Status(match), ReportUniqueId = match.Report.UniqueId, ReportTypeId = match.Report.TypeId } }
 };
 
-object AnswerJson(Answer a, int reportId) => a == null ? null : new { a.QuestionId, a.UniqueId, a.OptionId, a.Comments, a.AnswerParts, ReportId = reportId };
+object AnswerJson(Answer answer, int reportId) => answer == null ? null : new { answer.QuestionId, answer.UniqueId, answer.OptionId, answer.Comments, answer.AnswerParts, ReportId = reportId };
 
-object ReportJson(Match m, string site)
+object ReportJson(Match match, string site)
 {
-    var report = m.Report;
+    var report = match.Report;
     var readOnly = report.Submitted != null;
     return new
     {
-        MatchId = m.Id, report.ReportId, IsCompleted = readOnly, IsReadonly = readOnly, ReportName = report.Name,
-        Description = $"{m.Team1} v {m.Team2}, {m.Start:d MMM yyyy}" + (readOnly ? $", submitted {report.Submitted:d MMM yyyy}" : ""),
-        ExternalLink = new { Label = "Open this report on the reporting site", Value = $"reports/{m.Id}", Authorize = true },
-        Match = MatchJson(m),
+        MatchId = match.Id, report.ReportId, IsCompleted = readOnly, IsReadonly = readOnly, ReportName = report.Name,
+        Description = $"{match.Team1} v {match.Team2}, {match.Start:d MMM yyyy}" + (readOnly ? $", submitted {report.Submitted:d MMM yyyy}" : ""),
+        ExternalLink = new { Label = "Open this report on the reporting site", Value = $"reports/{match.Id}", Authorize = true },
+        Match = MatchJson(match),
         ReportParts = new[]
         {
             new
@@ -68,7 +68,7 @@ object ReportJson(Match m, string site)
                 ReportSections = Store.Form.Select(s => new
                 {
                     s.SectionId, SectionName = s.Name, s.Order,
-                    ExternalReportLink = s.ReportLink is { } link ? new { link.Label, Value = $"reports/{m.Id}/{link.Page}", Authorize = true } : null,
+                    ExternalReportLink = s.ReportLink is { } link ? new { link.Label, Value = $"reports/{match.Id}/{link.Page}", Authorize = true } : null,
                     Questions = s.Questions.Select(q =>
                     {
                         var answer = report.Answers.GetValueOrDefault(q.UniqueId);
