@@ -293,7 +293,7 @@ namespace MobileApp
                         ViewModel.IndicatorMsg = MobileApp.Resx.AppResources.SendingOtp;
                         layoutActivityIndicator.IsVisible = true;
                         await layoutActivityIndicator.ScaleTo(1.0, Constants.AnimationSpeed, Easing.CubicIn);
-                        string OTP = new System.Random().Next(10000, 99999).ToString();
+                        string OTP = System.Security.Cryptography.RandomNumberGenerator.GetInt32(10000, 99999).ToString();
 
                         //Remove Last Character from Account Number Regard to Category
                         string accountnumber = entryAccountNumber.Text;

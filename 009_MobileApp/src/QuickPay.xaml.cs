@@ -240,7 +240,7 @@ namespace MobileApp
 					layoutActivityIndicator.IsVisible = true;
 					await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
 
-					string Generatedotp = new Random().Next(10000, 99999).ToString();
+					string Generatedotp = System.Security.Cryptography.RandomNumberGenerator.GetInt32(10000, 99999).ToString();
 
 					string AccountNo = entryAccountNumber.Text;
 					if (AccountNo.Substring(AccountNo.Length - 1).ToUpper() == "P" || AccountNo.Substring(AccountNo.Length - 1) == "G")

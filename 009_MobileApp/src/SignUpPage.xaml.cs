@@ -171,8 +171,7 @@ namespace MobileApp
                         ViewModel.IndicatorMsg = AppResources.SendingOtp;
                         layoutActivityIndicator.IsVisible = true;
                         await layoutActivityIndicator.ScaleTo(1, Constants.AnimationSpeed, Easing.CubicIn);
-                        Random rnd = new Random();
-                        string OTP = rnd.Next(10000, 99999).ToString();
+                        string OTP = System.Security.Cryptography.RandomNumberGenerator.GetInt32(10000, 99999).ToString();
 
                         string Accountext = entryAccountNumber.Text;
                         string category = null;
