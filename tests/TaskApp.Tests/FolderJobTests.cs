@@ -308,6 +308,7 @@ namespace TaskApp.Tests
             var notification = inbox.Notifications.Single(n => n.Content == "Lucia Mendez te asignó la tarea «Embalar libros»");
             Run(() => inbox.UpdateReviewedNotificationAsyncCommand.Execute(notification));
             Assert.True(notification.IsReviwed);
+            Assert.Equal(UserConfigurations.Id, notification.UserId);
             // Back on Home, the notification opens the tasks of its subfolder with the task marked; a tap opens the task.
             var list = ViewModel<TasksListViewModel>();
             var task = list.TasksToDisplay.Single();

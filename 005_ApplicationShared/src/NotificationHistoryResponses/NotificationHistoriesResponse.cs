@@ -34,8 +34,7 @@ namespace Application.Shared.NotificationHistoryResponses
             NotificationTypeId = notificationHistory.NotificationTypeId;
             ParentId = notificationHistory.ParentId;
             ResourceId = notificationHistory.ResourceId;
-            // UserId is filled from ResourceId, not from a user id on the entity.
-            UserId = notificationHistory.ResourceId;
+            UserId = notificationHistory.UserId;
         }
     }
 }
