@@ -401,6 +401,11 @@ namespace MobileApp.DAL
 
                 return tokenRequest;
             }
+            else if (!TokenHandler.ValidateToken() || EncryptManager.Decrypt(System.ServiceModel.Web.WebOperationContext.Current.IncomingRequest.Headers["Authorization"]).Split('|')[0] != tokenRequest.UserId.ToString())
+            {
+                tokenRequest.Token = "Invalid Token";
+                tokenRequest.Status = "Failed";
+            }
             else
             {
                 using (MobileApp_Entities dbEntities = new MobileApp_Entities())
