@@ -38,7 +38,7 @@ namespace MobileApp.DAL
                     if (!Object.Equals(user, null))
                     {
                         retVal = GetUserLanguage(Convert.ToInt32(user.UserId), Convert.ToBoolean(user.IsSubUser));
-                        var Tax = context.MobileTaxDetails.Find(TaxId);
+                        var Tax = context.MobileTaxDetails.Where(x => x.TaxId == TaxId && x.UserId == user.UserId).FirstOrDefault();
                         context.Entry(Tax).State = EntityState.Deleted;
                         context.SaveChanges();
                         if (!Convert.ToBoolean(user.IsSubUser) && !Object.Equals(Tax, null))
@@ -142,7 +142,7 @@ namespace MobileApp.DAL
                             UserId = invitee.UserId;
                         }
 
-                        var dbDiscount = context.MobileDiscount.Where(x => x.DiscountID == DiscountId).FirstOrDefault();
+                        var dbDiscount = context.MobileDiscount.Where(x => x.DiscountID == DiscountId && x.CreatedBy == UserId).FirstOrDefault();
                         if (dbDiscount != null)
                         {
                             if (dbDiscount.IsDelete)

@@ -276,7 +276,7 @@ namespace MobileApp.DAL
                     {
                         UserLanguage = GetUserLanguage(Convert.ToInt32(objUserDetails.UserId), Convert.ToBoolean(objUserDetails.IsSubUser));
                     }
-                    var objInvoiceDetails = objEntity.InvoiceDetails.Where(x => x.InvoiceNumber == invoiceNumber).FirstOrDefault();
+                    var objInvoiceDetails = Object.Equals(objUserDetails, null) ? null : objEntity.InvoiceDetails.Where(x => x.InvoiceNumber == invoiceNumber && (x.UserId == objUserDetails.UserId || x.UserId == objUserDetails.Parent_UserId)).FirstOrDefault();
                     if (!Object.Equals(objInvoiceDetails, null))
                     {
 

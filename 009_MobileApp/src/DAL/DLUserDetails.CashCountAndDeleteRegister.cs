@@ -189,7 +189,7 @@ namespace MobileApp.DAL
                     }
                     else if (registerRequest.RegisterId > 0)
                     {
-                        AddRegister registerData = entity.AddRegister.Where(x => x.CT_UserId == registerRequest.RegisterId).FirstOrDefault();
+                        AddRegister registerData = entity.AddRegister.Where(x => x.CT_UserId == registerRequest.RegisterId && x.ParentUserId == userId).FirstOrDefault();
                         if (registerData != null)
                         {
                             registerData.ModifiedBy = objuser.UserId;
