@@ -358,7 +358,7 @@ namespace MobileApp.DAL
                                                                          Amount = Convert.ToDouble(string.Format("{0:0.00}", x.Amount)),
                                                                          TotalAmount = Convert.ToDouble(string.Format("{0:0.00}", x.TotalAmount)),
                                                                          CardNumber = string.IsNullOrEmpty(x.CardNumber) ? string.Empty : EncryptManager.Decrypt(x.CardNumber),
-                                                                         CVV = string.IsNullOrEmpty(x.CVV) ? string.Empty : EncryptManager.Decrypt(x.CVV),
+                                                                         CVV = string.Empty,
                                                                          ExpiryDate = string.IsNullOrEmpty(x.ExpiryDate) ? string.Empty : EncryptManager.Decrypt(x.ExpiryDate),
                                                                          CardHolderName = string.IsNullOrEmpty(x.CardHolderName) ? string.Empty : EncryptManager.Decrypt(x.CardHolderName),
                                                                          Comments = x.Comments,
