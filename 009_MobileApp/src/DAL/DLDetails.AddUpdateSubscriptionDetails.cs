@@ -214,7 +214,7 @@ namespace MobileApp.DAL
 
                             if (CheckReceiptNumberAlreadyExists(receiptNumber) > 0)
                             {
-                                receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 12);
+                                receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 9);
                             }
 
                             invoiceDetailsRequest.ReceiptNumber = receiptNumber;
@@ -277,7 +277,7 @@ namespace MobileApp.DAL
 
                             if (CheckReceiptNumberAlreadyExists(receiptNumber) > 0)
                             {
-                                receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 12);
+                                receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 9);
                             }
 
                             invoiceDetailsRequest.ReceiptNumber = receiptNumber;
@@ -363,7 +363,7 @@ namespace MobileApp.DAL
 
                                 if (CheckReceiptNumberAlreadyExists(receiptNumber) > 0)
                                 {
-                                    receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 12);
+                                    receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 9);
                                 }
 
                                 invoiceDetailsRequest.ReceiptNumber = receiptNumber;
@@ -420,7 +420,7 @@ namespace MobileApp.DAL
 
                                 if (CheckReceiptNumberAlreadyExists(receiptNumber) > 0)
                                 {
-                                    receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 12);
+                                    receiptNumber = (Get6Digits() + Get6Digits()).Substring(3, 9);
                                 }
 
                                 invoiceDetailsRequest.ReceiptNumber = receiptNumber;
