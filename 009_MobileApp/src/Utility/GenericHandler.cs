@@ -23,7 +23,8 @@ namespace MobileApp.Utility
 {
     public class GenericHandler
     {
-        public static StringBuilder TraceLog = new StringBuilder();
+        [ThreadStatic] private static StringBuilder traceLog;
+        public static StringBuilder TraceLog { get { return traceLog ?? (traceLog = new StringBuilder()); } }
         private const string datawireHeaderXML = "<?xml version='1.0' encoding='UTF-8'?><!DOCTYPE Request PUBLIC '-//Datawire Communication Networks INC//DTD VXN XML Version 3.0//EN' 'http://www.datawire.net/xmldtd/srs.dtd'>";
         #region Utilities
 
