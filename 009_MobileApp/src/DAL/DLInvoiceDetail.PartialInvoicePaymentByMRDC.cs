@@ -680,7 +680,7 @@ namespace MobileApp.DAL
                                                 }
                                                 objInvoiceDetailsdata.IssueDate = objInvoiceDetailsdata.IssueDate;
                                                 objInvoiceDetailsdata.ActualTotalAmount = objInvoiceDetailsdata.ActualTotalAmount;
-                                                objTransactionResponse = objDLDetails.GetTransactionDetail(Convert.ToInt32(paymentDetailId));
+                                                if (!string.IsNullOrEmpty(paymentDetailId)) objTransactionResponse = objDLDetails.GetTransactionDetail(Convert.ToInt32(paymentDetailId));
                                                 ErrorLogging.LogInfo("Send response for Mailer Body:");
                                                 var mailerBody = objDLDetails.PopulateMailerBody(objInvoiceDetailsdata, merchantInfo, invoiceDetailRequest.CustomerInfo, invoiceDetailRequest.Items, invoiceDetailRequest.TenderType, objTransactionResponse, objPaymentDetails, isreviewgenerationenable, IsReceiptLogoFlagEnable, null, null);
                                                 ErrorLogging.LogInfo("Final Response:");
