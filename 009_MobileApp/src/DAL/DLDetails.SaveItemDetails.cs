@@ -18,7 +18,6 @@ namespace MobileApp.DAL
             MobilePaymentDetail mobilePaymentDetail = new MobilePaymentDetail();
             string OrderItemIds = string.Empty;
             string SplitItemIds = string.Empty;
-            double TotalDineInAmount = 0;
             try
             {
                 using (MobileApp_Entities entities = new MobileApp_Entities())
@@ -73,9 +72,10 @@ namespace MobileApp.DAL
                                 var totalAmount = 0.00;
                                 var subtotalCount = 0;
                                 var subtotalAmount = 0.00;
+                                double TotalDineInAmount = 0;
                                 using (MobileApp_Entities entity = new MobileApp_Entities())
                                 {
-                                    if (itemDetails.Category == "Dine-In")
+                                    if (invoice.Category == "Dine-In")
                                     {
                                         var totalCheckinDetails = entity.CheckinDetails.Where(c => c.CheckinID == invoiceDetailRequest.CheckinID).ToList();
                                         var totalInvoices = entity.MobileInvoices.Where(c => c.CheckInId == invoiceDetailRequest.CheckinID && c.IsRetail == false
@@ -97,8 +97,7 @@ namespace MobileApp.DAL
                                         // invoice's fractional part is dropped.
                                         var invoiceTotalSum = totalInvoices.Sum(c => (int?)c.invoice.TotalDue) ?? 0;
                                         // With no dine-in invoices for this check-in, the party
-                                        // size is ignored and TotalDineInAmount keeps its last
-                                        // value.
+                                        // size is ignored and TotalDineInAmount stays 0.
                                         if (totalInvoices.Count == 0)
                                         {
                                             subtotalCount = 0;
@@ -117,7 +116,7 @@ namespace MobileApp.DAL
                                                     // subtotal and the result is floored at zero. For
                                                     // example, 60 - 20 gives 40, and 60 - 75 gives 0,
                                                     // rounded to 2 decimals.
-                                                    TotalDineInAmount = Math.Round((double)((subtotalAmount - itemDetails.Amount) > 0 ? subtotalAmount - itemDetails.Amount : 0), 2);
+                                                    TotalDineInAmount = Math.Round((double)((subtotalAmount - invoice.Amount) > 0 ? subtotalAmount - invoice.Amount : 0), 2);
                                                     subtotalCount = 0;
                                                 }
                                                 else
@@ -287,9 +286,9 @@ namespace MobileApp.DAL
                                             {
                                                 // Only modifiers that belong to a group are checked
                                                 // against a sales limit.
-                                                if (mobileItemModifier.ModifierGroupID > 0)
+                                                if (modifier.ModifierGroupID > 0)
                                                 {
-                                                    var m = entity.ModifierGroups.Where(x => x.ModifierGroupID == mobileItemModifier.ModifierGroupID).FirstOrDefault();
+                                                    var m = entity.ModifierGroups.Where(x => x.ModifierGroupID == modifier.ModifierGroupID).FirstOrDefault();
                                                     if (m != null)
                                                     {
                                                         if (m.RestrictionType == 2)
@@ -297,15 +296,15 @@ namespace MobileApp.DAL
                                                             // Contains matches any stored modifier name that
                                                             // includes this one, and the quantities of all
                                                             // matching rows in the group are summed.
-                                                            var itemSold = entity.MobileItemModifier.Where(x => x.Modifier != null && x.Modifier.Contains(mobileItemModifier.Modifier)
-                                                             && x.ModifierGroupID == mobileItemModifier.ModifierGroupID).Sum(x => x.Quantity);
+                                                            var itemSold = entity.MobileItemModifier.Where(x => x.Modifier != null && x.Modifier.Contains(modifier.Modifier)
+                                                             && x.ModifierGroupID == modifier.ModifierGroupID).Sum(x => x.Quantity);
                                                             // Restriction type 2 caps sales at the group
                                                             // Quantity. Reaching the cap exactly deactivates the
                                                             // modifier, staying below it reactivates it, and
                                                             // going above it leaves the flag as it is.
                                                             if (itemSold <= m.Quantity)
                                                             {
-                                                                var mStatus = entity.Modifiers.Where(x => x.ModifierGroupID == mobileItemModifier.ModifierGroupID && x.Name == mobileItemModifier.Modifier).FirstOrDefault();
+                                                                var mStatus = entity.Modifiers.Where(x => x.ModifierGroupID == modifier.ModifierGroupID && x.Name == modifier.Modifier).FirstOrDefault();
 
                                                                 if (mStatus != null && itemSold == m.Quantity)
                                                                 {
@@ -359,6 +358,7 @@ namespace MobileApp.DAL
                             {
                                 // Item taxes are saved in the background on a separate context, so
                                 // they may not be committed yet when this method returns.
+                                var itemId = itemDetails.ItemId;
                                 Task.Factory.StartNew(() =>
                                 {
                                     using (MobileApp_Entities entity = new MobileApp_Entities())
@@ -370,7 +370,7 @@ namespace MobileApp.DAL
                                                 TaxID = itemTaxes.TaxId,
                                                 TaxName = itemTaxes.TaxName,
                                                 TaxValue = Convert.ToDouble(itemTaxes.TaxValue),
-                                                ItemId = itemDetails.ItemId,
+                                                ItemId = itemId,
                                                 IsActive = true,
                                                 InvoiceId = InvoiceID,
                                                 Percentage = itemTaxes.Percentage
