@@ -144,11 +144,14 @@ namespace MobileApp.TaskViewModels
                             if (!string.IsNullOrWhiteSpace(projectId))
                             {
                                 // If the id is not in ProjectItems, selectedProject is null and
-                                // the next line throws.
+                                // the clone keeps its project.
                                 selectedProject = ProjectItems.Find(e => e.Id.Equals(projectId));
-                                TaskClone.Project = selectedProject;
-                                TaskClone.ProjectId = selectedProject.Id;
-                                TaskClone.FolderSelected = selectedProject;
+                                if (selectedProject is not null)
+                                {
+                                    TaskClone.Project = selectedProject;
+                                    TaskClone.ProjectId = selectedProject.Id;
+                                    TaskClone.FolderSelected = selectedProject;
+                                }
                             }
                         }
                     }
