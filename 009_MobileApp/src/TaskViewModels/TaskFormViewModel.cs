@@ -1480,9 +1480,9 @@ namespace MobileApp.TaskViewModels
                 }
 
                 var token1 = await GetToken().ConfigureAwait(true);
-                // Takes the first responsible entry and assumes it belongs to the current user;
-                // First throws if the task has no responsible entries.
-                var taskResponsableId = SelectedTask.TaskResponsable.First().Id;
+                // Takes the current user's responsible entry; First throws if the task has none
+                // for the current user.
+                var taskResponsableId = SelectedTask.TaskResponsable.First(e => e.UserId.Equals(UserConfigurations.Id)).Id;
 
                 var request1 = new DeleteTaskResponsableRequest(taskResponsableId);
                 var (statusCode1, _) = await UnitOfWork.TaskResponsableRepository.DeleteByIdAsync(request1, token1)
