@@ -55,6 +55,7 @@ namespace MobileApp.TaskViews
                 var finishBox = new Frame { Padding = 2, HasShadow = false, WidthRequest = 20, HeightRequest = 20 };
                 finishBox.SetBinding(Frame.BorderColorProperty, nameof(SubtaskDTO.FinishCheckBoxColor));
                 var finishTap = new TapGestureRecognizer();
+                finishTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.UpdateSubtaskFinishDateAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 // The "." path passes the whole SubtaskDTO as the parameter, so one shared command
                 // can tell which card was tapped.
                 finishTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
