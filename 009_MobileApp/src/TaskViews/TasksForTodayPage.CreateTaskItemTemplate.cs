@@ -117,6 +117,7 @@ namespace MobileApp.TaskViews
                 };
 
                 var itemTap = new TapGestureRecognizer();
+                itemTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SelectedTaskAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TasksForTodayPage))));
                 // The tap passes the whole task as the command parameter.
                 itemTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
@@ -126,8 +127,8 @@ namespace MobileApp.TaskViews
                     Children = { colorBar, finishCheckBox, contentLayout, personalCheckIcon, collaboratorLabel }
                 };
                 rowLayout.GestureRecognizers.Add(itemTap);
-                // This sets the row's own context to the item, which the checkbox and tap bindings
-                // above also point at.
+                // This sets the row's own context to the item, which the checkbox and tap parameter
+                // bindings above also point at.
                 rowLayout.SetBinding(BindableObject.BindingContextProperty, ".");
 
                 return rowLayout;
