@@ -682,11 +682,9 @@ namespace MobileApp
                             }
                         }
 
-                        // Null when the child has no NotifySettings row. Any non-empty text for
-                        // that child then throws on the flag access, and because this is outside
-                        // the try block the exception leaves the method with UpdateBusy still
-                        // true.
-                        NotifySettings notifyS = AppSetting.Get.dbClass.Table<NotifySettings>().FirstOrDefault(i => i.UserId == xitem.Id);
+                        // A child with no NotifySettings row yet gets the settings the home page
+                        // writes for a new child: every notification on.
+                        NotifySettings notifyS = AppSetting.Get.dbClass.Table<NotifySettings>().FirstOrDefault(i => i.UserId == xitem.Id) ?? new NotifySettings { UserId = xitem.Id, SkudNotify = true, MarkValueNotify = true, BillNotify = true, HomeworkNotify = true, MessageNotify = true, NewsNotify = true, Active = true };
 
                         if (!AppSetting.sub_Temp)
                         {

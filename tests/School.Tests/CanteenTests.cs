@@ -75,6 +75,18 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task PushNotifiesAChildWithNoNotificationSettingsStoredYet()
+        {
+            await LogIn();
+            SchoolFixture.Office("mark?userId=1&value=4&disciplineId=1");
+
+            SchoolFixture.Run(School.Program.ReceivePush);
+
+            Assert.Contains("[notification] Иванов Пётр Сергеевич: ", SchoolFixture.Printed.ToString());
+            Assert.False(AppSetting.UpdateBusy);
+        }
+
+        [Fact]
         public async Task SyncRefusedOrOfflineStoresNothing()
         {
             await LogIn();
