@@ -104,11 +104,10 @@ namespace MobileApp.Views
                     sl.FIO = item.surname + " " + item.firstname + " " + item.middlename;
                     studList.Add(sl);
                 }
-
-                // The same two stacks are added again on every pass through the loop.
-                MainStackLayoutKlass.Children.Add(StackLayoutKlass);
-                MainStackLayoutStudents.Children.Add(StackLayoutStudents);
             }
+
+            MainStackLayoutKlass.Children.Add(StackLayoutKlass);
+            MainStackLayoutStudents.Children.Add(StackLayoutStudents);
 
             teachersList.Children.Add(MainStackLayoutKlass);
 
