@@ -290,10 +290,9 @@ namespace MobileApp.Views
                     avgmark = "-.--";
 
                 grid.Children.Add(new Label { Text = avgmark, FontSize = 15, Style = (Style)Application.Current.Resources["tabel_black_label"], FontAttributes = FontAttributes.Bold, LineBreakMode = LineBreakMode.WordWrap, VerticalOptions = LayoutOptions.Start, HorizontalTextAlignment = TextAlignment.Center }, 3, tabel.PeriodIndex - 1);
-
-                // The same grid instance is added to the stack once per period, inside the loop.
-                stack.Children.Add(grid);
             }
+
+            stack.Children.Add(grid);
 
             frameall.Content = stack;
 
