@@ -53,8 +53,8 @@ namespace MobileApp.Android.Activities
 
         public override void OnBackPressed()
         {
-            base.OnBackPressed();
             doFinish();
+            base.OnBackPressed();
         }
 
         void doFinish ()
