@@ -7,9 +7,15 @@ using MobileApp.Shared.Models.Startup;
 using MobileApp.Shared.Processors;
 using MobileApp.Shared.Services;
 using MobileApp.Shared.Utils;
+using NorroTor;
+using NorroTor.Extensions;
 using QuaroNo.Response;
 using ZalriFen.Frontend.Shared.Modules.Authentication.Enums;
 using ZalriFen.Frontend.Shared.Modules.BankAccount.Models;
+using ZalriFen.Frontend.Shared.Modules.ChangePassword.Enums;
+using ZalriFen.Frontend.Shared.Modules.ChangePassword.Interfaces;
+using ZalriFen.Frontend.Shared.Modules.ChangePassword.Requests;
+using ZalriFen.Frontend.Shared.Modules.ChangePassword.Responses;
 using ZalriFen.Frontend.Shared.Modules.Beneficiaries.Models;
 using ZalriFen.Frontend.Shared.Modules.PaymentFiles.Models;
 using ZalriFen.Frontend.Shared.Modules.RecurringTransfers.Enums;
@@ -157,6 +163,26 @@ public class RuleTests
         {
             Assert.IsType(exception, await Record.ExceptionAsync(() => finish));
         }
+    });
+
+    [Fact]
+    public void APinChangedOnAKeyOfTheOldFormatOpensItInTheNewOne() => Device.Run(async () =>
+    {
+        var platform = new BankApp.DevicePlatform();
+        var user = new EnrolledUser(platform);
+        var parts = user.User.EncryptedPrivateKey.Split('#');
+        var oldKey = Device.SecurityApi.GenerateTransmissionKeyWithSaltAndIvBasedOn(EnrolledUser.Pin, Convert.FromBase64String(parts[1]), Convert.FromBase64String(parts[2]), true);
+        user.User.EncryptedPrivateKey = $"{Convert.ToBase64String(Device.SecurityApi.For(user.KeyPair.ExportPrivateKey()).EncryptAes(oldKey.Key, oldKey.Iv).AsByteArray())}#{parts[1]}#{parts[2]}";
+        user.User.IsOudePubliekeSleutel = true;
+        var (changePassword, fake) = FakeController.Create<IChangePasswordController>();
+        fake.On<ChangePasswordConfirmRequest>("ChangePasswordConfirm", _ => new ChangePasswordConfirmResponse { ResultCode = ChangePasswordResult.Success });
+        var service = new ChangePasswordService(platform, new LogHandler(), new InstallationProcessor(), Device.SecurityApi, changePassword, FakeController.Create<ISettingsService>().Controller);
+
+        await service.ChangePasswordConfirm(EnrolledUser.InstallationFileName, [], user.User.EncryptedPrivateKey, "c", EnrolledUser.Pin, "13579", "13579");
+
+        var request = fake.Last<ChangePasswordConfirmRequest>();
+        var signature = new InstallationProcessor().GetSignature(Device.SecurityApi, null, "13579", "c", $"{request.EncryptedPrivateKey}#{request.Salt}#{request.Iv}", user.User.IsOudePubliekeSleutel);
+        Assert.True(user.Signed("c", signature));
     });
 
     [Theory]

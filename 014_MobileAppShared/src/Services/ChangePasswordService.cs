@@ -85,10 +85,10 @@ namespace MobileApp.Shared.Services
             // decryption below fails or returns unusable bytes.
             var oldTransmissionKey = SecurityApi.GenerateTransmissionKeyBasedOn(currentPin, oldKeyParameters.Salt, oldKeyParameters.Iv, currentUser.IsOudePubliekeSleutel, true);
 
-            // The new key reuses the old salt and the IV of the old transmission key, and only the
-            // PIN changes; the request therefore sends this IV and salt so the server can store
-            // them with the re-encrypted key.
-            var newTransmissionKey = SecurityApi.GenerateTransmissionKeyWithSaltAndIvBasedOn(newPin, oldKeyParameters.Salt, oldTransmissionKey.Iv, currentUser.IsOudePubliekeSleutel);
+            // The new key reuses the old salt and the IV of the old transmission key with the new
+            // PIN, in the new key format as the flag is cleared below; the request therefore sends
+            // this IV and salt so the server can store them with the re-encrypted key.
+            var newTransmissionKey = SecurityApi.GenerateTransmissionKeyWithSaltAndIvBasedOn(newPin, oldKeyParameters.Salt, oldTransmissionKey.Iv, false);
 
             // Decrypteer private key met old info 
             var plainPrivateKey = SecurityApi.For(oldKeyParameters.EncryptedPrivateKey).DecryptAes(oldTransmissionKey.Key, oldTransmissionKey.Iv).AsByteArray();
