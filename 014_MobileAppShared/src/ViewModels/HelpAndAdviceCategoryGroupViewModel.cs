@@ -80,13 +80,13 @@ namespace MobileApp.Shared.ViewModels
         {
             System.Collections.Generic.IEnumerable<HelpAndAdviceCategory> helpAndAdviceCategories = null;
 
+            // The busy flag drops repeat taps while a load is running. It is set through the
+            // field, so IsBusy bindings are not notified.
+            if (isBusy)
+                return;
+
             try
             {
-                // The busy flag drops repeat taps while a load is running. It is set through the
-                // field, so IsBusy bindings are not notified.
-                if (isBusy)
-                    return;
-
                 isBusy = true;
 
                 if (!Helpers.CommonHelper.HasConnectivity)
