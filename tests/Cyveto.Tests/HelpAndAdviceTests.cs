@@ -1,4 +1,8 @@
+using System.Threading.Tasks;
+using MobileApp.Shared.CustomControls;
 using MobileApp.Shared.ViewModels;
+using MobileApp.Shared.Views;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Cyveto.Tests
@@ -19,5 +23,25 @@ namespace Cyveto.Tests
 
             Assert.True(viewModel.IsBusy);
         }
+
+        [Fact]
+        public void The_page_shown_again_alerts_when_the_connection_drops() => FormsDevice.Device.Run(() =>
+        {
+            var page = new HelpAndAdvice();
+            page.SendAppearing();
+            page.SendDisappearing();
+            page.SendAppearing();
+            try
+            {
+                FormsDevice.Device.SetOnline(false);
+
+                Assert.Equal("Ooops - no internet connection!", page.FindByName<AlertLabel>("alertLabel").Text);
+            }
+            finally
+            {
+                FormsDevice.Device.SetOnline(true);
+            }
+            return Task.CompletedTask;
+        });
     }
 }

@@ -22,20 +22,18 @@ namespace MobileApp.Shared.Views
            _helpAndAdviceCategoryGroupViewModel = new HelpAndAdviceCategoryGroupViewModel(Navigation);
 
            BindingContext = _helpAndAdviceCategoryGroupViewModel;
-
-           // Wired up once per construction but wired down on every disappearance.
-           alertLabel.ConnectivityAlertWireUp("Ooops - no internet connection!");
         }
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
 
-            // Subscribed on each appearance and removed in OnDisappearing, so repeat visits never
-            // stack handlers.
+            // Subscribed and wired up on each appearance and removed in OnDisappearing, so repeat
+            // visits never stack handlers.
             MessagingCenter.Subscribe<HelpAndAdviceCategoryGroupViewModel>(this,
                                                                            MessagingCenterConstants.NoConnectivityException,
                                                                            OnNoConnectivityException);
+            alertLabel.ConnectivityAlertWireUp("Ooops - no internet connection!");
 
             // Only an empty list triggers a load; later refreshes come from pull-to-refresh or
             // tapping a category header.
