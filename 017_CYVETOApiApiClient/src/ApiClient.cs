@@ -46,13 +46,13 @@ namespace CYVETO.Api.ApiClient
     }
 
     /// <summary>
-    /// Passing a null environment makes the base constructor dereference it, so this throws
-    /// NullReferenceException rather than returning an instance.
+    /// The first call's environment and connectivity service make the shared instance; it has no
+    /// session, so it sends no bearer token or correlation id.
     /// </summary>
-    public static ApiClient GetAnonymousInstance()
+    public static ApiClient GetAnonymousInstance(IEnvironmentContext environment, IConnectivityCheckService connectivityCheckService)
     {
       if (anonymousUseApiClient == null)
-        anonymousUseApiClient = new ApiClient(null, null, null, null);
+        anonymousUseApiClient = new ApiClient(environment, null, null, connectivityCheckService);
 
       return anonymousUseApiClient;
     }

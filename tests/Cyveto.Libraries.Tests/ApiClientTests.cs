@@ -114,6 +114,18 @@ namespace Cyveto.Libraries.Tests
         }
 
         [Fact]
+        public async Task AnonymousInstance_SendsTheCommonHeaders_WithoutAToken()
+        {
+            using var api = new LocalApi();
+
+            await ApiClient.GetAnonymousInstance(new TestEnvironment { ApiUriBase = api.BaseUri }, new TestConnectivity()).Post("api/v1/a");
+
+            var request = Assert.Single(api.Requests);
+            Assert.Equal("CYVETO", request.Headers["X-Company"]);
+            Assert.Null(request.Headers["Authorization"]);
+        }
+
+        [Fact]
         public async Task Get_WithItsOwnTimeout_ReportsTimeout_AfterEarlierCalls()
         {
             using var api = new LocalApi();
