@@ -279,13 +279,13 @@ namespace MobileApp.Ui.Controls
                 }
                 else
                 {
-                    await NavigationState.NavigationPage.DisplayAlert(Translations.GlobalResources.GeneralInformation, Translations.GlobalResources.PermissionSpeechRequest, Translations.GlobalResources.Ok);
+                    await NavigationState.NavigationPage.DisplayAlert(Translations.GlobalResources.GeneralInformation, Translations.GlobalResources.PermissionMicrophoneRequest, Translations.GlobalResources.Ok);
                 }
 
             }
             else
             {
-                await NavigationState.NavigationPage.DisplayAlert(Translations.GlobalResources.GeneralInformation, Translations.GlobalResources.PermissionMicrophoneRequest, Translations.GlobalResources.Ok);
+                await NavigationState.NavigationPage.DisplayAlert(Translations.GlobalResources.GeneralInformation, Translations.GlobalResources.PermissionSpeechRequest, Translations.GlobalResources.Ok);
             }
         }
 
