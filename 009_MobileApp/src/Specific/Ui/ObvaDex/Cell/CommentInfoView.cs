@@ -591,10 +591,10 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                 if (checkPermission == true)
                     this.InitSpeechRecognition();
                 else
-                    await NavigationState.NavigationPage.DisplayAlert(MobileApp.Resources.GlobalResources.GeneralInformation, MobileApp.Resources.GlobalResources.PermissionSpeechRequest, MobileApp.Resources.GlobalResources.Ok);
+                    await NavigationState.NavigationPage.DisplayAlert(MobileApp.Resources.GlobalResources.GeneralInformation, MobileApp.Resources.GlobalResources.PermissionMicrophoneRequest, MobileApp.Resources.GlobalResources.Ok);
             }
             else
-                await NavigationState.NavigationPage.DisplayAlert(MobileApp.Resources.GlobalResources.GeneralInformation, MobileApp.Resources.GlobalResources.PermissionMicrophoneRequest, MobileApp.Resources.GlobalResources.Ok);
+                await NavigationState.NavigationPage.DisplayAlert(MobileApp.Resources.GlobalResources.GeneralInformation, MobileApp.Resources.GlobalResources.PermissionSpeechRequest, MobileApp.Resources.GlobalResources.Ok);
         }
 
         private void InitSpeechRecognition()

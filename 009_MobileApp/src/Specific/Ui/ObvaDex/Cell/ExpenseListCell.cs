@@ -906,12 +906,12 @@ namespace MobileApp.Specific.Ui.ObvaDex.Cell
                 }
                 else
                 {
-                    await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.PermissionSpeechRequest, GlobalResources.Ok);
+                    await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.PermissionMicrophoneRequest, GlobalResources.Ok);
                 }
             }
             else
             {
-                await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.PermissionMicrophoneRequest, GlobalResources.Ok);
+                await NavigationState.NavigationPage.DisplayAlert(GlobalResources.GeneralInformation, GlobalResources.PermissionSpeechRequest, GlobalResources.Ok);
             }
         }
 
