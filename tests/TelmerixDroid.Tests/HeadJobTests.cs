@@ -254,6 +254,22 @@ namespace TelmerixDroid.Tests
         }
 
         [Fact]
+        public void GalleryElementShowsItsPicturesOnTheHead()
+        {
+            var pictures = Enumerable.Range(1, 6).Select(i => new DataContentPageElement { Type = (int)ElementType.Image, Image = $"data/pictures/p{i}.jpg" }).ToArray();
+            var element = new DataContentPageElement { Type = (int)ElementType.GalleryOnlyForPictures, Childs = pictures, DesignStylePage = DesignStylePage.Default };
+            var renderer = new ImageGalleryRenderer(MainActivity.Instance);
+            FormsDevice.Device.Run(() =>
+            {
+                renderer.SetElement(new MobileApp.Ui.ViewElement.ImageGalleryElement(null, element));
+                return System.Threading.Tasks.Task.CompletedTask;
+            });
+            // More than five pictures: the head counts them over the pager.
+            var shown = renderer.Control;
+            Assert.Contains("1 / 6", Enumerable.Range(0, shown.ChildCount).Select(shown.GetChildAt).OfType<Android.Widget.TextView>().Select(t => t.Text));
+        }
+
+        [Fact]
         public void BeaconHookReadyBeforeAnyContentIsLoadedDoesNotCrash()
         {
             var content = LogicState.CurrentDataContent;

@@ -5,6 +5,7 @@ using MobileApp.Logic.Service;
 using MobileApp.Ui.DefaultView;
 using MobileApp.Ui.Helper;
 using MobileApp.Ui.Pages;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Diacritics.Extensions;
 using Xamarin.Forms;
@@ -22,10 +23,11 @@ namespace MobileApp.Ui.ViewElement
         {
             this.parent = parent;
 
-            // The image containers are built here but not used anywhere in the shown code.
+            // The image containers, one per child in the children's order, are the gallery's items.
             var imageContainers = element.Childs
                 .Select(item => new ImageContainer { FileLink = ExternalApi.PictureAbsolutePathCropWidthHeight(item.Image, -1, (int)HeightRequest, -1), FileName = item.Image, Element = item.SingleImageViewerEnabled? item : null })
                 .ToList();
+            ItemsSource = new ObservableCollection<ImageContainer>(imageContainers);
 
             ImageTouch += (sender, args) =>
             {
