@@ -80,16 +80,16 @@ namespace MobileApp.Droid.Control
         }
 
         /// <summary>
-        /// The bitmap is drawn before the null check below, so OnDraw must not run before
-        /// DefineSize has created it.
+        /// Until DefineSize has created the bitmap, a draw pass draws neither the bitmap nor the
+        /// lines.
         /// </summary>
         protected override void OnDraw(Canvas canvas)
         {
             base.OnDraw(canvas);
-            canvas.DrawBitmap(this.canvasBitmap, 0, 0, this.canvasPaint);
 
             if (this.canvasBitmap != null)
             {
+                canvas.DrawBitmap(this.canvasBitmap, 0, 0, this.canvasPaint);
                 foreach (Line item in this.lines)
                 {
                     this.drawPaint.Color = item.Color;
