@@ -160,12 +160,12 @@ namespace MobileApp
                 await App.ExecuteIfConnected(async () =>
                 {
                     bool showAlert = false;
+                    if (ViewModel.IsBusy)
+                    {
+                        return;
+                    }
                     try
                     {
-                        if (ViewModel.IsBusy)
-                        {
-                            return;
-                        }
                         ViewModel.IsBusy = true;
                         RegisterStack.IsVisible = false;
                         ViewModel.IndicatorMsg = AppResources.SendingOtp;
@@ -291,13 +291,13 @@ namespace MobileApp
                 await App.ExecuteIfConnected(async () =>
                 {
                     bool showAlert = false;
+                    if (ViewModel.IsBusy)
+                    {
+                        return;
+                    }
                     try
                     {
                         bool isSuccess = false;
-                        if (ViewModel.IsBusy)
-                        {
-                            return;
-                        }
                         ViewModel.IsBusy = true;
                         ViewModel.IndicatorMsg = AppResources.ValidatingOTP;
                         layoutActivityIndicator.IsVisible = true;

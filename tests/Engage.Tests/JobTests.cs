@@ -75,6 +75,14 @@ public class JobTests : IDisposable
     }
 
     [Fact]
+    public void ENG_3_SignUp_SendCodeTappedAgainWhileSending_TextsOnce()
+    {
+        var screen = Run("tap 9", "type 2 5202P", "type 3 99887766", "tap 4", "tap 4", "tap 4", "wait 3000");
+
+        Assert.Equal(2, screen.Split("[toast Info] INFOTEXT: OTPSendTo").Length);
+    }
+
+    [Fact]
     public void ENG_4_ForgotPassword_ResetThroughTheTextedCode()
     {
         var screen = Run("tap 8", "type 4 4101P", "tap 5", "wait 2000", "tap 6", "wait 2000", Code("type 10"), "tap 11", "wait 3000",
