@@ -141,12 +141,12 @@ namespace MobileApp
 
                 var showAlert = false;
 
+                if (ViewModel.IsBusy) return;
                 try
                 {
                     var item = (CustomerAccountModel)e.Item;
 
                     // Do work
-                    if (ViewModel.IsBusy) return;
                     ViewModel.IsBusy = true;
                     ViewModel.IndicatorMsg = Resx.AppResources.LoadingIndicator; // set indicator msg
 
