@@ -192,9 +192,9 @@ namespace MobileApp
             await App.ExecuteIfConnected(async () =>
             {
                 var showAlert = false;
+                if (ViewModel.IsBusy) return;
                 try
                 {
-                    if (ViewModel.IsBusy) return;
                     // An InvoiceID of 0 or less means no invoice was loaded, and the user gets the
                     // invoice-not-found toast.
                     if (InvoiceID > 0)
