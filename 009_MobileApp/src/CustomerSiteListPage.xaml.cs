@@ -99,6 +99,7 @@ namespace MobileApp
             await App.ExecuteIfConnected(async () =>
             {
                 bool showAlert = false;
+                if (ViewModel.IsBusy) return;
                 try
                 {
                     var item = (CustomerSiteModel)e.Item;
