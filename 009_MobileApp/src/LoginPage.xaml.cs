@@ -213,6 +213,7 @@ namespace MobileApp
                     {
                         bool showAlert = false;
 
+                        if (ViewModel.IsBusy) return;
                         try
                         {
                             if (!ViewModel.IsBusy)
