@@ -225,6 +225,7 @@ namespace MobileApp
                 {
                     var showAlert = false;
 
+                    if (ViewModel.IsBusy) return;
                     try
                     {
                         if (!ViewModel.IsBusy)
@@ -349,6 +350,7 @@ namespace MobileApp
                         // Choosing the language already in use does nothing.
                         if (code != AppResources.Culture.Name)
                         {
+                            if (ViewModel.IsBusy) return;
                             try
                             {
                                 if (!ViewModel.IsBusy)
