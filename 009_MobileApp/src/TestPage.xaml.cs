@@ -64,10 +64,12 @@ namespace MobileApp
 				await App.ExecuteIfConnected(async () =>
 				{
 					bool showAlert = false;
+					// A tap made while a lookup is running returns before the try, so the finally
+					// block does not clear IsBusy and the indicator of that lookup.
+					if (ViewModel.IsBusy)
+						return;
 					try
 					{
-						// A tap made while a lookup is running skips the body, but the finally
-						// block still runs and clears IsBusy and the indicator.
 						if (!ViewModel.IsBusy)
 						{
 							ViewModel.IsBusy = true;
