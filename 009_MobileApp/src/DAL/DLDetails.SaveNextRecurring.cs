@@ -29,8 +29,11 @@ namespace MobileApp.DAL
             int Createdby = 0;
             int RecurringScheduleID = 0;
             string receiptURL = ConfigurationManager.AppSettings["MobileInvoiceURL"];
+            System.Data.Entity.DbContextTransaction transaction = null;
             try
             {
+                if (databaseEntities.Database.CurrentTransaction == null)
+                    transaction = databaseEntities.Database.BeginTransaction();
                 Createdby = objMerchantInfo.UserId;
                 GetUserLanguage(Convert.ToInt32(ParentInvoiceDetails.UserId), Convert.ToBoolean(ParentInvoiceDetails.IsSubUser));
                 //Insert invoice detail                    
@@ -493,12 +496,22 @@ namespace MobileApp.DAL
                 responseData.SendInvoice = invoiceDetailRequest.SendInvoice;
 
                 responseData.InvoiceNumber = nextInvoiceNumberStr;
+                if (transaction != null)
+                    transaction.Commit();
                 response.ResponseData = responseData;
 
             }
             catch (Exception ex)
             {
                 ErrorLogging.LogError(ex);
+                if (transaction != null)
+                    transaction.Rollback();
+                throw;
+            }
+            finally
+            {
+                if (transaction != null)
+                    transaction.Dispose();
             }
 
             return response;
