@@ -254,7 +254,8 @@ namespace MobileApp.DAL
                             var mobileDetails = objEntity.MobileSubscriptionDetails.Find(mobileSubscriptionDetails.SubscriptionId);
                             mobileDetails.InvoiceNumber = invoiceNumber;
                             objEntity.SaveChanges();
-
+                            subscriptionDetailsResponse.Status = GenericHandler.GetResourceValue(MessageLog.Success.ToString(), Language);
+                            subscriptionDetailsResponse.StatusCode = MobileAppStaticValue.statusCodeSuccess;
                         }
                         else
                         {
@@ -310,8 +311,8 @@ namespace MobileApp.DAL
                             resendRequest.PhoneNumber = subscriptionDetailsRequest.ReceiptMobileNumber;
                             resendRequest.EmailId = subscriptionDetailsRequest.ReceiptEmailId;
                             var response = ResendReceipt(resendRequest);
-                            subscriptionDetailsResponse.Status = GenericHandler.GetResourceValue(MessageLog.Success.ToString(), Language);
-                            subscriptionDetailsResponse.StatusCode = MobileAppStaticValue.statusCodeSuccess;
+                            subscriptionDetailsResponse.Status = GenericHandler.GetResourceValue(MessageLog.Failed.ToString(), Language);
+                            subscriptionDetailsResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
                         }
                     }
                     else if (subscriptionDetailsRequest.IsAdvancePayment && subscriptionDetailsRequest.SubscriptionId == 0 && subscriptionDetailsRequest.PaymentMethod.Equals(MobileAppStaticValue.Credit.ToString()))
