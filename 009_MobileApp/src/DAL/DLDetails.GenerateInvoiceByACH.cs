@@ -516,7 +516,7 @@ namespace MobileApp.DAL
                                     }
                                 }
                                 objInvDetails.IssueDate = objInvDetails.IssueDate;
-                                ReceiptConfiguration objRecConfig = db.ReceiptConfiguration.Where(x => userId == objInvDetails.Parent_UserID).FirstOrDefault();
+                                ReceiptConfiguration objRecConfig = db.ReceiptConfiguration.Where(x => x.UserID == objInvDetails.Parent_UserID).FirstOrDefault();
                                 if (objRecConfig != null)
                                 {
                                     isReceiptLogoEnabled = objRecConfig.IsReceiptLogoFlagEnable;
