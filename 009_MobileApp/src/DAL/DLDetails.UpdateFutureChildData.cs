@@ -32,9 +32,9 @@ namespace MobileApp.DAL
     {
         /// <summary>
         /// Rewrites a scheduled future child invoice in place from the edit request. All changes go
-        /// through the caller's context, and each step saves on its own, so a failure partway
-        /// leaves the earlier steps already stored. The catch only rethrows, so the caller sees the
-        /// original exception.
+        /// through the caller's context, and each step saves on its own inside one transaction
+        /// (unless the caller has one open), so a failure partway rolls the earlier steps back.
+        /// The catch then rethrows, so the caller sees the original exception.
         /// </summary>
         public void UpdateFutureChildData(MobileApp_Entities db, InvoiceDetails invoiceDetail, CreateInvoiceRequest invoiceDetailRequest, int userId)
         {
@@ -43,8 +43,11 @@ namespace MobileApp.DAL
             MobileItemsDetails itemsDetail = new MobileItemsDetails();
             AllowedPaymentMethod allowedPaymentMethod = new AllowedPaymentMethod();
             string itemIDs = string.Empty;
+            DbContextTransaction transaction = null;
             try
             {
+                if (db.Database.CurrentTransaction == null)
+                    transaction = db.Database.BeginTransaction();
                 if (!string.IsNullOrEmpty(invoiceDetailRequest.DueDate))
                 {
                     // DueDate must be exactly "MM/dd/yyyy". Adding the current UTC time of day
@@ -222,8 +225,7 @@ namespace MobileApp.DAL
                         }
                     }
                 }
-                // The header is saved before the dependent rows are replaced, so the new dates are
-                // stored even if a later step fails.
+                // The header is saved before the dependent rows are replaced.
                 db.SaveChanges();
 
                 // Only the first active history row for this invoice number is brought in line
@@ -734,10 +736,19 @@ namespace MobileApp.DAL
                         }
                     }
                 }
+                if (transaction != null)
+                    transaction.Commit();
             }
             catch
             {
+                if (transaction != null)
+                    transaction.Rollback();
                 throw;
+            }
+            finally
+            {
+                if (transaction != null)
+                    transaction.Dispose();
             }
         }
     }

@@ -25,8 +25,11 @@ namespace MobileApp.DAL
             MobileItemsDetails mid = new MobileItemsDetails();
             AllowedPaymentMethod apm = new AllowedPaymentMethod();
             string itemIds = string.Empty;
+            DbContextTransaction transaction = null;
             try
             {
+                if (db.Database.CurrentTransaction == null)
+                    transaction = db.Database.BeginTransaction();
                 if (!string.IsNullOrEmpty(invoiceDetailRequest.DueDate))
                 {
                     DateTime dateTimeStartPart = DateTime.ParseExact(invoiceDetailRequest.DueDate, "MM/dd/yyyy", null);
@@ -602,10 +605,19 @@ namespace MobileApp.DAL
                         }
                     }
                 }
+                if (transaction != null)
+                    transaction.Commit();
             }
             catch
             {
+                if (transaction != null)
+                    transaction.Rollback();
                 throw;
+            }
+            finally
+            {
+                if (transaction != null)
+                    transaction.Dispose();
             }
         }
     }
