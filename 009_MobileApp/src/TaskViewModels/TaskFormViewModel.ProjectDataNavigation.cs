@@ -37,7 +37,7 @@ namespace MobileApp.TaskViewModels
                     var folders = AllFoldersItems.ToList();
 
                     // A project with no parent is looked up directly among the loaded folders; if
-                    // it is absent, folderToSet becomes null and the assignments below throw.
+                    // it is absent, folderToSet becomes null and the task keeps its project.
                     if (projectDTOSelected.ParentProject is null)
                     {
                         var rootFolder = folders.Find(e => e.Id.Equals(projectDTOSelected.Id));
@@ -92,11 +92,15 @@ namespace MobileApp.TaskViewModels
                     }
 
                     // These run for both root and subfolder cases and overwrite FolderSelected and
-                    // Project set in the subfolder block with folderToSet.
-                    selectedTask.FolderSelected = folderToSet;
-                    selectedTask.ProjectId = folderToSet.Id;
-                    selectedTask.Project = folderToSet;
-                    selectedTask.Responsable = SelectedTask.Responsable;
+                    // Project set in the subfolder block with folderToSet; with no folder found the
+                    // task keeps its project.
+                    if (folderToSet is not null)
+                    {
+                        selectedTask.FolderSelected = folderToSet;
+                        selectedTask.ProjectId = folderToSet.Id;
+                        selectedTask.Project = folderToSet;
+                        selectedTask.Responsable = SelectedTask.Responsable;
+                    }
 
                     if (selectedTask.Collaborators.IsNotNullOrEmpty())
                     {
