@@ -56,15 +56,15 @@ namespace MobileApp.TaskViewModels
                         else
                         {
                             // A subfolder not found among the loaded folders falls back to the
-                            // folder list cached as JSON in settings.
+                            // folder list cached as JSON in settings; an empty cache gives null.
                             var allFolder = JsonHelper.ReadFromJson<List<FolderForTaskDTO>>(Settings.AllFolderData);
 
-                            folderToSet = allFolder.Find(e => e.Id.Equals(selectedSubFolder.Id));
+                            folderToSet = allFolder?.Find(e => e.Id.Equals(selectedSubFolder.Id));
                         }
 
                         // When the found folder has no Children list, this block is skipped and
-                        // only the generic assignments below apply.
-                        if (folderToSet.Children is not null)
+                        // only the generic assignments below apply; when none is found, both are skipped.
+                        if (folderToSet?.Children is not null)
                         {
                             // Add the subfolder only once, so reopening the form from the same
                             // subfolder does not duplicate it.
