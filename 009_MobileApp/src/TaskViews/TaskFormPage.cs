@@ -90,6 +90,7 @@ namespace MobileApp.TaskViews
                 startDateIcon.SetBinding(VisualElement.IsVisibleProperty, nameof(SubtaskDTO.IsStartDateSelected), converter: new InvertedBoolConverter());
                 startDate.Children.Add(startDateIcon);
                 var startDateTap = new TapGestureRecognizer();
+                startDateTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OpenSubtaskStartDateOptionPickerAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 startDateTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 startDate.GestureRecognizers.Add(startDateTap);
                 var startDateLabel = new Label { VerticalOptions = LayoutOptions.Center };
@@ -114,6 +115,7 @@ namespace MobileApp.TaskViews
                 deadlineIcon.SetBinding(VisualElement.IsVisibleProperty, nameof(SubtaskDTO.IsDeadlineSelected), converter: new InvertedBoolConverter());
                 deadline.Children.Add(deadlineIcon);
                 var deadlineTap = new TapGestureRecognizer();
+                deadlineTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OpenSubtaskDeadlineOptionPickerAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 deadlineTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 deadline.GestureRecognizers.Add(deadlineTap);
                 var deadlineLabel = new Label { VerticalOptions = LayoutOptions.Center };
