@@ -143,6 +143,7 @@ namespace MobileApp.TaskViews
 
                 var principalButton = new Frame { HasShadow = false, Padding = 8 };
                 var principalTap = new TapGestureRecognizer();
+                principalTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.UpdateSubtaskAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 principalTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 principalButton.GestureRecognizers.Add(principalTap);
                 // The text and the indicator sit in the same Grid cell and overlap. Each side's
@@ -163,6 +164,7 @@ namespace MobileApp.TaskViews
 
                 var secondaryButton = new Frame { HasShadow = false, Padding = 8 };
                 var secondaryTap = new TapGestureRecognizer();
+                secondaryTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.DeleteSubtaskAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 secondaryTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 secondaryButton.GestureRecognizers.Add(secondaryTap);
                 var secondaryLayout = new Grid();
