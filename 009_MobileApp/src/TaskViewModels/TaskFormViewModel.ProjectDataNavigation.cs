@@ -37,7 +37,7 @@ namespace MobileApp.TaskViewModels
                     var folders = AllFoldersItems.ToList();
 
                     // A project with no parent is looked up directly among the loaded folders; if
-                    // it is absent, folderToSet becomes null and the assignments below throw.
+                    // it is absent, folderToSet becomes null and the task keeps its project.
                     if (projectDTOSelected.ParentProject is null)
                     {
                         var rootFolder = folders.Find(e => e.Id.Equals(projectDTOSelected.Id));
@@ -56,15 +56,15 @@ namespace MobileApp.TaskViewModels
                         else
                         {
                             // A subfolder not found among the loaded folders falls back to the
-                            // folder list cached as JSON in settings.
+                            // folder list cached as JSON in settings; an empty cache gives null.
                             var allFolder = JsonHelper.ReadFromJson<List<FolderForTaskDTO>>(Settings.AllFolderData);
 
-                            folderToSet = allFolder.Find(e => e.Id.Equals(selectedSubFolder.Id));
+                            folderToSet = allFolder?.Find(e => e.Id.Equals(selectedSubFolder.Id));
                         }
 
                         // When the found folder has no Children list, this block is skipped and
-                        // only the generic assignments below apply.
-                        if (folderToSet.Children is not null)
+                        // only the generic assignments below apply; when none is found, both are skipped.
+                        if (folderToSet?.Children is not null)
                         {
                             // Add the subfolder only once, so reopening the form from the same
                             // subfolder does not duplicate it.
@@ -92,11 +92,15 @@ namespace MobileApp.TaskViewModels
                     }
 
                     // These run for both root and subfolder cases and overwrite FolderSelected and
-                    // Project set in the subfolder block with folderToSet.
-                    selectedTask.FolderSelected = folderToSet;
-                    selectedTask.ProjectId = folderToSet.Id;
-                    selectedTask.Project = folderToSet;
-                    selectedTask.Responsable = SelectedTask.Responsable;
+                    // Project set in the subfolder block with folderToSet; with no folder found the
+                    // task keeps its project.
+                    if (folderToSet is not null)
+                    {
+                        selectedTask.FolderSelected = folderToSet;
+                        selectedTask.ProjectId = folderToSet.Id;
+                        selectedTask.Project = folderToSet;
+                        selectedTask.Responsable = SelectedTask.Responsable;
+                    }
 
                     if (selectedTask.Collaborators.IsNotNullOrEmpty())
                     {

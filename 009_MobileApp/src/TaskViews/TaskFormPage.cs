@@ -90,6 +90,7 @@ namespace MobileApp.TaskViews
                 startDateIcon.SetBinding(VisualElement.IsVisibleProperty, nameof(SubtaskDTO.IsStartDateSelected), converter: new InvertedBoolConverter());
                 startDate.Children.Add(startDateIcon);
                 var startDateTap = new TapGestureRecognizer();
+                startDateTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OpenSubtaskStartDateOptionPickerAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 startDateTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 startDate.GestureRecognizers.Add(startDateTap);
                 var startDateLabel = new Label { VerticalOptions = LayoutOptions.Center };
@@ -114,6 +115,7 @@ namespace MobileApp.TaskViews
                 deadlineIcon.SetBinding(VisualElement.IsVisibleProperty, nameof(SubtaskDTO.IsDeadlineSelected), converter: new InvertedBoolConverter());
                 deadline.Children.Add(deadlineIcon);
                 var deadlineTap = new TapGestureRecognizer();
+                deadlineTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OpenSubtaskDeadlineOptionPickerAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 deadlineTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 deadline.GestureRecognizers.Add(deadlineTap);
                 var deadlineLabel = new Label { VerticalOptions = LayoutOptions.Center };
@@ -141,6 +143,7 @@ namespace MobileApp.TaskViews
 
                 var principalButton = new Frame { HasShadow = false, Padding = 8 };
                 var principalTap = new TapGestureRecognizer();
+                principalTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.UpdateSubtaskAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 principalTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 principalButton.GestureRecognizers.Add(principalTap);
                 // The text and the indicator sit in the same Grid cell and overlap. Each side's
@@ -161,6 +164,7 @@ namespace MobileApp.TaskViews
 
                 var secondaryButton = new Frame { HasShadow = false, Padding = 8 };
                 var secondaryTap = new TapGestureRecognizer();
+                secondaryTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.DeleteSubtaskAsyncCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(TaskFormPage))));
                 secondaryTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 secondaryButton.GestureRecognizers.Add(secondaryTap);
                 var secondaryLayout = new Grid();
