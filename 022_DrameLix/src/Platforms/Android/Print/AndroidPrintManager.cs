@@ -16,6 +16,8 @@ public class AndroidPrintManager : IPrintManager
 {
     private readonly Context _context;
 
+    private WebView _webView;
+
     public bool IsSystemSupported => Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop;
 
     private const string HTML_PRINT_TEMPLATE = "<html><head></head><body>{0}</body></html>";
@@ -31,15 +33,21 @@ public class AndroidPrintManager : IPrintManager
             return;
 
         WebView webView = new WebView(_context);
+        // The page is printed once it has finished loading; until then the WebView is kept here.
+        webView.SetWebViewClient(new PageFinishedClient(view =>
+        {
+            PrintDocumentAdapter printAdapter = view.CreatePrintDocumentAdapter(fileName);
+
+            PrintManager manager = (PrintManager)_context.GetSystemService(Context.PrintService);
+            manager.Print("print@app.example", printAdapter, null);
+            _webView = null;
+        }));
+        _webView = webView;
         // The text is HTML-encoded so markup characters print as written, e.g. "<b>" appears
-        // literally instead of starting bold text.
-        webView.LoadData(System.String.Format(HTML_PRINT_TEMPLATE, WebUtility.HtmlEncode(text)),
-            "text/html", "UTF-8");
-
-        PrintDocumentAdapter printAdapter = webView.CreatePrintDocumentAdapter(fileName);
-
-        PrintManager manager = (PrintManager)_context.GetSystemService(Context.PrintService);
-        manager.Print("print@app.example", printAdapter, null);
+        // literally instead of starting bold text; loaded with a base URL, not as a data URL, so
+        // a '#' (as in "&#39;") does not start a fragment that cuts the text off.
+        webView.LoadDataWithBaseURL(null, System.String.Format(HTML_PRINT_TEMPLATE, WebUtility.HtmlEncode(text)),
+            "text/html", "UTF-8", null);
     }
 
     public void PrintPdf(Stream document, string fileName)
@@ -54,5 +62,20 @@ public class AndroidPrintManager : IPrintManager
         AndroidPdfPrintDocumentAdapter printAdapter = new AndroidPdfPrintDocumentAdapter(document, fileName);
 
         manager.Print("print@app.example", printAdapter, null);
+    }
+
+    private class PageFinishedClient : WebViewClient
+    {
+        private readonly Action<WebView> _onPageFinished;
+
+        public PageFinishedClient(Action<WebView> onPageFinished)
+        {
+            _onPageFinished = onPageFinished;
+        }
+
+        public override void OnPageFinished(WebView view, string url)
+        {
+            _onPageFinished(view);
+        }
     }
 }
