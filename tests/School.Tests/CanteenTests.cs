@@ -44,6 +44,22 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task SCH_4_FeedOfAMonthPickedWithItsYearShowsOnlyThatYear()
+        {
+            await LogIn();
+            var (today, yearAgo) = (DateTime.Today.AddHours(12), DateTime.Today.AddYears(-1).AddHours(12));
+            await Store(new Period { Id = 900, DepartmentId = AppSetting.Get.currentUser.DepartmentId, StartDate = new DateTime(yearAgo.Year, yearAgo.Month, 1), EndDate = yearAgo, EducationPeriodTypeKeyword = "Quarter" },
+                new FoodTransaction { Id = 900000, UserId = 1, MenuId = 1, Sum = 77, ProcessingDate = yearAgo, Active = true },
+                new FoodTransaction { Id = 900001, UserId = 1, MenuId = 1, Sum = 66, ProcessingDate = today, Active = true });
+
+            var month = yearAgo.ToString("MMMM", System.Globalization.CultureInfo.GetCultureInfo("ru-RU")).ToTitleCase() + " " + yearAgo.Year;
+            var picked = SchoolFixture.Screen("tap Питание", "tap calendar", "answer " + month).Split("> answer").Last();
+
+            Assert.Contains(yearAgo.ToString("dd.MM.yy"), picked);
+            Assert.DoesNotContain(today.ToString("dd.MM.yy"), picked);
+        }
+
+        [Fact]
         public async Task SCH_5_EntryLogFetchesOnlyTheNewPass()
         {
             await LogIn();

@@ -49,7 +49,7 @@ namespace MobileApp.Views
 
         /// <summary>
         /// The mount parameter is a month number from 1 to 12, compared against
-        /// ProcessingDate.Month.
+        /// ProcessingDate.Month; the year compared is the chosen sellYear.
         /// </summary>
         void CreateAllPage(int mount)
         {
@@ -79,9 +79,9 @@ namespace MobileApp.Views
             int index = 1;
             foreach (var month in viewModel.Data)
             {
-                // Rows are filtered only by month number, not by year, so every loaded transaction
-                // in that month of any year is listed, ordered by date within each outer group.
-                foreach (var value in month.MyItem.Where(x => x.ProcessingDate.Month == mount).OrderBy(x => x.ProcessingDate))
+                // Rows are filtered by month number and the chosen year, ordered by date within
+                // each outer group.
+                foreach (var value in month.MyItem.Where(x => x.ProcessingDate.Month == mount && x.ProcessingDate.Year == sellYear).OrderBy(x => x.ProcessingDate))
                 {
                     flag = true;
 

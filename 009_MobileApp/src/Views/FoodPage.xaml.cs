@@ -17,16 +17,18 @@ namespace MobileApp.Views
     public partial class FoodPage : ContentPage
     {
         FoodModel viewModel;
-        Dictionary<string, int> DateTimeDictonary;
+        Dictionary<string, DateTime> DateTimeDictonary;
         private int sellMonth;
+        private int sellYear;
         private bool ePayButton;
 
         public FoodPage()
         {
             InitializeComponent();
             InitDate();
-            DateTimeDictonary = new Dictionary<string, int>();
+            DateTimeDictonary = new Dictionary<string, DateTime>();
             sellMonth = DateTime.Now.Month;
+            sellYear = DateTime.Now.Year;
         }
 
         void InitDate()
@@ -77,7 +79,7 @@ namespace MobileApp.Views
             {
                 CreateEmptyPage(scrollView);
             }
-            UpdateToolBarName(sellMonth);
+            UpdateToolBarName(new DateTime(sellYear, sellMonth, 1));
         }
         async Task CreateBuffetPage(int mount)
         {
@@ -103,8 +105,8 @@ namespace MobileApp.Views
             foreach (Grouping<DateTime, FoodTransaction> item in viewModel.Data)
             {
                 // Only card transactions (CardId set) count as buffet purchases. Rows are filtered
-                // by month number alone, so the same month of any year matches.
-                foreach (var dataItem in item.MyItem.Where(x => x.CardId!=null && x.ProcessingDate.Month==mount).OrderBy(x => x.ProcessingDate))
+                // by the month number and the chosen year.
+                foreach (var dataItem in item.MyItem.Where(x => x.CardId!=null && x.ProcessingDate.Month==mount && x.ProcessingDate.Year == sellYear).OrderBy(x => x.ProcessingDate))
                 {
                     flag = true;
 
@@ -178,7 +180,7 @@ namespace MobileApp.Views
                 // Canteen meals are transactions without a card and with a MenuId other than 0.
                 // The row total is Sum plus Subsidy. For example, a Sum of -150 with a Subsidy of
                 // 100 shows -50.
-                foreach (var dataItem in item.MyItem.Where(x => x.CardId == null && x.MenuId!=0 && x.ProcessingDate.Month == mount).OrderBy(x => x.ProcessingDate))
+                foreach (var dataItem in item.MyItem.Where(x => x.CardId == null && x.MenuId!=0 && x.ProcessingDate.Month == mount && x.ProcessingDate.Year == sellYear).OrderBy(x => x.ProcessingDate))
                 {
                     flag = true;
 
@@ -262,8 +264,8 @@ namespace MobileApp.Views
         async void ToolbarItem_Clicked(object sender, EventArgs e)
         {
             // The map is rebuilt on each tap so labels from an earlier period list do not pile up.
-            // Keys are display labels and values are month numbers.
-            DateTimeDictonary = new Dictionary<string, int>();
+            // Keys are display labels and values are the months.
+            DateTimeDictonary = new Dictionary<string, DateTime>();
             // Without a current period, the month picker is not shown.
             if(await AppSetting.Get.GetCurrentPeriod()==null)
             {
@@ -280,12 +282,11 @@ namespace MobileApp.Views
             for (DateTime i = minDateTime; i <= maxDateTime && i <= DateTime.Now; i = i.AddMonths(1))
             {
                 var dateTime = ToCaseExtension.ToTitleCase(i.ToString("MMMM", CultureInfo.GetCultureInfo("ru-RU")));
-                // The current-month tag compares only the month number, so the same month in an
-                // earlier year is tagged too.
-                if (DateTime.Now.Month == i.Month)
-                    DateTimeDictonary.Add(dateTime + " " +i.Year.ToString() + " [Текущий]", i.Month);
+                // The current-month tag compares the month and the year.
+                if (DateTime.Now.Month == i.Month && DateTime.Now.Year == i.Year)
+                    DateTimeDictonary.Add(dateTime + " " +i.Year.ToString() + " [Текущий]", i);
                 else
-                    DateTimeDictonary.Add(dateTime + " " +i.Year.ToString(), i.Month);
+                    DateTimeDictonary.Add(dateTime + " " +i.Year.ToString(), i);
             }
 
             var action = await Application.Current.MainPage.DisplayActionSheet("Выберите месяц:", "Отмена", null, DateTimeDictonary.Keys.ToArray());
@@ -323,7 +324,7 @@ namespace MobileApp.Views
             {
                 // Top-ups are recognised only by a positive Sum, so any positive transaction is
                 // listed here whatever its CardId or MenuId.
-                foreach (var dataItem in item.MyItem.Where(x => x.Sum > 0 && x.ProcessingDate.Month == mount).OrderBy(x => x.ProcessingDate))
+                foreach (var dataItem in item.MyItem.Where(x => x.Sum > 0 && x.ProcessingDate.Month == mount && x.ProcessingDate.Year == sellYear).OrderBy(x => x.ProcessingDate))
                 {
                     Draw = true;
                     grid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Absolute) });
@@ -351,13 +352,13 @@ namespace MobileApp.Views
         }
 
         /// <summary>
-        /// Only the month number is kept. The year is always taken as the current one, so the month
-        /// name on the label carries no year.
+        /// The month number and the year are kept; the month name on the label carries no year.
         /// </summary>
-        void UpdateToolBarName(int dateTime)
+        void UpdateToolBarName(DateTime dateTime)
         {
-            var month = new DateTime(DateTime.Now.Year, dateTime, 1);
+            var month = new DateTime(dateTime.Year, dateTime.Month, 1);
             sellMonth = month.Month;
+            sellYear = month.Year;
             // The label size is divided by the font scale, which makes it grow more slowly than
             // the system scale. At a scale of 1 the size is 20. At 2 it is 11.
             month_label.FontSize = 18f / AppSetting.Get.GetFontScale() + 2f;
