@@ -155,5 +155,20 @@ namespace School.Tests
             Assert.True(unread >= 2);
             Assert.Equal(unread, chat.NotReadCount);
         }
+
+        [Fact]
+        public async Task SCH_11_LeavingAChatDetailEndsItsPolling()
+        {
+            await LogIn();
+            var vm = new ChatModelDetail(new Chat { PeerId = 3 }, new System.Collections.Generic.List<CMessage>());
+            var passes = 0;
+            vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(vm.IsLoad) && vm.IsLoad) passes++; };
+
+            vm.СycleUpdate = false;
+            await Until(() => !vm.IsLoad);
+            await Task.Delay(3000);
+
+            Assert.Equal(0, passes);
+        }
     }
 }

@@ -135,13 +135,14 @@ namespace MobileApp.ViewModels
 
     /// <summary>
     /// Keeps the messages of one chat, oldest first, and polls the server for it every 2 seconds
-    /// with no way to stop.
+    /// while СycleUpdate stays true.
     /// </summary>
     public class ChatModelDetail : BaseViewModel
     {
         public Chat Chat = null;
         public List<CMessage> allCMessage = null;
         public Boolean NeedUpdateAllMessage = false; //Укажите True если необходимо обновить все сообщения
+        public Boolean СycleUpdate = true; // false when the chat detail is left: the polling ends
 
         public ChatModelDetail(Chat chat, List<CMessage> cMessages)
         {
@@ -215,8 +216,9 @@ namespace MobileApp.ViewModels
             finally
             {
                 if (started)
-                {
                     this.IsLoad = false;
+                if (started && СycleUpdate)
+                {
                     await Task.Delay(2000);
                     await UpdateData();
                 }
