@@ -49,6 +49,12 @@ namespace MobileApp.Views
         {
             base.OnAppearing();
             AppSetting.Get.SendLog("Страница-Сообщения");
+            // Shown again after OnDisappearing stopped the polling: it starts again.
+            if (!viewModel.СycleUpdate)
+            {
+                viewModel.СycleUpdate = true;
+                _ = viewModel.UpdateData();
+            }
         }
 
         protected override void OnDisappearing()
