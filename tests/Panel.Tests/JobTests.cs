@@ -85,6 +85,15 @@ namespace Panel.Tests
             Assert.Equal(armed, WorkStart(done));
         }
 
+        [Fact]
+        public void PAN_5_Removing_the_last_problem_removes_it_on_the_server()
+        {
+            var screen = RunSignedIn("tap 3", "tap 28", "tap 28", "tap refresh");
+
+            Assert.Contains("Заявка - 1002", screen);
+            Assert.DoesNotContain("Неисправность: Ложные тревоги", After(screen, "tap refresh"));
+        }
+
         static string WorkStart(string screen) => Regex.Match(screen, @"Дата работ[\s\S]*?\{time: (\d\d:\d\d)\}").Groups[1].Value;
 
         [Fact]

@@ -837,16 +837,13 @@ namespace MobileApp.ViewModel
             if (result)
             {
                 // Rows with a TemplateId of 0 or more from both lists go to the server together in
-                // one call.
-                if (_requestProblemTemplates.Any(t => t.TemplateId >= 0) || _requestWorkDoneTemplates.Any(t => t.TemplateId >= 0))
-                {
-                    var addTemplates = new List<RequestTemplate>();
+                // one call, also when none is left, so that removed rows are removed there too.
+                var addTemplates = new List<RequestTemplate>();
 
-                    addTemplates.AddRange(_requestProblemTemplates.Where(t => t.TemplateId >= 0));
-                    addTemplates.AddRange(_requestWorkDoneTemplates.Where(t => t.TemplateId >= 0));
+                addTemplates.AddRange(_requestProblemTemplates.Where(t => t.TemplateId >= 0));
+                addTemplates.AddRange(_requestWorkDoneTemplates.Where(t => t.TemplateId >= 0));
 
-                    result = await APIHelper.SetRequestTemplates(_request.RequestId, addTemplates.ToObservableCollection());
-                }
+                result = await APIHelper.SetRequestTemplates(_request.RequestId, addTemplates.ToObservableCollection());
             }
 
             Device.BeginInvokeOnMainThread(() =>
