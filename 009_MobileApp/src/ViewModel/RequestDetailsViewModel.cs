@@ -577,14 +577,16 @@ namespace MobileApp.ViewModel
                     }
 
                     // Save, state change and reload must run in this order so that the state is
-                    // changed on the saved data. The ContinueWith lambdas are async, so the state
-                    // change is unwrapped: the reload waits until it has finished.
+                    // changed on the saved data, and only when the save succeeded. The ContinueWith
+                    // lambdas are async, so the state change is unwrapped: the reload waits until
+                    // it has finished.
                     Task.Run(async () => //текущая заявка уже обновлена через биндинг, поэтому сохраняем заявку на сервере
                     {
-                        await SaveRequestAsync();
+                        return await SaveRequestAsync();
                     }).ContinueWith(async (prevTask) =>
                     {
-                        await UpdateRequestStateAsync(nState); //обновляем состояние заявки на сервере
+                        if (prevTask.Result)
+                            await UpdateRequestStateAsync(nState); //обновляем состояние заявки на сервере
                     }).Unwrap().ContinueWith(async (prevTask) =>
                     {
                         await LoadRequestDataAsync(_request.RequestId); //обновляем информацию по заявке из бд
@@ -824,7 +826,8 @@ namespace MobileApp.ViewModel
         /// <summary>
         /// Метод сохранения заявки
         /// </summary>
-        private async Task SaveRequestAsync()
+        /// <returns>true when the request and its templates were saved</returns>
+        private async Task<bool> SaveRequestAsync()
         {
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -867,6 +870,8 @@ namespace MobileApp.ViewModel
 
                 UpdateProps();
             });
+
+            return result;
         }
 
         /// <summary>
