@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using MobileApp.BLL;
 using Newtonsoft.Json.Linq;
@@ -41,6 +44,29 @@ public class ApiClientTests
             await api.SetNotificationKey(new SetNotificationKeyInput { UserID = 42, RegistrationToken = "tok" });
 
         Assert.Equal(42, (long)JObject.Parse(Server.Last("/api/garment/SetNotificationKey/").Body)["UserID"]);
+    }
+
+    [Fact]
+    public void ANotificationKeyTheServerRefused_IsSentAgainOnTheNextCall()
+    {
+        Environment.SetEnvironmentVariable("FORMSDEVICE_HOME", Directory.CreateTempSubdirectory("garment-tests").FullName);
+        Garment.Program.Start();
+        GlobalAccess.UserAccount = new LoginResult { UserId = 42 };
+        var url = Environment.GetEnvironmentVariable("GARMENT_API_URL");
+        Environment.SetEnvironmentVariable("GARMENT_API_URL", Server.Url + "/api/garment");
+        try
+        {
+            Server.Replies["/api/garment/SetNotificationKey/"] = (500, "");
+            Task.Run(GlobalAccess.SetMyUri).Wait();
+            Server.Replies["/api/garment/SetNotificationKey/"] = (204, "");
+            Task.Run(GlobalAccess.SetMyUri).Wait();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARMENT_API_URL", url);
+        }
+
+        Assert.Equal(2, Server.Requests.Count(r => r.Path == "/api/garment/SetNotificationKey/"));
     }
 
     [Fact]

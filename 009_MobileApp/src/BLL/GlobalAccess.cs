@@ -127,9 +127,11 @@ namespace MobileApp.BLL
             {
                 return;
             }
-            await ServerSetNotify();
-            // This runs even when the send failed, because ServerSetNotify swallows every
-            // exception.
+            // A failed send leaves the flags unset, so the next call tries again.
+            if (!await ServerSetNotify())
+            {
+                return;
+            }
             IsUriSet = true;
             LastVersion = Device.GetVersion();
         }
@@ -140,10 +142,10 @@ namespace MobileApp.BLL
             set { Device.SharedStorage.Set(value, "LastVersion"); }
         }
 
-        public static async Task ServerSetNotify()
+        public static async Task<bool> ServerSetNotify()
         {
-            // Any failure is ignored, so the caller cannot learn whether the server received the
-            // key.
+            // Any failure is caught and reported as false, so the caller learns whether the server
+            // received the key.
             using (var access = new GarmentApi())
             {
                 try
@@ -158,10 +160,10 @@ namespace MobileApp.BLL
                 }
                 catch (Exception ex)
                 {
-                    
+                    return false;
                 }
             }
-            
+            return true;
         }
     }
 
