@@ -577,14 +577,16 @@ namespace MobileApp.ViewModel
                     }
 
                     // Save, state change and reload must run in this order so that the state is
-                    // changed on the saved data. The ContinueWith lambdas are async, so the state
-                    // change is unwrapped: the reload waits until it has finished.
+                    // changed on the saved data, and only when the save succeeded. The ContinueWith
+                    // lambdas are async, so the state change is unwrapped: the reload waits until
+                    // it has finished.
                     Task.Run(async () => //текущая заявка уже обновлена через биндинг, поэтому сохраняем заявку на сервере
                     {
-                        await SaveRequestAsync();
+                        return await SaveRequestAsync();
                     }).ContinueWith(async (prevTask) =>
                     {
-                        await UpdateRequestStateAsync(nState); //обновляем состояние заявки на сервере
+                        if (prevTask.Result)
+                            await UpdateRequestStateAsync(nState); //обновляем состояние заявки на сервере
                     }).Unwrap().ContinueWith(async (prevTask) =>
                     {
                         await LoadRequestDataAsync(_request.RequestId); //обновляем информацию по заявке из бд
@@ -824,7 +826,8 @@ namespace MobileApp.ViewModel
         /// <summary>
         /// Метод сохранения заявки
         /// </summary>
-        private async Task SaveRequestAsync()
+        /// <returns>true when the request and its templates were saved</returns>
+        private async Task<bool> SaveRequestAsync()
         {
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -837,16 +840,13 @@ namespace MobileApp.ViewModel
             if (result)
             {
                 // Rows with a TemplateId of 0 or more from both lists go to the server together in
-                // one call.
-                if (_requestProblemTemplates.Any(t => t.TemplateId >= 0) || _requestWorkDoneTemplates.Any(t => t.TemplateId >= 0))
-                {
-                    var addTemplates = new List<RequestTemplate>();
+                // one call, also when none is left, so that removed rows are removed there too.
+                var addTemplates = new List<RequestTemplate>();
 
-                    addTemplates.AddRange(_requestProblemTemplates.Where(t => t.TemplateId >= 0));
-                    addTemplates.AddRange(_requestWorkDoneTemplates.Where(t => t.TemplateId >= 0));
+                addTemplates.AddRange(_requestProblemTemplates.Where(t => t.TemplateId >= 0));
+                addTemplates.AddRange(_requestWorkDoneTemplates.Where(t => t.TemplateId >= 0));
 
-                    result = await APIHelper.SetRequestTemplates(_request.RequestId, addTemplates.ToObservableCollection());
-                }
+                result = await APIHelper.SetRequestTemplates(_request.RequestId, addTemplates.ToObservableCollection());
             }
 
             Device.BeginInvokeOnMainThread(() =>
@@ -870,6 +870,8 @@ namespace MobileApp.ViewModel
 
                 UpdateProps();
             });
+
+            return result;
         }
 
         /// <summary>
