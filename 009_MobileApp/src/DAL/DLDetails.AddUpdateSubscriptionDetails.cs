@@ -78,6 +78,8 @@ namespace MobileApp.DAL
                         objEntity.MobileSubscriptionDetails.Add(mobileSubscriptionDetails);
                         objEntity.SaveChanges();
 
+                        // The merchant (a sub-user's parent) is told of the new subscription; an advance ACH debit that pays no invoice carries its names.
+                        merchantInfo = GetMerchantDetails(Convert.ToBoolean(tMerchatId.IsSubUser) ? Convert.ToInt32(tMerchatId.Parent_UserId) : Convert.ToInt32(tMerchatId.UserId), false);
                         GenerateResponseForRecurring(mobileSubscriptionDetails, merchantInfo,subscriptionDetailsRequest.AppName);
 
                     }
