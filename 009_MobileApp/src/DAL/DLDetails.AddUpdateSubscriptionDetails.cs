@@ -492,10 +492,14 @@ namespace MobileApp.DAL
         #region
         public string PostImage(Stream stream)
         {
-            Byte[] b = new Byte[10000];
-            stream.Read(b, 0, 10000);
+            Byte[] b;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                stream.CopyTo(ms);
+                b = ms.ToArray();
+            }
             using (FileStream fs = new FileStream(@"C:\temp\sample.jpg",
-                             FileMode.OpenOrCreate))
+                             FileMode.Create))
             {
                 fs.Write(b, 0, b.Length);
             }
