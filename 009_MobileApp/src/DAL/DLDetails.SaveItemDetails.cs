@@ -135,8 +135,9 @@ namespace MobileApp.DAL
                                         }
 
                                         // The check-in is rewritten through the stored procedure
-                                        // with every column passed back unchanged, except the new
-                                        // TotalPaymentAmount and the request's order number.
+                                        // with every column passed back unchanged, except the
+                                        // request's order number; the new TotalPaymentAmount is
+                                        // then saved on the tracked check-in.
                                         var checkinDetails = entity.Checkins.FirstOrDefault(c => c.CheckinID == invoiceDetailRequest.CheckinID);
                                         if (checkinDetails != null)
                                         {
@@ -156,6 +157,7 @@ namespace MobileApp.DAL
                                                 checkinDetails.TandemScheduledTime, checkinDetails.SMSOptInSent,
                                                 checkinDetails.PartySize, checkinDetails.WaitlistTime, checkinDetails.CompletedTime,
                                                 checkinDetails.NotificationType, checkinDetails.UpdatedTime, checkinDetails.UpdatedByUserID, null);
+                                            entity.SaveChanges();
                                         }
                                     }
                                 }
