@@ -391,11 +391,11 @@ namespace MobileApp.DAL
                             {
                                 foreach (var splitInvoice in invoiceDetailRequest.SplitItems)
                                 {
-                                    // Lookup is by the SplitID of the most recently saved split
-                                    // row together with the item id and name. When nothing
+                                    // Lookup is by the SplitID saved for this split entry above
+                                    // together with the item id and name. When nothing
                                     // matches, the split's modifiers, discounts, taxes and order
                                     // discounts are skipped.
-                                    MobileItemSplitDetails mobileItemSplitDetails = entities.MobileItemSplitDetails.Where(x => x.ItemID == itemDetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
+                                    MobileItemSplitDetails mobileItemSplitDetails = entities.MobileItemSplitDetails.Where(x => x.ItemID == itemDetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitInvoice.SplitID).FirstOrDefault();
                                     if (splitInvoice != null && splitInvoice.ItemName == itemDetails.ItemName)
                                     {
                                         // The request's split entries are normalised in place,
