@@ -14,8 +14,11 @@ namespace MobileApp.DAL
             string orderitemids = string.Empty;
             string splititemids = string.Empty;
             double subtotalamount = 0;
+            System.Data.Entity.DbContextTransaction transaction = null;
             try
             {
+                if (databaseEntities.Database.CurrentTransaction == null)
+                    transaction = databaseEntities.Database.BeginTransaction();
                 #region orderDiscount
 
                 if (invoiceDetailRequest.OrderDiscounts != null)
@@ -73,9 +76,8 @@ namespace MobileApp.DAL
                         itemDetails.IsRefunded = false;
                         itemDetails.IsSplitItemPayment = invoice.IsSplitItemPayment;
 
-                        // Each SaveChanges commits at once with no enclosing transaction, so a
-                        // failure partway through leaves the rows saved before it in place while
-                        // the caller still gets a model.
+                        // Each SaveChanges runs inside the edit's transaction (or the caller's),
+                        // so a failure partway through rolls back the rows saved before it.
                         databaseEntities.SaveChanges();
 
                         //Item id
@@ -372,12 +374,22 @@ namespace MobileApp.DAL
                 model.SplitItems = invoiceDetailRequest.SplitItems;
                 model.OrderItemIds = orderitemids;
                 model.SplitItemIds = splititemids;
+                if (transaction != null)
+                    transaction.Commit();
             }
             catch (Exception ex)
             {
-                // Any exception is logged and swallowed; the caller still receives the model with
-                // whatever fields were filled before the failure.
+                // Any exception is logged, the edit's rows are rolled back, and the error reaches
+                // the caller instead of a partly filled model.
                 Utility.ErrorLogging.LogError(ex);
+                if (transaction != null)
+                    transaction.Rollback();
+                throw;
+            }
+            finally
+            {
+                if (transaction != null)
+                    transaction.Dispose();
             }
             return model;
         }
