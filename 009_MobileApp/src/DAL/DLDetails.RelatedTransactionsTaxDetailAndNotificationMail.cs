@@ -335,6 +335,13 @@ namespace MobileApp.DAL
                               addUserInformationResponse.Status = GenericHandler.GetResourceValue("Success", userLanguage);
                               addUserInformationResponse.StatusCode = MobileAppStaticValue.statusCodeSuccess;
                       }
+                      else
+                      {
+                              // Only a sub-user's row records an added phone, so nothing is saved for an admin.
+                              addUserInformationResponse.Message = GenericHandler.GetResourceValue("DataNotSaved", userLanguage);
+                              addUserInformationResponse.Status = GenericHandler.GetResourceValue("Failed", userLanguage);
+                              addUserInformationResponse.StatusCode = MobileAppStaticValue.statusCodeFailed;
+                      }
 
                   }
                   else
