@@ -78,6 +78,8 @@ namespace MobileApp.DAL
                         objEntity.MobileSubscriptionDetails.Add(mobileSubscriptionDetails);
                         objEntity.SaveChanges();
 
+                        // The merchant (a sub-user's parent) is told of the new subscription; an advance ACH debit that pays no invoice carries its names.
+                        merchantInfo = GetMerchantDetails(Convert.ToBoolean(tMerchatId.IsSubUser) ? Convert.ToInt32(tMerchatId.Parent_UserId) : Convert.ToInt32(tMerchatId.UserId), false);
                         GenerateResponseForRecurring(mobileSubscriptionDetails, merchantInfo,subscriptionDetailsRequest.AppName);
 
                     }
@@ -490,10 +492,14 @@ namespace MobileApp.DAL
         #region
         public string PostImage(Stream stream)
         {
-            Byte[] b = new Byte[10000];
-            stream.Read(b, 0, 10000);
+            Byte[] b;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                stream.CopyTo(ms);
+                b = ms.ToArray();
+            }
             using (FileStream fs = new FileStream(@"C:\temp\sample.jpg",
-                             FileMode.OpenOrCreate))
+                             FileMode.Create))
             {
                 fs.Write(b, 0, b.Length);
             }

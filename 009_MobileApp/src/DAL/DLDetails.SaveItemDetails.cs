@@ -135,8 +135,9 @@ namespace MobileApp.DAL
                                         }
 
                                         // The check-in is rewritten through the stored procedure
-                                        // with every column passed back unchanged, except the new
-                                        // TotalPaymentAmount and the request's order number.
+                                        // with every column passed back unchanged, except the
+                                        // request's order number; the new TotalPaymentAmount is
+                                        // then saved on the tracked check-in.
                                         var checkinDetails = entity.Checkins.FirstOrDefault(c => c.CheckinID == invoiceDetailRequest.CheckinID);
                                         if (checkinDetails != null)
                                         {
@@ -156,6 +157,7 @@ namespace MobileApp.DAL
                                                 checkinDetails.TandemScheduledTime, checkinDetails.SMSOptInSent,
                                                 checkinDetails.PartySize, checkinDetails.WaitlistTime, checkinDetails.CompletedTime,
                                                 checkinDetails.NotificationType, checkinDetails.UpdatedTime, checkinDetails.UpdatedByUserID, null);
+                                            entity.SaveChanges();
                                         }
                                     }
                                 }
@@ -389,11 +391,11 @@ namespace MobileApp.DAL
                             {
                                 foreach (var splitInvoice in invoiceDetailRequest.SplitItems)
                                 {
-                                    // Lookup is by the SplitID of the most recently saved split
-                                    // row together with the item id and name. When nothing
+                                    // Lookup is by the SplitID saved for this split entry above
+                                    // together with the item id and name. When nothing
                                     // matches, the split's modifiers, discounts, taxes and order
                                     // discounts are skipped.
-                                    MobileItemSplitDetails mobileItemSplitDetails = entities.MobileItemSplitDetails.Where(x => x.ItemID == itemDetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitItemDetails.SplitID).FirstOrDefault();
+                                    MobileItemSplitDetails mobileItemSplitDetails = entities.MobileItemSplitDetails.Where(x => x.ItemID == itemDetails.ItemId && x.ItemName == splitInvoice.ItemName && x.SplitID == splitInvoice.SplitID).FirstOrDefault();
                                     if (splitInvoice != null && splitInvoice.ItemName == itemDetails.ItemName)
                                     {
                                         // The request's split entries are normalised in place,
