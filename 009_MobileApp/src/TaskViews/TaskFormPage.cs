@@ -150,7 +150,7 @@ namespace MobileApp.TaskViews
                 // two visibility flags are expected to switch together, so the button shows either
                 // its label or its spinner.
                 var principalLayout = new Grid();
-                var principalText = new Label { HorizontalTextAlignment = TextAlignment.Center };
+                var principalText = new Label { Text = "Guardar", HorizontalTextAlignment = TextAlignment.Center };
                 principalText.SetBinding(VisualElement.IsVisibleProperty, nameof(SubtaskDTO.IsPrincipalButtonTextVisible));
                 principalLayout.Children.Add(principalText);
                 var principalIndicator = new ActivityIndicator();
@@ -168,7 +168,7 @@ namespace MobileApp.TaskViews
                 secondaryTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 secondaryButton.GestureRecognizers.Add(secondaryTap);
                 var secondaryLayout = new Grid();
-                var secondaryText = new Label { HorizontalTextAlignment = TextAlignment.Center };
+                var secondaryText = new Label { Text = "Eliminar", HorizontalTextAlignment = TextAlignment.Center };
                 secondaryText.SetBinding(VisualElement.IsVisibleProperty, nameof(SubtaskDTO.IsSecondaryButtonTextVisible));
                 secondaryLayout.Children.Add(secondaryText);
                 var secondaryIndicator = new ActivityIndicator();
