@@ -356,7 +356,7 @@ namespace CYVETO.Api.ApiClient
             catch (Exception ex) when (!(ex is ApiHttpErrorException))
             {
                 Logger?.Error(ex, "ERROR: " + ex.Message);
-                return null;
+                throw;
             }
         }
 

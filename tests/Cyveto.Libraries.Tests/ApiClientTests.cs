@@ -82,6 +82,15 @@ namespace Cyveto.Libraries.Tests
         }
 
         [Fact]
+        public async Task Post_ThatTimesOut_Throws_InsteadOfReturningAnEmptyReply()
+        {
+            using var api = new LocalApi { DelayMs = 3000 };
+            var client = new ApiClient(new TestEnvironment { ApiUriBase = api.BaseUri }, null, new TestSession(), new TestConnectivity(), 1);
+
+            await Assert.ThrowsAsync<TaskCanceledException>(() => client.Post("api/v1/MyAccount/BankDetails", "{}"));
+        }
+
+        [Fact]
         public async Task NoConnectivity_ThrowsBeforeAnyRequestIsSent()
         {
             using var api = new LocalApi();
