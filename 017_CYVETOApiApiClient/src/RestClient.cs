@@ -404,8 +404,8 @@ namespace CYVETO.Api.ApiClient
             catch (Exception ex) when (!(ex is ApiHttpErrorException))
             {
                 Logger?.Error(ex, "ERROR: " + ex.Message);
-                // Returns default(T) on any other failure, for example a JSON parse error.
-                return default(T);
+                // Any other failure, for example a timeout or a JSON parse error, reaches the caller.
+                throw;
             }
         }
 

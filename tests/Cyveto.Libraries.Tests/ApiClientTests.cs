@@ -91,6 +91,15 @@ namespace Cyveto.Libraries.Tests
         }
 
         [Fact]
+        public async Task TypedPost_WhoseReplyIsNotJson_Throws_InsteadOfReturningDefault()
+        {
+            using var api = new LocalApi { Body = "<html>Service temporarily unavailable</html>" };
+
+            await Assert.ThrowsAsync<Newtonsoft.Json.JsonReaderException>(() =>
+                Client(api).Post<MeterReadResponse, MeterReadRequest>("api/v1/MyAccount/MeterRead", new MeterReadRequest { SerialNumber = "M1", MeterRead = 120 }));
+        }
+
+        [Fact]
         public async Task NoConnectivity_ThrowsBeforeAnyRequestIsSent()
         {
             using var api = new LocalApi();
