@@ -94,7 +94,7 @@ namespace CYVETO.Api.ApiClient
 
     public async Task<string> GetStringResponse(string endpoint, IDictionary<string, string> queryParams)
     {
-      // Keys and values are not URL-encoded; for example {a:"1", b:"2"} gives "endpoint?a=1&b=2".
+      // Keys and values are URL-encoded; for example {a:"1", b:"x&y"} gives "endpoint?a=1&b=x%26y".
       if (queryParams.Any())
       {
         endpoint += "?";
@@ -106,7 +106,7 @@ namespace CYVETO.Api.ApiClient
           if (!endpoint.EndsWith("?"))
             endpoint += "&";
 
-          endpoint += param + "=" + queryParams[param];
+          endpoint += Uri.EscapeDataString(param) + "=" + Uri.EscapeDataString(queryParams[param]);
         }
       }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -97,6 +98,16 @@ namespace Cyveto.Libraries.Tests
 
             await Assert.ThrowsAsync<Newtonsoft.Json.JsonReaderException>(() =>
                 Client(api).Post<MeterReadResponse, MeterReadRequest>("api/v1/MyAccount/MeterRead", new MeterReadRequest { SerialNumber = "M1", MeterRead = 120 }));
+        }
+
+        [Fact]
+        public async Task GetStringResponse_SendsQueryValuesWithAnAmpersandOrSpace_AsOneValue()
+        {
+            using var api = new LocalApi();
+
+            await Client(api).GetStringResponse("api/v1/Info/Incidents", new Dictionary<string, string> { { "street", "Mill Lane & Bridge Street" }, { "company", "CYVETO" } });
+
+            Assert.Equal("/api/v1/Info/Incidents?street=Mill%20Lane%20%26%20Bridge%20Street&company=CYVETO", Assert.Single(api.Requests).Url);
         }
 
         [Fact]
