@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -79,6 +80,34 @@ namespace Cyveto.Libraries.Tests
             Assert.Equal(HttpStatusCode.ServiceUnavailable, ex.GetStatusCode());
             Assert.Equal("service down", ex.GetResponseContent());
             Assert.Equal("Service Unavailable", ex.GetReasonPhrase());
+        }
+
+        [Fact]
+        public async Task Post_ThatTimesOut_Throws_InsteadOfReturningAnEmptyReply()
+        {
+            using var api = new LocalApi { DelayMs = 3000 };
+            var client = new ApiClient(new TestEnvironment { ApiUriBase = api.BaseUri }, null, new TestSession(), new TestConnectivity(), 1);
+
+            await Assert.ThrowsAsync<TaskCanceledException>(() => client.Post("api/v1/MyAccount/BankDetails", "{}"));
+        }
+
+        [Fact]
+        public async Task TypedPost_WhoseReplyIsNotJson_Throws_InsteadOfReturningDefault()
+        {
+            using var api = new LocalApi { Body = "<html>Service temporarily unavailable</html>" };
+
+            await Assert.ThrowsAsync<Newtonsoft.Json.JsonReaderException>(() =>
+                Client(api).Post<MeterReadResponse, MeterReadRequest>("api/v1/MyAccount/MeterRead", new MeterReadRequest { SerialNumber = "M1", MeterRead = 120 }));
+        }
+
+        [Fact]
+        public async Task GetStringResponse_SendsQueryValuesWithAnAmpersandOrSpace_AsOneValue()
+        {
+            using var api = new LocalApi();
+
+            await Client(api).GetStringResponse("api/v1/Info/Incidents", new Dictionary<string, string> { { "street", "Mill Lane & Bridge Street" }, { "company", "CYVETO" } });
+
+            Assert.Equal("/api/v1/Info/Incidents?street=Mill%20Lane%20%26%20Bridge%20Street&company=CYVETO", Assert.Single(api.Requests).Url);
         }
 
         [Fact]
