@@ -83,8 +83,9 @@ namespace MobileApp
                             // Recomputed for every push item, since earlier items write new rows.
                             // Each row gives a child's highest stored id for one table, labelled
                             // by type. For Cmessage rows, DepartmentId carries the unread count of
-                            // that chat. The rows are not filtered by type where they are used
-                            // below, so "the max for this user" mixes ids from different tables.
+                            // that chat. pMAX below takes only the rows of the pushed type; the
+                            // other uses are not filtered by type, so their "max for this user"
+                            // mixes ids from different tables.
                             var pushes = await AppSetting.Get.dbClassAsync.QueryAsync<Push>("Select userId,Max(Id)as Id,'Skud' as type,null as DepartmentId from skud group by UserId union SELECT ch.UserId, Max(msg.Id)AS Id, 'Cmessage', cm.c FROM CMessage msg left join Chat ch on ch.Id = msg.ChatId left join (Select count(*) as c, ChatId from CMessage where Type='Unread' group by ChatId) cm on msg.ChatId = cm.ChatId  group by msg.ChatId  union Select userId,Max(Id),'MarkValue',null from MarkValue group by UserId union Select userId,Max(Id),'MarkResult',null from MarkResult group by UserId union Select userId,Max(Id),'FoodTransaction',null from FoodTransaction group by UserId union Select userId,Max(Id),'BillReplenishment',null from BillReplenishment group by UserId union select userId,MAX(id),'News',null from news where userId is not null group by(userId)");
 
                             // News is handled on its own path. When news turn out to be new, the
@@ -168,12 +169,10 @@ namespace MobileApp
                                 catch { }
                             }
                             // Used by every type below. pMAX is the highest id stored for this
-                            // child across all the tables in the query above, so a high id in one
-                            // table can hide new rows of another. The ?. never applies because
-                            // Where never returns null. Max throws when the child has no rows, and
-                            // that exception ends the whole push loop.
-                            IEnumerable<Push> pushsIE = pushes.Where(p => p.UserId == item.UserId);
-                            int pMAX = pushsIE?.Max(y => y.Id) ?? 0;
+                            // child in the table of the pushed type, or 0 when the child has no
+                            // row there yet. The ?. never applies because Where never returns null.
+                            IEnumerable<Push> pushsIE = pushes.Where(p => p.UserId == item.UserId && p.Type == item.Type);
+                            int pMAX = pushsIE?.Max(y => (int?)y.Id) ?? 0;
                             // MarkValue is always refetched, even when no higher id was pushed,
                             // because corrected grades keep their ids and can only be found by
                             // comparing with the stored rows.
@@ -606,8 +605,7 @@ namespace MobileApp
                                             await AppSetting.Get.UpdateTable(new Chat(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token } }, item.UserId, true);
 
 
-                                            // lastId is pMAX, the child's highest id across all
-                                            // tables, not the highest message id.
+                                            // lastId is pMAX, the child's highest stored message id.
                                             var response3 = await AppSetting.Get.UpdateTable(new CMessage(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pMAX.ToString() } }, item.UserId, true);
 
                                             List<APISync> results2 = response3.result;

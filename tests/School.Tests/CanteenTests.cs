@@ -103,6 +103,20 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task PushBringsAMessageSentBeforeAPassTheEntryLogHasAlreadyFetched()
+        {
+            await LogIn();
+            SchoolFixture.Office("message?userId=1&text=Hello");
+            var pass = (int)Newtonsoft.Json.Linq.JObject.Parse(SchoolFixture.Office("pass?userId=1"))["Id"];
+            var vm = new SkudModel();
+            await Until(() => vm.allSkud?.Any(x => x.Id == pass) == true && !vm.IsBusy && !vm.IsLoad);
+
+            SchoolFixture.Run(School.Program.ReceivePush);
+
+            Assert.Matches(@"\[notification\] Иванов Пётр Сергеевич: .*сообщени", SchoolFixture.Printed.ToString());
+        }
+
+        [Fact]
         public async Task SyncRefusedOrOfflineStoresNothing()
         {
             await LogIn();
