@@ -83,9 +83,8 @@ namespace MobileApp
                             // Recomputed for every push item, since earlier items write new rows.
                             // Each row gives a child's highest stored id for one table, labelled
                             // by type. For Cmessage rows, DepartmentId carries the unread count of
-                            // that chat. pMAX below takes only the rows of the pushed type; the
-                            // other uses are not filtered by type, so their "max for this user"
-                            // mixes ids from different tables.
+                            // that chat. The rows are taken by user and by the pushed type where
+                            // they are used below.
                             var pushes = await AppSetting.Get.dbClassAsync.QueryAsync<Push>("Select userId,Max(Id)as Id,'Skud' as type,null as DepartmentId from skud group by UserId union SELECT ch.UserId, Max(msg.Id)AS Id, 'Cmessage', cm.c FROM CMessage msg left join Chat ch on ch.Id = msg.ChatId left join (Select count(*) as c, ChatId from CMessage where Type='Unread' group by ChatId) cm on msg.ChatId = cm.ChatId  group by msg.ChatId  union Select userId,Max(Id),'MarkValue',null from MarkValue group by UserId union Select userId,Max(Id),'MarkResult',null from MarkResult group by UserId union Select userId,Max(Id),'FoodTransaction',null from FoodTransaction group by UserId union Select userId,Max(Id),'BillReplenishment',null from BillReplenishment group by UserId union select userId,MAX(id),'News',null from news where userId is not null group by(userId)");
 
                             // News is handled on its own path. When news turn out to be new, the
@@ -112,10 +111,9 @@ namespace MobileApp
                                         // has no login. A null token becomes an empty string for
                                         // the request.
                                         string token = allUser.FirstOrDefault(x => x.Id == item.UserId).Login.Token ?? "";
-                                        // Only the first pushes row for this user is used,
-                                        // whichever table it came from, and 0 is used when there
-                                        // is none.
-                                        Push pMax = pushes.FirstOrDefault(p => p.UserId == item.UserId);
+                                        // The News row of this user gives the highest stored
+                                        // news Id, and 0 is used when there is none.
+                                        Push pMax = pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type);
                                         int pMaxId = pMax?.Id ?? 0;
                                         if (pMaxId < item.Id)
                                         {
@@ -188,11 +186,9 @@ namespace MobileApp
                                                 skuds.Add(new Models.ObjTwoField<int, string>((int)item.UserId, ""));
                                             }
 
-                                            // lastId is the first pushes row for this child, which
-                                            // belongs to the Skud table because Skud comes first
-                                            // in the union. The server is asked for records after
-                                            // it.
-                                            var response = await AppSetting.Get.UpdateTable(new Skud(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            // lastId is the child's highest stored pass id. The
+                                            // server is asked for records after it.
+                                            var response = await AppSetting.Get.UpdateTable(new Skud(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
 
@@ -413,10 +409,8 @@ namespace MobileApp
                                             }
                                             Models.ObjTwoField<int, string> objTF = markResults.First(p => p.field1 == item.UserId);
 
-                                            // lastId is taken from the first pushes row for this
-                                            // child, which is the Skud row when that child has
-                                            // passes, not the MarkResult row.
-                                            var response = await AppSetting.Get.UpdateTable(new MarkResult(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            // lastId is the child's highest stored final-grade id.
+                                            var response = await AppSetting.Get.UpdateTable(new MarkResult(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
 
@@ -489,10 +483,9 @@ namespace MobileApp
                                             }
                                             Models.ObjTwoField<int, string> objTF = foods.First(p => p.field1 == item.UserId);
 
-                                            // As in the other cases, lastId comes from the first
-                                            // pushes row of this child, which can belong to
-                                            // another table.
-                                            var response = await AppSetting.Get.UpdateTable(new FoodTransaction(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            // As in the other cases, lastId is the child's highest
+                                            // stored id of this table.
+                                            var response = await AppSetting.Get.UpdateTable(new FoodTransaction(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
                                             if (results != null)
@@ -546,7 +539,7 @@ namespace MobileApp
                                             }
                                             Models.ObjTwoField<int, string> objTF = repls.First(p => p.field1 == item.UserId);
 
-                                            var response = await AppSetting.Get.UpdateTable(new BillReplenishment(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            var response = await AppSetting.Get.UpdateTable(new BillReplenishment(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
                                             if (results != null)

@@ -117,6 +117,17 @@ namespace School.Tests
         }
 
         [Fact]
+        public async Task PushOfOnePassTellsOfThatPass()
+        {
+            await LogIn();
+            SchoolFixture.Office("pass?userId=1");
+
+            SchoolFixture.Run(School.Program.ReceivePush);
+
+            Assert.Matches(@"\[notification\] Иванов Пётр Сергеевич: \[\d\d\.\d\d\.\d{4}\] Скуд: ", SchoolFixture.Printed.ToString());
+        }
+
+        [Fact]
         public async Task SyncRefusedOrOfflineStoresNothing()
         {
             await LogIn();
