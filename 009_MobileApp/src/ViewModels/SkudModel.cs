@@ -104,8 +104,8 @@ namespace MobileApp.ViewModels
                 await Task.Delay(10);
                 CurrentWeekDates = new List<DateTime>();
                 // Moves the date back to Monday, for example a Wednesday (DayOfWeek 3) minus 2
-                // days. Sunday (0) gives +1, the following Monday.
-                date = date.AddDays(-1 * (int)date.DayOfWeek + 1);
+                // days. Sunday (0) goes back 6 days, to the Monday of its week.
+                date = date.AddDays(-1 * (((int)date.DayOfWeek + 6) % 7));
                 foreach (DateTime dt in Entity.GetWeek(date))
                     CurrentWeekDates.Add(dt);
             }
