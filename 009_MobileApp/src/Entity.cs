@@ -83,8 +83,8 @@ namespace MobileApp
                             // Recomputed for every push item, since earlier items write new rows.
                             // Each row gives a child's highest stored id for one table, labelled
                             // by type. For Cmessage rows, DepartmentId carries the unread count of
-                            // that chat. The rows are not filtered by type where they are used
-                            // below, so "the max for this user" mixes ids from different tables.
+                            // that chat. The rows are taken by user and by the pushed type where
+                            // they are used below.
                             var pushes = await AppSetting.Get.dbClassAsync.QueryAsync<Push>("Select userId,Max(Id)as Id,'Skud' as type,null as DepartmentId from skud group by UserId union SELECT ch.UserId, Max(msg.Id)AS Id, 'Cmessage', cm.c FROM CMessage msg left join Chat ch on ch.Id = msg.ChatId left join (Select count(*) as c, ChatId from CMessage where Type='Unread' group by ChatId) cm on msg.ChatId = cm.ChatId  group by msg.ChatId  union Select userId,Max(Id),'MarkValue',null from MarkValue group by UserId union Select userId,Max(Id),'MarkResult',null from MarkResult group by UserId union Select userId,Max(Id),'FoodTransaction',null from FoodTransaction group by UserId union Select userId,Max(Id),'BillReplenishment',null from BillReplenishment group by UserId union select userId,MAX(id),'News',null from news where userId is not null group by(userId)");
 
                             // News is handled on its own path. When news turn out to be new, the
@@ -111,10 +111,9 @@ namespace MobileApp
                                         // has no login. A null token becomes an empty string for
                                         // the request.
                                         string token = allUser.FirstOrDefault(x => x.Id == item.UserId).Login.Token ?? "";
-                                        // Only the first pushes row for this user is used,
-                                        // whichever table it came from, and 0 is used when there
-                                        // is none.
-                                        Push pMax = pushes.FirstOrDefault(p => p.UserId == item.UserId);
+                                        // The News row of this user gives the highest stored
+                                        // news Id, and 0 is used when there is none.
+                                        Push pMax = pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type);
                                         int pMaxId = pMax?.Id ?? 0;
                                         if (pMaxId < item.Id)
                                         {
@@ -168,12 +167,10 @@ namespace MobileApp
                                 catch { }
                             }
                             // Used by every type below. pMAX is the highest id stored for this
-                            // child across all the tables in the query above, so a high id in one
-                            // table can hide new rows of another. The ?. never applies because
-                            // Where never returns null. Max throws when the child has no rows, and
-                            // that exception ends the whole push loop.
-                            IEnumerable<Push> pushsIE = pushes.Where(p => p.UserId == item.UserId);
-                            int pMAX = pushsIE?.Max(y => y.Id) ?? 0;
+                            // child in the table of the pushed type, or 0 when the child has no
+                            // row there yet. The ?. never applies because Where never returns null.
+                            IEnumerable<Push> pushsIE = pushes.Where(p => p.UserId == item.UserId && p.Type == item.Type);
+                            int pMAX = pushsIE?.Max(y => (int?)y.Id) ?? 0;
                             // MarkValue is always refetched, even when no higher id was pushed,
                             // because corrected grades keep their ids and can only be found by
                             // comparing with the stored rows.
@@ -189,11 +186,9 @@ namespace MobileApp
                                                 skuds.Add(new Models.ObjTwoField<int, string>((int)item.UserId, ""));
                                             }
 
-                                            // lastId is the first pushes row for this child, which
-                                            // belongs to the Skud table because Skud comes first
-                                            // in the union. The server is asked for records after
-                                            // it.
-                                            var response = await AppSetting.Get.UpdateTable(new Skud(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            // lastId is the child's highest stored pass id. The
+                                            // server is asked for records after it.
+                                            var response = await AppSetting.Get.UpdateTable(new Skud(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
 
@@ -414,10 +409,8 @@ namespace MobileApp
                                             }
                                             Models.ObjTwoField<int, string> objTF = markResults.First(p => p.field1 == item.UserId);
 
-                                            // lastId is taken from the first pushes row for this
-                                            // child, which is the Skud row when that child has
-                                            // passes, not the MarkResult row.
-                                            var response = await AppSetting.Get.UpdateTable(new MarkResult(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            // lastId is the child's highest stored final-grade id.
+                                            var response = await AppSetting.Get.UpdateTable(new MarkResult(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
 
@@ -490,10 +483,9 @@ namespace MobileApp
                                             }
                                             Models.ObjTwoField<int, string> objTF = foods.First(p => p.field1 == item.UserId);
 
-                                            // As in the other cases, lastId comes from the first
-                                            // pushes row of this child, which can belong to
-                                            // another table.
-                                            var response = await AppSetting.Get.UpdateTable(new FoodTransaction(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            // As in the other cases, lastId is the child's highest
+                                            // stored id of this table.
+                                            var response = await AppSetting.Get.UpdateTable(new FoodTransaction(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
                                             if (results != null)
@@ -547,7 +539,7 @@ namespace MobileApp
                                             }
                                             Models.ObjTwoField<int, string> objTF = repls.First(p => p.field1 == item.UserId);
 
-                                            var response = await AppSetting.Get.UpdateTable(new BillReplenishment(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId)?.Id.ToString() ?? "0" } }, item.UserId, true);
+                                            var response = await AppSetting.Get.UpdateTable(new BillReplenishment(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pushes.FirstOrDefault(p => p.UserId == item.UserId && p.Type == item.Type)?.Id.ToString() ?? "0" } }, item.UserId, true);
 
                                             List<APISync> results = response.result;
                                             if (results != null)
@@ -606,8 +598,7 @@ namespace MobileApp
                                             await AppSetting.Get.UpdateTable(new Chat(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token } }, item.UserId, true);
 
 
-                                            // lastId is pMAX, the child's highest id across all
-                                            // tables, not the highest message id.
+                                            // lastId is pMAX, the child's highest stored message id.
                                             var response3 = await AppSetting.Get.UpdateTable(new CMessage(), new Dictionary<string, string>() { { "userId", item.UserId.ToString() }, { "token", token }, { "lastId", pMAX.ToString() } }, item.UserId, true);
 
                                             List<APISync> results2 = response3.result;
