@@ -11,12 +11,14 @@ namespace School.Tests
     /// <summary>The timetable, the marks register and the statistics of the stand-in school's pupil of 5 А.</summary>
     public class DiaryTests : SchoolTest
     {
-        [Fact]
-        public async Task SCH_2_WeekShowsMondaysLessonsWithTheirMarks()
+        [Theory]
+        [InlineData(2)]
+        [InlineData(6)]
+        public async Task SCH_2_WeekShowsMondaysLessonsWithTheirMarks(int pickedDay)
         {
             await LogIn();
             MainPageShell();
-            AppSetting.selDatePicker = Monday.AddDays(2);
+            AppSetting.selDatePicker = Monday.AddDays(pickedDay);
 
             var vm = new QuabetecModel();
             await Until(() => vm.Data != null && !vm.IsBusy);

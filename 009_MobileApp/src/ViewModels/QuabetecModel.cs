@@ -412,10 +412,9 @@ namespace MobileApp.ViewModels
             {
                 await Task.Delay(10);
                 CurrentWeekDates = new List<DateTime>();
-                // This moves the date back to Monday by subtracting DayOfWeek and adding one day.
-                // For example, Wednesday (3) goes back 2 days. Sunday (0) moves forward 1 day to
-                // the following Monday.
-                date = date.AddDays(-1 * (int)date.DayOfWeek + 1);
+                // This moves the date back to Monday. For example, Wednesday (3) goes back 2 days.
+                // Sunday (0) goes back 6 days, to the Monday of its week.
+                date = date.AddDays(-1 * (((int)date.DayOfWeek + 6) % 7));
 
                 // The window runs from Monday up to, but not including, Monday + 6 days, so it
                 // covers Monday to Saturday. Slots in each day are ordered by bell start time,
