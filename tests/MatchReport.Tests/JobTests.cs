@@ -90,7 +90,7 @@ namespace MatchReport.Tests
 
             Assert.Contains("<web: Rovers v United", screens[2]);
             Assert.Contains("Match Observation: Incomplete & Overdue", screens[2]);
-            Assert.Matches(@"\[pdf\] .*/PDF/pitch-rating-guide.pdf: 1 page\(s\)", screens[4]);
+            Assert.Matches(@"\[pdf\] .*/PDF/127\.0\.0\.1%3A\d+%2Fdocuments%2Fpitch-rating-guide\.pdf: 1 page\(s\)", screens[4]);
         }
 
         // A failed call is logged; the log page lists it before an earlier entry.

@@ -11,6 +11,7 @@ using MobileApp.Models.Internal;
 using MobileApp.Models.ReportStructure;
 using MobileApp.ViewModels;
 using MobileApp.ViewModels.ReportQuestions;
+using MobileApp.Views;
 using Xamarin.Forms;
 using Xunit;
 
@@ -163,6 +164,37 @@ namespace MatchReport.Tests
 
             Assert.Equal("Sorry, you don't have permission to access this report.", Assert.Single(TestApp.Dialogs.Messages));
             Assert.Empty(vm.Questions);
+        }
+
+        // A PDF at another address ending in the same file name is not shown as the one downloaded before it: this one
+        // the server lacks, so its page says so (the pages as on the platform, which shows their alerts).
+        [Fact]
+        public void PdfOfAnotherPathWithTheSameFileNameIsNotTheFirstOne()
+        {
+            var api = Environment.GetEnvironmentVariable("MATCHREPORT_API_BASE_URL");
+            PdfPage first = null, second = null;
+            string alert = null;
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, a) => { alert = a.Message; a.SetResult(true); });
+            try
+            {
+                FormsDevice.Device.Run(async () =>
+                {
+                    first = new PdfPage(new Uri(api + "documents/pitch-rating-guide.pdf")) { IsPlatformEnabled = true };
+                    for (var i = 0; i < 250 && !(first.Content is NV.Xamarin.Forms.Controls.PdfView) && alert == null; i++)
+                        await Task.Delay(20);
+                    second = new PdfPage(new Uri(api + "archive/pitch-rating-guide.pdf")) { IsPlatformEnabled = true };
+                    for (var i = 0; i < 250 && !(second.Content is NV.Xamarin.Forms.Controls.PdfView) && alert == null; i++)
+                        await Task.Delay(20);
+                });
+            }
+            finally
+            {
+                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+            }
+
+            Assert.IsType<NV.Xamarin.Forms.Controls.PdfView>(first.Content);
+            Assert.IsNotType<NV.Xamarin.Forms.Controls.PdfView>(second.Content);
+            Assert.Contains("404", alert);
         }
 
         // A number cleared from its field is saved cleared, not kept.

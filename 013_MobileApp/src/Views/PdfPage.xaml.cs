@@ -40,9 +40,9 @@ namespace MobileApp.Views
                     {
                         try
                         {
-                        // The cache key is only the last path segment. For example,
-                        // ".../a/report.pdf" and ".../b/report.pdf" map to the same local file.
-                        var localFile = System.IO.Path.GetFileName(pdfUrl.AbsolutePath);
+                        // The cache key is the host and the whole path, escaped into one file name. For
+                        // example, ".../a/report.pdf" and ".../b/report.pdf" map to two local files.
+                        var localFile = Uri.EscapeDataString(pdfUrl.Authority + pdfUrl.AbsolutePath);
                         var localPath = System.IO.Path.Combine(baseFolder, localFile);
                         string path = "";
                         // An existing file is reused and is never downloaded again.
