@@ -85,6 +85,22 @@ namespace Telmerix.Tests
             Assert.Contains("Tourist office (46.2276, 7.3591)", screen);
         }
 
+        // A map whose route has no points (the content saved on the device holds none) waits for them only as long as
+        // a call may take, then shows its points without the route.
+        [Fact]
+        public void TEL_3_MapWhoseRouteHasNoPointsStillOpens()
+        {
+            Phone.Use("show");
+            var saved = Path.Combine(Environment.GetEnvironmentVariable("FORMSDEVICE_HOME"), "Telmerix", "files", "datacontent.json");
+            var content = JObject.Parse(File.ReadAllText(saved));
+            content["rme"] = new JObject();
+            File.WriteAllText(saved, content.ToString(Formatting.None));
+
+            var screen = Phone.Use("tap Map\nwait 2000\nwait 21000", sameDevice: true);
+
+            Assert.Contains("map: Place de la Planta (46.2331, 7.3597)", screen.Substring(screen.LastIndexOf("> wait 21000", StringComparison.Ordinal)));
+        }
+
         [Fact]
         public void TEL_4_QuizQuestionOpensWhenTheDeviceReachesItsPlace()
         {

@@ -47,6 +47,22 @@ namespace TelmerixMaui.Tests
             Assert.Contains("map: Place de la Planta (46.2331, 7.3597); Château de Valère (46.2353, 7.3625); Tourist office (46.2276, 7.3591)", screen);
         }
 
+        // A map whose route has no points (the content saved on the device holds none) waits for them only as long as
+        // a call may take, then shows its points without the route.
+        [Fact]
+        public void TEL_3_MapWhoseRouteHasNoPointsStillOpens()
+        {
+            Phone.Use("tap 1");
+            var saved = System.IO.Path.Combine(Environment.GetEnvironmentVariable("FORMSDEVICE_HOME"), "TelmerixMaui", "files", "datacontent.json");
+            var content = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(saved));
+            content["rme"] = new Newtonsoft.Json.Linq.JObject();
+            System.IO.File.WriteAllText(saved, content.ToString(Newtonsoft.Json.Formatting.None));
+
+            var screen = Phone.Use(Phone.Open("Map") + "wait 21000", sameDevice: true);
+
+            Assert.Contains("map: Place de la Planta (46.2331, 7.3597)", screen.Substring(screen.LastIndexOf("> wait 21000", StringComparison.Ordinal)));
+        }
+
         [Fact]
         public void TEL_4_WalkOpensThePlaceTheDeviceComesNear()
         {

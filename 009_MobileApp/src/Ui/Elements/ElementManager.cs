@@ -122,9 +122,10 @@ public static class ElementManager
                 }
             }
 
-            // Polls every 500 ms until the route has points, with no timeout, so a route that
-            // never gets points keeps this call waiting indefinitely.
-            while (showProgressDialog)
+            // Polls every 500 ms until the route has points, for at most the time an API call may
+            // take; a route whose points never arrive is then built without them.
+            var polls = 0;
+            while (showProgressDialog && polls++ < ApiCaller.CallTimeoutInSeconds * 2)
             {
                 var pointsCount = MobileApp.Logic.LogicState.CurrentDataContent.RouteMapElements
                         .ContainsKey(element.Id)

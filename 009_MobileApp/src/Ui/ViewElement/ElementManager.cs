@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MobileApp.Logic;
@@ -79,10 +80,11 @@ namespace MobileApp.Ui.ViewElement
                 var downloadWithAllRoutes = element.MapOverlayType == MapContentType.Route || element.MapOverlayType == MapContentType.Region;
                 if (downloadWithAllRoutes)
                     progressDialogHook.Show(GlobalResources.DownloadInProgress, GlobalResources.MapRoutes, true, true);
-                // Polls every 500 ms with no timeout until the route entry for this element has at
-                // least one point, so the progress dialog stays open for as long as that data is
-                // absent.
-                while (downloadWithAllRoutes && !(LogicState.CurrentDataContent.RouteMapElements[element.Id] is { } mapRoute && mapRoute.Points.Any()))
+                // Polls every 500 ms until the route entry for this element has at least one point,
+                // for at most the time an API call may take; a route whose points never arrive (or
+                // that has no entry) is then built without them.
+                var polls = 0;
+                while (downloadWithAllRoutes && polls++ < ApiCaller.CallTimeoutInSeconds * 2 && !(LogicState.CurrentDataContent.RouteMapElements.GetValueOrDefault(element.Id) is { } mapRoute && mapRoute.Points.Any()))
                 {
                     await Task.Delay(500);
                 }
