@@ -1122,7 +1122,7 @@ namespace MobileApp.Android.Helpers
                 {
                     // Ignore, the user has probably pressed Back to close activity before async HTTP call has ended.
                 }
-                else if (API_PAGE_DATA == null)
+                else
                 {
                     ErrorDialog(callingActivity, AlertMessage.HomeScreenLoadFailure);
                     Log.Error("FetchAppData", ex.ToString());
